@@ -1,0 +1,13 @@
+namespace AUDCommonCE.Enums
+{
+    /// <summary>
+    /// Ch1 and Ch2 are zero-based, so they can index per-channel arrays.
+    /// </summary>
+    public enum Channel
+    {
+        Unknown = -1,
+        Ch1 = 0,
+        Ch2 = 1,
+        All = 2
+    }
+}

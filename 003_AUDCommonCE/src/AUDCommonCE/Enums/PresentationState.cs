@@ -1,0 +1,14 @@
+namespace AUDCommonCE.Enums
+{
+    /// <summary>
+    /// Undefined is -1.
+    /// </summary>
+    public enum PresentationState
+    {
+        Undefined = -1,
+        Manual = 0,
+        Reverse = 1,
+        Simultanious = 2,
+        Alternate = 3
+    }
+}

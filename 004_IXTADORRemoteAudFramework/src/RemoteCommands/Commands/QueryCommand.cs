@@ -1,0 +1,20 @@
+using IXTADOR.RemoteAudFramework.Database;
+using IXTADOR.RemoteAudFramework.IXTADOR.RemoteConnection;
+using IXTADOR.RemoteAudFramework.Api;
+
+namespace IXTADOR.RemoteAudFramework.RemoteCommands.Commands
+{
+    using System.Xml.Serialization;
+
+    /// <summary>
+    /// Requests data from the device instead of changing its state.
+    /// </summary>
+    public class QueryCommand : SubCommand
+    {
+        public QueryType Query
+        {
+            get;
+            set;
+        }
+    }
+}

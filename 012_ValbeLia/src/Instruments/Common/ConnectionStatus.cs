@@ -1,0 +1,14 @@
+namespace ValbeLia.Instruments.Common
+{ 
+  /// <summary>
+  /// State of the connection to an instrument.
+  /// </summary>
+  public enum ConnectionStatus
+  {
+    Disconnected = 0,
+
+    Connecting = 1,
+
+    Connected = 2,
+  }
+}

@@ -1,0 +1,131 @@
+using System;
+using System.Windows;
+using System.Windows.Input;
+using System.Windows.Threading;
+
+namespace Ixtador.Wpf.Model
+{
+    /// <summary>
+    /// Base class for the ViewModel
+    /// </summary>
+    public class ViewModelBase : NotifyDependencyPropertyChanged
+    {
+        /// <summary>
+        /// Bindings are kept per instance so a view can attach them through the
+        /// RegisterCommandBindings attached property.
+        /// </summary>
+        private readonly CommandBindingCollection commandBindings;
+        private readonly Dispatcher currentDispatcher;
+        public static readonly string NamePropertyName = PropertyName.GetPropertyName<ViewModelBase>(x => x.Name);
+
+        private string nameProperty;
+
+        /// <summary>
+        /// Constructor.
+        /// </summary>
+        protected ViewModelBase()
+        {
+            // Captures the dispatcher of the constructing thread, which should be the UI thread
+            // for later posts to reach it.
+            this.currentDispatcher = Dispatcher.CurrentDispatcher;
+            this.commandBindings = new CommandBindingCollection();
+        }
+
+        /// <summary>
+        /// Get and set property: Name
+        /// </summary>
+        public string Name
+        {
+            get
+            {
+                return this.nameProperty;
+            }
+
+            set
+            {
+                this.nameProperty = value;
+                this.PostPropertyChanged(NamePropertyName);
+            }
+        }
+
+        /// <summary>
+        /// Get the CommandBindings Collection
+        /// </summary>
+        public CommandBindingCollection CommandBindings
+        {
+            get
+            {
+                return this.commandBindings;
+            }
+        }
+
+        /// <summary>
+        /// Registering the Command to its underlying RoutedCommand 
+        /// </summary>
+        /// <param name="type">Type of the Object which receives the routed event</param>
+        /// <param name="command">Command to register</param>
+        /// <param name="executedRoutedEventHandler">Type of the RoutedCommand</param>
+        /// <param name="canExecuteRoutedEventHandler">Determine if command can be executed or cannot be executed</param>
+        protected void RegisterClassCommandBinding(Type type, ICommand command, ExecutedRoutedEventHandler executedRoutedEventHandler, CanExecuteRoutedEventHandler canExecuteRoutedEventHandler = null)
+        {
+            var commandBinding = canExecuteRoutedEventHandler == null ?
+                                    new CommandBinding(command, executedRoutedEventHandler)
+                                        : new CommandBinding(command, executedRoutedEventHandler, canExecuteRoutedEventHandler);
+
+            // Class bindings are global for the type and are never removed, so every call for the
+            // same command adds one more binding.
+            CommandManager.RegisterClassCommandBinding(type, commandBinding);
+
+            this.commandBindings.Add(commandBinding);
+        }
+
+        #region Attached Property
+
+        /// <summary>
+        /// Command bindings that can be applied to a UIElement at 0 index
+        /// </summary>
+        public static DependencyProperty RegisterCommandBindingsProperty =
+            DependencyProperty.RegisterAttached("RegisterCommandBindings",
+                typeof(CommandBindingCollection),
+                typeof(ViewModelBase),
+                new PropertyMetadata(null, OnRegisterCommandBindingChanged));
+
+        public static void SetRegisterCommandBindings(UIElement element, CommandBindingCollection value)
+        {
+            if (element != null)
+            {
+                element.SetValue(RegisterCommandBindingsProperty, value);
+            }
+        }
+
+        public static CommandBindingCollection GetRegisterCommandBindings(UIElement element)
+        {
+            if (element == null)
+            {
+                return null;
+            }
+
+            return (CommandBindingCollection)element.GetValue(RegisterCommandBindingsProperty);
+        }
+
+        private static void OnRegisterCommandBindingChanged(DependencyObject sender, DependencyPropertyChangedEventArgs e)
+        {
+            if (!(sender is UIElement uiElement))
+            {
+                return;
+            }
+
+            CommandBindingCollection commandBindings = e.NewValue as CommandBindingCollection;
+
+            // Only the new collection is added. Bindings from an earlier value stay on the
+            // element.
+            if (commandBindings != null)
+            {
+                uiElement.CommandBindings.AddRange(commandBindings);
+            }
+        }
+
+        #endregion
+    }
+
+}

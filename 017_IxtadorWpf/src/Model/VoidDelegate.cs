@@ -1,0 +1,7 @@
+namespace Ixtador.Wpf.Model
+{
+    /// <summary>
+    /// Parameterless callback with no return value.
+    /// </summary>
+    public delegate void VoidDelegate();
+}

@@ -1,0 +1,14 @@
+using ValbeLia.GaldaLin.Screening;
+using ValbeLia.IxtadorCore.Component;
+using ValbeLia.IxtadorSuiteCore.Configuration;
+
+namespace ValbeLia.SyriTra.Model.Components
+{
+    /// <summary>
+    /// Report component for screening test details; its configuration is read-only to callers.
+    /// </summary>
+    public interface IScreeningTestDetailsTableComponent
+    {
+        ScreeningTestDetailsTableConfiguration Configuration { get; }
+    }
+}

@@ -1,0 +1,14 @@
+using ValbeLia.GaldaLin.Speech;
+using ValbeLia.IxtadorCore.Component;
+using ValbeLia.IxtadorSuiteCore.Configuration;
+
+namespace ValbeLia.SyriTra.Model.Components
+{
+    public interface ISpeechTableResultsComponent
+    {
+        /// <summary>
+        /// Settable, so a caller may replace the configuration after the component is created.
+        /// </summary>
+        SpeechTableResultsConfiguration Configuration { get; set; }
+    }
+}

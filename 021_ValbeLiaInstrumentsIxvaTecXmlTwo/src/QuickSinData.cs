@@ -1,0 +1,31 @@
+namespace ValbeLia.Instruments.IxvaTec.Xml.Two_One {
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.8.3928.0")]
+    [System.SerializableAttribute()]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    public class QuickSinData {
+        
+        private QuickSinDataQuickSinTest[] quickSinTestField;
+        
+        private QuickSinDataCalculatedData calculatedDataField;
+        
+        [System.Xml.Serialization.XmlElementAttribute("QuickSinTest")]
+        public QuickSinDataQuickSinTest[] QuickSinTest {
+            get {
+                return this.quickSinTestField;
+            }
+            set {
+                this.quickSinTestField = value;
+            }
+        }
+        
+        public QuickSinDataCalculatedData CalculatedData {
+            get {
+                return this.calculatedDataField;
+            }
+            set {
+                this.calculatedDataField = value;
+            }
+        }
+    }
+}

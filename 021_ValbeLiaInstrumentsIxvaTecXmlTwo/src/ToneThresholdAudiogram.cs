@@ -1,0 +1,31 @@
+namespace ValbeLia.Instruments.IxvaTec.Xml.Two_One {
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.8.3928.0")]
+    [System.SerializableAttribute()]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    public class ToneThresholdAudiogram {
+        
+        private AudMeasurementConditions audMeasurementConditionsField;
+        
+        private AudTonePoint[] audTonePointsField;
+        
+        public AudMeasurementConditions AudMeasurementConditions {
+            get {
+                return this.audMeasurementConditionsField;
+            }
+            set {
+                this.audMeasurementConditionsField = value;
+            }
+        }
+        
+        [System.Xml.Serialization.XmlArrayItemAttribute(IsNullable=false)]
+        public AudTonePoint[] AudTonePoints {
+            get {
+                return this.audTonePointsField;
+            }
+            set {
+                this.audTonePointsField = value;
+            }
+        }
+    }
+}

@@ -1,0 +1,21 @@
+using System.ComponentModel.DataAnnotations;
+using ValbeLia.ObdeVo.Framework;
+using ValbeLia.ObdeVo.Util;
+
+namespace ValbeLia.ObdeVo.Configurations
+{ 
+    /// <summary>
+    /// Describes one configurable property by moniker, with its position in a list and whether it
+    /// has been configured.
+    /// </summary>
+    public interface IConfigurationProperty
+    {
+
+        string PropertyMoniker { get; set; }
+
+        int Position { get; set; }
+
+        bool IsConfigured { get; set; }
+    }
+
+}

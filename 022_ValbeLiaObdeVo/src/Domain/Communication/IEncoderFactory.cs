@@ -1,0 +1,10 @@
+namespace ValbeLia.ObdeVo.Domain.Communication
+{
+    /// <summary>
+    /// Creates the encoder for a given value type.
+    /// </summary>
+    public interface IEncoderFactory
+    {
+        IEncoder<TType> CreateEncoder<TType>();
+    }
+}

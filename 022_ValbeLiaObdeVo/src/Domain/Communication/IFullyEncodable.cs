@@ -1,0 +1,12 @@
+using System.IO;
+
+namespace ValbeLia.ObdeVo.Domain.Communication
+{
+    /// <summary>
+    /// Object that can also read itself back from text.
+    /// </summary>
+    public interface IFullyEncodable : IEncodable
+    {
+        void Decode(TextReader textReader);
+    }
+}

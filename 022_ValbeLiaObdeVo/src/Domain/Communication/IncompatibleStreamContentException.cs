@@ -1,0 +1,14 @@
+using System;
+
+namespace ValbeLia.ObdeVo.Domain.Communication
+{
+    /// <summary>
+    /// Carries no message or inner exception. Only its type signals the condition.
+    /// </summary>
+    public class IncompatibleStreamContentException : Exception
+    {
+        public IncompatibleStreamContentException()
+        {
+        }
+    }
+}

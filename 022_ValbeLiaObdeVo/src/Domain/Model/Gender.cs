@@ -1,0 +1,23 @@
+using ValbeLia.ObdeVo.Framework;
+using Resources = ValbeLia.ObdeVo.Properties.Resources;
+
+namespace ValbeLia.ObdeVo.Domain.Model
+{
+    public sealed class Gender : Enumeration<Gender>
+    {
+        public static readonly Gender Male = new Gender("Male", Resources.MalePhrase);
+        public static readonly Gender Female = new Gender("Female", Resources.FemalePhrase);
+        public static readonly Gender Unknown = new Gender("Unknown", Resources.UnknownPhrase);
+        public static readonly Gender Unspecified = new Gender("Unspecified", Resources.UnspecifiedPhrase);
+
+        static Gender()
+        {
+            // Male is the default, even though Unknown and Unspecified also exist.
+            DefaultValue = Male;
+        }
+
+        private Gender(string moniker, string linguaFranca) : base(moniker, linguaFranca)
+        {
+        }
+    }
+}

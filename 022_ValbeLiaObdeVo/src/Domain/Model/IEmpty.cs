@@ -1,0 +1,10 @@
+namespace ValbeLia.ObdeVo.Domain.Model
+{
+    /// <summary>
+    /// Reports whether an object holds no data.
+    /// </summary>
+    public interface IEmpty
+    {
+        bool IsEmpty { get; }
+    }
+}

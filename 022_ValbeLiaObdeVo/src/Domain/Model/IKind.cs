@@ -1,0 +1,10 @@
+namespace ValbeLia.ObdeVo.Domain.Model
+{
+    /// <summary>
+    /// Compares kinds, not values, of two objects.
+    /// </summary>
+    public interface IKind
+    {
+        bool IsSameKind(IKind other);
+    }
+}

@@ -1,0 +1,14 @@
+using System;
+using System.ComponentModel;
+using ValbeLia.ObdeVo.Framework;
+
+namespace ValbeLia.ObdeVo.Domain.Model
+{
+    /// <summary>
+    /// Extra data attached to a session, with change tracking and serialization.
+    /// </summary>
+    public interface ISessionInfo : INotifyPropertyChanged, ISerializable, IChanged, IKind, IDisposable
+    {
+        string Comments { get; set; }
+    }
+}

@@ -1,0 +1,17 @@
+using ValbeLia.ObdeVo.Framework.Property;
+
+namespace ValbeLia.ObdeVo.Domain.Model
+{
+    /// <remarks>
+    /// This class is an adornment, NOT a model.
+    /// </remarks>
+    /// <seealso cref="IFieldLabel"/>
+    /// <seealso cref="IUserDefinedFieldData"/>
+    public interface IUserDefinedFieldLabel : IFieldLabel
+    {
+        /// <summary>
+        /// Whether the field is shown for entry.
+        /// </summary>
+        bool IsEnabled { get; set; }
+    }
+}

@@ -1,0 +1,25 @@
+using ValbeLia.ObdeVo.Framework;
+using Resources = ValbeLia.ObdeVo.Properties.Resources;
+
+namespace ValbeLia.ObdeVo.Domain.Model
+{
+    public sealed class OnOff : Enumeration<OnOff>
+    {
+        /// <summary>
+        /// The display text is fixed and does not come from the resource file, so it is never
+        /// translated.
+        /// </summary>
+        public static readonly OnOff On = new OnOff("On", "On");
+        public static readonly OnOff Off = new OnOff("Off", "Off");
+
+        static OnOff()
+        {
+            // Off is the default, so a feature stays off until it is turned on.
+            DefaultValue = Off;
+        }
+
+        private OnOff(string moniker, string linguaFranca) : base(moniker, linguaFranca)
+        {
+        }
+    }
+}

@@ -1,0 +1,19 @@
+using System.Collections.Generic;
+using ValbeLia.ObdeVo.Properties;
+using ValbeLia.ObdeVo.Util;
+
+namespace ValbeLia.ObdeVo.Framework.Constraints
+{
+    public class NotNullConstraint<T> : IConstraint<T> where T : class
+    {
+        /// <summary>
+        /// Only null fails; an empty string passes.
+        /// </summary>
+        public IEnumerable<Violation> Verify(T value)
+        {
+            return value != null
+                ? null
+                : ListUtil.CreateList(new Violation(Resources.ValueMustNotBeNullMessage));
+        }
+    }
+}

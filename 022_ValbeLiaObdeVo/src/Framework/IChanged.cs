@@ -1,0 +1,12 @@
+namespace ValbeLia.ObdeVo.Framework
+{
+    /// <summary>
+    /// Change tracking: IsChanged stays true until ResetIsChanged is called.
+    /// </summary>
+    public interface IChanged
+    {
+        bool IsChanged();
+
+        void ResetIsChanged();
+    }
+}

@@ -1,0 +1,10 @@
+namespace ValbeLia.ObdeVo.Framework
+{
+    /// <summary>
+    /// Whether the object can be edited.
+    /// </summary>
+    public interface IEditable
+    {
+        bool IsEditable { get; set; }
+    }
+}

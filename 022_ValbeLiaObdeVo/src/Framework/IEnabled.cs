@@ -1,0 +1,10 @@
+namespace ValbeLia.ObdeVo.Framework
+{
+    /// <summary>
+    /// Whether the object is enabled.
+    /// </summary>
+    public interface IEnabled
+    {
+        bool IsEnabled { get; set; }
+    }
+}

@@ -1,0 +1,10 @@
+namespace ValbeLia.ObdeVo.Framework
+{
+    /// <summary>
+    /// Object that holds an integer value.
+    /// </summary>
+    public interface IIntegerValue
+    {
+        int Value { get; set; }
+    }
+}

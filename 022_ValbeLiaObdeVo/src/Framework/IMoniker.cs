@@ -1,0 +1,10 @@
+namespace ValbeLia.ObdeVo.Framework
+{
+    /// <summary>
+    /// Name an object is serialized under.
+    /// </summary>
+    public interface IMoniker
+    {
+        string Moniker { get; }
+    }
+}

@@ -1,0 +1,10 @@
+namespace ValbeLia.ObdeVo.Framework
+{
+    /// <summary>
+    /// An option that also carries a sort position.
+    /// </summary>
+    public interface IOrderedOption : IOption
+    {
+        int Position { get; }
+    }
+}

@@ -1,0 +1,12 @@
+using ValbeLia.ObdeVo.Framework;
+
+namespace ValbeLia.ObdeVo.Framework
+{
+    /// <summary>
+    /// Lets a view toggle the selection state of an item.
+    /// </summary>
+    public interface ISelectable
+    {
+        bool IsSelected { get; set; }
+    }
+}

@@ -1,0 +1,10 @@
+namespace ValbeLia.ObdeVo.Framework
+{
+    /// <summary>
+    /// Writes an object's state through an ISerializer.
+    /// </summary>
+    public interface ISerializable
+    {
+        void Serialize(ISerializer serializer);
+    }
+}

@@ -1,0 +1,10 @@
+namespace ValbeLia.ObdeVo.Framework
+{
+    /// <summary>
+    /// A value that can be read and replaced.
+    /// </summary>
+    public interface IValueHolder<TValue>
+    {
+        TValue Value { get; set; }
+    }
+}

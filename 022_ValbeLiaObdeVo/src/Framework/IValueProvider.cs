@@ -1,0 +1,10 @@
+namespace ValbeLia.ObdeVo.Framework
+{
+    /// <summary>
+    /// Looks up a value by name and returns it as type T.
+    /// </summary>
+    public interface IValueProvider
+    {
+        T GetValue<T>(string name);
+    }
+}

@@ -1,0 +1,12 @@
+using ValbeLia.ObdeVo.Framework.Property;
+
+namespace ValbeLia.ObdeVo.Framework.Property
+{
+    /// <summary>
+    /// A view-model property that also exposes its value mapped to another type.
+    /// </summary>
+    public interface IMappedViewModelProperty<TValue, out TMappedValue> : IViewModelProperty<TValue>
+    {
+        TMappedValue MappedValue { get; }
+    }
+}

@@ -1,0 +1,10 @@
+namespace ValbeLia.ObdeVo.Framework.Property
+{
+    /// <summary>
+    /// A model-level property that can write itself out.
+    /// </summary>
+    public interface IModelProperty : IProperty
+    {
+        void Serialize(ISerializer serializer);
+    }
+}

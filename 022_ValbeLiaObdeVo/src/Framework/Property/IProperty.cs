@@ -1,0 +1,14 @@
+using System.ComponentModel;
+
+using ValbeLia.ObdeVo.Domain.Model;
+
+namespace ValbeLia.ObdeVo.Framework.Property
+{
+    /// <summary>
+    /// Common base for properties: change notification, changed state, editing and emptiness.
+    /// </summary>
+    public interface IProperty : INotifyPropertyChanged, IChanged, IEditable, IEmpty
+    {
+        string Name { get; }
+    }
+}

@@ -1,0 +1,13 @@
+using System;
+
+namespace ValbeLia.ObdeVo.Framework.Property
+{
+    /// <summary>
+    /// Supplies a value on request and signals when it changes.
+    /// </summary>
+    public interface IPropertyValueProvider
+    {
+        event Action ValueChanged;
+        Object ProvideValue();
+    }
+}

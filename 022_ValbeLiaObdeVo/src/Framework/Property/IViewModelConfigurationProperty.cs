@@ -1,0 +1,14 @@
+using System;
+
+namespace ValbeLia.ObdeVo.Framework.Property
+{
+    /// <summary>
+    /// A read-only configuration entry with a label and visibility.
+    /// </summary>
+    public interface IViewModelConfigurationProperty : IDisposable
+    {
+        bool IsVisible { get; } 
+        string Label { get; } 
+        Object Value { get; } 
+    }
+}

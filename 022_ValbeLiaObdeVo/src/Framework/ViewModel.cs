@@ -1,0 +1,178 @@
+using System;
+using System.Linq.Expressions;
+using System.Windows;
+using System.Windows.Input;
+using System.Windows.Threading;
+using ValbeLia.ObdeVo.Framework.Property;
+using ValbeLia.ObdeVo.Util;
+
+namespace ValbeLia.ObdeVo.Framework
+{
+    /// <summary>
+    /// Base view model with selection, enabled and name properties; IsEnabled starts true and
+    /// IsSelected starts false.
+    /// </summary>
+    public class ViewModel : NotifyPropertyChanged, IEnabled, IDisposable
+    {
+        private readonly Property<bool>
+            isEnabledProperty;
+
+        private readonly Property<bool>
+            isSelectedProperty;
+
+        private readonly Property<string>
+            nameProperty;
+
+        private readonly PropertyFactory<ViewModel>
+            propertyFactory;
+
+        private CommandBindingCollection
+            commandBindings;
+
+        private Dispatcher
+            currentDispatcher;
+
+        /// <summary>
+        ///     Initializes a new instance of the <see cref="ViewModel" /> class.
+        /// </summary>
+        public ViewModel ()
+        {
+            propertyFactory = new PropertyFactory<ViewModel> ( OnPropertyChangedEvent );
+            propertyFactory.CreateProperty(IsSelectedPropertyName,
+                             out isSelectedProperty,
+                             false);
+            propertyFactory.CreateProperty(NamePropertyName,
+                             out nameProperty);
+            propertyFactory.CreateProperty(IsEnabledPropertyName,
+                             out isEnabledProperty,
+                             true);
+            // Captures the dispatcher of the constructing thread, so instances should be created
+            // on the UI thread that later uses CurrentDispatcher.
+            currentDispatcher = Dispatcher.CurrentDispatcher;
+            commandBindings = new CommandBindingCollection ();
+        }
+
+        /// <summary>
+        ///     Gets the current dispatcher.
+        /// </summary>
+        /// <value>
+        ///     The current dispatcher.
+        /// </value>
+        protected Dispatcher CurrentDispatcher
+        {
+            get { return currentDispatcher; }
+        }
+
+        /// <summary>
+        ///     Gets a value indicating whether this instance is selected.
+        /// </summary>
+        /// <value>
+        ///     <c>true</c> if this instance is selected; otherwise, <c>false</c>.
+        /// </value>
+        public bool IsSelected
+        {
+            get { return isSelectedProperty.Value; }
+            // Equals boxes both values, so this stores the same bool it receives.
+            set { isSelectedProperty.Value = Equals ( value, true ); }
+        }
+
+        /// <summary>
+        ///     Gets a value indicating whether this instance is enabled.
+        /// </summary>
+        /// <value>
+        ///     <c>true</c> if this instance is enabled; otherwise, <c>false</c>.
+        /// </value>
+        public bool IsEnabled
+        {
+            get { return isEnabledProperty.Value; }
+            set { isEnabledProperty.Value = Equals ( value, true ); }
+        }
+
+        /// <summary>
+        ///     Gets the name.
+        /// </summary>
+        /// <value>
+        ///     The name.
+        /// </value>
+        public string Name
+        {
+            get { return nameProperty.Value; }
+            protected set { nameProperty.Value = value; }
+        }
+
+        /// <summary>
+        ///     Gets the command bindings.
+        /// </summary>
+        /// <value>
+        ///     The command bindings.
+        /// </value>
+        public CommandBindingCollection CommandBindings
+        {
+            get { return commandBindings; }
+        }
+
+        public static readonly string
+            IsSelectedPropertyName =
+                GetPropertyName ( x => x.IsSelected ),
+            IsEnabledPropertyName =
+                GetPropertyName ( x => x.IsEnabled ),
+            NamePropertyName =
+                GetPropertyName ( x => x.Name );
+
+        /// <summary>
+        ///     Gets the name of the property.
+        /// </summary>
+        /// <param name="propertyExpression">The property expression.</param>
+        /// <returns></returns>
+        private static string GetPropertyName ( Expression<Func<ViewModel, object>> propertyExpression )
+        {
+            return TypeUtil.GetPropertyName ( propertyExpression );
+        }
+
+        /// <summary>
+        ///     Registers the class command binding.
+        /// </summary>
+        /// <param name="type">The type.</param>
+        /// <param name="command">The command.</param>
+        /// <param name="executedRoutedEventHandler">The executed RoutedEventHandler.</param>
+        /// <param name="canExecuteRoutedEventHandler">The can execute RoutedEventHandler.</param>
+        protected void RegisterClassCommandBinding ( Type type,
+                                                     ICommand command,
+                                                     ExecutedRoutedEventHandler executedRoutedEventHandler,
+                                                     CanExecuteRoutedEventHandler canExecuteRoutedEventHandler = null )
+        {
+            CommandBinding commandBinding = canExecuteRoutedEventHandler == null
+                                                ? new CommandBinding ( command, executedRoutedEventHandler )
+                                                : new CommandBinding ( command,
+                                                                       executedRoutedEventHandler,
+                                                                       canExecuteRoutedEventHandler );
+            // A class binding applies to every instance of the given type and stays registered
+            // after Dispose; only the local list is cleared.
+            CommandManager.RegisterClassCommandBinding ( type, commandBinding );
+            commandBindings.Add ( commandBinding );
+        }
+
+        /// <summary>
+        ///     Returns a <see cref="System.String" /> that represents this instance.
+        /// </summary>
+        /// <returns>
+        ///     A <see cref="System.String" /> that represents this instance.
+        /// </returns>
+        public override string ToString ()
+        {
+            return nameProperty.Value;
+        }
+
+        #region IDisposable
+
+        public virtual void Dispose ()
+        {
+            propertyFactory.Dispose ();
+            // CurrentDispatcher returns null after disposal.
+            currentDispatcher = null;
+            commandBindings.Clear ();
+        }
+
+        #endregion
+    }
+}

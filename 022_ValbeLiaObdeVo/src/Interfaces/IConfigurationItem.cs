@@ -1,0 +1,12 @@
+using System;
+
+namespace ValbeLia.ObdeVo.Interfaces
+{
+    /// <summary>
+    /// A configuration entry tagged with the type of its item.
+    /// </summary>
+    public interface IConfigurationItem : IDisposable
+    {
+        Type ItemType { get; set; }
+    }
+}

@@ -1,0 +1,10 @@
+namespace ValbeLia.ObdeVo.Interfaces
+{
+    /// <summary>
+    /// Called to leave design mode.
+    /// </summary>
+    public interface IEndDesignMode
+    {
+        void EndDesignMode();
+    }
+}

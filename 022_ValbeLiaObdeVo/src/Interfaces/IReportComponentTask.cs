@@ -1,0 +1,13 @@
+using System;
+
+namespace ValbeLia.ObdeVo.Interfaces
+{
+    /// <summary>
+    /// A labelled action offered by a report component.
+    /// </summary>
+    public interface IReportComponentTask
+    {
+        string Label { get; }
+        Action Task { get; }
+    }
+}

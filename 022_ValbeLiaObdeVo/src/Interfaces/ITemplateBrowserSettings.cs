@@ -1,0 +1,10 @@
+namespace ValbeLia.ObdeVo.Interfaces
+{
+    /// <summary>
+    /// The template category to reopen in the browser.
+    /// </summary>
+    public interface ITemplateBrowserSettings
+    {
+        TemplateCategory LastBrowsedCategory { get; set; }
+    }
+}

@@ -1,0 +1,11 @@
+namespace ValbeLia.ObdeVo.Interfaces
+{
+    /// <summary>
+    /// Groups the remembered template browser and editor settings.
+    /// </summary>
+    public interface ITemplateSettings
+    {
+        ITemplateBrowserSettings TemplateBrowserSettings { get; }
+        ITemplateEditorSettings TemplateEditorSettings { get; }
+    }
+}

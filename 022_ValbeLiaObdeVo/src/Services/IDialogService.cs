@@ -1,0 +1,10 @@
+namespace ValbeLia.ObdeVo.Services
+{
+    /// <summary>
+    /// Shows a dialog and returns whether the user confirmed it.
+    /// </summary>
+    public interface IDialogService
+    {
+        bool ShowDialog();
+    }
+}

@@ -1,0 +1,10 @@
+namespace ValbeLia.ObdeVo.Services
+{
+    /// <summary>
+    /// Prints the document at the given path.
+    /// </summary>
+    public interface IPrintService
+    {
+        void Print(string path);
+    }
+}

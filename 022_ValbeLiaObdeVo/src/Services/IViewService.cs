@@ -1,0 +1,10 @@
+namespace ValbeLia.ObdeVo.Services
+{
+    /// <summary>
+    /// Opens the document at the given path for viewing.
+    /// </summary>
+    public interface IViewService
+    {
+        void View(string path);
+    }
+}

@@ -1,0 +1,87 @@
+using System;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+
+namespace ValbeLia.ObdeVo.Threading
+{
+	//---------------------------------------------------------------------------
+	public static class AwaitTaskExtension
+	{
+		//---------------------------------------------------------------------------
+		public static void Await(this Task task)
+		{
+			try
+			{
+				task.Wait();
+			}
+			catch (AggregateException ae)
+			{
+				throw UnwrapException(ae);
+			}
+		}
+
+		//---------------------------------------------------------------------------
+		public static void Await(this Task task, CancellationToken cancellationToken)
+		{
+			try
+			{
+				task.Wait(cancellationToken);
+			}
+			catch (AggregateException ae)
+			{
+				throw UnwrapException(ae);
+			}
+		}
+
+		//---------------------------------------------------------------------------
+		public static void Await(this Task task, TimeSpan timeout)
+		{
+			try
+			{
+				task.Wait(timeout);
+			}
+			catch (AggregateException ae)
+			{
+				throw UnwrapException(ae);
+			}
+		}
+
+		//---------------------------------------------------------------------------
+		public static void Await(this Task task, Int32 millisecondsTimeout)
+		{
+			try
+			{
+				task.Wait(millisecondsTimeout);
+			}
+			catch (AggregateException ae)
+			{
+				throw UnwrapException(ae);
+			}
+		}
+
+		//---------------------------------------------------------------------------
+		public static void Await(this Task task, Int32 millisecondsTimeout, CancellationToken cancellationToken)
+		{
+			try
+			{
+				task.Wait(millisecondsTimeout, cancellationToken);
+			}
+			catch (AggregateException ae)
+			{
+				throw UnwrapException(ae);
+			}
+		}
+
+		//---------------------------------------------------------------------------
+		private static Exception UnwrapException(AggregateException ae)
+		{
+			if (ae.InnerExceptions.Count > 1)
+			{
+				throw ae;
+			}
+
+			throw ae.InnerExceptions.First();
+		}
+	}
+}

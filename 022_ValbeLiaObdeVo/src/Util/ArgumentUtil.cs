@@ -1,0 +1,19 @@
+using System;
+
+namespace ValbeLia.ObdeVo.Util
+{
+    public class ArgumentUtil
+    {
+        public static TValue VerifyMandatoryArgument<TValue>(TValue value, string variableName)
+        {
+            // Equals(value, null) works for unconstrained TValue; a value type is never null and
+            // always passes.
+            if (Equals(value, null))
+            {
+                throw new ArgumentNullException("(" + typeof (TValue).Name + ") " + variableName);
+            }
+
+            return value;
+        }
+    }
+}

@@ -1,0 +1,12 @@
+using System.Windows;
+
+namespace ValbeLia.ZendeRex.Interfaces
+{
+	public interface IDynamicLayout
+	{
+		/// <summary>
+		/// Lays out from initialSize; the flags toggle header and overflow layout.
+		/// </summary>
+		void Layout(Size initialSize, bool displayHeader, bool useOverflowLayout);
+	}
+}

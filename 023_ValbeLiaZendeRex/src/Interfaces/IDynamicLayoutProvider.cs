@@ -1,0 +1,13 @@
+using System.Windows;
+using ValbeLia.IxtadorCore.Domain.Model;
+
+namespace ValbeLia.ZendeRex.Interfaces
+{
+	public interface IDynamicLayoutProvider
+	{
+		/// <summary>
+		/// Receives the previous LayoutResult and returns the next one, bounded by maximumSize.
+		/// </summary>
+		LayoutResult Layout(LayoutResult lastResult, Size maximumSize, IDataProvider dataProvider);
+	}
+}

@@ -1,0 +1,14 @@
+using ValbeLia.IxtadorCore.Configurations;
+
+namespace ValbeLia.ZendeRex.Interfaces
+{
+    /// <summary>
+    /// Read-only defaults that components fall back to when their UseTextDefaults or
+    /// UseHeaderTextDefaults flags are set.
+    /// </summary>
+    public interface ITemplateConfigurationDefaults
+    {
+        TextSettings HeaderTextSettings { get; }
+        TextSettings TextSettings { get; }
+    }
+}

@@ -1,0 +1,14 @@
+using System;
+
+namespace ValbeLia.ZendeRex.Model
+{
+    /// <summary>
+    /// Disposable owner of components; CanComponentsResize is a read-only capability flag.
+    /// </summary>
+    public interface ITemplateComponentContainer : IDisposable
+    {
+        bool CanComponentsResize { get; }
+
+        bool CanComponentUseDynamicLayout();
+    }
+}

@@ -1,0 +1,17 @@
+using System.Collections.ObjectModel;
+using System.Windows;
+
+namespace ValbeLia.ZendeRex.Model
+{
+    /// <summary>
+    /// Holds placed components; ZIndex is a double, like the component ZIndex.
+    /// </summary>
+    public interface ITemplateContainer
+    {
+        Point Position { get; set; }
+        double Width { get; set; }
+        double Height { get; set; }
+        double ZIndex { get; set; }
+        ObservableCollection<TemplateComponent> TemplateComponents { get; set; }
+    }
+}

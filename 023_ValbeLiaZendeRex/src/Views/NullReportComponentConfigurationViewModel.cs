@@ -1,0 +1,29 @@
+using ValbeLia.ZendeRex.Interfaces;
+
+namespace ValbeLia.ZendeRex.Views
+{
+    public class NullReportComponentConfigurationViewModel : IReportComponentConfigurationViewModel
+    {
+        private string configurationHeader;
+        public NullReportComponentConfigurationViewModel(string configurationHeader)
+        {
+            this.configurationHeader = configurationHeader;
+        }
+
+        public string Header => configurationHeader;
+        public void SaveChanges()
+        {
+        }
+
+        public bool IsChanged()
+        {
+            return false;
+        }
+
+        public void ResetIsChanged()
+        {
+        }
+
+        public bool HasConfigurationItems => false;
+    }
+}

@@ -1,0 +1,40 @@
+using ValbeLia.IxtadorCore.Framework;
+using ValbeLia.ZendeRex.Interfaces;
+
+namespace ValbeLia.ZendeRex.Views.ReportComponents
+{
+    /// <summary>
+    /// Fallback configuration for a component type without its own settings; nothing to save or
+    /// change.
+    /// </summary>
+    public class DefaultConfigurationViewModel : ViewModel, IReportComponentConfigurationViewModel
+    {
+        private IReportComponentType componentType;
+        private const string Properties = "Properties";
+
+        public DefaultConfigurationViewModel(IReportComponentType componentType)
+        {
+            this.componentType = componentType;
+        }
+
+        /// <summary>
+        /// Header is the component's default header followed by " Properties".
+        /// </summary>
+        public string Header => componentType.DefaultHeader + " " + Properties;
+
+        public void SaveChanges()
+        {
+        }
+
+        public bool IsChanged()
+        {
+            return false;
+        }
+
+        public void ResetIsChanged()
+        {
+        }
+
+        public bool HasConfigurationItems => false;
+    }
+}

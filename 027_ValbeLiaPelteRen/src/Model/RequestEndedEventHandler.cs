@@ -1,0 +1,7 @@
+namespace ValbeLia.PelteRen.Model
+{
+	/// <summary>
+	/// Handles the end of a request.
+	/// </summary>
+	public delegate void RequestEndedEventHandler(object sender, RequestEndedEventArgs args);
+}

@@ -1,0 +1,7 @@
+namespace ValbeLia.PelteRen.Model
+{
+	/// <summary>
+	/// Handles a request for user confirmation.
+	/// </summary>
+	public delegate void UserConfirmationRequestEventHandler(object sender, UserConfirmationRequestEventArgs args);
+}

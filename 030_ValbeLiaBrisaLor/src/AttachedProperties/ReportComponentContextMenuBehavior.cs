@@ -1,0 +1,67 @@
+using System.Windows;
+using ValbeLia.IxtadorCore.Interfaces;
+using Ixtador.Wpf.Commands;
+using System.Linq;
+using Telerik.Windows.Controls;
+
+using System.Windows.Interactivity;
+
+
+namespace ValbeLia.BrisaLor.AttachedProperties
+{
+    /// <summary>
+    /// Adds the report component's own tasks to the end of a context menu, after a separator.
+    /// </summary>
+    public class ReportComponentContextMenuBehavior : Behavior<RadContextMenu>
+    {
+        public IReportComponentViewModel ReportComponent
+        {
+            get => (IReportComponentViewModel)GetValue(ReportComponentProperty);
+            set => SetValue(ReportComponentProperty, value);
+        }
+        /// <summary>
+        /// Setting the component again runs Update again and adds more items, so menu entries
+        /// appear again each time it is set.
+        /// </summary>
+        public static readonly DependencyProperty ReportComponentProperty =
+           DependencyProperty.RegisterAttached("ReportComponent", typeof(IReportComponentViewModel), typeof(ReportComponentContextMenuBehavior), new PropertyMetadata(null, (OnReportComponentChanged)));
+
+        private static void OnReportComponentChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            if (d is ReportComponentContextMenuBehavior behavior && behavior.ReportComponent != null)
+            {
+                // Before the behavior is attached, AssociatedObject is null and Update does
+                // nothing. OnAttached then fills the menu.
+                behavior.Update(behavior.AssociatedObject, behavior.ReportComponent);
+            }
+        }
+
+        protected override void OnAttached()
+        {
+            base.OnAttached();
+            Update(AssociatedObject, ReportComponent);
+        }
+
+        private void Update(RadContextMenu contextMenu, IReportComponentViewModel reportComponent)
+        {
+            if (contextMenu == null || reportComponent == null)
+                return;
+
+            // A separator is added only when there are tasks, so an empty task list leaves the
+            // menu as it was.
+            if (reportComponent.Tasks.Any())
+            {
+                contextMenu.Items.Add(new RadMenuSeparatorItem());
+            }
+
+            foreach (var task in reportComponent.Tasks)
+            {
+                contextMenu.Items.Add(new RadMenuItem()
+                {
+                    Header = task.Label,
+                    Command = new DelegateCommand(task.Task)
+                });
+            }
+        }
+    }
+}

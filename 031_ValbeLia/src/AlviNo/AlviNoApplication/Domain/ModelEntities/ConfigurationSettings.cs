@@ -1,0 +1,22 @@
+using System.Windows;
+using ValbeLia.IxtadorCore.Framework;
+using ValbeLia.IxtadorCore.Interfaces;
+using ValbeLia.AlviNoCore.Domain.ModelEntities;
+
+namespace ValbeLia.AlviNo.AlviNoApplication.Domain.ModelEntities
+{
+    /// <summary>
+    /// Last window position and size, in whole pixels, so the window can reopen where it was
+    /// closed.
+    /// </summary>
+    public class ConfigurationSettings: IConfigurationSettings
+    {
+        public int LastTop { get; set; }
+
+        public int LastLeft { get; set; }
+
+        public int LastHeight { get; set; }
+
+        public int LastWidth { get; set; }
+    }
+}

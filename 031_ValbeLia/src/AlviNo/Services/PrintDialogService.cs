@@ -1,0 +1,20 @@
+using System.Windows.Controls;
+
+using ValbeLia.AlviNoCore.Services;
+
+namespace ValbeLia.AlviNo.Services
+{
+    public class PrintDialogService : IPrintDialogService
+    {
+        /// <summary>
+        /// Shows the print dialog but always returns null, whatever the user chooses.
+        /// </summary>
+        public string ShowDialog()
+        {
+            var printDialog = new PrintDialog { PageRangeSelection = PageRangeSelection.AllPages, UserPageRangeEnabled = true };
+            printDialog.ShowDialog();
+
+            return null;
+        }
+    }
+}

@@ -1,0 +1,172 @@
+using System;
+using System.Linq.Expressions;
+using System.ComponentModel;
+using System.Windows.Input;
+using ValbeLia.IxtadorCore.Framework;
+using ValbeLia.IxtadorCore.Framework.Property;
+using ValbeLia.IxtadorCore.Util;
+using ValbeLia.IxtadorSuiteCore.Domain.ModelEntities;
+
+namespace ValbeLia.IxtadorSuite.Source.Screens.ConfigurationScreen.General
+{
+    /// <summary>
+    /// Hosts the four list editors and disables the other tabs while any one of them is editing its
+    /// list or adding an item.
+    /// </summary>
+    public class ManageSessionInformationListsViewModel : ViewModel
+    {
+        private static readonly Type ClassType;
+        public static RoutedUICommand CloseCommand;
+
+        public static readonly string CompletionStatusPropertyName;
+        private readonly Property<bool?> completionStatusProperty;
+
+        public static readonly string IsExaminerTabEnabledPropertyName;
+        private readonly Property<bool> isExaminerTabEnabledProperty;
+        public static readonly string IsLocationTabEnabledPropertyName;
+        private readonly Property<bool> isLocationTabEnabledProperty;
+        public static readonly string IsReliabilityTabEnabledPropertyName;
+        private readonly Property<bool> isReliabilityTabEnabledProperty;
+        public static readonly string IsPhysicianTabEnabledPropertyName;
+        private readonly Property<bool> isPhysicianTabEnabledProperty;
+        
+        private PropertyFactory<ManageSessionInformationListsViewModel> propertyFactory;
+
+        static ManageSessionInformationListsViewModel()
+        {
+            ClassType = typeof(ManageSessionInformationListsViewModel);
+            CompletionStatusPropertyName = TypeUtil.GetPropertyName((ManageSessionInformationListsViewModel x) => x.CompletionStatus);
+            IsExaminerTabEnabledPropertyName = TypeUtil.GetPropertyName((ManageSessionInformationListsViewModel x) => x.IsExaminerTabEnabled);
+            IsLocationTabEnabledPropertyName = TypeUtil.GetPropertyName((ManageSessionInformationListsViewModel x) => x.IsLocationTabEnabled);
+            IsReliabilityTabEnabledPropertyName = TypeUtil.GetPropertyName((ManageSessionInformationListsViewModel x) => x.IsReliabilityTabEnabled);
+            IsPhysicianTabEnabledPropertyName = TypeUtil.GetPropertyName((ManageSessionInformationListsViewModel x) => x.IsPhysicianTabEnabled);
+
+            CloseCommand = GuiUtil.CreateRoutedUICommand(ClassType, "Close");
+        }
+
+        public ManageSessionInformationListsViewModel()
+        {
+            // Binds the routed Close command at class level, so it reaches this view model through
+            // the routed command system.
+            RegisterClassCommandBinding(ClassType, CloseCommand, CloseCommandExecuted);
+
+            propertyFactory = new PropertyFactory<ManageSessionInformationListsViewModel>(OnPropertyChangedEvent);
+            propertyFactory.CreateProperty(CompletionStatusPropertyName, out completionStatusProperty);
+            // The tab flags start true so every tab is usable before any child reports a mode
+            // change.
+            propertyFactory.CreateProperty(IsExaminerTabEnabledPropertyName, out isExaminerTabEnabledProperty, true);
+            propertyFactory.CreateProperty(IsLocationTabEnabledPropertyName, out isLocationTabEnabledProperty, true);
+            propertyFactory.CreateProperty(IsReliabilityTabEnabledPropertyName, out isReliabilityTabEnabledProperty, true);
+            propertyFactory.CreateProperty(IsPhysicianTabEnabledPropertyName, out isPhysicianTabEnabledProperty, true);
+
+            ManageExaminersViewModel = new ManageExaminersViewModel();
+            ManageExaminersViewModel.PropertyChanged += ChildViewModelOnPropertyChanged;
+
+            ManageLocationsViewModel = new ManageLocationsViewModel();
+            ManageLocationsViewModel.PropertyChanged += ChildViewModelOnPropertyChanged;
+
+            ManageReliabilitiesViewModel = new ManageReliabilitiesViewModel();
+            ManageReliabilitiesViewModel.PropertyChanged += ChildViewModelOnPropertyChanged;
+
+            ManagePhysiciansViewModel = new ManagePhysiciansViewModel();
+            ManagePhysiciansViewModel.PropertyChanged += ChildViewModelOnPropertyChanged;
+        }
+
+        public ManageExaminersViewModel ManageExaminersViewModel { get; private set; }
+        public ManageLocationsViewModel ManageLocationsViewModel { get; private set; }
+        public ManageReliabilitiesViewModel ManageReliabilitiesViewModel { get; private set; }
+        public ManagePhysiciansViewModel ManagePhysiciansViewModel { get; private set; }
+        
+        public bool? CompletionStatus
+        {
+            get { return completionStatusProperty.Value; }
+        }
+
+        public bool IsExaminerTabEnabled
+        {
+            get { return isExaminerTabEnabledProperty.Value; }
+        }
+
+        public bool IsLocationTabEnabled
+        {
+            get { return isLocationTabEnabledProperty.Value; }
+        }
+
+        public bool IsReliabilityTabEnabled
+        {
+            get { return isReliabilityTabEnabledProperty.Value; }
+        }
+
+        public bool IsPhysicianTabEnabled
+        {
+            get { return isPhysicianTabEnabledProperty.Value; }
+        }
+
+        /// <summary>
+        /// Setting the completion status to true signals that the screen is finished; it is never
+        /// set to false here.
+        /// </summary>
+        private void CloseCommandExecuted(object sender, ExecutedRoutedEventArgs e)
+        {
+            completionStatusProperty.Value = true;
+        }
+
+        /// <summary>
+        /// Every property change from any child recomputes all four flags, so one child's change
+        /// can reset the flags that an earlier change set.
+        /// </summary>
+        private void ChildViewModelOnPropertyChanged(object sender, PropertyChangedEventArgs e)
+        {
+            // A flag becomes true only when this very event is a ManageMode change reporting
+            // EditList or AddItem, and false for any other event. The editing tab ends up enabled
+            // and the others disabled.
+            isExaminerTabEnabledProperty.Value = e.PropertyName.Equals(ManageExaminersViewModel.ManageModePropertyName) &&
+                                                 ObjectUtil.EqualsOneOf(ManageExaminersViewModel.ManageMode, ManageMode.EditList, ManageMode.AddItem);
+
+            isLocationTabEnabledProperty.Value = e.PropertyName.Equals(ManageLocationsViewModel.ManageModePropertyName) &&
+                                                 ObjectUtil.EqualsOneOf(ManageLocationsViewModel.ManageMode, ManageMode.EditList, ManageMode.AddItem);
+
+            isReliabilityTabEnabledProperty.Value = e.PropertyName.Equals(ManageReliabilitiesViewModel.ManageModePropertyName) &&
+                                                    ObjectUtil.EqualsOneOf(ManageReliabilitiesViewModel.ManageMode, ManageMode.EditList, ManageMode.AddItem);
+
+            isPhysicianTabEnabledProperty.Value = e.PropertyName.Equals(ManagePhysiciansViewModel.ManageModePropertyName) &&
+                                                  ObjectUtil.EqualsOneOf(ManagePhysiciansViewModel.ManageMode, ManageMode.EditList, ManageMode.AddItem);
+
+            // If no child is in EditList or AddItem, all four tabs are enabled again. This also
+            // restores them after an unrelated property change has cleared the flags.
+            if (!ObjectUtil.EqualsOneOf(ManageExaminersViewModel.ManageMode, ManageMode.EditList, ManageMode.AddItem) &&
+                !ObjectUtil.EqualsOneOf(ManageLocationsViewModel.ManageMode, ManageMode.EditList, ManageMode.AddItem) &&
+                !ObjectUtil.EqualsOneOf(ManageReliabilitiesViewModel.ManageMode, ManageMode.EditList, ManageMode.AddItem) &&
+                !ObjectUtil.EqualsOneOf(ManagePhysiciansViewModel.ManageMode, ManageMode.EditList, ManageMode.AddItem))
+            {
+                isExaminerTabEnabledProperty.Value = true;
+                isLocationTabEnabledProperty.Value = true;
+                isReliabilityTabEnabledProperty.Value = true;
+                isPhysicianTabEnabledProperty.Value = true;
+            }
+        }
+        /// <summary>
+        /// The base and the property factory are disposed before the children are released. Each
+        /// child is disposed before it is unsubscribed, so events it raises while disposing still
+        /// reach the handler.
+        /// </summary>
+        public override void Dispose()
+        {
+            base.Dispose();
+
+            propertyFactory.Dispose();
+
+            ManageExaminersViewModel.Dispose();
+            ManageExaminersViewModel.PropertyChanged -= ChildViewModelOnPropertyChanged;
+
+            ManageLocationsViewModel.Dispose();
+            ManageLocationsViewModel.PropertyChanged -= ChildViewModelOnPropertyChanged;
+
+            ManageReliabilitiesViewModel.Dispose();
+            ManageReliabilitiesViewModel.PropertyChanged -= ChildViewModelOnPropertyChanged;
+
+            ManagePhysiciansViewModel.Dispose();
+            ManagePhysiciansViewModel.PropertyChanged -= ChildViewModelOnPropertyChanged;
+        }
+    }
+}

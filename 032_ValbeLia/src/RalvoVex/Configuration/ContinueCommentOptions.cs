@@ -1,0 +1,31 @@
+using ValbeLia.ObdeVo.Framework;
+using ValbeLia.RalvoVex.Configuration;
+using ValbeLia.RalvoVex.Properties;
+
+namespace ValbeLia.RalvoVex.Configuration
+{
+	public sealed class ContinueCommentOptions : Enumeration<ContinueCommentOptions>
+	{
+		public static readonly ContinueCommentOptions Continue;
+		public static readonly ContinueCommentOptions DontContinue;
+
+		private ContinueCommentOptions(string moniker, string linguaFranca)
+			: base(moniker, linguaFranca)
+		{
+		}
+
+		/// <summary>
+		/// Only these two instances exist, since the constructor is private. DontContinue is the
+		/// default, so comments are not carried forward unless chosen.
+		/// </summary>
+		static ContinueCommentOptions()
+		{
+			Continue = new ContinueCommentOptions("Continue",
+				Resources.ContinueCommentPhrase);
+			DontContinue = new ContinueCommentOptions("DontContinue",
+				Resources.DontContinueCommentPhrase);
+
+			DefaultValue = DontContinue;
+		}
+	}
+}

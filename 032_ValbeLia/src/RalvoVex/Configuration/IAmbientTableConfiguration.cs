@@ -1,0 +1,10 @@
+namespace ValbeLia.RalvoVex.Configuration
+{
+    /// <summary>
+    /// Holds only which parts of the ambient noise table are shown.
+    /// </summary>
+    public interface IAmbientTableConfiguration
+    {
+        AmbientTableOptions AmbientTableOptions { get; set; }
+    }
+}

@@ -1,0 +1,17 @@
+using ValbeLia.RalvoVex.Domain.ModelEntities;
+
+namespace ValbeLia.RalvoVex.Configuration
+{
+	/// <summary>
+	/// Represents the configuration for BKB-SIN Tables
+	/// </summary>
+	public interface IBkbSinConfiguration
+	{
+		/// <summary>
+		/// Uses EarBinaural rather than Ear, matching IQuickSinConfiguration.
+		/// </summary>
+		EarBinaural Layout { get; set; }
+		SinGroupOptions SinGroupOptions { get; set; }
+		ShowLabelsOptions ShowLabelsOptions { get; set; }
+	}
+}

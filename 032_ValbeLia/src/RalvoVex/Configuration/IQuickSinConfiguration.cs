@@ -1,0 +1,17 @@
+using ValbeLia.RalvoVex.Domain.ModelEntities;
+
+namespace ValbeLia.RalvoVex.Configuration
+{
+	/// <summary>
+	/// Represents the configuration for QuickSIN Tables
+	/// </summary>
+	public interface IQuickSinConfiguration
+	{
+		/// <summary>
+		/// Same three settings as IBkbSinConfiguration, so both SIN tables are configured alike.
+		/// </summary>
+		EarBinaural Layout { get; set; }
+		SinGroupOptions SinGroupOptions { get; set; }
+		ShowLabelsOptions ShowLabelsOptions { get; set; }
+	}
+}

@@ -1,0 +1,15 @@
+using ValbeLia.IxtadorCore.Framework;
+
+namespace ValbeLia.RalvoVex.Configuration
+{
+	/// <summary>
+	/// Interface for defining the <see cref="Option"/> for showing frequency labels in Speech Banana
+	/// </summary>
+	public interface IShowLabelsOptions
+	{
+		/// <summary>
+		/// Shared by the ACT, BKB-SIN and QuickSIN configurations.
+		/// </summary>
+		Option ShowLabels { get; set; }
+	}
+}

@@ -1,0 +1,15 @@
+using ValbeLia.RalvoVex.Domain.ModelEntities;
+
+namespace ValbeLia.RalvoVex.Configuration
+{
+	/// <summary>
+	/// Represents the configuration for Stenger Results Tables
+	/// </summary>
+	public interface IStengerConfiguration
+	{
+		/// <summary>
+		/// Source of the results shown, as a StengerSources value.
+		/// </summary>
+		StengerSources Source { get; set; }
+	}
+}

@@ -1,0 +1,17 @@
+using ValbeLia.RalvoVex.Views.Reflex;
+
+namespace ValbeLia.RalvoVex.Configuration.Reflex
+{
+	/// <summary>
+	/// Interface for a Reflex or ARLT Graph
+	/// </summary>
+	public interface IReflexGraphConfiguration : IReflexFamilyGraphConfiguration
+	{
+		/// <summary>
+		/// Adds the chart scales to the shared reflex family settings.
+		/// </summary>
+		ReflexMlScale MlScale { get; set; }
+
+		ReflexTimeBaseScale TimeBase { get; set; }
+	}
+}

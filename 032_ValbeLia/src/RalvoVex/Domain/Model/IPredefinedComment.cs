@@ -1,0 +1,20 @@
+using ValbeLia.IxtadorCore.Framework;
+using ValbeLia.RalvoVex.Domain.ModelEntities;
+
+namespace ValbeLia.RalvoVex.Domain.Model
+{
+	/// <summary>
+	/// Represents a predefined comment saved in the Suite.
+	/// </summary>
+	public interface IPredefinedComment : IEntity
+	{
+		string Name { get; set; }
+
+		/// <summary>
+		/// Comments are grouped by PredefinedCommentType, and their text is stored as RTF.
+		/// </summary>
+		PredefinedCommentType CommentType { get; set; }
+
+		string RtfText { get; set; }
+	}
+}

@@ -1,0 +1,51 @@
+using System;
+using ValbeLia.IxtadorCore.Domain.Model;
+using Ixtador.Audiogram.Helpers;
+using ValbeLia.IxtadorCore.Util;
+using ValbeLia.RalvoVex.Source.Domain.ModelEntities;
+
+namespace ValbeLia.RalvoVex.Source.Domain.Audiometry.ModelEntities
+{
+    /// <summary>
+    /// The returned ranges are shared static instances. Changing Minimum or Maximum on one changes
+    /// it for every caller.
+    /// </summary>
+    public class AudiogramChartAxisRanges
+    {
+        /// <summary>
+        /// Y span depends on the format: -20 to 130 for standard and low, -30 to 130 for all
+        /// others.
+        /// </summary>
+        public static readonly DoubleRange AudiogramYAxisStandardRange = new DoubleRange(-20, 130);
+        public static readonly DoubleRange AudiogramYAxisHighRange = new DoubleRange(-30, 130);
+        public static readonly DoubleRange AudiogramXAxisStandardRange = new DoubleRange(94, 11264);
+        public static readonly DoubleRange AudiogramXAxisHighRange = new DoubleRange(7500, 21000);
+        public static readonly DoubleRange AudiogramXAxisFullRange = new DoubleRange(94, 160000);
+
+        /// <summary>
+        /// Standard and low frequency share one X range and high frequency has its own. Every other
+        /// format gets the full range from 94 to 160000.
+        /// </summary>
+        public static DoubleRange XAxisRange(AudiogramFormat format)
+        {
+            if (ObjectUtil.EqualsOneOf(format, AudiogramFormat.StandardFrequency, AudiogramFormat.LowFrequency))
+            {
+                return AudiogramXAxisStandardRange;
+            }
+            if (format.Equals(AudiogramFormat.HighFrequency))
+            {
+                return AudiogramXAxisHighRange;
+            }
+            return AudiogramXAxisFullRange;
+        }
+
+        internal static DoubleRange YAxisRange(AudiogramFormat audiogramFormat)
+        {
+            if (ObjectUtil.EqualsOneOf(audiogramFormat, AudiogramFormat.StandardFrequency, AudiogramFormat.LowFrequency))
+            {
+                return AudiogramYAxisStandardRange;
+            }
+            return AudiogramYAxisHighRange;
+        }
+    }
+}

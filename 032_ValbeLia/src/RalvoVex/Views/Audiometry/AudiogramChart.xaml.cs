@@ -1,0 +1,16 @@
+using System.Windows.Controls;
+
+namespace ValbeLia.RalvoVex.Views.Audiometry
+{
+    /// <summary>
+    /// Interaction logic for AudiogramChart.xaml
+    /// </summary>
+    public partial class AudiogramChart : UserControl
+    {
+        public AudiogramChart()
+        {
+            // Builds the chart and side panels; named fields stay null until then.
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,13 @@
+using System.Windows.Controls;
+
+namespace ValbeLia.RalvoVex.Views.OAE
+{
+    public partial class OaeGraphView : UserControl
+    {
+        public OaeGraphView()
+        {
+            // Loads the XAML; the Root grid stays null until this runs.
+            InitializeComponent();
+        }
+    }
+}

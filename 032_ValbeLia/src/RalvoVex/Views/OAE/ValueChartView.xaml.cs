@@ -1,0 +1,27 @@
+using System.Diagnostics.CodeAnalysis;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Media;
+using ValbeLia.RalvoVex.ViewModels.OAE;
+using IXTADOROtoscopyData;
+using ValbeLia.RalvoVex.Utilities;
+using Telerik.Windows.Controls;
+using Telerik.Windows.Controls.ChartView;
+using Color = System.Windows.Media.Color;
+using Condition = ValbeLia.RalvoVex.ViewModels.OAE.ZoomCanvasViewModel.ConditionStatus;
+
+namespace ValbeLia.RalvoVex.Views.OAE
+{
+    /// <summary>
+    /// Interaction logic for Value Chart
+    /// </summary>
+    public partial class ValueChartView : UserControl
+    {
+        public ValueChartView()
+        {
+            // ValueChart, the axes and the four area series stay null until InitializeComponent
+            // assigns them, so nothing may touch them before this call.
+            InitializeComponent();
+        }
+    }
+}

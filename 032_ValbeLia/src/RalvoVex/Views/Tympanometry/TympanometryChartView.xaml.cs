@@ -1,0 +1,14 @@
+namespace ValbeLia.RalvoVex.Views.Tympanometry
+{
+    /// <summary>
+    /// TympanometryChartView user control.
+    /// </summary>
+    public partial class TympanometryChartView
+    {
+        public TympanometryChartView()
+        {
+            // Loads the paired XAML layout; call it before touching any content.
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,14 @@
+namespace ValbeLia.DorbeNex.Domain.Model
+{
+    using System.Collections.Generic;
+
+    using ValbeLia.DorbeNex.Domain.ModelEntities;
+
+    /// <summary>
+    /// Reflex growth is held as a series of reflex threshold results.
+    /// </summary>
+    public interface IReflexGrowthTympanometry : ITympanometry
+    {
+        IEnumerable<ReflexThresholdTympanometry> Reflexes { get; }
+    }
+}

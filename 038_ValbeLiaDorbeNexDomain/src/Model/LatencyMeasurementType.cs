@@ -1,0 +1,11 @@
+namespace ValbeLia.DorbeNex.Domain.Model
+{
+    /// <summary>
+    /// Selects which rule is used to measure reflex latency.
+    /// </summary>
+    public enum LatencyMeasurementType
+    {
+        TympStar,
+        Norris,
+    }
+}

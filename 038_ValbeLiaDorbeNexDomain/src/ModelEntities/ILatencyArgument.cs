@@ -1,0 +1,11 @@
+namespace ValbeLia.DorbeNex.Domain.ModelEntities
+{
+    /// <summary>
+    /// A single named value given to a latency calculation.
+    /// </summary>
+    public interface ILatencyArgument
+    {
+        string Key { get; set; }
+        string Value { get; set; }
+    }
+}

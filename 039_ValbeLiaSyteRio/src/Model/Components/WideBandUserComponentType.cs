@@ -1,0 +1,40 @@
+using System;
+using System.ComponentModel.Composition;
+using ValbeLia.IxtadorCore.Domain.Model;
+using ValbeLia.IxtadorCoreReporting.Domain;
+using ValbeLia.IxtadorCoreReporting.Interfaces;
+using ValbeLia.IxtadorSuiteCore.Configuration;
+using ValbeLia.IxtadorTympanometry.Domain.Model;
+using ValbeLia.SyteRio.Views;
+using System.Windows;
+
+namespace ValbeLia.SyteRio.Model.Components
+{
+    /// <summary>Report Component for WideBand User</summary>
+    [Export(typeof(IReportComponentType))]
+    public class WideBandUserComponentType : ComponentType<WideBandUserComponentType>
+    {
+        /// <summary>
+        /// Builds a preview visual from a default user tab configuration, not from saved settings,
+        /// using the given data provider.
+        /// </summary>
+        private static readonly Func<IDataProvider, FrameworkElement> ComponentVisualFactory = dataProvider =>
+        {
+            var viewModel = new WideBandUserComponentViewModel(new WideBandGraphConfiguration(WideBandSubTestType.UserTab), dataProvider);
+            // The wideband view model is hosted in the tympanometry component view.
+            var view = new TympanometryComponentView { Content = viewModel };
+
+            return view;
+        };
+
+        /// <summary>
+        ///     Component default height of visualization rectangle.
+        /// </summary>
+        private const int ComponentDefaultHeight = 375;
+
+        /// <summary>
+        ///     Component default width of visualization rectangle.
+        /// </summary>
+        private const int ComponentDefaultWidth = 300;
+    }
+}

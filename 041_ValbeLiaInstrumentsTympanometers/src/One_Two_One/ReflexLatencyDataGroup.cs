@@ -1,0 +1,215 @@
+namespace ValbeLia.Instruments.Tympanometers.TympStarPro.Xml.One_Two_One
+{
+    using System;
+    using System.Xml.Serialization;
+
+    /// <remarks/>
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.6.1590.0")]
+    [System.SerializableAttribute()]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    [System.Xml.Serialization.XmlTypeAttribute(AnonymousType=true, Namespace="uuid:ee2fbfd9-47a5-4dc8-a9eb-42d9995802ab")]
+    [System.Xml.Serialization.XmlRootAttribute(Namespace="uuid:ee2fbfd9-47a5-4dc8-a9eb-42d9995802ab", IsNullable=false)]
+    public class ReflexLatencyDataGroup
+    {
+
+        private EarSide earSideField;
+
+        private ProbeToneFrequency probeToneFrequencyField;
+
+        private TestErrorCode testErrorCodeField;
+
+        private Inversion[] inversionsField;
+
+        private ReflexType reflexTypeField;
+
+        private Stimulus stimulusField;
+
+        private StimulusEar stimulusEarField;
+
+        private StimulusType stimulusTypeField;
+
+        private int clickRateField;
+
+        private string testIdField;
+
+        private ReflexLatencyData[] itemsField;
+
+        private string guidField;
+
+        private System.DateTime testTimeField;
+
+        /// <remarks/>
+        public EarSide EarSide
+        {
+            get
+            {
+                return this.earSideField;
+            }
+            set
+            {
+                this.earSideField = value;
+            }
+        }
+
+        /// <remarks/>
+        public ProbeToneFrequency ProbeToneFrequency
+        {
+            get
+            {
+                return this.probeToneFrequencyField;
+            }
+            set
+            {
+                this.probeToneFrequencyField = value;
+            }
+        }
+
+        /// <remarks/>
+        public TestErrorCode TestErrorCode
+        {
+            get
+            {
+                return this.testErrorCodeField;
+            }
+            set
+            {
+                this.testErrorCodeField = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlArrayItemAttribute("Inversion", IsNullable=false)]
+        public Inversion[] Inversions
+        {
+            get
+            {
+                return this.inversionsField;
+            }
+            set
+            {
+                this.inversionsField = value;
+            }
+        }
+
+        /// <remarks/>
+        public ReflexType ReflexType
+        {
+            get
+            {
+                return this.reflexTypeField;
+            }
+            set
+            {
+                this.reflexTypeField = value;
+            }
+        }
+
+        /// <remarks/>
+        public Stimulus Stimulus
+        {
+            get
+            {
+                return this.stimulusField;
+            }
+            set
+            {
+                this.stimulusField = value;
+            }
+        }
+
+        /// <remarks/>
+        public StimulusEar StimulusEar
+        {
+            get
+            {
+                return this.stimulusEarField;
+            }
+            set
+            {
+                this.stimulusEarField = value;
+            }
+        }
+
+        /// <remarks/>
+        public StimulusType StimulusType
+        {
+            get
+            {
+                return this.stimulusTypeField;
+            }
+            set
+            {
+                this.stimulusTypeField = value;
+            }
+        }
+
+        /// <remarks/>
+        public int ClickRate
+        {
+            get
+            {
+                return this.clickRateField;
+            }
+            set
+            {
+                this.clickRateField = value;
+            }
+        }
+
+        /// <remarks/>
+        public string TestId
+        {
+            get
+            {
+                return this.testIdField;
+            }
+            set
+            {
+                this.testIdField = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlArrayItemAttribute("ReflexLatencyData", IsNullable=false)]
+        public ReflexLatencyData[] Items
+        {
+            get
+            {
+                return this.itemsField;
+            }
+            set
+            {
+                this.itemsField = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public string Guid
+        {
+            get
+            {
+                return this.guidField;
+            }
+            set
+            {
+                this.guidField = value;
+            }
+        }
+
+        /// <remarks/>
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public System.DateTime TestTime
+        {
+            get
+            {
+                return this.testTimeField;
+            }
+            set
+            {
+                this.testTimeField = value;
+            }
+        }
+    }
+}

@@ -1,0 +1,53 @@
+using System;
+
+namespace ValbeLia.Instruments.Tympanometers.TympStarPro.Xml
+{
+  /// <summary>
+  /// Vector stored as X and Y; magnitude and angle are derived.
+  /// </summary>
+  public class ScalarVector : Vector
+  {
+    private double x;
+    private double y;
+
+    public ScalarVector(double _x, double _y)
+    {
+      this.x = _x;
+      this.y = _y;
+    }
+
+    public override double X
+    {
+      get
+      {
+        return this.x;
+      }
+    }
+
+    public override double Y
+    {
+      get
+      {
+        return this.y;
+      }
+    }
+
+    public override double V
+    {
+      get
+      {
+        return Math.Sqrt(this.x * this.x + this.y * this.y);
+      }
+    }
+
+    public override double Theta
+    {
+      get
+      {
+        // Atan of y/x keeps the angle within ±π/2, so (-1, 0) and (1, 0) both give 0; x of 0 gives
+        // ±π/2 or NaN.
+        return Math.Atan(this.y / this.x);
+      }
+    }
+  }
+}

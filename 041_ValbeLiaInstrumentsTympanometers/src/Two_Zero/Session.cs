@@ -1,0 +1,163 @@
+using System;
+using System.CodeDom.Compiler;
+using System.ComponentModel;
+using System.Diagnostics;
+using System.Xml.Serialization;
+namespace ValbeLia.Instruments.Tympanometers.TympStarPro.Xml.Two_Zero 
+{
+  
+  [GeneratedCode("xsd", "4.6.1055.0")]
+  [Serializable]
+  [DebuggerStepThrough]
+  [DesignerCategory("code")]
+  [XmlType(AnonymousType=true, Namespace="uuid:ee2fbfd9-47a5-4dc8-a9eb-42d9995802ab")]
+  [XmlRoot(Namespace="uuid:ee2fbfd9-47a5-4dc8-a9eb-42d9995802ab", IsNullable=false)]
+  public class Session 
+  {
+    private string guidField;
+    private DeviceInfo deviceInfoField;
+    private string reportField;
+    private Module moduleField;
+    private string reliabilityField;
+    private string examinerField;
+    private string probeSerialNumberField;
+    private TestDataSettings testDataSettingsField;
+    private TestDataSet testDataSetField;
+    private ScreenerData[] screenerTestDataSetField;
+    private DateTime createdField;
+    
+    public string Guid 
+    {
+      get 
+      {
+        return this.guidField;
+      }
+      set 
+      {
+        this.guidField = value;
+      }
+    }
+    
+    public DeviceInfo DeviceInfo 
+    {
+      get 
+      {
+        return this.deviceInfoField;
+      }
+      set 
+      {
+        this.deviceInfoField = value;
+      }
+    }
+    
+    public string Report 
+    {
+      get 
+      {
+        return this.reportField;
+      }
+      set 
+      {
+        this.reportField = value;
+      }
+    }
+    
+    public Module Module 
+    {
+      get 
+      {
+        return this.moduleField;
+      }
+      set 
+      {
+        this.moduleField = value;
+      }
+    }
+    
+    public string Reliability 
+    {
+      get 
+      {
+        return this.reliabilityField;
+      }
+      set 
+      {
+        this.reliabilityField = value;
+      }
+    }
+    
+    public string Examiner 
+    {
+      get 
+      {
+        return this.examinerField;
+      }
+      set 
+      {
+        this.examinerField = value;
+      }
+    }
+    
+    public string ProbeSerialNumber 
+    {
+      get 
+      {
+        return this.probeSerialNumberField;
+      }
+      set 
+      {
+        this.probeSerialNumberField = value;
+      }
+    }
+    
+    public TestDataSettings TestDataSettings 
+    {
+      get 
+      {
+        return this.testDataSettingsField;
+      }
+      set 
+      {
+        this.testDataSettingsField = value;
+      }
+    }
+    
+    public TestDataSet TestDataSet 
+    {
+      get 
+      {
+        return this.testDataSetField;
+      }
+      set 
+      {
+        this.testDataSetField = value;
+      }
+    }
+    
+    [XmlArrayItem("ScreenerData", IsNullable=false)]
+    public ScreenerData[] ScreenerTestDataSet 
+    {
+      get 
+      {
+        return this.screenerTestDataSetField;
+      }
+      set 
+      {
+        this.screenerTestDataSetField = value;
+      }
+    }
+    
+    [XmlAttribute]
+    public DateTime Created 
+    {
+      get 
+      {
+        return this.createdField;
+      }
+      set 
+      {
+        this.createdField = value;
+      }
+    }
+  }
+}

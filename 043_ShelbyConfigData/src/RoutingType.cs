@@ -1,0 +1,12 @@
+namespace ShelbyConfigData
+{
+    /// <summary>
+    /// Implicit values start at 0, so Left is the default when unset.
+    /// </summary>
+    public enum RoutingType
+    {
+        Left,
+        Right,
+        LeftRight,
+    }
+}

@@ -1,0 +1,6 @@
+namespace EvnoVik.Queries
+{
+    public static partial class QueryComponent
+    {
+    }
+}
