@@ -4,11 +4,11 @@ using ValbeLia.IxtadorCore.Domain.Model;
 using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorCore.Interfaces;
 using ValbeLia.IxtadorCore.Services;
-using ValbeLia.ZendeRex.Interfaces;
-using ValbeLia.ZendeRex.Services;
+using ValbeLia.IxtadorCoreReporting.Interfaces;
+using ValbeLia.IxtadorCoreReporting.Services;
 using NLog;
 
-namespace ValbeLia.ZendeRex
+namespace ValbeLia.IxtadorCoreReporting
 {
     /// <summary>
     /// Single shared factory; the private constructor means the only instance is the one exposed by

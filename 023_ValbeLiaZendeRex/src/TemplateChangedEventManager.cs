@@ -1,7 +1,7 @@
 using System.Windows;
-using ValbeLia.ZendeRex.Interfaces;
+using ValbeLia.IxtadorCoreReporting.Interfaces;
 
-namespace ValbeLia.ZendeRex
+namespace ValbeLia.IxtadorCoreReporting
 {
     /// <summary>
     /// Lets listeners receive template notices through weak references, so subscribing does not

@@ -1,6 +1,6 @@
-using ValbeLia.ZendeRex.Interfaces;
+using ValbeLia.IxtadorCoreReporting.Interfaces;
 
-namespace ValbeLia.ZendeRex
+namespace ValbeLia.IxtadorCoreReporting
 {
     /// <summary>
     /// Carries one template and whether it was added, removed or refreshed.

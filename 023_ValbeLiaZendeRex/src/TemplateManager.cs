@@ -13,15 +13,15 @@ using ValbeLia.IxtadorCore.Domain.ModelProperties;
 using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorCore.Interfaces;
 using ValbeLia.IxtadorCore.Repositories;
-using ValbeLia.ZendeRex.Data;
-using ValbeLia.ZendeRex.Domain;
-using ValbeLia.ZendeRex.Interfaces;
-using ValbeLia.ZendeRex.Model;
-using ValbeLia.ZendeRex.Properties;
+using ValbeLia.IxtadorCoreReporting.Data;
+using ValbeLia.IxtadorCoreReporting.Domain;
+using ValbeLia.IxtadorCoreReporting.Interfaces;
+using ValbeLia.IxtadorCoreReporting.Model;
+using ValbeLia.IxtadorCoreReporting.Properties;
 using NLog;
 using Ixtador.Wpf.Extensions;
 
-namespace ValbeLia.ZendeRex
+namespace ValbeLia.IxtadorCoreReporting
 {
 	internal class TemplateManager : ITemplateManager
 	{

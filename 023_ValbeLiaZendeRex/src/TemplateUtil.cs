@@ -5,11 +5,11 @@ using System.Reflection;
 using System.Text;
 using System.Xml.Linq;
 using ValbeLia.IxtadorCore.Repositories;
-using ValbeLia.ZendeRex.Data;
-using ValbeLia.ZendeRex.Interfaces;
+using ValbeLia.IxtadorCoreReporting.Data;
+using ValbeLia.IxtadorCoreReporting.Interfaces;
 using NLog;
 
-namespace ValbeLia.ZendeRex
+namespace ValbeLia.IxtadorCoreReporting
 {
     public class TemplateUtil
     {

@@ -1,8 +1,8 @@
 using ValbeLia.IxtadorCore.Framework;
-using ValbeLia.PelteRen.Model;
-using ValbeLia.PelteRen.ModelEntity;
+using ValbeLia.IxtadorOAEScreener.Model;
+using ValbeLia.IxtadorOAEScreener.ModelEntity;
 
-namespace ValbeLia.PelteRen
+namespace ValbeLia.IxtadorOAEScreener
 {
 	/// <summary>
 	/// Maps each serialized moniker to the constructor that takes an object source, so stored

@@ -4,9 +4,9 @@ using System.Linq;
 
 using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorCore.Util;
-using ValbeLia.PelteRen.Properties;
+using ValbeLia.IxtadorOAEScreener.Properties;
 
-namespace ValbeLia.PelteRen
+namespace ValbeLia.IxtadorOAEScreener
 {
 	/// <summary>
 	/// Each protocol has a moniker, a RawData display string that Get matches on, and a localized

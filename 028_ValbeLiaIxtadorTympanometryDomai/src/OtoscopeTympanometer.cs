@@ -3,8 +3,8 @@ using ValbeLia.IxtadorCore.Domain.Model;
 using ValbeLia.IxtadorCore.Domain.ModelProperties;
 using ValbeLia.IxtadorCore.Framework.Property;
 using ValbeLia.IxtadorCore.Util;
-using ValbeLia.BriveVo.Domain.Model;
-using ValbeLia.BriveVo.Domain.ModelEntities;
+using ValbeLia.IxtadorOtoscopy.Domain.Model;
+using ValbeLia.IxtadorOtoscopy.Domain.ModelEntities;
 using ValbeLia.IxtadorTympanometry.Domain.Model;
 
 namespace ValbeLia.IxtadorTympanometry.Domain.ModelEntities

@@ -1,13 +1,13 @@
 using ValbeLia.IxtadorCore.Domain.Model;
 using ValbeLia.IxtadorCore.Util;
-using ValbeLia.DorbeNex.Domain.Model;
+using ValbeLia.IxtadorTympanometry.Domain.Model;
 using NLog;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 
-namespace ValbeLia.DorbeNex.Domain
+namespace ValbeLia.IxtadorTympanometry.Domain
 {
     /// <summary>
     /// Turns impedance and phase readings into admittance components (B, G) and subtracts a
@@ -40,7 +40,7 @@ namespace ValbeLia.DorbeNex.Domain
         /// <summary>
         /// Gets the Immittance from a diagnostic line currently under view for a specified admittance status
         /// </summary>
-        public static double GetImmittance(DiagnosticLine line, global::ValbeLia.DorbeNex.Domain.Model.AdmittanceStatus admittance,
+        public static double GetImmittance(DiagnosticLine line, global::ValbeLia.IxtadorTympanometry.Domain.Model.AdmittanceStatus admittance,
             OnOff baselineStatus, ProbeTone probeTone, BaselineConfiguration baselineConfig)
         {
             // An empty line gives 0 rather than failing later on First().
@@ -95,7 +95,7 @@ namespace ValbeLia.DorbeNex.Domain
         /// <summary>
         /// Configure a diagnostic line with Admittance settings, from Impedance/Phase data
         /// </summary>
-        public static DiagnosticLine ConfigureTspLineAdmittance(DiagnosticLine line, global::ValbeLia.DorbeNex.Domain.Model.AdmittanceStatus admittance,
+        public static DiagnosticLine ConfigureTspLineAdmittance(DiagnosticLine line, global::ValbeLia.IxtadorTympanometry.Domain.Model.AdmittanceStatus admittance,
             OnOff baseLineStatus, Ear ear, bool isOffsetCalculateFromFirstPoint)
         {
             // Returns null for an empty line or an unsupported status, so callers must check the
@@ -180,22 +180,22 @@ namespace ValbeLia.DorbeNex.Domain
             // the last point.
             bool isFromFirstPoint = true;
 
-            if (baselineConfig.Equals(global::ValbeLia.DorbeNex.Domain.Model.BaselineConfiguration.NegativeTail))
+            if (baselineConfig.Equals(global::ValbeLia.IxtadorTympanometry.Domain.Model.BaselineConfiguration.NegativeTail))
             {
                 if (xyPairs.ToList().Count > 0 && xyPairs.ToList()[0].X > 0)
                 {
                     isFromFirstPoint = false;
                 }
             }
-            else if (baselineConfig.Equals(global::ValbeLia.DorbeNex.Domain.Model.BaselineConfiguration.PositiveTail))
+            else if (baselineConfig.Equals(global::ValbeLia.IxtadorTympanometry.Domain.Model.BaselineConfiguration.PositiveTail))
             {
                 if (xyPairs.ToList().Count > 0 && xyPairs.ToList()[0].X < 0)
                 {
                     isFromFirstPoint = false;
                 }
             }
-            else if (baselineConfig.Equals(global::ValbeLia.DorbeNex.Domain.Model.BaselineConfiguration.Auto) &&
-                probeTone.Equals(global::ValbeLia.DorbeNex.Domain.Model.ProbeTone.Hz1000))
+            else if (baselineConfig.Equals(global::ValbeLia.IxtadorTympanometry.Domain.Model.BaselineConfiguration.Auto) &&
+                probeTone.Equals(global::ValbeLia.IxtadorTympanometry.Domain.Model.ProbeTone.Hz1000))
             {
                 if (xyPairs.ToList().Count > 0 && xyPairs.ToList()[0].X > 0)
                 {

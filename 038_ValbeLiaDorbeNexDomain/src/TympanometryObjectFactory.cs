@@ -1,9 +1,9 @@
 using ValbeLia.IxtadorCore.Domain.Model;
 using ValbeLia.IxtadorCore.Framework;
-using ValbeLia.DorbeNex.Domain.Model;
-using ValbeLia.DorbeNex.Domain.ModelEntities;
+using ValbeLia.IxtadorTympanometry.Domain.Model;
+using ValbeLia.IxtadorTympanometry.Domain.ModelEntities;
 
-namespace ValbeLia.DorbeNex.Domain
+namespace ValbeLia.IxtadorTympanometry.Domain
 {
     /// <summary>
     /// Maps the type names held in stored data to constructors, so saved tympanometry results can

@@ -1,12 +1,12 @@
 using System;
 using System.Globalization;
 
-using ValbeLia.DorbeNex.Domain.Model;
-using ValbeLia.DorbeNex.Domain.ModelEntities;
+using ValbeLia.IxtadorTympanometry.Domain.Model;
+using ValbeLia.IxtadorTympanometry.Domain.ModelEntities;
 using ValbeLia.IxtadorCore.Framework;
-using ValbeLia.DorbeNex.Properties;
+using ValbeLia.IxtadorTympanometry.Properties;
 
-namespace ValbeLia.DorbeNex.Domain
+namespace ValbeLia.IxtadorTympanometry.Domain
 {
     /// <summary>
     /// Display formatting for tympanometry results, plus unit choice by probe tone and per-device

@@ -1,8 +1,8 @@
 using System;
-using ValbeLia.ObdeVo.Framework;
-using ValbeLia.ObdeVo.Framework.Property;
+using ValbeLia.IxtadorCore.Framework;
+using ValbeLia.IxtadorCore.Framework.Property;
 
-namespace ValbeLia.ObdeVo.Configurations
+namespace ValbeLia.IxtadorCore.Configurations
 {
     /// <summary>
     /// base class for all configurations

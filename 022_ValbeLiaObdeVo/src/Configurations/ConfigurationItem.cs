@@ -1,7 +1,7 @@
 using System;
-using ValbeLia.ObdeVo.Interfaces;
+using ValbeLia.IxtadorCore.Interfaces;
 
-namespace ValbeLia.ObdeVo.Configurations
+namespace ValbeLia.IxtadorCore.Configurations
 {
     /// <summary>
     /// The base for all configuration items intended for a <see cref="ConfigurationProperty"/>.

@@ -1,11 +1,11 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Linq.Expressions;
-using ValbeLia.ObdeVo.Framework;
-using ValbeLia.ObdeVo.Framework.Property;
-using ValbeLia.ObdeVo.Util;
+using ValbeLia.IxtadorCore.Framework;
+using ValbeLia.IxtadorCore.Framework.Property;
+using ValbeLia.IxtadorCore.Util;
 
-namespace ValbeLia.ObdeVo.Configurations
+namespace ValbeLia.IxtadorCore.Configurations
 {
     /// <summary>
     /// Stores a configurable property's moniker, position and configured flag. Label, ToolTip and

@@ -1,8 +1,8 @@
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
-using ValbeLia.ObdeVo.Interfaces;
+using ValbeLia.IxtadorCore.Interfaces;
 
-namespace ValbeLia.ObdeVo.Configurations
+namespace ValbeLia.IxtadorCore.Configurations
 {
     /// <summary>
     /// Graph and overlay settings for audiograms; each Default list holds the values the matching

@@ -1,8 +1,8 @@
 using System.ComponentModel.DataAnnotations;
-using ValbeLia.ObdeVo.Framework;
-using ValbeLia.ObdeVo.Util;
+using ValbeLia.IxtadorCore.Framework;
+using ValbeLia.IxtadorCore.Util;
 
-namespace ValbeLia.ObdeVo.Configurations
+namespace ValbeLia.IxtadorCore.Configurations
 { 
     /// <summary>
     /// Describes one configurable property by moniker, with its position in a list and whether it

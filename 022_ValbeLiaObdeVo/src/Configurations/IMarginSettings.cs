@@ -1,4 +1,4 @@
-namespace ValbeLia.ObdeVo.Configurations
+namespace ValbeLia.IxtadorCore.Configurations
 {
     /// <summary>
     /// Page margins for printed reports.

@@ -2,11 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows;
-using ValbeLia.ObdeVo.Framework;
-using ValbeLia.ObdeVo.Printing;
-using ValbeLia.ObdeVo.Reports.Model;
+using ValbeLia.IxtadorCore.Framework;
+using ValbeLia.IxtadorCore.Printing;
+using ValbeLia.IxtadorCore.Reports.Model;
 
-namespace ValbeLia.ObdeVo.Configurations
+namespace ValbeLia.IxtadorCore.Configurations
 {
     /// <summary>
     /// Report layout, text style and file output settings, serialized and disposable, also carrying

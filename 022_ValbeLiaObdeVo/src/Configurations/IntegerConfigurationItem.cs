@@ -1,6 +1,6 @@
-using ValbeLia.ObdeVo.Framework;
+using ValbeLia.IxtadorCore.Framework;
 
-namespace ValbeLia.ObdeVo.Configurations
+namespace ValbeLia.IxtadorCore.Configurations
 {
     /// <summary>
     /// The base for all Integer configuration items intended for a <see cref="ConfigurationProperty"/>.

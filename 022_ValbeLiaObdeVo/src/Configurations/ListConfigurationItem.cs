@@ -1,10 +1,10 @@
 using System;
 using System.Linq.Expressions;
 using System.Reflection;
-using ValbeLia.ObdeVo.Framework;
-using ValbeLia.ObdeVo.Util;
+using ValbeLia.IxtadorCore.Framework;
+using ValbeLia.IxtadorCore.Util;
 
-namespace ValbeLia.ObdeVo.Configurations
+namespace ValbeLia.IxtadorCore.Configurations
 {
   public abstract class ListConfigurationItem<TItem> : ConfigurationItem where TItem : Enumeration<TItem>
   {

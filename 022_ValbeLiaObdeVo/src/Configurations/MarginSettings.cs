@@ -1,9 +1,9 @@
 using System.Linq.Expressions;
-using ValbeLia.ObdeVo.Framework;
-using ValbeLia.ObdeVo.Framework.Property;
-using ValbeLia.ObdeVo.Util;
+using ValbeLia.IxtadorCore.Framework;
+using ValbeLia.IxtadorCore.Framework.Property;
+using ValbeLia.IxtadorCore.Util;
 
-namespace ValbeLia.ObdeVo.Configurations
+namespace ValbeLia.IxtadorCore.Configurations
 {
   /// <summary>
   /// Page margins for printed reports, with change tracking and versioned serialization through the

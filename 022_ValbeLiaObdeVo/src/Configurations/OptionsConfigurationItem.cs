@@ -1,6 +1,6 @@
-using ValbeLia.ObdeVo.Framework;
+using ValbeLia.IxtadorCore.Framework;
 
-namespace ValbeLia.ObdeVo.Configurations
+namespace ValbeLia.IxtadorCore.Configurations
 {
   /// <summary>
   /// Wraps an options object for display; the item owns it and disposes it along with itself.

@@ -1,6 +1,6 @@
-using ValbeLia.ObdeVo.Framework;
+using ValbeLia.IxtadorCore.Framework;
 
-namespace ValbeLia.ObdeVo.Configurations
+namespace ValbeLia.IxtadorCore.Configurations
 {
   /// <summary>
   /// Ordered variant of the options item; it owns the options and disposes them.

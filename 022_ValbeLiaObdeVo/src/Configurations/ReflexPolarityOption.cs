@@ -1,6 +1,6 @@
-using ValbeLia.ObdeVo.Framework;
+using ValbeLia.IxtadorCore.Framework;
 
-namespace ValbeLia.ObdeVo.Configurations
+namespace ValbeLia.IxtadorCore.Configurations
 {
     /// <summary>
     ///     Indicates which option the reflex polarity should be displayed in on the results screen.

@@ -1,7 +1,7 @@
-using ValbeLia.ObdeVo.Framework;
-using ValbeLia.ObdeVo.Properties;
+using ValbeLia.IxtadorCore.Framework;
+using ValbeLia.IxtadorCore.Properties;
 
-namespace ValbeLia.ObdeVo.Configurations
+namespace ValbeLia.IxtadorCore.Configurations
 {
   /// <summary>
   /// Output formats available for saved reports; each key is a short lower-case name.

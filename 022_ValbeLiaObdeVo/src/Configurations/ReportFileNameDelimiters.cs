@@ -1,7 +1,7 @@
-using ValbeLia.ObdeVo.Framework;
-using ValbeLia.ObdeVo.Properties;
+using ValbeLia.IxtadorCore.Framework;
+using ValbeLia.IxtadorCore.Properties;
 
-namespace ValbeLia.ObdeVo.Configurations
+namespace ValbeLia.IxtadorCore.Configurations
 {
   /// <summary>
   /// Characters that can join the parts of a report file name; each key is the character itself.

@@ -1,7 +1,7 @@
-using ValbeLia.ObdeVo.Framework;
-using ValbeLia.ObdeVo.Properties;
+using ValbeLia.IxtadorCore.Framework;
+using ValbeLia.IxtadorCore.Properties;
 
-namespace ValbeLia.ObdeVo.Configurations
+namespace ValbeLia.IxtadorCore.Configurations
 {
   /// <summary>
   /// Parts of a patient or session that can go into a report file name; each one serializes as its

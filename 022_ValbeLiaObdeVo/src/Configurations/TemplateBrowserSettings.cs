@@ -1,7 +1,7 @@
-using ValbeLia.ObdeVo.Configurations;
-using ValbeLia.ObdeVo.Interfaces;
+using ValbeLia.IxtadorCore.Configurations;
+using ValbeLia.IxtadorCore.Interfaces;
 
-namespace ValbeLia.ObdeVo.Configurations
+namespace ValbeLia.IxtadorCore.Configurations
 {
   public class TemplateBrowserSettings : ITemplateBrowserSettings
   {

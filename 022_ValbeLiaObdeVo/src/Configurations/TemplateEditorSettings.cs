@@ -1,8 +1,8 @@
 using System.Windows;
-using ValbeLia.ObdeVo.Configurations;
-using ValbeLia.ObdeVo.Interfaces;
+using ValbeLia.IxtadorCore.Configurations;
+using ValbeLia.IxtadorCore.Interfaces;
 
-namespace ValbeLia.ObdeVo.Configurations
+namespace ValbeLia.IxtadorCore.Configurations
 {
   public class TemplateEditorSettings : ITemplateEditorSettings
   {

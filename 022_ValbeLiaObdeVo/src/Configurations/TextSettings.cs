@@ -1,11 +1,11 @@
 using System;
 using System.Diagnostics.CodeAnalysis;
 using System.Linq.Expressions;
-using ValbeLia.ObdeVo.Framework;
-using ValbeLia.ObdeVo.Framework.Property;
-using ValbeLia.ObdeVo.Util;
+using ValbeLia.IxtadorCore.Framework;
+using ValbeLia.IxtadorCore.Framework.Property;
+using ValbeLia.IxtadorCore.Util;
 
-namespace ValbeLia.ObdeVo.Configurations
+namespace ValbeLia.IxtadorCore.Configurations
 {
     /// <summary>
     /// Settings contract shared by TextSettings.Initializer and the value choosers, so each member

@@ -2,7 +2,7 @@ using System.Collections.Concurrent;
 using System.Diagnostics;
 using System.Threading;
 
-namespace ValbeLia.ObdeVo.Diagnostics
+namespace ValbeLia.IxtadorCore.Diagnostics
 {
     /// <summary>
     ///     Convenience helpers that time a block of code with a per-thread stopwatch and hand back the elapsed time.

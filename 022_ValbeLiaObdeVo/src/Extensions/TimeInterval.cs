@@ -1,4 +1,4 @@
-namespace ValbeLia.ObdeVo.Extensions
+namespace ValbeLia.IxtadorCore.Extensions
 {
     /// <summary>
     /// Time units, from largest to smallest.

@@ -1,9 +1,9 @@
 using System;
 using System.Linq.Expressions;
-using ValbeLia.ObdeVo.Framework.Property;
-using ValbeLia.ObdeVo.Util;
+using ValbeLia.IxtadorCore.Framework.Property;
+using ValbeLia.IxtadorCore.Util;
 
-namespace ValbeLia.ObdeVo.Framework
+namespace ValbeLia.IxtadorCore.Framework
 {
     /// <summary>
     /// DomainEntity supports a hierarchy of IsChanged() and IsChanged(propertyName) based on

@@ -1,7 +1,7 @@
-using ValbeLia.ObdeVo.Framework.Property;
+using ValbeLia.IxtadorCore.Framework.Property;
 using System;
 using System.Linq.Expressions;
-namespace ValbeLia.ObdeVo.Framework
+namespace ValbeLia.IxtadorCore.Framework
 {
     /// <summary>
     /// This class defines a double which is tied to a specific unit.  It can then be converted

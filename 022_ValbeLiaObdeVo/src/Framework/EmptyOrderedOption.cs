@@ -1,7 +1,7 @@
-using ValbeLia.ObdeVo.Util;
+using ValbeLia.IxtadorCore.Util;
 
 
-namespace ValbeLia.ObdeVo.Framework
+namespace ValbeLia.IxtadorCore.Framework
 {
 	public class EmptyOrderedOption : OrderedOption
 	{

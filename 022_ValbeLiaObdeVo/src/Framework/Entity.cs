@@ -1,10 +1,10 @@
 using System;
 using System.Collections.Generic;
-using ValbeLia.ObdeVo.Framework.Property;
-using ValbeLia.ObdeVo.Util;
+using ValbeLia.IxtadorCore.Framework.Property;
+using ValbeLia.IxtadorCore.Util;
 using System.Linq.Expressions;
 
-namespace ValbeLia.ObdeVo.Framework
+namespace ValbeLia.IxtadorCore.Framework
 {
     /// <summary>
     /// Super class for all of the entities that represent actual data within each of our composite entities such as ShortText,

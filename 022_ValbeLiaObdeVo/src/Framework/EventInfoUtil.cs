@@ -1,6 +1,6 @@
 using System;
 
-namespace ValbeLia.ObdeVo.Framework
+namespace ValbeLia.IxtadorCore.Framework
 {
     public static class EventInfoUtil
     {

@@ -1,7 +1,7 @@
 using System;
 using NLog;
 
-namespace ValbeLia.ObdeVo.Framework
+namespace ValbeLia.IxtadorCore.Framework
 {
     public class FrameworkException : ApplicationException
     {

@@ -1,4 +1,4 @@
-namespace ValbeLia.ObdeVo.Framework
+namespace ValbeLia.IxtadorCore.Framework
 {
     /// <summary>
     /// Change tracking: IsChanged stays true until ResetIsChanged is called.

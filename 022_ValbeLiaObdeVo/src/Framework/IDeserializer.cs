@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-namespace ValbeLia.ObdeVo.Framework
+namespace ValbeLia.IxtadorCore.Framework
 {
     /// <summary>
     /// Reads a serialized object by name, including its child deserializers.

@@ -1,6 +1,6 @@
 using System;
 
-namespace ValbeLia.ObdeVo.Framework
+namespace ValbeLia.IxtadorCore.Framework
 {
     /// <summary>
     /// Object with a stable identifier.

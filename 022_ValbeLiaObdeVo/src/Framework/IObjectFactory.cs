@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System;
 
-namespace ValbeLia.ObdeVo.Framework
+namespace ValbeLia.IxtadorCore.Framework
 {
     /// <summary>
     /// Creates objects from a serialized source, by type name or through the factories it delegates

@@ -1,6 +1,6 @@
 using System;
 
-namespace ValbeLia.ObdeVo.Framework
+namespace ValbeLia.IxtadorCore.Framework
 {
     /// <summary>
     /// A selectable choice with a name, a display label and a tooltip.

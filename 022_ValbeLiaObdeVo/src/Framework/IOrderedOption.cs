@@ -1,4 +1,4 @@
-namespace ValbeLia.ObdeVo.Framework
+namespace ValbeLia.IxtadorCore.Framework
 {
     /// <summary>
     /// An option that also carries a sort position.

@@ -1,4 +1,4 @@
-namespace ValbeLia.ObdeVo.Framework
+namespace ValbeLia.IxtadorCore.Framework
 {
     /// <summary>
     /// Gives untyped access to the object a wrapper stands for.

@@ -1,4 +1,4 @@
-namespace ValbeLia.ObdeVo.Framework
+namespace ValbeLia.IxtadorCore.Framework
 {
     /// <summary>
     /// A settable lower and upper bound for a scale.

@@ -4,10 +4,10 @@ using System.Collections.ObjectModel;
 using System.Globalization;
 using System.Windows;
 
-using ValbeLia.ObdeVo.Domain.Model;
-using ValbeLia.ObdeVo.Domain.ModelProperties;
+using ValbeLia.IxtadorCore.Domain.Model;
+using ValbeLia.IxtadorCore.Domain.ModelProperties;
 
-namespace ValbeLia.ObdeVo.Framework
+namespace ValbeLia.IxtadorCore.Framework
 {
     /// <summary>
     /// Builds loaders: each overload turns a getter on TType into a function from a name to a

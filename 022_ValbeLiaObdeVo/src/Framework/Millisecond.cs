@@ -1,5 +1,5 @@
-using ValbeLia.ObdeVo.Util;
-namespace ValbeLia.ObdeVo.Framework
+using ValbeLia.IxtadorCore.Util;
+namespace ValbeLia.IxtadorCore.Framework
 {
     public class Millisecond : ValueHolder<int>
     {

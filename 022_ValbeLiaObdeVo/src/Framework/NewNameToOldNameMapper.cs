@@ -1,7 +1,7 @@
 using System.Collections.Generic;
-using ValbeLia.ObdeVo.Util;
+using ValbeLia.IxtadorCore.Util;
 
-namespace ValbeLia.ObdeVo.Framework
+namespace ValbeLia.IxtadorCore.Framework
 {
     /// <summary>
     /// Wraps another deserializer so reads by a new property name find data stored under its old

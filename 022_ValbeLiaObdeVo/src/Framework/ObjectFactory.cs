@@ -2,15 +2,15 @@ using System;
 using System.Collections.Generic;
 using NLog;
 
-namespace ValbeLia.ObdeVo.Framework
+namespace ValbeLia.IxtadorCore.Framework
 {
     /// <summary>
     /// Provides an extensible association between object types and the functions to deserialize those types.  Each OAV module
     /// gets an instance of ObjectFactory to assist with the deserialization of serialized system output such as a visialization
     /// buffer.  Often ObjectFactory has a parent ObjectFactory in another OAV modules deserialization chain. For example, when
-    /// a module chooses to deserialize a <see cref="ValbeLia.ObdeVo.Domain.Model.XyPair"/>, the system's ValbeLia.ObdeVo ObjectFactory gets invoked by the 
-    /// ValbeLia.ObdeVo ObjectFactory's Deserialize(objectSource, initializer, result) method because the ValbeLia.ObdeVo assembly looks for a
-    /// predefined key that it has registered to deal with the <see cref="ValbeLia.ObdeVo.Domain.Model.XyPair"/> class.
+    /// a module chooses to deserialize a <see cref="ValbeLia.IxtadorCore.Domain.Model.XyPair"/>, the system's ValbeLia.IxtadorCore ObjectFactory gets invoked by the 
+    /// ValbeLia.IxtadorCore ObjectFactory's Deserialize(objectSource, initializer, result) method because the ValbeLia.IxtadorCore assembly looks for a
+    /// predefined key that it has registered to deal with the <see cref="ValbeLia.IxtadorCore.Domain.Model.XyPair"/> class.
     /// </summary>
     public class ObjectFactory : IObjectFactory
     {

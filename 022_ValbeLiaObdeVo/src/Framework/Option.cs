@@ -1,11 +1,11 @@
 using System;
 using System.ComponentModel;
 using System.Linq.Expressions;
-using ValbeLia.ObdeVo.Framework.Property;
-using ValbeLia.ObdeVo.Util;
+using ValbeLia.IxtadorCore.Framework.Property;
+using ValbeLia.IxtadorCore.Util;
 
 
-namespace ValbeLia.ObdeVo.Framework
+namespace ValbeLia.IxtadorCore.Framework
 {
 	public class Option : NotifyPropertyChanged, IOption, ISerializable, IChanged, IDisposable
 	{

@@ -1,10 +1,10 @@
 using System.ComponentModel;
 using System.Linq.Expressions;
-using ValbeLia.ObdeVo.Framework.Property;
-using ValbeLia.ObdeVo.Util;
+using ValbeLia.IxtadorCore.Framework.Property;
+using ValbeLia.IxtadorCore.Util;
 
 
-namespace ValbeLia.ObdeVo.Framework
+namespace ValbeLia.IxtadorCore.Framework
 {
 	public class OrderedOption : Option, IOrderedOption
 	{

@@ -1,8 +1,8 @@
 using System;
-using os = ValbeLia.ObdeVo.Properties.Resources;
-using ValbeLia.ObdeVo.Util;
+using os = ValbeLia.IxtadorCore.Properties.Resources;
+using ValbeLia.IxtadorCore.Util;
 
-namespace ValbeLia.ObdeVo.Framework
+namespace ValbeLia.IxtadorCore.Framework
 {
     /// <summary>
     /// Percentage stored as a double; formatted with no decimals, so 12.6 shows as "13".

@@ -1,7 +1,7 @@
-using ValbeLia.ObdeVo.Properties;
-using ValbeLia.ObdeVo.Util;
+using ValbeLia.IxtadorCore.Properties;
+using ValbeLia.IxtadorCore.Util;
 
-namespace ValbeLia.ObdeVo.Framework
+namespace ValbeLia.IxtadorCore.Framework
 {
     /// <summary>
     /// Integer pressure in daPa.

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-namespace ValbeLia.ObdeVo.Framework
+namespace ValbeLia.IxtadorCore.Framework
 {
     public sealed class ReferenceComparer<T> : IEqualityComparer<T>
     {

@@ -1,10 +1,10 @@
 using System;
 using System.Globalization;
 using System.Linq.Expressions;
-using ValbeLia.ObdeVo.Framework.Property;
-using ValbeLia.ObdeVo.Util;
+using ValbeLia.IxtadorCore.Framework.Property;
+using ValbeLia.IxtadorCore.Util;
 
-namespace ValbeLia.ObdeVo.Framework
+namespace ValbeLia.IxtadorCore.Framework
 {
     public class ScaleRange : IScaleRange, ISerializable, IDisposable
     {

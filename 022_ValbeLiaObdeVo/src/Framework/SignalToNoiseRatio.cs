@@ -1,7 +1,7 @@
 using System;
-using ValbeLia.ObdeVo.Util;
+using ValbeLia.IxtadorCore.Util;
 
-namespace ValbeLia.ObdeVo.Framework
+namespace ValbeLia.IxtadorCore.Framework
 {
     /// <summary>
     /// Signal-to-noise ratio formatted with one decimal, for example 6.25 as "6.3".

@@ -7,7 +7,7 @@ using System.Linq;
 
 #endregion
 
-namespace ValbeLia.ObdeVo.Framework
+namespace ValbeLia.IxtadorCore.Framework
 {
     /// <summary>
     /// Provides the basis for a sortable observable collection

@@ -1,9 +1,9 @@
 using System;
-using ValbeLia.ObdeVo.Framework.Constraints;
-using ValbeLia.ObdeVo.Util;
-using os = ValbeLia.ObdeVo.Properties.Resources;
+using ValbeLia.IxtadorCore.Framework.Constraints;
+using ValbeLia.IxtadorCore.Util;
+using os = ValbeLia.IxtadorCore.Properties.Resources;
 
-namespace ValbeLia.ObdeVo.Framework
+namespace ValbeLia.IxtadorCore.Framework
 {
     [Serializable]
     public class Unit

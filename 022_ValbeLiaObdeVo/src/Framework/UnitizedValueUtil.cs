@@ -1,7 +1,7 @@
 using System.ComponentModel;
-using ValbeLia.ObdeVo.Framework.Property;
+using ValbeLia.IxtadorCore.Framework.Property;
 
-namespace ValbeLia.ObdeVo.Framework
+namespace ValbeLia.IxtadorCore.Framework
 {
     public static class UnitizedValueUtil
     {

@@ -1,6 +1,6 @@
 using System.Collections;
 
-namespace ValbeLia.ObdeVo.Framework
+namespace ValbeLia.IxtadorCore.Framework
 {
     public abstract class ValueHolder<TValue> : IValueHolder<TValue>
     {

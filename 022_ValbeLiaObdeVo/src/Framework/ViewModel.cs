@@ -3,10 +3,10 @@ using System.Linq.Expressions;
 using System.Windows;
 using System.Windows.Input;
 using System.Windows.Threading;
-using ValbeLia.ObdeVo.Framework.Property;
-using ValbeLia.ObdeVo.Util;
+using ValbeLia.IxtadorCore.Framework.Property;
+using ValbeLia.IxtadorCore.Util;
 
-namespace ValbeLia.ObdeVo.Framework
+namespace ValbeLia.IxtadorCore.Framework
 {
     /// <summary>
     /// Base view model with selection, enabled and name properties; IsEnabled starts true and

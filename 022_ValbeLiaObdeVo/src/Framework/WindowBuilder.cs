@@ -5,9 +5,9 @@ using System.Windows.Data;
 using System.Windows.Interop;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
-using ValbeLia.ObdeVo.Properties;
+using ValbeLia.IxtadorCore.Properties;
 
-namespace ValbeLia.ObdeVo.Framework
+namespace ValbeLia.IxtadorCore.Framework
 {
     /// <summary>
     /// Factory and helpers that create dialog windows with a shared icon, title and background,

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-namespace ValbeLia.ObdeVo.Interfaces
+namespace ValbeLia.IxtadorCore.Interfaces
 {
     /// <summary>
     /// Groups configuration items under one header.

@@ -1,6 +1,6 @@
 using System;
 
-namespace ValbeLia.ObdeVo.Interfaces
+namespace ValbeLia.IxtadorCore.Interfaces
 {
     /// <summary>
     /// A configuration entry tagged with the type of its item.

@@ -1,4 +1,4 @@
-namespace ValbeLia.ObdeVo.Interfaces
+namespace ValbeLia.IxtadorCore.Interfaces
 {
     /// <summary>
     /// Called to leave design mode.

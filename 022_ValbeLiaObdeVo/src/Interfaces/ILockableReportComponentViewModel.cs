@@ -1,6 +1,6 @@
-using ValbeLia.ObdeVo.Repositories;
+using ValbeLia.IxtadorCore.Repositories;
 
-namespace ValbeLia.ObdeVo.Interfaces
+namespace ValbeLia.IxtadorCore.Interfaces
 {
     /// <summary>
     /// A report component view model that can be locked.

@@ -1,9 +1,9 @@
 using System;
 using System.ComponentModel;
 
-using ValbeLia.ObdeVo.Configurations;
+using ValbeLia.IxtadorCore.Configurations;
 
-namespace ValbeLia.ObdeVo.Interfaces
+namespace ValbeLia.IxtadorCore.Interfaces
 {
     /// <summary>
     /// Text and header settings for one report component.

@@ -1,6 +1,6 @@
 using System;
 
-namespace ValbeLia.ObdeVo.Interfaces
+namespace ValbeLia.IxtadorCore.Interfaces
 {
     /// <summary>
     /// A labelled action offered by a report component.

@@ -1,8 +1,8 @@
 using System.Windows;
 
-using ValbeLia.ObdeVo.Printing;
+using ValbeLia.IxtadorCore.Printing;
 
-namespace ValbeLia.ObdeVo.Interfaces
+namespace ValbeLia.IxtadorCore.Interfaces
 {
     /// <summary>
     /// Page and branding settings used when laying out a report.

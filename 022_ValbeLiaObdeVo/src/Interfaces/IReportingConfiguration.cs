@@ -1,4 +1,4 @@
-namespace ValbeLia.ObdeVo.Interfaces
+namespace ValbeLia.IxtadorCore.Interfaces
 {
     /// <summary>
     /// Template folder locations and saved template window settings.

@@ -1,7 +1,7 @@
-using ValbeLia.ObdeVo.Domain.Model;
-using ValbeLia.ObdeVo.Framework;
+using ValbeLia.IxtadorCore.Domain.Model;
+using ValbeLia.IxtadorCore.Framework;
 
-namespace ValbeLia.ObdeVo.Interfaces
+namespace ValbeLia.IxtadorCore.Interfaces
 {
     /// <summary>
     /// One frequency and intensity point of a speech banana area.

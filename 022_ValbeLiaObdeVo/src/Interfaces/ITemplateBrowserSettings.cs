@@ -1,4 +1,4 @@
-namespace ValbeLia.ObdeVo.Interfaces
+namespace ValbeLia.IxtadorCore.Interfaces
 {
     /// <summary>
     /// The template category to reopen in the browser.

@@ -1,6 +1,6 @@
 using System.Windows;
 
-namespace ValbeLia.ObdeVo.Interfaces
+namespace ValbeLia.IxtadorCore.Interfaces
 {
     /// <summary>
     /// Window position, size and state remembered for the template editor.

@@ -1,4 +1,4 @@
-namespace ValbeLia.ObdeVo.Interfaces
+namespace ValbeLia.IxtadorCore.Interfaces
 {
     /// <summary>
     /// Groups the remembered template browser and editor settings.

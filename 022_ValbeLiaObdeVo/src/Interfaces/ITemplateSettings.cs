@@ -1,6 +1,6 @@
-using ValbeLia.ObdeVo.Configurations;
+using ValbeLia.IxtadorCore.Configurations;
 
-namespace ValbeLia.ObdeVo.Interfaces
+namespace ValbeLia.IxtadorCore.Interfaces
 {
   public interface ITemplateSettings
   {
@@ -9,9 +9,9 @@ namespace ValbeLia.ObdeVo.Interfaces
   }
 }
 
-namespace ValbeLia.ObdeVo.Configurations
+namespace ValbeLia.IxtadorCore.Configurations
 {
-  using ValbeLia.ObdeVo.Interfaces;
+  using ValbeLia.IxtadorCore.Interfaces;
 
   /// <summary>
   /// Both parts are created in the constructor, so neither is ever null.

@@ -1,7 +1,7 @@
-using ValbeLia.ObdeVo.Framework;
-using ValbeLia.ObdeVo.Properties;
+using ValbeLia.IxtadorCore.Framework;
+using ValbeLia.IxtadorCore.Properties;
 
-namespace ValbeLia.ObdeVo.Printing
+namespace ValbeLia.IxtadorCore.Printing
 {
 	public sealed class PaperSize : Enumeration<PaperSize>
 	{

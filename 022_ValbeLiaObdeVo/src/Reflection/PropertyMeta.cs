@@ -1,6 +1,6 @@
 using System.Reflection;
 
-namespace ValbeLia.ObdeVo.Reflection
+namespace ValbeLia.IxtadorCore.Reflection
 {
     public class PropertyMeta
     {

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-namespace ValbeLia.ObdeVo.Reflection
+namespace ValbeLia.IxtadorCore.Reflection
 {
     public class PropertyMetaList : List<PropertyMeta>
     {
@@ -47,7 +47,7 @@ namespace ValbeLia.ObdeVo.Reflection
                     PropertyInfo = propInfo,
                     Index = i,
                     IsReadOnly = propInfo.SetMethod == null,
-                    DisplayName = ObdeVo.Util.StringUtil.ParseByCase(propInfo.Name, capitalizedFirstLetter: true),
+                    DisplayName = IxtadorCore.Util.StringUtil.ParseByCase(propInfo.Name, capitalizedFirstLetter: true),
                     IsSkip = propInfo.HasAttribute(skipAttributes)
                 });
             }

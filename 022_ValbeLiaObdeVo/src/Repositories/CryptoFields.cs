@@ -1,4 +1,4 @@
-namespace ValbeLia.ObdeVo.Repositories
+namespace ValbeLia.IxtadorCore.Repositories
 {
 	/// <summary>
 	/// Holds the application specific settings used for encrypting and decrypting strings.

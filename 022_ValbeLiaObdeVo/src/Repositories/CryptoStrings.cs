@@ -3,7 +3,7 @@ using System.IO;
 using System.Security.Cryptography;
 using System.Text;
 
-namespace ValbeLia.ObdeVo.Repositories
+namespace ValbeLia.IxtadorCore.Repositories
 {
 	public class CryptoStrings
 	{

@@ -6,7 +6,7 @@ using System.Text;
 using NLog;
 
 
-namespace ValbeLia.ObdeVo.Repositories
+namespace ValbeLia.IxtadorCore.Repositories
 {
 	public class CryptoTextReaderWriterFactory : ITextReaderWriterFactory, IDisposable
 	{

@@ -1,10 +1,10 @@
 using System;
 using System.Collections.Generic;
 
-using ValbeLia.ObdeVo.Domain.Model;
-using ValbeLia.ObdeVo.Domain.ModelEntities;
+using ValbeLia.IxtadorCore.Domain.Model;
+using ValbeLia.IxtadorCore.Domain.ModelEntities;
 
-namespace ValbeLia.ObdeVo.Repositories
+namespace ValbeLia.IxtadorCore.Repositories
 {
     /// <summary>
     /// Patient storage; TType is the record type saved and found.

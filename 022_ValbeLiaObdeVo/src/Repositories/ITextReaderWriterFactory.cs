@@ -1,6 +1,6 @@
 using System.IO;
 
-namespace ValbeLia.ObdeVo.Repositories
+namespace ValbeLia.IxtadorCore.Repositories
 {
     /// <summary>
     /// Creates text readers and writers for a path, optionally logging their creation.

@@ -1,12 +1,12 @@
 using System.Xml.Linq;
-using ValbeLia.ObdeVo.Domain.Model;
-using ValbeLia.ObdeVo.Domain.ModelEntities;
-using ValbeLia.ObdeVo.Domain.ModelProperties;
-using ValbeLia.ObdeVo.Xml;
-using static ValbeLia.ObdeVo.Util.MonikerUtil;
+using ValbeLia.IxtadorCore.Domain.Model;
+using ValbeLia.IxtadorCore.Domain.ModelEntities;
+using ValbeLia.IxtadorCore.Domain.ModelProperties;
+using ValbeLia.IxtadorCore.Xml;
+using static ValbeLia.IxtadorCore.Util.MonikerUtil;
 
 
-namespace ValbeLia.ObdeVo.Repositories
+namespace ValbeLia.IxtadorCore.Repositories
 {
 	public class PatientDemographicsXml
 	{

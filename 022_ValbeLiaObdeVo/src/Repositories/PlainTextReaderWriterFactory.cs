@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 
 
-namespace ValbeLia.ObdeVo.Repositories
+namespace ValbeLia.IxtadorCore.Repositories
 {
 	public class PlainTextReaderWriterFactory : ITextReaderWriterFactory, IDisposable
 	{

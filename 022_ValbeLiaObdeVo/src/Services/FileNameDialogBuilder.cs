@@ -1,7 +1,7 @@
-using ValbeLia.ObdeVo.Properties;
+using ValbeLia.IxtadorCore.Properties;
 using System;
 
-namespace ValbeLia.ObdeVo.Services
+namespace ValbeLia.IxtadorCore.Services
 {
 	//-------------------------------------------------------------------------
 	public static class FileNameDialogBuilder

@@ -1,4 +1,4 @@
-namespace ValbeLia.ObdeVo.Services
+namespace ValbeLia.IxtadorCore.Services
 {
 	/// <summary>
 	/// This class is an abstract base class for getting a File Folder Path

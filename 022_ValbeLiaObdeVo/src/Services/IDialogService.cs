@@ -1,4 +1,4 @@
-namespace ValbeLia.ObdeVo.Services
+namespace ValbeLia.IxtadorCore.Services
 {
     /// <summary>
     /// Shows a dialog and returns whether the user confirmed it.

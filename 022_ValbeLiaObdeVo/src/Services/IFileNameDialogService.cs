@@ -1,4 +1,4 @@
-namespace ValbeLia.ObdeVo.Services
+namespace ValbeLia.IxtadorCore.Services
 {
     /// <summary>
     /// Dialog that picks a file name, with a filter list and default extension.

@@ -1,6 +1,6 @@
 using System.Windows;
 
-namespace ValbeLia.ObdeVo.Services
+namespace ValbeLia.IxtadorCore.Services
 {
     /// <summary>
     /// Message box; set the text, title, owner and Yes/No actions before showing it.

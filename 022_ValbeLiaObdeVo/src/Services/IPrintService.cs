@@ -1,4 +1,4 @@
-namespace ValbeLia.ObdeVo.Services
+namespace ValbeLia.IxtadorCore.Services
 {
     /// <summary>
     /// Prints the document at the given path.

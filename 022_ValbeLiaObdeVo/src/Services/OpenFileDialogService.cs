@@ -1,4 +1,4 @@
-namespace ValbeLia.ObdeVo.Services
+namespace ValbeLia.IxtadorCore.Services
 {
     using System;
 

@@ -1,6 +1,6 @@
 using System.Windows.Forms;
 
-namespace ValbeLia.ObdeVo.Services
+namespace ValbeLia.IxtadorCore.Services
 {
 	class OpenFolderDialogService : FolderBrowseDialogService
 	{

@@ -3,7 +3,7 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 
-namespace ValbeLia.ObdeVo.Threading
+namespace ValbeLia.IxtadorCore.Threading
 {
 	//---------------------------------------------------------------------------
 	public static class AwaitTaskExtension

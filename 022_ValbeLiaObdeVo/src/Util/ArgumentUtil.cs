@@ -1,6 +1,6 @@
 using System;
 
-namespace ValbeLia.ObdeVo.Util
+namespace ValbeLia.IxtadorCore.Util
 {
     public class ArgumentUtil
     {

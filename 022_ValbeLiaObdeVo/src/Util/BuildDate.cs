@@ -1,7 +1,7 @@
 using System;
 using System.Reflection;
 
-namespace ValbeLia.ObdeVo.Util
+namespace ValbeLia.IxtadorCore.Util
 {
     public static class BuildDate
     {

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 
-namespace ValbeLia.ObdeVo.Util
+namespace ValbeLia.IxtadorCore.Util
 {
     public static class CollectionUtil
     {

@@ -6,10 +6,10 @@ using System.IO.Ports;
 using System.Linq;
 using System.Management;
 using System.Threading;
-using ValbeLia.ObdeVo.Domain.Communication;
+using ValbeLia.IxtadorCore.Domain.Communication;
 using NLog;
 
-namespace ValbeLia.ObdeVo.Util;
+namespace ValbeLia.IxtadorCore.Util;
 
 /// <summary>
 ///     http://stackoverflow.com/questions/6334316/c-sharp-code-to-automatically-start-a-serial-port-like-com7-prompt-as-som

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-namespace ValbeLia.ObdeVo.Util
+namespace ValbeLia.IxtadorCore.Util
 {
     public class CommandLineUtil
     {

@@ -1,7 +1,7 @@
 using System;
 using System.IO;
 
-namespace ValbeLia.ObdeVo.Util;
+namespace ValbeLia.IxtadorCore.Util;
 
 /// <summary>
 /// A Stream that reads from one stream and writes to another. Only reads come from the consumer,

@@ -1,8 +1,8 @@
 using System;
 using System.Globalization;
-using ValbeLia.ObdeVo.Properties;
+using ValbeLia.IxtadorCore.Properties;
 
-namespace ValbeLia.ObdeVo.Util;
+namespace ValbeLia.IxtadorCore.Util;
 
 public static class DateUtil
 {

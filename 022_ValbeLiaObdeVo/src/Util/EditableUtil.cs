@@ -1,6 +1,6 @@
-using ValbeLia.ObdeVo.Framework;
+using ValbeLia.IxtadorCore.Framework;
 
-namespace ValbeLia.ObdeVo.Util;
+namespace ValbeLia.IxtadorCore.Util;
 
 public static class EditableUtil
 {

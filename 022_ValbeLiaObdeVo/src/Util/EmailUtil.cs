@@ -1,7 +1,7 @@
 using System;
 using System.Threading.Tasks;
 
-namespace ValbeLia.ObdeVo.Util;
+namespace ValbeLia.IxtadorCore.Util;
 
 public class EmailUtil
 {

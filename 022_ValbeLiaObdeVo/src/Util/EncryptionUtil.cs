@@ -1,9 +1,9 @@
 using System;
 using System.IO;
-using ValbeLia.ObdeVo.Repositories;
+using ValbeLia.IxtadorCore.Repositories;
 using NLog;
 
-namespace ValbeLia.ObdeVo.Util
+namespace ValbeLia.IxtadorCore.Util
 {
   /// <summary>
   /// Encrypts or decrypts text files through CryptoTextReaderWriterFactory. Output is staged in a

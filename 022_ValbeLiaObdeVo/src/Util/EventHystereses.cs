@@ -1,7 +1,7 @@
 using System;
 using System.Threading;
 
-namespace ValbeLia.ObdeVo.Util
+namespace ValbeLia.IxtadorCore.Util
 {
   /// <summary>
   /// Debounces a burst of events. activeAction runs on the first event, and quiesentAction runs

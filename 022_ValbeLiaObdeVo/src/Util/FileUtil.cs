@@ -4,7 +4,7 @@ using System.IO;
 using System.Threading;
 using NLog;
 
-namespace ValbeLia.ObdeVo.Util
+namespace ValbeLia.IxtadorCore.Util
 {
   /// <summary>
   /// Per-application temporary folder plus waits on files.

@@ -1,6 +1,6 @@
-using ValbeLia.ObdeVo.Domain.Model;
+using ValbeLia.IxtadorCore.Domain.Model;
 
-namespace ValbeLia.ObdeVo.Util
+namespace ValbeLia.IxtadorCore.Util
 {
   public static class GenderUtil
   {

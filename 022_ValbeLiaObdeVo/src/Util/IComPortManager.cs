@@ -2,7 +2,7 @@ using System;
 using System.IO;
 using System.IO.Ports;
 
-namespace ValbeLia.ObdeVo.Util
+namespace ValbeLia.IxtadorCore.Util
 {
     /// <summary>
     /// Shares serial ports among attached instruments; each registration is identified by its

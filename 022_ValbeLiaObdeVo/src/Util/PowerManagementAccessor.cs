@@ -1,6 +1,6 @@
 using System;
 
-namespace ValbeLia.ObdeVo.Util
+namespace ValbeLia.IxtadorCore.Util
 {
     /// <summary>
     /// Flags enum: bitwise combinations of these values are meant to be used together.

@@ -2,7 +2,7 @@ using System;
 using Ionic.Zip;
 using System.IO;
 
-namespace ValbeLia.ObdeVo.Util
+namespace ValbeLia.IxtadorCore.Util
 {
 	public class ZipUtil
 	{

@@ -3,14 +3,14 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 
-using ValbeLia.ObdeVo.Framework;
-using ValbeLia.ObdeVo.Util;
+using ValbeLia.IxtadorCore.Framework;
+using ValbeLia.IxtadorCore.Util;
 using System.Xml.Serialization;
 using System.Xml.Linq;
 using System.Windows;
-using ValbeLia.ObdeVo.Domain.Model;
+using ValbeLia.IxtadorCore.Domain.Model;
 
-namespace ValbeLia.ObdeVo.Xml
+namespace ValbeLia.IxtadorCore.Xml
 {
     /// <summary>
     /// Builds one XML element per object; each WriteValue call adds either a child element or an

@@ -7,10 +7,10 @@ using NLog;
 
 using System.IO;
 
-using ValbeLia.ObdeVo.Domain.Model;
-using ValbeLia.ObdeVo.Framework;
+using ValbeLia.IxtadorCore.Domain.Model;
+using ValbeLia.IxtadorCore.Framework;
 
-namespace ValbeLia.ObdeVo.Xml
+namespace ValbeLia.IxtadorCore.Xml
 {
     public static class XmlUtil
     {

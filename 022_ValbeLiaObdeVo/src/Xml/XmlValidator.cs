@@ -6,7 +6,7 @@ using System.Xml.Linq;
 using System.Xml.Schema;
 using NLog;
 
-namespace ValbeLia.ObdeVo.Xml
+namespace ValbeLia.IxtadorCore.Xml
 {
     /// <summary>
     /// Xml Helper that allows validation of Xml layout file to ensure reliability of state

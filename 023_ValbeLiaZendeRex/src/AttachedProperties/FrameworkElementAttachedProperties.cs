@@ -1,4 +1,4 @@
-namespace ValbeLia.ZendeRex.AttachedProperties
+namespace ValbeLia.IxtadorCoreReporting.AttachedProperties
 {
     using System.Windows;
 

@@ -7,7 +7,7 @@ using System.Windows.Interactivity;
 
 #endregion
 
-namespace ValbeLia.ZendeRex.AttachedProperties
+namespace ValbeLia.IxtadorCoreReporting.AttachedProperties
 {
 	/// <summary>
 	/// Runs the Command set on this behavior itself when the associated control is double-clicked.

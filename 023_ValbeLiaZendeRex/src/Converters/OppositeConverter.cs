@@ -1,4 +1,4 @@
-namespace ValbeLia.ZendeRex.Converters
+namespace ValbeLia.IxtadorCoreReporting.Converters
 {
     using System;
     using System.Globalization;

@@ -1,4 +1,4 @@
-namespace ValbeLia.ZendeRex.Data
+namespace ValbeLia.IxtadorCoreReporting.Data
 {
     using System;
     using System.Collections.Generic;
@@ -12,9 +12,9 @@ namespace ValbeLia.ZendeRex.Data
     using ValbeLia.IxtadorCore.Repositories;
     using ValbeLia.IxtadorCore.Util;
     using ValbeLia.IxtadorCore.Xml;
-    using ValbeLia.ZendeRex.Domain;
-    using ValbeLia.ZendeRex.Interfaces;
-    using ValbeLia.ZendeRex.Model;
+    using ValbeLia.IxtadorCoreReporting.Domain;
+    using ValbeLia.IxtadorCoreReporting.Interfaces;
+    using ValbeLia.IxtadorCoreReporting.Model;
 
     using NLog;
 

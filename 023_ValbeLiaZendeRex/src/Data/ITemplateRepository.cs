@@ -1,9 +1,9 @@
 using System.Collections.Generic;
 using System;
-using ValbeLia.ZendeRex.Domain;
-using ValbeLia.ZendeRex.Interfaces;
+using ValbeLia.IxtadorCoreReporting.Domain;
+using ValbeLia.IxtadorCoreReporting.Interfaces;
 
-namespace ValbeLia.ZendeRex.Data
+namespace ValbeLia.IxtadorCoreReporting.Data
 {
 	public enum TemplateRemoveReason
 	{
@@ -11,7 +11,7 @@ namespace ValbeLia.ZendeRex.Data
 		Duplicate
 	}
 }
-namespace ValbeLia.ZendeRex.Data
+namespace ValbeLia.IxtadorCoreReporting.Data
 {
 	/// <summary>
 	/// Stores templates and their TemplateInfo entries; calls that omit forceDefault pass true.

@@ -1,4 +1,4 @@
-namespace ValbeLia.ZendeRex.Data
+namespace ValbeLia.IxtadorCoreReporting.Data
 {
     using System;
     using System.Xml.Linq;

@@ -1,4 +1,4 @@
-namespace ValbeLia.ZendeRex.Data
+namespace ValbeLia.IxtadorCoreReporting.Data
 {
     /// <summary>
     /// Element names used in template XML; ElementTemplateInfo matches the element name written by

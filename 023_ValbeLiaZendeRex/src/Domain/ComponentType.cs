@@ -1,9 +1,9 @@
 using ValbeLia.IxtadorCore.Domain.Model;
-using ValbeLia.ZendeRex.Interfaces;
+using ValbeLia.IxtadorCoreReporting.Interfaces;
 using System;
 using System.Windows;
 
-namespace ValbeLia.ZendeRex.Domain
+namespace ValbeLia.IxtadorCoreReporting.Domain
 {
     /// <summary>
     /// Base for report component kinds. Sorting puts types in category display order, then by label

@@ -1,9 +1,9 @@
 using ValbeLia.IxtadorCore.Domain;
 using ValbeLia.IxtadorCore.Toolbox;
-using ValbeLia.ZendeRex.Interfaces;
+using ValbeLia.IxtadorCoreReporting.Interfaces;
 using ValbeLia.IxtadorCore.Logging;
 
-namespace ValbeLia.ZendeRex.Domain
+namespace ValbeLia.IxtadorCoreReporting.Domain
 {
     /// <summary>
     /// Capability flags for a report component type. By default a type needs configuration, a

@@ -1,5 +1,5 @@
 using System;
-namespace ValbeLia.ZendeRex.Domain
+namespace ValbeLia.IxtadorCoreReporting.Domain
 {
     /// <summary>
     /// Pairs a display label with the action to run when that entry is chosen.

@@ -1,6 +1,6 @@
 using ValbeLia.IxtadorCore.Framework;
 
-namespace ValbeLia.ZendeRex.Domain
+namespace ValbeLia.IxtadorCoreReporting.Domain
 {
     /// <summary>
     /// Closed set of template kinds. The private constructor means Locked and UserDefined are the

@@ -1,11 +1,11 @@
-namespace ValbeLia.ZendeRex.Interfaces
+namespace ValbeLia.IxtadorCoreReporting.Interfaces
 {
 	using System.Windows;
 	using ValbeLia.IxtadorCore.Configurations;
 	using ValbeLia.IxtadorCore.Domain.Model;
 	using ValbeLia.IxtadorCore.Interfaces;
-	using ValbeLia.ZendeRex.Reports;
-	using ValbeLia.ZendeRex.ViewModel;
+	using ValbeLia.IxtadorCoreReporting.Reports;
+	using ValbeLia.IxtadorCoreReporting.ViewModel;
 
 	public interface IComponentFactory
 	{

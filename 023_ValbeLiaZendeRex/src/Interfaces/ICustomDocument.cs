@@ -1,10 +1,10 @@
 using System;
 using System.Windows;
 using ValbeLia.IxtadorCore.Configurations;
-using ValbeLia.ZendeRex.Model;
-using ValbeLia.ZendeRex.Reports;
+using ValbeLia.IxtadorCoreReporting.Model;
+using ValbeLia.IxtadorCoreReporting.Reports;
 
-namespace ValbeLia.ZendeRex.Interfaces {
+namespace ValbeLia.IxtadorCoreReporting.Interfaces {
     /// <summary>
     /// Callers own the document and dispose it; RenderAsync reports completion through callback
     /// instead of a return value.

@@ -1,6 +1,6 @@
 using System.Windows;
 
-namespace ValbeLia.ZendeRex.Interfaces
+namespace ValbeLia.IxtadorCoreReporting.Interfaces
 {
 	public interface IDynamicLayout
 	{

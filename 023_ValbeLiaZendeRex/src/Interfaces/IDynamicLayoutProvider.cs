@@ -1,7 +1,7 @@
 using System.Windows;
 using ValbeLia.IxtadorCore.Domain.Model;
 
-namespace ValbeLia.ZendeRex.Interfaces
+namespace ValbeLia.IxtadorCoreReporting.Interfaces
 {
 	public interface IDynamicLayoutProvider
 	{

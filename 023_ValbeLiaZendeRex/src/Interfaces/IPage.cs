@@ -1,8 +1,8 @@
-namespace ValbeLia.ZendeRex.Interfaces
+namespace ValbeLia.IxtadorCoreReporting.Interfaces
 {
 	using System;
 	using System.Collections.ObjectModel;
-	using ValbeLia.ZendeRex.Model;
+	using ValbeLia.IxtadorCoreReporting.Model;
 
 	/// <summary>
 	/// TemplateComponents can be replaced whole, not only edited in place.

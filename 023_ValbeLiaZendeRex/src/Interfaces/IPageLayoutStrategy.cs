@@ -1,11 +1,11 @@
 using System;
 using System.ComponentModel;
 using System.Windows;
-using ValbeLia.ZendeRex.ComponentType;
-using ValbeLia.ZendeRex.Model;
+using ValbeLia.IxtadorCoreReporting.ComponentType;
+using ValbeLia.IxtadorCoreReporting.Model;
 
 
-namespace ValbeLia.ZendeRex.Interfaces
+namespace ValbeLia.IxtadorCoreReporting.Interfaces
 {
 	public interface IPageLayoutStrategy : INotifyPropertyChanged, IDisposable
 	{

@@ -1,13 +1,13 @@
-namespace ValbeLia.ZendeRex.Interfaces
+namespace ValbeLia.IxtadorCoreReporting.Interfaces
 {
 	using System.Windows;
 	using ValbeLia.IxtadorCore;
 	using ValbeLia.IxtadorCore.Domain.Model;
 	using ValbeLia.IxtadorCore.Framework;
 	using ValbeLia.IxtadorCore.Interfaces;
-	using ValbeLia.ZendeRex.ComponentType;
-	using ValbeLia.ZendeRex.Model;
-	using ValbeLia.ZendeRex.ViewModel;
+	using ValbeLia.IxtadorCoreReporting.ComponentType;
+	using ValbeLia.IxtadorCoreReporting.Model;
+	using ValbeLia.IxtadorCoreReporting.ViewModel;
 
 	/// <summary>
 	/// ComponentConfiguration is set-only, so its value cannot be read back through this interface.

@@ -1,7 +1,7 @@
-namespace ValbeLia.ZendeRex.Interfaces
+namespace ValbeLia.IxtadorCoreReporting.Interfaces
 {
 	using System.Windows;
-	using ValbeLia.ZendeRex.ViewModel;
+	using ValbeLia.IxtadorCoreReporting.ViewModel;
 
 	/// <summary>
 	/// Saving and clearing the changed flag are separate calls, so callers decide when IsChanged is

@@ -1,10 +1,10 @@
-namespace ValbeLia.ZendeRex.Interfaces
+namespace ValbeLia.IxtadorCoreReporting.Interfaces
 {
 	using ValbeLia.IxtadorCore.Configurations;
 	using ValbeLia.IxtadorCore.Domain.Model;
 	using ValbeLia.IxtadorCore.Framework;
 	using ValbeLia.IxtadorCore.Services;
-	using ValbeLia.ZendeRex.Services;
+	using ValbeLia.IxtadorCoreReporting.Services;
 	using ValbeLia.IxtadorCore.Interfaces;
 	using System.Windows;
 

@@ -1,10 +1,10 @@
-namespace ValbeLia.ZendeRex.Interfaces
+namespace ValbeLia.IxtadorCoreReporting.Interfaces
 {
 	using System;
 	using System.Collections.ObjectModel;
 	using ValbeLia.IxtadorCore.Framework;
-	using ValbeLia.ZendeRex.Domain;
-	using ValbeLia.ZendeRex.Model;
+	using ValbeLia.IxtadorCoreReporting.Domain;
+	using ValbeLia.IxtadorCoreReporting.Model;
 
 	/// <summary>
 	/// Extends IEntity; SetTemplateEntityId lets callers assign the Guid directly.

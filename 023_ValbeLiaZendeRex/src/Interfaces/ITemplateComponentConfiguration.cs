@@ -1,6 +1,6 @@
 using ValbeLia.IxtadorCore.Configurations;
 
-namespace ValbeLia.ZendeRex.Interfaces
+namespace ValbeLia.IxtadorCoreReporting.Interfaces
 {
     /// <summary>
     /// Per-component settings; each Requires flag marks whether this component type offers the

@@ -1,6 +1,6 @@
 using ValbeLia.IxtadorCore.Configurations;
 
-namespace ValbeLia.ZendeRex.Interfaces
+namespace ValbeLia.IxtadorCoreReporting.Interfaces
 {
     /// <summary>
     /// Read-only defaults that components fall back to when their UseTextDefaults or

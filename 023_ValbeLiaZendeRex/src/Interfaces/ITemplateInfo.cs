@@ -2,9 +2,9 @@ using System;
 using System.ComponentModel;
 using ValbeLia.IxtadorCore.Domain.ModelProperties;
 using ValbeLia.IxtadorCore.Framework;
-using ValbeLia.ZendeRex.Domain;
+using ValbeLia.IxtadorCoreReporting.Domain;
 
-namespace ValbeLia.ZendeRex.Interfaces
+namespace ValbeLia.IxtadorCoreReporting.Interfaces
 {
     /// <summary>
     /// Lightweight descriptor of a saved template, listed and edited without loading the full

@@ -1,6 +1,6 @@
 using ValbeLia.IxtadorCore.Framework;
 
-namespace ValbeLia.ZendeRex.Interfaces
+namespace ValbeLia.IxtadorCoreReporting.Interfaces
 {
     /// <summary>
     /// Each OrderedOption sets whether a test detail appears on the report and in what order.

@@ -2,9 +2,9 @@ using System.Collections.Generic;
 using ValbeLia.IxtadorCore.Configurations;
 using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorCore.Interfaces;
-using ValbeLia.ZendeRex.Domain;
+using ValbeLia.IxtadorCoreReporting.Domain;
 
-namespace ValbeLia.ZendeRex.Interfaces
+namespace ValbeLia.IxtadorCoreReporting.Interfaces
 {
     /// <summary>
     /// Owns template storage and lookup; Initialize must run before the factories and

@@ -2,7 +2,7 @@ using System;
 using System.Windows;
 using ValbeLia.IxtadorCore.Domain;
 
-namespace ValbeLia.ZendeRex.Interfaces
+namespace ValbeLia.IxtadorCoreReporting.Interfaces
 {
     /// <summary>
     /// Class to store the results of a dynamic layout operation

@@ -1,6 +1,6 @@
-using ValbeLia.ZendeRex.Interfaces;
+using ValbeLia.IxtadorCoreReporting.Interfaces;
 
-namespace ValbeLia.ZendeRex.Model
+namespace ValbeLia.IxtadorCoreReporting.Model
 {
   /// <summary>
     /// Represents a particular type of print component

@@ -2,11 +2,11 @@ using ValbeLia.IxtadorCore.Domain.Model;
 using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorCore.Framework.Property;
 using ValbeLia.IxtadorCore.Interfaces;
-using ValbeLia.ZendeRex.Interfaces;
+using ValbeLia.IxtadorCoreReporting.Interfaces;
 using System.Runtime.CompilerServices;
 using System.Windows;
 
-namespace ValbeLia.ZendeRex.Model
+namespace ValbeLia.IxtadorCoreReporting.Model
 {
   /// <summary>
   /// Represents a print component

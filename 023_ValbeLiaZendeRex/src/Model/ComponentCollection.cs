@@ -1,7 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 
-namespace ValbeLia.ZendeRex.Model
+namespace ValbeLia.IxtadorCoreReporting.Model
 {
   /// <summary>
   /// Represents a collection of Report Components

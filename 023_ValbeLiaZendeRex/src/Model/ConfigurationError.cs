@@ -1,4 +1,4 @@
-namespace ValbeLia.ZendeRex.Model
+namespace ValbeLia.IxtadorCoreReporting.Model
 {
   /// <summary>
   /// Contians information about a configuration error details

@@ -1,4 +1,4 @@
-namespace ValbeLia.ZendeRex.Model
+namespace ValbeLia.IxtadorCoreReporting.Model
 {
     /// <summary>
     /// A named field and its position in an ordering.

@@ -1,6 +1,6 @@
 using System;
 
-namespace ValbeLia.ZendeRex.Model
+namespace ValbeLia.IxtadorCoreReporting.Model
 {
     /// <summary>
     /// Disposable owner of components; CanComponentsResize is a read-only capability flag.

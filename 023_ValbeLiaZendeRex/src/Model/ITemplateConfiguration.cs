@@ -1,8 +1,8 @@
 using System;
 using ValbeLia.IxtadorCore.Configurations;
-using ValbeLia.ZendeRex.Interfaces;
+using ValbeLia.IxtadorCoreReporting.Interfaces;
 
-namespace ValbeLia.ZendeRex.Model
+namespace ValbeLia.IxtadorCoreReporting.Model
 {
     /// <summary>
     /// Template-wide text and margin settings; the defaults object is read-only and backs the

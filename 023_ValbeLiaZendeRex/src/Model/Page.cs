@@ -1,14 +1,14 @@
 using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorCore.Framework.Property;
 using ValbeLia.IxtadorCore.Util;
-using ValbeLia.ZendeRex.Interfaces;
+using ValbeLia.IxtadorCoreReporting.Interfaces;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows;
 
-namespace ValbeLia.ZendeRex.Model
+namespace ValbeLia.IxtadorCoreReporting.Model
 {
     public class Page : NotifyPropertyChanged, IPage, IDisposable, ITemplateComponentContainer, IPrincipalCollectionValue<Page>
     {

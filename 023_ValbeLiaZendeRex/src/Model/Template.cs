@@ -1,4 +1,4 @@
-namespace ValbeLia.ZendeRex.Model
+namespace ValbeLia.IxtadorCoreReporting.Model
 {
     using System;
     using System.Collections.Generic;
@@ -11,11 +11,11 @@ namespace ValbeLia.ZendeRex.Model
     using ValbeLia.IxtadorCore.Framework.Constraints;
     using ValbeLia.IxtadorCore.Util;
 
-    using ValbeLia.ZendeRex.Column;
-    using ValbeLia.ZendeRex.Domain;
-    using ValbeLia.ZendeRex.Helper;
-    using ValbeLia.ZendeRex.Interfaces;
-    using ValbeLia.ZendeRex.Helper.Extensions;
+    using ValbeLia.IxtadorCoreReporting.Column;
+    using ValbeLia.IxtadorCoreReporting.Domain;
+    using ValbeLia.IxtadorCoreReporting.Helper;
+    using ValbeLia.IxtadorCoreReporting.Interfaces;
+    using ValbeLia.IxtadorCoreReporting.Helper.Extensions;
 
     /// <summary>
     /// The template class derives from the domain entity class.  It provides for the in-memory storage of all the attributes of a template.  

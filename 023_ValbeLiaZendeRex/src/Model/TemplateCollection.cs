@@ -1,4 +1,4 @@
-namespace ValbeLia.ZendeRex.Model
+namespace ValbeLia.IxtadorCoreReporting.Model
 {
     using System;
     using System.Collections;

@@ -7,9 +7,9 @@ using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorCore.Framework.Property;
 using ValbeLia.IxtadorCore.Interfaces;
 using ValbeLia.IxtadorCore.Util;
-using ValbeLia.ZendeRex.Interfaces;
+using ValbeLia.IxtadorCoreReporting.Interfaces;
 
-namespace ValbeLia.ZendeRex.Model
+namespace ValbeLia.IxtadorCoreReporting.Model
 {
     public class TemplateComponentConfiguration : NotifyPropertyChanged, IReportComponentConfiguration, ICustomSerializable
     {

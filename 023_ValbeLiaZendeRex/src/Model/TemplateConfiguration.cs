@@ -3,9 +3,9 @@ using ValbeLia.IxtadorCore.Configurations;
 using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorCore.Framework.Property;
 using ValbeLia.IxtadorCore.Util;
-using ValbeLia.ZendeRex.Interfaces;
+using ValbeLia.IxtadorCoreReporting.Interfaces;
 
-namespace ValbeLia.ZendeRex.Model
+namespace ValbeLia.IxtadorCoreReporting.Model
 {
     /// <summary>
     /// Template-wide settings for a report template: header and body text settings that can each

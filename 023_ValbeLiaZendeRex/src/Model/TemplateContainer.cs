@@ -6,9 +6,9 @@ using System.Windows;
 using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorCore.Framework.Property;
 using ValbeLia.IxtadorCore.Util;
-using ValbeLia.ZendeRex.Interfaces;
+using ValbeLia.IxtadorCoreReporting.Interfaces;
 
-namespace ValbeLia.ZendeRex.Model
+namespace ValbeLia.IxtadorCoreReporting.Model
 {
     /// <summary>
     /// This implementation of <see cref="ITemplateContainer"/> is used to create

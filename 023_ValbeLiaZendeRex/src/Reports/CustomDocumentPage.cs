@@ -5,7 +5,7 @@ using System.Windows.Documents;
 using System.Windows.Media;
 using ValbeLia.IxtadorCore.Framework;
 
-namespace ValbeLia.ZendeRex.Reports
+namespace ValbeLia.IxtadorCoreReporting.Reports
 {
 	/// <summary>
 	/// A document page that can tell the view models behind its content to lock, and that disposes

@@ -7,13 +7,13 @@ using NLog;
 
 using ValbeLia.IxtadorCore.Configurations;
 using ValbeLia.IxtadorCore.Domain.Model;
-using ValbeLia.ZendeRex.Interfaces;
+using ValbeLia.IxtadorCoreReporting.Interfaces;
 
-using ValbeLia.ZendeRex.Model;
-using ValbeLia.ZendeRex.Views;
+using ValbeLia.IxtadorCoreReporting.Model;
+using ValbeLia.IxtadorCoreReporting.Views;
 using System.Windows.Threading;
 
-namespace ValbeLia.ZendeRex.Reports
+namespace ValbeLia.IxtadorCoreReporting.Reports
 {
 	public class CustomLayoutBlock : WpfCustomDocumentBlock
 	{

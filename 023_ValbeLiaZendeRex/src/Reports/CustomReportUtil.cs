@@ -1,8 +1,8 @@
 using ValbeLia.IxtadorCore.Configurations;
 using ValbeLia.IxtadorCore.Domain.Model;
 using ValbeLia.IxtadorCore.Util;
-using ValbeLia.ZendeRex.Interfaces;
-using ValbeLia.ZendeRex.Views;
+using ValbeLia.IxtadorCoreReporting.Interfaces;
+using ValbeLia.IxtadorCoreReporting.Views;
 using NLog;
 using System;
 using System.Collections;
@@ -14,9 +14,9 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using ValbeLia.IxtadorCore.Framework;
-using ValbeLia.ZendeRex.Properties;
+using ValbeLia.IxtadorCoreReporting.Properties;
 
-namespace ValbeLia.ZendeRex.Reports
+namespace ValbeLia.IxtadorCoreReporting.Reports
 {
   /// <summary>
   /// Drives report rendering through one shared document instance, so only one render can be in

@@ -3,13 +3,13 @@ using System.Collections.Generic;
 using System.Linq;
 using ValbeLia.IxtadorCore.Configurations;
 using ValbeLia.IxtadorCore.Domain.Model;
-using ValbeLia.ZendeRex.Views;
-using ValbeLia.ZendeRex.Model;
+using ValbeLia.IxtadorCoreReporting.Views;
+using ValbeLia.IxtadorCoreReporting.Model;
 using System.Windows;
 using System.Windows.Xps.Packaging;
 using System.Windows.Threading;
 
-namespace ValbeLia.ZendeRex.Reports
+namespace ValbeLia.IxtadorCoreReporting.Reports
 {
 	public class PageBlock : WpfCustomDocumentBlock
 	{

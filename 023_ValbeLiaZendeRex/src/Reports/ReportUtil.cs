@@ -1,7 +1,7 @@
 using System.Windows;
 using ValbeLia.IxtadorCore.Printing;
 
-namespace ValbeLia.ZendeRex.Reports
+namespace ValbeLia.IxtadorCoreReporting.Reports
 {
 	public class ReportUtil
 	{

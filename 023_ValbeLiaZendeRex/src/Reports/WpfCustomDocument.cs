@@ -11,11 +11,11 @@ using ValbeLia.IxtadorCore.Configurations;
 using ValbeLia.IxtadorCore.Domain.Model;
 using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorCore.Util;
-using ValbeLia.ZendeRex.Interfaces;
-using ValbeLia.ZendeRex.Model;
-using ValbeLia.ZendeRex.Properties;
+using ValbeLia.IxtadorCoreReporting.Interfaces;
+using ValbeLia.IxtadorCoreReporting.Model;
+using ValbeLia.IxtadorCoreReporting.Properties;
 
-namespace ValbeLia.ZendeRex.Reports
+namespace ValbeLia.IxtadorCoreReporting.Reports
 {
   /// <summary>
   /// Collects layout blocks for a template, paginates them and serializes the result to XPS, then

@@ -7,7 +7,7 @@ using System.Windows.Media;
 using System.Windows.Threading;
 using Telerik.Windows.Controls;
 using ValbeLia.IxtadorCore.Configurations;
-using ValbeLia.ZendeRex.Source.Interfaces;
+using ValbeLia.IxtadorCoreReporting.Source.Interfaces;
 using Ixtador.Audiogram.ViewModels;
 using LiveCharts.Events;
 using LiveCharts.Wpf;
@@ -15,7 +15,7 @@ using LiveCharts;
 using LiveCharts.Wpf.Charts.Base;
 using Brushes = System.Windows.Media.Brushes;
 
-namespace ValbeLia.ZendeRex.Reports
+namespace ValbeLia.IxtadorCoreReporting.Reports
 {
   /// <summary>
   /// Base for a unit of report content that produces one or more fixed pages; also refreshes charts

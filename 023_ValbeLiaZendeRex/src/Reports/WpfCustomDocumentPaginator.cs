@@ -7,9 +7,9 @@ using System.Windows.Documents;
 using System.Windows.Media;
 using ValbeLia.IxtadorCore.Configurations;
 using ValbeLia.IxtadorCore.Domain.Model;
-using ValbeLia.ZendeRex.Model;
+using ValbeLia.IxtadorCoreReporting.Model;
 
-namespace ValbeLia.ZendeRex.Reports
+namespace ValbeLia.IxtadorCoreReporting.Reports
 {
   /// <summary>
   /// Serves pages gathered from all blocks; pages appear in the order blocks report them, not in

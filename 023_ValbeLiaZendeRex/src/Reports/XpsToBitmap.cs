@@ -11,7 +11,7 @@ using System.Windows.Xps.Packaging;
 using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorCore.Util;
 
-namespace ValbeLia.ZendeRex.Reports
+namespace ValbeLia.IxtadorCoreReporting.Reports
 {
   public static class XpsToBitmap
   {

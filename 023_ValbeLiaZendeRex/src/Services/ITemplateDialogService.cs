@@ -1,6 +1,6 @@
-using ValbeLia.ZendeRex.Model;
+using ValbeLia.IxtadorCoreReporting.Model;
 
-namespace ValbeLia.ZendeRex.Services
+namespace ValbeLia.IxtadorCoreReporting.Services
 {
     public interface ITemplateDialogService
     {

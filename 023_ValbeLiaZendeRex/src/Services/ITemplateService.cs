@@ -1,12 +1,12 @@
 using System;
 using System.Collections.Generic;
 using System.Windows;
-using ValbeLia.ZendeRex.Domain;
-using ValbeLia.ZendeRex.Interfaces;
-using ValbeLia.ZendeRex.Model;
-using ValbeLia.ZendeRex.Views;
+using ValbeLia.IxtadorCoreReporting.Domain;
+using ValbeLia.IxtadorCoreReporting.Interfaces;
+using ValbeLia.IxtadorCoreReporting.Model;
+using ValbeLia.IxtadorCoreReporting.Views;
 
-namespace ValbeLia.ZendeRex.Services
+namespace ValbeLia.IxtadorCoreReporting.Services
 {
     /// <summary>
     /// UI-facing entry point over ITemplateManager that tracks the selected, default and blank

@@ -1,9 +1,9 @@
 using ValbeLia.IxtadorCore.Framework;
 
-using ValbeLia.ZendeRex.Model;
-using ValbeLia.ZendeRex.Views;
+using ValbeLia.IxtadorCoreReporting.Model;
+using ValbeLia.IxtadorCoreReporting.Views;
 
-namespace ValbeLia.ZendeRex.Services
+namespace ValbeLia.IxtadorCoreReporting.Services
 {
     public class TemplateBrowseService
     {

@@ -1,6 +1,6 @@
 using ValbeLia.IxtadorCore.Interfaces;
 
-namespace ValbeLia.ZendeRex.Services
+namespace ValbeLia.IxtadorCoreReporting.Services
 {
 
     /// <summary>

@@ -1,6 +1,6 @@
 using ValbeLia.IxtadorCore.Framework;
 
-namespace ValbeLia.ZendeRex.Views
+namespace ValbeLia.IxtadorCoreReporting.Views
 {
     /// <summary>
     /// Exposes the IValueProvider used to supply text settings values.

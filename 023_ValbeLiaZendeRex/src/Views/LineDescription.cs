@@ -1,4 +1,4 @@
-namespace ValbeLia.ZendeRex.Views
+namespace ValbeLia.IxtadorCoreReporting.Views
 {
     /// <summary>
     /// Line style description: thickness plus a dash pattern string.

@@ -3,7 +3,7 @@ using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorCore.Framework.Property;
 using ValbeLia.IxtadorCore.Util;
 
-namespace ValbeLia.ZendeRex.Views
+namespace ValbeLia.IxtadorCoreReporting.Views
 {
     /// <summary>
     /// Edits page margins on a copy held in view-model properties; the wrapped MarginSettings is

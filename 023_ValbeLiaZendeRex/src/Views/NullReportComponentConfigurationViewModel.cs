@@ -1,6 +1,6 @@
-using ValbeLia.ZendeRex.Interfaces;
+using ValbeLia.IxtadorCoreReporting.Interfaces;
 
-namespace ValbeLia.ZendeRex.Views
+namespace ValbeLia.IxtadorCoreReporting.Views
 {
     public class NullReportComponentConfigurationViewModel : IReportComponentConfigurationViewModel
     {

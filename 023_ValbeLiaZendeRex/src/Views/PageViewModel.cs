@@ -4,8 +4,8 @@ using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorCore.Framework.Property;
 using ValbeLia.IxtadorCore.Interfaces;
 using ValbeLia.IxtadorCore.Printing;
-using ValbeLia.ZendeRex.Interfaces;
-using ValbeLia.ZendeRex.Model;
+using ValbeLia.IxtadorCoreReporting.Interfaces;
+using ValbeLia.IxtadorCoreReporting.Model;
 using Ixtador.Wpf.Commands;
 using System;
 using System.Collections.Generic;
@@ -14,7 +14,7 @@ using System.Collections.Specialized;
 using System.Linq;
 using System.Windows;
 
-namespace ValbeLia.ZendeRex.Views
+namespace ValbeLia.IxtadorCoreReporting.Views
 {
     /// <summary>
     /// View model for one report page, mirroring the page's components as view models and keeping

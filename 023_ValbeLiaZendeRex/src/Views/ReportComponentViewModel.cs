@@ -3,7 +3,7 @@ using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorCore.Framework.Property;
 using ValbeLia.IxtadorCore.Interfaces;
 
-namespace ValbeLia.ZendeRex.Views
+namespace ValbeLia.IxtadorCoreReporting.Views
 {
     /// <inheritdoc cref="IReportComponentViewModel"/>
     public abstract class ReportComponentViewModel : ViewModel, IReportComponentViewModel

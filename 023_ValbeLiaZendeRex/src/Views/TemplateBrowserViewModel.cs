@@ -11,17 +11,17 @@ using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorCore.Framework.Property;
 using ValbeLia.IxtadorCore.Interfaces;
 using ValbeLia.IxtadorCore.Util;
-using ValbeLia.ZendeRex.Data;
-using ValbeLia.ZendeRex.Domain;
-using ValbeLia.ZendeRex.Interfaces;
-using ValbeLia.ZendeRex.Model;
-using ValbeLia.ZendeRex.Properties;
-using ValbeLia.ZendeRex.Services;
+using ValbeLia.IxtadorCoreReporting.Data;
+using ValbeLia.IxtadorCoreReporting.Domain;
+using ValbeLia.IxtadorCoreReporting.Interfaces;
+using ValbeLia.IxtadorCoreReporting.Model;
+using ValbeLia.IxtadorCoreReporting.Properties;
+using ValbeLia.IxtadorCoreReporting.Services;
 using Ixtador.Wpf.Services;
 using NLog;
 using Mouse = System.Windows.Input.Mouse;
 
-namespace ValbeLia.ZendeRex.Views
+namespace ValbeLia.IxtadorCoreReporting.Views
 {
     public class TemplateBrowserViewModel : ViewModel, IWeakEventListener
     {

@@ -2,14 +2,14 @@ using System.Collections.Generic;
 using System.Linq;
 
 
-using ValbeLia.ZendeRex.Properties;
+using ValbeLia.IxtadorCoreReporting.Properties;
 
 using ValbeLia.IxtadorCore.Configurations;
 using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorCore.Framework.Property;
 using ValbeLia.IxtadorCore.Util;
 
-namespace ValbeLia.ZendeRex.Views
+namespace ValbeLia.IxtadorCoreReporting.Views
 {
 	/// <summary>
 	/// Exposes six text formatting settings, each wrapping a TextSettings property with a default,

@@ -4,7 +4,7 @@ using System.Windows;
 using System.Windows.Controls;
 using ValbeLia.IxtadorCore.Framework;
 
-namespace ValbeLia.ZendeRex.Views
+namespace ValbeLia.IxtadorCoreReporting.Views
 {
 	/// <summary>
 	/// Interaction logic for ValueListComponentView.xaml

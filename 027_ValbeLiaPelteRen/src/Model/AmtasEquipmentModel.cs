@@ -1,10 +1,10 @@
 using ValbeLia.IxtadorCore.Framework;
-using ValbeLia.PelteRen.Properties;
+using ValbeLia.IxtadorOAEScreener.Properties;
 
 using System;
 using System.Linq;
 
-namespace ValbeLia.PelteRen.Model
+namespace ValbeLia.IxtadorOAEScreener.Model
 {
 	public class Result : Enumeration<Result>
 	{

@@ -3,7 +3,7 @@
 
 #endregion Using
 
-namespace ValbeLia.PelteRen.Model
+namespace ValbeLia.IxtadorOAEScreener.Model
 {
 	/// <summary>
 	/// Error Codes for OAE device

@@ -4,9 +4,9 @@ using ValbeLia.IxtadorCore.Domain.Model;
 using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorCore.Framework.Property;
 using ValbeLia.IxtadorCore.Util;
-using ValbeLia.PelteRen.Properties;
+using ValbeLia.IxtadorOAEScreener.Properties;
 
-namespace ValbeLia.PelteRen.Model
+namespace ValbeLia.IxtadorOAEScreener.Model
 {
 	[Serializable]
 	public class FrequencyLabel : ISerializable, IComparable<FrequencyLabel>

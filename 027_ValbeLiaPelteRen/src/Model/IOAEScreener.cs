@@ -8,7 +8,7 @@ using ValbeLia.IxtadorCore.Domain.ModelProperties;
 
 #endregion Using
 
-namespace ValbeLia.PelteRen.Model
+namespace ValbeLia.IxtadorOAEScreener.Model
 {
 	/// <summary>
 	/// IOAEScreener is the interface for device OAE.

@@ -7,7 +7,7 @@ using ValbeLia.IxtadorCore.Domain.ModelProperties;
 
 #endregion Using
 
-namespace ValbeLia.PelteRen.Model
+namespace ValbeLia.IxtadorOAEScreener.Model
 {
 	/// <summary>
 	/// Define TE OAE test interface

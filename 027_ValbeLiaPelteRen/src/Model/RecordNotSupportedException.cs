@@ -1,6 +1,6 @@
 using System;
 
-namespace ValbeLia.PelteRen.Model
+namespace ValbeLia.IxtadorOAEScreener.Model
 {
 	/// <summary>
 	/// Has no constructor arguments, so whoever throws it sets RecordVersion afterwards.

@@ -1,6 +1,6 @@
 using System;
 
-namespace ValbeLia.PelteRen.Model
+namespace ValbeLia.IxtadorOAEScreener.Model
 {
 	public class RequestEndedEventArgs : EventArgs
 	{

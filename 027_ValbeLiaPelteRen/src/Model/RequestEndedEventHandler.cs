@@ -1,4 +1,4 @@
-namespace ValbeLia.PelteRen.Model
+namespace ValbeLia.IxtadorOAEScreener.Model
 {
 	/// <summary>
 	/// Handles the end of a request.

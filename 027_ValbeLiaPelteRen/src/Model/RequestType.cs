@@ -4,7 +4,7 @@ using System;
 
 #endregion Using
 
-namespace ValbeLia.PelteRen.Model
+namespace ValbeLia.IxtadorOAEScreener.Model
 {
 	/// <summary>
 	/// Request Type codes

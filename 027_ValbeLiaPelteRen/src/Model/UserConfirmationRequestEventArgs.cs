@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-namespace ValbeLia.PelteRen.Model
+namespace ValbeLia.IxtadorOAEScreener.Model
 {
 	public abstract class UserConfirmationRequestEventArgs : EventArgs
 	{

@@ -1,4 +1,4 @@
-namespace ValbeLia.PelteRen.Model
+namespace ValbeLia.IxtadorOAEScreener.Model
 {
 	/// <summary>
 	/// Handles a request for user confirmation.

@@ -6,9 +6,9 @@ using ValbeLia.IxtadorCore.Domain.Model;
 using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorCore.Framework.Property;
 using ValbeLia.IxtadorCore.Util;
-using ValbeLia.PelteRen.Model;
+using ValbeLia.IxtadorOAEScreener.Model;
 
-namespace ValbeLia.PelteRen.ModelEntity
+namespace ValbeLia.IxtadorOAEScreener.ModelEntity
 {
 	public partial class DpTest : OAEScreenerTest, IDpTest, IComparable
 	{

@@ -1,4 +1,4 @@
-namespace ValbeLia.PelteRen.ModelEntity
+namespace ValbeLia.IxtadorOAEScreener.ModelEntity
 {
     using System;
     using System.Collections.Generic;
@@ -9,7 +9,7 @@ namespace ValbeLia.PelteRen.ModelEntity
     using ValbeLia.IxtadorCore.Framework;
     using ValbeLia.IxtadorCore.Framework.Property;
     using ValbeLia.IxtadorCore.Util;
-    using ValbeLia.PelteRen.Model;
+    using ValbeLia.IxtadorOAEScreener.Model;
 
     /// <summary>
     /// Model of OAE Screener Test
@@ -616,7 +616,7 @@ namespace ValbeLia.PelteRen.ModelEntity
             {
                 // Protocols stored by moniker in 1.0 are rewritten to their raw data. A protocol
                 // that is not recognised is left as it is.
-                var updateProtocol = PelteRen.Protocol.GetValueByMoniker(this.Protocol);
+                var updateProtocol = IxtadorOAEScreener.Protocol.GetValueByMoniker(this.Protocol);
                 if (updateProtocol != null)
                 {
                     this.Protocol = updateProtocol.RawData;
@@ -641,44 +641,44 @@ namespace ValbeLia.PelteRen.ModelEntity
         /// </summary>
         protected void UpdateTestType()
         {
-            if (Equals(this.Protocol, PelteRen.Protocol.TE64s.RawData) ||
-                Equals(this.Protocol, PelteRen.Protocol.TE32s.RawData) ||
-                Equals(this.Protocol, PelteRen.Protocol.TE15_40.RawData) ||
-                Equals(this.Protocol, PelteRen.Protocol.TE07_40.RawData))
+            if (Equals(this.Protocol, IxtadorOAEScreener.Protocol.TE64s.RawData) ||
+                Equals(this.Protocol, IxtadorOAEScreener.Protocol.TE32s.RawData) ||
+                Equals(this.Protocol, IxtadorOAEScreener.Protocol.TE15_40.RawData) ||
+                Equals(this.Protocol, IxtadorOAEScreener.Protocol.TE07_40.RawData))
             {
                 this.TestType = Model.TestType.TE.Value;
             }
 
-            if (Equals(this.Protocol, PelteRen.Protocol.DP4s.RawData) ||
-                Equals(this.Protocol, PelteRen.Protocol.DP2s.RawData) ||
-                Equals(this.Protocol, PelteRen.Protocol.DP20_50.RawData) ||
-                Equals(this.Protocol, PelteRen.Protocol.DP15_60.RawData))
+            if (Equals(this.Protocol, IxtadorOAEScreener.Protocol.DP4s.RawData) ||
+                Equals(this.Protocol, IxtadorOAEScreener.Protocol.DP2s.RawData) ||
+                Equals(this.Protocol, IxtadorOAEScreener.Protocol.DP20_50.RawData) ||
+                Equals(this.Protocol, IxtadorOAEScreener.Protocol.DP15_60.RawData))
             {
                 this.TestType = Model.TestType.DP.Value;
             }
 
-            if (Equals(this.Protocol, PelteRen.Protocol.DP16_80.RawData))
+            if (Equals(this.Protocol, IxtadorOAEScreener.Protocol.DP16_80.RawData))
             {
                 this.TestType = Model.TestType.DP_HF3.Value;
             }
 
-            if (Equals(this.Protocol, PelteRen.Protocol.DP15_12.RawData))
+            if (Equals(this.Protocol, IxtadorOAEScreener.Protocol.DP15_12.RawData))
             {
                 this.TestType = Model.TestType.DP_HF4.Value;
             }
 
-            if (Equals(this.Protocol, PelteRen.Protocol.DP15_60_Modified.RawData) ||
-                Equals(this.Protocol, PelteRen.Protocol.DP20_50_Modified.RawData))
+            if (Equals(this.Protocol, IxtadorOAEScreener.Protocol.DP15_60_Modified.RawData) ||
+                Equals(this.Protocol, IxtadorOAEScreener.Protocol.DP20_50_Modified.RawData))
             {
                 this.TestType = Model.TestType.DP.Value;
             }
 
-            if (Equals(this.Protocol, PelteRen.Protocol.DP16_80_Modified.RawData))
+            if (Equals(this.Protocol, IxtadorOAEScreener.Protocol.DP16_80_Modified.RawData))
             {
                 this.TestType = Model.TestType.DP_HF3.Value;
             }
 
-            if (Equals(this.Protocol, PelteRen.Protocol.DP15_12_Modified.RawData))
+            if (Equals(this.Protocol, IxtadorOAEScreener.Protocol.DP15_12_Modified.RawData))
             {
                 this.TestType = Model.TestType.DP_HF4.Value;
             }
@@ -793,7 +793,7 @@ namespace ValbeLia.PelteRen.ModelEntity
             // The display serial is converted once here. A later change to InstrumentSerialNo does
             // not update it.
             InstrumentSerialNumber = ShortText.Convert(this.InstrumentSerialNo);
-            InstrumentDescription = ShortText.Convert(PelteRen.Properties.Resources.Corti);
+            InstrumentDescription = ShortText.Convert(IxtadorOAEScreener.Properties.Resources.Corti);
         }
 
         private static string GetPropertyName(

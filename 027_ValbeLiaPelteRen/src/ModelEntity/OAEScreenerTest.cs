@@ -1,4 +1,4 @@
-namespace ValbeLia.PelteRen.ModelEntity
+namespace ValbeLia.IxtadorOAEScreener.ModelEntity
 {
     using System;
     using ValbeLia.IxtadorCore.Domain.ModelEntities;

@@ -13,7 +13,7 @@ using System.Text;
 
 #endregion Using
 
-namespace ValbeLia.PelteRen.ModelEntity
+namespace ValbeLia.IxtadorOAEScreener.ModelEntity
 {
 	/// <summary>
 	/// Define a test group for OaeScreener PPP.

@@ -3,9 +3,9 @@ using System.Linq.Expressions;
 using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorCore.Framework.Property;
 using ValbeLia.IxtadorCore.Util;
-using ValbeLia.PelteRen.Model;
+using ValbeLia.IxtadorOAEScreener.Model;
 
-namespace ValbeLia.PelteRen.ModelEntity
+namespace ValbeLia.IxtadorOAEScreener.ModelEntity
 {
 	public class TestData : NotifyPropertyChanged, Model.ITestData, ISerializable, IDisposable
 	{

@@ -4,7 +4,7 @@ using System.Threading;
 using System.Windows;
 using ValbeLia.IxtadorCore.Configurations;
 using ValbeLia.IxtadorCoreReporting.Interfaces;
-using ValbeLia.IxtadorReporting;
+using ValbeLia.BrisaLor;
 using ValbeLia.IxtadorSuite.BradaRenApplication;
 using ValbeLia.IxtadorSuiteCore.Configuration.Suite;
 using ValbeLia.IxtadorSuiteCore.Domain.ModelEntities;

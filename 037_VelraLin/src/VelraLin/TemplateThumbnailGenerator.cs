@@ -9,7 +9,7 @@ using ValbeLia.IxtadorCore.Xml;
 using ValbeLia.IxtadorCoreReporting.Data;
 using ValbeLia.IxtadorCoreReporting.Model;
 using ValbeLia.IxtadorCoreReporting.Reports;
-using ValbeLia.IxtadorReporting;
+using ValbeLia.BrisaLor;
 using ValbeLia.IxtadorSuite.BradaRenApplication;
 using ValbeLia.IxtadorSuiteCore.Configuration.Suite;
 using ValbeLia.IxtadorSuiteCore.Domain.ModelEntities;

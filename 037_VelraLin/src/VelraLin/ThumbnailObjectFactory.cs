@@ -4,7 +4,7 @@ using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorCoreReporting;
 using ValbeLia.IxtadorCoreReporting.Model;
 using ValbeLia.IxtadorOAEScreener;
-using ValbeLia.IxtadorReporting;
+using ValbeLia.BrisaLor;
 using ValbeLia.IxtadorTympanometry.Domain;
 
 namespace VelraLin

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using ValbeLia.IxtadorCore.Framework;
 
-namespace ValbeLia.DorbeNex.Domain.Model
+namespace ValbeLia.IxtadorTympanometry.Domain.Model
 {
     /// <summary>
     /// Admittance components that can be shown. Y is the default.

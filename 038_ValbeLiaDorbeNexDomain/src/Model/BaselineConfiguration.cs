@@ -1,6 +1,6 @@
 using ValbeLia.IxtadorCore.Framework;
 
-namespace ValbeLia.DorbeNex.Domain.Model
+namespace ValbeLia.IxtadorTympanometry.Domain.Model
 {
     /// <summary>
     /// How the baseline is chosen. Auto is the default, and the tail options name the positive or

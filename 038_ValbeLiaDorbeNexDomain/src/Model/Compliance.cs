@@ -1,6 +1,6 @@
 using ValbeLia.IxtadorCore.Framework;
 
-namespace ValbeLia.DorbeNex.Domain.Model
+namespace ValbeLia.IxtadorTympanometry.Domain.Model
 {
     /// <summary>
     /// Value that is always tagged with the MlMmho unit.

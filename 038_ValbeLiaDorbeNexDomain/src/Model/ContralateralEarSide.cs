@@ -1,6 +1,6 @@
 using ValbeLia.IxtadorCore.Framework;
 
-namespace ValbeLia.DorbeNex.Domain.Model
+namespace ValbeLia.IxtadorTympanometry.Domain.Model
 {
     /// <summary>
     /// Which ear side is used for contralateral testing. Probe is the default.

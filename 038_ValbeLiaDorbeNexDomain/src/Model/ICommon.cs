@@ -3,7 +3,7 @@ using System;
 using ValbeLia.IxtadorCore.Domain.Model;
 using ValbeLia.IxtadorCore.Framework;
 
-namespace ValbeLia.DorbeNex.Domain.Model
+namespace ValbeLia.IxtadorTympanometry.Domain.Model
 {
     /// <summary>
     /// One reflex trace at a single stimulus intensity, with its measured amplitude and the result

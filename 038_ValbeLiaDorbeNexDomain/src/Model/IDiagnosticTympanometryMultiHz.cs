@@ -1,8 +1,8 @@
-namespace ValbeLia.DorbeNex.Domain.Model
+namespace ValbeLia.IxtadorTympanometry.Domain.Model
 {
     using System.Xml.Serialization;
 
-    using ValbeLia.DorbeNex.Domain.ModelEntities;
+    using ValbeLia.IxtadorTympanometry.Domain.ModelEntities;
 
     /// <summary>
     /// The base contract is fixed to DiagnosticLine while Add and Remove take TLine.

@@ -1,8 +1,8 @@
-namespace ValbeLia.DorbeNex.Domain.Model
+namespace ValbeLia.IxtadorTympanometry.Domain.Model
 {
     using ValbeLia.IxtadorCore.Domain.Model;
 
-    using ValbeLia.DorbeNex.Domain.ModelEntities;
+    using ValbeLia.IxtadorTympanometry.Domain.ModelEntities;
 
     /// <summary>
     /// One measurement of the patulous tube-function test; Decay and Peak are held as text and

@@ -1,11 +1,11 @@
-namespace ValbeLia.DorbeNex.Domain.Model
+namespace ValbeLia.IxtadorTympanometry.Domain.Model
 {
     using System.Collections.Generic;
 
     using ValbeLia.IxtadorCore.Domain.Model;
     using ValbeLia.IxtadorCore.Framework;
 
-    using ValbeLia.DorbeNex.Domain.ModelEntities;
+    using ValbeLia.IxtadorTympanometry.Domain.ModelEntities;
 
     /// <summary>
     /// Contract for the reflex decay test; the decay is summed up by the time to fifty percent.

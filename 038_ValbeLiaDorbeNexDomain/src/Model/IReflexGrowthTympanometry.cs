@@ -1,8 +1,8 @@
-namespace ValbeLia.DorbeNex.Domain.Model
+namespace ValbeLia.IxtadorTympanometry.Domain.Model
 {
     using System.Collections.Generic;
 
-    using ValbeLia.DorbeNex.Domain.ModelEntities;
+    using ValbeLia.IxtadorTympanometry.Domain.ModelEntities;
 
     /// <summary>
     /// Reflex growth is held as a series of reflex threshold results.

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using ValbeLia.IxtadorCore.Domain.Model;
 using ValbeLia.IxtadorCore.Framework;
 
-namespace ValbeLia.DorbeNex.Domain.Model
+namespace ValbeLia.IxtadorTympanometry.Domain.Model
 {
     /// <summary>
     /// A screening tympanometry test whose diagnostic lines are of the type TLine, so one

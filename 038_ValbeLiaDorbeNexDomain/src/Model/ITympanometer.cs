@@ -1,9 +1,9 @@
 using System;
 
 using ValbeLia.IxtadorCore.Domain.Model;
-using ValbeLia.DorbeNex.Domain.ModelEntities;
+using ValbeLia.IxtadorTympanometry.Domain.ModelEntities;
 
-namespace ValbeLia.DorbeNex.Domain.Model
+namespace ValbeLia.IxtadorTympanometry.Domain.Model
 {
     /// <summary>
     /// TTympanometryTest is covariant (out), so a tympanometer of a derived test type can be used

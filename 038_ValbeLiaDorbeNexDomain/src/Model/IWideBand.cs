@@ -2,7 +2,7 @@ using System.Collections.Generic;
 
 using ValbeLia.IxtadorCore.Domain.Model;
 
-namespace ValbeLia.DorbeNex.Domain.Model
+namespace ValbeLia.IxtadorTympanometry.Domain.Model
 {
     /// <summary>
     /// When Enabled, absorbance is averaged over the band from MinFrequency to MaxFrequency, and

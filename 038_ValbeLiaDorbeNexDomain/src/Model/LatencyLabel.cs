@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
 using ValbeLia.IxtadorCore.Framework;
-using ValbeLia.DorbeNex.Properties;
+using ValbeLia.IxtadorTympanometry.Properties;
 
-namespace ValbeLia.DorbeNex.Domain.Model
+namespace ValbeLia.IxtadorTympanometry.Domain.Model
 {
     /// <summary>
     /// Latency labels that are ordered by their position in LatencyLabels, not by moniker.

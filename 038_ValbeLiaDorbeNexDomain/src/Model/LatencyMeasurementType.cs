@@ -1,4 +1,4 @@
-namespace ValbeLia.DorbeNex.Domain.Model
+namespace ValbeLia.IxtadorTympanometry.Domain.Model
 {
     /// <summary>
     /// Selects which rule is used to measure reflex latency.

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using ValbeLia.IxtadorCore.Framework;
 
-namespace ValbeLia.DorbeNex.Domain.Model
+namespace ValbeLia.IxtadorTympanometry.Domain.Model
 {
     /// <summary>
     /// Fixed set of multi-frequency sub-test types, paired with their monikers for selection lists.

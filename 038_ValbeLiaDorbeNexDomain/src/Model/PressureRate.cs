@@ -1,7 +1,7 @@
 using System.Globalization;
 using ValbeLia.IxtadorCore.Framework;
 
-namespace ValbeLia.DorbeNex.Domain.Model
+namespace ValbeLia.IxtadorTympanometry.Domain.Model
 {
     /// <summary>
     /// Pressure sweep rates. The moniker includes the unit, and Value holds the numeric rate in

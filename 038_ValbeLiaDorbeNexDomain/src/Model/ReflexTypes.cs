@@ -1,4 +1,4 @@
-namespace ValbeLia.DorbeNex.Domain.Model
+namespace ValbeLia.IxtadorTympanometry.Domain.Model
 {
     using IxtadorCore.Framework;
 

@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
 using ValbeLia.IxtadorCore.Framework;
-using ValbeLia.DorbeNex.Properties;
+using ValbeLia.IxtadorTympanometry.Properties;
 
-namespace ValbeLia.DorbeNex.Domain.Model
+namespace ValbeLia.IxtadorTympanometry.Domain.Model
 {
   /// <summary>
   /// Test stimulus kinds, ordered for comparison by their position in the threshold rank list.

@@ -1,7 +1,7 @@
 using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorCore.Util;
 
-namespace ValbeLia.DorbeNex.Domain.Model
+namespace ValbeLia.IxtadorTympanometry.Domain.Model
 {
   /// <summary>
   /// Stimulus ear routing with steady or pulsed variants; Ipsilateral is the default.

@@ -1,9 +1,9 @@
 using System.Collections.Generic;
 using System.Linq;
 using ValbeLia.IxtadorCore.Framework;
-using ValbeLia.DorbeNex.Properties;
+using ValbeLia.IxtadorTympanometry.Properties;
 
-namespace ValbeLia.DorbeNex.Domain.Model
+namespace ValbeLia.IxtadorTympanometry.Domain.Model
 {
   /// <summary>
   /// Stimulus on/off events; Get looks them up by stored moniker.

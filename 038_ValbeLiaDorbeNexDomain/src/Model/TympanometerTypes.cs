@@ -1,7 +1,7 @@
 using ValbeLia.IxtadorCore.Framework;
-using ValbeLia.DorbeNex.Properties;
+using ValbeLia.IxtadorTympanometry.Properties;
 
-namespace ValbeLia.DorbeNex.Domain.Model
+namespace ValbeLia.IxtadorTympanometry.Domain.Model
 {
   /// <summary>
   /// Supported instrument models; TympStar is the default.

@@ -5,9 +5,9 @@ using ValbeLia.IxtadorCore.Domain.Model;
 using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorCore.Framework.Property;
 using ValbeLia.IxtadorCore.Util;
-using ValbeLia.DorbeNex.Domain.ModelEntities;
+using ValbeLia.IxtadorTympanometry.Domain.ModelEntities;
 
-namespace ValbeLia.DorbeNex.Domain.Model
+namespace ValbeLia.IxtadorTympanometry.Domain.Model
 {
     /// <summary>
     /// This Model represents the hook for serialization and transmittal of all required values relating to a WB Abs "test". 

@@ -1,4 +1,4 @@
-namespace ValbeLia.DorbeNex.Domain.Model
+namespace ValbeLia.IxtadorTympanometry.Domain.Model
 {
     using System;
     using System.Collections.Generic;
@@ -9,7 +9,7 @@ namespace ValbeLia.DorbeNex.Domain.Model
     using ValbeLia.IxtadorCore.Framework;
     using ValbeLia.IxtadorCore.Framework.Property;
     using ValbeLia.IxtadorCore.Util;
-    using ValbeLia.DorbeNex.Domain.ModelEntities;
+    using ValbeLia.IxtadorTympanometry.Domain.ModelEntities;
     public class WBAsorbanceData : TympanometryWideBandProperties, IWBAsorbanceData
     {
         #region Constants and Fields

@@ -1,4 +1,4 @@
-namespace ValbeLia.DorbeNex.Domain.Model
+namespace ValbeLia.IxtadorTympanometry.Domain.Model
 {
    using System;
 
@@ -6,7 +6,7 @@ namespace ValbeLia.DorbeNex.Domain.Model
    using ValbeLia.IxtadorCore.Framework;
    using ValbeLia.IxtadorCore.Framework.Property;
    using ValbeLia.IxtadorCore.Util;
-   using ValbeLia.DorbeNex.Domain.ModelEntities;
+   using ValbeLia.IxtadorTympanometry.Domain.ModelEntities;
 
    using HashUtil = ValbeLia.IxtadorCore.Util.ObjectUtil;
    using ISerializer = ValbeLia.IxtadorCore.Framework.ISerializer;

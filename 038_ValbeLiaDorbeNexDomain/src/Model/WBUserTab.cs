@@ -4,9 +4,9 @@ using ValbeLia.IxtadorCore.Domain.Model;
 using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorCore.Framework.Property;
 using ValbeLia.IxtadorCore.Util;
-using ValbeLia.DorbeNex.Domain.ModelEntities;
+using ValbeLia.IxtadorTympanometry.Domain.ModelEntities;
 
-namespace ValbeLia.DorbeNex.Domain.Model
+namespace ValbeLia.IxtadorTympanometry.Domain.Model
 {
 	/// <summary>
 	/// Represents a Wide-band Tab test.

@@ -6,10 +6,10 @@ using ValbeLia.IxtadorCore.Domain.Model;
 using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorCore.Framework.Property;
 using ValbeLia.IxtadorCore.Util;
-using ValbeLia.DorbeNex.Domain.ModelEntities;
+using ValbeLia.IxtadorTympanometry.Domain.ModelEntities;
 using NLog;
 
-namespace ValbeLia.DorbeNex.Domain.Model
+namespace ValbeLia.IxtadorTympanometry.Domain.Model
 {
     /// <summary>
     /// One wideband tympanometry result: pressure, absorbance, frequency, sub-test type, client

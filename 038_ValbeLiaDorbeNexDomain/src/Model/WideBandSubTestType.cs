@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
 using ValbeLia.IxtadorCore.Framework;
-using ValbeLia.DorbeNex.Properties;
+using ValbeLia.IxtadorTympanometry.Properties;
 
-namespace ValbeLia.DorbeNex.Domain.Model
+namespace ValbeLia.IxtadorTympanometry.Domain.Model
 {
     /// <summary>
     /// Fixed set of wideband sub-test types. The tuple lists pair each value with its moniker, for

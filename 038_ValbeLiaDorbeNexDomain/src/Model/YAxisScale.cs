@@ -5,7 +5,7 @@ using System.Linq;
 using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorCore.Domain.Model;
 
-namespace ValbeLia.DorbeNex.Domain.Model
+namespace ValbeLia.IxtadorTympanometry.Domain.Model
 {
     /// <summary>
     /// Class that defines an enumeration of Y-Axis scales for Tympanometry.

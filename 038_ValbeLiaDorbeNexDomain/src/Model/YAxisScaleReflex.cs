@@ -3,7 +3,7 @@ using System.Linq;
 
 using ValbeLia.IxtadorCore.Framework;
 
-namespace ValbeLia.DorbeNex.Domain.Model
+namespace ValbeLia.IxtadorTympanometry.Domain.Model
 {
     /// <summary>
     /// Class that defines an enumeration of Y-Axis scales for reflex decay.

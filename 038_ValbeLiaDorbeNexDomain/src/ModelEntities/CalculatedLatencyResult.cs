@@ -8,9 +8,9 @@ using JetBrains.Annotations;
 using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorCore.Framework.Property;
 using ValbeLia.IxtadorCore.Util;
-using ValbeLia.DorbeNex.Domain.Model;
+using ValbeLia.IxtadorTympanometry.Domain.Model;
 
-namespace ValbeLia.DorbeNex.Domain.ModelEntities
+namespace ValbeLia.IxtadorTympanometry.Domain.ModelEntities
 {
     /// <summary>
     /// A calculated latency is one of the final data points create by the latency detection algorithm.

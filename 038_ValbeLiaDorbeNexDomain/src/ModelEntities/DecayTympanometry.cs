@@ -2,14 +2,14 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Linq.Expressions;
-using ValbeLia.DorbeNex.Domain.Model;
+using ValbeLia.IxtadorTympanometry.Domain.Model;
 using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorCore.Framework.Property;
 using ValbeLia.IxtadorCore.Util;
 using NLog;
-using ValbeLia.DorbeNex.Properties;
+using ValbeLia.IxtadorTympanometry.Properties;
 
-namespace ValbeLia.DorbeNex.Domain.ModelEntities
+namespace ValbeLia.IxtadorTympanometry.Domain.ModelEntities
 {
 	public class DecayTympanometry : ReflexTympanometry, IReflexDecayTympanometry
 	{
@@ -70,7 +70,7 @@ namespace ValbeLia.DorbeNex.Domain.ModelEntities
             // deserialized status is kept.
             if (AdmittanceStatus == null)
             {
-                AdmittanceStatus = ValbeLia.DorbeNex.Domain.Model.AdmittanceStatus.Y;
+                AdmittanceStatus = ValbeLia.IxtadorTympanometry.Domain.Model.AdmittanceStatus.Y;
             }
 
 			// Subscribe last, so the handler only runs once both selection properties exist.

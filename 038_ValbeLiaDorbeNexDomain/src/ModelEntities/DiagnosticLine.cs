@@ -8,9 +8,9 @@ using ValbeLia.IxtadorCore.UnitManagement;
 using ValbeLia.IxtadorCore.Util;
 using ValbeLia.IxtadorCore.Framework.Enums;
 using System.Linq.Expressions;
-using ValbeLia.DorbeNex.Domain.Model;
+using ValbeLia.IxtadorTympanometry.Domain.Model;
 
-namespace ValbeLia.DorbeNex.Domain.ModelEntities
+namespace ValbeLia.IxtadorTympanometry.Domain.ModelEntities
 {
     /// <summary>
     /// One measured pressure test curve. Each value lives in a Property created by the factory, so

@@ -8,10 +8,10 @@ using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorCore.Framework.Property;
 using ValbeLia.IxtadorCore.Util;
 
-using ValbeLia.DorbeNex.Domain.Model;
-using ValbeLia.DorbeNex.Properties;
+using ValbeLia.IxtadorTympanometry.Domain.Model;
+using ValbeLia.IxtadorTympanometry.Properties;
 
-namespace ValbeLia.DorbeNex.Domain.ModelEntities
+namespace ValbeLia.IxtadorTympanometry.Domain.ModelEntities
 {
    /// <summary>
    /// Domain entity representing ETF (Eustachian Tube Function) Tympanometry.

@@ -1,5 +1,5 @@
-using ValbeLia.DorbeNex.Domain.Model;
-using ValbeLia.DorbeNex.Properties;
+using ValbeLia.IxtadorTympanometry.Domain.Model;
+using ValbeLia.IxtadorTympanometry.Properties;
 using ValbeLia.IxtadorCore.Domain.Model;
 using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorCore.Framework.Property;
@@ -8,7 +8,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq.Expressions;
 
-namespace ValbeLia.DorbeNex.Domain.ModelEntities
+namespace ValbeLia.IxtadorTympanometry.Domain.ModelEntities
 {
     /// <summary>
     /// Represents a test on a patient's middle ear.

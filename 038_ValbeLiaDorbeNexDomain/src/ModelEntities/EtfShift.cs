@@ -1,11 +1,11 @@
 using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorCore.Framework.Property;
 using ValbeLia.IxtadorCore.Util;
-using ValbeLia.DorbeNex.Domain.Model;
+using ValbeLia.IxtadorTympanometry.Domain.Model;
 using System;
 using System.Linq.Expressions;
 
-namespace ValbeLia.DorbeNex.Domain.ModelEntities
+namespace ValbeLia.IxtadorTympanometry.Domain.ModelEntities
 {
     /// <summary>
     /// Saveable settings record pairing an admittance status with a pressure; values live in

@@ -1,9 +1,9 @@
 using System.Collections.Generic;
 
 using ValbeLia.IxtadorCore.Framework;
-using ValbeLia.DorbeNex.Domain.Model;
+using ValbeLia.IxtadorTympanometry.Domain.Model;
 
-namespace ValbeLia.DorbeNex.Domain.ModelEntities
+namespace ValbeLia.IxtadorTympanometry.Domain.ModelEntities
 {
     /// <summary>
     /// A computed latency whose TimeFrom is a string, where ILatencyResult holds a StimulusEvent.

@@ -1,4 +1,4 @@
-namespace ValbeLia.DorbeNex.Domain.ModelEntities
+namespace ValbeLia.IxtadorTympanometry.Domain.ModelEntities
 {
     /// <summary>
     /// One time sample of a patulous test, with impedance, phase and the stimulus level at that

@@ -1,4 +1,4 @@
-namespace ValbeLia.DorbeNex.Domain.ModelEntities
+namespace ValbeLia.IxtadorTympanometry.Domain.ModelEntities
 {
   using System;
   using System.Collections.Generic;
@@ -10,7 +10,7 @@ namespace ValbeLia.DorbeNex.Domain.ModelEntities
   using ValbeLia.IxtadorCore.Framework;
   using ValbeLia.IxtadorCore.Framework.Property;
   using ValbeLia.IxtadorCore.Util;
-  using ValbeLia.DorbeNex.Domain.Model;
+  using ValbeLia.IxtadorTympanometry.Domain.Model;
 
   /// <inheritdoc cref="IDiagnosticTympanometryMultiHz{DiagnosticLine}" />
   /// <inheritdoc cref="TympanometryMultiHzProperties" />

@@ -1,4 +1,4 @@
-namespace ValbeLia.DorbeNex.Domain.ModelEntities
+namespace ValbeLia.IxtadorTympanometry.Domain.ModelEntities
 {
     using System;
     using System.Collections.ObjectModel;
@@ -7,8 +7,8 @@ namespace ValbeLia.DorbeNex.Domain.ModelEntities
     using ValbeLia.IxtadorCore.Framework;
     using ValbeLia.IxtadorCore.Framework.Property;
     using ValbeLia.IxtadorCore.Util;
-    using ValbeLia.DorbeNex.Domain.Model;
-    using ValbeLia.DorbeNex.Properties;
+    using ValbeLia.IxtadorTympanometry.Domain.Model;
+    using ValbeLia.IxtadorTympanometry.Properties;
 
     /// <summary>
     /// Represents one MultiHz Tympanometry test

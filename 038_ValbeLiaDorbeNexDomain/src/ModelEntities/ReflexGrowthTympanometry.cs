@@ -1,4 +1,4 @@
-namespace ValbeLia.DorbeNex.Domain.ModelEntities
+namespace ValbeLia.IxtadorTympanometry.Domain.ModelEntities
 {
     #region Using Directives
 
@@ -11,8 +11,8 @@ namespace ValbeLia.DorbeNex.Domain.ModelEntities
     using ValbeLia.IxtadorCore.Framework.Property;
     using ValbeLia.IxtadorCore.Properties;
     using ValbeLia.IxtadorCore.Util;
-    using ValbeLia.DorbeNex.Domain.Model;
-    using ValbeLia.DorbeNex.Properties;
+    using ValbeLia.IxtadorTympanometry.Domain.Model;
+    using ValbeLia.IxtadorTympanometry.Properties;
 
     #endregion Using Directives
 

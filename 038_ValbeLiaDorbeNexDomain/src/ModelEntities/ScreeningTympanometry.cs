@@ -8,12 +8,12 @@ using ValbeLia.IxtadorCore.Domain.Model;
 using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorCore.Framework.Property;
 using ValbeLia.IxtadorCore.Util;
-using ValbeLia.DorbeNex.Domain.Model;
-using ValbeLia.DorbeNex.Properties;
+using ValbeLia.IxtadorTympanometry.Domain.Model;
+using ValbeLia.IxtadorTympanometry.Properties;
 
 #endregion
 
-namespace ValbeLia.DorbeNex.Domain.ModelEntities
+namespace ValbeLia.IxtadorTympanometry.Domain.ModelEntities
 {
    /// <summary>
    /// Screening Tympanometry class.

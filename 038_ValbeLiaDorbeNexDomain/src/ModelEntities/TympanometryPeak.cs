@@ -1,4 +1,4 @@
-namespace ValbeLia.DorbeNex.Domain.ModelEntities
+namespace ValbeLia.IxtadorTympanometry.Domain.ModelEntities
 {
     using System.Linq.Expressions;
 
@@ -7,7 +7,7 @@ namespace ValbeLia.DorbeNex.Domain.ModelEntities
     using ValbeLia.IxtadorCore.Framework.Property;
     using ValbeLia.IxtadorCore.Util;
 
-    using ValbeLia.DorbeNex.Domain.Model;
+    using ValbeLia.IxtadorTympanometry.Domain.Model;
 
     /// <summary>
     /// Immutable-shape value object for one tympanometry peak; all four values live in a property

@@ -1,4 +1,4 @@
-namespace ValbeLia.DorbeNex.Domain.ModelEntities
+namespace ValbeLia.IxtadorTympanometry.Domain.ModelEntities
 {
     using ValbeLia.IxtadorCore.Domain.Model;
     using ValbeLia.IxtadorCore.Domain.ModelEntities;

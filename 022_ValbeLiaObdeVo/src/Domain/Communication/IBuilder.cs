@@ -1,8 +1,8 @@
 using System;
 using System.Collections.Generic;
-using ValbeLia.ObdeVo.Domain.Model;
+using ValbeLia.IxtadorCore.Domain.Model;
 
-namespace ValbeLia.ObdeVo.Domain.Communication
+namespace ValbeLia.IxtadorCore.Domain.Communication
 {
     /// <summary>
     /// Collects device messages into tests and raises BuildingCompleteEvent when a set is finished.

@@ -1,6 +1,6 @@
 using System.IO;
 
-namespace ValbeLia.ObdeVo.Domain.Communication
+namespace ValbeLia.IxtadorCore.Domain.Communication
 {
     /// <summary>
     /// Object that can write itself as text.

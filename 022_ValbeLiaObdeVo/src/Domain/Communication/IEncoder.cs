@@ -1,6 +1,6 @@
 using System.IO;
 
-namespace ValbeLia.ObdeVo.Domain.Communication
+namespace ValbeLia.IxtadorCore.Domain.Communication
 {
     /// <summary>
     /// Text encoder for one value type; NumberOfCharacters gives the fixed width it writes and

@@ -1,4 +1,4 @@
-namespace ValbeLia.ObdeVo.Domain.Communication
+namespace ValbeLia.IxtadorCore.Domain.Communication
 {
     /// <summary>
     /// Creates the encoder for a given value type.

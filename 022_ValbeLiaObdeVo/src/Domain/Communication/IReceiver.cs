@@ -1,4 +1,4 @@
-namespace ValbeLia.ObdeVo.Domain.Communication
+namespace ValbeLia.IxtadorCore.Domain.Communication
 {
     /// <summary>
     /// Receive messages from a device (currently RS-232).

@@ -1,4 +1,4 @@
-namespace ValbeLia.ObdeVo.Domain.Communication
+namespace ValbeLia.IxtadorCore.Domain.Communication
 {
     /// <summary>
     /// Send requests to a device (currently an RS-232).

@@ -1,6 +1,6 @@
 using System;
 
-namespace ValbeLia.ObdeVo.Domain.Communication
+namespace ValbeLia.IxtadorCore.Domain.Communication
 {
     /// <summary>
     /// Carries no message or inner exception. Only its type signals the condition.

@@ -2,11 +2,11 @@
 
 using System;
 using System.Collections.Generic;
-using ValbeLia.ObdeVo.Framework;
-using Resources = ValbeLia.ObdeVo.Properties.Resources;
+using ValbeLia.IxtadorCore.Framework;
+using Resources = ValbeLia.IxtadorCore.Properties.Resources;
 #endregion
 
-namespace ValbeLia.ObdeVo.Domain.Model
+namespace ValbeLia.IxtadorCore.Domain.Model
 {
     public class AudiogramFormat : Enumeration<AudiogramFormat>
     {

@@ -1,15 +1,15 @@
 #region Using Directives
 
 
-using ValbeLia.ObdeVo.Framework;
-using ValbeLia.ObdeVo.Framework.Constraints;
-using ValbeLia.ObdeVo.Util;
+using ValbeLia.IxtadorCore.Framework;
+using ValbeLia.IxtadorCore.Framework.Constraints;
+using ValbeLia.IxtadorCore.Util;
 
-using Resources = ValbeLia.ObdeVo.Properties.Resources;
+using Resources = ValbeLia.IxtadorCore.Properties.Resources;
 
 #endregion
 
-namespace ValbeLia.ObdeVo.Domain.Model
+namespace ValbeLia.IxtadorCore.Domain.Model
 {
     /// <summary>
     /// A sound level held between -20 and 120. The constructor checks the value against these

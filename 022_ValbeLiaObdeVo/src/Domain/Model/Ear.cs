@@ -1,10 +1,10 @@
 using System.Collections.Generic;
 using System.Linq;
-using ValbeLia.ObdeVo.Framework;
+using ValbeLia.IxtadorCore.Framework;
 using EvnoVik;
-using Resources = ValbeLia.ObdeVo.Properties.Resources;
+using Resources = ValbeLia.IxtadorCore.Properties.Resources;
 
-namespace ValbeLia.ObdeVo.Domain.Model
+namespace ValbeLia.IxtadorCore.Domain.Model
 {
     public sealed class Ear : Enumeration<Ear>
     {

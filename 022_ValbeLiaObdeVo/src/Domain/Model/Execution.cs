@@ -1,6 +1,6 @@
-using ValbeLia.ObdeVo.Framework;
+using ValbeLia.IxtadorCore.Framework;
 
-namespace ValbeLia.ObdeVo.Domain.Model
+namespace ValbeLia.IxtadorCore.Domain.Model
 {
     public sealed class Execution : Enumeration<Execution>
     {

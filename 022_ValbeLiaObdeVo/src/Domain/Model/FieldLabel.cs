@@ -1,10 +1,10 @@
 using System.Linq.Expressions;
-using ValbeLia.ObdeVo.Framework;
-using ValbeLia.ObdeVo.Framework.Property;
-using ValbeLia.ObdeVo.Util;
-using Resources = ValbeLia.ObdeVo.Properties.Resources;
+using ValbeLia.IxtadorCore.Framework;
+using ValbeLia.IxtadorCore.Framework.Property;
+using ValbeLia.IxtadorCore.Util;
+using Resources = ValbeLia.IxtadorCore.Properties.Resources;
 
-namespace ValbeLia.ObdeVo.Domain.Model
+namespace ValbeLia.IxtadorCore.Domain.Model
 {
     public class FieldLabelConstants
     {

@@ -3,14 +3,14 @@
 using System;
 using System.Globalization;
 
-using ValbeLia.ObdeVo.Framework;
-using ValbeLia.ObdeVo.Util;
+using ValbeLia.IxtadorCore.Framework;
+using ValbeLia.IxtadorCore.Util;
 
-using Resources = ValbeLia.ObdeVo.Properties.Resources;
+using Resources = ValbeLia.IxtadorCore.Properties.Resources;
 
 #endregion
 
-namespace ValbeLia.ObdeVo.Domain.Model
+namespace ValbeLia.IxtadorCore.Domain.Model
 {
     /// <summary>
     /// A frequency in hertz. Nothing checks MinHertz or MaxHertz, so any double is accepted.

@@ -1,4 +1,4 @@
-namespace ValbeLia.ObdeVo.Domain.Model
+namespace ValbeLia.IxtadorCore.Domain.Model
 {
     /// <summary>
     /// Device that can be asked to send its tests.

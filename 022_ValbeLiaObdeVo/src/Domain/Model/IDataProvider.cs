@@ -1,10 +1,10 @@
 using System.ComponentModel;
-using ValbeLia.ObdeVo.Domain.ModelEntities;
-using ValbeLia.ObdeVo.Framework.Property;
-using ValbeLia.ObdeVo.Configurations;
-using ValbeLia.ObdeVo.Interfaces;
+using ValbeLia.IxtadorCore.Domain.ModelEntities;
+using ValbeLia.IxtadorCore.Framework.Property;
+using ValbeLia.IxtadorCore.Configurations;
+using ValbeLia.IxtadorCore.Interfaces;
 
-namespace ValbeLia.ObdeVo.Domain.Model
+namespace ValbeLia.IxtadorCore.Domain.Model
 {
 
     /// <summary>

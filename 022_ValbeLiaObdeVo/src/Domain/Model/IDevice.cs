@@ -1,8 +1,8 @@
 using System;
 using System.ComponentModel;
-using ValbeLia.ObdeVo.Domain.ModelProperties;
+using ValbeLia.IxtadorCore.Domain.ModelProperties;
 
-namespace ValbeLia.ObdeVo.Domain.Model
+namespace ValbeLia.IxtadorCore.Domain.Model
 {
     /// <summary>
     /// Flags, so Both is the union of SingleSession and Batch, and None means the device reads no

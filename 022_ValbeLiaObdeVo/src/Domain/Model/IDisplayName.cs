@@ -1,4 +1,4 @@
-namespace ValbeLia.ObdeVo.Domain.Model
+namespace ValbeLia.IxtadorCore.Domain.Model
 {
     /// <remarks>
     /// Generic way to get the two parts of 

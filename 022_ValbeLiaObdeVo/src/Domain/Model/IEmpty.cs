@@ -1,4 +1,4 @@
-namespace ValbeLia.ObdeVo.Domain.Model
+namespace ValbeLia.IxtadorCore.Domain.Model
 {
     /// <summary>
     /// Reports whether an object holds no data.

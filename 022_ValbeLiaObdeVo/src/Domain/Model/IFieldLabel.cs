@@ -1,9 +1,9 @@
-namespace ValbeLia.ObdeVo.Domain.Model
+namespace ValbeLia.IxtadorCore.Domain.Model
 {
     /// <remarks>
     /// This class is an adornment, NOT a model.
     /// </remarks>
-    /// <seealso cref="ValbeLia.ObdeVo.Domain.Model.IUserDefinedFieldLabel"/>
+    /// <seealso cref="ValbeLia.IxtadorCore.Domain.Model.IUserDefinedFieldLabel"/>
     public interface IFieldLabel
     {
         #region PROPERTIES

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-namespace ValbeLia.ObdeVo.Domain.Model
+namespace ValbeLia.IxtadorCore.Domain.Model
 {
     /// <summary>
     /// Device control for OAE devices: patient transfer, clearing and firmware query.

@@ -1,10 +1,10 @@
 using System;
 using System.Collections.Generic;
-using ValbeLia.ObdeVo.Domain.ModelEntities;
-using ValbeLia.ObdeVo.Domain.ModelProperties;
-using ValbeLia.ObdeVo.Framework;
+using ValbeLia.IxtadorCore.Domain.ModelEntities;
+using ValbeLia.IxtadorCore.Domain.ModelProperties;
+using ValbeLia.IxtadorCore.Framework;
 
-namespace ValbeLia.ObdeVo.Domain.Model
+namespace ValbeLia.IxtadorCore.Domain.Model
 {
     /// <summary>
     /// Patient with the sessions recorded for them.

@@ -1,8 +1,8 @@
 using System;
-using ValbeLia.ObdeVo.Domain.ModelProperties;
-using ValbeLia.ObdeVo.Framework;
+using ValbeLia.IxtadorCore.Domain.ModelProperties;
+using ValbeLia.IxtadorCore.Framework;
 
-namespace ValbeLia.ObdeVo.Domain.Model
+namespace ValbeLia.IxtadorCore.Domain.Model
 {
     /// <summary>
     /// Demographic data associated with a patient (HIPAA data)

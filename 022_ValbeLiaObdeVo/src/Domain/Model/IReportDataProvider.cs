@@ -1,8 +1,8 @@
 using System;
 using System.ComponentModel;
-using ValbeLia.ObdeVo.Configurations;
+using ValbeLia.IxtadorCore.Configurations;
 
-namespace ValbeLia.ObdeVo.Domain.Model
+namespace ValbeLia.IxtadorCore.Domain.Model
 {
     /// <summary>
     /// Report configuration plus page numbers and generation time for the report being produced.

@@ -1,10 +1,10 @@
 using System;
 using System.Collections.Generic;
-using ValbeLia.ObdeVo.Domain.ModelEntities;
-using ValbeLia.ObdeVo.Framework;
+using ValbeLia.IxtadorCore.Domain.ModelEntities;
+using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorSuiteCore.Domain.ModelEntities;
 
-namespace ValbeLia.ObdeVo.Domain.Model
+namespace ValbeLia.IxtadorCore.Domain.Model
 {
     /// <summary>
     /// Place for session info. 

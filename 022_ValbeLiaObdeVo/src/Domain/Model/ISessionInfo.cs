@@ -1,8 +1,8 @@
 using System;
 using System.ComponentModel;
-using ValbeLia.ObdeVo.Framework;
+using ValbeLia.IxtadorCore.Framework;
 
-namespace ValbeLia.ObdeVo.Domain.Model
+namespace ValbeLia.IxtadorCore.Domain.Model
 {
     /// <summary>
     /// Extra data attached to a session, with change tracking and serialization.

@@ -1,7 +1,7 @@
 using System;
-using ValbeLia.ObdeVo.Domain.ModelProperties;
+using ValbeLia.IxtadorCore.Domain.ModelProperties;
 
-namespace ValbeLia.ObdeVo.Domain.Model
+namespace ValbeLia.IxtadorCore.Domain.Model
 {
     /// <summary>
     /// Results and instrument data shared by every test type.

@@ -1,8 +1,8 @@
 using System;
 using System.Collections.Generic;
-using ValbeLia.ObdeVo.Domain.ModelEntities;
+using ValbeLia.IxtadorCore.Domain.ModelEntities;
 
-namespace ValbeLia.ObdeVo.Domain.Model
+namespace ValbeLia.IxtadorCore.Domain.Model
 {
     /// <summary>
     /// The tests of one session, with the patient and session info they belong to.

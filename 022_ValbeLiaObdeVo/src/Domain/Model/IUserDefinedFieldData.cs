@@ -1,4 +1,4 @@
-namespace ValbeLia.ObdeVo.Domain.Model
+namespace ValbeLia.IxtadorCore.Domain.Model
 {
     /// <summary>
     /// Value the user entered for a user-defined field.

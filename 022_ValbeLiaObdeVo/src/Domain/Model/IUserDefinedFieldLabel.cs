@@ -1,6 +1,6 @@
-using ValbeLia.ObdeVo.Framework.Property;
+using ValbeLia.IxtadorCore.Framework.Property;
 
-namespace ValbeLia.ObdeVo.Domain.Model
+namespace ValbeLia.IxtadorCore.Domain.Model
 {
     /// <remarks>
     /// This class is an adornment, NOT a model.

@@ -1,7 +1,7 @@
 using System.Collections.ObjectModel;
 using ValbeLia.IxtadorTympanometry.Domain.Model;
 
-namespace ValbeLia.ObdeVo.Domain.Model
+namespace ValbeLia.IxtadorCore.Domain.Model
 {
     /// <summary>
     /// Wide band norm values at one frequency.

@@ -1,4 +1,4 @@
-namespace ValbeLia.ObdeVo.Domain.Model
+namespace ValbeLia.IxtadorCore.Domain.Model
 {
     /// <summary>
     /// Plot point with an X value, a Y value and a phase.

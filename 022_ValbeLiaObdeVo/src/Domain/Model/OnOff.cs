@@ -1,7 +1,7 @@
-using ValbeLia.ObdeVo.Framework;
-using Resources = ValbeLia.ObdeVo.Properties.Resources;
+using ValbeLia.IxtadorCore.Framework;
+using Resources = ValbeLia.IxtadorCore.Properties.Resources;
 
-namespace ValbeLia.ObdeVo.Domain.Model
+namespace ValbeLia.IxtadorCore.Domain.Model
 {
     public sealed class OnOff : Enumeration<OnOff>
     {

@@ -1,8 +1,8 @@
 using System;
-using ValbeLia.ObdeVo.Configurations;
-using ValbeLia.ObdeVo.Framework.Property;
+using ValbeLia.IxtadorCore.Configurations;
+using ValbeLia.IxtadorCore.Framework.Property;
 
-namespace ValbeLia.ObdeVo.Domain.Model
+namespace ValbeLia.IxtadorCore.Domain.Model
 {
     /// <summary>
     /// Holds page numbers, time and settings for report headers. Each setter raises a change event

@@ -1,11 +1,11 @@
 using System;
 using System.Linq.Expressions;
-using ValbeLia.ObdeVo.Domain.Model;
-using ValbeLia.ObdeVo.Framework;
-using ValbeLia.ObdeVo.Framework.Property;
-using ValbeLia.ObdeVo.Util;
+using ValbeLia.IxtadorCore.Domain.Model;
+using ValbeLia.IxtadorCore.Framework;
+using ValbeLia.IxtadorCore.Framework.Property;
+using ValbeLia.IxtadorCore.Util;
 
-namespace ValbeLia.ObdeVo.Domain.Model
+namespace ValbeLia.IxtadorCore.Domain.Model
 {
     /// <summary>
     /// user data for a user defined field

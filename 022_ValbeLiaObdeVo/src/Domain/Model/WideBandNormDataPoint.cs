@@ -3,14 +3,14 @@
 using System.Collections.ObjectModel;
 using System.Linq;
 
-using ValbeLia.ObdeVo.Framework;
-using ValbeLia.ObdeVo.Framework.Property;
-using ValbeLia.ObdeVo.Util;
+using ValbeLia.IxtadorCore.Framework;
+using ValbeLia.IxtadorCore.Framework.Property;
+using ValbeLia.IxtadorCore.Util;
 using ValbeLia.IxtadorTympanometry.Domain.Model;
 
 #endregion
 
-namespace ValbeLia.ObdeVo.Domain.Model
+namespace ValbeLia.IxtadorCore.Domain.Model
 {
     /// <summary>
     /// Holds one frequency and four values P1 to P4 for a wide-band norm point. Values is a

@@ -1,10 +1,10 @@
 using System;
-using ValbeLia.ObdeVo.Framework;
-using ValbeLia.ObdeVo.Util;
+using ValbeLia.IxtadorCore.Framework;
+using ValbeLia.IxtadorCore.Util;
 using System.Linq.Expressions;
-using ValbeLia.ObdeVo.Framework.Property;
+using ValbeLia.IxtadorCore.Framework.Property;
 
-namespace ValbeLia.ObdeVo.Domain.Model
+namespace ValbeLia.IxtadorCore.Domain.Model
 {
     /// <summary>
     /// Represents a single point in an X-Y plane

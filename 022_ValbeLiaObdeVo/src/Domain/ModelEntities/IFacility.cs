@@ -1,4 +1,4 @@
-namespace ValbeLia.ObdeVo.Domain.ModelEntities
+namespace ValbeLia.IxtadorCore.Domain.ModelEntities
 {
     /// <summary>
     /// Facility contact data printed on reports.

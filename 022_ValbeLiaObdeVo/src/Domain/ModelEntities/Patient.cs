@@ -5,15 +5,15 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using System.Linq.Expressions;
-using ValbeLia.ObdeVo.Domain.Model;
-using ValbeLia.ObdeVo.Domain.ModelProperties;
-using ValbeLia.ObdeVo.Framework;
-using ValbeLia.ObdeVo.Framework.Property;
-using ValbeLia.ObdeVo.Util;
+using ValbeLia.IxtadorCore.Domain.Model;
+using ValbeLia.IxtadorCore.Domain.ModelProperties;
+using ValbeLia.IxtadorCore.Framework;
+using ValbeLia.IxtadorCore.Framework.Property;
+using ValbeLia.IxtadorCore.Util;
 
 #endregion
 
-namespace ValbeLia.ObdeVo.Domain.ModelEntities
+namespace ValbeLia.IxtadorCore.Domain.ModelEntities
 {
     /// <summary>
     /// Patient entity whose fields are change-tracked properties built by one property factory, so

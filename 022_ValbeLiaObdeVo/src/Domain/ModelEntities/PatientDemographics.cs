@@ -1,9 +1,9 @@
 using System;
-using ValbeLia.ObdeVo.Domain.Model;
-using ValbeLia.ObdeVo.Domain.ModelProperties;
-using ValbeLia.ObdeVo.Util;
+using ValbeLia.IxtadorCore.Domain.Model;
+using ValbeLia.IxtadorCore.Domain.ModelProperties;
+using ValbeLia.IxtadorCore.Util;
 
-namespace ValbeLia.ObdeVo.Domain.ModelEntities
+namespace ValbeLia.IxtadorCore.Domain.ModelEntities
 {
     /// <summary>
     /// Plain copy of a patient's identifying and contact details, used to decide whether two

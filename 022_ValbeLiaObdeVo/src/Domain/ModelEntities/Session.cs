@@ -2,15 +2,15 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
-using ValbeLia.ObdeVo.Domain.Model;
-using ValbeLia.ObdeVo.Domain.ModelProperties;
-using ValbeLia.ObdeVo.Framework;
-using ValbeLia.ObdeVo.Framework.Property;
-using ValbeLia.ObdeVo.Util;
-using ValbeLia.ObdeVo.Properties;
+using ValbeLia.IxtadorCore.Domain.Model;
+using ValbeLia.IxtadorCore.Domain.ModelProperties;
+using ValbeLia.IxtadorCore.Framework;
+using ValbeLia.IxtadorCore.Framework.Property;
+using ValbeLia.IxtadorCore.Util;
+using ValbeLia.IxtadorCore.Properties;
 using ValbeLia.IxtadorSuiteCore.Domain.ModelEntities;
 
-namespace ValbeLia.ObdeVo.Domain.ModelEntities
+namespace ValbeLia.IxtadorCore.Domain.ModelEntities
 {
     /// <summary>
     /// A session owns its tests and session infos. Locking freezes all properties, and every

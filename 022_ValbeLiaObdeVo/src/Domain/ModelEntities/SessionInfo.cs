@@ -1,11 +1,11 @@
-using ValbeLia.ObdeVo.Domain.Model;
-using ValbeLia.ObdeVo.Framework;
-using ValbeLia.ObdeVo.Framework.Property;
-using ValbeLia.ObdeVo.Util;
+using ValbeLia.IxtadorCore.Domain.Model;
+using ValbeLia.IxtadorCore.Framework;
+using ValbeLia.IxtadorCore.Framework.Property;
+using ValbeLia.IxtadorCore.Util;
 using System;
 using System.Linq.Expressions;
 
-namespace ValbeLia.ObdeVo.Domain.ModelEntities
+namespace ValbeLia.IxtadorCore.Domain.ModelEntities
 {
     /// <summary>
     /// Base for a session's shared record. Comments is its only tracked property, and change

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-namespace ValbeLia.ObdeVo.Domain.ModelEntities
+namespace ValbeLia.IxtadorCore.Domain.ModelEntities
 {
     public class TestComparer : IComparer<Test>
     {

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-namespace ValbeLia.ObdeVo.Framework.Constraints
+namespace ValbeLia.IxtadorCore.Framework.Constraints
 {
 	/// <summary>
 	/// Combines several constraints; a value passes only when none of them reports a violation.

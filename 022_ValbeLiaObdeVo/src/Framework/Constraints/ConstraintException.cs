@@ -1,7 +1,7 @@
 using System.Collections.Generic;
-using ValbeLia.ObdeVo.Util;
+using ValbeLia.IxtadorCore.Util;
 
-namespace ValbeLia.ObdeVo.Framework.Constraints
+namespace ValbeLia.IxtadorCore.Framework.Constraints
 {
 	/// <summary>
 	/// Exception raised when a violation of constraints is detected.

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using NLog;
 
-namespace ValbeLia.ObdeVo.Framework.Constraints
+namespace ValbeLia.IxtadorCore.Framework.Constraints
 {
     public class ConstraintUtil
     {

@@ -1,9 +1,9 @@
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
-using ValbeLia.ObdeVo.Properties;
-using ValbeLia.ObdeVo.Util;
+using ValbeLia.IxtadorCore.Properties;
+using ValbeLia.IxtadorCore.Util;
 
-namespace ValbeLia.ObdeVo.Framework.Constraints
+namespace ValbeLia.IxtadorCore.Framework.Constraints
 {
     /// <summary>
     /// Counts lines as they would look wrapped at 100 characters, so one long input line can use up

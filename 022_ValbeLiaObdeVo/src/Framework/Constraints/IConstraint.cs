@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-namespace ValbeLia.ObdeVo.Framework.Constraints
+namespace ValbeLia.IxtadorCore.Framework.Constraints
 {
     /// <summary>
     /// Checks a value and returns the rules it breaks, if any.

@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
-using ValbeLia.ObdeVo.Properties;
-using ValbeLia.ObdeVo.Util;
+using ValbeLia.IxtadorCore.Properties;
+using ValbeLia.IxtadorCore.Util;
 
-namespace ValbeLia.ObdeVo.Framework.Constraints
+namespace ValbeLia.IxtadorCore.Framework.Constraints
 {
     public class MaximumConstraint<TValue> : IConstraint<TValue> where TValue : IComparable<TValue>
     {

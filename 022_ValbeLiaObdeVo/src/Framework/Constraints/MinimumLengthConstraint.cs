@@ -1,8 +1,8 @@
 using System.Collections.Generic;
-using ValbeLia.ObdeVo.Properties;
-using ValbeLia.ObdeVo.Util;
+using ValbeLia.IxtadorCore.Properties;
+using ValbeLia.IxtadorCore.Util;
 
-namespace ValbeLia.ObdeVo.Framework.Constraints
+namespace ValbeLia.IxtadorCore.Framework.Constraints
 {
     public class MinimumLengthConstraint : IConstraint<string>
     {

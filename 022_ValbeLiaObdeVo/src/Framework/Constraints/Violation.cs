@@ -1,10 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Text;
-using ValbeLia.ObdeVo.Properties;
-using ValbeLia.ObdeVo.Util;
+using ValbeLia.IxtadorCore.Properties;
+using ValbeLia.IxtadorCore.Util;
 
-namespace ValbeLia.ObdeVo.Framework.Constraints
+namespace ValbeLia.IxtadorCore.Framework.Constraints
 {
     /// <summary>
     /// A description with optional nested violations, forming a tree that ToString flattens.

@@ -1,6 +1,6 @@
 using System;
 
-namespace ValbeLia.ObdeVo.Framework.Property
+namespace ValbeLia.IxtadorCore.Framework.Property
 {
     /// <summary>
     /// Combines two principals through ValueFunc, which must be set before ProvideValue is called.

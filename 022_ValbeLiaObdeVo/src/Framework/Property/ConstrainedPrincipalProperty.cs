@@ -2,9 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq.Expressions;
-using ValbeLia.ObdeVo.Framework.Constraints;
+using ValbeLia.IxtadorCore.Framework.Constraints;
 
-namespace ValbeLia.ObdeVo.Framework.Property
+namespace ValbeLia.IxtadorCore.Framework.Property
 {
     /// <summary>
     /// A readable/writable bridge to a property of an object.

@@ -1,4 +1,4 @@
-namespace ValbeLia.ObdeVo.Framework.Property
+namespace ValbeLia.IxtadorCore.Framework.Property
 {
     /// <summary>
     /// Builds the key under which a property's use-default flag is serialized.

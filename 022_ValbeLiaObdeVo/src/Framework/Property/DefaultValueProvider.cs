@@ -1,4 +1,4 @@
-namespace ValbeLia.ObdeVo.Framework.Property
+namespace ValbeLia.IxtadorCore.Framework.Property
 {
     /// <summary>
     /// Supplies default(TType), for example 0 or null; it never raises ValueChanged.

@@ -1,10 +1,10 @@
 using System;
 using System.ComponentModel;
 using System.Linq.Expressions;
-using ValbeLia.ObdeVo.Util;
+using ValbeLia.IxtadorCore.Util;
 // ReSharper disable PossibleNullReferenceException
 
-namespace ValbeLia.ObdeVo.Framework.Property
+namespace ValbeLia.IxtadorCore.Framework.Property
 {
     /// <summary>
     /// A property that returns a value from a provider while UseDefault is set, and its own local

@@ -2,10 +2,10 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using System.Linq.Expressions;
-using ValbeLia.ObdeVo.Util;
+using ValbeLia.IxtadorCore.Util;
 // ReSharper disable PossibleNullReferenceException
 
-namespace ValbeLia.ObdeVo.Framework.Property
+namespace ValbeLia.IxtadorCore.Framework.Property
 {
     /// <summary>
     /// Editing copy of a DefaultedProperty: changes stay here until SaveChanges copies them back,

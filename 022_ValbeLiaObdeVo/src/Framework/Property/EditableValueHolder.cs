@@ -1,6 +1,6 @@
 using System.ComponentModel;
 
-namespace ValbeLia.ObdeVo.Framework.Property
+namespace ValbeLia.IxtadorCore.Framework.Property
 {
     /// <inheritdoc cref="NotifyPropertyChanged"/>
     /// <remarks>An instance of this object may be used as-is or - more likely - be the base class of a more sophisticated design. With this class, set <see cref="IsEditable"/> to <see langword="true" /> to allow the holder a read/write bridge to the value; otherwise, the holder acts like a read-only property.</remarks>

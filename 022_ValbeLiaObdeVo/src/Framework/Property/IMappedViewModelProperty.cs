@@ -1,6 +1,6 @@
-using ValbeLia.ObdeVo.Framework.Property;
+using ValbeLia.IxtadorCore.Framework.Property;
 
-namespace ValbeLia.ObdeVo.Framework.Property
+namespace ValbeLia.IxtadorCore.Framework.Property
 {
     /// <summary>
     /// A view-model property that also exposes its value mapped to another type.

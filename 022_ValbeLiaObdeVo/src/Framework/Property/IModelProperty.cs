@@ -1,4 +1,4 @@
-namespace ValbeLia.ObdeVo.Framework.Property
+namespace ValbeLia.IxtadorCore.Framework.Property
 {
     /// <summary>
     /// A model-level property that can write itself out.

@@ -1,6 +1,6 @@
 using System;
 
-namespace ValbeLia.ObdeVo.Framework.Property
+namespace ValbeLia.IxtadorCore.Framework.Property
 {
     /// <summary>
     /// Raised with the value when it is removed from its owning collection.

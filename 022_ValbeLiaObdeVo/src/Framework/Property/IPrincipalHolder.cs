@@ -1,6 +1,6 @@
 using System.ComponentModel;
 
-namespace ValbeLia.ObdeVo.Framework.Property
+namespace ValbeLia.IxtadorCore.Framework.Property
 {
     /// <summary>
     /// Holds a principal object and raises change notification for it.

@@ -1,8 +1,8 @@
 using System.ComponentModel;
 
-using ValbeLia.ObdeVo.Domain.Model;
+using ValbeLia.IxtadorCore.Domain.Model;
 
-namespace ValbeLia.ObdeVo.Framework.Property
+namespace ValbeLia.IxtadorCore.Framework.Property
 {
     /// <summary>
     /// Common base for properties: change notification, changed state, editing and emptiness.

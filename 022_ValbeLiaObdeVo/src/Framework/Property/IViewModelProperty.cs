@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-namespace ValbeLia.ObdeVo.Framework.Property
+namespace ValbeLia.IxtadorCore.Framework.Property
 {
     /// <summary>
     /// An editable bound value; ValueChoices lists the allowed values.

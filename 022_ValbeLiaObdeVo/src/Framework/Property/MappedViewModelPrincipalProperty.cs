@@ -1,9 +1,9 @@
 using System;
 using System.ComponentModel;
 using System.Linq.Expressions;
-using ValbeLia.ObdeVo.Util;
+using ValbeLia.IxtadorCore.Util;
 
-namespace ValbeLia.ObdeVo.Framework.Property
+namespace ValbeLia.IxtadorCore.Framework.Property
 {
     /// <summary>
     /// Shows a principal property through a two-way mapper: the principal stores TMappedValue,

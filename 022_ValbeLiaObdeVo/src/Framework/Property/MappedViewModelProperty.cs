@@ -1,6 +1,6 @@
-using ValbeLia.ObdeVo.Util;
+using ValbeLia.IxtadorCore.Util;
 
-namespace ValbeLia.ObdeVo.Framework.Property
+namespace ValbeLia.IxtadorCore.Framework.Property
 {
     /// <summary>
     /// A view-model property that holds the shown value and offers the stored form through the

@@ -1,10 +1,10 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Runtime.Serialization;
-using ValbeLia.ObdeVo.Framework.Constraints;
-using ValbeLia.ObdeVo.Util;
+using ValbeLia.IxtadorCore.Framework.Constraints;
+using ValbeLia.IxtadorCore.Util;
 
-namespace ValbeLia.ObdeVo.Framework.Property
+namespace ValbeLia.IxtadorCore.Framework.Property
 {
     /// <summary>
     /// A property that also remembers every non-default value it has held in a file, for example

@@ -4,10 +4,10 @@ using System.ComponentModel;
 using System.Linq;
 using System.Linq.Expressions;
 using System.Reflection;
-using ValbeLia.ObdeVo.Util;
+using ValbeLia.IxtadorCore.Util;
 using NLog;
 
-namespace ValbeLia.ObdeVo.Framework.Property
+namespace ValbeLia.IxtadorCore.Framework.Property
 {
 	/// <summary>
 	/// Holds a swappable principal and forwards its property changes, both as one catch-all event

@@ -1,7 +1,7 @@
 using System;
 using System.ComponentModel;
 
-namespace ValbeLia.ObdeVo.Framework.Property
+namespace ValbeLia.IxtadorCore.Framework.Property
 {
     /// <summary>
     /// Computes a value from a principal through ValueFunc and raises ValueChanged whenever any

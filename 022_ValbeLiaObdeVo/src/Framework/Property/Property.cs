@@ -1,11 +1,11 @@
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
-using ValbeLia.ObdeVo.Domain.Model;
-using ValbeLia.ObdeVo.Framework.Constraints;
-using ValbeLia.ObdeVo.Util;
+using ValbeLia.IxtadorCore.Domain.Model;
+using ValbeLia.IxtadorCore.Framework.Constraints;
+using ValbeLia.IxtadorCore.Util;
 
-namespace ValbeLia.ObdeVo.Framework.Property
+namespace ValbeLia.IxtadorCore.Framework.Property
 {
 	/// <summary>
 	/// Named editable value that tracks edits and rejects values failing its optional constraint.

@@ -1,9 +1,9 @@
 using System;
 using System.ComponentModel;
 using System.Linq.Expressions;
-using ValbeLia.ObdeVo.Util;
+using ValbeLia.IxtadorCore.Util;
 
-namespace ValbeLia.ObdeVo.Framework.Property
+namespace ValbeLia.IxtadorCore.Framework.Property
 {
 	/// <summary>
 	/// Creates properties mirroring fields of the holder's principal and wires them to one change

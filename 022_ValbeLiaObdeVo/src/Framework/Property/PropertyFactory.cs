@@ -2,11 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
-using ValbeLia.ObdeVo.Domain.Model;
-using ValbeLia.ObdeVo.Framework.Constraints;
-using ValbeLia.ObdeVo.Util;
+using ValbeLia.IxtadorCore.Domain.Model;
+using ValbeLia.IxtadorCore.Framework.Constraints;
+using ValbeLia.IxtadorCore.Util;
 
-namespace ValbeLia.ObdeVo.Framework.Property
+namespace ValbeLia.IxtadorCore.Framework.Property
 {
 	/// <summary>
 	/// Creates named properties, wires each to a change handler, and answers changed, empty and

@@ -2,7 +2,7 @@ using System;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 
-namespace ValbeLia.ObdeVo.Framework.Property
+namespace ValbeLia.IxtadorCore.Framework.Property
 {
     /// <summary>
     /// Create the various derivations of <see cref="IModelProperty"/> which will be created for <see cref="IEditablePrincipal"/>s.
@@ -43,7 +43,7 @@ namespace ValbeLia.ObdeVo.Framework.Property
             // handler onto the new property. A property built without this call is never observed.
             return PostPropertyCreation(property, null);
         }
-        /// <inheritdoc cref="CreateProperty{TValue}(string,out ValbeLia.ObdeVo.Framework.Property.PrincipalCollectionProperty{TValue},System.Func{string,System.Collections.ObjectModel.ObservableCollection{TValue}})"/>
+        /// <inheritdoc cref="CreateProperty{TValue}(string,out ValbeLia.IxtadorCore.Framework.Property.PrincipalCollectionProperty{TValue},System.Func{string,System.Collections.ObjectModel.ObservableCollection{TValue}})"/>
         public IModelProperty CreateProperty<TValue>(string propertyName, out PrincipalCollectionProperty<TValue> property, Func<string, ObservableCollection<TValue>> initialValue, Action<TValue> onItemAddedHandler, Action<TValue> onItemRemovedHandler)
             where TValue : class, IPrincipalCollectionValue<TValue>
         {

@@ -2,7 +2,7 @@ using System.Collections;
 using System.ComponentModel;
 using System.Xml.Linq;
 
-namespace ValbeLia.ObdeVo.Framework.Property
+namespace ValbeLia.IxtadorCore.Framework.Property
 {
 	/// <summary>
 	/// Holds a value and raises Value changed only when the new value differs by Equals.

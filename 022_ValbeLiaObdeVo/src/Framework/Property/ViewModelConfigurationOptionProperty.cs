@@ -1,8 +1,8 @@
 using System;
-using ValbeLia.ObdeVo.Util;
+using ValbeLia.IxtadorCore.Util;
 using System.Linq.Expressions;
 
-namespace ValbeLia.ObdeVo.Framework.Property
+namespace ValbeLia.IxtadorCore.Framework.Property
 {
     /// <summary>
     /// A class that associates an <see cref="Option"/> with an <see cref="IPropertyValueProvider"/>

@@ -1,4 +1,4 @@
-namespace ValbeLia.ObdeVo.Framework.Property
+namespace ValbeLia.IxtadorCore.Framework.Property
 {
     /// <summary>
     /// Identical to <see cref="ViewModelConfigurationOptionProperty"/> except this is specific to an <see cref="OrderedOption"/>.

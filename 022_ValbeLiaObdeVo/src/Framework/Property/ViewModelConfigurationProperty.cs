@@ -1,7 +1,7 @@
 using System;
-using ValbeLia.ObdeVo.Configurations;
+using ValbeLia.IxtadorCore.Configurations;
 
-namespace ValbeLia.ObdeVo.Framework.Property
+namespace ValbeLia.IxtadorCore.Framework.Property
 {
     /// <summary>
     /// A class that associates a <see cref="Configurations.ConfigurationProperty"/> with an <see cref="IPropertyValueProvider"/>. This class

@@ -1,9 +1,9 @@
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq.Expressions;
-using ValbeLia.ObdeVo.Util;
+using ValbeLia.IxtadorCore.Util;
 
-namespace ValbeLia.ObdeVo.Framework.Property
+namespace ValbeLia.IxtadorCore.Framework.Property
 {
     /// <summary>
     /// A specialization of the <see cref="PrincipalProperty{TPrincipal,TValue}"/> designed for view models.
@@ -24,7 +24,7 @@ namespace ValbeLia.ObdeVo.Framework.Property
         {
         }
 
-        /// <inheritdoc cref="ViewModelPrincipalProperty(ValbeLia.ObdeVo.Framework.Property.IPrincipalHolder{TPrincipal},System.Linq.Expressions.Expression{System.Func{TPrincipal,object}},string,string,string,System.Collections.Generic.IEnumerable{TValue})"/>
+        /// <inheritdoc cref="ViewModelPrincipalProperty(ValbeLia.IxtadorCore.Framework.Property.IPrincipalHolder{TPrincipal},System.Linq.Expressions.Expression{System.Func{TPrincipal,object}},string,string,string,System.Collections.Generic.IEnumerable{TValue})"/>
         /// <param name="alias">The name of the property in the clone that will be linked to the new instance.</param>
         public ViewModelPrincipalProperty(IPrincipalHolder<TPrincipal> principalHolder, Expression<System.Func<TPrincipal, object>> principalPropertyExpression, string alias, string label, string toolTip, IEnumerable<TValue> valueChoices = null) : base(principalHolder, principalPropertyExpression, alias)
         {

@@ -1,13 +1,13 @@
 using System;
 using System.Linq;
-using ValbeLia.ObdeVo.Domain.Model;
-using ValbeLia.ObdeVo.Util;
+using ValbeLia.IxtadorCore.Domain.Model;
+using ValbeLia.IxtadorCore.Util;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq.Expressions;
-using ValbeLia.ObdeVo.Framework.Constraints;
+using ValbeLia.IxtadorCore.Framework.Constraints;
 
-namespace ValbeLia.ObdeVo.Framework.Property
+namespace ValbeLia.IxtadorCore.Framework.Property
 {
     /// <summary>
     /// Class that encapsulates a single property in a View Model.

@@ -1,13 +1,13 @@
 using System;
-using ValbeLia.ObdeVo.Domain.Model;
-using ValbeLia.ObdeVo.Util;
+using ValbeLia.IxtadorCore.Domain.Model;
+using ValbeLia.IxtadorCore.Util;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using System.Linq.Expressions;
-using ValbeLia.ObdeVo.Framework.Constraints;
+using ValbeLia.IxtadorCore.Framework.Constraints;
 
-namespace ValbeLia.ObdeVo.Framework.Property
+namespace ValbeLia.IxtadorCore.Framework.Property
 {
 
     /// <summary>
@@ -78,14 +78,14 @@ namespace ValbeLia.ObdeVo.Framework.Property
             return PostPropertyCreation(property);
         }
 
-        /// <inheritdoc cref="CreateProperty{TValue, TMappedValue}(string,string,string,out ValbeLia.ObdeVo.Framework.Property.MappedViewModelProperty{TValue,TMappedValue},ValbeLia.ObdeVo.Util.Mapper{TValue,TMappedValue},TMappedValue)"/>
+        /// <inheritdoc cref="CreateProperty{TValue, TMappedValue}(string,string,string,out ValbeLia.IxtadorCore.Framework.Property.MappedViewModelProperty{TValue,TMappedValue},ValbeLia.IxtadorCore.Util.Mapper{TValue,TMappedValue},TMappedValue)"/>
         public IViewModelProperty<TValue> CreateProperty<TValue>(string propertyName, string label, string toolTip, out ViewModelProperty<TValue> property, TValue initialValue = default)
         {
             property = new ViewModelProperty<TValue>(propertyName, label, toolTip, initialValue);
             return PostPropertyCreation(property);
         }
 
-        /// <inheritdoc cref="CreateProperty{TValue}(string,string,string,out ValbeLia.ObdeVo.Framework.Property.ViewModelProperty{TValue},System.Collections.Generic.IEnumerable{TValue},TValue)"/>
+        /// <inheritdoc cref="CreateProperty{TValue}(string,string,string,out ValbeLia.IxtadorCore.Framework.Property.ViewModelProperty{TValue},System.Collections.Generic.IEnumerable{TValue},TValue)"/>
         public IViewModelProperty<TValue> CreateProperty<TValue>(string propertyName, string label, string toolTip, out ViewModelProperty<TValue> property, IConstraint<TValue> constraint, TValue initialValue = default)
         {
             // The initial value is checked against the constraint at construction.
@@ -93,21 +93,21 @@ namespace ValbeLia.ObdeVo.Framework.Property
             return PostPropertyCreation(property);
         }
 
-        /// <inheritdoc cref="CreateDefauledProperty{TValue}(string,out ValbeLia.ObdeVo.Framework.Property.DefaultedViewModelProperty{TValue},ValbeLia.ObdeVo.Framework.Property.DefaultedProperty{TValue},string,string,IValueProvider,string,System.Collections.Generic.IEnumerable{TValue})"/>
+        /// <inheritdoc cref="CreateDefauledProperty{TValue}(string,out ValbeLia.IxtadorCore.Framework.Property.DefaultedViewModelProperty{TValue},ValbeLia.IxtadorCore.Framework.Property.DefaultedProperty{TValue},string,string,IValueProvider,string,System.Collections.Generic.IEnumerable{TValue})"/>
         public IViewModelProperty<TValue> CreateDefauledProperty<TValue>(string propertyName, out DefaultedViewModelProperty<TValue> property, DefaultedProperty<TValue> defaultedProperty, string label, string toolTip)
         {
             property = new DefaultedViewModelProperty<TValue>(propertyName, defaultedProperty, label, toolTip);
             return PostPropertyCreation(property);
         }
 
-        /// <inheritdoc cref="CreateDefauledProperty{TValue}(string,out ValbeLia.ObdeVo.Framework.Property.DefaultedViewModelProperty{TValue},ValbeLia.ObdeVo.Framework.Property.DefaultedProperty{TValue},string,string,IValueProvider,string,System.Collections.Generic.IEnumerable{TValue})"/>
+        /// <inheritdoc cref="CreateDefauledProperty{TValue}(string,out ValbeLia.IxtadorCore.Framework.Property.DefaultedViewModelProperty{TValue},ValbeLia.IxtadorCore.Framework.Property.DefaultedProperty{TValue},string,string,IValueProvider,string,System.Collections.Generic.IEnumerable{TValue})"/>
         public IViewModelProperty<TValue> CreateDefauledProperty<TValue>(string propertyName, out DefaultedViewModelProperty<TValue> property, DefaultedProperty<TValue> defaultedProperty, string label, string toolTip, IEnumerable<TValue> valueChoices)
         {
             property = new DefaultedViewModelProperty<TValue>(propertyName, defaultedProperty, label, toolTip, valueChoices);
             return PostPropertyCreation(property);
         }
 
-        /// <inheritdoc cref="CreateDefauledProperty{TValue}(string,out ValbeLia.ObdeVo.Framework.Property.DefaultedViewModelProperty{TValue},ValbeLia.ObdeVo.Framework.Property.DefaultedProperty{TValue},string,string,IValueProvider,string,System.Collections.Generic.IEnumerable{TValue})"/>
+        /// <inheritdoc cref="CreateDefauledProperty{TValue}(string,out ValbeLia.IxtadorCore.Framework.Property.DefaultedViewModelProperty{TValue},ValbeLia.IxtadorCore.Framework.Property.DefaultedProperty{TValue},string,string,IValueProvider,string,System.Collections.Generic.IEnumerable{TValue})"/>
         public IViewModelProperty<TValue> CreateDefauledProperty<TValue>(string propertyName, out DefaultedViewModelProperty<TValue> property, DefaultedProperty<TValue> defaultedProperty, string label, string toolTip, IValueProvider valueProvider, string valueProviderProperty)
         {
             property = new DefaultedViewModelProperty<TValue>(propertyName, defaultedProperty, label, toolTip, valueProvider, valueProviderProperty);

@@ -1,8 +1,8 @@
 using System;
 using System.IO;
-using ValbeLia.ObdeVo.Interfaces;
+using ValbeLia.IxtadorCore.Interfaces;
 
-namespace ValbeLia.ObdeVo.Reporting.Configurations
+namespace ValbeLia.IxtadorCore.Reporting.Configurations
 {
     public class ReportingConfiguration : IReportingConfiguration
     {

@@ -1,8 +1,8 @@
-using ValbeLia.ObdeVo.Framework;
-using ValbeLia.ObdeVo.Properties;
+using ValbeLia.IxtadorCore.Framework;
+using ValbeLia.IxtadorCore.Properties;
 #pragma warning disable 1591
 
-namespace ValbeLia.ObdeVo.Reports.Model
+namespace ValbeLia.IxtadorCore.Reports.Model
 {
     public class ReportFolderOptions : Enumeration<ReportFolderOptions>
     {

@@ -3,11 +3,11 @@
 using System.Linq;
 using ValbeLia.IxtadorCore.Domain.Model;
 using ValbeLia.IxtadorCore.Framework;
-using ValbeLia.ZendeRex.Services;
+using ValbeLia.IxtadorCoreReporting.Services;
 
 #endregion
 
-namespace ValbeLia.ZendeRex.Domain.Model {
+namespace ValbeLia.IxtadorCoreReporting.Domain.Model {
     /// <summary>
     /// This class contains the test information options and whether the data
     /// is from otoscopy.

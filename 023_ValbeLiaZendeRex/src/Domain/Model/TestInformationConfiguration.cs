@@ -6,9 +6,9 @@ using ValbeLia.IxtadorCore.Util;
 using System;
 using System.Linq.Expressions;
 
-using ValbeLia.ZendeRex.Properties;
+using ValbeLia.IxtadorCoreReporting.Properties;
 
-namespace ValbeLia.ZendeRex.Domain.Model
+namespace ValbeLia.IxtadorCoreReporting.Domain.Model
 {
     public class TestInformationConfiguration : Configuration, ITestInformationConfiguration
     {

@@ -1,4 +1,4 @@
-namespace ValbeLia.ZendeRex.Domain.Model {
+namespace ValbeLia.IxtadorCoreReporting.Domain.Model {
    using System;
    using System.Collections.Generic;
    using System.Linq.Expressions;

@@ -1,9 +1,9 @@
 using System;
 using System.Windows;
-using ValbeLia.ZendeRex.Interfaces;
-using ValbeLia.ZendeRex.Model;
+using ValbeLia.IxtadorCoreReporting.Interfaces;
+using ValbeLia.IxtadorCoreReporting.Model;
 
-namespace ValbeLia.ZendeRex.Source.Interfaces
+namespace ValbeLia.IxtadorCoreReporting.Source.Interfaces
 {
     /// <summary>
     /// Z levels for chart layers; higher values draw over lower ones, so StartLine sits on top of

@@ -3,9 +3,9 @@ using System.Linq;
 using Ixtador.Wpf.Model;
 using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorCore.Interfaces;
-using ValbeLia.ZendeRex.Interfaces;
+using ValbeLia.IxtadorCoreReporting.Interfaces;
 
-namespace ValbeLia.ZendeRex.Views.ReportComponents
+namespace ValbeLia.IxtadorCoreReporting.Views.ReportComponents
 {
     /// <summary>
     /// Wraps each configuration item of a component in its own view model; saving and change

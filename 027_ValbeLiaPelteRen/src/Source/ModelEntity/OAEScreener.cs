@@ -9,11 +9,11 @@ using ValbeLia.IxtadorCore.Domain.ModelProperties;
 using ValbeLia.IxtadorCore.Framework.Property;
 using ValbeLia.IxtadorCore.Util;
 
-using ValbeLia.PelteRen.Model;
+using ValbeLia.IxtadorOAEScreener.Model;
 
 #endregion Using
 
-namespace ValbeLia.PelteRen.Source.ModelEntity
+namespace ValbeLia.IxtadorOAEScreener.Source.ModelEntity
 {
 	/// <summary>
 	/// Defines an OAEScreener with some abstract properties and methods.

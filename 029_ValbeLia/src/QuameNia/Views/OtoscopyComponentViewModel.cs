@@ -11,12 +11,12 @@ using ValbeLia.IxtadorCore.Framework.Property;
 using ValbeLia.IxtadorCore.Util;
 
 using ValbeLia.IxtadorCoreReporting.Views;
-using ValbeLia.QuameNia.Properties;
+using ValbeLia.IxtadorOtoscopy.Properties;
 using ValbeLia.IxtadorOtoscopy.Domain.ModelEntities;
 using ValbeLia.IxtadorSuiteCore.Configuration;
 using ValbeLia.IxtadorSuiteCore.Views.Otoscopy;
 
-namespace ValbeLia.QuameNia.Views
+namespace ValbeLia.IxtadorOtoscopy.Views
 {
     /// <summary>
     /// Shows the image of the first Otoscopy test whose ear matches the configured layout, taking

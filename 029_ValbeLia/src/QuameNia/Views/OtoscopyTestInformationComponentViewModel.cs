@@ -1,13 +1,13 @@
 using ValbeLia.IxtadorCore.Domain.Model;
 using ValbeLia.IxtadorCoreReporting.Domain.Model;
 using ValbeLia.IxtadorCoreReporting.Views;
-using ValbeLia.QuameNia.Properties;
+using ValbeLia.IxtadorOtoscopy.Properties;
 using ValbeLia.IxtadorSuiteCore.Views;
 using ValbeLia.IxtadorOtoscopy.Domain.ModelEntities;
 
 using ValbeLia.IxtadorCore.Interfaces;
 
-namespace ValbeLia.QuameNia.Views {
+namespace ValbeLia.IxtadorOtoscopy.Views {
     /// <summary>
     /// Derives from test information so that it can populate the Otoscopy test information
     /// </summary>

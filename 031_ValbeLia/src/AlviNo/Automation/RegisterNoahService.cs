@@ -1,21 +1,21 @@
 using ValbeLia.IxtadorCore.Repositories;
-using ValbeLia.AlviNoCore.ExportImport;
+using ValbeLia.IxtadorSuiteCore.ExportImport;
 using NLog;
 using System;
 using System.Linq;
 using System.Runtime.Remoting;
 using System.Windows;
 using System.Windows.Threading;
-using AutomationRepository = ValbeLia.AlviNo.AlviNoApplication.Automation.NoahRepository;
-using MainOfficeModel = ValbeLia.AlviNo.Domain.ModelEntities.MainOffice;
+using AutomationRepository = ValbeLia.IxtadorSuite.IxtadorSuiteApplication.Automation.NoahRepository;
+using MainOfficeModel = ValbeLia.IxtadorSuite.Domain.ModelEntities.MainOffice;
 using MessageBoxUtil = Ixtador.Wpf.Services.MessageBoxUtil;
 using Patient = ValbeLia.IxtadorCore.Domain.ModelEntities.Patient;
-using Properties = ValbeLia.AlviNoCore.Properties;
+using Properties = ValbeLia.IxtadorSuiteCore.Properties;
 using RemotingConfiguration = System.Runtime.Remoting.RemotingConfiguration;
 using Session = ValbeLia.IxtadorCore.Domain.ModelEntities.Session;
 using WellKnownObjectMode = System.Runtime.Remoting.WellKnownObjectMode;
 
-namespace ValbeLia.AlviNo.Automation
+namespace ValbeLia.IxtadorSuite.Automation
 {
     /// <summary>
     /// Remoting singleton that lets the external hub take over the patient repository and drive

@@ -1,13 +1,13 @@
 using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorCore.Framework.Property;
 using ValbeLia.IxtadorCore.Util;
-using ValbeLia.AlviNoCore.Configuration.Suite;
-using ValbeLia.AlviNoCore.Domain.ModelEntities;
+using ValbeLia.IxtadorSuiteCore.Configuration.Suite;
+using ValbeLia.IxtadorSuiteCore.Domain.ModelEntities;
 using ValbeLia.IxtadorCore.Domain.Model;
 using ValbeLia.IxtadorCore.Domain.ModelEntities;
-using ValbeLia.AlviNo.Properties;
+using ValbeLia.IxtadorSuite.Properties;
 
-namespace ValbeLia.AlviNo.ConfigurationScreen
+namespace ValbeLia.IxtadorSuite.ConfigurationScreen
 {
     /// <summary>
     /// The View Model for the facility details.

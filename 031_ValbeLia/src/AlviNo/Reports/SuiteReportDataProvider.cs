@@ -2,19 +2,19 @@ using ValbeLia.IxtadorCore.Configurations;
 using ValbeLia.IxtadorCore.Domain.ModelEntities;
 using ValbeLia.IxtadorCore.Domain.Model;
 using ValbeLia.IxtadorCore.Framework.Property;
-using ValbeLia.AlviNo.Domain.ModelEntities;
-using ValbeLia.AlviNo.AlviNoApplication.Domain.ModelEntities;
-using ValbeLia.AlviNoCore.Domain.ModelEntities;
+using ValbeLia.IxtadorSuite.Domain.ModelEntities;
+using ValbeLia.IxtadorSuite.IxtadorSuiteApplication.Domain.ModelEntities;
+using ValbeLia.IxtadorSuiteCore.Domain.ModelEntities;
 using ValbeLia.IxtadorCore.Interfaces;
-using ValbeLia.AlviNoCore.Reports.Audiometry;
+using ValbeLia.IxtadorSuiteCore.Reports.Audiometry;
 using System.ComponentModel;
 
-namespace ValbeLia.AlviNo.Reports
+namespace ValbeLia.IxtadorSuite.Reports
 {
   /// <summary>
   /// The data from which reports will be generated.
   /// </summary>
-  public class SuiteReportDataProvider : NotifyPropertyChanged, ValbeLia.AlviNoCore.Interfaces.ISuiteDataProvider, IDataProvider
+  public class SuiteReportDataProvider : NotifyPropertyChanged, ValbeLia.IxtadorSuiteCore.Interfaces.ISuiteDataProvider, IDataProvider
   {
     private readonly IReportDataProvider reportDataProvider;
 

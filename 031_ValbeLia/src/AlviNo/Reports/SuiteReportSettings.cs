@@ -1,8 +1,8 @@
 using ValbeLia.IxtadorCore.Interfaces;
 using ValbeLia.IxtadorCore.Configurations;
-using ValbeLia.AlviNo.AlviNoApplication.Domain.ModelEntities;
+using ValbeLia.IxtadorSuite.IxtadorSuiteApplication.Domain.ModelEntities;
 
-namespace ValbeLia.AlviNo.Reports
+namespace ValbeLia.IxtadorSuite.Reports
 {
   /// <summary>
   /// The settings for report generation.

@@ -1,9 +1,9 @@
 using ValbeLia.IxtadorCore.Configurations;
 using ValbeLia.IxtadorCoreReporting.Interfaces;
-using ValbeLia.AlviNo.AlviNoApplication.Domain.ModelEntities;
+using ValbeLia.IxtadorSuite.IxtadorSuiteApplication.Domain.ModelEntities;
 using System.ComponentModel;
 
-namespace ValbeLia.AlviNo.Reports
+namespace ValbeLia.IxtadorSuite.Reports
 {
   /// <summary>
   /// Supplies the default header and body text settings for report templates and keeps them equal

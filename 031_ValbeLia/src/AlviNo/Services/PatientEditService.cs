@@ -1,23 +1,23 @@
 using System.Windows;
 using System.Collections.ObjectModel;
 
-using IxtadorResources = ValbeLia.AlviNo.Properties.Resources;
+using IxtadorResources = ValbeLia.IxtadorSuite.Properties.Resources;
 
-using ValbeLia.AlviNo.Screens.PatientEditScreen;
-using ValbeLia.AlviNo.Screens.PatientSelectionScreen;
+using ValbeLia.IxtadorSuite.Screens.PatientEditScreen;
+using ValbeLia.IxtadorSuite.Screens.PatientSelectionScreen;
 using ValbeLia.IxtadorCore.Services;
 using ValbeLia.IxtadorCore.Framework;
-using ValbeLia.AlviNoCore.Services;
+using ValbeLia.IxtadorSuiteCore.Services;
 using ValbeLia.IxtadorCore.Repositories;
 using ValbeLia.IxtadorCore.Domain.ModelEntities;
 using Ixtador.Wpf.Services;
 
-namespace ValbeLia.AlviNo.Services
+namespace ValbeLia.IxtadorSuite.Services
 {
     /// <summary>
     /// Opens the patient editor for the given Patient, or for a new one when Patient is null.
     /// </summary>
-    class PatientEditService : AlviNoCore.Services.IPatientEditService<Patient>, IDialogService
+    class PatientEditService : IxtadorSuiteCore.Services.IPatientEditService<Patient>, IDialogService
     {
         public IPatientRepository<Patient> PatientRepository { get; set; }
         public ObservableCollection<PatientDemographicsViewModel> PatientObsCollection { get; set; }

@@ -1,10 +1,10 @@
 using System.Windows;
 
-using ValbeLia.AlviNo.Screens.MainScreen;
+using ValbeLia.IxtadorSuite.Screens.MainScreen;
 using ValbeLia.IxtadorCore.Framework;
-using IxtadorResources = ValbeLia.AlviNo.Properties.Resources;
+using IxtadorResources = ValbeLia.IxtadorSuite.Properties.Resources;
 
-namespace ValbeLia.AlviNo.Services
+namespace ValbeLia.IxtadorSuite.Services
 {
     /// <summary>
     /// Opens the new-test options dialog; Result holds whatever the view model reported, even when

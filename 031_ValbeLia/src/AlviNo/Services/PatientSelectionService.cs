@@ -1,18 +1,18 @@
 using System.Windows;
 
-using IxtadorResources = ValbeLia.AlviNo.Properties.Resources;
+using IxtadorResources = ValbeLia.IxtadorSuite.Properties.Resources;
 
-using ValbeLia.AlviNo.Screens.PatientSelectionScreen;
+using ValbeLia.IxtadorSuite.Screens.PatientSelectionScreen;
 using ValbeLia.IxtadorCore.Services;
 using ValbeLia.IxtadorCore.Framework;
 
-namespace ValbeLia.AlviNo.Services
+namespace ValbeLia.IxtadorSuite.Services
 {
     /// <summary>
     /// Shows the patient selection window; Collapse and Expand act on the most recently shown
     /// instance.
     /// </summary>
-    class PatientSelectionService : AlviNoCore.Services.IPatientSelectionService, IDialogService
+    class PatientSelectionService : IxtadorSuiteCore.Services.IPatientSelectionService, IDialogService
     {
         /// <summary>
         /// Static so Collapse and Expand can reach the open window; both throw if called before

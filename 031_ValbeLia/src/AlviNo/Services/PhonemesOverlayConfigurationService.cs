@@ -1,13 +1,13 @@
 using System.Windows;
 
-using IxtadorResources = ValbeLia.AlviNo.Properties.Resources;
+using IxtadorResources = ValbeLia.IxtadorSuite.Properties.Resources;
 
 using ValbeLia.IxtadorCore.Services;
 using ValbeLia.IxtadorCore.Framework;
-using ValbeLia.AlviNo.Screens.ConfigurationScreen;
-using ValbeLia.AlviNo.ConfigurationScreen;
+using ValbeLia.IxtadorSuite.Screens.ConfigurationScreen;
+using ValbeLia.IxtadorSuite.ConfigurationScreen;
 
-namespace ValbeLia.AlviNo.Services
+namespace ValbeLia.IxtadorSuite.Services
 {
     public class PhonemesOverlayConfigurationService : IDialogService
     {
@@ -15,7 +15,7 @@ namespace ValbeLia.AlviNo.Services
         {
             // Edits the shared audiometry configuration directly, so changes are visible to other
             // readers of it.
-            using (PhonemesOverlayConfigurationViewModel viewModel = new(AlviNoApplication.Domain.ModelEntities.Configuration.Instance.AudiometryConfiguration))
+            using (PhonemesOverlayConfigurationViewModel viewModel = new(IxtadorSuiteApplication.Domain.ModelEntities.Configuration.Instance.AudiometryConfiguration))
             {
                 var dialogWindow = WindowBuilder.CreateWindow(IxtadorResources.OverlayOptionsPhrase,
                     new PhonemesOverlayConfigurationView(), viewModel,
@@ -42,7 +42,7 @@ namespace ValbeLia.AlviNo.Services
     {
         public bool ShowDialog()
         {
-            using (SpeechBananaOverlayConfigurationViewModel viewModel = new(AlviNoApplication.Domain.ModelEntities.Configuration.Instance.AudiometryConfiguration))
+            using (SpeechBananaOverlayConfigurationViewModel viewModel = new(IxtadorSuiteApplication.Domain.ModelEntities.Configuration.Instance.AudiometryConfiguration))
             {
                 var dialogWindow = WindowBuilder.CreateWindow(IxtadorResources.SpeechBananaOverlayOptionsPhrase,
                     new SpeechBananaOverlayConfigurationView(), viewModel,
@@ -63,7 +63,7 @@ namespace ValbeLia.AlviNo.Services
     {
         public bool ShowDialog()
         {
-            using (var viewModel = new Screens.MainScreen.Audiometry.CounselConfigurationViewModel(AlviNoApplication.Domain.ModelEntities.Configuration.Instance.AudiometryConfiguration))
+            using (var viewModel = new Screens.MainScreen.Audiometry.CounselConfigurationViewModel(IxtadorSuiteApplication.Domain.ModelEntities.Configuration.Instance.AudiometryConfiguration))
             {
                 var dialogWindow = WindowBuilder.CreateWindow(
                     IxtadorResources.OverlayOptionsPhrase,
@@ -88,7 +88,7 @@ namespace ValbeLia.AlviNo.Services
     {
         public bool ShowDialog()
         {
-            using (HearingLossOverlayConfigurationViewModel viewModel = new(AlviNoApplication.Domain.ModelEntities.Configuration.Instance.AudiometryConfiguration))
+            using (HearingLossOverlayConfigurationViewModel viewModel = new(IxtadorSuiteApplication.Domain.ModelEntities.Configuration.Instance.AudiometryConfiguration))
             {
                 var dialogWindow = WindowBuilder.CreateWindow(IxtadorResources.OverlayOptionsPhrase,
                     new HearingLossOverlayConfigurationView(), viewModel,

@@ -1,8 +1,8 @@
 using System.Windows.Controls;
 
-using ValbeLia.AlviNoCore.Services;
+using ValbeLia.IxtadorSuiteCore.Services;
 
-namespace ValbeLia.AlviNo.Services
+namespace ValbeLia.IxtadorSuite.Services
 {
     public class PrintDialogService : IPrintDialogService
     {

@@ -3,14 +3,14 @@ using System.Collections.Generic;
 using System.Linq.Expressions;
 using System.Runtime.CompilerServices;
 using System.Windows;
-using ValbeLia.ObdeVo.Framework;
-using ValbeLia.ObdeVo.Framework.Property;
-using ValbeLia.ObdeVo.Interfaces;
-using ValbeLia.ObdeVo.Util;
-using ValbeLia.RalvoVex.Domain.ModelEntities;
-using Property = ValbeLia.ObdeVo.Framework.Property.Property;
+using ValbeLia.IxtadorCore.Framework;
+using ValbeLia.IxtadorCore.Framework.Property;
+using ValbeLia.IxtadorCore.Interfaces;
+using ValbeLia.IxtadorCore.Util;
+using ValbeLia.IxtadorSuiteCore.Domain.ModelEntities;
+using Property = ValbeLia.IxtadorCore.Framework.Property.Property;
 
-namespace ValbeLia.RalvoVex.Configuration {
+namespace ValbeLia.IxtadorSuiteCore.Configuration {
     /// <summary>
     /// Holds the label display choice for the test. Change tracking, copying and saving all go
     /// through the property factory.

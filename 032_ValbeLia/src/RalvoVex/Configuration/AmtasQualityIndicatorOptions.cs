@@ -4,11 +4,11 @@ using System.Collections.Generic;
 using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorCore.Framework.Property;
 using ValbeLia.IxtadorCore.Util;
-using ValbeLia.RalvoVex.Interaction;
-using ValbeLia.RalvoVex.Properties;
+using ValbeLia.IxtadorSuiteCore.Interaction;
+using ValbeLia.IxtadorSuiteCore.Properties;
 using Options = System.Collections.Generic.IEnumerable<ValbeLia.IxtadorCore.Framework.OrderedOption>;
 
-namespace ValbeLia.RalvoVex.Configuration
+namespace ValbeLia.IxtadorSuiteCore.Configuration
 {
     /// <summary>
     /// Collection of options displayed to the user in the Test Quality Indicators view

@@ -1,4 +1,4 @@
-namespace ValbeLia.RalvoVex.Configuration
+namespace ValbeLia.IxtadorSuiteCore.Configuration
 {
 	#region Namespaces
 
@@ -11,7 +11,7 @@ namespace ValbeLia.RalvoVex.Configuration
 	using ValbeLia.IxtadorCore.Framework.Property;
 	using ValbeLia.IxtadorCore.Interfaces;
 	using ValbeLia.IxtadorCore.Util;
-	using ValbeLia.RalvoVex.Properties;
+	using ValbeLia.IxtadorSuiteCore.Properties;
 
     #endregion Namespaces
     

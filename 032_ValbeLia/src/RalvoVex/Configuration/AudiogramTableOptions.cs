@@ -1,10 +1,10 @@
-namespace ValbeLia.RalvoVex.Configuration
+namespace ValbeLia.IxtadorSuiteCore.Configuration
 {
 	using System.Collections.Generic;
 	using IxtadorCore.Framework;
 	using IxtadorCore.Framework.Property;
 	using IxtadorCore.Util;
-	using RalvoVex.Properties;
+	using IxtadorSuiteCore.Properties;
 
 	public class AudiogramTableOptions : OptionsBase, IAudiogramTableOptions, ISerializable, IChanged
 	{

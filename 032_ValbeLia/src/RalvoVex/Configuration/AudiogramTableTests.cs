@@ -1,4 +1,4 @@
-namespace ValbeLia.RalvoVex.Configuration
+namespace ValbeLia.IxtadorSuiteCore.Configuration
 {
 	using System;
 	using System.Collections.Generic;

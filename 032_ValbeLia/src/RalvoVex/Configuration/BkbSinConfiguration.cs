@@ -4,15 +4,15 @@ using System.Collections.Generic;
 using System.Linq.Expressions;
 
 using ValbeLia.IxtadorCore.Framework;
-using ValbeLia.RalvoVex.Domain.ModelEntities;
-using ValbeLia.RalvoVex.UserInterface.Controls;
+using ValbeLia.IxtadorSuiteCore.Domain.ModelEntities;
+using ValbeLia.IxtadorSuiteCore.UserInterface.Controls;
 using ValbeLia.IxtadorCore.Util;
 using ValbeLia.IxtadorCore.Framework.Property;
 using ValbeLia.IxtadorCore.Configurations;
 using ValbeLia.IxtadorCore.Interfaces;
-using ValbeLia.RalvoVex.Properties;
+using ValbeLia.IxtadorSuiteCore.Properties;
 
-namespace ValbeLia.RalvoVex.Configuration
+namespace ValbeLia.IxtadorSuiteCore.Configuration
 {
     /// <summary>
     /// Configuration for the SiN results table.

@@ -1,8 +1,8 @@
-using ValbeLia.ObdeVo.Framework;
-using ValbeLia.RalvoVex.Configuration;
-using ValbeLia.RalvoVex.Properties;
+using ValbeLia.IxtadorCore.Framework;
+using ValbeLia.IxtadorSuiteCore.Configuration;
+using ValbeLia.IxtadorSuiteCore.Properties;
 
-namespace ValbeLia.RalvoVex.Configuration
+namespace ValbeLia.IxtadorSuiteCore.Configuration
 {
 	public sealed class ContinueCommentOptions : Enumeration<ContinueCommentOptions>
 	{

@@ -3,13 +3,13 @@ using System.Collections.Generic;
 using System.Linq.Expressions;
 using System.Runtime.Remoting.Messaging;
 using System.Windows;
-using ValbeLia.ObdeVo.Framework;
-using ValbeLia.ObdeVo.Framework.Property;
-using ValbeLia.ObdeVo.Util;
-using ValbeLia.RalvoVex.Properties;
-using Property = ValbeLia.ObdeVo.Framework.Property.Property;
+using ValbeLia.IxtadorCore.Framework;
+using ValbeLia.IxtadorCore.Framework.Property;
+using ValbeLia.IxtadorCore.Util;
+using ValbeLia.IxtadorSuiteCore.Properties;
+using Property = ValbeLia.IxtadorCore.Framework.Property.Property;
 
-namespace ValbeLia.RalvoVex.Configuration
+namespace ValbeLia.IxtadorSuiteCore.Configuration
 {
 	/// <summary>
 	/// Four on/off choices for the delta graph display. DeltaGraphDegrees starts off and the other

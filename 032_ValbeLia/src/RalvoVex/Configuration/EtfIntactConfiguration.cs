@@ -1,4 +1,4 @@
-namespace ValbeLia.RalvoVex.Configuration
+namespace ValbeLia.IxtadorSuiteCore.Configuration
 {
    using System;
    using System.Collections.Generic;
@@ -11,7 +11,7 @@ namespace ValbeLia.RalvoVex.Configuration
    using ValbeLia.IxtadorCore.Interfaces;
    using ValbeLia.IxtadorCore.Util;
 
-   using ValbeLia.RalvoVex.Properties;
+   using ValbeLia.IxtadorSuiteCore.Properties;
 
    using ValbeLia.IxtadorTympanometry.Domain.Model;
 

@@ -1,4 +1,4 @@
-namespace ValbeLia.RalvoVex.Configuration
+namespace ValbeLia.IxtadorSuiteCore.Configuration
 {
     using System;
     using System.Collections.Generic;
@@ -9,7 +9,7 @@ namespace ValbeLia.RalvoVex.Configuration
     using ValbeLia.IxtadorCore.Framework.Property;
     using ValbeLia.IxtadorCore.Interfaces;
     using ValbeLia.IxtadorCore.Util;
-    using ValbeLia.RalvoVex.Properties;
+    using ValbeLia.IxtadorSuiteCore.Properties;
 
     /// <summary>
     /// Configuration for the Etf Perforated component.

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using ValbeLia.IxtadorCore.Framework;
 
-namespace ValbeLia.RalvoVex.Configuration
+namespace ValbeLia.IxtadorSuiteCore.Configuration
 {
     /// <summary>
     /// Fixed set of grid layouts for showing several graphs at once. Each instance is named by its

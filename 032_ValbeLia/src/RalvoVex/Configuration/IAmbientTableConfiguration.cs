@@ -1,4 +1,4 @@
-namespace ValbeLia.RalvoVex.Configuration
+namespace ValbeLia.IxtadorSuiteCore.Configuration
 {
     /// <summary>
     /// Holds only which parts of the ambient noise table are shown.

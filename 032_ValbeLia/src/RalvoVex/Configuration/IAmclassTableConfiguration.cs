@@ -1,6 +1,6 @@
 using ValbeLia.GaldaLin.Domain.ModelEntities;
 
-namespace ValbeLia.RalvoVex.Configuration
+namespace ValbeLia.IxtadorSuiteCore.Configuration
 {
 	/// <summary>
 	/// Represents the configuration for Audiometric Classification Tables

@@ -1,4 +1,4 @@
-namespace ValbeLia.RalvoVex.Configuration
+namespace ValbeLia.IxtadorSuiteCore.Configuration
 {
 	/// <summary>
 	/// Represents the configuration for the AMTAS quality indicator table

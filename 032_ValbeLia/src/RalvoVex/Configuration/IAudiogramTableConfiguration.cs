@@ -1,7 +1,7 @@
 using ValbeLia.IxtadorCore.Domain.Model;
 using ValbeLia.GaldaLin.Domain.Model;
 
-namespace ValbeLia.RalvoVex.Configuration
+namespace ValbeLia.IxtadorSuiteCore.Configuration
 {
 	/// <summary>
 	/// Represents the configuration for Audiogram results tables

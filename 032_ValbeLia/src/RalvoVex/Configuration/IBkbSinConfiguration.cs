@@ -1,6 +1,6 @@
-using ValbeLia.RalvoVex.Domain.ModelEntities;
+using ValbeLia.IxtadorSuiteCore.Domain.ModelEntities;
 
-namespace ValbeLia.RalvoVex.Configuration
+namespace ValbeLia.IxtadorSuiteCore.Configuration
 {
 	/// <summary>
 	/// Represents the configuration for BKB-SIN Tables

@@ -1,7 +1,7 @@
 using ValbeLia.IxtadorCore.Domain.Model;
 using IxtadorOtoscopy.Domain.Model;
 
-namespace ValbeLia.RalvoVex.Configuration
+namespace ValbeLia.IxtadorSuiteCore.Configuration
 {
 	/// <summary>
 	/// Settings for an otoscopy image view: ear layout, image type and options.

@@ -1,6 +1,6 @@
-using ValbeLia.RalvoVex.Views.Reflex;
+using ValbeLia.IxtadorSuiteCore.Views.Reflex;
 
-namespace ValbeLia.RalvoVex.Configuration
+namespace ValbeLia.IxtadorSuiteCore.Configuration
 {
 	/// <summary>
 	/// Represents the configuration for Acoustic Reflex charts (that is, the charts

@@ -1,8 +1,8 @@
 using ValbeLia.IxtadorCore.Domain.Model;
-using ValbeLia.RalvoVex.Configuration.Reflex;
+using ValbeLia.IxtadorSuiteCore.Configuration.Reflex;
 using ValbeLia.IxtadorTympanometry.Domain.Model;
 
-namespace ValbeLia.RalvoVex.Configuration
+namespace ValbeLia.IxtadorSuiteCore.Configuration
 {
 	/// <summary>
 	/// Represents the configuration for Acoustic Reflex tables

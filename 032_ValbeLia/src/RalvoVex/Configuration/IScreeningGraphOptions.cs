@@ -1,6 +1,6 @@
 using ValbeLia.IxtadorCore.Framework;
 
-namespace ValbeLia.RalvoVex.Configuration
+namespace ValbeLia.IxtadorSuiteCore.Configuration
 {
 	/// <summary>
 	/// Interface for defining which options are available on a screening graph

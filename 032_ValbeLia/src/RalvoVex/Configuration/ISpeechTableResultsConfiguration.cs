@@ -1,6 +1,6 @@
 using ValbeLia.IxtadorCore.Domain.Model;
 
-namespace ValbeLia.RalvoVex.Configuration
+namespace ValbeLia.IxtadorSuiteCore.Configuration
 {
 	/// <summary>
 	/// Represents the configuration for Speech Table Results

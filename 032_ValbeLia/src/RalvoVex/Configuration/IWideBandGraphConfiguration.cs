@@ -1,7 +1,7 @@
 using ValbeLia.IxtadorCore.Domain.Model;
 using ValbeLia.IxtadorTympanometry.Domain.Model;
 
-namespace ValbeLia.RalvoVex.Configuration
+namespace ValbeLia.IxtadorSuiteCore.Configuration
 {
 	/// <summary>
 	/// Represents the configuration for displaying wideband results graphs

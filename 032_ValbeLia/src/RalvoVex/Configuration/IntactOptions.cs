@@ -6,9 +6,9 @@ using ValbeLia.IxtadorCore.Framework.Property;
 using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorCore.Util;
 using ValbeLia.IxtadorCore.Util.i18n;
-using ValbeLia.RalvoVex.Properties;
+using ValbeLia.IxtadorSuiteCore.Properties;
 
-namespace ValbeLia.RalvoVex.Configuration
+namespace ValbeLia.IxtadorSuiteCore.Configuration
 {
     /// <summary>
     /// Configuration related to intact analysis components.

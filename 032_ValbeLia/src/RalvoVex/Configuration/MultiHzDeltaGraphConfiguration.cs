@@ -8,10 +8,10 @@ using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorCore.Framework.Property;
 using ValbeLia.IxtadorCore.Interfaces;
 using ValbeLia.IxtadorCore.Util;
-using ValbeLia.RalvoVex.Properties;
+using ValbeLia.IxtadorSuiteCore.Properties;
 using ValbeLia.IxtadorTympanometry.Domain.Model;
 
-namespace ValbeLia.RalvoVex.Configuration
+namespace ValbeLia.IxtadorSuiteCore.Configuration
 {
 	/// <summary>
 	/// Settings for the multi-frequency delta graph component: ear layout, sub-test type and graph

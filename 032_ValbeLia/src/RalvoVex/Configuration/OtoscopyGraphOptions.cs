@@ -4,9 +4,9 @@ using System.Linq.Expressions;
 using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorCore.Framework.Property;
 using ValbeLia.IxtadorCore.Util;
-using ValbeLia.RalvoVex.Properties;
+using ValbeLia.IxtadorSuiteCore.Properties;
 
-namespace ValbeLia.RalvoVex.Configuration
+namespace ValbeLia.IxtadorSuiteCore.Configuration
 {
 	/// <summary>
 	/// On/off options for comments and date/time on the ear-camera image graph.

@@ -1,4 +1,4 @@
-namespace ValbeLia.RalvoVex.Configuration
+namespace ValbeLia.IxtadorSuiteCore.Configuration
 {
     using System;
     using System.Collections.Generic;
@@ -6,7 +6,7 @@ namespace ValbeLia.RalvoVex.Configuration
     using ValbeLia.IxtadorCore.Framework;
     using ValbeLia.IxtadorCore.Framework.Property;
     using ValbeLia.IxtadorCore.Util;
-    using ValbeLia.RalvoVex.Properties;
+    using ValbeLia.IxtadorSuiteCore.Properties;
 
     /// <summary>
     /// A class that implements <see cref="IPerforatedOptions"/>.

@@ -1,4 +1,4 @@
-namespace ValbeLia.RalvoVex.Configuration
+namespace ValbeLia.IxtadorSuiteCore.Configuration
 {
     using System;
     using System.Collections.Generic;
@@ -8,8 +8,8 @@ namespace ValbeLia.RalvoVex.Configuration
     using ValbeLia.IxtadorCore.Framework.Property;
     using ValbeLia.IxtadorCore.Interfaces;
     using ValbeLia.IxtadorCore.Util;
-    using ValbeLia.RalvoVex.Domain.ModelEntities;
-    using ValbeLia.RalvoVex.Properties;
+    using ValbeLia.IxtadorSuiteCore.Domain.ModelEntities;
+    using ValbeLia.IxtadorSuiteCore.Properties;
 
     /// <summary>
     /// Configuration for the Quick Sin component.

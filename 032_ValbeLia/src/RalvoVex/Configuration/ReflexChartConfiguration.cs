@@ -6,11 +6,11 @@ using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorCore.Framework.Property;
 using ValbeLia.IxtadorCore.Interfaces;
 using ValbeLia.IxtadorCore.Util;
-using ValbeLia.RalvoVex.Properties;
-using ValbeLia.RalvoVex.Views.Reflex;
+using ValbeLia.IxtadorSuiteCore.Properties;
+using ValbeLia.IxtadorSuiteCore.Views.Reflex;
 using ValbeLia.IxtadorTympanometry.Domain.Model;
 
-namespace ValbeLia.RalvoVex.Configuration
+namespace ValbeLia.IxtadorSuiteCore.Configuration
 {
     /// <summary>
     /// Chart settings for acoustic reflex tests: ear layout, probe tone, scale, time base and

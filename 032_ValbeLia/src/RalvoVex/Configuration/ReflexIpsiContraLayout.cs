@@ -1,8 +1,8 @@
 using System.Collections.Generic;
 using ValbeLia.IxtadorCore.Framework;
-using ValbeLia.RalvoVex.Properties;
+using ValbeLia.IxtadorSuiteCore.Properties;
 
-namespace ValbeLia.RalvoVex.Configuration
+namespace ValbeLia.IxtadorSuiteCore.Configuration
 {
 	/// <summary>
 	/// How the ipsi and contra charts are arranged. Horizontal is the default.

@@ -4,14 +4,14 @@ using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorCore.Framework.Property;
 using ValbeLia.IxtadorCore.Interfaces;
 using ValbeLia.IxtadorCore.Util;
-using ValbeLia.RalvoVex.Configuration.Reflex;
-using ValbeLia.RalvoVex.Properties;
+using ValbeLia.IxtadorSuiteCore.Configuration.Reflex;
+using ValbeLia.IxtadorSuiteCore.Properties;
 using ValbeLia.IxtadorTympanometry.Domain.Model;
 using System;
 using System.Collections.Generic;
 using System.Linq.Expressions;
 
-namespace ValbeLia.RalvoVex.Configuration
+namespace ValbeLia.IxtadorSuiteCore.Configuration
 {
     /// <summary>
     /// Layout of the reflex results table. Every value is a factory property, so saving and change

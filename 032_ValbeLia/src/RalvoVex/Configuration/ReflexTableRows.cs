@@ -1,8 +1,8 @@
 using System.Collections.Generic;
 using ValbeLia.IxtadorCore.Framework;
-using ValbeLia.RalvoVex.Properties;
+using ValbeLia.IxtadorSuiteCore.Properties;
 
-namespace ValbeLia.RalvoVex.Configuration
+namespace ValbeLia.IxtadorSuiteCore.Configuration
 {
 	/// <summary>
 	/// Which rows the reflex table shows. ShowAll is the default.

@@ -7,11 +7,11 @@ using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorCore.Framework.Property;
 using ValbeLia.IxtadorCore.Interfaces;
 using ValbeLia.IxtadorCore.Util;
-using ValbeLia.RalvoVex.Properties;
+using ValbeLia.IxtadorSuiteCore.Properties;
 using ValbeLia.IxtadorTympanometry.Domain.Model;
 using ProbeTone = ValbeLia.IxtadorTympanometry.Domain.Model.ProbeTone;
 
-namespace ValbeLia.RalvoVex.Configuration
+namespace ValbeLia.IxtadorSuiteCore.Configuration
 {
     public class TympanometryGraphConfiguration : NotifyPropertyChanged, IComponentConfiguration, ITympanometryGraphConfiguration
     {

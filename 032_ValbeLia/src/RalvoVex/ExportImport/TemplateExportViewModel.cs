@@ -19,16 +19,16 @@ using ValbeLia.IxtadorCore.Xml;
 using ValbeLia.IxtadorCoreReporting.Data;
 using ValbeLia.IxtadorCoreReporting.Domain;
 using ValbeLia.IxtadorCoreReporting.Interfaces;
-using ValbeLia.RalvoVex.Configuration.Suite;
-using ValbeLia.RalvoVex.Domain.ModelEntities;
-using ValbeLia.RalvoVex.Gui.Framework;
-using ValbeLia.RalvoVex.Properties;
-using ValbeLia.RalvoVex.Repositories;
+using ValbeLia.IxtadorSuiteCore.Configuration.Suite;
+using ValbeLia.IxtadorSuiteCore.Domain.ModelEntities;
+using ValbeLia.IxtadorSuiteCore.Gui.Framework;
+using ValbeLia.IxtadorSuiteCore.Properties;
+using ValbeLia.IxtadorSuiteCore.Repositories;
 using Ionic.Zip;
 using NLog;
 using Ixtador.Wpf.Services;
 
-namespace ValbeLia.RalvoVex.ExportImport
+namespace ValbeLia.IxtadorSuiteCore.ExportImport
 {
     /// <summary>
     /// Model for the TemplateExportControl GUI

@@ -16,17 +16,17 @@ using ValbeLia.IxtadorCore.Framework.Property;
 using ValbeLia.IxtadorCore.Repositories;
 using ValbeLia.IxtadorCore.Services;
 using ValbeLia.IxtadorCore.Util;
-using ValbeLia.RalvoVex.Configuration.Suite;
-using ValbeLia.RalvoVex.Domain.ModelEntities;
-using ValbeLia.RalvoVex.Gui.Framework;
-using ValbeLia.RalvoVex.Repositories;
+using ValbeLia.IxtadorSuiteCore.Configuration.Suite;
+using ValbeLia.IxtadorSuiteCore.Domain.ModelEntities;
+using ValbeLia.IxtadorSuiteCore.Gui.Framework;
+using ValbeLia.IxtadorSuiteCore.Repositories;
 using ValbeLia.IxtadorCore.Xml;
 using Ixtador.Wpf.Services;
 using ValbeLia.IxtadorCoreReporting.Data;
 using ValbeLia.IxtadorCoreReporting.Interfaces;
 using ValbeLia.IxtadorCoreReporting.Model;
 
-namespace ValbeLia.RalvoVex.ExportImport
+namespace ValbeLia.IxtadorSuiteCore.ExportImport
 {
     /// <summary>
     /// View model for the import dialog. Browsing loads one archive into the exported lists as a
@@ -71,42 +71,42 @@ namespace ValbeLia.RalvoVex.ExportImport
                 {
                     MergeTemplates();
                     lastImportPath = Path.GetDirectoryName(openFileDialogService.FileName);
-                    this.currentWhisperText += ValbeLia.RalvoVex.Properties.Resources.TemplatesImportedPhrase + Environment.NewLine;
+                    this.currentWhisperText += ValbeLia.IxtadorSuiteCore.Properties.Resources.TemplatesImportedPhrase + Environment.NewLine;
                 }
 
                 if (exportedComments.Count > 0)
                 {
                     MergeComments();
                     lastImportPath = Path.GetDirectoryName(openFileDialogService.FileName);
-                    this.currentWhisperText += ValbeLia.RalvoVex.Properties.Resources.PredefinedCommentsImportedPhrase + Environment.NewLine;
+                    this.currentWhisperText += ValbeLia.IxtadorSuiteCore.Properties.Resources.PredefinedCommentsImportedPhrase + Environment.NewLine;
                 }
 
                 if (exportedPhysicians.Count > 0)
                 {
                     MergePhysicians();
                     lastImportPath = Path.GetDirectoryName(openFileDialogService.FileName);
-                    this.currentWhisperText += ValbeLia.RalvoVex.Properties.Resources.PhysiciansImportedPhrase + Environment.NewLine;
+                    this.currentWhisperText += ValbeLia.IxtadorSuiteCore.Properties.Resources.PhysiciansImportedPhrase + Environment.NewLine;
                 }
 
                 if (exportedExaminers.Count > 0)
                 {
                     MergeExaminers();
                     lastImportPath = Path.GetDirectoryName(openFileDialogService.FileName);
-                    this.currentWhisperText += ValbeLia.RalvoVex.Properties.Resources.ExaminersImportedPhrase + Environment.NewLine;
+                    this.currentWhisperText += ValbeLia.IxtadorSuiteCore.Properties.Resources.ExaminersImportedPhrase + Environment.NewLine;
                 }
 
                 if (exportedLocations.Count > 0)
                 {
                     MergeLocations();
                     lastImportPath = Path.GetDirectoryName(openFileDialogService.FileName);
-                    this.currentWhisperText += ValbeLia.RalvoVex.Properties.Resources.LocationsImportedPhrase + Environment.NewLine;
+                    this.currentWhisperText += ValbeLia.IxtadorSuiteCore.Properties.Resources.LocationsImportedPhrase + Environment.NewLine;
                 }
 
                 if (exportedReliabilities.Count > 0)
                 {
                     MergeReliabilities();
                     lastImportPath = Path.GetDirectoryName(openFileDialogService.FileName);
-                    this.currentWhisperText += ValbeLia.RalvoVex.Properties.Resources.ReliabilitiesImportedPhrase + Environment.NewLine;
+                    this.currentWhisperText += ValbeLia.IxtadorSuiteCore.Properties.Resources.ReliabilitiesImportedPhrase + Environment.NewLine;
                 }
 
                 // The facility is tested by count, not by exportedFacility, because
@@ -115,7 +115,7 @@ namespace ValbeLia.RalvoVex.ExportImport
                 {
                     MergeFacility();
                     lastImportPath = Path.GetDirectoryName(openFileDialogService.FileName);
-                    this.currentWhisperText += ValbeLia.RalvoVex.Properties.Resources.FacilityImportedPhrase + Environment.NewLine;
+                    this.currentWhisperText += ValbeLia.IxtadorSuiteCore.Properties.Resources.FacilityImportedPhrase + Environment.NewLine;
                 }
 
 
@@ -137,14 +137,14 @@ namespace ValbeLia.RalvoVex.ExportImport
 
         private void ImportExecuted(object sender, ExecutedRoutedEventArgs e)
         {
-            WhisperUtil.ShowWorkWhisper(ValbeLia.RalvoVex.Properties.Resources.ImportingPhrase + "  " + ValbeLia.RalvoVex.Properties.Resources.PleaseWaitPhrase, 2.5, 2);
+            WhisperUtil.ShowWorkWhisper(ValbeLia.IxtadorSuiteCore.Properties.Resources.ImportingPhrase + "  " + ValbeLia.IxtadorSuiteCore.Properties.Resources.PleaseWaitPhrase, 2.5, 2);
             // RunSynchronously executes the merge on the calling thread, so it has finished before
             // the work whisper is closed.
             Task work = new Task(() => { MergeTasks(); });
             work.RunSynchronously();
 
             WhisperUtil.CloseWorkWhisper();
-            WhisperUtil.ShowWhisper(ValbeLia.RalvoVex.Properties.Resources.CompletePhrase, 2.5, 2);
+            WhisperUtil.ShowWhisper(ValbeLia.IxtadorSuiteCore.Properties.Resources.CompletePhrase, 2.5, 2);
             // True marks completion, as opposed to the false set by Cancel.
             completionStatusProperty.Value = true;
         }
@@ -219,7 +219,7 @@ namespace ValbeLia.RalvoVex.ExportImport
             // before LoadDetailsFromImport runs.
             if (!ZipFile.IsZipFile(importFilePathProperty.Value))
             {
-                throw new FrameworkException(ValbeLia.RalvoVex.Properties.Resources.InvalidZipFile);
+                throw new FrameworkException(ValbeLia.IxtadorSuiteCore.Properties.Resources.InvalidZipFile);
             }
             var zip = ZipFile.Read(importFilePathProperty.Value);
 
@@ -227,7 +227,7 @@ namespace ValbeLia.RalvoVex.ExportImport
             // case-sensitively, so an entry ending in ".XML" is rejected.
             if (zip.Count != 1 || Path.GetExtension(zip.First().FileName) != ".xml")
             {
-                throw new FrameworkException(ValbeLia.RalvoVex.Properties.Resources.InvalidTemplateExportZipFile);
+                throw new FrameworkException(ValbeLia.IxtadorSuiteCore.Properties.Resources.InvalidTemplateExportZipFile);
             }
 
             var doc = GetDocumentFromZip();
@@ -289,7 +289,7 @@ namespace ValbeLia.RalvoVex.ExportImport
             var file = Path.GetFullPath(Path.Combine(filePath, zip.First().FileName));
             if (!file.StartsWith(baseDirectory, StringComparison.OrdinalIgnoreCase))
             {
-                throw new FrameworkException(ValbeLia.RalvoVex.Properties.Resources.InvalidTemplateExportZipFile);
+                throw new FrameworkException(ValbeLia.IxtadorSuiteCore.Properties.Resources.InvalidTemplateExportZipFile);
             }
 
             // Extraction happens only after the resolved path has passed the containment check.
@@ -323,7 +323,7 @@ namespace ValbeLia.RalvoVex.ExportImport
             // counted as failed.
             if (totalFailedTemplateCount == 0 && totalLoadedTemplateCount == totalExportedTemplateCount)
             {
-                MessageBoxUtil.ShowInformation(String.Format(ValbeLia.RalvoVex.Properties.Resources.LoadTemplatesSuccess1Phrase, totalLoadedTemplateCount, totalExportedTemplateCount), null, ValbeLia.RalvoVex.Properties.Resources.LoadTemplatesStatusPhrase);
+                MessageBoxUtil.ShowInformation(String.Format(ValbeLia.IxtadorSuiteCore.Properties.Resources.LoadTemplatesSuccess1Phrase, totalLoadedTemplateCount, totalExportedTemplateCount), null, ValbeLia.IxtadorSuiteCore.Properties.Resources.LoadTemplatesStatusPhrase);
             }
 
             // failed template list string
@@ -367,16 +367,16 @@ namespace ValbeLia.RalvoVex.ExportImport
             // all failed means the loaded count is zero.
             if (totalFailedTemplateCount > 0 && totalLoadedTemplateCount > 0)
             {
-                MessageBoxUtil.ShowWarning(String.Format(ValbeLia.RalvoVex.Properties.Resources.LoadTemplatesStatus1Phrase, totalLoadedTemplateCount, totalExportedTemplateCount, totalFailedTemplateCount, failedTemplateNameString), null, ValbeLia.RalvoVex.Properties.Resources.LoadTemplatesStatusPhrase);
+                MessageBoxUtil.ShowWarning(String.Format(ValbeLia.IxtadorSuiteCore.Properties.Resources.LoadTemplatesStatus1Phrase, totalLoadedTemplateCount, totalExportedTemplateCount, totalFailedTemplateCount, failedTemplateNameString), null, ValbeLia.IxtadorSuiteCore.Properties.Resources.LoadTemplatesStatusPhrase);
 
-                Logger.Error(String.Format(ValbeLia.RalvoVex.Properties.Resources.LoadTemplatesStatus1Phrase, totalLoadedTemplateCount, totalExportedTemplateCount, totalFailedTemplateCount, failedTemplateNameString));
+                Logger.Error(String.Format(ValbeLia.IxtadorSuiteCore.Properties.Resources.LoadTemplatesStatus1Phrase, totalLoadedTemplateCount, totalExportedTemplateCount, totalFailedTemplateCount, failedTemplateNameString));
             }
 
             if (totalFailedTemplateCount > 0 && totalFailedTemplateCount == totalExportedTemplateCount)
             {
-                MessageBoxUtil.ShowWarning(String.Format(ValbeLia.RalvoVex.Properties.Resources.LoadTemplatesStatus2Phrase, totalFailedTemplateCount, totalExportedTemplateCount, failedTemplateNameString), null, ValbeLia.RalvoVex.Properties.Resources.LoadTemplatesStatusPhrase);
+                MessageBoxUtil.ShowWarning(String.Format(ValbeLia.IxtadorSuiteCore.Properties.Resources.LoadTemplatesStatus2Phrase, totalFailedTemplateCount, totalExportedTemplateCount, failedTemplateNameString), null, ValbeLia.IxtadorSuiteCore.Properties.Resources.LoadTemplatesStatusPhrase);
 
-                Logger.Error(String.Format(ValbeLia.RalvoVex.Properties.Resources.LoadTemplatesStatus2Phrase, totalFailedTemplateCount, totalExportedTemplateCount, failedTemplateNameString));
+                Logger.Error(String.Format(ValbeLia.IxtadorSuiteCore.Properties.Resources.LoadTemplatesStatus2Phrase, totalFailedTemplateCount, totalExportedTemplateCount, failedTemplateNameString));
             }
 
             

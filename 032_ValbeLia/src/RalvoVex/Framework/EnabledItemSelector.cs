@@ -7,7 +7,7 @@ using ValbeLia.IxtadorCore.Framework.Constraints;
 using ValbeLia.IxtadorCore.Framework.Property;
 using ValbeLia.IxtadorCore.Util;
 
-namespace ValbeLia.RalvoVex.Framework
+namespace ValbeLia.IxtadorSuiteCore.Framework
 {
     /// <summary>
     ///     Keeps track of a single selectable collection. Allows a caller to change the selection (provided that it is valid).

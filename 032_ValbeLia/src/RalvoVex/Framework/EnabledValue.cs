@@ -5,7 +5,7 @@ using ValbeLia.IxtadorCore.Framework.Constraints;
 using ValbeLia.IxtadorCore.Framework.Property;
 using ValbeLia.IxtadorCore.Util;
 
-namespace ValbeLia.RalvoVex.Framework
+namespace ValbeLia.IxtadorSuiteCore.Framework
 {
     /// <summary>
     /// Wraps a held value with change-notifying enabled and visible flags.

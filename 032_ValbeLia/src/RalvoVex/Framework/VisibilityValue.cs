@@ -4,7 +4,7 @@ using ValbeLia.IxtadorCore.Framework.Constraints;
 using ValbeLia.IxtadorCore.Framework.Property;
 using ValbeLia.IxtadorCore.Util;
 
-namespace ValbeLia.RalvoVex.Framework
+namespace ValbeLia.IxtadorSuiteCore.Framework
 {
     /// <summary>
     /// Wraps a held value with a change-notifying visibility flag; ToString can pass the held

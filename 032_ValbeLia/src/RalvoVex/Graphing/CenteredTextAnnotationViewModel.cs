@@ -1,6 +1,6 @@
 using Telerik.Charting;
 
-namespace ValbeLia.RalvoVex.Graphing
+namespace ValbeLia.IxtadorSuiteCore.Graphing
 {
     /// <summary>
     /// This pairs a text label with the scatter point it is pinned to.

@@ -1,4 +1,4 @@
-namespace ValbeLia.RalvoVex.Graphing
+namespace ValbeLia.IxtadorSuiteCore.Graphing
 {
 	/// <summary>
 	/// A plotted point drawn as the image at ImageUri, placed at these coordinates.

@@ -1,8 +1,8 @@
 using System.Windows;
 using System.Windows.Controls;
-using ValbeLia.RalvoVex.Source.Graphing;
+using ValbeLia.IxtadorSuiteCore.Source.Graphing;
 
-namespace ValbeLia.RalvoVex.Graphing
+namespace ValbeLia.IxtadorSuiteCore.Graphing
 {
 	public class ScatterPointTemplateSelector : DataTemplateSelector
 	{

@@ -1,4 +1,4 @@
-namespace ValbeLia.RalvoVex.Properties {
+namespace ValbeLia.IxtadorSuiteCore.Properties {
     using System;
     
     
@@ -29,7 +29,7 @@ namespace ValbeLia.RalvoVex.Properties {
         public static global::System.Resources.ResourceManager ResourceManager {
             get {
                 if (object.ReferenceEquals(resourceMan, null)) {
-                    global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager("ValbeLia.RalvoVex.Properties.Resources", typeof(Resources).Assembly);
+                    global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager("ValbeLia.IxtadorSuiteCore.Properties.Resources", typeof(Resources).Assembly);
                     resourceMan = temp;
                 }
                 return resourceMan;

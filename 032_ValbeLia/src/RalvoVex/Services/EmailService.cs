@@ -1,7 +1,7 @@
 using ValbeLia.IxtadorCore.Util;
-using ValbeLia.RalvoVex.Properties;
+using ValbeLia.IxtadorSuiteCore.Properties;
 
-namespace ValbeLia.RalvoVex.Services
+namespace ValbeLia.IxtadorSuiteCore.Services
 {
     public class EmailService : IEmailService
     {

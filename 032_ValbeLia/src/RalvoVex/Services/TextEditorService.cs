@@ -1,10 +1,10 @@
 using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorCore.Services;
-using ValbeLia.RalvoVex.Views;
-using ValbeLia.RalvoVex.Properties;
+using ValbeLia.IxtadorSuiteCore.Views;
+using ValbeLia.IxtadorSuiteCore.Properties;
 using System.Windows;
 
-namespace ValbeLia.RalvoVex.Services
+namespace ValbeLia.IxtadorSuiteCore.Services
 {
     public class TextEditorService : IDialogService
     {

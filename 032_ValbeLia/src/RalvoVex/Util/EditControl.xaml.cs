@@ -9,11 +9,11 @@ using System.Windows.Input;
 using System.Windows.Media;
 using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorCore.Util;
-using ValbeLia.RalvoVex.Configuration.Suite;
-using ValbeLia.RalvoVex.Domain.ModelEntities;
-using ValbeLia.RalvoVex.Repositories;
-using ValbeLia.RalvoVex.Views;
-using ValbeLia.RalvoVex.Views.PredefinedComments;
+using ValbeLia.IxtadorSuiteCore.Configuration.Suite;
+using ValbeLia.IxtadorSuiteCore.Domain.ModelEntities;
+using ValbeLia.IxtadorSuiteCore.Repositories;
+using ValbeLia.IxtadorSuiteCore.Views;
+using ValbeLia.IxtadorSuiteCore.Views.PredefinedComments;
 using NLog;
 using Telerik.Windows.Controls.RichTextBoxUI;
 using Telerik.Windows.Controls.RichTextBoxUI.Menus;
@@ -32,7 +32,7 @@ using RibbonGroup = Microsoft.Windows.Controls.Ribbon.RibbonGroup;
 using RibbonRadioButton = Microsoft.Windows.Controls.Ribbon.RibbonRadioButton;
 using RibbonToggleButton = Microsoft.Windows.Controls.Ribbon.RibbonToggleButton;
 
-namespace ValbeLia.RalvoVex.Util
+namespace ValbeLia.IxtadorSuiteCore.Util
 {
     public partial class EditControl : UserControl, IDisposable
     {

@@ -1,6 +1,6 @@
 using System.Windows;
 
-namespace ValbeLia.RalvoVex.Views
+namespace ValbeLia.IxtadorSuiteCore.Views
 {
     /// <summary>
     /// Deriving from Freezable lets the proxy inherit the DataContext from resources. Elements

@@ -5,11 +5,11 @@ using System.Windows;
 using System.Windows.Controls;
 using Telerik.Windows.Controls;
 using ValbeLia.IxtadorCore.Domain.Model;
-using ValbeLia.RalvoVex.Views.Tympanometry;
-using ValbeLia.RalvoVex.Views.Tympanometry.Screening;
-using ValbeLia.RalvoVex.Source.Views.Tympanometry.WideBand;
+using ValbeLia.IxtadorSuiteCore.Views.Tympanometry;
+using ValbeLia.IxtadorSuiteCore.Views.Tympanometry.Screening;
+using ValbeLia.IxtadorSuiteCore.Source.Views.Tympanometry.WideBand;
 
-namespace ValbeLia.RalvoVex.Views
+namespace ValbeLia.IxtadorSuiteCore.Views
 {
     /// <summary>
     /// Chart behavior that waits until the chart and both providers are present. It then adds a

@@ -14,11 +14,11 @@ using ValbeLia.IxtadorCoreReporting.Domain.Model;
 using ValbeLia.IxtadorCoreReporting.Views;
 using ValbeLia.IxtadorOAEScreener.ModelEntity;
 using ValbeLia.IxtadorOtoscopy.Domain.ModelEntities;
-using ValbeLia.RalvoVex.Configuration.Suite;
+using ValbeLia.IxtadorSuiteCore.Configuration.Suite;
 using ValbeLia.IxtadorTympanometry.Domain.ModelEntities;
 using ModelEntity = ValbeLia.IxtadorCore.Domain.ModelEntities;
 
-namespace ValbeLia.RalvoVex.Views
+namespace ValbeLia.IxtadorSuiteCore.Views
 {
     /// <summary>
     /// Base for the test-information block of a report. It turns the configured options into one

@@ -1,8 +1,8 @@
-using ValbeLia.RalvoVex.ViewModels;
+using ValbeLia.IxtadorSuiteCore.ViewModels;
 using System.Windows;
 using System.Windows.Controls;
 
-namespace ValbeLia.RalvoVex.Views
+namespace ValbeLia.IxtadorSuiteCore.Views
 {
     /// <summary>
     /// Interaction logic for TextViewEditor.xaml

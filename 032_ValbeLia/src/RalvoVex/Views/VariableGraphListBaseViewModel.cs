@@ -6,7 +6,7 @@ using System.Windows;
 using ValbeLia.IxtadorCore.Domain.Model;
 using ValbeLia.IxtadorCore.Framework;
 
-namespace ValbeLia.RalvoVex.Views
+namespace ValbeLia.IxtadorSuiteCore.Views
 {
     /// <summary>
     /// Lays graphs out in RowCount rows of at most four columns. SizedItems holds the graphs

@@ -1,7 +1,7 @@
 using System.Windows.Markup;
 using ValbeLia.IxtadorCore.Services;
 
-namespace ValbeLia.RalvoVex.Xaml
+namespace ValbeLia.IxtadorSuiteCore.Xaml
 {
     /// <summary>
     /// A markup extension that provides a file name dialog service.

@@ -2,7 +2,7 @@ using System;
 using System.Windows.Markup;
 using ValbeLia.IxtadorCore.Util;
 
-namespace ValbeLia.RalvoVex.Xaml
+namespace ValbeLia.IxtadorSuiteCore.Xaml
 {
     /// <summary>
     /// A markup extension that converts an object to a string.

@@ -9,7 +9,7 @@ using ValbeLia.IxtadorCoreReporting.Domain.Model;
 using ValbeLia.IxtadorCoreReporting.Interfaces;
 using ValbeLia.IxtadorCoreReporting.Model;
 
-using ValbeLia.QuameNia.Views;
+using ValbeLia.IxtadorOtoscopy.Views;
 using ValbeLia.IxtadorOtoscopy.Domain.ModelEntities;
 using ValbeLia.IxtadorSuiteCore.Configuration;
 

@@ -6,9 +6,9 @@ using ValbeLia.IxtadorCoreReporting.Interfaces;
 using ValbeLia.IxtadorCore.Domain.Model;
 using ValbeLia.IxtadorOtoscopy.Model.Components;
 using ValbeLia.IxtadorSuiteCore.Configuration;
-using ValbeLia.QuameNia.Views;
+using ValbeLia.IxtadorOtoscopy.Views;
 
-namespace ValbeLia.QuameNia.Model.Components
+namespace ValbeLia.IxtadorOtoscopy.Model.Components
 {
     /// <summary>
     /// Exported through MEF as IReportComponentType so the reporting host can discover this

@@ -10,7 +10,7 @@ using ValbeLia.IxtadorCoreReporting.Interfaces;
 using ValbeLia.IxtadorCoreReporting.Model;
 using ValbeLia.IxtadorCoreReporting.Views;
 
-namespace ValbeLia.QuameNia.Models.Components
+namespace ValbeLia.IxtadorOtoscopy.Models.Components
 {
     public interface IOtoscopyTestInformationComponent
     {
@@ -78,7 +78,7 @@ namespace ValbeLia.QuameNia.Models.Components
 
         public override IReportComponentViewModel CreateReportComponentViewModel(bool designMode, IDataProvider dataProvider, System.Windows.Size? size = default(System.Windows.Size?))
         {
-            return new ValbeLia.QuameNia.Views.OtoscopyTestInformationComponentViewModel(componentConfiguration, configuration, dataProvider);
+            return new ValbeLia.IxtadorOtoscopy.Views.OtoscopyTestInformationComponentViewModel(componentConfiguration, configuration, dataProvider);
         }
 
         public override IReportComponentConfigurationViewModel CreateReportComponentConfigurationViewModel()

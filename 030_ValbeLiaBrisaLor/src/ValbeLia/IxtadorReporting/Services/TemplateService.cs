@@ -1,4 +1,4 @@
-using ValbeLia.IxtadorReporting.Views;
+using ValbeLia.BrisaLor.Views;
 using ValbeLia.IxtadorCoreReporting;
 using ValbeLia.IxtadorCoreReporting.Data;
 using ValbeLia.IxtadorCoreReporting.Domain;
@@ -26,7 +26,7 @@ using MessageBox = System.Windows.MessageBox;
 using ValbeLia.IxtadorCore.Framework.Logging;
 using ValbeLia.IxtadorCore.Framework.Property;
 
-namespace ValbeLia.IxtadorReporting.Services
+namespace ValbeLia.BrisaLor.Services
 {
     /// <summary>
     /// Coordinates the template browser and template editor windows and owns the template objects

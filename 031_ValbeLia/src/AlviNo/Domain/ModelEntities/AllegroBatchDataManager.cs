@@ -2,10 +2,10 @@ using ValbeLia.Instruments.Tympanometers.TympStarPro.Xml;
 using ValbeLia.IxtadorCore.Domain.Model;
 using ValbeLia.IxtadorCore.Domain.ModelEntities;
 using ValbeLia.IxtadorCore.Services;
-using ValbeLia.AlviNo.AlviNoApplication.Domain.ModelEntities;
-using ValbeLia.AlviNo.Properties;
-using ValbeLia.AlviNoCore.Configuration.Suite;
-using ValbeLia.AlviNoCore.Domain.ModelEntities;
+using ValbeLia.IxtadorSuite.IxtadorSuiteApplication.Domain.ModelEntities;
+using ValbeLia.IxtadorSuite.Properties;
+using ValbeLia.IxtadorSuiteCore.Configuration.Suite;
+using ValbeLia.IxtadorSuiteCore.Domain.ModelEntities;
 using NLog;
 using System;
 using System.Collections.Generic;
@@ -13,7 +13,7 @@ using System.Collections.ObjectModel;
 using System.IO;
 using System.Linq;
 
-namespace ValbeLia.AlviNo.Domain.ModelEntities
+namespace ValbeLia.IxtadorSuite.Domain.ModelEntities
 {
   public class AllegroBatchDataManager : IBatchDataManager
   {
@@ -80,7 +80,7 @@ namespace ValbeLia.AlviNo.Domain.ModelEntities
     static AllegroBatchDataManager()
     {
       // Created eagerly from the static constructor, which also creates the storage folder.
-      Instance = new AllegroBatchDataManager(AlviNoApplication.Domain.ModelEntities.Configuration.Instance.TympanometryConfiguration);
+      Instance = new AllegroBatchDataManager(IxtadorSuiteApplication.Domain.ModelEntities.Configuration.Instance.TympanometryConfiguration);
     }
 
     private AllegroBatchDataManager(ITympanometryConfiguration config)

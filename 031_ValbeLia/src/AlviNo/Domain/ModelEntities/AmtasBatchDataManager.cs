@@ -5,20 +5,20 @@ using System.IO;
 using System.Linq;
 using System.Xml.Linq;
 using ValbeLia.GaldaLin.Domain.ModelEntities;
-using ValbeLia.AlviNoCore.Configuration.Suite;
-using ValbeLia.AlviNoCore.Domain.Audiometry.Xml;
+using ValbeLia.IxtadorSuiteCore.Configuration.Suite;
+using ValbeLia.IxtadorSuiteCore.Domain.Audiometry.Xml;
 using ValbeLia.IxtadorCore.Domain.ModelEntities;
 using ValbeLia.IxtadorCore.Domain.ModelProperties;
 using ValbeLia.IxtadorCore.Repositories;
 using ValbeLia.IxtadorCore.Services;
 using ValbeLia.IxtadorCore.Util;
-using ValbeLia.AlviNo.AlviNoApplication.Domain.ModelEntities;
-using ValbeLia.AlviNoCore.Domain.Manager;
-using ValbeLia.AlviNoCore.Domain.ModelEntities;
+using ValbeLia.IxtadorSuite.IxtadorSuiteApplication.Domain.ModelEntities;
+using ValbeLia.IxtadorSuiteCore.Domain.Manager;
+using ValbeLia.IxtadorSuiteCore.Domain.ModelEntities;
 using Ionic.Zip;
 using NLog;
 
-namespace ValbeLia.AlviNo.Domain.ModelEntities
+namespace ValbeLia.IxtadorSuite.Domain.ModelEntities
 {
     public class AmtasBatchDataManager : IBatchDataManager
     {
@@ -70,7 +70,7 @@ namespace ValbeLia.AlviNo.Domain.ModelEntities
                                                                                   Width = 80,
                                                                                   BindingFieldName = "PatientGender",
                                                                                   TemplateName = "AmtasCellTemplatePatientGender",
-                                                                                  Header = AlviNoCore.Properties.Resources.SexPhrase
+                                                                                  Header = IxtadorSuiteCore.Properties.Resources.SexPhrase
                                                                               }
                                                                       };
 

@@ -11,17 +11,17 @@ using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorCore.Framework.Constraints;
 using ValbeLia.IxtadorCore.Framework.Property;
 using ValbeLia.IxtadorCore.Repositories;
-using ValbeLia.AlviNo.AlviNoApplication.Domain.ModelEntities;
-using ValbeLia.AlviNo.AlviNoApplication.Forms;
-using ValbeLia.AlviNo.Properties;
+using ValbeLia.IxtadorSuite.IxtadorSuiteApplication.Domain.ModelEntities;
+using ValbeLia.IxtadorSuite.IxtadorSuiteApplication.Forms;
+using ValbeLia.IxtadorSuite.Properties;
 using ValbeLia.IxtadorTympanometry.Domain.Model;
 using ValbeLia.IxtadorTympanometry.Domain.ModelEntities;
 using Ixtador.Wpf.Services;
-using ValbeLia.AlviNoCore.Domain.ModelEntities;
-using ValbeLia.AlviNoCore.Domain.Rules;
+using ValbeLia.IxtadorSuiteCore.Domain.ModelEntities;
+using ValbeLia.IxtadorSuiteCore.Domain.Rules;
 using NLog;
 
-namespace ValbeLia.AlviNo.Domain.ModelEntities
+namespace ValbeLia.IxtadorSuite.Domain.ModelEntities
 {
 public partial class MainOffice : NotifyPropertyChanged, IMainOffice
 {
@@ -144,7 +144,7 @@ public partial class MainOffice : NotifyPropertyChanged, IMainOffice
 
             if (currentSession != null)
             {
-                var generalConfig = AlviNoApplication.Domain.ModelEntities.Configuration.Instance.GeneralConfiguration;
+                var generalConfig = IxtadorSuiteApplication.Domain.ModelEntities.Configuration.Instance.GeneralConfiguration;
 
                 // Each CheckForNew* call is evaluated for every non-empty value, and judging by
                 // the names it registers new entries. The configuration is saved once, and only

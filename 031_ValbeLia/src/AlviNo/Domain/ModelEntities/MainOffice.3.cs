@@ -6,20 +6,20 @@ using ValbeLia.IxtadorCore.Framework.Property;
 using ValbeLia.IxtadorCore.Util;
 using ValbeLia.IxtadorOAEScreener.ModelEntity;
 using ValbeLia.IxtadorOtoscopy.Domain.ModelEntities;
-using ValbeLia.AlviNo.Converters.AudiometryConverters;
-using ValbeLia.AlviNo.Dialogs;
-using ValbeLia.AlviNo.DomainAndControllerToScreenSynchronization;
-using ValbeLia.AlviNo.HardwareDevices;
-using ValbeLia.AlviNo.Navigation;
-using ValbeLia.AlviNo.Properties;
-using ValbeLia.AlviNo.Screens.Common;
-using ValbeLia.AlviNo.Screens.Common.Tab__Controls;
-using ValbeLia.AlviNo.Screens.MainScreen;
-using ValbeLia.AlviNo.Screens.MainScreen.Audiometry;
-using ValbeLia.AlviNo.Screens.MainScreen.Audiometry.SpeechAudiometry.SpeechTestSetup.Domain;
-using ValbeLia.AlviNo.Screens.MainScreen.Otoscopy;
-using ValbeLia.AlviNo.Screens.MainScreen.Tympanometry;
-using ValbeLia.AlviNoCore.Domain.ModelEntities;
+using ValbeLia.IxtadorSuite.Converters.AudiometryConverters;
+using ValbeLia.IxtadorSuite.Dialogs;
+using ValbeLia.IxtadorSuite.DomainAndControllerToScreenSynchronization;
+using ValbeLia.IxtadorSuite.HardwareDevices;
+using ValbeLia.IxtadorSuite.Navigation;
+using ValbeLia.IxtadorSuite.Properties;
+using ValbeLia.IxtadorSuite.Screens.Common;
+using ValbeLia.IxtadorSuite.Screens.Common.Tab__Controls;
+using ValbeLia.IxtadorSuite.Screens.MainScreen;
+using ValbeLia.IxtadorSuite.Screens.MainScreen.Audiometry;
+using ValbeLia.IxtadorSuite.Screens.MainScreen.Audiometry.SpeechAudiometry.SpeechTestSetup.Domain;
+using ValbeLia.IxtadorSuite.Screens.MainScreen.Otoscopy;
+using ValbeLia.IxtadorSuite.Screens.MainScreen.Tympanometry;
+using ValbeLia.IxtadorSuiteCore.Domain.ModelEntities;
 using ValbeLia.IxtadorTympanometry.Domain.Model;
 using ValbeLia.IxtadorTympanometry.Domain.ModelEntities;
 using JetBrains.Annotations;
@@ -30,7 +30,7 @@ using System.ComponentModel;
 using System.Linq;
 using System.Linq.Expressions;
 
-namespace ValbeLia.AlviNo.Domain.ModelEntities
+namespace ValbeLia.IxtadorSuite.Domain.ModelEntities
 {
   /// <summary>
   /// The current configuration of the application and the current application state.

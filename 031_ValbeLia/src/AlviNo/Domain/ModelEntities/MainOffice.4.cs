@@ -16,57 +16,57 @@ using ValbeLia.IxtadorCore.Services;
 using ValbeLia.IxtadorCore.Util;
 using ValbeLia.IxtadorOAEScreener.ModelEntity;
 using ValbeLia.IxtadorOtoscopy.Domain.ModelEntities;
-using ValbeLia.IxtadorReporting.Domain.Model;
-using ValbeLia.IxtadorReporting.Domain.ModelEntities;
-using ValbeLia.IxtadorReporting.Util;
-using ValbeLia.AlviNo.Audiometry;
-using ValbeLia.AlviNo.BluetoothCommunication;
-using ValbeLia.AlviNo.Domain.ModelEntities.UpdateChecker.Audiometry;
-using ValbeLia.AlviNo.AlviNoApplication;
-using ValbeLia.AlviNo.AlviNoDataConverter;
-using ValbeLia.AlviNo.Properties;
-using ValbeLia.AlviNo.Services;
-using ValbeLia.AlviNo.Source.Automation.OtoAccess;
-using ValbeLia.AlviNo.Source.Domain.ModelEntities;
-using ValbeLia.AlviNo.Source.Domain.ModelEntities.UpdateChecker;
-using ValbeLia.AlviNo.Source.Domain.UpdateChecker;
-using ValbeLia.AlviNo.Source.Infrastructure.SimulationManager;
-using ValbeLia.AlviNo.Source.Util;
-using ValbeLia.AlviNo.Source.VideoCamera;
-using ValbeLia.AlviNo.ViewModel.Audiometry;
-using ValbeLia.AlviNo.ViewModel.HearingAid;
-using ValbeLia.AlviNo.ViewModel.OAE;
-using ValbeLia.AlviNo.ViewModel.Otoscope;
-using ValbeLia.AlviNo.ViewModel.Tympanometry;
-using ValbeLia.AlviNo.ViewModel.Wpf;
-using ValbeLia.AlviNoCore.Domain.Audiometry;
-using ValbeLia.AlviNoCore.Domain.ModelEntities;
-using ValbeLia.AlviNoCore.ExportImport;
-using ValbeLia.AlviNoCore.Export;
-using ValbeLia.AlviNoCore.Framework.Settings.Configuration;
-using ValbeLia.AlviNoCore.Repositories;
+using ValbeLia.BrisaLor.Domain.Model;
+using ValbeLia.BrisaLor.Domain.ModelEntities;
+using ValbeLia.BrisaLor.Util;
+using ValbeLia.IxtadorSuite.Audiometry;
+using ValbeLia.IxtadorSuite.BluetoothCommunication;
+using ValbeLia.IxtadorSuite.Domain.ModelEntities.UpdateChecker.Audiometry;
+using ValbeLia.IxtadorSuite.IxtadorSuiteApplication;
+using ValbeLia.IxtadorSuite.AlviNoDataConverter;
+using ValbeLia.IxtadorSuite.Properties;
+using ValbeLia.IxtadorSuite.Services;
+using ValbeLia.IxtadorSuite.Source.Automation.OtoAccess;
+using ValbeLia.IxtadorSuite.Source.Domain.ModelEntities;
+using ValbeLia.IxtadorSuite.Source.Domain.ModelEntities.UpdateChecker;
+using ValbeLia.IxtadorSuite.Source.Domain.UpdateChecker;
+using ValbeLia.IxtadorSuite.Source.Infrastructure.SimulationManager;
+using ValbeLia.IxtadorSuite.Source.Util;
+using ValbeLia.IxtadorSuite.Source.VideoCamera;
+using ValbeLia.IxtadorSuite.ViewModel.Audiometry;
+using ValbeLia.IxtadorSuite.ViewModel.HearingAid;
+using ValbeLia.IxtadorSuite.ViewModel.OAE;
+using ValbeLia.IxtadorSuite.ViewModel.Otoscope;
+using ValbeLia.IxtadorSuite.ViewModel.Tympanometry;
+using ValbeLia.IxtadorSuite.ViewModel.Wpf;
+using ValbeLia.IxtadorSuiteCore.Domain.Audiometry;
+using ValbeLia.IxtadorSuiteCore.Domain.ModelEntities;
+using ValbeLia.IxtadorSuiteCore.ExportImport;
+using ValbeLia.IxtadorSuiteCore.Export;
+using ValbeLia.IxtadorSuiteCore.Framework.Settings.Configuration;
+using ValbeLia.IxtadorSuiteCore.Repositories;
 using Ixtador.Audiogram;
 using Ixtador.Audiogram.ViewModel;
 using Ixtador.Wpf.Services;
 using ValbeLia.GaldeRix.Ixtador.UsbCameraWatcher;
-using ValbeLia.AlviNo.Biometry;
+using ValbeLia.IxtadorSuite.Biometry;
 using ValbeLia.GaldaLin.Services;
 using IxtadorPublicInterface;
 using Ixtador.Shelby.SuiteDataConverter;
 using ValbeLia.GaldaLin.Services.AudiometerCutoffs;
-using ValbeLia.AlviNo.OtoAccess;
+using ValbeLia.IxtadorSuite.OtoAccess;
 using ValbeLia.GaldaLin.Services.CommunicationExceptions;
-using ValbeLia.AlviNo.Source.Infrastructure.Configuration;
+using ValbeLia.IxtadorSuite.Source.Infrastructure.Configuration;
 using Ixtador.Wpf.Services.AccessControl;
-using ValbeLia.AlviNo.DataConversion;
-using ValbeLia.AlviNo.ViewModel.AudioStarPro;
+using ValbeLia.IxtadorSuite.DataConversion;
+using ValbeLia.IxtadorSuite.ViewModel.AudioStarPro;
 using ValbeLia.IxvaTec.DomainEntities;
 using ValbeLia.IxvaTec.VM;
-using ValbeLia.AlviNoCore.Domain.ModelEntities.Tympanometry;
+using ValbeLia.IxtadorSuiteCore.Domain.ModelEntities.Tympanometry;
 using ValbeLia.GaldaLin.Domain.SoundField;
 using ValbeLia.GaldaLin.DomainServices;
 
-namespace ValbeLia.AlviNo.Domain.ModelEntities
+namespace ValbeLia.IxtadorSuite.Domain.ModelEntities
 {
 	/// <summary>
 	/// Represents the instruments attached to the controlling software.
@@ -83,7 +83,7 @@ namespace ValbeLia.AlviNo.Domain.ModelEntities
 			/// </summary>
 			internal readonly static MainOffice instance = new MainOffice(
 				new MessageBoxService(),
-				ValbeLia.AlviNo.AlviNoApplication.Domain.ModelEntities.Configuration.Instance,
+				ValbeLia.IxtadorSuite.IxtadorSuiteApplication.Domain.ModelEntities.Configuration.Instance,
 				new PatientSelectionService());
 		}
 
@@ -137,10 +137,10 @@ namespace ValbeLia.AlviNo.Domain.ModelEntities
 
 			/// <summary>
 			/// Gets a value indicating whether <see cref="patientRepository"/> represents
-			/// a <see cref="ValbeLia.AlviNo.AlviNoApplication.Automation.NoahRepository"/>.
+			/// a <see cref="ValbeLia.IxtadorSuite.IxtadorSuiteApplication.Automation.NoahRepository"/>.
 			/// </summary>
 			public bool IsNoahRepository
-			{ get { return patientRepository is ValbeLia.AlviNo.AlviNoApplication.Automation.NoahRepository; } }
+			{ get { return patientRepository is ValbeLia.IxtadorSuite.IxtadorSuiteApplication.Automation.NoahRepository; } }
 
 			/// <summary>
 			/// Gets a list of patients.

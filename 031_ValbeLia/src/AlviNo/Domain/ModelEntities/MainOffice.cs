@@ -12,15 +12,15 @@ using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorCore.Framework.Property;
 using ValbeLia.IxtadorCore.Globals;
 using ValbeLia.IxtadorCore.Util;
-using ValbeLia.AlviNoCore.Domain.ModelEntities;
-using ValbeLia.AlviNoCore.Util;
+using ValbeLia.IxtadorSuiteCore.Domain.ModelEntities;
+using ValbeLia.IxtadorSuiteCore.Util;
 using ValbeLia.IxtadorTympanometer.Domain.Model;
 
 using NLog;
 using EvnoVik;
 using SuiteDataConverter;
 
-namespace ValbeLia.AlviNo.Domain.ModelEntities
+namespace ValbeLia.IxtadorSuite.Domain.ModelEntities
 {
     using EvnoVik;
     using SuiteDataConverter;

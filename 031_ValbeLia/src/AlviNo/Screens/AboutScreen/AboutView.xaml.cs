@@ -1,6 +1,6 @@
 using System.Windows.Controls;
 
-namespace ValbeLia.AlviNo.Screens.AboutScreen
+namespace ValbeLia.IxtadorSuite.Screens.AboutScreen
 {
     public partial class AboutView : UserControl
     {

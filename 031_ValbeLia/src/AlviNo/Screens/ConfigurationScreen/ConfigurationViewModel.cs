@@ -7,14 +7,14 @@ using ValbeLia.IxtadorCore.Framework.Property;
 using ValbeLia.IxtadorCore.Services;
 using ValbeLia.IxtadorCore.Util;
 using ValbeLia.IxtadorCoreReporting.Interfaces;
-using ValbeLia.AlviNo.ConfigurationScreen;
-using ValbeLia.AlviNo.Screens.ConfigurationScreen.Audiometry;
-using ValbeLia.AlviNo.Screens.ConfigurationScreen.Device;
-using ValbeLia.AlviNo.Screens.ConfigurationScreen.General;
-using ValbeLia.AlviNo.Screens.ConfigurationScreen.Tympanometry;
-using ValbeLia.AlviNo.Screens.ConfigurationScreen.UserConfigurable;
+using ValbeLia.IxtadorSuite.ConfigurationScreen;
+using ValbeLia.IxtadorSuite.Screens.ConfigurationScreen.Audiometry;
+using ValbeLia.IxtadorSuite.Screens.ConfigurationScreen.Device;
+using ValbeLia.IxtadorSuite.Screens.ConfigurationScreen.General;
+using ValbeLia.IxtadorSuite.Screens.ConfigurationScreen.Tympanometry;
+using ValbeLia.IxtadorSuite.Screens.ConfigurationScreen.UserConfigurable;
 
-namespace ValbeLia.AlviNo.Screens.ConfigurationScreen
+namespace ValbeLia.IxtadorSuite.Screens.ConfigurationScreen
 {
    /// <summary>
    /// Configuration view model.

@@ -11,13 +11,13 @@ using ValbeLia.IxtadorCore.Framework.Constraints;
 using ValbeLia.IxtadorCore.Framework.Property;
 using ValbeLia.IxtadorCore.Interfaces;
 using ValbeLia.IxtadorCore.Util;
-using ValbeLia.AlviNo.Properties;
-using ValbeLia.AlviNo.Screens.MainScreen.Audiometry;
-using ValbeLia.AlviNoCore.Configuration;
-using ValbeLia.AlviNoCore.Domain.Audiometry.ModelEntities;
-using ValbeLia.AlviNoCore.Domain.ModelEntities;
+using ValbeLia.IxtadorSuite.Properties;
+using ValbeLia.IxtadorSuite.Screens.MainScreen.Audiometry;
+using ValbeLia.IxtadorSuiteCore.Configuration;
+using ValbeLia.IxtadorSuiteCore.Domain.Audiometry.ModelEntities;
+using ValbeLia.IxtadorSuiteCore.Domain.ModelEntities;
 
-namespace ValbeLia.AlviNo.Screens.ConfigurationScreen
+namespace ValbeLia.IxtadorSuite.Screens.ConfigurationScreen
 {
     public class HearingLossOverlayConfigurationViewModel : ViewModel
     {

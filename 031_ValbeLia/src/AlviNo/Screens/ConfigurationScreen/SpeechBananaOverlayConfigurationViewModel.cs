@@ -1,12 +1,12 @@
-using ValbeLia.AlviNoCore.Domain.Audiometry.ModelEntities;
+using ValbeLia.IxtadorSuiteCore.Domain.Audiometry.ModelEntities;
 using ValbeLia.IxtadorCore.Domain.Model;
 using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorCore.Framework.Property;
 using ValbeLia.IxtadorCore.Interfaces;
 using ValbeLia.IxtadorCore.Util;
-using ValbeLia.AlviNo.Screens.MainScreen.Audiometry;
-using ValbeLia.AlviNo.Properties;
-using ValbeLia.AlviNoCore.Domain.ModelEntities;
+using ValbeLia.IxtadorSuite.Screens.MainScreen.Audiometry;
+using ValbeLia.IxtadorSuite.Properties;
+using ValbeLia.IxtadorSuiteCore.Domain.ModelEntities;
 using Ixtador.Wpf.Behaviors;
 using System;
 using System.Collections.Generic;
@@ -15,7 +15,7 @@ using System.Linq;
 using System.Linq.Expressions;
 using System.Windows.Input;
 
-namespace ValbeLia.AlviNo.Screens.ConfigurationScreen
+namespace ValbeLia.IxtadorSuite.Screens.ConfigurationScreen
 {
     /// <summary>
     /// Edits the top and bottom edges of the speech band as text. The configuration is written only

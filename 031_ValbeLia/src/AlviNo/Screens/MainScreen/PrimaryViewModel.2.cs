@@ -6,20 +6,20 @@ using ValbeLia.IxtadorCore.Framework.Constraints;
 using ValbeLia.IxtadorCore.Services;
 using ValbeLia.IxtadorCore.Util;
 using ValbeLia.IxtadorCoreReporting.Interfaces;
-using ValbeLia.AlviNo.Domain.ModelEntities;
-using ValbeLia.AlviNo.Screens.MainScreen.Audiometry;
-using ValbeLia.AlviNo.Screens.MainScreen.InformationPanel;
-using ValbeLia.AlviNo.Screens.MainScreen.MultiHz;
-using ValbeLia.AlviNo.Screens.MainScreen.OAE;
-using ValbeLia.AlviNo.Screens.MainScreen.Otoscopy;
-using ValbeLia.AlviNo.Screens.MainScreen.Reflex;
-using ValbeLia.AlviNo.Screens.MainScreen.Tympanometry;
-using ValbeLia.AlviNo.Screens.MainScreen.WideBand;
-using ValbeLia.AlviNo.Services;
-using ValbeLia.AlviNoCore.Domain.ModelEntities;
-using ValbeLia.AlviNoCore.Framework;
-using ValbeLia.AlviNoCore.Gui.Framework;
-using ValbeLia.AlviNoCore.Util;
+using ValbeLia.IxtadorSuite.Domain.ModelEntities;
+using ValbeLia.IxtadorSuite.Screens.MainScreen.Audiometry;
+using ValbeLia.IxtadorSuite.Screens.MainScreen.InformationPanel;
+using ValbeLia.IxtadorSuite.Screens.MainScreen.MultiHz;
+using ValbeLia.IxtadorSuite.Screens.MainScreen.OAE;
+using ValbeLia.IxtadorSuite.Screens.MainScreen.Otoscopy;
+using ValbeLia.IxtadorSuite.Screens.MainScreen.Reflex;
+using ValbeLia.IxtadorSuite.Screens.MainScreen.Tympanometry;
+using ValbeLia.IxtadorSuite.Screens.MainScreen.WideBand;
+using ValbeLia.IxtadorSuite.Services;
+using ValbeLia.IxtadorSuiteCore.Domain.ModelEntities;
+using ValbeLia.IxtadorSuiteCore.Framework;
+using ValbeLia.IxtadorSuiteCore.Gui.Framework;
+using ValbeLia.IxtadorSuiteCore.Util;
 using ValbeLia.IxtadorTympanometry.Domain.Model;
 using ValbeLia.IxtadorTympanometry.Domain.ModelEntities;
 using System.Collections;
@@ -29,7 +29,7 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Input;
 
-namespace ValbeLia.AlviNo.Screens.MainScreen
+namespace ValbeLia.IxtadorSuite.Screens.MainScreen
 {
     public partial class PrimaryViewModel : ViewModel
     {

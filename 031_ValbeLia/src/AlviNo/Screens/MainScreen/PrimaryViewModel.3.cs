@@ -1,4 +1,4 @@
-namespace ValbeLia.AlviNo.Screens.MainScreen
+namespace ValbeLia.IxtadorSuite.Screens.MainScreen
 {
   using System;
   using System.IO;
@@ -30,28 +30,28 @@ namespace ValbeLia.AlviNo.Screens.MainScreen
   using ValbeLia.IxtadorCoreReporting.Views;
   using ValbeLia.IxtadorOAEScreener.Domain.ModelEntities;
   using ValbeLia.IxtadorOtoscopy.Domain.ModelEntities;
-  using ValbeLia.AlviNo.Atlas.Shelby.SuiteDataConverter;
-  using ValbeLia.AlviNo.Domain.Model;
-  using ValbeLia.AlviNo.Domain.Model.Enums;
-  using ValbeLia.AlviNo.Domain.ModelEntities;
-  using ValbeLia.AlviNo.AlviNoApplication.Domain.ModelEntities;
-  using ValbeLia.AlviNo.Reporting;
-  using ValbeLia.AlviNo.Screens.MainScreen.Audiometry;
-  using ValbeLia.AlviNo.Screens.MainScreen.InformationPanel;
-  using ValbeLia.AlviNo.Screens.MainScreen.MultiHz;
-  using ValbeLia.AlviNo.Screens.MainScreen.Oae;
-  using ValbeLia.AlviNo.Screens.MainScreen.Otoscope;
-  using ValbeLia.AlviNo.Screens.MainScreen.Reflex;
-  using ValbeLia.AlviNo.Screens.MainScreen.SessionList;
-  using ValbeLia.AlviNo.Screens.MainScreen.Tympanometry;
-  using ValbeLia.AlviNo.Screens.ZeroScreen;
-  using ValbeLia.AlviNoCore.Domain.ModelEntities;
-  using ValbeLia.AlviNoCore.Domain.ModelEntities.Enum;
-  using ValbeLia.AlviNoCore.Services;
-  using ValbeLia.AlviNoCore.Source.Domain.Db;
-  using ValbeLia.AlviNoCore.Source.Domain.ModelEntities;
-  using ValbeLia.AlviNoCore.Source.Reporting.NoahHtml5Report;
-  using ValbeLia.AlviNoCore.Util;
+  using ValbeLia.IxtadorSuite.Atlas.Shelby.SuiteDataConverter;
+  using ValbeLia.IxtadorSuite.Domain.Model;
+  using ValbeLia.IxtadorSuite.Domain.Model.Enums;
+  using ValbeLia.IxtadorSuite.Domain.ModelEntities;
+  using ValbeLia.IxtadorSuite.IxtadorSuiteApplication.Domain.ModelEntities;
+  using ValbeLia.IxtadorSuite.Reporting;
+  using ValbeLia.IxtadorSuite.Screens.MainScreen.Audiometry;
+  using ValbeLia.IxtadorSuite.Screens.MainScreen.InformationPanel;
+  using ValbeLia.IxtadorSuite.Screens.MainScreen.MultiHz;
+  using ValbeLia.IxtadorSuite.Screens.MainScreen.Oae;
+  using ValbeLia.IxtadorSuite.Screens.MainScreen.Otoscope;
+  using ValbeLia.IxtadorSuite.Screens.MainScreen.Reflex;
+  using ValbeLia.IxtadorSuite.Screens.MainScreen.SessionList;
+  using ValbeLia.IxtadorSuite.Screens.MainScreen.Tympanometry;
+  using ValbeLia.IxtadorSuite.Screens.ZeroScreen;
+  using ValbeLia.IxtadorSuiteCore.Domain.ModelEntities;
+  using ValbeLia.IxtadorSuiteCore.Domain.ModelEntities.Enum;
+  using ValbeLia.IxtadorSuiteCore.Services;
+  using ValbeLia.IxtadorSuiteCore.Source.Domain.Db;
+  using ValbeLia.IxtadorSuiteCore.Source.Domain.ModelEntities;
+  using ValbeLia.IxtadorSuiteCore.Source.Reporting.NoahHtml5Report;
+  using ValbeLia.IxtadorSuiteCore.Util;
   using ValbeLia.IxtadorTympanometry.Console.TympLink;
   using ValbeLia.IxtadorTympanometry.Domain.Model;
   using ValbeLia.IxtadorTympanometry.Domain.ModelEntities;
@@ -191,7 +191,7 @@ namespace ValbeLia.AlviNo.Screens.MainScreen
           // message box again.
           if (!ShownTympClassicDataNotMatchWarning)
           {
-            MessageBoxUtil.ShowInformation(ValbeLia.AlviNo.Properties.Resources.TympStarClassicDataNotMatchWarningPhrase, null, ValbeLia.AlviNo.Properties.Resources.InformationPhrase);
+            MessageBoxUtil.ShowInformation(ValbeLia.IxtadorSuite.Properties.Resources.TympStarClassicDataNotMatchWarningPhrase, null, ValbeLia.IxtadorSuite.Properties.Resources.InformationPhrase);
             ShownTympClassicDataNotMatchWarning = true;
           }
         }
@@ -199,7 +199,7 @@ namespace ValbeLia.AlviNo.Screens.MainScreen
         {
           if (!ShownScreeningTympClassicDataNotMatchWarning)
           {
-            MessageBoxUtil.ShowInformation(ValbeLia.AlviNo.Properties.Resources.TympStarClassicDataNotMatchWarningPhrase, null, ValbeLia.AlviNo.Properties.Resources.InformationPhrase);
+            MessageBoxUtil.ShowInformation(ValbeLia.IxtadorSuite.Properties.Resources.TympStarClassicDataNotMatchWarningPhrase, null, ValbeLia.IxtadorSuite.Properties.Resources.InformationPhrase);
             ShownScreeningTympClassicDataNotMatchWarning = true;
           }
         }
@@ -637,7 +637,7 @@ namespace ValbeLia.AlviNo.Screens.MainScreen
     {
       // Same rule as the audiometer check, applied to tympanometer proxies: a failed tympanometer
       // version with a valid instrument service version blocks the transfer.
-      return (selectedDeviceHolder.Principal is ValbeLia.AlviNoCore.Domain.Tympanometry.Tympanometers.TympanometerProxy) &&
+      return (selectedDeviceHolder.Principal is ValbeLia.IxtadorSuiteCore.Domain.Tympanometry.Tympanometers.TympanometerProxy) &&
       !mainOfficeHolder.Principal.IsTympanometerVersionValid() && mainOffice.IsInstrumentServiceVersionValid();
     }
 
@@ -751,7 +751,7 @@ namespace ValbeLia.AlviNo.Screens.MainScreen
       {
         // Asks the user first, with saving offered as the default; the transfer runs only through
         // the save action.
-        mainOffice.AskBeforeDoing(savePatientIfNeededAction, ValbeLia.AlviNo.Properties.Resources.SingleFileTransferMessageTitle, ValbeLia.AlviNo.Properties.Resources.DoYouWantToSaveTheNewPatient, owner: null, defaultVal: true);
+        mainOffice.AskBeforeDoing(savePatientIfNeededAction, ValbeLia.IxtadorSuite.Properties.Resources.SingleFileTransferMessageTitle, ValbeLia.IxtadorSuite.Properties.Resources.DoYouWantToSaveTheNewPatient, owner: null, defaultVal: true);
       }
       else
       {

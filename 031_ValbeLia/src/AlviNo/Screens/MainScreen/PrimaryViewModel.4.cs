@@ -1,4 +1,4 @@
-namespace ValbeLia.AlviNo.Screens.MainScreen
+namespace ValbeLia.IxtadorSuite.Screens.MainScreen
 {
     using System;
     using System.Collections.Generic;
@@ -19,37 +19,37 @@ namespace ValbeLia.AlviNo.Screens.MainScreen
     using ValbeLia.IxtadorCore.Framework;
     using ValbeLia.IxtadorCore.Framework.Property;
     using ValbeLia.IxtadorOtoscopy.Domain.ModelEntities;
-    using ValbeLia.IxtadorReporting.Services;
-    using ValbeLia.AlviNo.AudiometryComponents;
-    using ValbeLia.AlviNo.AudiometryComponents.Framework.Window;
-    using ValbeLia.AlviNo.AudiometryComponents.View.SharedControls.Uac.ErrorDialog;
-    using ValbeLia.AlviNo.Commands;
-    using ValbeLia.AlviNo.Domain.ModelEntities;
-    using ValbeLia.AlviNo.Domain.ModelEntities.AudiometryTest;
-    using ValbeLia.AlviNo.Domain.ModelEntities.OtoscopyImage;
-    using ValbeLia.AlviNo.Domain.ModelEntities.OtoscopyImage.OtoscopyImageFile;
-    using ValbeLia.AlviNo.Properties;
-    using ValbeLia.AlviNo.ReportingComponents.Services;
-    using ValbeLia.AlviNo.Screens.MainScreen.ActivityCenter;
-    using ValbeLia.AlviNo.Screens.MainScreen.AutomatedDiagnosticScreening;
-    using ValbeLia.AlviNo.Screens.MainScreen.CompareAudiogram;
-    using ValbeLia.AlviNo.Screens.MainScreen.InformationPanel;
-    using ValbeLia.AlviNo.Screens.MainScreen.PatientDemographics;
-    using ValbeLia.AlviNo.Screens.MainScreen.Sessions;
-    using ValbeLia.AlviNo.Screens.MainScreen.Toolbar;
-    using ValbeLia.AlviNo.Screens.MainScreen.Toolbar.UploadTestParameter;
-    using ValbeLia.AlviNo.Screens.MainScreen.TransferCell;
-    using ValbeLia.AlviNo.Screens.MainScreen.TransferCell.UploadTest;
-    using ValbeLia.AlviNo.Screens.MainScreen.TypeSelector;
-    using ValbeLia.AlviNo.Screens.MainScreen.TypeSelector.Controls;
-    using ValbeLia.AlviNo.Screens.MainScreen.WideBand;
-    using ValbeLia.AlviNo.Screens.MainScreen.Wizards.Import;
-    using ValbeLia.AlviNo.ViewModel.Shared;
-    using ValbeLia.AlviNo.ViewModel.SharedControls;
-    using ValbeLia.AlviNoCore.Domain.Audiometry.Xml;
-    using ValbeLia.AlviNoCore.Domain.Audiometry.Xml.Xml_39;
-    using ValbeLia.AlviNoCore.Domain.ModelEntities;
-    using ValbeLia.AlviNoCore.Otoscopy.Converter;
+    using ValbeLia.BrisaLor.Services;
+    using ValbeLia.IxtadorSuite.AudiometryComponents;
+    using ValbeLia.IxtadorSuite.AudiometryComponents.Framework.Window;
+    using ValbeLia.IxtadorSuite.AudiometryComponents.View.SharedControls.Uac.ErrorDialog;
+    using ValbeLia.IxtadorSuite.Commands;
+    using ValbeLia.IxtadorSuite.Domain.ModelEntities;
+    using ValbeLia.IxtadorSuite.Domain.ModelEntities.AudiometryTest;
+    using ValbeLia.IxtadorSuite.Domain.ModelEntities.OtoscopyImage;
+    using ValbeLia.IxtadorSuite.Domain.ModelEntities.OtoscopyImage.OtoscopyImageFile;
+    using ValbeLia.IxtadorSuite.Properties;
+    using ValbeLia.IxtadorSuite.ReportingComponents.Services;
+    using ValbeLia.IxtadorSuite.Screens.MainScreen.ActivityCenter;
+    using ValbeLia.IxtadorSuite.Screens.MainScreen.AutomatedDiagnosticScreening;
+    using ValbeLia.IxtadorSuite.Screens.MainScreen.CompareAudiogram;
+    using ValbeLia.IxtadorSuite.Screens.MainScreen.InformationPanel;
+    using ValbeLia.IxtadorSuite.Screens.MainScreen.PatientDemographics;
+    using ValbeLia.IxtadorSuite.Screens.MainScreen.Sessions;
+    using ValbeLia.IxtadorSuite.Screens.MainScreen.Toolbar;
+    using ValbeLia.IxtadorSuite.Screens.MainScreen.Toolbar.UploadTestParameter;
+    using ValbeLia.IxtadorSuite.Screens.MainScreen.TransferCell;
+    using ValbeLia.IxtadorSuite.Screens.MainScreen.TransferCell.UploadTest;
+    using ValbeLia.IxtadorSuite.Screens.MainScreen.TypeSelector;
+    using ValbeLia.IxtadorSuite.Screens.MainScreen.TypeSelector.Controls;
+    using ValbeLia.IxtadorSuite.Screens.MainScreen.WideBand;
+    using ValbeLia.IxtadorSuite.Screens.MainScreen.Wizards.Import;
+    using ValbeLia.IxtadorSuite.ViewModel.Shared;
+    using ValbeLia.IxtadorSuite.ViewModel.SharedControls;
+    using ValbeLia.IxtadorSuiteCore.Domain.Audiometry.Xml;
+    using ValbeLia.IxtadorSuiteCore.Domain.Audiometry.Xml.Xml_39;
+    using ValbeLia.IxtadorSuiteCore.Domain.ModelEntities;
+    using ValbeLia.IxtadorSuiteCore.Otoscopy.Converter;
     using ValbeLia.IxtadorTympanometry.Domain.ModelEntities;
     using ValbeLia.Instruments.Tympanometers.TympStarPro.Xml;
     using ValbeLia.Instruments.Tympanometers.TympStarPro.Xml.Two_Zero;
@@ -289,9 +289,9 @@ namespace ValbeLia.AlviNo.Screens.MainScreen
 	            private void HandleUnrecognizedInstrumentFile()
 	            {
 	                Logger logger = LogManager.GetCurrentClassLogger();
-	                logger.Error(AlviNo.Properties.Resources.UnrecognizedInstrumentFilePhrase);
+	                logger.Error(IxtadorSuite.Properties.Resources.UnrecognizedInstrumentFilePhrase);
 
-	                MessageBoxUtil.ShowWarning(AlviNo.Properties.Resources.UnrecognizedInstrumentFilePhrase, Application.Current.MainWindow, AlviNo.Properties.Resources.SingleFileTransferErrorTitle);
+	                MessageBoxUtil.ShowWarning(IxtadorSuite.Properties.Resources.UnrecognizedInstrumentFilePhrase, Application.Current.MainWindow, IxtadorSuite.Properties.Resources.SingleFileTransferErrorTitle);
 	            }
 
 	            private void ConvertInstrumentFileToTestBattery(XElement mostRecentSession, string instrument, string instrumentVersion, XElement session, XElement module)

@@ -11,23 +11,23 @@ using ValbeLia.IxtadorCore.Framework.Property;
 using ValbeLia.IxtadorCore.Services;
 using ValbeLia.IxtadorCore.Util;
 using ValbeLia.IxtadorCoreReporting.Interfaces;
-using ValbeLia.AlviNo.Domain.ModelEntities;
-using ValbeLia.AlviNo.AlviNoApplication.Domain.ModelEntities;
-using ValbeLia.AlviNo.Screens.MainScreen.Audiometry;
-using ValbeLia.AlviNo.Screens.MainScreen.InformationPanel;
-using ValbeLia.AlviNo.Screens.MainScreen.MultiHz;
-using ValbeLia.AlviNo.Screens.MainScreen.OAE;
-using ValbeLia.AlviNo.Screens.MainScreen.Otoscopy;
-using ValbeLia.AlviNo.Screens.MainScreen.Reflex;
-using ValbeLia.AlviNo.Screens.MainScreen.Tympanometry;
-using ValbeLia.AlviNo.Screens.MainScreen.WideBand;
-using ValbeLia.AlviNoCore.Domain.ModelEntities;
-using ValbeLia.AlviNoCore.Framework;
+using ValbeLia.IxtadorSuite.Domain.ModelEntities;
+using ValbeLia.IxtadorSuite.IxtadorSuiteApplication.Domain.ModelEntities;
+using ValbeLia.IxtadorSuite.Screens.MainScreen.Audiometry;
+using ValbeLia.IxtadorSuite.Screens.MainScreen.InformationPanel;
+using ValbeLia.IxtadorSuite.Screens.MainScreen.MultiHz;
+using ValbeLia.IxtadorSuite.Screens.MainScreen.OAE;
+using ValbeLia.IxtadorSuite.Screens.MainScreen.Otoscopy;
+using ValbeLia.IxtadorSuite.Screens.MainScreen.Reflex;
+using ValbeLia.IxtadorSuite.Screens.MainScreen.Tympanometry;
+using ValbeLia.IxtadorSuite.Screens.MainScreen.WideBand;
+using ValbeLia.IxtadorSuiteCore.Domain.ModelEntities;
+using ValbeLia.IxtadorSuiteCore.Framework;
 using ValbeLia.IxtadorTympanometry.Domain.Model;
 
 // ReSharper disable UseNamedArguments
 
-namespace ValbeLia.AlviNo.Screens.MainScreen
+namespace ValbeLia.IxtadorSuite.Screens.MainScreen
 {
     public partial class PrimaryViewModel : ViewModel
     {

@@ -8,7 +8,7 @@ using ValbeLia.IxtadorOAEScreener.ModelEntity;
 using ValbeLia.IxtadorOtoscopy.Domain.ModelEntities;
 using ValbeLia.IxtadorTympanometry.Domain.ModelEntities;
 
-namespace ValbeLia.AlviNo.Screens.PatientSelectionScreen
+namespace ValbeLia.IxtadorSuite.Screens.PatientSelectionScreen
 {
     /// <summary>
     /// Wraps a Session for the selection list: read-only facts come from the session, and the tick

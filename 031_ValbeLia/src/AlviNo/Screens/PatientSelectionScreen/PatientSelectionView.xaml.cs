@@ -2,7 +2,7 @@ using System.Windows;
 using System.Windows.Controls;
 using Telerik.Windows;
 
-namespace ValbeLia.AlviNo.Screens.PatientSelectionScreen
+namespace ValbeLia.IxtadorSuite.Screens.PatientSelectionScreen
 {
     public partial class PatientSelectionView
     {

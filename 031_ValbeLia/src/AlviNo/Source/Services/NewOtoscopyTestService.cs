@@ -2,13 +2,13 @@ using ValbeLia.IxtadorCore.Domain.Model;
 using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorCore.Services;
 using ValbeLia.IxtadorOtoscopy.Domain.ModelEntities;
-using ValbeLia.AlviNo.AlviNoApplication.Domain.ModelEntities;
-using ValbeLia.AlviNo.Properties;
-using ValbeLia.AlviNo.Screens.OtoscopyScreen;
-using ValbeLia.AlviNo.Util;
+using ValbeLia.IxtadorSuite.IxtadorSuiteApplication.Domain.ModelEntities;
+using ValbeLia.IxtadorSuite.Properties;
+using ValbeLia.IxtadorSuite.Screens.OtoscopyScreen;
+using ValbeLia.IxtadorSuite.Util;
 using System.Windows;
 
-namespace ValbeLia.AlviNo.Source.Services
+namespace ValbeLia.IxtadorSuite.Source.Services
 {
     /// <summary>
     /// Opens the dialog on two new tests, one per ear, that are not yet in the session.

@@ -3,16 +3,16 @@ using ValbeLia.IxtadorCore.Domain.Model;
 using ValbeLia.IxtadorCore.Domain.ModelProperties;
 using ValbeLia.IxtadorCore.Services;
 using ValbeLia.IxtadorOtoscopy.Domain.ModelEntities;
-using ValbeLia.AlviNo.AlviNoApplication.Domain.ModelEntities;
-using ValbeLia.AlviNo.Properties;
-using ValbeLia.AlviNo.Util;
-using ValbeLia.AlviNoCore.Source.Domain.ModelEntities;
+using ValbeLia.IxtadorSuite.IxtadorSuiteApplication.Domain.ModelEntities;
+using ValbeLia.IxtadorSuite.Properties;
+using ValbeLia.IxtadorSuite.Util;
+using ValbeLia.IxtadorSuiteCore.Source.Domain.ModelEntities;
 using System;
 using System.Collections.Generic;
-using MainOfficeModel = ValbeLia.AlviNo.Domain.ModelEntities.MainOffice;
-using TestUtil = ValbeLia.AlviNoCore.Util.TestUtil;
+using MainOfficeModel = ValbeLia.IxtadorSuite.Domain.ModelEntities.MainOffice;
+using TestUtil = ValbeLia.IxtadorSuiteCore.Util.TestUtil;
 
-namespace ValbeLia.AlviNo.Source.Services
+namespace ValbeLia.IxtadorSuite.Source.Services
 {
     /// <summary>
     /// Shared setup for the otoscopy dialogs: window size limits, finding session tests by ear, and

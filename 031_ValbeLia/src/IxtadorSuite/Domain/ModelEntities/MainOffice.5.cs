@@ -19,7 +19,7 @@ using ValbeLia.IxtadorCore.Wpf.ViewModel.ReportToolbar;
 using ValbeLia.IxtadorCoreReporting.Interfaces;
 using ValbeLia.IxtadorCoreReporting.Reports;
 using ValbeLia.IxtadorOtoscopy.Reporting;
-using ValbeLia.IxtadorReporting;
+using ValbeLia.BrisaLor;
 using ValbeLia.IxtadorSuite.IxtadorSuiteApplication.Domain.ModelEntities;
 using ValbeLia.IxtadorSuite.IxtadorSuiteApplication.Resources;
 using ValbeLia.IxtadorSuite.IxtadorSuiteApplication.ViewModel.Toolbar;

@@ -3,7 +3,7 @@ using ValbeLia.IxtadorCore.Domain.ModelEntities;
 using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorCore.Framework.Property;
 using ValbeLia.IxtadorCore.Util;
-using ValbeLia.IxtadorReporting;
+using ValbeLia.BrisaLor;
 using ValbeLia.IxtadorSuite.Domain.ModelEntities;
 using ValbeLia.IxtadorSuite.Properties;
 using ValbeLia.IxtadorSuiteCore.Domain.ModelEntities;

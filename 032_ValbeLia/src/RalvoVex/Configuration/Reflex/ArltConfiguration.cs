@@ -12,12 +12,12 @@ using ValbeLia.IxtadorCore.Framework.Property;
 using ValbeLia.IxtadorCore.Interfaces;
 using ValbeLia.IxtadorCore.Util;
 
-using ValbeLia.RalvoVex.Properties;
-using ValbeLia.RalvoVex.Views.Reflex;
+using ValbeLia.IxtadorSuiteCore.Properties;
+using ValbeLia.IxtadorSuiteCore.Views.Reflex;
 using ValbeLia.IxtadorTympanometry.Domain.Factory;
 using ValbeLia.IxtadorTympanometry.Domain.Model;
 
-namespace ValbeLia.RalvoVex.Configuration.Reflex
+namespace ValbeLia.IxtadorSuiteCore.Configuration.Reflex
 {
     /// <summary>
     /// Options for the acoustic reflex decay graph: ear, probe tone, ml scale, time base and

@@ -1,6 +1,6 @@
-using ValbeLia.RalvoVex.Views.Reflex;
+using ValbeLia.IxtadorSuiteCore.Views.Reflex;
 
-namespace ValbeLia.RalvoVex.Configuration.Reflex
+namespace ValbeLia.IxtadorSuiteCore.Configuration.Reflex
 {
     /// <summary>
     /// Interface for the Acoustic Reflex configuration

@@ -1,7 +1,7 @@
 using System;
 using System.ComponentModel;
 
-namespace ValbeLia.RalvoVex.Configuration.Reflex
+namespace ValbeLia.IxtadorSuiteCore.Configuration.Reflex
 {
 	/// <summary>
 	/// Handles common reflex family of graphs configuration values

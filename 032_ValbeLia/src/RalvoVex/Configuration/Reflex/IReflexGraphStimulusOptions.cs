@@ -1,6 +1,6 @@
 using ValbeLia.IxtadorCore.Framework;
 
-namespace ValbeLia.RalvoVex.Configuration.Reflex
+namespace ValbeLia.IxtadorSuiteCore.Configuration.Reflex
 {
     /// <summary>
     /// One Option for each stimulus type a reflex graph can show: five pure tones, noise bands,

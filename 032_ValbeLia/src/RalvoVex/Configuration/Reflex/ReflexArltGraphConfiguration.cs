@@ -10,11 +10,11 @@ using ValbeLia.IxtadorCore.Framework.Property;
 using ValbeLia.IxtadorCore.Interfaces;
 using ValbeLia.IxtadorCore.Util;
 using ValbeLia.IxtadorTympanometry.Domain.Model;
-using ValbeLia.RalvoVex.Properties;
+using ValbeLia.IxtadorSuiteCore.Properties;
 
 #endregion
 
-namespace ValbeLia.RalvoVex.Configuration.Reflex
+namespace ValbeLia.IxtadorSuiteCore.Configuration.Reflex
 {
     public class ReflexArltGraphConfiguration :
         NotifyPropertyChanged, IComponentConfiguration,

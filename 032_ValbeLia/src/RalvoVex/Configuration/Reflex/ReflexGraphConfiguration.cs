@@ -8,11 +8,11 @@ using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorCore.Framework.Property;
 using ValbeLia.IxtadorCore.Interfaces;
 using ValbeLia.IxtadorCore.Util;
-using ValbeLia.RalvoVex.Properties;
+using ValbeLia.IxtadorSuiteCore.Properties;
 using ValbeLia.IxtadorTympanometry.Domain.Model;
-using ValbeLia.RalvoVex.Views.Reflex;
+using ValbeLia.IxtadorSuiteCore.Views.Reflex;
 
-namespace ValbeLia.RalvoVex.Configuration.Reflex
+namespace ValbeLia.IxtadorSuiteCore.Configuration.Reflex
 {
 	public class ReflexGraphConfiguration : NotifyPropertyChanged, IComponentConfiguration, IReflexGraphConfiguration
 

@@ -10,13 +10,13 @@ using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorCore.Framework.Property;
 using ValbeLia.IxtadorCore.Interfaces;
 using ValbeLia.IxtadorCore.Util;
-using ValbeLia.RalvoVex.Properties;
+using ValbeLia.IxtadorSuiteCore.Properties;
 using ValbeLia.IxtadorTympanometry.Domain.Model;
 using NLog;
 
 #endregion
 
-namespace ValbeLia.RalvoVex.Configuration.Reflex
+namespace ValbeLia.IxtadorSuiteCore.Configuration.Reflex
 {
   /// <summary>
   /// Graph settings for acoustic reflex thresholds. Each value lives in a Property that raises

@@ -13,11 +13,11 @@ using System;
 using System.Collections.Generic;
 
 using ValbeLia.IxtadorCore.Framework;
-using ValbeLia.RalvoVex.Properties;
+using ValbeLia.IxtadorSuiteCore.Properties;
 
 #endregion
 
-namespace ValbeLia.RalvoVex.Configuration.Reflex
+namespace ValbeLia.IxtadorSuiteCore.Configuration.Reflex
 {
   /// <summary>
   /// This enumeration class represents the StimulusEarOption

@@ -25,14 +25,14 @@ using ValbeLia.IxtadorCore.Interfaces;
 using ValbeLia.GaldaLin.Domain;
 using ValbeLia.GaldaLin.Domain.Model;
 
-using ValbeLia.RalvoVex.Domain.Audiometry.ModelEntities;
-using ValbeLia.RalvoVex.Domain.ModelEntities;
+using ValbeLia.IxtadorSuiteCore.Domain.Audiometry.ModelEntities;
+using ValbeLia.IxtadorSuiteCore.Domain.ModelEntities;
 
 using ValbeLia.IxtadorCore.Configurations;
-using ValbeLia.RalvoVex.Domain.Audiometry.Interfaces;
+using ValbeLia.IxtadorSuiteCore.Domain.Audiometry.Interfaces;
 using ValbeLia.IxtadorCore.Framework.Operation;
 
-namespace ValbeLia.RalvoVex.Configuration.Suite
+namespace ValbeLia.IxtadorSuiteCore.Configuration.Suite
 {
     #region AudiometryConfiguration
     // Defines the configuration for audiometry, such as how graphs are connected, which overlays

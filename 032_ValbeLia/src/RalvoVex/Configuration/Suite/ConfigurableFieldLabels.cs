@@ -1,9 +1,9 @@
 using System.Collections.Generic;
 
-namespace ValbeLia.RalvoVex.Configuration.Suite
+namespace ValbeLia.IxtadorSuiteCore.Configuration.Suite
 {
 	using ValbeLia.IxtadorCore.Domain.Model;
-	using ValbeLia.RalvoVex.Properties;
+	using ValbeLia.IxtadorSuiteCore.Properties;
 
 	/// <summary>
 	/// Shared labels for the standard fields. The list is static, so every instance reads the same

@@ -1,9 +1,9 @@
 using System.Collections.Generic;
 
-namespace ValbeLia.RalvoVex.Configuration.Suite
+namespace ValbeLia.IxtadorSuiteCore.Configuration.Suite
 {
 	using ValbeLia.IxtadorCore.Domain.Model;
-	using ValbeLia.RalvoVex.Properties;
+	using ValbeLia.IxtadorSuiteCore.Properties;
 
 	/// <summary>
 	/// Holds one shared set of four user-defined field labels. The list is static, so Instance and

@@ -15,12 +15,12 @@ using ValbeLia.IxtadorCore.Domain.Model;
 using ValbeLia.IxtadorCore.Domain.ModelProperties;
 using ValbeLia.IxtadorCore.Util;
 using ValbeLia.IxtadorCore.Xml;
-using ValbeLia.RalvoVex.Domain.ModelEntities;
+using ValbeLia.IxtadorSuiteCore.Domain.ModelEntities;
 using NLog;
 
 #endregion
 
-namespace ValbeLia.RalvoVex.Configuration.Suite
+namespace ValbeLia.IxtadorSuiteCore.Configuration.Suite
 {
     public class CortiConfiguration : NotifyPropertyChanged, ICortiConfiguration
     {

@@ -1,6 +1,6 @@
-using ValbeLia.RalvoVex.Properties;
+using ValbeLia.IxtadorSuiteCore.Properties;
 
-namespace ValbeLia.RalvoVex.Configuration.Suite
+namespace ValbeLia.IxtadorSuiteCore.Configuration.Suite
 {
 	using ValbeLia.IxtadorCore.Framework;
 

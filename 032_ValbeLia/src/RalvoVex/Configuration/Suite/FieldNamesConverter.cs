@@ -1,7 +1,7 @@
 using System.Linq;
 using ValbeLia.IxtadorCore.Framework;
 
-namespace ValbeLia.RalvoVex.Configuration.Suite
+namespace ValbeLia.IxtadorSuiteCore.Configuration.Suite
 {
     public static class FieldNamesConverter
     {

@@ -11,10 +11,10 @@ using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorCore.Framework.Property;
 using ValbeLia.IxtadorCore.Util;
 using ValbeLia.IxtadorCore.Xml;
-using ValbeLia.RalvoVex.Domain.ModelEntities;
+using ValbeLia.IxtadorSuiteCore.Domain.ModelEntities;
 using NLog;
 
-namespace ValbeLia.RalvoVex.Configuration.Suite
+namespace ValbeLia.IxtadorSuiteCore.Configuration.Suite
 {
     /// <summary>Flex configuration of the software.</summary>
     public class FlexConfiguration : NotifyPropertyChanged, IFlexConfiguration

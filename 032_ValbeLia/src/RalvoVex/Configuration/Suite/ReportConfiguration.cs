@@ -1,4 +1,4 @@
-namespace ValbeLia.RalvoVex.Configuration.Suite
+namespace ValbeLia.IxtadorSuiteCore.Configuration.Suite
 {
     using System;
     using System.Collections.Generic;

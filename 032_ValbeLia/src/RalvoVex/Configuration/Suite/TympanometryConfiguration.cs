@@ -12,13 +12,13 @@ using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorCore.Framework.Property;
 using ValbeLia.IxtadorCore.Util;
 using ValbeLia.IxtadorCore.Xml;
-using ValbeLia.RalvoVex.Domain.ModelEntities;
+using ValbeLia.IxtadorSuiteCore.Domain.ModelEntities;
 
 using ValbeLia.IxtadorTympanometry.Domain.Model;
 
 using ISerializable = ValbeLia.IxtadorCore.Framework.ISerializable;
 
-namespace ValbeLia.RalvoVex.Configuration.Suite
+namespace ValbeLia.IxtadorSuiteCore.Configuration.Suite
 {
    ///<summary> Configuration for Tympanometry.</summary>
    public class TympanometryConfiguration

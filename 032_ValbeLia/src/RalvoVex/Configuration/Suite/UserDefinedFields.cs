@@ -1,7 +1,7 @@
 using ValbeLia.IxtadorCore.Framework;
-using ValbeLia.RalvoVex.Properties;
+using ValbeLia.IxtadorSuiteCore.Properties;
 
-namespace ValbeLia.RalvoVex.Configuration.Suite
+namespace ValbeLia.IxtadorSuiteCore.Configuration.Suite
 {
    public sealed class UserDefinedFields : Enumeration<UserDefinedFields>
    {

@@ -2,7 +2,7 @@ using ValbeLia.IxtadorCore.Domain.Model;
 using System;
 using System.ComponentModel;
 
-namespace ValbeLia.RalvoVex.Configuration.Tympanometry
+namespace ValbeLia.IxtadorSuiteCore.Configuration.Tympanometry
 {
 	/// <summary>
 	/// Interface for the configuration of a multi-hz tympanogram

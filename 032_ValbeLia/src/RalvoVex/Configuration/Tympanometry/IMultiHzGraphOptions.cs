@@ -1,6 +1,6 @@
 using ValbeLia.IxtadorCore.Framework;
 
-namespace ValbeLia.RalvoVex.Configuration.Tympanometry
+namespace ValbeLia.IxtadorSuiteCore.Configuration.Tympanometry
 {
 	/// <summary>
 	/// Interface for defining which options are available on a multi-freq tymp graph

@@ -2,7 +2,7 @@ using System.ComponentModel;
 using ValbeLia.IxtadorCore.Domain.Model;
 using ValbeLia.IxtadorTympanometry.Domain.Model;
 
-namespace ValbeLia.RalvoVex.Configuration.Tympanometry
+namespace ValbeLia.IxtadorSuiteCore.Configuration.Tympanometry
 {
 	/// <summary>
 	/// Interface for the configuration of a PatulousEtfGraphView

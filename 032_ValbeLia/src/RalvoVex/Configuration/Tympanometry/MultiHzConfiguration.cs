@@ -8,9 +8,9 @@ using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorCore.Framework.Property;
 using ValbeLia.IxtadorCore.Interfaces;
 using ValbeLia.IxtadorCore.Util;
-using ValbeLia.RalvoVex.Properties;
+using ValbeLia.IxtadorSuiteCore.Properties;
 
-namespace ValbeLia.RalvoVex.Configuration.Tympanometry
+namespace ValbeLia.IxtadorSuiteCore.Configuration.Tympanometry
 {
 	/// <summary>
 	/// Holds ear, graph option and table option for the multi-frequency screen. Each value sits in

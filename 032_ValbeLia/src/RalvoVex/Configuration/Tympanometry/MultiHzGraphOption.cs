@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
 using ValbeLia.IxtadorCore.Framework;
-using ValbeLia.RalvoVex.Properties;
+using ValbeLia.IxtadorSuiteCore.Properties;
 
-namespace ValbeLia.RalvoVex.Configuration.Tympanometry
+namespace ValbeLia.IxtadorSuiteCore.Configuration.Tympanometry
 {
     /// <summary>
     /// Class to represent an GraphOption.

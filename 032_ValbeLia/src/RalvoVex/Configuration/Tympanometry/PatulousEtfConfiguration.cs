@@ -7,10 +7,10 @@ using ValbeLia.IxtadorCore.Util;
 using ValbeLia.IxtadorCore.Framework.Property;
 using ValbeLia.IxtadorCore.Interfaces;
 using ValbeLia.IxtadorTympanometry.Domain.Model;
-using ValbeLia.RalvoVex.Properties;
+using ValbeLia.IxtadorSuiteCore.Properties;
 using ValbeLia.IxtadorCore.Domain.Model;
 
-namespace ValbeLia.RalvoVex.Configuration.Tympanometry
+namespace ValbeLia.IxtadorSuiteCore.Configuration.Tympanometry
 {
 	/// <summary>
 	/// Holds ear, probe tone and graph layout for the patulous tube screen. Storage, change

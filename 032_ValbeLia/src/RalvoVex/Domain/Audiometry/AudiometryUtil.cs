@@ -4,7 +4,7 @@ using ValbeLia.GaldaLin.Domain.Model;
 using ValbeLia.GaldaLin.Domain.ModelEntities;
 using ValbeLia.GaldaLin.GaldaLin.Domain.Model;
 
-namespace ValbeLia.RalvoVex.Domain.Audiometry
+namespace ValbeLia.IxtadorSuiteCore.Domain.Audiometry
 {
 	public static class AudiometryUtil
 	{

@@ -1,6 +1,6 @@
 using ValbeLia.IxtadorCore.Framework;
 
-namespace ValbeLia.RalvoVex.Domain.Model
+namespace ValbeLia.IxtadorSuiteCore.Domain.Model
 {
 	/// <summary>
 	/// Represents the data that appears in the configuration grid.

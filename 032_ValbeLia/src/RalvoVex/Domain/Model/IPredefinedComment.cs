@@ -1,7 +1,7 @@
 using ValbeLia.IxtadorCore.Framework;
-using ValbeLia.RalvoVex.Domain.ModelEntities;
+using ValbeLia.IxtadorSuiteCore.Domain.ModelEntities;
 
-namespace ValbeLia.RalvoVex.Domain.Model
+namespace ValbeLia.IxtadorSuiteCore.Domain.Model
 {
 	/// <summary>
 	/// Represents a predefined comment saved in the Suite.

@@ -1,8 +1,8 @@
 using System;
 using ValbeLia.IxtadorCore.Framework;
-using ValbeLia.RalvoVex.Properties;
+using ValbeLia.IxtadorSuiteCore.Properties;
 
-namespace ValbeLia.RalvoVex.Domain.ModelEntities
+namespace ValbeLia.IxtadorSuiteCore.Domain.ModelEntities
 {
     public class AudiometryConnectionChoices : Enumeration<AudiometryConnectionChoices>
     {

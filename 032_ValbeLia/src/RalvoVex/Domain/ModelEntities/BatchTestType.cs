@@ -1,7 +1,7 @@
 using ValbeLia.IxtadorCore.Framework;
-using ValbeLia.RalvoVex.Properties;
+using ValbeLia.IxtadorSuiteCore.Properties;
 
-namespace ValbeLia.RalvoVex.Domain.ModelEntities
+namespace ValbeLia.IxtadorSuiteCore.Domain.ModelEntities
 {
     public class BatchTestType : Enumeration<BatchTestType>
     {

@@ -12,12 +12,12 @@ using ValbeLia.IxtadorCore.Framework.Property;
 using ValbeLia.IxtadorCore.Interfaces;
 using ValbeLia.IxtadorCore.Repositories;
 using ValbeLia.IxtadorCore.Util;
-using ValbeLia.RalvoVex.Configuration.Suite;
-using ValbeLia.RalvoVex.Repositories;
-using ValbeLia.RalvoVex.Source.Domain.ModelEntities;
+using ValbeLia.IxtadorSuiteCore.Configuration.Suite;
+using ValbeLia.IxtadorSuiteCore.Repositories;
+using ValbeLia.IxtadorSuiteCore.Source.Domain.ModelEntities;
 using NLog;
 
-namespace ValbeLia.RalvoVex.Domain.ModelEntities
+namespace ValbeLia.IxtadorSuiteCore.Domain.ModelEntities
 {
 	/// <summary>
 	/// Holds every module configuration for the suite, plus the examiner, location, physician and

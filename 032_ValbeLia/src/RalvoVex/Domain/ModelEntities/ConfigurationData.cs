@@ -4,9 +4,9 @@ using System.Diagnostics.CodeAnalysis;
 using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorCore.Framework.Property;
 using ValbeLia.IxtadorCore.Util;
-using ValbeLia.RalvoVex.Domain.Model;
+using ValbeLia.IxtadorSuiteCore.Domain.Model;
 
-namespace ValbeLia.RalvoVex.Domain.ModelEntities
+namespace ValbeLia.IxtadorSuiteCore.Domain.ModelEntities
 {
 	/// <summary>
 	/// A complex data structure used to store ConfigurationData entity data.

@@ -1,4 +1,4 @@
-namespace ValbeLia.RalvoVex.Domain.ModelEntities
+namespace ValbeLia.IxtadorSuiteCore.Domain.ModelEntities
 {
     /// <summary>
     /// XML element and attribute names used when exporting physicians, examiners, reliabilities,

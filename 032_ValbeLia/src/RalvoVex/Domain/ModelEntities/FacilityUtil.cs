@@ -1,8 +1,8 @@
 using System;
 using ValbeLia.IxtadorCore.Domain.ModelEntities;
-using ValbeLia.RalvoVex.Configuration.Suite;
+using ValbeLia.IxtadorSuiteCore.Configuration.Suite;
 
-namespace ValbeLia.RalvoVex.Domain.ModelEntities
+namespace ValbeLia.IxtadorSuiteCore.Domain.ModelEntities
 {
     public class FacilityUtil
     {

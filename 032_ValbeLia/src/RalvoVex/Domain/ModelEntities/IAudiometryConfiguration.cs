@@ -8,7 +8,7 @@ using ValbeLia.IxtadorCore.Repositories;
 using System;
 using System.ComponentModel;
 
-namespace ValbeLia.RalvoVex.Domain.ModelEntities
+namespace ValbeLia.IxtadorSuiteCore.Domain.ModelEntities
 {
 	/// <summary>
 	/// All the audionetics stuff that is encompassed in the configuration object.

@@ -5,7 +5,7 @@ using ValbeLia.IxtadorCore.Configurations;
 using ValbeLia.IxtadorCore.Domain.ModelEntities;
 using ValbeLia.IxtadorCore.Repositories;
 
-namespace ValbeLia.RalvoVex.Domain.ModelEntities
+namespace ValbeLia.IxtadorSuiteCore.Domain.ModelEntities
 {
 
 	/// <summary>

@@ -4,7 +4,7 @@ using ValbeLia.IxtadorCore.Framework.Property;
 using ValbeLia.IxtadorCore.Properties;
 using ValbeLia.IxtadorCore.Util;
 
-namespace ValbeLia.RalvoVex.Domain.ModelEntities
+namespace ValbeLia.IxtadorSuiteCore.Domain.ModelEntities
 {
     /// <summary>
     /// A named location identified by EntityId. Its properties are created through propertyFactory,

@@ -1,4 +1,4 @@
-namespace ValbeLia.RalvoVex.Domain.ModelEntities
+namespace ValbeLia.IxtadorSuiteCore.Domain.ModelEntities
 {
     using System;
     using System.Collections.Generic;
@@ -10,7 +10,7 @@ namespace ValbeLia.RalvoVex.Domain.ModelEntities
     using GaldaLin.Domain.ModelEntities;
     using IxtadorCore.Domain.Model;
     using IxtadorCore.Domain.ModelEntities;
-    using RalvoVex.Domain.Audiometry;
+    using IxtadorSuiteCore.Domain.Audiometry;
     using IxtadorTympanometry.Domain.ModelEntities;
     using NLog;
     using ShelbyConfigData;

@@ -1,4 +1,4 @@
-namespace ValbeLia.RalvoVex.Domain.ModelEntities
+namespace ValbeLia.IxtadorSuiteCore.Domain.ModelEntities
 {
     using System;
     using System.Collections.Generic;

@@ -6,11 +6,11 @@ using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorOAEScreener;
 using ValbeLia.IxtadorOtoscopy.Domain;
 using ValbeLia.IxtadorOtoscopy.Domain.ModelEntities;
-using ValbeLia.RalvoVex.Domain.Audiometry.ModelEntities;
+using ValbeLia.IxtadorSuiteCore.Domain.Audiometry.ModelEntities;
 using ValbeLia.IxtadorTympanometry.Domain;
 using ValbeLia.IxtadorTympanometry.Domain.Model;
 using ValbeLia.IxtadorTympanometry.Domain.ModelEntities;
-namespace ValbeLia.RalvoVex.Domain.ModelEntities
+namespace ValbeLia.IxtadorSuiteCore.Domain.ModelEntities
 {
     /// <summary>
     /// Holds the single factory that rebuilds suite records from saved data, keyed by the type name

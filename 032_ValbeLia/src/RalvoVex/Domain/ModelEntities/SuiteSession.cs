@@ -13,14 +13,14 @@ using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorCore.Framework.Property;
 using ValbeLia.IxtadorCore.Util;
 using ValbeLia.IxtadorCore.Xml;
-using ValbeLia.RalvoVex.Domain.Audiometry.ModelEntities;
-using ValbeLia.RalvoVex.Util;
+using ValbeLia.IxtadorSuiteCore.Domain.Audiometry.ModelEntities;
+using ValbeLia.IxtadorSuiteCore.Util;
 using ValbeLia.IxtadorTympanometry.Domain.Model;
 using ValbeLia.IxtadorTympanometry.Domain.ModelEntities;
 
 using NLog;
 
-namespace ValbeLia.RalvoVex.Domain.ModelEntities
+namespace ValbeLia.IxtadorSuiteCore.Domain.ModelEntities
 {
     /// <summary>
     /// The aggregate root for Suite. This entity is home to many Tests and AuditItems.

@@ -3,9 +3,9 @@ using ValbeLia.IxtadorCore.Domain.Model;
 using ValbeLia.IxtadorCore.Domain.ModelEntities;
 using ValbeLia.IxtadorCore.Framework.Constraints;
 using ValbeLia.IxtadorCore.Repositories;
-using ValbeLia.RalvoVex.Properties;
+using ValbeLia.IxtadorSuiteCore.Properties;
 
-namespace ValbeLia.RalvoVex.Domain.Rules
+namespace ValbeLia.IxtadorSuiteCore.Domain.Rules
 {
     public static class PatientRules
     {

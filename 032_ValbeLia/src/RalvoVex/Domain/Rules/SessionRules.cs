@@ -4,9 +4,9 @@ using ValbeLia.GaldaLin.Domain.ModelEntities;
 using ValbeLia.IxtadorCore.Domain.Model;
 using ValbeLia.IxtadorCore.Domain.ModelEntities;
 using ValbeLia.IxtadorCore.Framework.Constraints;
-using ValbeLia.RalvoVex.Properties;
+using ValbeLia.IxtadorSuiteCore.Properties;
 
-namespace ValbeLia.RalvoVex.Domain.Rules
+namespace ValbeLia.IxtadorSuiteCore.Domain.Rules
 {
     public static class SessionRules
     {

@@ -1,10 +1,10 @@
 using System.Collections.Generic;
 using ValbeLia.IxtadorCore.Framework.Constraints;
-using ValbeLia.RalvoVex.Properties;
+using ValbeLia.IxtadorSuiteCore.Properties;
 using ValbeLia.IxtadorTympanometry.Domain.Model;
 using ValbeLia.IxtadorTympanometry.Domain.ModelEntities;
 
-namespace ValbeLia.RalvoVex.Domain.Rules
+namespace ValbeLia.IxtadorSuiteCore.Domain.Rules
 {
     /// <summary>
     /// Every Verify returns one Violation or null, where null means no problem found or null input.

@@ -2,13 +2,13 @@ using ValbeLia.GaldaLin.Domain;
 using ValbeLia.GaldaLin.Domain.ModelEntities;
 using Ixtador.Audiogram.Converters;
 using ValbeLia.IxtadorCore.Domain.Model;
-using ValbeLia.RalvoVex.Converters;
-using ValbeLia.RalvoVex.Domain.ModelEntities;
-using ValbeLia.RalvoVex.Extensions;
-using ValbeLia.RalvoVex.Interfaces;
-using ValbeLia.RalvoVex.Source.Domain.Audiometry.ModelEntities;
-using ValbeLia.RalvoVex.Source.Graphing;
-using ValbeLia.RalvoVex.Views.Audiometry;
+using ValbeLia.IxtadorSuiteCore.Converters;
+using ValbeLia.IxtadorSuiteCore.Domain.ModelEntities;
+using ValbeLia.IxtadorSuiteCore.Extensions;
+using ValbeLia.IxtadorSuiteCore.Interfaces;
+using ValbeLia.IxtadorSuiteCore.Source.Domain.Audiometry.ModelEntities;
+using ValbeLia.IxtadorSuiteCore.Source.Graphing;
+using ValbeLia.IxtadorSuiteCore.Views.Audiometry;
 using NLog;
 using EvnoVik;
 using EvnoVik.Queries;
@@ -27,7 +27,7 @@ using EarSide = EvnoVik.EarSide;
 using Ixtador.Audiogram.Helpers;
 using Ixtador.Audiogram.Models;
 
-namespace ValbeLia.RalvoVex.Graphing.Audiometry
+namespace ValbeLia.IxtadorSuiteCore.Graphing.Audiometry
 {
     public class AudiogramChartSeriesBuilder
     {

@@ -2,7 +2,7 @@ using ValbeLia.IxtadorCore.Framework;
 using System.Windows;
 using System.Windows.Media.Animation;
 
-namespace ValbeLia.RalvoVex.Gui.Framework
+namespace ValbeLia.IxtadorSuiteCore.Gui.Framework
 {
     public class WhisperUtil
     {

@@ -6,7 +6,7 @@ using System;
 using System.ComponentModel;
 using System.Linq.Expressions;
 
-namespace ValbeLia.RalvoVex.Gui.Framework
+namespace ValbeLia.IxtadorSuiteCore.Gui.Framework
 {
     /// <summary>
     /// Model of the Whisper.

@@ -1,9 +1,9 @@
 using ValbeLia.IxtadorCore.Domain.Model;
-using LocalizationStrings = ValbeLia.RalvoVex.Properties.Resources;
+using LocalizationStrings = ValbeLia.IxtadorSuiteCore.Properties.Resources;
 using System.Windows;
 using Telerik.Charting;
 
-namespace ValbeLia.RalvoVex.Source.Graphing
+namespace ValbeLia.IxtadorSuiteCore.Source.Graphing
 {
    /// <summary>
    /// Telerik scatter point that also carries template names for drawing that point.

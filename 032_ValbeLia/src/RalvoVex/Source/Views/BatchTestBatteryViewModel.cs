@@ -12,7 +12,7 @@ using ValbeLia.IxtadorTympanometry.Domain.Model;
 using ValbeLia.IxtadorTympanometry.Domain.ModelEntities;
 using Ixtador.Wpf.Properties;
 
-namespace ValbeLia.RalvoVex.Source.Views
+namespace ValbeLia.IxtadorSuiteCore.Source.Views
 {
     /// <summary>
     /// The ViewModel for any Test (test battery).  It's a view of the test battery's specific properties 

@@ -5,7 +5,7 @@ using ValbeLia.IxtadorCore.Framework.Property;
 using ValbeLia.IxtadorCore.Util;
 using ValbeLia.IxtadorOAEScreener.ModelEntity;
 
-namespace ValbeLia.RalvoVex.Source.Views
+namespace ValbeLia.IxtadorSuiteCore.Source.Views
 {
     /// <summary>
     /// The ViewModel for a single Test.  It's a view of the test's specific properties 

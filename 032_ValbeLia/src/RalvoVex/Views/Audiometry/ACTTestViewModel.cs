@@ -8,9 +8,9 @@ using ValbeLia.IxtadorCore.Domain.ModelEntities;
 using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorCore.Framework.Property;
 using ValbeLia.IxtadorCore.Util;
-using ValbeLia.RalvoVex.Configuration;
+using ValbeLia.IxtadorSuiteCore.Configuration;
 
-namespace ValbeLia.RalvoVex.Views.Audiometry
+namespace ValbeLia.IxtadorSuiteCore.Views.Audiometry
 {
     /// <summary>
     /// Shows the acoustic contrast threshold as text with its unit, or a "cannot determine" phrase

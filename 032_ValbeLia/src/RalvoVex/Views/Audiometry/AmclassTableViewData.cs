@@ -2,7 +2,7 @@ using ValbeLia.IxtadorCore.Domain.Model;
 using ValbeLia.IxtadorCore.Domain.Model.AutomatedAudiometry;
 using ValbeLia.IxtadorCore.Framework;
 
-namespace ValbeLia.RalvoVex.Views.Audiometry {
+namespace ValbeLia.IxtadorSuiteCore.Views.Audiometry {
     public class AmclassTableViewData {
         /// <summary>
         /// A null classification, or any null part of it, leaves the default ear and empty text in

@@ -12,7 +12,7 @@ using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorCore.Framework.Property;
 using ValbeLia.IxtadorCore.Util;
 
-namespace ValbeLia.RalvoVex.Views.Audiometry
+namespace ValbeLia.IxtadorSuiteCore.Views.Audiometry
 {
     /// <summary>
     /// Shows the classification for each ear of the current session and its QC prediction status.

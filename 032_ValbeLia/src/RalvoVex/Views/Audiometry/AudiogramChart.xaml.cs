@@ -1,6 +1,6 @@
 using System.Windows.Controls;
 
-namespace ValbeLia.RalvoVex.Views.Audiometry
+namespace ValbeLia.IxtadorSuiteCore.Views.Audiometry
 {
     /// <summary>
     /// Interaction logic for AudiogramChart.xaml

@@ -1,7 +1,7 @@
-using ValbeLia.RalvoVex.Source.Graphing;
+using ValbeLia.IxtadorSuiteCore.Source.Graphing;
 
 // ReSharper disable once CheckNamespace
-namespace ValbeLia.RalvoVex.Views.Audiometry
+namespace ValbeLia.IxtadorSuiteCore.Views.Audiometry
 {
 /// <summary>
 /// One legend row. A symbol is null when its ear has no template.

@@ -4,12 +4,12 @@ using Ixtador.Audiogram.Helpers;
 using ValbeLia.IxtadorCore.Domain.Model;
 using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorCore.Util;
-using ValbeLia.RalvoVex.Source.Graphing;
-using ValbeLia.RalvoVex.Views.Audiometry.Configuration;
-using ValbeLia.RalvoVex.Views.Audiometry.Model;
+using ValbeLia.IxtadorSuiteCore.Source.Graphing;
+using ValbeLia.IxtadorSuiteCore.Views.Audiometry.Configuration;
+using ValbeLia.IxtadorSuiteCore.Views.Audiometry.Model;
 using EvnoVik;
 
-namespace ValbeLia.RalvoVex.Views.Audiometry
+namespace ValbeLia.IxtadorSuiteCore.Views.Audiometry
 {
 public class AudiometryLegendViewModel : ViewModel
 {

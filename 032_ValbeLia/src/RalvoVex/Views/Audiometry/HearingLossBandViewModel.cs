@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using ValbeLia.IxtadorCore.Domain.Model;
 
-namespace ValbeLia.RalvoVex.Views.Audiometry
+namespace ValbeLia.IxtadorSuiteCore.Views.Audiometry
 {
 	/// <summary>
 	/// Chart points of one hearing-loss band and its degree.

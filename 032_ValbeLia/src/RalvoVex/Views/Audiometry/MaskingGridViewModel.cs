@@ -8,11 +8,11 @@ using ValbeLia.IxtadorCore.Events;
 using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorCore.Framework.Property;
 using ValbeLia.IxtadorCore.Framework.Validation;
-using ValbeLia.RalvoVex.Domain.ModelEntities;
-using ValbeLia.RalvoVex.Source.Domain.Audiometry.ModelEntities;
-using ValbeLia.RalvoVex.Views.Audiometry.Configuration;
+using ValbeLia.IxtadorSuiteCore.Domain.ModelEntities;
+using ValbeLia.IxtadorSuiteCore.Source.Domain.Audiometry.ModelEntities;
+using ValbeLia.IxtadorSuiteCore.Views.Audiometry.Configuration;
 
-namespace ValbeLia.RalvoVex.Views.Audiometry
+namespace ValbeLia.IxtadorSuiteCore.Views.Audiometry
 {
     /// <summary>
     /// Holds the masking table values for one ear, plus the width and visibility of the grid that

@@ -9,10 +9,10 @@ using ValbeLia.IxtadorCore.Domain.ModelEntities;
 using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorCore.Framework.Property;
 using ValbeLia.IxtadorCore.Util;
-using ValbeLia.RalvoVex.Util;
-using ValbeLia.RalvoVex.Views.Audiometry.Configuration;
+using ValbeLia.IxtadorSuiteCore.Util;
+using ValbeLia.IxtadorSuiteCore.Views.Audiometry.Configuration;
 
-namespace ValbeLia.RalvoVex.Views.Audiometry
+namespace ValbeLia.IxtadorSuiteCore.Views.Audiometry
 {
     /// <summary>
     /// Shows one ear's rounded air and bone pure-tone averages and its speech intelligibility

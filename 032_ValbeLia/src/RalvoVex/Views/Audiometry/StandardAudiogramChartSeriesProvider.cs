@@ -9,14 +9,14 @@ using Telerik.Windows.Controls.ChartView;
 using System.Windows;
 using System.Windows.Media;
 using Ixtador.Audiogram.Helpers;
-using ValbeLia.RalvoVex.Converters;
-using ValbeLia.RalvoVex.Graphing;
-using ValbeLia.RalvoVex.Graphing.Audiometry;
-using ValbeLia.RalvoVex.Source.Domain.Audiometry.ModelEntities;
+using ValbeLia.IxtadorSuiteCore.Converters;
+using ValbeLia.IxtadorSuiteCore.Graphing;
+using ValbeLia.IxtadorSuiteCore.Graphing.Audiometry;
+using ValbeLia.IxtadorSuiteCore.Source.Domain.Audiometry.ModelEntities;
 using NLog;
 using DataPoint = Telerik.Charting.DataPoint;
 
-namespace ValbeLia.RalvoVex.Views.Audiometry
+namespace ValbeLia.IxtadorSuiteCore.Views.Audiometry
 {
     /// <summary>
     /// Builds the audiogram chart for a StandardAudiogramViewModel on hidden axes: the optional

@@ -7,10 +7,10 @@ using ValbeLia.IxtadorCore.Domain.ModelEntities;
 using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorCore.Framework.Property;
 using ValbeLia.IxtadorCore.Util;
-using ValbeLia.RalvoVex.Domain.ModelEntities;
-using ValbeLia.RalvoVex.Views.Audiometry.Configuration;
-using ValbeLia.RalvoVex.Graphing;
-using ValbeLia.RalvoVex.Interfaces;
+using ValbeLia.IxtadorSuiteCore.Domain.ModelEntities;
+using ValbeLia.IxtadorSuiteCore.Views.Audiometry.Configuration;
+using ValbeLia.IxtadorSuiteCore.Graphing;
+using ValbeLia.IxtadorSuiteCore.Interfaces;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -20,10 +20,10 @@ using Telerik.Charting;
 using Telerik.Windows.Media.Imaging;
 using ValbeLia.IxtadorCore.Interfaces;
 using ValbeLia.IxtadorCore.Domain.Model.Printing.ReportConfiguration;
-using ValbeLia.RalvoVex.Source.Domain.Audiometry.ModelEntities;
+using ValbeLia.IxtadorSuiteCore.Source.Domain.Audiometry.ModelEntities;
 using DoubleRange = Ixtador.Audiogram.Helpers.DoubleRange;
 
-namespace ValbeLia.RalvoVex.Views.Audiometry
+namespace ValbeLia.IxtadorSuiteCore.Views.Audiometry
 {
     public class StandardAudiogramViewModel : ViewModel
     {

@@ -1,7 +1,7 @@
 using EvnoVik;
 using Stenger = ValbeLia.GaldaLin.Domain.Model.Stenger;
 
-namespace ValbeLia.RalvoVex.Views.Audiometry
+namespace ValbeLia.IxtadorSuiteCore.Views.Audiometry
 {
     public static class StengerTypeExtensions
     {

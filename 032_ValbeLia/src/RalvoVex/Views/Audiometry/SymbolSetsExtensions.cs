@@ -1,7 +1,7 @@
 using ValbeLia.IxtadorCore.Domain.Model;
 using ShelbyConfigData;
 
-namespace ValbeLia.RalvoVex.Views.Audiometry
+namespace ValbeLia.IxtadorSuiteCore.Views.Audiometry
 {
 public static class SymbolSetsExtensions
 {

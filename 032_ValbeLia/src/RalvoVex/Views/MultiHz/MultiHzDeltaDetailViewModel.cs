@@ -7,10 +7,10 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Media;
 using Ixtador.Audiogram;
-using ValbeLia.RalvoVex.Configuration;
-using ValbeLia.RalvoVex.Properties;
-using ValbeLia.RalvoVex.Util;
-using ValbeLia.RalvoVex.Views.Tympanometry;
+using ValbeLia.IxtadorSuiteCore.Configuration;
+using ValbeLia.IxtadorSuiteCore.Properties;
+using ValbeLia.IxtadorSuiteCore.Util;
+using ValbeLia.IxtadorSuiteCore.Views.Tympanometry;
 using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorCore.Framework.Property;
 using ValbeLia.IxtadorCore.Domain.Model;
@@ -19,7 +19,7 @@ using ValbeLia.IxtadorTympanometry.Domain.Model;
 using ValbeLia.IxtadorTympanometry.Domain.ModelEntities;
 using Telerik.Charting;
 
-namespace ValbeLia.RalvoVex.Views.MultiHz
+namespace ValbeLia.IxtadorSuiteCore.Views.MultiHz
 {
     /// <summary>
     ///     The view model which maintains the model-aware state for the MultiHzDeltaDetailView.

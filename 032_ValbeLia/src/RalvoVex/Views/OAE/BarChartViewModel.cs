@@ -5,10 +5,10 @@ using System.Windows;
 using ValbeLia.IxtadorCore.Framework.Property;
 using ValbeLia.IxtadorCore.Util;
 using ValbeLia.IxtadorOAEScreener.Model;
-using ValbeLia.RalvoVex.Properties;
-using ValbeLia.RalvoVex.Source.Domain.ModelEntities;
+using ValbeLia.IxtadorSuiteCore.Properties;
+using ValbeLia.IxtadorSuiteCore.Source.Domain.ModelEntities;
 
-namespace ValbeLia.RalvoVex.Views.OAE
+namespace ValbeLia.IxtadorSuiteCore.Views.OAE
 {
 	/// <summary>
 	/// View Model for the bar chart that displays the SNR

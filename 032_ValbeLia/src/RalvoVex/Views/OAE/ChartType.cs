@@ -1,6 +1,6 @@
 using ValbeLia.IxtadorCore.Framework;
 
-namespace ValbeLia.RalvoVex.Views.OAE
+namespace ValbeLia.IxtadorSuiteCore.Views.OAE
 {
 	/// <summary>
 	/// The type of charts available to display the OAE

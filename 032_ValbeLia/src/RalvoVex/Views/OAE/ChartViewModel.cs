@@ -7,10 +7,10 @@ using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorCore.Framework.Property;
 using ValbeLia.IxtadorCore.Util;
 using ValbeLia.IxtadorOAEScreener.Model;
-using ValbeLia.RalvoVex.Properties;
-using ValbeLia.RalvoVex.Source.Domain.ModelEntities;
+using ValbeLia.IxtadorSuiteCore.Properties;
+using ValbeLia.IxtadorSuiteCore.Source.Domain.ModelEntities;
 
-namespace ValbeLia.RalvoVex.Views.OAE
+namespace ValbeLia.IxtadorSuiteCore.Views.OAE
 {
 	/// <summary>
 	/// Base View Model for the OAE charts

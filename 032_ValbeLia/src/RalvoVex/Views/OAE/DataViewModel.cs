@@ -5,7 +5,7 @@ using ValbeLia.IxtadorCore.Framework.Property;
 using ValbeLia.IxtadorCore.Util;
 using ValbeLia.IxtadorOAEScreener.Model;
 
-namespace ValbeLia.RalvoVex.Views.OAE
+namespace ValbeLia.IxtadorSuiteCore.Views.OAE
 {
 	/// <summary>
 	/// Data structure bound to the SNR data table

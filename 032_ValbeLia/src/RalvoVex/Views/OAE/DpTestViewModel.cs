@@ -5,7 +5,7 @@ using ValbeLia.IxtadorCore.Util;
 using ValbeLia.IxtadorOAEScreener.Model;
 using ValbeLia.IxtadorOAEScreener.ModelEntity;
 
-namespace ValbeLia.RalvoVex.Views.OAE
+namespace ValbeLia.IxtadorSuiteCore.Views.OAE
 {
     /// <summary>
     /// Contains properties for display DP results.

@@ -10,7 +10,7 @@ using ValbeLia.IxtadorOAEScreener.Model;
 using Telerik.Charting;
 using Telerik.Windows.Controls.ChartView;
 
-namespace ValbeLia.RalvoVex.Views.OAE
+namespace ValbeLia.IxtadorSuiteCore.Views.OAE
 {
     /// <summary>
     /// Represents a single point in a frequency graph.

@@ -1,6 +1,6 @@
 using System.Windows.Controls;
 
-namespace ValbeLia.RalvoVex.Views.OAE
+namespace ValbeLia.IxtadorSuiteCore.Views.OAE
 {
     public partial class OaeGraphView : UserControl
     {

@@ -11,9 +11,9 @@ using ValbeLia.IxtadorCore.Util;
 using ValbeLia.IxtadorOAEScreener.Model;
 using ValbeLia.IxtadorOAEScreener.ModelEntity;
 using ValbeLia.IxtadorOAEScreener.Protocol;
-using ComponentConfiguration = ValbeLia.RalvoVex.Views.OAE.Configuration.OaeGraphConfiguration;
+using ComponentConfiguration = ValbeLia.IxtadorSuiteCore.Views.OAE.Configuration.OaeGraphConfiguration;
 
-namespace ValbeLia.RalvoVex.Views.OAE
+namespace ValbeLia.IxtadorSuiteCore.Views.OAE
 {
     /// <summary>
     /// Translates the OaeGraphConfiguration model into view data for display.

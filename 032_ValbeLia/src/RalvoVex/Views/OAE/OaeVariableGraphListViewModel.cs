@@ -12,9 +12,9 @@ using ValbeLia.IxtadorOAEScreener;
 using ValbeLia.IxtadorOAEScreener.Model;
 using ValbeLia.IxtadorOAEScreener.ModelEntity;
 using ValbeLia.IxtadorOAEScreener.Protocol;
-using ValbeLia.RalvoVex.Views.OAE.Configuration;
+using ValbeLia.IxtadorSuiteCore.Views.OAE.Configuration;
 
-namespace ValbeLia.RalvoVex.Views.OAE
+namespace ValbeLia.IxtadorSuiteCore.Views.OAE
 {
     /// <summary>
     /// Shows one graph per marked OAE test for the configured ear, laid out as a Rows x Columns

@@ -4,7 +4,7 @@ using System.Windows;
 using System.Windows.Data;
 using ValbeLia.IxtadorOAEScreener.Model;
 
-namespace ValbeLia.RalvoVex.Views.OAE
+namespace ValbeLia.IxtadorSuiteCore.Views.OAE
 {
     /// <summary>
     /// Refer maps to ReferStatusStyle; anything else, including null or a non-TestStatus value,

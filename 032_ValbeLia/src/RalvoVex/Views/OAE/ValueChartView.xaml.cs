@@ -2,15 +2,15 @@ using System.Diagnostics.CodeAnalysis;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
-using ValbeLia.RalvoVex.ViewModels.OAE;
+using ValbeLia.IxtadorSuiteCore.ViewModels.OAE;
 using IXTADOROtoscopyData;
-using ValbeLia.RalvoVex.Utilities;
+using ValbeLia.IxtadorSuiteCore.Utilities;
 using Telerik.Windows.Controls;
 using Telerik.Windows.Controls.ChartView;
 using Color = System.Windows.Media.Color;
-using Condition = ValbeLia.RalvoVex.ViewModels.OAE.ZoomCanvasViewModel.ConditionStatus;
+using Condition = ValbeLia.IxtadorSuiteCore.ViewModels.OAE.ZoomCanvasViewModel.ConditionStatus;
 
-namespace ValbeLia.RalvoVex.Views.OAE
+namespace ValbeLia.IxtadorSuiteCore.Views.OAE
 {
     /// <summary>
     /// Interaction logic for Value Chart

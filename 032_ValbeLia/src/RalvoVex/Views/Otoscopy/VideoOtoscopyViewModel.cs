@@ -6,10 +6,10 @@ using ValbeLia.IxtadorCore.Domain.Model;
 using ValbeLia.IxtadorCore.Domain.ModelEntities;
 using ValbeLia.IxtadorCore.Framework.Property;
 using ValbeLia.IxtadorCore.Util;
-using ValbeLia.RalvoVex.Configuration;
+using ValbeLia.IxtadorSuiteCore.Configuration;
 using ValbeLia.IxtadorOtoscopy.Domain.ModelEntities;
 
-namespace ValbeLia.RalvoVex.Views.Otoscopy
+namespace ValbeLia.IxtadorSuiteCore.Views.Otoscopy
 {
 	/// <summary>
 	/// Shows the stored ear-camera image for the ear and image type chosen in the configuration.

@@ -1,4 +1,4 @@
-namespace ValbeLia.RalvoVex.Views.PredefinedComments {
+namespace ValbeLia.IxtadorSuiteCore.Views.PredefinedComments {
 	/// <summary>
 	/// Interaction logic for CommentNameDialog.xaml
 	/// </summary>

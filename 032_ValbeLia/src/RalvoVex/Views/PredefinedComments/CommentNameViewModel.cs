@@ -4,12 +4,12 @@ using System.Windows.Input;
 using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorCore.Framework.Property;
 using ValbeLia.IxtadorCore.Util;
-using ValbeLia.RalvoVex.Domain.ModelEntities;
-using ValbeLia.RalvoVex.Properties;
-using ValbeLia.RalvoVex.Repositories;
+using ValbeLia.IxtadorSuiteCore.Domain.ModelEntities;
+using ValbeLia.IxtadorSuiteCore.Properties;
+using ValbeLia.IxtadorSuiteCore.Repositories;
 using Ixtador.Wpf.Services;
 
-namespace ValbeLia.RalvoVex.Views.PredefinedComments {
+namespace ValbeLia.IxtadorSuiteCore.Views.PredefinedComments {
 	/// <summary>
 	/// Dialog state for naming a predefined comment: the name is accepted only if it fits the
 	/// length limit and is not taken.

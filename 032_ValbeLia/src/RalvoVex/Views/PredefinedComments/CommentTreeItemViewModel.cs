@@ -5,10 +5,10 @@ using System.Linq.Expressions;
 using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorCore.Framework.Property;
 using ValbeLia.IxtadorCore.Util;
-using ValbeLia.RalvoVex.Domain.ModelEntities;
+using ValbeLia.IxtadorSuiteCore.Domain.ModelEntities;
 using Ixtador.Wpf;
 
-namespace ValbeLia.RalvoVex.Views.PredefinedComments {
+namespace ValbeLia.IxtadorSuiteCore.Views.PredefinedComments {
 	/// <summary>
 	/// A node is either a group for one comment type, with no parent, or a leaf for one comment
 	/// under a group.

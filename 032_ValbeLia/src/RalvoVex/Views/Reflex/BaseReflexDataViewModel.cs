@@ -4,10 +4,10 @@ using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorCore.Framework.Property;
 using ValbeLia.IxtadorCore.Util;
 using ValbeLia.IxtadorTympanometry.Domain.Model;
-using ValbeLia.RalvoVex.Configuration;
-using ValbeLia.RalvoVex.Properties;
+using ValbeLia.IxtadorSuiteCore.Configuration;
+using ValbeLia.IxtadorSuiteCore.Properties;
 
-namespace ValbeLia.RalvoVex.Views.Reflex
+namespace ValbeLia.IxtadorSuiteCore.Views.Reflex
 {
     public class BaseReflexDataViewModel : VariableGraphViewModel
     {

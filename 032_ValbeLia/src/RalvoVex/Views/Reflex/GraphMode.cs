@@ -1,6 +1,6 @@
 using ValbeLia.IxtadorCore.Framework;
 
-namespace ValbeLia.RalvoVex.Views.Reflex
+namespace ValbeLia.IxtadorSuiteCore.Views.Reflex
 {
     /// <summary>
     /// Reflex graph modes with localized display names.

@@ -11,9 +11,9 @@ using ValbeLia.IxtadorCore.Domain.Model;
 using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorCore.Framework.Property;
 using ValbeLia.IxtadorCore.Util;
-using ValbeLia.RalvoVex.Configuration.Reflex;
-using ValbeLia.RalvoVex.Properties;
-using ValbeLia.RalvoVex.Source.Domain.ModelEntities;
+using ValbeLia.IxtadorSuiteCore.Configuration.Reflex;
+using ValbeLia.IxtadorSuiteCore.Properties;
+using ValbeLia.IxtadorSuiteCore.Source.Domain.ModelEntities;
 using ValbeLia.IxtadorTympanometry.Domain.Model;
 using ValbeLia.IxtadorTympanometry.Domain.ModelEntities;
 using NLog;
@@ -22,7 +22,7 @@ using Unit = ValbeLia.IxtadorCore.Framework.Unit;
 
 #endregion
 
-namespace ValbeLia.RalvoVex.Views.Reflex
+namespace ValbeLia.IxtadorSuiteCore.Views.Reflex
 {
     public class ReflexChartViewModel : ViewModel
     {

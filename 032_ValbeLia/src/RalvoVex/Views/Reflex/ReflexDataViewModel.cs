@@ -5,14 +5,14 @@ using ValbeLia.IxtadorCore.Domain.Model;
 using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorCore.Framework.Property;
 using ValbeLia.IxtadorCore.Util;
-using ValbeLia.RalvoVex.Configuration;
-using ValbeLia.RalvoVex.Properties;
+using ValbeLia.IxtadorSuiteCore.Configuration;
+using ValbeLia.IxtadorSuiteCore.Properties;
 using ValbeLia.IxtadorTympanometry.Domain.Model;
 using ValbeLia.IxtadorTympanometry.Domain.ModelEntities;
 
 #pragma warning disable 1591
 
-namespace ValbeLia.RalvoVex.Views.Reflex
+namespace ValbeLia.IxtadorSuiteCore.Views.Reflex
 {
     public class ReflexDataViewModel : BaseReflexDataViewModel
     {

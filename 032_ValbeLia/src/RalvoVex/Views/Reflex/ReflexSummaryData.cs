@@ -2,15 +2,15 @@ using ValbeLia.IxtadorCore.Domain.Model;
 using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorTympanometry.Domain.Model;
 using ValbeLia.IxtadorTympanometry.Domain.ModelEntities;
-using ValbeLia.RalvoVex.Converters;
-using ValbeLia.RalvoVex.Properties;
+using ValbeLia.IxtadorSuiteCore.Converters;
+using ValbeLia.IxtadorSuiteCore.Properties;
 using System;
 using System.Text;
 using System.Windows.Media;
 using ValbeLia.IxtadorCore.Util;
-using ValbeLia.RalvoVex.Util;
+using ValbeLia.IxtadorSuiteCore.Util;
 
-namespace ValbeLia.RalvoVex.Views.Reflex
+namespace ValbeLia.IxtadorSuiteCore.Views.Reflex
 {
 	/// <summary>
 	/// The object whose fields populate a row in the GRID

@@ -10,16 +10,16 @@ using ValbeLia.IxtadorCore.Domain.Model;
 using ValbeLia.IxtadorCore.Domain.ModelEntities;
 using ValbeLia.IxtadorCore.Framework.Property;
 using ValbeLia.IxtadorCore.Util;
-using ValbeLia.RalvoVex.Configuration;
-using ValbeLia.RalvoVex.Configuration.Reflex;
-using ValbeLia.RalvoVex.Views.Reflex.ARLT;
-using ValbeLia.RalvoVex.Views.Reflex.Decay;
-using ValbeLia.RalvoVex.Views.Reflex.Growth;
+using ValbeLia.IxtadorSuiteCore.Configuration;
+using ValbeLia.IxtadorSuiteCore.Configuration.Reflex;
+using ValbeLia.IxtadorSuiteCore.Views.Reflex.ARLT;
+using ValbeLia.IxtadorSuiteCore.Views.Reflex.Decay;
+using ValbeLia.IxtadorSuiteCore.Views.Reflex.Growth;
 using ValbeLia.IxtadorTympanometry.Domain.Model;
 using ValbeLia.IxtadorTympanometry.Domain.ModelEntities;
 using NLog;
 
-namespace ValbeLia.RalvoVex.Views.Reflex
+namespace ValbeLia.IxtadorSuiteCore.Views.Reflex
 {
     public partial class VariableGraphListViewModel : VariableGraphListBaseViewModel<VariableGraphViewModel>
     {

@@ -10,14 +10,14 @@ using ValbeLia.IxtadorCore.Domain.Model;
 using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorCore.Framework.Property;
 using ValbeLia.IxtadorCore.Util;
-using ValbeLia.RalvoVex.Configuration;
-using ValbeLia.RalvoVex.Source.Domain.ModelEntities;
+using ValbeLia.IxtadorSuiteCore.Configuration;
+using ValbeLia.IxtadorSuiteCore.Source.Domain.ModelEntities;
 using ValbeLia.IxtadorTympanometry.Domain.Model;
 using ValbeLia.IxtadorTympanometry.Domain.ModelEntities;
 using Telerik.Charting;
 using Ear = ValbeLia.IxtadorCore.Domain.Model.Ear;
 
-namespace ValbeLia.RalvoVex.Views.Tympanometry
+namespace ValbeLia.IxtadorSuiteCore.Views.Tympanometry
 {
     /// <summary>
     /// Builds the lines and axis settings for the multi-frequency delta chart. Each point is the

@@ -3,13 +3,13 @@ using System.Globalization;
 using System.Windows;
 using System.Windows.Data;
 using ValbeLia.IxtadorCore.Domain.Model;
-using ValbeLia.RalvoVex.Views.Tympanometry.Screening;
+using ValbeLia.IxtadorSuiteCore.Views.Tympanometry.Screening;
 using ValbeLia.IxtadorTympanometry.Domain.Model;
 using Telerik.Charting;
 using Telerik.Windows.Controls;
 using Telerik.Windows.Controls.ChartView;
 
-namespace ValbeLia.RalvoVex.Views.Tympanometry
+namespace ValbeLia.IxtadorSuiteCore.Views.Tympanometry
 {
     public class TympanometryChartSeriesProvider
     {

@@ -1,4 +1,4 @@
-namespace ValbeLia.RalvoVex.Views.Tympanometry
+namespace ValbeLia.IxtadorSuiteCore.Views.Tympanometry
 {
     /// <summary>
     /// TympanometryChartView user control.

@@ -9,9 +9,9 @@ using ValbeLia.IxtadorCore.Domain.Model;
 using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorCore.Framework.Property;
 using ValbeLia.IxtadorCore.Util;
-using ValbeLia.RalvoVex.Configuration;
-using ValbeLia.RalvoVex.Domain.ModelEntities;
-using ValbeLia.RalvoVex.Source.Domain.ModelEntities;
+using ValbeLia.IxtadorSuiteCore.Configuration;
+using ValbeLia.IxtadorSuiteCore.Domain.ModelEntities;
+using ValbeLia.IxtadorSuiteCore.Source.Domain.ModelEntities;
 using ValbeLia.IxtadorTympanometry.Domain.Model;
 using ValbeLia.IxtadorTympanometry.Domain.ModelEntities;
 using System.Windows.Media;
@@ -19,7 +19,7 @@ using System.Windows;
 using NLog;
 using SweepDirection = ValbeLia.IxtadorTympanometry.Domain.Model.SweepDirection;
 
-namespace ValbeLia.RalvoVex.Views.Tympanometry
+namespace ValbeLia.IxtadorSuiteCore.Views.Tympanometry
 {
     /// <summary>
     /// View model behind the tympanometry chart. Each instance serves either a standard graph

@@ -1,4 +1,4 @@
-namespace ValbeLia.RalvoVex.Views.Tympanometry
+namespace ValbeLia.IxtadorSuiteCore.Views.Tympanometry
 {
     using System;
     using System.Collections.ObjectModel;
@@ -9,7 +9,7 @@ namespace ValbeLia.RalvoVex.Views.Tympanometry
     using ValbeLia.IxtadorCore.Framework;
     using ValbeLia.IxtadorCore.Framework.Property;
     using ValbeLia.IxtadorCore.Util;
-    using ValbeLia.RalvoVex.Configuration;
+    using ValbeLia.IxtadorSuiteCore.Configuration;
     using ValbeLia.IxtadorTympanometry.Domain.Model;
     using ValbeLia.IxtadorTympanometry.Domain.ModelEntities;
 

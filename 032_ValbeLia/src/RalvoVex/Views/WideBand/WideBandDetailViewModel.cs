@@ -1,8 +1,8 @@
 using ValbeLia.IxtadorCore.Domain.Model;
 using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorCore.Framework.Property;
-using ValbeLia.RalvoVex.Configuration;
-using ValbeLia.RalvoVex.Properties;
+using ValbeLia.IxtadorSuiteCore.Configuration;
+using ValbeLia.IxtadorSuiteCore.Properties;
 using ValbeLia.IxtadorTympanometry.Domain.Model;
 using ValbeLia.IxtadorTympanometry.Domain.ModelEntities;
 using System;
@@ -12,7 +12,7 @@ using System.Windows;
 using System.Windows.Media;
 using SweepDirection = ValbeLia.IxtadorTympanometry.Domain.Model.SweepDirection;
 
-namespace ValbeLia.RalvoVex.Views.WideBand
+namespace ValbeLia.IxtadorSuiteCore.Views.WideBand
 {
   /// <summary>
   /// Table row for one ear's wideband result. Each public value is backed by a factory-created

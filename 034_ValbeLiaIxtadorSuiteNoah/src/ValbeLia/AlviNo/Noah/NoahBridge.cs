@@ -21,13 +21,13 @@ using ValbeLia.IxtadorCore.Util;
 using ValbeLia.IxtadorCore.Xml;
 using ValbeLia.IxtadorOAEScreener.ModelEntity;
 using ValbeLia.IxtadorOtoscopy.Domain.ModelEntities;
-using ValbeLia.AlviNo.Noah.Audiometric;
-using ValbeLia.AlviNo.Noah.Impedance;
-using ValbeLia.AlviNo.Noah.Source.AudiogramMetadata;
-using ValbeLia.AlviNoCore.Domain.ModelEntities;
-using ValbeLia.AlviNoCore.ExportImport;
-using ValbeLia.AlviNoCore.Ixtador.Noah;
-using ValbeLia.AlviNoCore.Util;
+using ValbeLia.IxtadorSuite.Noah.Audiometric;
+using ValbeLia.IxtadorSuite.Noah.Impedance;
+using ValbeLia.IxtadorSuite.Noah.Source.AudiogramMetadata;
+using ValbeLia.IxtadorSuiteCore.Domain.ModelEntities;
+using ValbeLia.IxtadorSuiteCore.ExportImport;
+using ValbeLia.IxtadorSuiteCore.Ixtador.Noah;
+using ValbeLia.IxtadorSuiteCore.Util;
 using ValbeLia.IxtadorTympanometry.Domain.Model;
 using ValbeLia.IxtadorTympanometry.Domain.ModelEntities;
 using Ixtador.Wpf.Services;
@@ -40,12 +40,12 @@ using Action = Himsa.Noah.Modules.Action;
 using IxtadorCoreObjectUtil = ValbeLia.IxtadorCore.Util.ObjectUtil;
 using Patient = ValbeLia.IxtadorCore.Domain.ModelEntities.Patient;
 using Session = ValbeLia.IxtadorCore.Domain.ModelEntities.Session;
-using SpiritIIAudData = ValbeLia.AlviNoCore.Domain.ModelEntities.SpiritIIAudData;
+using SpiritIIAudData = ValbeLia.IxtadorSuiteCore.Domain.ModelEntities.SpiritIIAudData;
 using Test = ValbeLia.IxtadorCore.Domain.ModelEntities.Test;
 
 #endregion Using Directives
 
-namespace ValbeLia.AlviNo.Noah
+namespace ValbeLia.IxtadorSuite.Noah
 {
     public class NoahBridge : MarshalByRefObject, INoah, ICallbackHandler, IDisposable
     {

@@ -7,8 +7,8 @@ namespace ValbeLia.IxtadorCore.Framework
     using ValbeLia.IxtadorCore.Framework.Property;
     using ValbeLia.IxtadorCore.Util;
 
-    using ValbeLia.DorbeNex.Domain.Model;
-    using ValbeLia.DorbeNex.Domain.ModelEntities;
+    using ValbeLia.IxtadorTympanometry.Domain.Model;
+    using ValbeLia.IxtadorTympanometry.Domain.ModelEntities;
 
     /// <summary>
     /// Client-age entry holding a name and an id; both are kept in a property factory that raises

@@ -1,4 +1,4 @@
-namespace ValbeLia.RalvoVex.Domain.ModelEntities
+namespace ValbeLia.IxtadorSuiteCore.Domain.ModelEntities
 {
     /// <summary>
     /// Links a device audiometry session to a record and notes whether it was generated

@@ -1,9 +1,9 @@
 using System.Windows;
 using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorCore.Interfaces;
-using ValbeLia.AlviNoCore.Domain.ModelEntities;
+using ValbeLia.IxtadorSuiteCore.Domain.ModelEntities;
 
-namespace ValbeLia.AlviNo.AlviNoApplication.Domain.ModelEntities
+namespace ValbeLia.IxtadorSuite.IxtadorSuiteApplication.Domain.ModelEntities
 {
     /// <summary>
     /// Last window position and size, in whole pixels, so the window can reopen where it was

@@ -4,14 +4,14 @@ using ValbeLia.IxtadorCore.Domain.ModelEntities;
 using ValbeLia.IxtadorCore.Framework.Property;
 using ValbeLia.IxtadorCore.Domain.Model.Analysis;
 using ValbeLia.IxtadorCore.Configurations;
-using ValbeLia.AlviNo.Domain.ModelEntities;
-using ValbeLia.AlviNoCore.Exports;
-using ValbeLia.AlviNoCore.Interfaces;
-using ValbeLia.AlviNoCore.Reports.Audiometry;
-using ValbeLia.AlviNoCore.Domain.ModelEntities;
+using ValbeLia.IxtadorSuite.Domain.ModelEntities;
+using ValbeLia.IxtadorSuiteCore.Exports;
+using ValbeLia.IxtadorSuiteCore.Interfaces;
+using ValbeLia.IxtadorSuiteCore.Reports.Audiometry;
+using ValbeLia.IxtadorSuiteCore.Domain.ModelEntities;
 
 
-namespace ValbeLia.AlviNo.AlviNoApplication.Domain.ModelEntities
+namespace ValbeLia.IxtadorSuite.IxtadorSuiteApplication.Domain.ModelEntities
 {
     /// <summary>
     /// Gives reports the current session, patient, facility and configuration, always read live

@@ -2,14 +2,14 @@ using ValbeLia.IxtadorCore.Configurations;
 using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorCore.Framework.Property;
 using ValbeLia.IxtadorCore.Util;
-using ValbeLia.AlviNo.Properties;
-using ValbeLia.AlviNoCore.Domain.ModelEntities;
-using ValbeLia.AlviNo.AlviNoApplication.Domain.ModelEntities;
+using ValbeLia.IxtadorSuite.Properties;
+using ValbeLia.IxtadorSuiteCore.Domain.ModelEntities;
+using ValbeLia.IxtadorSuite.IxtadorSuiteApplication.Domain.ModelEntities;
 using System;
 using System.Collections.Generic;
 using System.Linq.Expressions;
 
-namespace ValbeLia.AlviNo.Screens.ConfigurationScreen.Device
+namespace ValbeLia.IxtadorSuite.Screens.ConfigurationScreen.Device
 {
     public class AllegroViewModel : ViewModel
     {

@@ -1,15 +1,15 @@
 using ValbeLia.IxtadorCore.Domain.ModelProperties;
 using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorCore.Framework.Property;
-using ValbeLia.AlviNo.AlviNoApplication.Domain.ModelEntities;
-using ValbeLia.AlviNo.Properties;
-using ValbeLia.AlviNoCore.Configuration.Suite;
-using ValbeLia.AlviNoCore.Domain.ModelEntities;
+using ValbeLia.IxtadorSuite.IxtadorSuiteApplication.Domain.ModelEntities;
+using ValbeLia.IxtadorSuite.Properties;
+using ValbeLia.IxtadorSuiteCore.Configuration.Suite;
+using ValbeLia.IxtadorSuiteCore.Domain.ModelEntities;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 
-namespace ValbeLia.AlviNo.Screens.ConfigurationScreen.Device
+namespace ValbeLia.IxtadorSuite.Screens.ConfigurationScreen.Device
 {
     public class CortiViewModel : ViewModel
     {

@@ -6,9 +6,9 @@ using System.Windows.Input;
 using ValbeLia.BluetoothCommunication;
 using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorCore.Util;
-using ValbeLia.AlviNo.Properties;
+using ValbeLia.IxtadorSuite.Properties;
 
-namespace ValbeLia.AlviNo.Screens.ConfigurationScreen.Device
+namespace ValbeLia.IxtadorSuite.Screens.ConfigurationScreen.Device
 {
     /// <summary>
     /// Prompts to ask which to use when two flexes are turned one at the same time.

@@ -3,11 +3,11 @@ using ValbeLia.IxtadorCore.Domain.ModelProperties;
 using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorCore.Framework.Property;
 using ValbeLia.IxtadorCore.Util;
-using ValbeLia.AlviNo.AlviNoApplication.Domain.ModelEntities;
-using ValbeLia.AlviNo.Properties;
-using ValbeLia.AlviNoCore.Configuration.Suite;
+using ValbeLia.IxtadorSuite.IxtadorSuiteApplication.Domain.ModelEntities;
+using ValbeLia.IxtadorSuite.Properties;
+using ValbeLia.IxtadorSuiteCore.Configuration.Suite;
 
-namespace ValbeLia.AlviNo.Screens.ConfigurationScreen.Device
+namespace ValbeLia.IxtadorSuite.Screens.ConfigurationScreen.Device
 {
     public class TympStarClassicViewModel : ViewModel
     {

@@ -2,16 +2,16 @@ using System;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows.Input;
-using ValbeLia.AlviNo.AlviNoApplication.Domain.ModelEntities;
-using ValbeLia.AlviNo.Properties;
+using ValbeLia.IxtadorSuite.IxtadorSuiteApplication.Domain.ModelEntities;
+using ValbeLia.IxtadorSuite.Properties;
 using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorCore.Framework.Property;
 using ValbeLia.IxtadorCore.Util;
-using ValbeLia.AlviNoCore.Configuration.Suite;
+using ValbeLia.IxtadorSuiteCore.Configuration.Suite;
 using Telerik.Windows.Controls;
 using Telerik.Windows.MediaFoundation;
 
-namespace ValbeLia.AlviNo.Screens.ConfigurationScreen.Device
+namespace ValbeLia.IxtadorSuite.Screens.ConfigurationScreen.Device
 {
     public class VideoOtoscopeViewModel : ViewModel
     {
@@ -32,7 +32,7 @@ namespace ValbeLia.AlviNo.Screens.ConfigurationScreen.Device
         public static readonly string SecondaryVideoCaptureDeviceNamePropertyName = "SecondaryVideoCaptureDevice";
         private static readonly Type ClassType = typeof(VideoOtoscopeViewModel);
 
-        private readonly ValbeLia.AlviNoCore.Source.Domain.ModelEntities.IVideoOtoscopeConfiguration videoOtoscopeConfiguration;
+        private readonly ValbeLia.IxtadorSuiteCore.Source.Domain.ModelEntities.IVideoOtoscopeConfiguration videoOtoscopeConfiguration;
 
         #endregion
 

@@ -3,13 +3,13 @@ using System.Collections.Generic;
 using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorCore.Framework.Property;
 using ValbeLia.IxtadorCore.Util;
-using ValbeLia.AlviNo.AlviNoApplication.Domain.ModelEntities;
-using ValbeLia.AlviNo.Properties;
-using ValbeLia.AlviNoCore.Domain.ModelEntities;
-using Configuration = ValbeLia.AlviNo.AlviNoApplication.Domain.ModelEntities.Configuration;
-using DefaultViews = ValbeLia.AlviNoCore.Domain.ModelEntities.DefaultViews;
+using ValbeLia.IxtadorSuite.IxtadorSuiteApplication.Domain.ModelEntities;
+using ValbeLia.IxtadorSuite.Properties;
+using ValbeLia.IxtadorSuiteCore.Domain.ModelEntities;
+using Configuration = ValbeLia.IxtadorSuite.IxtadorSuiteApplication.Domain.ModelEntities.Configuration;
+using DefaultViews = ValbeLia.IxtadorSuiteCore.Domain.ModelEntities.DefaultViews;
 
-namespace ValbeLia.AlviNo.Screens.ConfigurationScreen.Tympanometry
+namespace ValbeLia.IxtadorSuite.Screens.ConfigurationScreen.Tympanometry
 {
     /// <summary>
     /// Tympanometry options for showing normative curves and choosing the default tympanogram view,
@@ -81,7 +81,7 @@ namespace ValbeLia.AlviNo.Screens.ConfigurationScreen.Tympanometry
         #region Property Definitions
 
         public static readonly string DefaultViewPropertyName;
-        public static readonly Mapper<string, ValbeLia.AlviNoCore.Domain.ModelEntities.DefaultViews> DefaultViewValueChoices;
+        public static readonly Mapper<string, ValbeLia.IxtadorSuiteCore.Domain.ModelEntities.DefaultViews> DefaultViewValueChoices;
         private readonly MappedViewModelProperty<string, DefaultViews> defaultViewProperty;
 
         #endregion
@@ -97,7 +97,7 @@ namespace ValbeLia.AlviNo.Screens.ConfigurationScreen.Tympanometry
         /// The enum value behind the selected display string, which is what SaveChanges writes
         /// back.
         /// </summary>
-        public ValbeLia.AlviNoCore.Domain.ModelEntities.DefaultViews DefaultViewMapped
+        public ValbeLia.IxtadorSuiteCore.Domain.ModelEntities.DefaultViews DefaultViewMapped
         {
             get { return defaultViewProperty.MappedValue;  }
         }

@@ -2,13 +2,13 @@ using System;
 using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorCore.Framework.Property;
 using ValbeLia.IxtadorCore.Util;
-using ValbeLia.AlviNo.AlviNoApplication.Domain.ModelEntities;
-using ValbeLia.AlviNo.Properties;
+using ValbeLia.IxtadorSuite.IxtadorSuiteApplication.Domain.ModelEntities;
+using ValbeLia.IxtadorSuite.Properties;
 using ValbeLia.IxtadorTympanometry.Domain.Model;
-using Configuration = ValbeLia.AlviNo.AlviNoApplication.Domain.ModelEntities.Configuration;
+using Configuration = ValbeLia.IxtadorSuite.IxtadorSuiteApplication.Domain.ModelEntities.Configuration;
 using OnOff = ValbeLia.IxtadorCore.Domain.Model.OnOff;
 
-namespace ValbeLia.AlviNo.Screens.ConfigurationScreen.Tympanometry
+namespace ValbeLia.IxtadorSuite.Screens.ConfigurationScreen.Tympanometry
 {
     /// <summary>
     /// Immittance and baseline display options, each offered as display text mapped to a domain

@@ -1,11 +1,11 @@
 using ValbeLia.IxtadorCore.Framework;
-using ValbeLia.AlviNo.AlviNoApplication.Domain.ModelEntities;
-using ValbeLia.AlviNo.Properties;
-using ValbeLia.AlviNoCore.Configuration.Suite;
-using ValbeLia.AlviNoCore.Domain.ModelEntities;
-using Configuration = ValbeLia.AlviNo.AlviNoApplication.Domain.ModelEntities.Configuration;
+using ValbeLia.IxtadorSuite.IxtadorSuiteApplication.Domain.ModelEntities;
+using ValbeLia.IxtadorSuite.Properties;
+using ValbeLia.IxtadorSuiteCore.Configuration.Suite;
+using ValbeLia.IxtadorSuiteCore.Domain.ModelEntities;
+using Configuration = ValbeLia.IxtadorSuite.IxtadorSuiteApplication.Domain.ModelEntities.Configuration;
 
-namespace ValbeLia.AlviNo.Screens.ConfigurationScreen.Tympanometry
+namespace ValbeLia.IxtadorSuite.Screens.ConfigurationScreen.Tympanometry
 {
     /// <summary>
     /// Groups the tympanometry settings pages and writes their values back to the shared

@@ -3,15 +3,15 @@ using System.Windows.Input;
 using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorCore.Framework.Property;
 using ValbeLia.IxtadorCore.Util;
-using ValbeLia.AlviNo.Properties;
-using ValbeLia.AlviNoCore.Configuration.Suite;
-using ValbeLia.AlviNoCore.Domain.ModelEntities;
-using Configuration = ValbeLia.AlviNo.AlviNoApplication.Domain.ModelEntities.Configuration;
+using ValbeLia.IxtadorSuite.Properties;
+using ValbeLia.IxtadorSuiteCore.Configuration.Suite;
+using ValbeLia.IxtadorSuiteCore.Domain.ModelEntities;
+using Configuration = ValbeLia.IxtadorSuite.IxtadorSuiteApplication.Domain.ModelEntities.Configuration;
 using Examiner = ValbeLia.IxtadorCore.Domain.ModelEntities.Examiner;
 using FieldLabel = ValbeLia.IxtadorCore.Domain.Model.FieldLabel;
 using UserDefinedFieldLabel = ValbeLia.IxtadorCore.Domain.Model.UserDefinedFieldLabel;
 
-namespace ValbeLia.AlviNo.Screens.ConfigurationScreen.UserConfigurable
+namespace ValbeLia.IxtadorSuite.Screens.ConfigurationScreen.UserConfigurable
 {
     /// <summary>
     /// View model for the patient field label and user-defined field settings. It edits copies of

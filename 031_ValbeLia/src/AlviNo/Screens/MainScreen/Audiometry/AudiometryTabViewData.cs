@@ -1,4 +1,4 @@
-namespace ValbeLia.AlviNo.Screens.MainScreen.Audiometry {
+namespace ValbeLia.IxtadorSuite.Screens.MainScreen.Audiometry {
   using System.Linq.Expressions;
 
   using ValbeLia.GaldaLin.Domain.ModelEntities;

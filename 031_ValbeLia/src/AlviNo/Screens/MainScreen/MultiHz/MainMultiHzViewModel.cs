@@ -1,4 +1,4 @@
-using ValbeLia.AlviNo.Domain.ModelEntities;
+using ValbeLia.IxtadorSuite.Domain.ModelEntities;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -11,18 +11,18 @@ using ValbeLia.IxtadorCore.Domain.Model;
 using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorCore.Framework.Property;
 using ValbeLia.IxtadorCore.Util;
-using ValbeLia.AlviNo.AlviNoApplication.Domain.ModelEntities;
-using ValbeLia.AlviNo.Screens.MainScreen.Tympanometry;
-using ValbeLia.AlviNo.Utility;
-using ValbeLia.AlviNoCore.Domain.ModelEntities;
-using ValbeLia.AlviNoCore.Util;
+using ValbeLia.IxtadorSuite.IxtadorSuiteApplication.Domain.ModelEntities;
+using ValbeLia.IxtadorSuite.Screens.MainScreen.Tympanometry;
+using ValbeLia.IxtadorSuite.Utility;
+using ValbeLia.IxtadorSuiteCore.Domain.ModelEntities;
+using ValbeLia.IxtadorSuiteCore.Util;
 using ValbeLia.IxtadorTympanometry.Domain.Model;
 using ValbeLia.IxtadorTympanometry.Domain.ModelEntities;
 using NLog;
 using Telerik.Windows.Diagrams.Core;
 using Session = ValbeLia.IxtadorCore.Domain.ModelEntities.Session;
 
-namespace ValbeLia.AlviNo.Screens.MainScreen.MultiHz
+namespace ValbeLia.IxtadorSuite.Screens.MainScreen.MultiHz
 {
     /// <summary>
     /// A viewmodel representing a <see cref="MainMultiHzView"/>

@@ -8,17 +8,17 @@ using ValbeLia.IxtadorCore.Domain.ModelEntities;
 using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorCore.Framework.Property;
 using ValbeLia.IxtadorCore.Util;
-using ValbeLia.AlviNo.Domain.ModelEntities;
-using ValbeLia.AlviNoCore.Configuration;
-using ValbeLia.AlviNoCore.Domain.Localization;
-using ValbeLia.AlviNoCore.Domain.ModelEntities;
-using ValbeLia.AlviNoCore.Domain.Reporting;
-using ValbeLia.AlviNoCore.Framework;
-using ValbeLia.AlviNoCore.Views.Tympanometry;
+using ValbeLia.IxtadorSuite.Domain.ModelEntities;
+using ValbeLia.IxtadorSuiteCore.Configuration;
+using ValbeLia.IxtadorSuiteCore.Domain.Localization;
+using ValbeLia.IxtadorSuiteCore.Domain.ModelEntities;
+using ValbeLia.IxtadorSuiteCore.Domain.Reporting;
+using ValbeLia.IxtadorSuiteCore.Framework;
+using ValbeLia.IxtadorSuiteCore.Views.Tympanometry;
 using ValbeLia.IxtadorTympanometry.Domain.Model;
 using ValbeLia.IxtadorTympanometry.Domain.ModelEntities;
 
-namespace ValbeLia.AlviNo.Screens.MainScreen.MultiHz
+namespace ValbeLia.IxtadorSuite.Screens.MainScreen.MultiHz
 {
     /// <summary>
     /// View model for one ear's 226 Hz standard test panel. It mirrors the session's test for this

@@ -3,10 +3,10 @@ using ValbeLia.IxtadorCore.Domain.ModelEntities;
 using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorCore.Framework.Property;
 using ValbeLia.IxtadorOtoscopy.Domain.ModelEntities;
-using ValbeLia.AlviNo.Domain.ModelEntities;
-using ValbeLia.AlviNo.AlviNoApplication.Domain.ModelEntities;
-using ValbeLia.AlviNo.Properties;
-using ValbeLia.AlviNo.Util;
+using ValbeLia.IxtadorSuite.Domain.ModelEntities;
+using ValbeLia.IxtadorSuite.IxtadorSuiteApplication.Domain.ModelEntities;
+using ValbeLia.IxtadorSuite.Properties;
+using ValbeLia.IxtadorSuite.Util;
 using System;
 using System.IO;
 using System.Linq;
@@ -14,7 +14,7 @@ using System.Windows.Media.Imaging;
 using IxtadorOtoscopyModel = IxtadorOtoscopy.Domain.Model;
 using OtoscopyTest = ValbeLia.IxtadorOtoscopy.Domain.ModelEntities.Otoscopy;
 
-namespace ValbeLia.AlviNo.Screens.MainScreen.Otoscopy
+namespace ValbeLia.IxtadorSuite.Screens.MainScreen.Otoscopy
 {
     /// <summary>
     /// ImageTypeDetail Class definition

@@ -2,12 +2,12 @@ using ValbeLia.IxtadorCore.Domain.Model;
 using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorCore.Framework.Property;
 using ValbeLia.IxtadorCore.Util;
-using ValbeLia.AlviNo.Domain.ModelEntities;
-using ValbeLia.AlviNo.AlviNoApplication.Domain.ModelEntities;
+using ValbeLia.IxtadorSuite.Domain.ModelEntities;
+using ValbeLia.IxtadorSuite.IxtadorSuiteApplication.Domain.ModelEntities;
 using System.ComponentModel;
 using IxtadorOtoscopyModel = IxtadorOtoscopy.Domain.Model;
 
-namespace ValbeLia.AlviNo.Screens.MainScreen.Otoscopy
+namespace ValbeLia.IxtadorSuite.Screens.MainScreen.Otoscopy
 {
     /// <summary>
     /// OtoscopyTestEarTabItemViewModel Class definition

@@ -3,7 +3,7 @@ using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorCore.Framework.Property;
 using IxtadorOtoscopyModel = IxtadorOtoscopy.Domain.Model;
 
-namespace ValbeLia.AlviNo.Screens.MainScreen.Otoscopy
+namespace ValbeLia.IxtadorSuite.Screens.MainScreen.Otoscopy
 {
     /// <summary>
     /// OtoscopyTestEarViewModel Class definition

@@ -3,15 +3,15 @@ using ValbeLia.IxtadorCore.Domain.ModelEntities;
 using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorCore.Framework.Property;
 using ValbeLia.IxtadorOtoscopy.Domain.ModelEntities;
-using ValbeLia.AlviNo.Domain.ModelEntities;
-using ValbeLia.AlviNo.Properties;
+using ValbeLia.IxtadorSuite.Domain.ModelEntities;
+using ValbeLia.IxtadorSuite.Properties;
 using System;
 using System.ComponentModel;
 using System.Linq;
 using IxtadorOtoscopyModel = IxtadorOtoscopy.Domain.Model;
 using OtoscopyTest = ValbeLia.IxtadorOtoscopy.Domain.ModelEntities.Otoscopy;
 
-namespace ValbeLia.AlviNo.Screens.MainScreen.Otoscopy
+namespace ValbeLia.IxtadorSuite.Screens.MainScreen.Otoscopy
 {
     /// <summary>
     /// OtoscopyViewModel Class definition

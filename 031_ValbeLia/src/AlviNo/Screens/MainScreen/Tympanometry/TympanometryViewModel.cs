@@ -1,17 +1,17 @@
 using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorCore.Framework.Property;
 using ValbeLia.IxtadorCore.Util;
-using ValbeLia.AlviNo.Domain.ModelEntities;
-using ValbeLia.AlviNo.AlviNoApplication.Domain.ModelEntities;
-using ValbeLia.AlviNo.Properties;
-using ValbeLia.AlviNo.Screens.MainScreen.Tympanometry.EtfIntact;
-using ValbeLia.AlviNo.Screens.MainScreen.Tympanometry.EtfPatulous;
-using ValbeLia.AlviNo.Screens.MainScreen.Tympanometry.EtfPerforated;
-using ValbeLia.AlviNo.Screens.MainScreen.Tympanometry.Tympanogram;
-using ValbeLia.AlviNo.Services;
-using ValbeLia.AlviNo.Source.Screens.MainScreen;
-using ValbeLia.AlviNoCore.Domain.ModelEntities;
-using ValbeLia.AlviNoCore.Util;
+using ValbeLia.IxtadorSuite.Domain.ModelEntities;
+using ValbeLia.IxtadorSuite.IxtadorSuiteApplication.Domain.ModelEntities;
+using ValbeLia.IxtadorSuite.Properties;
+using ValbeLia.IxtadorSuite.Screens.MainScreen.Tympanometry.EtfIntact;
+using ValbeLia.IxtadorSuite.Screens.MainScreen.Tympanometry.EtfPatulous;
+using ValbeLia.IxtadorSuite.Screens.MainScreen.Tympanometry.EtfPerforated;
+using ValbeLia.IxtadorSuite.Screens.MainScreen.Tympanometry.Tympanogram;
+using ValbeLia.IxtadorSuite.Services;
+using ValbeLia.IxtadorSuite.Source.Screens.MainScreen;
+using ValbeLia.IxtadorSuiteCore.Domain.ModelEntities;
+using ValbeLia.IxtadorSuiteCore.Util;
 using ValbeLia.IxtadorTympanometry.Domain.Model;
 using ValbeLia.IxtadorTympanometry.Domain.ModelEntities;
 using System;
@@ -24,7 +24,7 @@ using ValbeLia.IxtadorCore.Domain.ModelEntities;
 using System.Windows.Threading;
 using Telerik.Windows.Diagrams.Core;
 
-namespace ValbeLia.AlviNo.Screens.MainScreen.Tympanometry
+namespace ValbeLia.IxtadorSuite.Screens.MainScreen.Tympanometry
 {
 	using Tympanometry = ValbeLia.IxtadorTympanometry.Domain.ModelEntities.Tympanometry;
 

@@ -1,6 +1,6 @@
 using System.Windows.Input;
 
-namespace ValbeLia.AlviNo.Screens.MainScreen.WideBand
+namespace ValbeLia.IxtadorSuite.Screens.MainScreen.WideBand
 {
     public partial class MainWideBandTympanometryView
     {

@@ -5,7 +5,7 @@ using ValbeLia.IxtadorCore.Util;
 using System.Collections.Generic;
 using ValbeLia.IxtadorCore.Interfaces;
 
-namespace ValbeLia.RalvoVex.Domain.Audiometry.ModelEntities
+namespace ValbeLia.IxtadorSuiteCore.Domain.Audiometry.ModelEntities
 {
     /// <summary>
     ///     <para>

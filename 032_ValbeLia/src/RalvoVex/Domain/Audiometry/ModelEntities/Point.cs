@@ -3,7 +3,7 @@ using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorCore.Util;
 using System;
 
-namespace ValbeLia.RalvoVex.Domain.Audiometry.ModelEntities
+namespace ValbeLia.IxtadorSuiteCore.Domain.Audiometry.ModelEntities
 {
     /// <summary>
     /// Defines a point, or object of interest, within a 2-space based on two independent variables, Frequency

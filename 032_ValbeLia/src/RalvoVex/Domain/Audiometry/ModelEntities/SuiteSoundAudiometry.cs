@@ -19,7 +19,7 @@ using ValbeLia.GaldaLin.GaldaLin.Domain.Model;
 
 #region IXTADOR Suite Core
 
-using ValbeLia.RalvoVex.Properties;
+using ValbeLia.IxtadorSuiteCore.Properties;
 
 #endregion IXTADOR Suite Core
 
@@ -33,7 +33,7 @@ using System.Linq;
 
 #endregion System using statements
 
-namespace ValbeLia.RalvoVex.Domain.Audiometry.ModelEntities
+namespace ValbeLia.IxtadorSuiteCore.Domain.Audiometry.ModelEntities
 {
     /// <summary>
     /// Audiometry test information for an individual ear, including thresholds, stimulus levels and transducer information.

@@ -12,7 +12,7 @@ using ValbeLia.IxtadorCore.Util;
 
 #endregion
 
-namespace ValbeLia.RalvoVex.Domain.Audiometry.Xml
+namespace ValbeLia.IxtadorSuiteCore.Domain.Audiometry.Xml
 {
     public static partial class AudData2Converter
     {

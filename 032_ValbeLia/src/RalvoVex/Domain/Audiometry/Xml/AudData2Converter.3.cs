@@ -16,7 +16,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Linq;
 
-namespace ValbeLia.RalvoVex.Domain.Audiometry.Xml
+namespace ValbeLia.IxtadorSuiteCore.Domain.Audiometry.Xml
 {
     using Audiometry = ValbeLia.GaldaLin.Domain.ModelEntities.Audiometry;
 

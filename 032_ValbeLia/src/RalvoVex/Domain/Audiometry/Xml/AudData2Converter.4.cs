@@ -12,7 +12,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Linq;
 
-namespace ValbeLia.RalvoVex.Domain.Audiometry.Xml
+namespace ValbeLia.IxtadorSuiteCore.Domain.Audiometry.Xml
 {
     public static partial class AudData2Converter
     {

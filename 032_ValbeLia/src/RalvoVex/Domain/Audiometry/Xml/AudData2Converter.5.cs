@@ -8,7 +8,7 @@ using ValbeLia.IxtadorCore.Extensions;
 using EvnoVik;
 using ShelbyConfigData;
 
-namespace ValbeLia.RalvoVex.Domain.Audiometry.Xml
+namespace ValbeLia.IxtadorSuiteCore.Domain.Audiometry.Xml
 {
     public static partial class AudData2Converter
     {

@@ -12,7 +12,7 @@ using ValbeLia.GaldaLin.GaldaLin.Domain.Model;
 using ValbeLia.IxtadorCore.Domain.Model;
 using ValbeLia.IxtadorCore.Util;
 
-namespace ValbeLia.RalvoVex.Domain.Audiometry.Xml
+namespace ValbeLia.IxtadorSuiteCore.Domain.Audiometry.Xml
 {
     public static partial class AudData2Converter
     {

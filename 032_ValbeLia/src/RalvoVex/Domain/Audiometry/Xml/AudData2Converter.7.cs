@@ -2,7 +2,7 @@ using System;
 using ValbeLia.GaldaLin.Domain.Model;
 using ValbeLia.GaldaLin.GaldaLin.Domain.Model;
 
-namespace ValbeLia.RalvoVex.Domain.Audiometry.Xml
+namespace ValbeLia.IxtadorSuiteCore.Domain.Audiometry.Xml
 {
     public static partial class AudData2Converter
     {

@@ -6,7 +6,7 @@ using ValbeLia.IxtadorCore.Framework;
 using NLog;
 using Ear = ValbeLia.IxtadorCore.Domain.Model.Ear;
 
-namespace ValbeLia.RalvoVex.Domain.Audiometry.Xml {
+namespace ValbeLia.IxtadorSuiteCore.Domain.Audiometry.Xml {
 
   public static partial class AudData2Converter {
     

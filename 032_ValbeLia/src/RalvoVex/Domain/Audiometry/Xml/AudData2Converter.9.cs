@@ -1,4 +1,4 @@
-namespace ValbeLia.RalvoVex.Domain.Audiometry.Xml {
+namespace ValbeLia.IxtadorSuiteCore.Domain.Audiometry.Xml {
 
     public static partial class AudData2Converter {
 

@@ -16,7 +16,7 @@ using ValbeLia.IxtadorCore.Util;
 
 #endregion
 
-namespace ValbeLia.RalvoVex.Domain.Audiometry.Xml
+namespace ValbeLia.IxtadorSuiteCore.Domain.Audiometry.Xml
 {
     using Audiometry = ValbeLia.GaldaLin.Domain.ModelEntities.Audiometry;
 

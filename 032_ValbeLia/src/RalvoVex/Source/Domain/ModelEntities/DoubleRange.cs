@@ -3,7 +3,7 @@ using System.Linq.Expressions;
 using ValbeLia.IxtadorCore.Framework.Property;
 using ValbeLia.IxtadorCore.Util;
 
-namespace ValbeLia.RalvoVex.Source.Domain.ModelEntities
+namespace ValbeLia.IxtadorSuiteCore.Source.Domain.ModelEntities
 {
    /// <summary>
    /// Min/max pair that raises change notifications. It does not enforce Minimum &lt;= Maximum.

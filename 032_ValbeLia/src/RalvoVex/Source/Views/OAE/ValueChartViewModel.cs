@@ -8,13 +8,13 @@ using ValbeLia.IxtadorCore.Framework.Property;
 using ValbeLia.IxtadorCore.Util;
 using ValbeLia.IxtadorOAEScreener.ModelEntity;
 using ValbeLia.IxtadorOAEScreener.Model;
-using ValbeLia.RalvoVex.Properties;
-using ValbeLia.RalvoVex.Source.Domain.ModelEntities;
-using ValbeLia.RalvoVex.Views.OAE;
+using ValbeLia.IxtadorSuiteCore.Properties;
+using ValbeLia.IxtadorSuiteCore.Source.Domain.ModelEntities;
+using ValbeLia.IxtadorSuiteCore.Views.OAE;
 using Telerik.Charting;
 
 
-namespace ValbeLia.RalvoVex.Source.Views.OAE
+namespace ValbeLia.IxtadorSuiteCore.Source.Views.OAE
 {
    /// <summary>
    /// Chart model for one OAE test: emission per frequency, noise floor, optional pass line and

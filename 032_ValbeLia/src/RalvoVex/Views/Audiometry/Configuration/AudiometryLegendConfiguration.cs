@@ -6,10 +6,10 @@ using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorCore.Framework.Property;
 using ValbeLia.IxtadorCore.Interfaces;
 using ValbeLia.IxtadorCore.Util;
-using ValbeLia.RalvoVex.Annotations;
-using ValbeLia.RalvoVex.Views.Audiometry.Model;
+using ValbeLia.IxtadorSuiteCore.Annotations;
+using ValbeLia.IxtadorSuiteCore.Views.Audiometry.Model;
 
-namespace ValbeLia.RalvoVex.Views.Audiometry.Configuration
+namespace ValbeLia.IxtadorSuiteCore.Views.Audiometry.Configuration
 {
     /// <summary>
     /// Legend settings: symbol set, legend options and primary ear. Each is a property from one

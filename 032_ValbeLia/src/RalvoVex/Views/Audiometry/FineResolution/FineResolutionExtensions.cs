@@ -9,7 +9,7 @@ using CompletionStatus = ValbeLia.GaldaLin.Domain.Model.CompletionStatus;
 using ConductionType = ValbeLia.GaldaLin.Domain.Model.ConductionType;
 using MeasurementType = ValbeLia.GaldaLin.GaldaLin.Domain.Model.MeasurementType;
 
-namespace ValbeLia.RalvoVex.Views.Audiometry.FineResolution
+namespace ValbeLia.IxtadorSuiteCore.Views.Audiometry.FineResolution
 {
     /// <summary>
     /// One display row per recorded tone point; the transducer name is passed in because it is

@@ -3,7 +3,7 @@ using System.ComponentModel;
 using ValbeLia.IxtadorCore.Domain.Model;
 using ValbeLia.IxtadorCore.Framework;
 
-namespace ValbeLia.RalvoVex.Views.Audiometry.FineResolution
+namespace ValbeLia.IxtadorSuiteCore.Views.Audiometry.FineResolution
 {
     /// <summary>
     /// Backs one ear's fine-resolution table. ColumnDataIndex picks the column this instance shows.

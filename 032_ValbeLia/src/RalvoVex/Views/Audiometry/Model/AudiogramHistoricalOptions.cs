@@ -5,9 +5,9 @@ using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorCore.Framework.IO;
 using ValbeLia.IxtadorCore.Framework.Property;
 using ValbeLia.IxtadorCore.Util;
-using ValbeLia.RalvoVex.Properties;
+using ValbeLia.IxtadorSuiteCore.Properties;
 
-namespace ValbeLia.RalvoVex.Views.Audiometry.Model
+namespace ValbeLia.IxtadorSuiteCore.Views.Audiometry.Model
 {
   public class AudiogramHistoricalOptions : OptionsBase, IAudiogramHistoricalOptions
   {

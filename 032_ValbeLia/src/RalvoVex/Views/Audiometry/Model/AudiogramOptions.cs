@@ -2,12 +2,12 @@ using System.Collections.Generic;
 using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorCore.Framework.Property;
 using ValbeLia.IxtadorCore.Util;
-using ValbeLia.RalvoVex.Properties;
+using ValbeLia.IxtadorSuiteCore.Properties;
 
 // ReSharper disable AccessToStaticMemberViaDerivedType
 #pragma warning disable CS0618
 
-namespace ValbeLia.RalvoVex.Views.Audiometry.Model {
+namespace ValbeLia.IxtadorSuiteCore.Views.Audiometry.Model {
 	/// <summary>
 	/// Audiogram-related Options.
 	/// </summary>

@@ -4,9 +4,9 @@ using System.Linq;
 using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorCore.Framework.Property;
 using ValbeLia.IxtadorCore.Util;
-using ValbeLia.RalvoVex.Annotations;
+using ValbeLia.IxtadorSuiteCore.Annotations;
 
-namespace ValbeLia.RalvoVex.Views.Audiometry.Model
+namespace ValbeLia.IxtadorSuiteCore.Views.Audiometry.Model
 {
     /// <summary>
     /// Four overlay switches, each an Option kept in a property from one factory. After

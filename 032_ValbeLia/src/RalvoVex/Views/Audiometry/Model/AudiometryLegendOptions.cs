@@ -1,4 +1,4 @@
-namespace ValbeLia.RalvoVex.Views.Audiometry.Model
+namespace ValbeLia.IxtadorSuiteCore.Views.Audiometry.Model
 {
     using System;
     using System.Collections.Generic;
@@ -7,7 +7,7 @@ namespace ValbeLia.RalvoVex.Views.Audiometry.Model
     using ValbeLia.IxtadorCore.Framework;
     using ValbeLia.IxtadorCore.Framework.Property;
     using ValbeLia.IxtadorCore.Util;
-    using ValbeLia.RalvoVex.Properties;
+    using ValbeLia.IxtadorSuiteCore.Properties;
 
     /// <summary>
     /// Holds one Option per audiogram legend symbol. Each Option sits in a Property created by the

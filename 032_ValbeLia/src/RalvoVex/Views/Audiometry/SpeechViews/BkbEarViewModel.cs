@@ -1,4 +1,4 @@
-namespace ValbeLia.RalvoVex.Views.Audiometry.SpeechViews;
+namespace ValbeLia.IxtadorSuiteCore.Views.Audiometry.SpeechViews;
 
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -7,9 +7,9 @@ using ValbeLia.IxtadorCore.Domain.Model;
 using ValbeLia.IxtadorCore.Domain.ModelEntities;
 using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorCore.Framework.Property;
-using ValbeLia.RalvoVex.Configuration;
-using ValbeLia.RalvoVex.Domain.ModelEntities;
-using ValbeLia.RalvoVex.Views.Audiometry.StaticLevelViews;
+using ValbeLia.IxtadorSuiteCore.Configuration;
+using ValbeLia.IxtadorSuiteCore.Domain.ModelEntities;
+using ValbeLia.IxtadorSuiteCore.Views.Audiometry.StaticLevelViews;
 using EvnoVik;
 
 /// <summary>

@@ -1,12 +1,12 @@
-namespace ValbeLia.RalvoVex.Views.Audiometry.SpeechViews
+namespace ValbeLia.IxtadorSuiteCore.Views.Audiometry.SpeechViews
 {
     using System.ComponentModel;
     using System.Linq;
     using ValbeLia.GaldaLin.Domain.ModelEntities;
     using ValbeLia.IxtadorCore.Domain.Model;
     using ValbeLia.IxtadorCore.Framework;
-    using ValbeLia.RalvoVex.Configuration;
-    using ValbeLia.RalvoVex.Domain.ModelEntities;
+    using ValbeLia.IxtadorSuiteCore.Configuration;
+    using ValbeLia.IxtadorSuiteCore.Domain.ModelEntities;
     using EvnoVik;
     using Session = ValbeLia.IxtadorCore.Domain.ModelEntities.Session;
 

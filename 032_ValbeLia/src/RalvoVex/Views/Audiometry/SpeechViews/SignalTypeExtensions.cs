@@ -1,9 +1,9 @@
-namespace ValbeLia.RalvoVex.Views.Audiometry.SpeechViews
+namespace ValbeLia.IxtadorSuiteCore.Views.Audiometry.SpeechViews
 {
     using ValbeLia.GaldaLin.Domain.Model;
     using ValbeLia.GaldaLin.Domain.ModelEntities;
     using ValbeLia.IxtadorCore.Framework;
-    using ValbeLia.RalvoVex.Views.Audiometry.FineResolution;
+    using ValbeLia.IxtadorSuiteCore.Views.Audiometry.FineResolution;
     using EvnoVik;
 
     public static class SignalTypeExtensions

@@ -1,4 +1,4 @@
-namespace ValbeLia.RalvoVex.Views.Audiometry.SpeechViews
+namespace ValbeLia.IxtadorSuiteCore.Views.Audiometry.SpeechViews
 {
     using System.Windows.Controls;
 

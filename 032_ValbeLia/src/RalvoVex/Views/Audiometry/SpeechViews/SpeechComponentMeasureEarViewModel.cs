@@ -1,4 +1,4 @@
-namespace ValbeLia.RalvoVex.Views.Audiometry.SpeechViews
+namespace ValbeLia.IxtadorSuiteCore.Views.Audiometry.SpeechViews
 {
     using System.Collections.ObjectModel;
     using System.Linq;
@@ -10,8 +10,8 @@ namespace ValbeLia.RalvoVex.Views.Audiometry.SpeechViews
     using ValbeLia.IxtadorCore.Framework.Constraints;
     using ValbeLia.IxtadorCore.Interfaces;
     using ValbeLia.IxtadorCore.Util;
-    using ValbeLia.RalvoVex.Configuration;
-    using ValbeLia.RalvoVex.Views.Audiometry.FineResolution;
+    using ValbeLia.IxtadorSuiteCore.Configuration;
+    using ValbeLia.IxtadorSuiteCore.Views.Audiometry.FineResolution;
     using EvnoVik;
     using EvnoVik.TestData.Speech;
 

@@ -1,11 +1,11 @@
-namespace ValbeLia.RalvoVex.Views.Audiometry.SpeechViews;
+namespace ValbeLia.IxtadorSuiteCore.Views.Audiometry.SpeechViews;
 
 using System;
 using System.Globalization;
 using System.Windows.Data;
 using ValbeLia.GaldaLin.Domain.Model;
 using ValbeLia.IxtadorCore.Domain.Model;
-using ValbeLia.RalvoVex.Views.Audiometry.StaticLevelViews;
+using ValbeLia.IxtadorSuiteCore.Views.Audiometry.StaticLevelViews;
 
 [ValueConversion(typeof(Ear), typeof(string))]
 public class SpeechEarAbbreviationConverter : IMultiValueConverter

@@ -1,4 +1,4 @@
-namespace ValbeLia.RalvoVex.Views.Audiometry.SpeechViews
+namespace ValbeLia.IxtadorSuiteCore.Views.Audiometry.SpeechViews
 {
     using ValbeLia.GaldaLin.Domain.Model;
     using ValbeLia.GaldaLin.Domain.ModelEntities;
@@ -6,8 +6,8 @@ namespace ValbeLia.RalvoVex.Views.Audiometry.SpeechViews
     using ValbeLia.IxtadorCore.Framework;
     using ValbeLia.IxtadorCore.Framework.Constraints;
     using ValbeLia.IxtadorCore.Util;
-    using ValbeLia.RalvoVex.Properties;
-    using ValbeLia.RalvoVex.Views.Audiometry.FineResolution;
+    using ValbeLia.IxtadorSuiteCore.Properties;
+    using ValbeLia.IxtadorSuiteCore.Views.Audiometry.FineResolution;
 
     using EvnoVik;
     using EvnoVik.TestData.Speech;

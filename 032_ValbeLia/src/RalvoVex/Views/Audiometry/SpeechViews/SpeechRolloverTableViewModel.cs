@@ -1,4 +1,4 @@
-namespace ValbeLia.RalvoVex.Views.Audiometry.SpeechViews;
+namespace ValbeLia.IxtadorSuiteCore.Views.Audiometry.SpeechViews;
 
 using System;
 using System.Collections.Generic;
@@ -12,8 +12,8 @@ using ValbeLia.IxtadorCore.Framework.Property;
 using ValbeLia.IxtadorCore.Util;
 using ValbeLia.GaldaLin.Domain.ModelEntities;
 using ValbeLia.GaldaLin.Domain.Model;
-using ValbeLia.RalvoVex.Properties;
-using ValbeLia.RalvoVex.Views.Audiometry.FineResolution;
+using ValbeLia.IxtadorSuiteCore.Properties;
+using ValbeLia.IxtadorSuiteCore.Views.Audiometry.FineResolution;
 using EvnoVik;
 using EvnoVik.TestData.Speech;
 

@@ -8,10 +8,10 @@ using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorCore.Framework.Property;
 using ValbeLia.IxtadorCore.Interfaces;
 using ValbeLia.IxtadorCore.Util;
-using ValbeLia.RalvoVex.Configuration;
-using ValbeLia.RalvoVex.Properties;
+using ValbeLia.IxtadorSuiteCore.Configuration;
+using ValbeLia.IxtadorSuiteCore.Properties;
 
-namespace ValbeLia.RalvoVex.Views.OAE.Configuration
+namespace ValbeLia.IxtadorSuiteCore.Views.OAE.Configuration
 {
     /// <summary>
     /// Settings for the OAE results display: the ear, the print grid layout, which chart parts

@@ -4,9 +4,9 @@ using System.Linq;
 using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorCore.Framework.Property;
 using ValbeLia.IxtadorCore.Util;
-using ValbeLia.RalvoVex.Properties;
+using ValbeLia.IxtadorSuiteCore.Properties;
 
-namespace ValbeLia.RalvoVex.Views.OAE.Configuration
+namespace ValbeLia.IxtadorSuiteCore.Views.OAE.Configuration
 {
     /// <summary>
     /// The five show/hide choices for the OAE display. Each is an Option whose IsSelected controls

@@ -6,10 +6,10 @@ using System.Linq.Expressions;
 using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorCore.Framework.Property;
 using ValbeLia.IxtadorCore.Util;
-using ValbeLia.RalvoVex.Properties;
+using ValbeLia.IxtadorSuiteCore.Properties;
 
 // ReSharper disable once CheckNamespace
-namespace ValbeLia.RalvoVex.Views.OAE.Configuration {
+namespace ValbeLia.IxtadorSuiteCore.Views.OAE.Configuration {
     /// <summary>
     /// Holds the eight orderable OAE summary fields, the full option list and the selected subset
     /// shown in the report. Any option not supplied on construction gets a selected default.

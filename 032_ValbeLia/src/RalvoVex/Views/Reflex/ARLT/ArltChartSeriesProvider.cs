@@ -6,14 +6,14 @@ using System.Windows.Data;
 using System.Windows.Media;
 using System.Windows.Shapes;
 using ValbeLia.IxtadorCore.Domain.Model;
-using ValbeLia.RalvoVex.Converters;
-using ValbeLia.RalvoVex.Properties;
-using ValbeLia.RalvoVex.Source.ValbeLia.RalvoVex.Views;
+using ValbeLia.IxtadorSuiteCore.Converters;
+using ValbeLia.IxtadorSuiteCore.Properties;
+using ValbeLia.IxtadorSuiteCore.Source.ValbeLia.IxtadorSuiteCore.Views;
 using Telerik.Charting;
 using Telerik.Windows.Controls;
 using Telerik.Windows.Controls.ChartView;
 
-namespace ValbeLia.RalvoVex.Views.Reflex.ARLT
+namespace ValbeLia.IxtadorSuiteCore.Views.Reflex.ARLT
 {
 	public class ArltChartSeriesProvider : ISeriesProvider
 	{

@@ -5,14 +5,14 @@ using ValbeLia.IxtadorCore.Domain.Model;
 using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorCore.Framework.Property;
 using ValbeLia.IxtadorCore.Util;
-using ValbeLia.RalvoVex.Configuration.Reflex;
-using ValbeLia.RalvoVex.Properties;
-using ValbeLia.RalvoVex.Source.Domain.ModelEntities;
-using ValbeLia.RalvoVex.Source.ValbeLia.RalvoVex.Views;
+using ValbeLia.IxtadorSuiteCore.Configuration.Reflex;
+using ValbeLia.IxtadorSuiteCore.Properties;
+using ValbeLia.IxtadorSuiteCore.Source.Domain.ModelEntities;
+using ValbeLia.IxtadorSuiteCore.Source.ValbeLia.IxtadorSuiteCore.Views;
 using ValbeLia.IxtadorTympanometry.Domain.Model;
 using ValbeLia.IxtadorTympanometry.Domain.ModelEntities;
 
-namespace ValbeLia.RalvoVex.Views.Reflex.ARLT
+namespace ValbeLia.IxtadorSuiteCore.Views.Reflex.ARLT
 {
     /// <summary>
     /// View model behind the acoustic reflex latency chart. Each UpdateData call rebuilds the axes,

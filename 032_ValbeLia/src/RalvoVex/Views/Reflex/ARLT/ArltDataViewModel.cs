@@ -7,13 +7,13 @@ using ValbeLia.IxtadorCore.Domain.Model;
 using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorCore.Framework.Property;
 using ValbeLia.IxtadorCore.Util;
-using ValbeLia.RalvoVex.Configuration;
-using ValbeLia.RalvoVex.Configuration.Reflex;
-using ValbeLia.RalvoVex.Properties;
+using ValbeLia.IxtadorSuiteCore.Configuration;
+using ValbeLia.IxtadorSuiteCore.Configuration.Reflex;
+using ValbeLia.IxtadorSuiteCore.Properties;
 using ValbeLia.IxtadorTympanometry.Domain.Model;
 using ValbeLia.IxtadorTympanometry.Domain.ModelEntities;
 
-namespace ValbeLia.RalvoVex.Views.Reflex.ARLT
+namespace ValbeLia.IxtadorSuiteCore.Views.Reflex.ARLT
 {
     /// <summary>
     /// Represents the tympanometry data for the technician/clinician data review tab.
@@ -67,7 +67,7 @@ namespace ValbeLia.RalvoVex.Views.Reflex.ARLT
         {
             // Configuration is used in the base constructor and needs to be set before
             // Calling CtorHelper() which is where ArltChart() is constructed.  
-            ArltConfiguration = arltConfiguration as global::ValbeLia.RalvoVex.Configuration.Reflex.ArltConfiguration;
+            ArltConfiguration = arltConfiguration as global::ValbeLia.IxtadorSuiteCore.Configuration.Reflex.ArltConfiguration;
             CtorHelper();
         }
 

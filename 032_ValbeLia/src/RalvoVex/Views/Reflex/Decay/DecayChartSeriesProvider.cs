@@ -1,4 +1,4 @@
-namespace ValbeLia.RalvoVex.Views.Reflex.Decay
+namespace ValbeLia.IxtadorSuiteCore.Views.Reflex.Decay
 {
     #region Using Directives
 
@@ -8,7 +8,7 @@ namespace ValbeLia.RalvoVex.Views.Reflex.Decay
     using System.Windows.Media;
 
     using ValbeLia.IxtadorCore.Domain.Model;
-    using ValbeLia.RalvoVex.Converters;
+    using ValbeLia.IxtadorSuiteCore.Converters;
 
     using Telerik.Charting;
     using Telerik.Windows.Controls;

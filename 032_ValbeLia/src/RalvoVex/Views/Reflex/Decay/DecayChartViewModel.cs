@@ -1,4 +1,4 @@
-namespace ValbeLia.RalvoVex.Views.Reflex.Decay
+namespace ValbeLia.IxtadorSuiteCore.Views.Reflex.Decay
 {
     #region Using Directives
 
@@ -12,8 +12,8 @@ namespace ValbeLia.RalvoVex.Views.Reflex.Decay
     using ValbeLia.IxtadorCore.Framework;
     using ValbeLia.IxtadorCore.Framework.Property;
     using ValbeLia.IxtadorCore.Util;
-    using ValbeLia.RalvoVex.Configuration.Reflex;
-    using ValbeLia.RalvoVex.Source.Domain.ModelEntities;
+    using ValbeLia.IxtadorSuiteCore.Configuration.Reflex;
+    using ValbeLia.IxtadorSuiteCore.Source.Domain.ModelEntities;
     using ValbeLia.IxtadorTympanometry.Domain.Model;
     using ValbeLia.IxtadorTympanometry.Domain.ModelEntities;
 

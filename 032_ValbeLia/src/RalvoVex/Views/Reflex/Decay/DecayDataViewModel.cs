@@ -4,12 +4,12 @@ using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorCore.Framework.Property;
 using ValbeLia.IxtadorCore.Util;
 using ValbeLia.IxtadorCoreReporting.Properties;
-using ValbeLia.RalvoVex.Configuration;
-using ValbeLia.RalvoVex.Util;
+using ValbeLia.IxtadorSuiteCore.Configuration;
+using ValbeLia.IxtadorSuiteCore.Util;
 using ValbeLia.IxtadorTympanometry.Domain.Model;
 using ValbeLia.IxtadorTympanometry.Domain.ModelEntities;
 
-namespace ValbeLia.RalvoVex.Views.Reflex.Decay
+namespace ValbeLia.IxtadorSuiteCore.Views.Reflex.Decay
 {
     /// <summary>
     /// View model for Reflex Decay data tables and chart.

@@ -3,7 +3,7 @@ using System.Collections;
 using System.Windows;
 using System.Windows.Controls;
 
-namespace ValbeLia.RalvoVex.Views.Reflex.Growth
+namespace ValbeLia.IxtadorSuiteCore.Views.Reflex.Growth
 {
     public partial class GrowthDataView : UserControl
     {

@@ -10,13 +10,13 @@ using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorCore.Framework.Property;
 using ValbeLia.IxtadorCore.Util;
 using ValbeLia.IxtadorCoreReporting.Properties;
-using ValbeLia.RalvoVex.Configuration;
-using ValbeLia.RalvoVex.Configuration.Reflex;
-using ValbeLia.RalvoVex.Source.Domain.ModelEntities;
+using ValbeLia.IxtadorSuiteCore.Configuration;
+using ValbeLia.IxtadorSuiteCore.Configuration.Reflex;
+using ValbeLia.IxtadorSuiteCore.Source.Domain.ModelEntities;
 using ValbeLia.IxtadorTympanometry.Domain.Model;
 using ValbeLia.IxtadorTympanometry.Domain.ModelEntities;
 
-namespace ValbeLia.RalvoVex.Views.Reflex.Growth
+namespace ValbeLia.IxtadorSuiteCore.Views.Reflex.Growth
 {
 	public class GrowthDataViewModel : ReflexDataViewModel
 	{

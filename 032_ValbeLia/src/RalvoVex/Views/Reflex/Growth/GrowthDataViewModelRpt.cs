@@ -12,9 +12,9 @@ using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorCore.Framework.Property;
 using ValbeLia.IxtadorCore.Util;
 using ValbeLia.IxtadorCoreReporting.Properties;
-using ValbeLia.RalvoVex.Configuration;
-using ValbeLia.RalvoVex.Configuration.Reflex;
-using ValbeLia.RalvoVex.Source.Domain.ModelEntities;
+using ValbeLia.IxtadorSuiteCore.Configuration;
+using ValbeLia.IxtadorSuiteCore.Configuration.Reflex;
+using ValbeLia.IxtadorSuiteCore.Source.Domain.ModelEntities;
 using ValbeLia.IxtadorTympanometry.Domain.Model;
 using ValbeLia.IxtadorTympanometry.Domain.ModelEntities;
 
@@ -23,7 +23,7 @@ using ValbeLia.IxtadorTympanometry.Domain.ModelEntities;
 #endregion
 
 // ReSharper disable CheckNamespace
-namespace ValbeLia.RalvoVex.Views.Reflex.Growth
+namespace ValbeLia.IxtadorSuiteCore.Views.Reflex.Growth
 // ReSharper restore CheckNamespace
 {
     /// <summary>

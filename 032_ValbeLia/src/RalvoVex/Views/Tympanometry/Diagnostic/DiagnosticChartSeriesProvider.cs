@@ -1,5 +1,5 @@
 using ValbeLia.IxtadorCore.Domain.Model;
-using ValbeLia.RalvoVex.Extensions;
+using ValbeLia.IxtadorSuiteCore.Extensions;
 using ValbeLia.IxtadorTympanometry.Domain.Model;
 using System;
 using System.Linq.Expressions;
@@ -9,7 +9,7 @@ using Telerik.Charting;
 using Telerik.Windows.Controls;
 using Telerik.Windows.Controls.ChartView;
 
-namespace ValbeLia.RalvoVex.Views.Tympanometry.Diagnostic
+namespace ValbeLia.IxtadorSuiteCore.Views.Tympanometry.Diagnostic
 {
     /// <summary>
     /// This class provides the functionality for adding tympanometry chart data to the diagnostic report chart.

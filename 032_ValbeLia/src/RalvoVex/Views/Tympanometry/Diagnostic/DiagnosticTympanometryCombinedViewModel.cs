@@ -1,7 +1,7 @@
 using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorCore.Framework.Property;
 using ValbeLia.IxtadorCore.Util;
-using ValbeLia.RalvoVex.Configuration;
+using ValbeLia.IxtadorSuiteCore.Configuration;
 using ValbeLia.IxtadorTympanometry.Domain.Model;
 using ValbeLia.IxtadorTympanometry.Domain.ModelEntities;
 using System;
@@ -12,7 +12,7 @@ using ModelEar = ValbeLia.IxtadorCore.Domain.Model.Ear;
 using ValbeLia.IxtadorCore.Domain.Model;
 using ValbeLia.IxtadorCore.Domain.ModelEntities;
 
-namespace ValbeLia.RalvoVex.Views.Tympanometry.Diagnostic
+namespace ValbeLia.IxtadorSuiteCore.Views.Tympanometry.Diagnostic
 {
     /// <summary>
     /// Fills one shared chart and a right and a left detail panel from the session's diagnostic

@@ -11,12 +11,12 @@ using ValbeLia.IxtadorCore.Framework.ExceptionHandling;
 using ValbeLia.IxtadorCore.Framework.Property;
 using ValbeLia.IxtadorCore.Util;
 
-using ValbeLia.RalvoVex.Configuration;
+using ValbeLia.IxtadorSuiteCore.Configuration;
 
 using ValbeLia.IxtadorTympanometry.Domain.Model;
 using ValbeLia.IxtadorTympanometry.Domain.ModelEntities;
 
-namespace ValbeLia.RalvoVex.Views.Tympanometry.Diagnostic
+namespace ValbeLia.IxtadorSuiteCore.Views.Tympanometry.Diagnostic
 {
     /// <summary>
     /// Report section for one ear and probe tone. It fills the chart and detail view models from

@@ -3,12 +3,12 @@ using System.Linq;
 using System.Windows.Controls;
 using System.Windows.Data;
 using System.Windows.Media;
-using ValbeLia.RalvoVex.Converters;
+using ValbeLia.IxtadorSuiteCore.Converters;
 using Telerik.Charting;
 using Telerik.Windows.Controls;
 using Telerik.Windows.Controls.ChartView;
 
-namespace ValbeLia.RalvoVex.Views.Tympanometry.ETF {
+namespace ValbeLia.IxtadorSuiteCore.Views.Tympanometry.ETF {
     public class EtfPerforatedChartSeriesProvider : ISeriesProvider {
         public void AddSeries(RadCartesianChart chart, object seriesDataProvider) {
             // Clearing first stops repeated calls from stacking series. Any other provider type

@@ -6,12 +6,12 @@ using ValbeLia.IxtadorCore.Domain.Model;
 using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorCore.Framework.Property;
 using ValbeLia.IxtadorCore.Util;
-using ValbeLia.RalvoVex.Configuration;
-using ValbeLia.RalvoVex.Source.Domain.ModelEntities;
+using ValbeLia.IxtadorSuiteCore.Configuration;
+using ValbeLia.IxtadorSuiteCore.Source.Domain.ModelEntities;
 using ValbeLia.IxtadorTympanometry.Domain.Model;
 using ValbeLia.IxtadorTympanometry.Domain.ModelEntities;
 
-namespace ValbeLia.RalvoVex.Views.Tympanometry.ETF {
+namespace ValbeLia.IxtadorSuiteCore.Views.Tympanometry.ETF {
     /// <summary>
     /// Chart view model for one ear's perforated-eardrum ear-tube test. The ear comes from the
     /// configuration's Layout, and the curve comes from the matching test in the session.

@@ -4,10 +4,10 @@ using ValbeLia.IxtadorCore.Domain.Model;
 using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorCore.Framework.Property;
 using ValbeLia.IxtadorCore.Util;
-using ValbeLia.RalvoVex.Configuration;
+using ValbeLia.IxtadorSuiteCore.Configuration;
 using ValbeLia.IxtadorTympanometry.Domain.ModelEntities;
 
-namespace ValbeLia.RalvoVex.Views.Tympanometry.ETF
+namespace ValbeLia.IxtadorSuiteCore.Views.Tympanometry.ETF
 {
     /// <summary>
     /// One table row; a null time or pressure means that point was not measured.

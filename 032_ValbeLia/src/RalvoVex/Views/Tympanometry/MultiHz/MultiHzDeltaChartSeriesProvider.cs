@@ -4,9 +4,9 @@ using Telerik.Charting;
 using Telerik.Windows.Controls;
 using Telerik.Windows.Controls.ChartView;
 using ValbeLia.IxtadorCore.Domain.Model;
-using ValbeLia.RalvoVex.Converters;
+using ValbeLia.IxtadorSuiteCore.Converters;
 
-namespace ValbeLia.RalvoVex.Views.Tympanometry.MultiHz
+namespace ValbeLia.IxtadorSuiteCore.Views.Tympanometry.MultiHz
 {
     /// <summary>
     /// A Spline series provider for Multi Hz Delta Chart.

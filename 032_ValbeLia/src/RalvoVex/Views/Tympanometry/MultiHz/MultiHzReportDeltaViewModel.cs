@@ -8,12 +8,12 @@ using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorCore.Framework.Property;
 using ValbeLia.IxtadorCore.Util;
 using ValbeLia.IxtadorCoreReporting.Properties;
-using ValbeLia.RalvoVex.Configuration;
-using ValbeLia.RalvoVex.Views.MultiHz;
+using ValbeLia.IxtadorSuiteCore.Configuration;
+using ValbeLia.IxtadorSuiteCore.Views.MultiHz;
 using ValbeLia.IxtadorTympanometry.Domain.Model;
 using ValbeLia.IxtadorTympanometry.Domain.ModelEntities;
 
-namespace ValbeLia.RalvoVex.Views.Tympanometry.MultiHz
+namespace ValbeLia.IxtadorSuiteCore.Views.Tympanometry.MultiHz
 {
     /// <summary>
     /// Report section for one ear's multi-frequency delta results. Holds an admittance chart, a

@@ -8,12 +8,12 @@ using ValbeLia.IxtadorCore.Domain.Model;
 using ValbeLia.IxtadorCore.Domain.ModelEntities;
 using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorCore.Framework.Property;
-using ValbeLia.RalvoVex.Configuration;
+using ValbeLia.IxtadorSuiteCore.Configuration;
 using ValbeLia.IxtadorTympanometry.Domain.Model;
 using ValbeLia.IxtadorTympanometry.Domain.ModelEntities;
 using ValbeLia.IxtadorCore.Util;
 
-namespace ValbeLia.RalvoVex.Views.Tympanometry.MultiHz
+namespace ValbeLia.IxtadorSuiteCore.Views.Tympanometry.MultiHz
 {
     /// <summary>
     /// Screen model for one ear's multi-frequency tympanometry. It feeds one chosen measurement to

@@ -1,12 +1,12 @@
 using System.Windows.Data;
 using ValbeLia.IxtadorCore.Domain.Model;
-using ValbeLia.RalvoVex.Converters;
+using ValbeLia.IxtadorSuiteCore.Converters;
 using Telerik.Charting;
 using Telerik.Windows.Controls;
 using Telerik.Windows.Controls.ChartView;
 
 
-namespace ValbeLia.RalvoVex.Views.Tympanometry.Screening
+namespace ValbeLia.IxtadorSuiteCore.Views.Tympanometry.Screening
 {
     public class ScreeningChartSeriesProvider :
         TympanometryChartSeriesProvider, ISeriesProvider

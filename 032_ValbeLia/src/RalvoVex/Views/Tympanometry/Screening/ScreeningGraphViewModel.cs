@@ -11,10 +11,10 @@ using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorCore.Framework.Property;
 using ValbeLia.IxtadorCore.Util;
 using ValbeLia.IxtadorCoreReporting.Source.Interfaces;
-using ValbeLia.RalvoVex.Configuration;
-using ValbeLia.RalvoVex.Source.Domain.ModelEntities;
-using ValbeLia.RalvoVex.UILib.ChartViewModels;
-using ValbeLia.RalvoVex.Views.LineEditor.Interfaces;
+using ValbeLia.IxtadorSuiteCore.Configuration;
+using ValbeLia.IxtadorSuiteCore.Source.Domain.ModelEntities;
+using ValbeLia.IxtadorSuiteCore.UILib.ChartViewModels;
+using ValbeLia.IxtadorSuiteCore.Views.LineEditor.Interfaces;
 using ValbeLia.IxtadorTympanometry.Domain;
 using ValbeLia.IxtadorTympanometry.Domain.Model;
 using ValbeLia.IxtadorTympanometry.Domain.ModelEntities;
@@ -22,7 +22,7 @@ using LiveCharts;
 using LiveCharts.Defaults;
 using LiveCharts.Wpf;
 
-namespace ValbeLia.RalvoVex.Views.Tympanometry.Screening
+namespace ValbeLia.IxtadorSuiteCore.Views.Tympanometry.Screening
 {
     /// <summary>
     /// Chart view model for screening tympanometry. Every update rebuilds the whole

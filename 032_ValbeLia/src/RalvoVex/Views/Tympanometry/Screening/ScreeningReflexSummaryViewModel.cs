@@ -2,7 +2,7 @@ using ValbeLia.IxtadorCore.Domain.Model;
 using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorCore.Framework.Property;
 using ValbeLia.IxtadorCore.Util;
-using ValbeLia.RalvoVex.Configuration;
+using ValbeLia.IxtadorSuiteCore.Configuration;
 using System;
 using System.Linq;
 using System.Linq.Expressions;
@@ -12,7 +12,7 @@ using ValbeLia.IxtadorTympanometry.Domain.ModelEntities;
 using ValbeLia.IxtadorCore.DataModel.Beldevia;
 using NLog;
 
-namespace ValbeLia.RalvoVex.Views.Tympanometry.Screening
+namespace ValbeLia.IxtadorSuiteCore.Views.Tympanometry.Screening
 {
     /// <summary>
     /// Screening reflex view model handles logic for displaying data in the screening reflex pane.

@@ -6,14 +6,14 @@ using ValbeLia.IxtadorCore.Domain.ModelEntities;
 using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorCore.Framework.Property;
 using ValbeLia.IxtadorCore.Util;
-using ValbeLia.RalvoVex.Configuration;
+using ValbeLia.IxtadorSuiteCore.Configuration;
 using ValbeLia.IxtadorTympanometry.Domain.Model;
 using ValbeLia.IxtadorTympanometry.Domain.ModelEntities;
 using ValbeLia.IxtadorCore.DataModel.Beldevia;
 using System;
 using NLog;
 
-namespace ValbeLia.RalvoVex.Views.Tympanometry.Screening
+namespace ValbeLia.IxtadorSuiteCore.Views.Tympanometry.Screening
 {
     /// <summary>
     /// View Model for screening tympanometry,

@@ -5,13 +5,13 @@ using ValbeLia.IxtadorCore.Domain.Model;
 using ValbeLia.IxtadorCore.Domain.ModelEntities;
 using ValbeLia.IxtadorCore.Framework.Property;
 using ValbeLia.IxtadorCore.Util;
-using ValbeLia.RalvoVex.Configuration;
+using ValbeLia.IxtadorSuiteCore.Configuration;
 using ValbeLia.IxtadorTympanometry.Domain.Model;
 using ValbeLia.IxtadorTympanometry.Domain.ModelEntities;
 using ValbeLia.IxtadorCore.Framework;
 
 
-namespace ValbeLia.RalvoVex.Views.Tympanometry.Screening
+namespace ValbeLia.IxtadorSuiteCore.Views.Tympanometry.Screening
 {
     /// <summary>
     /// Combined screening view for both ears: the pressure graph, per-ear detail panels and per-ear

@@ -8,14 +8,14 @@ using ValbeLia.IxtadorCore.Domain.ModelEntities;
 using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorCore.Framework.Property;
 using ValbeLia.IxtadorCore.Util;
-using ValbeLia.RalvoVex.Configuration;
-using ValbeLia.RalvoVex.Source.Views.Tympanometry.WideBand;
-using ValbeLia.RalvoVex.Views.WideBand;
+using ValbeLia.IxtadorSuiteCore.Configuration;
+using ValbeLia.IxtadorSuiteCore.Source.Views.Tympanometry.WideBand;
+using ValbeLia.IxtadorSuiteCore.Views.WideBand;
 using ValbeLia.IxtadorTympanometry.Domain.Model;
 using ValbeLia.IxtadorTympanometry.Domain.ModelEntities;
-using ValbeLia.RalvoVex.Properties;
+using ValbeLia.IxtadorSuiteCore.Properties;
 
-namespace ValbeLia.RalvoVex.Views.Tympanometry.WideBand
+namespace ValbeLia.IxtadorSuiteCore.Views.Tympanometry.WideBand
 {
     /// <summary>
     /// View model for one ear's wide-band absorbance result. The ear comes from the configuration's

@@ -4,13 +4,13 @@ using ValbeLia.IxtadorCore.Domain.ModelEntities;
 using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorCore.Framework.Property;
 using ValbeLia.IxtadorCore.Util;
-using ValbeLia.RalvoVex.Configuration;
-using ValbeLia.RalvoVex.Configuration.Suite;
-using ValbeLia.RalvoVex.Domain.ModelEntities;
-using ValbeLia.RalvoVex.Interfaces;
-using ValbeLia.RalvoVex.Properties;
-using ValbeLia.RalvoVex.Source.Views.Tympanometry.WideBand;
-using ValbeLia.RalvoVex.Views.WideBand;
+using ValbeLia.IxtadorSuiteCore.Configuration;
+using ValbeLia.IxtadorSuiteCore.Configuration.Suite;
+using ValbeLia.IxtadorSuiteCore.Domain.ModelEntities;
+using ValbeLia.IxtadorSuiteCore.Interfaces;
+using ValbeLia.IxtadorSuiteCore.Properties;
+using ValbeLia.IxtadorSuiteCore.Source.Views.Tympanometry.WideBand;
+using ValbeLia.IxtadorSuiteCore.Views.WideBand;
 using ValbeLia.IxtadorTympanometry.Domain.Model;
 using ValbeLia.IxtadorTympanometry.Domain.ModelEntities;
 using ValbeLia.IxtadorTympanometry.Reporting.Report.Tympanometry;
@@ -25,7 +25,7 @@ using System.Windows;
 using System.Windows.Media;
 
 
-namespace ValbeLia.RalvoVex.Views.Tympanometry.WideBand
+namespace ValbeLia.IxtadorSuiteCore.Views.Tympanometry.WideBand
 {
     /// <summary>
     /// Defines the <see cref="WideBandUserViewModel" />

@@ -1,6 +1,6 @@
 using System.Windows.Controls;
 
-namespace ValbeLia.RalvoVex.Views.Tympanometry.WideBand
+namespace ValbeLia.IxtadorSuiteCore.Views.Tympanometry.WideBand
 {
     /// <summary>
     /// Логика взаимодействия для WideBandWBTView.xaml

@@ -1,4 +1,4 @@
-namespace ValbeLia.RalvoVex.Views.Tympanometry.WideBand
+namespace ValbeLia.IxtadorSuiteCore.Views.Tympanometry.WideBand
 {
     using System;
     using System.Linq;
@@ -10,9 +10,9 @@ namespace ValbeLia.RalvoVex.Views.Tympanometry.WideBand
     using ValbeLia.IxtadorCore.Domain.ModelEntities;
     using ValbeLia.IxtadorCore.Framework.Property;
     using ValbeLia.IxtadorCore.Util;
-    using ValbeLia.RalvoVex.Configuration;
-    using ValbeLia.RalvoVex.Source.Views.Tympanometry.WideBand;
-    using ValbeLia.RalvoVex.Views.WideBand;
+    using ValbeLia.IxtadorSuiteCore.Configuration;
+    using ValbeLia.IxtadorSuiteCore.Source.Views.Tympanometry.WideBand;
+    using ValbeLia.IxtadorSuiteCore.Views.WideBand;
     using ValbeLia.IxtadorTympanometry.Domain.Model;
     using ValbeLia.IxtadorTympanometry.Domain.ModelEntities;
 

@@ -1,6 +1,6 @@
 using ValbeLia.IxtadorCore.Framework;
 
-namespace ValbeLia.AlviNo.AlviNoApplication.Screens.MainScreen.AutoTymp
+namespace ValbeLia.IxtadorSuite.IxtadorSuiteApplication.Screens.MainScreen.AutoTymp
 {
     /// <summary>
     /// Automatic middle-ear test families, with Hz226 used whenever no family is chosen.

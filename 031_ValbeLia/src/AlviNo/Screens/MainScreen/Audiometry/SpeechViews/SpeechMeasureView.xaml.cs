@@ -1,6 +1,6 @@
 using System.Windows.Controls;
 
-namespace ValbeLia.AlviNo.Screens.MainScreen.Audiometry.SpeechViews
+namespace ValbeLia.IxtadorSuite.Screens.MainScreen.Audiometry.SpeechViews
 {
     /// <summary>
     /// Interaction logic for SpeechMeasureView.xaml

@@ -8,15 +8,15 @@ using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorCore.Framework.Property;
 using ValbeLia.IxtadorCore.Reporting;
 using ValbeLia.IxtadorCore.Util;
-using ValbeLia.AlviNo.Domain.ModelEntities;
-using ValbeLia.AlviNoCore.Configuration;
-using ValbeLia.AlviNoCore.Domain.ModelEntities;
-using ValbeLia.AlviNoCore.Framework;
-using ValbeLia.AlviNoCore.Views.Tympanometry;
+using ValbeLia.IxtadorSuite.Domain.ModelEntities;
+using ValbeLia.IxtadorSuiteCore.Configuration;
+using ValbeLia.IxtadorSuiteCore.Domain.ModelEntities;
+using ValbeLia.IxtadorSuiteCore.Framework;
+using ValbeLia.IxtadorSuiteCore.Views.Tympanometry;
 using ValbeLia.IxtadorTympanometry.Domain.Model;
 using ValbeLia.IxtadorTympanometry.Domain.ModelEntities;
 
-namespace ValbeLia.AlviNo.Screens.MainScreen.Tympanometry.EtfIntact
+namespace ValbeLia.IxtadorSuite.Screens.MainScreen.Tympanometry.EtfIntact
 {
     /// <summary>
     /// This class manages the ViewModel of the EtfIntactEarGraphDetailAndControlView. It will handle an ear, a probe tone, an baseline ON/OFF status and admittance setting.

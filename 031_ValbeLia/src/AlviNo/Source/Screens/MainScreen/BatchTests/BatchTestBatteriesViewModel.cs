@@ -14,18 +14,18 @@ using ValbeLia.IxtadorCore.Framework.Property;
 using ValbeLia.IxtadorCore.Repositories;
 using ValbeLia.IxtadorCore.Util;
 using ValbeLia.IxtadorCore.Views;
-using ValbeLia.AlviNo.Domain.ModelEntities;
-using ValbeLia.AlviNo.Properties;
-using ValbeLia.AlviNo.Services;
-using ValbeLia.AlviNo.Util;
-using ValbeLia.AlviNoCore.Domain.ModelEntities;
-using ValbeLia.AlviNoCore.Source.Views;
+using ValbeLia.IxtadorSuite.Domain.ModelEntities;
+using ValbeLia.IxtadorSuite.Properties;
+using ValbeLia.IxtadorSuite.Services;
+using ValbeLia.IxtadorSuite.Util;
+using ValbeLia.IxtadorSuiteCore.Domain.ModelEntities;
+using ValbeLia.IxtadorSuiteCore.Source.Views;
 using ValbeLia.IxtadorTympanometry.Domain.ModelEntities;
 using Ixtador.Wpf.Services;
 using NLog;
 using Telerik.Windows.Diagrams.Core;
 
-namespace ValbeLia.AlviNo.Source.Screens.MainScreen.BatchTests
+namespace ValbeLia.IxtadorSuite.Source.Screens.MainScreen.BatchTests
 {
     public class BatchTestBatteriesViewModel : ViewModel, IBatchTestsViewModel
     {

@@ -9,14 +9,14 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Data;
 using System.Windows.Input;
 using System.Windows.Media;
-using ValbeLia.AlviNo.Domain.ModelEntities;
-using ValbeLia.AlviNo.Properties;
-using ValbeLia.AlviNoCore.Source.Views;
+using ValbeLia.IxtadorSuite.Domain.ModelEntities;
+using ValbeLia.IxtadorSuite.Properties;
+using ValbeLia.IxtadorSuiteCore.Source.Views;
 using Telerik.Windows.Controls;
 using Telerik.Windows.DragDrop;
 using Telerik.Windows.DragDrop.Behaviors;
 
-namespace ValbeLia.AlviNo.Source.Screens.MainScreen.BatchTests
+namespace ValbeLia.IxtadorSuite.Source.Screens.MainScreen.BatchTests
 {
     public partial class BatchTestsView
     {

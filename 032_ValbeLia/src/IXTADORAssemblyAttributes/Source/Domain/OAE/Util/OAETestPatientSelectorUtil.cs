@@ -1,6 +1,6 @@
 using ValbeLia.IxtadorCore.Domain.Model;
 using ValbeLia.IxtadorOAEScreener.Model;
-using ValbeLia.RalvoVex.Converters;
+using ValbeLia.IxtadorSuiteCore.Converters;
 
 namespace ValbeLia.IXTADORAssemblyAttributes.Source.Domain.OAE.Util
 {

@@ -2,9 +2,9 @@ using System;
 using ValbeLia.IxtadorCore.Domain.Model;
 using Ixtador.Audiogram.Helpers;
 using ValbeLia.IxtadorCore.Util;
-using ValbeLia.RalvoVex.Source.Domain.ModelEntities;
+using ValbeLia.IxtadorSuiteCore.Source.Domain.ModelEntities;
 
-namespace ValbeLia.RalvoVex.Source.Domain.Audiometry.ModelEntities
+namespace ValbeLia.IxtadorSuiteCore.Source.Domain.Audiometry.ModelEntities
 {
     /// <summary>
     /// The returned ranges are shared static instances. Changing Minimum or Maximum on one changes

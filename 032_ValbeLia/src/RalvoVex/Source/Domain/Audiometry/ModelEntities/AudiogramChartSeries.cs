@@ -1,9 +1,9 @@
 using ValbeLia.IxtadorCore.Framework.Property;
 using ValbeLia.IxtadorCore.Util;
-using ValbeLia.RalvoVex.Properties;
+using ValbeLia.IxtadorSuiteCore.Properties;
 using System.Windows;
 
-namespace ValbeLia.RalvoVex.Source.Domain.Audiometry.ModelEntities
+namespace ValbeLia.IxtadorSuiteCore.Source.Domain.Audiometry.ModelEntities
 {
    /// <summary>
    /// Series identifiers used to find overlay series by name.

@@ -1,4 +1,4 @@
-namespace ValbeLia.RalvoVex.Source.ValbeLia.RalvoVex.Views
+namespace ValbeLia.IxtadorSuiteCore.Source.ValbeLia.IxtadorSuiteCore.Views
 {
    public class TextPoint
    {

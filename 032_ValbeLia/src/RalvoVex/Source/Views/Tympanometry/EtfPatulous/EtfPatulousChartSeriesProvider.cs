@@ -2,11 +2,11 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Data;
 using ValbeLia.IxtadorCore.Domain.Model;
-using ValbeLia.RalvoVex.Converters;
-using ValbeLia.RalvoVex.Views;
+using ValbeLia.IxtadorSuiteCore.Converters;
+using ValbeLia.IxtadorSuiteCore.Views;
 using Telerik.Windows.Controls.ChartView;
 
-namespace ValbeLia.RalvoVex.Source.Views.Tympanometry.EtfPatulous
+namespace ValbeLia.IxtadorSuiteCore.Source.Views.Tympanometry.EtfPatulous
 {
     public class EtfPatulousChartSeriesProvider : ISeriesProvider
     {

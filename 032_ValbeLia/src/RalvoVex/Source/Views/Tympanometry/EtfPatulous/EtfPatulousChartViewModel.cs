@@ -6,10 +6,10 @@ using ValbeLia.IxtadorCore.Domain.Model;
 using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorCore.Framework.Property;
 using ValbeLia.IxtadorCore.Util;
-using ValbeLia.RalvoVex.Source.Domain.ModelEntities;
+using ValbeLia.IxtadorSuiteCore.Source.Domain.ModelEntities;
 using ValbeLia.IxtadorTympanometry.Domain.ModelEntities;
 
-namespace ValbeLia.RalvoVex.Source.Views.Tympanometry.EtfPatulous
+namespace ValbeLia.IxtadorSuiteCore.Source.Views.Tympanometry.EtfPatulous
 {
     /// <summary>
     /// Backs one patulous curve: ear, points and axis ranges. It hands itself to the series

@@ -4,10 +4,10 @@ using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorCore.Framework.Property;
 using ValbeLia.IxtadorCore.Util;
 using ValbeLia.IxtadorCoreReporting.Properties;
-using ValbeLia.RalvoVex.Views;
+using ValbeLia.IxtadorSuiteCore.Views;
 using ValbeLia.IxtadorTympanometry.Domain.ModelEntities;
 
-namespace ValbeLia.RalvoVex.Source.Views.Tympanometry.EtfPatulous
+namespace ValbeLia.IxtadorSuiteCore.Source.Views.Tympanometry.EtfPatulous
 {
     /// <summary>
     /// One grid cell: text labels for a single test, plus the chart view model it owns and

@@ -6,11 +6,11 @@ using System.Linq;
 using System.Windows;
 using ValbeLia.IxtadorCore.Domain.Model;
 using ValbeLia.IxtadorCore.Domain.ModelEntities;
-using ValbeLia.RalvoVex.Configuration.Tympanometry;
-using ValbeLia.RalvoVex.Views;
+using ValbeLia.IxtadorSuiteCore.Configuration.Tympanometry;
+using ValbeLia.IxtadorSuiteCore.Views;
 using ValbeLia.IxtadorTympanometry.Domain.ModelEntities;
 
-namespace ValbeLia.RalvoVex.Source.Views.Tympanometry.EtfPatulous
+namespace ValbeLia.IxtadorSuiteCore.Source.Views.Tympanometry.EtfPatulous
 {
     /// <summary>
     /// Grid of patulous graphs for the configured ear and probe tone. Graph sizes are recomputed

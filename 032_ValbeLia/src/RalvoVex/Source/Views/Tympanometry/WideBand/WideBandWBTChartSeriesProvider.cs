@@ -1,8 +1,8 @@
 using ValbeLia.IxtadorCore.Domain.Model;
-using ValbeLia.RalvoVex.Converters;
-using ValbeLia.RalvoVex.Source.ViewModels;
-using ValbeLia.RalvoVex.Views;
-using ValbeLia.RalvoVex.Views.Tympanometry;
+using ValbeLia.IxtadorSuiteCore.Converters;
+using ValbeLia.IxtadorSuiteCore.Source.ViewModels;
+using ValbeLia.IxtadorSuiteCore.Views;
+using ValbeLia.IxtadorSuiteCore.Views.Tympanometry;
 using ValbeLia.IxtadorTympanometry.Domain.Model;
 using ValbeLia.IxtadorTympanometry.Domain.ModelEntities;
 using System;
@@ -14,7 +14,7 @@ using Telerik.Charting;
 using Telerik.Windows.Controls;
 using Telerik.Windows.Controls.ChartView;
 
-namespace ValbeLia.RalvoVex.Source.Views.Tympanometry.WideBand
+namespace ValbeLia.IxtadorSuiteCore.Source.Views.Tympanometry.WideBand
 {
     /// <summary>
     /// Series Data Provider Class for Wideband WBT Tests

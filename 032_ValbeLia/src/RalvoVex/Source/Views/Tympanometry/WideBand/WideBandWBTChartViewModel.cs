@@ -1,4 +1,4 @@
-namespace ValbeLia.RalvoVex.Source.Views.Tympanometry.WideBand
+namespace ValbeLia.IxtadorSuiteCore.Source.Views.Tympanometry.WideBand
 {
     #region Usings
 
@@ -14,8 +14,8 @@ namespace ValbeLia.RalvoVex.Source.Views.Tympanometry.WideBand
     using IxtadorCore.Framework;
     using IxtadorCore.Framework.Property;
     using IxtadorCore.Domain.Model;
-    using RalvoVex.Properties;
-    using RalvoVex.Views.Tympanometry;
+    using IxtadorSuiteCore.Properties;
+    using IxtadorSuiteCore.Views.Tympanometry;
     using IxtadorTympanometry.Domain.Model;
     using IxtadorTympanometry.Domain.ModelEntities;
     using NLog;
