@@ -15,7 +15,7 @@ namespace ValbeLia.IxtadorCore.Framework
     /// </summary>
     public static class WindowBuilder
     {
-        private const string DefaultIconPath = "pack://application:,,,/ObdeVo;component/Resources/IXTADOR_Icon_16x16.png";
+        private const string DefaultIconPath = "pack://application:,,,/IXTADORCore;component/Resources/IXTADOR_Icon_16x16.png";
 
         [DllImport("user32.dll", EntryPoint = "SetWindowLong")]
         internal static extern int SetWindowLong(IntPtr hwnd, int index, int value);

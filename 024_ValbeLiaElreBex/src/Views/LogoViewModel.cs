@@ -35,7 +35,7 @@ namespace ValbeLia.ElreBex.Views
         private static BitmapImage defaultLogo;
 
         private const string DefaultLogoPath =
-            "pack://application:,,,/IxtadorSuiteCore;component/Resources/EmptyLogo.png";
+            "pack://application:,,,/RalvoVex;component/Resources/EmptyLogo.png";
 
         private const string UseDefaultMsg = "Unable to load Logo file; reverting to default";
 

@@ -43,7 +43,7 @@ namespace ValbeLia.IxtadorSuite.ConfigurationScreen
         private readonly TextSettingsViewModel textSettingsViewModel;
         private ViewModelPropertyFactory<ReportViewModel> propertyFactory;
 
-        private const string defaultLogoPath = "pack://application:,,,/IxtadorSuiteCore;component/Resources/EmptyLogo.png";
+        private const string defaultLogoPath = "pack://application:,,,/RalvoVex;component/Resources/EmptyLogo.png";
         private static BitmapImage defaultLogoImage;
 
         static ReportViewModel()
