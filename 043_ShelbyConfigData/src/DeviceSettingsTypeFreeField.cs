@@ -1,0 +1,10 @@
+namespace ShelbyConfigData
+{
+    /// <summary>
+    /// Free field (speaker) settings of the device.
+    /// </summary>
+    public class DeviceSettingsTypeFreeField
+    {
+        public int FreeFieldRoutingDefault { get; set; }
+    }
+}
