@@ -8,6 +8,11 @@ namespace AUDCommonCE.Enums
         Unknown = -1,
         Ch1 = 0,
         Ch2 = 1,
-        All = 2
+        All = 2,
+        // The names the test logic uses: BothSame sets both channels to one value.
+        Channel1 = Ch1,
+        Channel2 = Ch2,
+        Both = All,
+        BothSame = 3
     }
 }

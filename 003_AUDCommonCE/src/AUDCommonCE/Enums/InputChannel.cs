@@ -24,5 +24,21 @@ namespace AUDCommonCE.Enums
         Mic3 = 14,
         Pediatric_Noise = 15,
         TalkForward = 16,
+        // The names of the remote test logic.
+        WhiteNoise = 17,
+        NarrowBandNoise = 18,
+        SpeechNoise = 19,
+        PediatricNoise = 20,
+        MonoMicrophone = 21,
+        MonoMicrophoneRemote = 22,
+        External2 = 23,
+        External4 = 24,
+        Informative2 = 25,
+        Wave1 = 26,
+        Wave2 = 27,
+        Noise1000 = 28,
+        Noise4000 = 29,
+        Signal = 30,
+        Wav = 31,
     }
 }

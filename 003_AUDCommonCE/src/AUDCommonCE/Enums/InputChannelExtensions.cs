@@ -18,13 +18,16 @@ namespace AUDCommonCE.Enums
         }
 
         /// <returns>
-        ///   <c>True</c> on Wavefile, Wavefile1 or Wavefile2; otherwise <c>false</c>.
+        ///   <c>True</c> on Wavefile, Wavefile1, Wavefile2, Wave1, Wave2 or Wav; otherwise <c>false</c>.
         /// </returns>
         public static bool IsWave(this InputChannel inputChannel)
         {
             return inputChannel == InputChannel.Wavefile
                 || inputChannel == InputChannel.Wavefile1
-                || inputChannel == InputChannel.Wavefile2;
+                || inputChannel == InputChannel.Wavefile2
+                || inputChannel == InputChannel.Wave1
+                || inputChannel == InputChannel.Wave2
+                || inputChannel == InputChannel.Wav;
         }
 
         /// <returns>
@@ -96,6 +99,28 @@ namespace AUDCommonCE.Enums
                     return SignalType.Mic3;
                 case InputChannel.TalkForward:
                     return SignalType.TalkForward;
+                // The remote test logic's inputs; Noise1000, Noise4000, Signal and Wav are the
+                // inverse of TestLogicBase.AvailebelSignals.
+                case InputChannel.WhiteNoise:
+                case InputChannel.Noise4000:
+                    return SignalType.WhiteNoise;
+                case InputChannel.NarrowBandNoise:
+                case InputChannel.Noise1000:
+                    return SignalType.NarrowBandNoise;
+                case InputChannel.Signal:
+                    return SignalType.CombinedWarbledTone;
+                case InputChannel.Wav:
+                    return SignalType.WaveFile;
+                case InputChannel.SpeechNoise:
+                    return SignalType.SpeechNoise;
+                case InputChannel.PediatricNoise:
+                    return SignalType.PediatricNoise;
+                case InputChannel.MonoMicrophone:
+                    return SignalType.MicMono;
+                case InputChannel.Wave1:
+                    return SignalType.WaveFileLeft;
+                case InputChannel.Wave2:
+                    return SignalType.WaveFileRight;
                 default:
                     // Values outside the enum also throw.
                     throw new ArgumentOutOfRangeException("inputChannel");

@@ -69,6 +69,37 @@ namespace AUDCommonCE.Enums
                     return EarSide.Right;
                 case OutputChannel.FF:
                     return EarSide.None;
+                // Soundfield1 and Soundfield2 side like FF1 and FF2. Of each lettered pair the
+                // first socket is the left one (A, C, E, G; R of the HF pair), as
+                // TestLogicBase.IXTADORTransducer1 picks them for the ear opposite the other channel.
+                case OutputChannel.MonauralRight:
+                case OutputChannel.Soundfield1:
+                case OutputChannel.SoundfieldRight:
+                case OutputChannel.SoundfieldDirectRight:
+                case OutputChannel.SpeakerRight:
+                case OutputChannel.B:
+                case OutputChannel.D:
+                case OutputChannel.F:
+                case OutputChannel.H:
+                case OutputChannel.Q:
+                    return EarSide.Right;
+                case OutputChannel.MonauralLeft:
+                case OutputChannel.Soundfield2:
+                case OutputChannel.SoundfieldLeft:
+                case OutputChannel.SoundfieldDirectLeft:
+                case OutputChannel.SpeakerLeft:
+                case OutputChannel.A:
+                case OutputChannel.C:
+                case OutputChannel.E:
+                case OutputChannel.G:
+                case OutputChannel.R:
+                    return EarSide.Left;
+                case OutputChannel.BoneMastoid:
+                case OutputChannel.Bone250:
+                case OutputChannel.SpeakerFront:
+                case OutputChannel.SpeakerRear:
+                case OutputChannel.L:
+                    return EarSide.Both;
                 // InsertBoth has no case here and throws, as do values outside the enum.
                 default:
                     throw new ArgumentOutOfRangeException("outputChannel");
@@ -81,7 +112,13 @@ namespace AUDCommonCE.Enums
         public static bool IsFreeField(this OutputChannel outputChannel)
         {
             return outputChannel == OutputChannel.FF || outputChannel == OutputChannel.FF1 || outputChannel == OutputChannel.FF2
-                || outputChannel == OutputChannel.FF3 || outputChannel == OutputChannel.FF4;
+                || outputChannel == OutputChannel.FF3 || outputChannel == OutputChannel.FF4
+                || outputChannel == OutputChannel.Soundfield1 || outputChannel == OutputChannel.Soundfield2
+                || outputChannel == OutputChannel.SoundfieldLeft || outputChannel == OutputChannel.SoundfieldRight
+                || outputChannel == OutputChannel.SoundfieldDirectLeft || outputChannel == OutputChannel.SoundfieldDirectRight
+                || outputChannel == OutputChannel.SpeakerFront || outputChannel == OutputChannel.SpeakerRight
+                || outputChannel == OutputChannel.SpeakerLeft || outputChannel == OutputChannel.SpeakerRear
+                || outputChannel == OutputChannel.G || outputChannel == OutputChannel.H;
         }
 
         public static bool IsBone(this OutputChannel outputChannel)
@@ -177,6 +214,26 @@ namespace AUDCommonCE.Enums
                     return OutputChannel.HF_Left;
                 case OutputChannel.Bone:
                     return OutputChannel.Off;
+                case OutputChannel.A:
+                    return OutputChannel.B;
+                case OutputChannel.B:
+                    return OutputChannel.A;
+                case OutputChannel.C:
+                    return OutputChannel.D;
+                case OutputChannel.D:
+                    return OutputChannel.C;
+                case OutputChannel.E:
+                    return OutputChannel.F;
+                case OutputChannel.F:
+                    return OutputChannel.E;
+                case OutputChannel.G:
+                    return OutputChannel.H;
+                case OutputChannel.H:
+                    return OutputChannel.G;
+                case OutputChannel.Q:
+                    return OutputChannel.R;
+                case OutputChannel.R:
+                    return OutputChannel.Q;
                 // Every channel without a sided counterpart throws, including InsertBoth through
                 // the default branch.
                 default:
@@ -244,7 +301,7 @@ namespace AUDCommonCE.Enums
                 case OutputChannel.HF_Right:
                     return IsBellProduct ? OutputTransducer.HpRight : OutputTransducer.HLSRight;
 		        case OutputChannel.Off:
-                    return OutputTransducer.None;
+                    return OutputTransducer.Off;
                 case OutputChannel.Both:
                     return OutputTransducer.None;
                 case OutputChannel.Bone:
@@ -259,6 +316,33 @@ namespace AUDCommonCE.Enums
                     var hfRightTransducer = IsBellProduct ? OutputTransducer.HpRight : OutputTransducer.HLSRight;
                     var hfLeftTransducer = IsBellProduct ? OutputTransducer.HpLeft : OutputTransducer.HLSLeft;
                     return earSide == EarSide.Left ? hfLeftTransducer : hfRightTransducer;
+                // The lettered sockets, as TestLogicBase.ConvertOutputChannel maps them.
+                case OutputChannel.A:
+                    return OutputTransducer.TDH_MASK;
+                case OutputChannel.B:
+                    return OutputTransducer.TDH;
+                case OutputChannel.C:
+                case OutputChannel.D:
+                    return OutputTransducer.TDH_EAR3A;
+                case OutputChannel.E:
+                    return OutputTransducer.IS3;
+                case OutputChannel.F:
+                case OutputChannel.O:
+                    return OutputTransducer.IS4;
+                case OutputChannel.G:
+                    return OutputTransducer.WAV_6867B;
+                case OutputChannel.H:
+                    return OutputTransducer.WAV_6867A;
+                case OutputChannel.L:
+                    return OutputTransducer.BC;
+                case OutputChannel.Q:
+                    return OutputTransducer.WAV_III;
+                case OutputChannel.R:
+                    return OutputTransducer.WAV_I;
+                case OutputChannel.S:
+                    return OutputTransducer.BC_II;
+                case OutputChannel.T:
+                    return OutputTransducer.TDH_II;
 
                 default:
                     // FF, InsertBoth and values outside the enum throw.
@@ -287,7 +371,29 @@ namespace AUDCommonCE.Enums
                 case OutputChannel.FF:
                 case OutputChannel.FF3:
                 case OutputChannel.FF4:
+                case OutputChannel.SpeakerFront:
+                case OutputChannel.SpeakerRight:
+                case OutputChannel.SpeakerLeft:
+                case OutputChannel.SpeakerRear:
                     return Transducer.Speaker;
+                // The lettered sockets, as TestLogicBase.IXTADORTransducer1 sets them.
+                case OutputChannel.A:
+                case OutputChannel.B:
+                    return Transducer.TDH;
+                case OutputChannel.C:
+                case OutputChannel.D:
+                    return Transducer.EAR3A;
+                case OutputChannel.E:
+                case OutputChannel.F:
+                    return Transducer.MLR;
+                case OutputChannel.G:
+                case OutputChannel.H:
+                    return Transducer.SF;
+                case OutputChannel.L:
+                    return Transducer.BC;
+                case OutputChannel.Q:
+                case OutputChannel.R:
+                    return Transducer.EarphoneHF;
                 case OutputChannel.InsertRight:
                 case OutputChannel.InsertLeft:
                 case OutputChannel.InsertBoth:
