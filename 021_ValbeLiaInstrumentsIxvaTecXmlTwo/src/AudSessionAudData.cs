@@ -1,4 +1,5 @@
-namespace ValbeLia.Instruments.IxvaTec.Xml.Two_One {
+namespace EvnoVik {
+    using System.Linq;
     using System.Xml.Serialization;
 
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.8.3928.0")]
@@ -105,6 +106,20 @@ namespace ValbeLia.Instruments.IxvaTec.Xml.Two_One {
                 this.auditLogField = value;
             }
         }
+
+        [System.Xml.Serialization.XmlIgnoreAttribute()]
+        public bool HasPureToneData {
+            get {
+                return this.PureToneData?.PureToneTest?.Any(t => t?.AudTonePoint?.Any() == true) == true;
+            }
+        }
+
+        [System.Xml.Serialization.XmlIgnoreAttribute()]
+        public bool HasSpeechData {
+            get {
+                return this.SpeechData?.SpeechTest?.Any(t => t?.SpeechResultPoint?.Any() == true) == true;
+            }
+        }
     }
 
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.8.3928.0")]
@@ -113,10 +128,10 @@ namespace ValbeLia.Instruments.IxvaTec.Xml.Two_One {
     [System.ComponentModel.DesignerCategoryAttribute("code")]
     [System.Xml.Serialization.XmlTypeAttribute(AnonymousType = true)]
     public class AudSessionAudDataAuditLog {
-        private AudSessionAudDataAuditLogAuditEntry[] auditEntryField;
+        private System.Collections.Generic.List<AudSessionAudDataAuditLogAuditEntry> auditEntryField = new System.Collections.Generic.List<AudSessionAudDataAuditLogAuditEntry>();
 
         [System.Xml.Serialization.XmlElementAttribute("AuditEntry")]
-        public AudSessionAudDataAuditLogAuditEntry[] AuditEntry {
+        public System.Collections.Generic.List<AudSessionAudDataAuditLogAuditEntry> AuditEntry {
             get {
                 return this.auditEntryField;
             }

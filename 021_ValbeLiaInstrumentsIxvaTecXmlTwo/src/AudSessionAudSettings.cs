@@ -1,4 +1,4 @@
-namespace ValbeLia.Instruments.IxvaTec.Xml.Two_One {
+namespace EvnoVik {
     using System.Xml.Serialization;
 
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.8.3928.0")]
@@ -13,9 +13,9 @@ namespace ValbeLia.Instruments.IxvaTec.Xml.Two_One {
 
         private AudSessionAudSettingsGraphOrientation graphOrientationField;
 
-        private int[] pTAFrequenciesACField;
+        private System.Collections.Generic.List<int> pTAFrequenciesACField = new System.Collections.Generic.List<int>();
 
-        private int[] pTAFrequenciesBCField;
+        private System.Collections.Generic.List<int> pTAFrequenciesBCField = new System.Collections.Generic.List<int>();
 
         private bool allowMaskedUnmaskedCohabitField;
 
@@ -31,11 +31,11 @@ namespace ValbeLia.Instruments.IxvaTec.Xml.Two_One {
 
         private string testerField;
 
-        private double[] ptaAcFrequencyWeightsField;
+        private System.Collections.Generic.List<double> ptaAcFrequencyWeightsField = new System.Collections.Generic.List<double>();
 
-        private double[] ptaBcFrequencyWeightsField;
+        private System.Collections.Generic.List<double> ptaBcFrequencyWeightsField = new System.Collections.Generic.List<double>();
 
-        private AudSetting[] additionalSettingsField;
+        private System.Collections.Generic.List<AudSetting> additionalSettingsField = new System.Collections.Generic.List<AudSetting>();
 
         public AudSessionAudSettingsSymbolSet SymbolSet {
             get {
@@ -65,7 +65,7 @@ namespace ValbeLia.Instruments.IxvaTec.Xml.Two_One {
         }
 
         [System.Xml.Serialization.XmlArrayItemAttribute("Frequency", IsNullable = false)]
-        public int[] PTAFrequenciesAC {
+        public System.Collections.Generic.List<int> PTAFrequenciesAC {
             get {
                 return this.pTAFrequenciesACField;
             }
@@ -75,7 +75,7 @@ namespace ValbeLia.Instruments.IxvaTec.Xml.Two_One {
         }
 
         [System.Xml.Serialization.XmlArrayItemAttribute("Frequency", IsNullable = false)]
-        public int[] PTAFrequenciesBC {
+        public System.Collections.Generic.List<int> PTAFrequenciesBC {
             get {
                 return this.pTAFrequenciesBCField;
             }
@@ -148,7 +148,7 @@ namespace ValbeLia.Instruments.IxvaTec.Xml.Two_One {
         }
 
         [System.Xml.Serialization.XmlArrayItemAttribute("FreqWeight", IsNullable = false)]
-        public double[] PtaAcFrequencyWeights {
+        public System.Collections.Generic.List<double> PtaAcFrequencyWeights {
             get {
                 return this.ptaAcFrequencyWeightsField;
             }
@@ -158,7 +158,7 @@ namespace ValbeLia.Instruments.IxvaTec.Xml.Two_One {
         }
 
         [System.Xml.Serialization.XmlArrayItemAttribute("FreqWeight", IsNullable = false)]
-        public double[] PtaBcFrequencyWeights {
+        public System.Collections.Generic.List<double> PtaBcFrequencyWeights {
             get {
                 return this.ptaBcFrequencyWeightsField;
             }
@@ -168,7 +168,7 @@ namespace ValbeLia.Instruments.IxvaTec.Xml.Two_One {
         }
 
         [System.Xml.Serialization.XmlArrayItemAttribute("Setting", IsNullable = false)]
-        public AudSetting[] AdditionalSettings {
+        public System.Collections.Generic.List<AudSetting> AdditionalSettings {
             get {
                 return this.additionalSettingsField;
             }

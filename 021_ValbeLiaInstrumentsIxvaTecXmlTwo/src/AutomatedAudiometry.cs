@@ -1,4 +1,5 @@
-namespace ValbeLia.Instruments.IxvaTec.Xml.Two_One {
+namespace EvnoVik {
+    using System.Linq;
     using System.Xml.Serialization;
 
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.8.3928.0")]
@@ -7,26 +8,26 @@ namespace ValbeLia.Instruments.IxvaTec.Xml.Two_One {
     [System.ComponentModel.DesignerCategoryAttribute("code")]
     [System.Xml.Serialization.XmlRootAttribute(Namespace = "", IsNullable = false)]
     public class AutomatedAudiometry {
-        private ToneThresholdAudiogram[] toneThresholdAudiogramField;
+        private System.Collections.Generic.List<ToneThresholdAudiogram> toneThresholdAudiogramField = new System.Collections.Generic.List<ToneThresholdAudiogram>();
 
-        private UncomfortableLevel[] uncomfortableLevelField;
+        private System.Collections.Generic.List<UncomfortableLevel> uncomfortableLevelField = new System.Collections.Generic.List<UncomfortableLevel>();
 
-        private MostComfortableLevel[] mostComfortableLevelField;
+        private System.Collections.Generic.List<MostComfortableLevel> mostComfortableLevelField = new System.Collections.Generic.List<MostComfortableLevel>();
 
-        private SpeechDiscriminationAudiogram[] speechDiscriminationAudiogramField;
+        private System.Collections.Generic.List<SpeechDiscriminationAudiogram> speechDiscriminationAudiogramField = new System.Collections.Generic.List<SpeechDiscriminationAudiogram>();
 
-        private SpeechReceptionThresholdAudiogram[] speechReceptionThresholdAudiogramField;
+        private System.Collections.Generic.List<SpeechReceptionThresholdAudiogram> speechReceptionThresholdAudiogramField = new System.Collections.Generic.List<SpeechReceptionThresholdAudiogram>();
 
         private string commentsField;
 
         private AMTASResults aMTASResultsField;
 
-        private CustomData[] customDataField;
+        private System.Collections.Generic.List<CustomData> customDataField = new System.Collections.Generic.List<CustomData>();
 
         private string applicationIDField;
 
         [System.Xml.Serialization.XmlElementAttribute("ToneThresholdAudiogram")]
-        public ToneThresholdAudiogram[] ToneThresholdAudiogram {
+        public System.Collections.Generic.List<ToneThresholdAudiogram> ToneThresholdAudiogram {
             get {
                 return this.toneThresholdAudiogramField;
             }
@@ -36,7 +37,7 @@ namespace ValbeLia.Instruments.IxvaTec.Xml.Two_One {
         }
 
         [System.Xml.Serialization.XmlElementAttribute("UncomfortableLevel")]
-        public UncomfortableLevel[] UncomfortableLevel {
+        public System.Collections.Generic.List<UncomfortableLevel> UncomfortableLevel {
             get {
                 return this.uncomfortableLevelField;
             }
@@ -46,7 +47,7 @@ namespace ValbeLia.Instruments.IxvaTec.Xml.Two_One {
         }
 
         [System.Xml.Serialization.XmlElementAttribute("MostComfortableLevel")]
-        public MostComfortableLevel[] MostComfortableLevel {
+        public System.Collections.Generic.List<MostComfortableLevel> MostComfortableLevel {
             get {
                 return this.mostComfortableLevelField;
             }
@@ -56,7 +57,7 @@ namespace ValbeLia.Instruments.IxvaTec.Xml.Two_One {
         }
 
         [System.Xml.Serialization.XmlElementAttribute("SpeechDiscriminationAudiogram")]
-        public SpeechDiscriminationAudiogram[] SpeechDiscriminationAudiogram {
+        public System.Collections.Generic.List<SpeechDiscriminationAudiogram> SpeechDiscriminationAudiogram {
             get {
                 return this.speechDiscriminationAudiogramField;
             }
@@ -66,7 +67,7 @@ namespace ValbeLia.Instruments.IxvaTec.Xml.Two_One {
         }
 
         [System.Xml.Serialization.XmlElementAttribute("SpeechReceptionThresholdAudiogram")]
-        public SpeechReceptionThresholdAudiogram[] SpeechReceptionThresholdAudiogram {
+        public System.Collections.Generic.List<SpeechReceptionThresholdAudiogram> SpeechReceptionThresholdAudiogram {
             get {
                 return this.speechReceptionThresholdAudiogramField;
             }
@@ -94,7 +95,7 @@ namespace ValbeLia.Instruments.IxvaTec.Xml.Two_One {
         }
 
         [System.Xml.Serialization.XmlElementAttribute("CustomData")]
-        public CustomData[] CustomData {
+        public System.Collections.Generic.List<CustomData> CustomData {
             get {
                 return this.customDataField;
             }
@@ -110,6 +111,14 @@ namespace ValbeLia.Instruments.IxvaTec.Xml.Two_One {
             }
             set {
                 this.applicationIDField = value;
+            }
+        }
+
+        [System.Xml.Serialization.XmlIgnoreAttribute()]
+        public bool HasData {
+            get {
+                return this.ToneThresholdAudiogram.Any() || this.UncomfortableLevel.Any() || this.MostComfortableLevel.Any()
+                       || this.SpeechDiscriminationAudiogram.Any() || this.SpeechReceptionThresholdAudiogram.Any();
             }
         }
     }

@@ -3,21 +3,21 @@ using System.CodeDom.Compiler;
 using System.Diagnostics;
 using System.Xml.Serialization;
 
-namespace ValbeLia.Instruments.IxvaTec.Xml.Two_One {
+namespace EvnoVik {
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.8.3928.0")]
     [System.SerializableAttribute()]
     [System.Diagnostics.DebuggerStepThroughAttribute()]
     [System.ComponentModel.DesignerCategoryAttribute("code")]
     public class BkbSinData {
         
-        private BkbSinDataBkbSinTest[] bkbSinTestField;
+        private System.Collections.Generic.List<BkbSinDataBkbSinTest> bkbSinTestField = new System.Collections.Generic.List<BkbSinDataBkbSinTest>();
         
         private BkbSinDataCalculatedData calculatedDataField;
         
         private BkbSinDataAgeGroup ageGroupField;
         
         [System.Xml.Serialization.XmlElementAttribute("BkbSinTest")]
-        public BkbSinDataBkbSinTest[] BkbSinTest {
+        public System.Collections.Generic.List<BkbSinDataBkbSinTest> BkbSinTest {
             get {
                 return this.bkbSinTestField;
             }

@@ -1,4 +1,4 @@
-namespace ValbeLia.Instruments.IxvaTec.Xml.Two_One {
+namespace EvnoVik {
     [System.Xml.Serialization.XmlTypeAttribute(AnonymousType=true)]
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.8.3928.0")]
     [System.SerializableAttribute()]

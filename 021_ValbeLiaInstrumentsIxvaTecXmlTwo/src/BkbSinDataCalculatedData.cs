@@ -3,7 +3,7 @@ using System.CodeDom.Compiler;
 using System.Diagnostics;
 using System.Xml.Serialization;
 
-namespace ValbeLia.Instruments.IxvaTec.Xml.Two_One {
+namespace EvnoVik {
     [System.Xml.Serialization.XmlTypeAttribute(AnonymousType=true)]
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.8.3928.0")]
     [System.SerializableAttribute()]
@@ -11,12 +11,12 @@ namespace ValbeLia.Instruments.IxvaTec.Xml.Two_One {
     [System.ComponentModel.DesignerCategoryAttribute("code")]
     public class BkbSinDataCalculatedData {
         
-        private BqDataPoint[] group1Field;
+        private System.Collections.Generic.List<BqDataPoint> group1Field = new System.Collections.Generic.List<BqDataPoint>();
         
-        private BqDataPoint[] group2Field;
+        private System.Collections.Generic.List<BqDataPoint> group2Field = new System.Collections.Generic.List<BqDataPoint>();
         
         [System.Xml.Serialization.XmlElementAttribute("Group1")]
-        public BqDataPoint[] Group1 {
+        public System.Collections.Generic.List<BqDataPoint> Group1 {
             get {
                 return this.group1Field;
             }
@@ -26,7 +26,7 @@ namespace ValbeLia.Instruments.IxvaTec.Xml.Two_One {
         }
         
         [System.Xml.Serialization.XmlElementAttribute("Group2")]
-        public BqDataPoint[] Group2 {
+        public System.Collections.Generic.List<BqDataPoint> Group2 {
             get {
                 return this.group2Field;
             }

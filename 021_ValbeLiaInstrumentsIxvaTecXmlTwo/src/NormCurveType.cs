@@ -1,4 +1,4 @@
-namespace ValbeLia.Instruments.IxvaTec.Xml.Two_One {
+namespace EvnoVik {
     using System.Xml.Serialization;
 
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.8.3928.0")]
@@ -6,16 +6,16 @@ namespace ValbeLia.Instruments.IxvaTec.Xml.Two_One {
     [System.Diagnostics.DebuggerStepThroughAttribute()]
     [System.ComponentModel.DesignerCategoryAttribute("code")]
     public class NormCurveType {
-        private NormCurveDataTypeXYData[] phoneMultiCurveField;
+        private System.Collections.Generic.List<NormCurveDataTypeXYData> phoneMultiCurveField = new System.Collections.Generic.List<NormCurveDataTypeXYData>();
 
-        private NormCurveDataTypeXYData[] phoneSingleCurveField;
+        private System.Collections.Generic.List<NormCurveDataTypeXYData> phoneSingleCurveField = new System.Collections.Generic.List<NormCurveDataTypeXYData>();
 
-        private NormCurveDataTypeXYData[] fFMultiCurveField;
+        private System.Collections.Generic.List<NormCurveDataTypeXYData> fFMultiCurveField = new System.Collections.Generic.List<NormCurveDataTypeXYData>();
 
-        private NormCurveDataTypeXYData[] fFSingleCurveField;
+        private System.Collections.Generic.List<NormCurveDataTypeXYData> fFSingleCurveField = new System.Collections.Generic.List<NormCurveDataTypeXYData>();
 
         [System.Xml.Serialization.XmlArrayItemAttribute("XYData", IsNullable = false)]
-        public NormCurveDataTypeXYData[] PhoneMultiCurve {
+        public System.Collections.Generic.List<NormCurveDataTypeXYData> PhoneMultiCurve {
             get {
                 return this.phoneMultiCurveField;
             }
@@ -25,7 +25,7 @@ namespace ValbeLia.Instruments.IxvaTec.Xml.Two_One {
         }
 
         [System.Xml.Serialization.XmlArrayItemAttribute("XYData", IsNullable = false)]
-        public NormCurveDataTypeXYData[] PhoneSingleCurve {
+        public System.Collections.Generic.List<NormCurveDataTypeXYData> PhoneSingleCurve {
             get {
                 return this.phoneSingleCurveField;
             }
@@ -35,7 +35,7 @@ namespace ValbeLia.Instruments.IxvaTec.Xml.Two_One {
         }
 
         [System.Xml.Serialization.XmlArrayItemAttribute("XYData", IsNullable = false)]
-        public NormCurveDataTypeXYData[] FFMultiCurve {
+        public System.Collections.Generic.List<NormCurveDataTypeXYData> FFMultiCurve {
             get {
                 return this.fFMultiCurveField;
             }
@@ -45,7 +45,7 @@ namespace ValbeLia.Instruments.IxvaTec.Xml.Two_One {
         }
 
         [System.Xml.Serialization.XmlArrayItemAttribute("XYData", IsNullable = false)]
-        public NormCurveDataTypeXYData[] FFSingleCurve {
+        public System.Collections.Generic.List<NormCurveDataTypeXYData> FFSingleCurve {
             get {
                 return this.fFSingleCurveField;
             }

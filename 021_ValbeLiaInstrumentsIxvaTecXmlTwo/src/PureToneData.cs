@@ -1,4 +1,5 @@
-namespace ValbeLia.Instruments.IxvaTec.Xml.Two_One {
+namespace EvnoVik {
+    using System.Linq;
     using System.Xml.Serialization;
 
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.8.3928.0")]
@@ -10,11 +11,11 @@ namespace ValbeLia.Instruments.IxvaTec.Xml.Two_One {
 
         private bool stengerFieldSpecified;
 
-        private PtaData[] pTAsField;
+        private System.Collections.Generic.List<PtaData> pTAsField = new System.Collections.Generic.List<PtaData>();
 
-        private SiiData[] sIIsField;
+        private System.Collections.Generic.List<SiiData> sIIsField = new System.Collections.Generic.List<SiiData>();
 
-        private PureToneDataPureToneTest[] pureToneTestField;
+        private System.Collections.Generic.List<PureToneDataPureToneTest> pureToneTestField = new System.Collections.Generic.List<PureToneDataPureToneTest>();
 
         public StengerType Stenger {
             get {
@@ -36,7 +37,7 @@ namespace ValbeLia.Instruments.IxvaTec.Xml.Two_One {
         }
 
         [System.Xml.Serialization.XmlArrayItemAttribute("Pta", IsNullable = false)]
-        public PtaData[] PTAs {
+        public System.Collections.Generic.List<PtaData> PTAs {
             get {
                 return this.pTAsField;
             }
@@ -46,7 +47,7 @@ namespace ValbeLia.Instruments.IxvaTec.Xml.Two_One {
         }
 
         [System.Xml.Serialization.XmlArrayItemAttribute("Sii", IsNullable = false)]
-        public SiiData[] SIIs {
+        public System.Collections.Generic.List<SiiData> SIIs {
             get {
                 return this.sIIsField;
             }
@@ -56,12 +57,49 @@ namespace ValbeLia.Instruments.IxvaTec.Xml.Two_One {
         }
 
         [System.Xml.Serialization.XmlElementAttribute("PureToneTest")]
-        public PureToneDataPureToneTest[] PureToneTest {
+        public System.Collections.Generic.List<PureToneDataPureToneTest> PureToneTest {
             get {
                 return this.pureToneTestField;
             }
             set {
                 this.pureToneTestField = value;
+            }
+        }
+
+        public virtual string Serialize() {
+            return SessionXml.Serialize(this, System.Text.Encoding.UTF8);
+        }
+
+        public static PureToneData Deserialize(string xml) {
+            return SessionXml.Deserialize<PureToneData>(xml);
+        }
+
+        /// <summary>
+        /// Builds the drawing record (AudLogicRecord) of every tone point that has none yet, from its
+        /// test type and measurement condition. A point whose transducer is a high-frequency phone
+        /// of the device becomes an HF-phone record. Points without a condition are left as they are.
+        /// </summary>
+        public static void CreateAudiogramPointFromTonePoint(PureToneData pureToneData, DeviceInfoType deviceInfo) {
+            if (pureToneData == null) {
+                return;
+            }
+
+            foreach (var test in pureToneData.PureToneTest.Where(t => t != null)) {
+                foreach (var condition in test.AudMeasurementConditions.Where(c => c != null)) {
+                    condition.TestType = test.TestType;
+                }
+
+                foreach (var point in test.AudTonePoint.Where(p => p != null && p.Wrapper == null)) {
+                    var condition = test.AudMeasurementConditions.FirstOrDefault(c => c != null && c.GUID == point.AudMeasConditionGUID);
+                    if (condition == null) {
+                        continue;
+                    }
+
+                    var isHfPhone = deviceInfo?.Transducers?.Transducer.Any(t => t.GUID == point.TransducerGuid && t.Type == TransducerType.HFPhone) == true;
+                    var provider = new EvnoVik.TestData.PureTone.AudLogicRecordFactoryProvider(point.StimulusFrequency, point.StimulusLevel, point.TransducerGuid,
+                        point.MaskingFrequency, point.MaskingLevel, point.MaskingTransducerGuid, point.MaskingEarSide, point.TonePointStatus, condition, test.TestType);
+                    provider.GetCreateAudLogicRecordFromAudTonePointRecordFactory(point, isHfPhone)?.CreateAudLogicRecordFromAudTonePointRecord();
+                }
             }
         }
     }
@@ -72,14 +110,14 @@ namespace ValbeLia.Instruments.IxvaTec.Xml.Two_One {
     [System.ComponentModel.DesignerCategoryAttribute("code")]
     [System.Xml.Serialization.XmlTypeAttribute(AnonymousType = true)]
     public class PureToneDataPureToneTest {
-        private AudMeasConditionsRecord[] audMeasurementConditionsField;
+        private System.Collections.Generic.List<AudMeasConditionsRecord> audMeasurementConditionsField = new System.Collections.Generic.List<AudMeasConditionsRecord>();
 
-        private AudTonePointRecord[] audTonePointField;
+        private System.Collections.Generic.List<AudTonePointRecord> audTonePointField = new System.Collections.Generic.List<AudTonePointRecord>();
 
         private AudTestType testTypeField;
 
         [System.Xml.Serialization.XmlElementAttribute("AudMeasurementConditions")]
-        public AudMeasConditionsRecord[] AudMeasurementConditions {
+        public System.Collections.Generic.List<AudMeasConditionsRecord> AudMeasurementConditions {
             get {
                 return this.audMeasurementConditionsField;
             }
@@ -89,7 +127,7 @@ namespace ValbeLia.Instruments.IxvaTec.Xml.Two_One {
         }
 
         [System.Xml.Serialization.XmlElementAttribute("AudTonePoint")]
-        public AudTonePointRecord[] AudTonePoint {
+        public System.Collections.Generic.List<AudTonePointRecord> AudTonePoint {
             get {
                 return this.audTonePointField;
             }

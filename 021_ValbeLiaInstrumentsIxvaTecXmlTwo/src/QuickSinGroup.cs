@@ -1,18 +1,18 @@
-namespace ValbeLia.Instruments.IxvaTec.Xml.Two_One {
+namespace EvnoVik {
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.8.3928.0")]
     [System.SerializableAttribute()]
     [System.Diagnostics.DebuggerStepThroughAttribute()]
     [System.ComponentModel.DesignerCategoryAttribute("code")]
     public class QuickSinGroup {
         
-        private BqDataPoint[] basicField;
+        private System.Collections.Generic.List<BqDataPoint> basicField = new System.Collections.Generic.List<BqDataPoint>();
         
-        private BqDataPoint[] hfeField;
+        private System.Collections.Generic.List<BqDataPoint> hfeField = new System.Collections.Generic.List<BqDataPoint>();
         
-        private BqDataPoint[] hfeLpField;
+        private System.Collections.Generic.List<BqDataPoint> hfeLpField = new System.Collections.Generic.List<BqDataPoint>();
         
         [System.Xml.Serialization.XmlElementAttribute("Basic")]
-        public BqDataPoint[] Basic {
+        public System.Collections.Generic.List<BqDataPoint> Basic {
             get {
                 return this.basicField;
             }
@@ -22,7 +22,7 @@ namespace ValbeLia.Instruments.IxvaTec.Xml.Two_One {
         }
         
         [System.Xml.Serialization.XmlElementAttribute("Hfe")]
-        public BqDataPoint[] Hfe {
+        public System.Collections.Generic.List<BqDataPoint> Hfe {
             get {
                 return this.hfeField;
             }
@@ -32,7 +32,7 @@ namespace ValbeLia.Instruments.IxvaTec.Xml.Two_One {
         }
         
         [System.Xml.Serialization.XmlElementAttribute("HfeLp")]
-        public BqDataPoint[] HfeLp {
+        public System.Collections.Generic.List<BqDataPoint> HfeLp {
             get {
                 return this.hfeLpField;
             }

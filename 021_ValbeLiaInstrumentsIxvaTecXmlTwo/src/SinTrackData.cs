@@ -1,4 +1,4 @@
-namespace ValbeLia.Instruments.IxvaTec.Xml.Two_One {
+namespace EvnoVik {
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.8.3928.0")]
     [System.SerializableAttribute()]
     [System.Diagnostics.DebuggerStepThroughAttribute()]
@@ -9,7 +9,7 @@ namespace ValbeLia.Instruments.IxvaTec.Xml.Two_One {
         
         private string wordlistNameField;
         
-        private SinTrackDataSentence[] sentenceField;
+        private System.Collections.Generic.List<SinTrackDataSentence> sentenceField = new System.Collections.Generic.List<SinTrackDataSentence>();
         
         public string CdName {
             get {
@@ -30,7 +30,7 @@ namespace ValbeLia.Instruments.IxvaTec.Xml.Two_One {
         }
         
         [System.Xml.Serialization.XmlElementAttribute("Sentence")]
-        public SinTrackDataSentence[] Sentence {
+        public System.Collections.Generic.List<SinTrackDataSentence> Sentence {
             get {
                 return this.sentenceField;
             }

@@ -3,17 +3,17 @@ using System.CodeDom.Compiler;
 using System.Diagnostics;
 using System.Xml.Serialization;
 
-namespace ValbeLia.Instruments.IxvaTec.Xml.Two_One {
+namespace EvnoVik {
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.8.3928.0")]
     [System.SerializableAttribute()]
     [System.Diagnostics.DebuggerStepThroughAttribute()]
     [System.ComponentModel.DesignerCategoryAttribute("code")]
     public class SisiData {
         
-        private SisiDataSisiTest[] sisiTestField;
+        private System.Collections.Generic.List<SisiDataSisiTest> sisiTestField = new System.Collections.Generic.List<SisiDataSisiTest>();
         
         [System.Xml.Serialization.XmlElementAttribute("SisiTest")]
-        public SisiDataSisiTest[] SisiTest {
+        public System.Collections.Generic.List<SisiDataSisiTest> SisiTest {
             get {
                 return this.sisiTestField;
             }

@@ -1,4 +1,4 @@
-namespace ValbeLia.Instruments.IxvaTec.Xml.Two_One {
+namespace EvnoVik {
     using System.Xml.Serialization;
 
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.8.3928.0")]
@@ -10,7 +10,7 @@ namespace ValbeLia.Instruments.IxvaTec.Xml.Two_One {
 
         private bool stengerFieldSpecified;
 
-        private SpeechDataSpeechTest[] speechTestField;
+        private System.Collections.Generic.List<SpeechDataSpeechTest> speechTestField = new System.Collections.Generic.List<SpeechDataSpeechTest>();
 
         public StengerType Stenger {
             get {
@@ -32,7 +32,7 @@ namespace ValbeLia.Instruments.IxvaTec.Xml.Two_One {
         }
 
         [System.Xml.Serialization.XmlElementAttribute("SpeechTest")]
-        public SpeechDataSpeechTest[] SpeechTest {
+        public System.Collections.Generic.List<SpeechDataSpeechTest> SpeechTest {
             get {
                 return this.speechTestField;
             }
@@ -48,16 +48,16 @@ namespace ValbeLia.Instruments.IxvaTec.Xml.Two_One {
     [System.ComponentModel.DesignerCategoryAttribute("code")]
     [System.Xml.Serialization.XmlTypeAttribute(AnonymousType = true)]
     public class SpeechDataSpeechTest {
-        private SpeechMeasConditionsRecord[] speechMeasurementConditionsField;
+        private System.Collections.Generic.List<SpeechMeasConditionsRecord> speechMeasurementConditionsField = new System.Collections.Generic.List<SpeechMeasConditionsRecord>();
 
-        private SpeechPointsRecord[] speechResultPointField;
+        private System.Collections.Generic.List<SpeechPointsRecord> speechResultPointField = new System.Collections.Generic.List<SpeechPointsRecord>();
 
-        private SpeechCurveRecord[] speechResultCurveField;
+        private System.Collections.Generic.List<SpeechCurveRecord> speechResultCurveField = new System.Collections.Generic.List<SpeechCurveRecord>();
 
         private SpeechTestType testTypeField;
 
         [System.Xml.Serialization.XmlElementAttribute("SpeechMeasurementConditions")]
-        public SpeechMeasConditionsRecord[] SpeechMeasurementConditions {
+        public System.Collections.Generic.List<SpeechMeasConditionsRecord> SpeechMeasurementConditions {
             get {
                 return this.speechMeasurementConditionsField;
             }
@@ -67,7 +67,7 @@ namespace ValbeLia.Instruments.IxvaTec.Xml.Two_One {
         }
 
         [System.Xml.Serialization.XmlElementAttribute("SpeechResultPoint")]
-        public SpeechPointsRecord[] SpeechResultPoint {
+        public System.Collections.Generic.List<SpeechPointsRecord> SpeechResultPoint {
             get {
                 return this.speechResultPointField;
             }
@@ -77,7 +77,7 @@ namespace ValbeLia.Instruments.IxvaTec.Xml.Two_One {
         }
 
         [System.Xml.Serialization.XmlElementAttribute("SpeechResultCurve")]
-        public SpeechCurveRecord[] SpeechResultCurve {
+        public System.Collections.Generic.List<SpeechCurveRecord> SpeechResultCurve {
             get {
                 return this.speechResultCurveField;
             }

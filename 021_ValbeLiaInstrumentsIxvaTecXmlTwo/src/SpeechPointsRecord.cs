@@ -1,4 +1,4 @@
-namespace ValbeLia.Instruments.IxvaTec.Xml.Two_One {
+namespace EvnoVik {
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.8.3928.0")]
     [System.SerializableAttribute()]
     [System.Diagnostics.DebuggerStepThroughAttribute()]
@@ -37,7 +37,7 @@ namespace ValbeLia.Instruments.IxvaTec.Xml.Two_One {
         
         private string maskingTransducerGuidField;
         
-        private SpeechPointsRecordTrack[] trackField;
+        private System.Collections.Generic.List<SpeechPointsRecordTrack> trackField = new System.Collections.Generic.List<SpeechPointsRecordTrack>();
         
         private System.DateTime createDateField;
         
@@ -191,7 +191,7 @@ namespace ValbeLia.Instruments.IxvaTec.Xml.Two_One {
         }
         
         [System.Xml.Serialization.XmlElementAttribute("Track")]
-        public SpeechPointsRecordTrack[] Track {
+        public System.Collections.Generic.List<SpeechPointsRecordTrack> Track {
             get {
                 return this.trackField;
             }

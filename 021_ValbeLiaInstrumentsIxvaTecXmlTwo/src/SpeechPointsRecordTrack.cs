@@ -1,4 +1,4 @@
-namespace ValbeLia.Instruments.IxvaTec.Xml.Two_One {
+namespace EvnoVik {
     [System.Xml.Serialization.XmlTypeAttribute(AnonymousType=true)]
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.8.3928.0")]
     [System.SerializableAttribute()]
@@ -10,7 +10,7 @@ namespace ValbeLia.Instruments.IxvaTec.Xml.Two_One {
         
         private string wordlistNameField;
         
-        private SpeechPointsRecordTrackWord[] wordField;
+        private System.Collections.Generic.List<SpeechPointsRecordTrackWord> wordField = new System.Collections.Generic.List<SpeechPointsRecordTrackWord>();
         
         public string CdName {
             get {
@@ -31,7 +31,7 @@ namespace ValbeLia.Instruments.IxvaTec.Xml.Two_One {
         }
         
         [System.Xml.Serialization.XmlElementAttribute("Word")]
-        public SpeechPointsRecordTrackWord[] Word {
+        public System.Collections.Generic.List<SpeechPointsRecordTrackWord> Word {
             get {
                 return this.wordField;
             }

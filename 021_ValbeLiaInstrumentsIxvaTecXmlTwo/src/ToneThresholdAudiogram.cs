@@ -1,4 +1,4 @@
-namespace ValbeLia.Instruments.IxvaTec.Xml.Two_One {
+namespace EvnoVik {
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.8.3928.0")]
     [System.SerializableAttribute()]
     [System.Diagnostics.DebuggerStepThroughAttribute()]
@@ -7,7 +7,7 @@ namespace ValbeLia.Instruments.IxvaTec.Xml.Two_One {
         
         private AudMeasurementConditions audMeasurementConditionsField;
         
-        private AudTonePoint[] audTonePointsField;
+        private System.Collections.Generic.List<AudTonePoint> audTonePointsField = new System.Collections.Generic.List<AudTonePoint>();
         
         public AudMeasurementConditions AudMeasurementConditions {
             get {
@@ -19,7 +19,7 @@ namespace ValbeLia.Instruments.IxvaTec.Xml.Two_One {
         }
         
         [System.Xml.Serialization.XmlArrayItemAttribute(IsNullable=false)]
-        public AudTonePoint[] AudTonePoints {
+        public System.Collections.Generic.List<AudTonePoint> AudTonePoints {
             get {
                 return this.audTonePointsField;
             }

@@ -36,16 +36,16 @@ namespace EvnoVik
             var result = SubMeasurementTypes.HL;
             switch (testType) {
                 case AudTestType.HL:
-                    result = isBilateral ? SubMeasurementTypes.Bilateral : SubMeasurementTypes.HL;
+                    result = isBilateral ? SubMeasurementTypes.HlSpeakerBilateral : SubMeasurementTypes.HL;
                     break;
                 case AudTestType.MCL:
-                    result = isBilateral ? SubMeasurementTypes.BilateralMCL : SubMeasurementTypes.MCL;
+                    result = isBilateral ? SubMeasurementTypes.MCLBlack : SubMeasurementTypes.MCL;
                     break;
                 case AudTestType.UCL:
-                    result = isBilateral ? SubMeasurementTypes.BilateralUCL : SubMeasurementTypes.UCL;
+                    result = isBilateral ? SubMeasurementTypes.UCLBlack : SubMeasurementTypes.UCL;
                     break;
                 case AudTestType.Tinn:
-                    result = isBilateral ? SubMeasurementTypes.BilateralTinn : SubMeasurementTypes.Tinn;
+                    result = isBilateral ? SubMeasurementTypes.TinnBlack : SubMeasurementTypes.Tinn;
                     break;
                 // The bilateral flag is ignored for TEN, which always yields TENNoise.
                 case AudTestType.Ten:

@@ -4,8 +4,6 @@ using System.IO;
 using System.Text;
 using System.Xml;
 using System.Xml.Serialization;
-using EvnoVik.ConverterClasses;
-using DorrivoLib;
 
 namespace EvnoVik
 {
@@ -216,7 +214,7 @@ namespace EvnoVik
                 case AudTestType.Tinn:
                     isBlack = Wrapper.Condition.ApplyBilateralLogic || (IsFFConduction && (TonePointStatus == PointStatus.Normal || TonePointStatus == PointStatus.NoResponse));
                     break;
-                case AudTestType.Threshold:
+                case AudTestType.HL:
                     isBlack = IsFFConduction && !Wrapper.Condition.Masked && (Wrapper.Condition.ApplyBilateralLogic || (TonePointStatus == PointStatus.Normal || TonePointStatus == PointStatus.NoResponse));
                     break;
             }

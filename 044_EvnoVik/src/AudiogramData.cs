@@ -39,7 +39,9 @@ namespace EvnoVik
       CD = 5,
       MIC = 6,
       Wavefile = 7,
-      TEN_Noise = 8
+      TEN_Noise = 8,
+      IP = 9,
+      InsertPhone = 10
    }
 
    public enum PulseType

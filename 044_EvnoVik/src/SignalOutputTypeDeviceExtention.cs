@@ -67,7 +67,7 @@ namespace EvnoVik
                 case SignalOutputTypeDevice.AirConductor:
                     // A high-frequency transducer on the air channel is stored as its own
                     // conduction type.
-                    result = tt == TransducerType.HFPhone ? ConductionTypes.HFPhone : ConductionTypes.AC;
+                    result = tt == TransducerType.HFPhone ? ConductionTypes.HiFreqPhone : ConductionTypes.AC;
                     break;
                 case SignalOutputTypeDevice.InsertPhone:
                     result =  ConductionTypes.IP;

@@ -511,7 +511,7 @@ namespace EvnoVik
             // WRSS is chosen only for monosyllabic words. SyllabicTypes is then set to match,
             // replacing the Multi default given in CreateSpiritISpeechDataItem, and the WRS
             // comment is emptied.
-            sd.MeasurementType = sd.SyllabicTypesTrue == SpiritI_WaveSpeechSyllabicTypes.Single ? IXTADORSpeechMeasurementTypes.WRSS : IXTADORSpeechMeasurementTypes.WRSW;
+            sd.MeasurementType = sd.SyllabicTypesTrue == SpiritI_WaveSpeechSyllabicTypes.Single ? IXTADORSpeechMeasurementTypes.WRSS : IXTADORSpeechMeasurementTypes.WRSM;
             sd.SyllabicTypes = sd.MeasurementType == IXTADORSpeechMeasurementTypes.WRSS ? SpiritI_WaveSpeechSyllabicTypes.Single : SpiritI_WaveSpeechSyllabicTypes.Multi;
             sd.WrxComment = string.Empty;
         }
@@ -595,7 +595,7 @@ namespace EvnoVik
                 SignalType = conditionsRecord.StimulusSignalType.ToInputTypes(),
                 SignalTypeMasking = conditionsRecord.MaskingSignalTypeSpecified
                     ? conditionsRecord.MaskingSignalType.ToInputTypes()
-                    : InputTypes.None,
+                    : InputTypes.Undefined,
                 TransducerType = transducer?.Name ?? string.Empty,
                 SpeechType = speechTestTestType.ToSpiritI_WaveSpeechType(),
                 SyllabicTypesTrue = conditionsRecord.SpeechType == SpeechType.MonoSyllabicWords

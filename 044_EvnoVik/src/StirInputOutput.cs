@@ -11,7 +11,8 @@ namespace EvnoVik
    {
       Both = 0,
       Left = 1,
-      Right = 2
+      Right = 2,
+      None = 3
    }
 
    [Serializable]

@@ -1,8 +1,7 @@
 using EvnoVik.Helper;
 using EvnoVik.Queries;
 using EvnoVik.ModelData.PureTone;
-using EvnoVik.ModelData.PureTone.Converter;
-using EvnoVik.ModelData.PureTone.PTACalculator;
+using static EvnoVik.ModelData.PureTone.PTACalculator;
 using EvnoVik.Utilities;
 using System;
 using System.Collections.Generic;

@@ -39,5 +39,14 @@ namespace EvnoVik.Helper
         {
             return freq == MaxFreqForFM;
         }
+
+        /// <summary>
+        /// The node of a frequency on the default (standard Hz) grid, or -1 when the frequency is
+        /// not on it.
+        /// </summary>
+        public int GetFrequencyNodeDefaultGridMeasurement(int freq)
+        {
+            return System.Array.IndexOf(FullRange, freq);
+        }
     }
 }

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using DorrivoClasses;
-using EvnoVik.BusinessObjects.FormAndItemMgmt;
 
 namespace EvnoVik.Queries
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using EvnoVik.Helper;
-using ALCDB;
 using System.Collections;
  
  
@@ -220,7 +219,7 @@ namespace EvnoVik.Queries
         /// second; on any other side the order is reversed, so the requested ear's symbols come
         /// last. A null list gives null.
         /// </summary>
-        private static IEnumerable<AudTonePointRecord> OrderPointsByImageIndex(EarSide earSide, List<AudTonePointRecord> results)
+        private static IEnumerable<AudTonePointRecord> OrderPointsByImageIndex(EarSide earSide, IEnumerable<AudTonePointRecord> results)
         {
             if (earSide == EarSide.Left)
             {

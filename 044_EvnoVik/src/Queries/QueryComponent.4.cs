@@ -1,6 +1,5 @@
 namespace EvnoVik.Queries
 {
-    using EvnoVik.Conditions;
     using System;
     using System.Collections.Generic;
     using System.Linq;

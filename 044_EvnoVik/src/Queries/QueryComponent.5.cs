@@ -102,7 +102,7 @@ public static partial class QueryComponent
             // A pure tone point takes SameKind flags only when it is a free-field type (FF,
             // FFAided or FFCI). Every other conduction type, and every other test type apart from
             // MCL, UCL and Tinn, is left untouched.
-            if (pt.Wrapper.Condition.TestType == AudTestType.PureTone)
+            if (pt.Wrapper.Condition.TestType == AudTestType.HL)
             {
                 #region IsPureTone
                 if (pt.Wrapper.Condition.EarSide == EarSide.Left)
@@ -280,7 +280,7 @@ public static partial class QueryComponent
         {
             return results;
         }
-        if (test.TestType != AudTestType.PureTone)
+        if (test.TestType != AudTestType.HL)
         {
             // By this point both sequences are non-null and non-empty, so these null fallbacks
             // never apply. Only the first point per side is used, because an MCL, UCL or Tinn test
@@ -430,15 +430,13 @@ public static partial class QueryComponent
     {
         var ptGroupedByHz = GetFrequencyPointsDictionary(test, earSide);
         var helper = new Frequencies();
-        // This skips frequencies whose first point's customer has no default grid measurement,
-        // which is reported as -1. Each group is guaranteed to have a first point, so Value[0]
-        // cannot fail.
-        foreach (var hz in ptGroupedByHz.Where(p => helper.GetFrequencyNodeDefaultGridMeasurement(p.Value[0].Wrapper.Condition.Customer) != -1).ToDictionary(p => p.Key, p => p.Value).Keys)
+        // This skips frequencies that are no node of the default grid, which is reported as -1.
+        foreach (var hz in ptGroupedByHz.Where(p => helper.GetFrequencyNodeDefaultGridMeasurement(p.Key) != -1).ToDictionary(p => p.Key, p => p.Value).Keys)
         {
             // This only receives the out value of IsMCLUCLTinn and is never read.
             string otp = string.Empty;
             var ptByIntensity = GetTestIntensityLevelPointsDictionaryByFrequency(test, earSide, hz, true);
-            if (test.TestType == AudTestType.PureTone)
+            if (test.TestType == AudTestType.HL)
             {
                 // The order matters here. The pairwise AC/BC and free-field overlaps are marked
                 // before the per-device free-field pass at each level. Secondary symbols are then
@@ -530,7 +528,7 @@ public static partial class QueryComponent
         {
             return;
         }
-        if (test.TestType == AudTestType.PureTone)
+        if (test.TestType == AudTestType.HL)
         {
             // Air and bone conduction types re-mark AC/BC overlap and secondary symbols. Each
             // free-field type re-marks only its own pairings and its own device. Any other type

@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using EvnoVik.AudTest.Enums;
 using EvnoVik.Helper;
-using SymbolImages;
 
 namespace EvnoVik.Queries
 {
@@ -40,7 +38,7 @@ namespace EvnoVik.Queries
                 // Excluding the operated point itself, and any nulls, means a point already in the
                 // test is never reported as its own clash.
                 var theSameFrequencyAudTonePointDatas = GetPointsByCategoryAndFrequency(test, dataPoint
-                    .Wrapper.Condition, dataPoint.StimulusFrequency, allowCohabituation, @using3DigitMIsolationNTie: usingBlackSymbol)
+                    .Wrapper.Condition, dataPoint.StimulusFrequency, allowCohabituation, blackSymbol: usingBlackSymbol)
                     ?.Where(i => i != null && !ReferenceEquals(i, dataPoint));
                 // Deferred queries: they re-read the test's point list each time they are
                 // enumerated, so points removed below drop out of later checks. If
@@ -224,7 +222,7 @@ namespace EvnoVik.Queries
         {
             // UK logic requires all three: the UK symbol set, an HL test, and an AC conduction
             // point. Bone points and other test types always fall back to the caller's flag.
-            if (SymbolImages.SymbolImages.SymbolSet.IsUKSet && test.TestType == AudTestType.HL && dataPoint.ConductionType.IsACConduction())
+            if (SymbolImages.SymbolSet.IsUKSet && test.TestType == AudTestType.HL && dataPoint.ConductionType.IsACConduction())
                 return true;
             return false;
         }
@@ -237,7 +235,7 @@ namespace EvnoVik.Queries
         {
             // IsUKForConverter forces the check even when the symbol set is null or the test is
             // not HL.
-            if ((SymbolImages.SymbolImages.SymbolSet != null && SymbolImages.SymbolImages.SymbolSet.UsingSecondSymbol(dataPoint.ConductionType.IsACConduction(), dataPoint.Wrapper.Condition.Masked) && test.TestType == AudTestType.HL) || IsUKForConverter)
+            if ((SymbolImages.SymbolSet != null && SymbolImages.SymbolSet.UsingSecondSymbol(dataPoint.ConductionType.IsACConduction(), dataPoint.Wrapper.Condition.Masked) && test.TestType == AudTestType.HL) || IsUKForConverter)
             {
                 IEnumerable<AudTonePointRecord> earAirPoints = GetAllPointsByCategoryAndFrequency(test, dataPoint.Wrapper.Condition.EarSide, SignalOutputTypeDevice.AirConductor, true, dataPoint.StimulusFrequency);
                 IEnumerable<AudTonePointRecord> unmaskEarPhonePoints = GetAllPointsByCategoryAndFrequency(test, dataPoint.Wrapper.Condition.EarSide, SignalOutputTypeDevice.InsertPhone, true, dataPoint.StimulusFrequency);
@@ -290,7 +288,7 @@ namespace EvnoVik.Queries
         private static void MarkUsingSecondarySymbols(PureToneDataPureToneTest test, EarSide earSide, int frequency)
         {
             // Dereferences SymbolSet without a null check, unlike SetUseSecondarySymbolsFlag.
-            if (SymbolImages.SymbolImages.SymbolSet.IsUKSet && test.TestType == AudTestType.HL)
+            if (SymbolImages.SymbolSet.IsUKSet && test.TestType == AudTestType.HL)
             {
                 var pointsToBeMARKED = GetAllPointsByCategory(test, earSide)
                         .Where(p =>
@@ -489,7 +487,7 @@ namespace EvnoVik.Queries
 
             // The chart list is rebuilt from the whole PureToneData after the operation, so it
             // reflects points from all tests at this frequency, not only the edited test.
-            var currentSidePointRds = GetOneSidePointsFromPureToneData(data, dataPoint.Wrapper.Condition.EarSide, convertFirst: true)
+            var currentSidePointRds = GetOneSidePointsFromPureToneData(data, dataPoint.Wrapper.Condition.EarSide, visibleOnly: true)
                 ?.Where(i => i.StimulusFrequency == dataPoint.StimulusFrequency).ToList();
             if (currentSidePointRds != null && currentSidePointRds.Any())
             {
@@ -499,7 +497,7 @@ namespace EvnoVik.Queries
             // holds at most the operated ear.
             if (overlaidGraph)
             {
-                var otherSidePointRds = GetOneSidePointsFromPureToneData(data, dataPoint.Wrapper.Condition.OtherSide, convertFirst: true)
+                var otherSidePointRds = GetOneSidePointsFromPureToneData(data, dataPoint.Wrapper.Condition.OtherSide, visibleOnly: true)
                     ?.Where(i => i.StimulusFrequency == dataPoint.StimulusFrequency).ToList();
                 if (otherSidePointRds != null && otherSidePointRds.Any())
                 {

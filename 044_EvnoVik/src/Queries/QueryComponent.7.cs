@@ -1,9 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using DorrivoTypedData;
-using DorrivoSharedDb.DataFilter;
-using EvnoVik.SimpleData;
 
 namespace EvnoVik.Queries
 {
@@ -24,7 +21,7 @@ namespace EvnoVik.Queries
             var curvePoints = GetLastPureToneCurveByCondition(test, lastCondition, maskUnmaskCoexist);
 
             // For free field tests, the curve is taken from all tone points of the test that match the last point's symbol and condition.
-            if (test.TestType == AudTestType.Hl && lastPoint.IsFFConduction)
+            if (test.TestType == AudTestType.HL && lastPoint.IsFFConduction)
             {
                 curvePoints = test.AudTonePoint.Where(i =>
                         i.IsFFConduction
@@ -69,7 +66,7 @@ namespace EvnoVik.Queries
         public static IEnumerable<AudTonePointRecord> GetLastPureToneCurveByCondition(PureToneDataPureToneTest test, AudMeasConditionsRecord testCondition, bool maskUnmaskCoexist)
         {
             IEnumerable<AudTonePointRecord> points = null;
-            if (test.TestType == AudTestType.Hl || test.TestType == AudTestType.Ten)
+            if (test.TestType == AudTestType.HL || test.TestType == AudTestType.Ten)
             {
                 points = GetHLLastPureToneCurveByCondition(test, testCondition, maskUnmaskCoexist);
             }
@@ -214,7 +211,7 @@ namespace EvnoVik.Queries
 					points = p_ac;
 				}
 			}
-            if (test.TestType == AudTestType.Hl)
+            if (test.TestType == AudTestType.HL)
 				{
 					if (testCondition.StimulusSignalOutput == SignalOutputTypeDevice.AirConductor || testCondition.StimulusSignalOutput == SignalOutputTypeDevice.InsertPhone)
 					{

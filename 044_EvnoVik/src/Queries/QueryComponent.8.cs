@@ -314,7 +314,7 @@ namespace EvnoVik.Queries
       {
         // The test type does not change inside the loop, so secondary symbols are marked only for
         // SISI tests, once for each normal-range frequency on this ear.
-        if (test.TestType == AudTestType.SISI)
+        if (test.TestType == AudTestType.HL)
         {
           MarkUsingSecondarySymbols(isUKSymbolSet, test, earSide, nrFreq);
         }

@@ -8,14 +8,9 @@ namespace EvnoVik.Queries
     using System.Xml.Linq;
     using System.Xml.Serialization;
 
-    using EvnoVik.Access;
-    using EvnoVik.Access.Schema;
-    using EvnoVik.Access.Schema.Mapping;
 
-    using EvnoVik.Code.Extensions;
 
     using EvnoVik.Helper;
-    using AudSessionRecords = System.Collections.Generic.List<Access.Schema.AudSessionRecord>;
 
 
 
@@ -30,7 +25,7 @@ namespace EvnoVik.Queries
         /// "Masked", "Unmasked"), with AC types merged under fixed "AC…" keys. Empty reading lists
         /// never produce a key.
         /// </summary>
-        public static Dictionary<string, List<AudTonePointRecord>> GetNamedCurveDictionaryForTestForConverter(PureToneDataPureToneTest test, EarSide earSide,
+        public static Dictionary<string, List<AudTonePointRecord>> GetNamedCurveDictionaryForTestForConverter(this PureToneDataPureToneTest test, EarSide earSide,
                                                                                                                int startFreq, int endFreq, bool isUKSymbols,
                                                                                                                bool maskUnmaskCohabit = true)
         {
@@ -39,7 +34,7 @@ namespace EvnoVik.Queries
             var pointDictionaryExceptBilateral = GetConductionTypeVisiblePointsDictionaryForTest(test, earSide, startFreq, endFreq);
             // HzS2 tests have their primary points filtered before grouping. The bilateral points
             // below are not filtered.
-            var primaryCurveDictionary = (test.TestType == AudTestType.HzS2) ? FilterOutHLTestSIIPoints(pointDictionaryExceptBilateral) : pointDictionaryExceptBilateral;
+            var primaryCurveDictionary = (test.TestType == AudTestType.HL) ? FilterOutHLTestSIIPoints(pointDictionaryExceptBilateral) : pointDictionaryExceptBilateral;
             var bilateralDictionary = GetConductionTypePointsDictionaryForTestBilateral(test, earSide, startFreq, endFreq);
 
             var ACPoints = new List<AudTonePointRecord>();
@@ -64,9 +59,9 @@ namespace EvnoVik.Queries
             // For HzS2 tests the bilateral AC points seed the masked and combined accumulators.
             // They then also appear in "ACCoexist" or "ACUnmasked" along with the primary AC
             // readings. Concat builds new lists, so ACPoints itself is never changed.
-            var masked = (test.TestType == AudTestType.HzS2) ? ACPoints : new List<AudTonePointRecord>();
+            var masked = (test.TestType == AudTestType.HL) ? ACPoints : new List<AudTonePointRecord>();
             var unmasked = new List<AudTonePointRecord>();
-            var all = (test.TestType == AudTestType.HzS2) ? ACPoints : new List<AudTonePointRecord>();
+            var all = (test.TestType == AudTestType.HL) ? ACPoints : new List<AudTonePointRecord>();
 
             // Go through all the other points and add those
             foreach (SymbolConductionTypes conductionType in primaryCurveDictionary.Keys)

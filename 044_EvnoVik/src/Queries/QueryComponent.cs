@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using EvnoVik.ModelData.PureTone;
 using System.Linq;
 using System;
-using SymbolConductionTypes = EvnoVik.PTConductionType;
 using System.Drawing;
 using EvnoVik.Helper;
 

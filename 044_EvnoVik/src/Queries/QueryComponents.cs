@@ -88,7 +88,7 @@ namespace EvnoVik.Queries
         }
 
         public static IEnumerable<AudTonePointRecord> OrderByFrequencyThenByCreationIndex(
-            IEnumerable<AudTonePointRecord> points)
+            this IEnumerable<AudTonePointRecord> points)
         {
             // Within one frequency the newest point, with the highest creation index, comes first.
             // For points at 1000 Hz with indexes 3 and 7, the one with index 7 comes first.
@@ -96,7 +96,7 @@ namespace EvnoVik.Queries
                 .ThenByDescending(r => r.CreationIndex);
         }
 
-        public static PureToneDataPureToneTest GetPureToneTest(PureToneData pureToneData, AudTestType testType)
+        public static PureToneDataPureToneTest GetPureToneTest(this PureToneData pureToneData, AudTestType testType)
         {
             return pureToneData?.PureToneTest?.Where(t => t != null && t.TestType == testType).FirstOrDefault();
         }
@@ -157,7 +157,7 @@ namespace EvnoVik.Queries
             return toneTest?.AudTonePoint?.Where(t => t != null).OrderByDescending(f => f.CreationIndex);
         }
 
-        public static IEnumerable<AudTonePointRecord> GetAllVisiblePointsFromPureToneTest(PureToneDataPureToneTest toneTest, bool visibleOnly = false)
+        public static IEnumerable<AudTonePointRecord> GetAllVisiblePointsFromPureToneTest(this PureToneDataPureToneTest toneTest, bool visibleOnly = false)
         {
             // This method sorts by frequency, unlike the other point queries here, which sort by
             // creation index.

@@ -158,14 +158,14 @@ namespace EvnoVik.Utilities
             return element;
         }
 
-        public static XmlElement AddElement(XmlElement parent, string name)
+        public static XmlElement AddElement(this XmlElement parent, string name)
         {
             var element = parent.OwnerDocument.CreateElement("", name, XmlNamespace);
             parent.AppendChild(element);
             return element;
         }
 
-        public static XmlElement AddElement(XmlElement parent, string name, string value)
+        public static XmlElement AddElement(this XmlElement parent, string name, string value)
         {
             var element = parent.OwnerDocument.CreateElement("", name, XmlNamespace);
             element.InnerText = value;

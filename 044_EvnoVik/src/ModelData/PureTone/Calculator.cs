@@ -5,7 +5,6 @@ namespace EvnoVik.ModelData.PureTone
     using System.Linq;
     using EvnoVik.Helper;
     using EvnoVik.Queries;
-    using EvnoVikBaseUtility.Query.TestMeasurement;
 
     using QueryComponent = EvnoVik.Queries.QueryComponent;
 

@@ -157,7 +157,7 @@ namespace EvnoVik.ModelData.PureTone
                     // Interior frequencies take the rounded mean of their neighbours. Example:
                     // 1000 at 30 and 4000 at 45 give 2000 = 37.5, which rounds to 38 under
                     // banker's rounding.
-                    double missingPointLevelValue = Math.Round((point1.StimulusLevel + point2.StimulusLevel) / 2);
+                    double missingPointLevelValue = Math.Round((point1.StimulusLevel + point2.StimulusLevel) / 2.0);
                     missingPoint = new XYPoint(missingFreq, missingPointLevelValue);
                 }
                 listHTL.Add(missingPoint);

@@ -189,7 +189,7 @@ namespace EvnoVik.TestData.PureTone
 
         protected void SetImageIndex(AudTestType measurementType, AudTonePointRecord point, bool useSF)
         {
-            if (measurementType == AudTestType.HTL)
+            if (measurementType == AudTestType.HL)
             {
                 SetHLImageIndex(point);
             }

@@ -51,7 +51,7 @@ namespace EvnoVik.TestData.PureTone
         {
             if (DualChannelstim && SignalTypeExtention.IsCertainTonePrimarySignal(StimSignalType))
             {
-                if ((testType == AudTestType.Threshold && StimOutputType == SignalOutputTypeDevice.FreeField) ||
+                if ((testType == AudTestType.HL && StimOutputType == SignalOutputTypeDevice.FreeField) ||
                 (testType == AudTestType.MCL || testType == AudTestType.UCL || testType == AudTestType.Tinn))
                 {
                     return true;
