@@ -24,25 +24,25 @@ namespace SuiteDataConverter
         /// <returns>AudTestType</returns>
         public static AudTestType ToShelbyAudTestType(this SuiteMeasurementType suiteTType)
         {
-            AudTestType shelbyTType = AudTestType.hl;
+            AudTestType shelbyTType = AudTestType.HL;
 
             switch (suiteTType)
             {
                 case SuiteMeasurementType.HearingLevel:
                 case SuiteMeasurementType.HearingLevelBoundRouting:
-                    shelbyTType = AudTestType.hl;
+                    shelbyTType = AudTestType.HL;
                     break;
                 case SuiteMeasurementType.MostComfortableLevel:
                 case SuiteMeasurementType.MostComfortableLevelBoundRouting:
-                    shelbyTType = AudTestType.mcl;
+                    shelbyTType = AudTestType.MCL;
                     break;
                 case SuiteMeasurementType.UncomfortableLevel:
                 case SuiteMeasurementType.UncomfortableLevelBoundRouting:
-                    shelbyTType = AudTestType.ucl;
+                    shelbyTType = AudTestType.UCL;
                     break;
                 case SuiteMeasurementType.Tinnitus:
                 case SuiteMeasurementType.TinnitusBoundRouting:
-                    shelbyTType = AudTestType.tinn;
+                    shelbyTType = AudTestType.Tinn;
                     break;
             }
 
@@ -82,7 +82,7 @@ namespace SuiteDataConverter
         /// <returns>SignalType</returns>
         public static SignalTypeDevice ToShelbySignalTypeDevice(this SuiteSignalType suiteSType, out bool isWarbleTone)
         {
-            SignalTypeDevice shelbySType = SignalTypeDevice.Tone;
+            SignalTypeDevice shelbySType = SignalTypeDevice.PureTone;
             // Cleared before the switch so every non-warble input, including the default branch,
             // reports false.
             isWarbleTone = false;
@@ -90,43 +90,43 @@ namespace SuiteDataConverter
             switch (suiteSType)
             {
                 case SuiteSignalType.Tone:
-                    shelbySType = SignalTypeDevice.Tone;
+                    shelbySType = SignalTypeDevice.PureTone;
                     break;
                 case SuiteSignalType.WarbleTone:
-                    shelbySType = SignalTypeDevice.Tone;
+                    shelbySType = SignalTypeDevice.PureTone;
                     isWarbleTone = true;
                     break;
                 case SuiteSignalType.Mic:
                     shelbySType = SignalTypeDevice.Microphone;
                     break;
-                // External inputs A and B and the compact disc source all collapse to Equipment,
+                // External inputs A and B and the compact disc source all collapse to AuxiliarySignal,
                 // so the original source cannot be recovered from the result.
                 case SuiteSignalType.ExtA:
                 case SuiteSignalType.ExtB:
                 case SuiteSignalType.CompactDisc:
-                    shelbySType = SignalTypeDevice.Equipment;
+                    shelbySType = SignalTypeDevice.AuxiliarySignal;
                     break;
                 case SuiteSignalType.Recorded:
-                    shelbySType = SignalTypeDevice.Recorded;
+                    shelbySType = SignalTypeDevice.Wavefile;
                     break;
                 case SuiteSignalType.NarrowbandNoise:
-                    shelbySType = SignalTypeDevice.Narrowband;
+                    shelbySType = SignalTypeDevice.NarrowBandNoise;
                     break;
                 case SuiteSignalType.PedNoise:
-                    shelbySType = SignalTypeDevice.Ped;
+                    shelbySType = SignalTypeDevice.PediatricNoise;
                     break;
                 case SuiteSignalType.SpeechNoise:
-                    shelbySType = SignalTypeDevice.Speech;
+                    shelbySType = SignalTypeDevice.SpeechNoise;
                     break;
                 case SuiteSignalType.WhiteNoise:
-                    shelbySType = SignalTypeDevice.White;
+                    shelbySType = SignalTypeDevice.WhiteNoise;
                     break;
                 case SuiteSignalType.TenNoise:
-                    shelbySType = SignalTypeDevice.Ten;
+                    shelbySType = SignalTypeDevice.TEN_Noise;
                     break;
-                // Unlisted signal types become None, unlike the Tone value the method starts with.
+                // Unlisted signal types become NoSignalApplied, unlike the PureTone value the method starts with.
                 default:
-                    shelbySType = SignalTypeDevice.None;
+                    shelbySType = SignalTypeDevice.NoSignalApplied;
                     break;
             }
 
@@ -135,24 +135,24 @@ namespace SuiteDataConverter
 
         /// <summary>
         /// Any conduction type without a case keeps the Air default set below, so an unmapped value
-        /// silently becomes Air rather than failing.
+        /// silently becomes AirConductor rather than failing.
         /// </summary>
         public static SignalOutputTypeDevice ToShelbySignalOutputTypeDevice(this SuiteConductionType suiteConductType)
             {
-                SignalOutputTypeDevice shelbyConductType = SignalOutputTypeDevice.Air;
+                SignalOutputTypeDevice shelbyConductType = SignalOutputTypeDevice.AirConductor;
                 switch (suiteConductType)
                 {
                     case SuiteConductionType.Air:
-                        shelbyConductType = SignalOutputTypeDevice.Air;
+                        shelbyConductType = SignalOutputTypeDevice.AirConductor;
                         break;
                     case SuiteConductionType.Bone:
-                        shelbyConductType = SignalOutputTypeDevice.Bone;
+                        shelbyConductType = SignalOutputTypeDevice.BoneConductor;
                         break;
                     case SuiteConductionType.Forehead:
-                        shelbyConductType = SignalOutputTypeDevice.Forehead;
+                        shelbyConductType = SignalOutputTypeDevice.BoneConductorForehead;
                         break;
                     case SuiteConductionType.SoundField:
-                        shelbyConductType = SignalOutputTypeDevice.SoundField;
+                        shelbyConductType = SignalOutputTypeDevice.FreeField;
                         break;
                 }
 
@@ -189,17 +189,17 @@ namespace SuiteDataConverter
         /// </summary>
         public static PointStatus ToShelbyPointStatus(this SuiteCompletionStatus suiteStatus)
         {
-            PointStatus shelbyStatus = PointStatus.Valid;
+            PointStatus shelbyStatus = PointStatus.Normal;
             switch (suiteStatus)
             {
                 case SuiteCompletionStatus.NoResponse:
                     shelbyStatus = PointStatus.NoResponse;
                     break;
                 case SuiteCompletionStatus.NotTested:
-                    shelbyStatus = PointStatus.NotTested;
+                    shelbyStatus = PointStatus.DidNotTest;
                     break;
                 default:
-                    shelbyStatus = PointStatus.Valid;
+                    shelbyStatus = PointStatus.Normal;
                     break;
             }
 
@@ -215,19 +215,19 @@ namespace SuiteDataConverter
             switch (suiteSymbolSets)
             {
                 case SuiteSymbolSets.Australia:
-                    shelbySymbolSets = AudSessionAudSettingsSymbolSet.AUST;
+                    shelbySymbolSets = AudSessionAudSettingsSymbolSet.Australia;
                     break;
                 case SuiteSymbolSets.China:
-                    shelbySymbolSets = AudSessionAudSettingsSymbolSet.CHINA;
+                    shelbySymbolSets = AudSessionAudSettingsSymbolSet.China;
                     break;
                 case SuiteSymbolSets.HongKong:
-                    shelbySymbolSets = AudSessionAudSettingsSymbolSet.HK;
+                    shelbySymbolSets = AudSessionAudSettingsSymbolSet.HongKong;
                     break;
                 case SuiteSymbolSets.UK:
                     shelbySymbolSets = AudSessionAudSettingsSymbolSet.UK;
                     break;
                 case SuiteSymbolSets.Israel:
-                    shelbySymbolSets = AudSessionAudSettingsSymbolSet.ISRL;
+                    shelbySymbolSets = AudSessionAudSettingsSymbolSet.Israel;
                     break;
                 default:
                     shelbySymbolSets = AudSessionAudSettingsSymbolSet.USA;
@@ -238,12 +238,12 @@ namespace SuiteDataConverter
         }
 
         /// <summary>
-        /// Unknown maps to Unknown, while values outside the listed cases map to NotReported, so
+        /// Unknown maps to Unknown, while values outside the listed cases map to Unspecified, so
         /// the two outcomes stay distinct.
         /// </summary>
         public static GenderType ToShelbyGenderType(this SuiteGender suiteGender)
         {
-            GenderType shelbyGender = GenderType.NotReported;
+            GenderType shelbyGender = GenderType.Unspecified;
             switch (suiteGender)
             {
                 case SuiteGender.Male:
@@ -256,7 +256,7 @@ namespace SuiteDataConverter
                     shelbyGender = GenderType.Unknown;
                     break;
                 default:
-                    shelbyGender = GenderType.NotReported;
+                    shelbyGender = GenderType.Unspecified;
                     break;
             }
 
@@ -264,36 +264,36 @@ namespace SuiteDataConverter
         }
 
         /// <summary>
-        /// The three WRS variants all become Speech and both SRS variants become Quicksin; anything
-        /// else yields NotSet.
+        /// The three WRS variants all become WRS and both SRS variants become QUICKSIN; anything
+        /// else yields UnKnown.
         /// </summary>
         public static SpeechTestType ToShelbySpeechTestType(this SuiteSpeechMeasurement suiteSpMeasurement)
         {
             switch (suiteSpMeasurement)
             {
                 case SuiteSpeechMeasurement.MCL:
-                    return SpeechTestType.Mcl;
+                    return SpeechTestType.MCL;
                 case SuiteSpeechMeasurement.UCL:
-                    return SpeechTestType.Ucl;
+                    return SpeechTestType.UCL;
                 case SuiteSpeechMeasurement.SDT:
-                    return SpeechTestType.Sdt;
+                    return SpeechTestType.SDT;
                 case SuiteSpeechMeasurement.SRT:
-                    return SpeechTestType.Srt;
+                    return SpeechTestType.SRT;
                 case SuiteSpeechMeasurement.WRS:
                 case SuiteSpeechMeasurement.WRSM:
                 case SuiteSpeechMeasurement.WRSS:
-                    return SpeechTestType.Speech;
+                    return SpeechTestType.WRS;
                 case SuiteSpeechMeasurement.SRS:
                 case SuiteSpeechMeasurement.SRSA:
-                    return SpeechTestType.Quicksin;
+                    return SpeechTestType.QUICKSIN;
                 default:
-                    return SpeechTestType.NotSet;
+                    return SpeechTestType.UnKnown;
             }
         }
 
         /// <summary>
-        /// suiteSyllabic is only read for Words: Monosyllables gives Monosyllables and every other
-        /// syllabic value gives Disyllables. Any material other than Numbers, Sentences or Words is
+        /// suiteSyllabic is only read for Words: Single gives MonoSyllabicWords and every other
+        /// syllabic value gives MultiSyllabicWords. Any material other than Numbers, Sentences or Words is
         /// treated as Spondees.
         /// </summary>
         public static SpeechType ToShelbySpeechType(this SuiteSpeechMaterial suiteSpeechMaterial, SuiteSyllabic suiteSyllabic)
@@ -305,87 +305,87 @@ namespace SuiteDataConverter
                 case SuiteSpeechMaterial.Sentences:
                     return SpeechType.Sentences;
                 case SuiteSpeechMaterial.Words:
-                    if (suiteSyllabic == SuiteSyllabic.Monosyllables)
-                        return SpeechType.Monosyllables;
+                    if (suiteSyllabic == SuiteSyllabic.Single)
+                        return SpeechType.MonoSyllabicWords;
                     else
-                        return SpeechType.Disyllables;
+                        return SpeechType.MultiSyllabicWords;
                 default:
                     return SpeechType.Spondees;
             }
         }
 
         /// <summary>
-        /// Only meaningful when the speech test maps to Quicksin; unlisted sentence types return
-        /// NotSet.
+        /// Only meaningful when the speech test maps to QUICKSIN; unlisted sentence types return
+        /// Undefined.
         /// </summary>
         public static QuicksinSentenceType ToShelbySentenceType(this SuiteSentenceType suiteSentenceType)
         {
             switch (suiteSentenceType)
             {
                 case SuiteSentenceType.Basic:
-                    return QuicksinSentenceType.Bkb;
+                    return QuicksinSentenceType.Basic;
                 case SuiteSentenceType.Hfe:
-                    return QuicksinSentenceType.Hft;
+                    return QuicksinSentenceType.Hfe;
                 case SuiteSentenceType.HfeLp:
-                    return QuicksinSentenceType.HftLp;
+                    return QuicksinSentenceType.HfeLp;
                 default:
-                    return QuicksinSentenceType.NotSet;
+                    return QuicksinSentenceType.Undefined;
             }
         }
 
         /// <summary>
-        /// Unlisted age groups return Unknown rather than a guessed group.
+        /// Unlisted age groups return Undefined rather than a guessed group.
         /// </summary>
         public static BkbSinDataAgeGroup ToShelbyBkbSinDataAgeGroup(this SuiteAgeGroup suiteAgeGroup)
         {
             switch (suiteAgeGroup)
             {
                 case SuiteAgeGroup.Child56:
-                    return BkbSinDataAgeGroup.Child5_6Years;
+                    return BkbSinDataAgeGroup.Child56;
                 case SuiteAgeGroup.Child710:
-                    return BkbSinDataAgeGroup.Child7_10Years;
+                    return BkbSinDataAgeGroup.Child710;
                 case SuiteAgeGroup.Child1018:
-                    return BkbSinDataAgeGroup.Child10_18Years;
+                    return BkbSinDataAgeGroup.Child1114;
                 case SuiteAgeGroup.Adult:
                     return BkbSinDataAgeGroup.Adult;
                 default:
-                    return BkbSinDataAgeGroup.Unknown;
+                    return BkbSinDataAgeGroup.Undefined;
             }
         }
 
         /// <summary>
-        /// Anything other than Negative or Positive is reported as None.
+        /// Anything other than Negative or Positive is reported as False.
         /// </summary>
         public static StengerType ToShelbyStengerType(this SuiteStenger suiteStenger)
         {
             switch (suiteStenger)
             {
                 case SuiteStenger.Negative:
-                    return StengerType.Negative;
+                    return StengerType.Minus;
                 case SuiteStenger.Positive:
-                    return StengerType.Positive;
+                    return StengerType.Plus;
                 default:
-                    return StengerType.None;
+                    return StengerType.False;
             }
         }
 
         /// <summary>
-        /// Reverse of ToShelbySignalOutputTypeDevice, but not a strict inverse: Earphone and any
+        /// Reverse of ToShelbySignalOutputTypeDevice, but not a strict inverse: InsertPhone and any
         /// unlisted output type both come back as Air, so a round trip through this pair cannot
-        /// tell Earphone from Air.
+        /// tell InsertPhone from AirConductor.
         /// </summary>
         public static SuiteConductionType ToSuiteConductionType(this SignalOutputTypeDevice shelbyConductionType)
         {
             switch (shelbyConductionType)
             {
-                case SignalOutputTypeDevice.Air:
-                case SignalOutputTypeDevice.Earphone:
+                case SignalOutputTypeDevice.AirConductor:
+                case SignalOutputTypeDevice.InsertPhone:
                     return SuiteConductionType.Air;
-                case SignalOutputTypeDevice.Bone:
+                case SignalOutputTypeDevice.BoneConductor:
                     return SuiteConductionType.Bone;
-                case SignalOutputTypeDevice.Forehead:
+                case SignalOutputTypeDevice.BoneConductorForehead:
                     return SuiteConductionType.Forehead;
-                case SignalOutputTypeDevice.SoundField:
+                case SignalOutputTypeDevice.FreeField:
                     return SuiteConductionType.SoundField;
                 default:
                     return SuiteConductionType.Air;

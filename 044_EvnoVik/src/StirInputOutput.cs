@@ -137,7 +137,8 @@ namespace EvnoVik
       MultiSyllabicWords,
       Numbers,
       Sentences,
-      Multiple
+      Multiple,
+      Spondees
    } ;
 
    [Serializable]

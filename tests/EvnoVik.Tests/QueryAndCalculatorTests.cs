@@ -1,0 +1,111 @@
+using System;
+using System.Drawing;
+using System.Linq;
+using EvnoVik.ModelData.PureTone;
+using EvnoVik.Queries;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace EvnoVik.Tests
+{
+    public class QueryAndCalculatorTests : IDisposable
+    {
+        public void Dispose()
+        {
+            SymbolImages.SymbolSet = null;
+        }
+
+        [Fact]
+        public void UpdatePtaSiiStoresTheValuesTheRulesGive()
+        {
+            var session = SessionSample.LoadSession();
+            var ptData = session.AudData.PureToneData;
+
+            QueryComponent.UpdatePtaSii(ptData, session.AudSettings, true);
+
+            // Right: the masked 55 dB at 2000 Hz replaces the unmasked 40 dB, (20 + 30 + 55) / 3.
+            Assert.Equal(35, QueryComponent.GetACPta(ptData.PTAs, EarSide.Right).PtaValue);
+            // Left: 2000 Hz was not measured, so no air PTA; bone (mastoid) 10, 20, 30.
+            Assert.Null(QueryComponent.GetACPta(ptData.PTAs, EarSide.Left));
+            Assert.Equal(20, QueryComponent.GetBCPta(ptData.PTAs, EarSide.Left, true).PtaValue);
+            Assert.Equal(0.4085, QueryComponent.GetSiiData(ptData.SIIs, EarSide.Right).SiiValue);
+            // Left: the missing 2000 Hz is the rounded mean of 1000 and 4000 Hz (30 and 45 give 38).
+            Assert.Equal(0.5503, QueryComponent.GetSiiData(ptData.SIIs, EarSide.Left).SiiValue);
+        }
+
+        [Fact]
+        public void PtaNeedsEveryFrequencyAndSiiAtLeastFive()
+        {
+            var test = SessionSample.LoadSession().AudData.PureToneData.PureToneTest[0];
+            var fourFrequencies = new[] { 250, 500, 1000, 4000 };
+            test.AudTonePoint.RemoveAll(p => p.Wrapper.Condition.EarSide == EarSide.Left && p.IsACConduction && !fourFrequencies.Contains(p.StimulusFrequency));
+
+            var pta = new PTACalculator(test, new[] { 500, 1000 }, new[] { 1.0, 3.0 }.ToList(), new[] { 500 }, new[] { 1.0 }.ToList(), true);
+            // Weighted: (15 * 1 + 30 * 3) / 4.
+            Assert.Equal(26.25, pta.CalculateACPTA(EarSide.Left));
+            Assert.Equal(double.MinValue, new PTACalculator(test, new[] { 500, 2000 }, new[] { 1.0, 1.0 }.ToList(), new[] { 500 }, new[] { 1.0 }.ToList(), true).CalculateACPTA(EarSide.Left));
+            Assert.Equal(double.MinValue, new SIICalculator(test).CalculateSII(EarSide.Left));
+        }
+
+        [Fact]
+        public void NamedCurvesFollowTheCohabitRule()
+        {
+            var test = SessionSample.LoadSession().AudData.PureToneData.PureToneTest[0];
+
+            var cohabit = test.GetNamedCurveDictionaryForTestForConverter(EarSide.Right, 125, 8000, false, true);
+            Assert.Equal(new[] { "ACCoexist", "FFCoexist" }, cohabit.Keys.OrderBy(k => k));
+            Assert.Equal(Enumerable.Range(0, 7), cohabit["ACCoexist"].Select(p => p.CreationIndex));
+
+            var apart = test.GetNamedCurveDictionaryForTestForConverter(EarSide.Right, 125, 8000, false, false);
+            Assert.Equal(6, apart["ACUnmasked"].Count);
+            Assert.Equal(2000, apart["ACFMasked"].Single().StimulusFrequency);
+        }
+
+        [Fact]
+        public void ProcessSFPointDropsBlackSoundFieldPointsAndResetsNonTestEarStatus()
+        {
+            var session = SessionSample.LoadSession();
+
+            QueryComponent.ProcessSFPoint(session);
+
+            var ffPoints = session.AudData.PureToneData.PureToneTest[0].AudTonePoint.Where(p => p.AudMeasConditionGUID == "c-r-ff").ToList();
+            var kept = Assert.Single(ffPoints);
+            Assert.Equal(1000, kept.StimulusFrequency);
+            Assert.Equal(PointStatus.Normal, kept.TonePointStatus);
+        }
+
+        [Fact]
+        public void LinesJoinNeighboursUpToTheNextPrimaryFrequency()
+        {
+            SymbolImages.SymbolSet = new PlainSymbolSet();
+            var test = SessionSample.LoadSession().AudData.PureToneData.PureToneTest[0];
+
+            var lines = QueryComponent.GetLinePositionsForCharting2(test, EarSide.Left, 125, 8000, true, out var duplicated).ToList();
+
+            // Air 250-500-1000 and 4000-8000 (no line over the missing 2000 Hz), bone 500-1000-2000.
+            Assert.Equal(new[] { "250-500", "500-1000", "4000-8000" },
+                lines.Where(l => !l.IsBCOrBCForheadLine).Select(l => l.StartingPoint.X + "-" + l.EndingPoint.X));
+            Assert.Equal(new[] { "500-1000", "1000-2000" },
+                lines.Where(l => l.IsBCOrBCForheadLine).Select(l => l.StartingPoint.X + "-" + l.EndingPoint.X));
+            Assert.All(lines, l => Assert.Equal(QueryComponent.GetLineColor(EarSide.Left, false), l.LineColor));
+            Assert.Empty(duplicated);
+        }
+
+        /// <summary>
+        /// The default symbol set, drawing no bitmaps.
+        /// </summary>
+        private class PlainSymbolSet : ISymbolSetInfo
+        {
+            public bool IsUKSet => false;
+            public bool IsAustraliaSet => false;
+            public bool IsHongKongSet => false;
+            public bool IsDefaultSet => true;
+            public bool IsChinaSet => false;
+            public bool IsIsraelSet => false;
+            public bool HasBlackMaskedSpeakerSymbol => false;
+            public bool UsingSecondSymbol(bool isACCoonduct, bool isMasked) => false;
+            public Bitmap GetBitmap(EarSide earside, int index, bool usingSecondSymbol) => null;
+        }
+    }
+}
