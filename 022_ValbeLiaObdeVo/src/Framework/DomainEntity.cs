@@ -82,7 +82,7 @@ namespace ValbeLia.IxtadorCore.Framework
             // OnPropertyChangedEvent.
             propertyFactory = new PropertyFactory<DomainEntity>(OnPropertyChangedEvent);
             // New and loaded entities start editable.
-            propertyFactory.CreateProperty(IsEditablePropertyName, out isEditable, value: true);
+            propertyFactory.CreateProperty(IsEditablePropertyName, out isEditable, initialValue: true);
 
         }
 

@@ -48,7 +48,7 @@ namespace ValbeLia.IxtadorCore.Framework
         /// Restricted to Enumeration-derived types so named enumeration values resolve to
         /// instances.
         /// </summary>
-        bool Choose<TResult>(string name, out TResult value) where TResult : Domain.ModelProperties.Enumeration<TResult>;
+        bool Choose<TResult>(string name, out TResult value) where TResult : Framework.Enumeration<TResult>;
         bool Choose<TResult>(string name, out List<TResult> valueses);
         bool Choose<TResult>(IEnumerable<string> names, out List<TResult> values);
         /// <summary>

@@ -41,7 +41,7 @@ namespace ValbeLia.IxtadorCore.Framework
         /// <summary>
         /// Limited to Enumeration-derived results, matching the same constraint in IObjectSource.
         /// </summary>
-        Func<string, TResult> Choose<TResult>(Func<TType, TResult> f) where TResult : Domain.ModelProperties.Enumeration<TResult>;
+        Func<string, TResult> Choose<TResult>(Func<TType, TResult> f) where TResult : Framework.Enumeration<TResult>;
         /// <summary>
         /// The getter yields any sequence, but the loader returns a List.
         /// </summary>

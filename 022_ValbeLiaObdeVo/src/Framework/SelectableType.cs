@@ -11,7 +11,7 @@ namespace ValbeLia.IxtadorCore.Framework
     /// Wraps a value with an IsSelected flag that starts false and raises change notification
     /// through the property factory.
     /// </summary>
-    public class SelectableItem<TValue> : ValueHolder<TValue>, ISelectable, IDisposable
+    public class SelectableItem<TValue> : Property.ValueHolder<TValue>, ISelectable, IDisposable
     {
         public static readonly string
             IsSelectedPropertyName =

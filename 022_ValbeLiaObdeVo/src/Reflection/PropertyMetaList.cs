@@ -47,7 +47,7 @@ namespace ValbeLia.IxtadorCore.Reflection
                     PropertyInfo = propInfo,
                     Index = i,
                     IsReadOnly = propInfo.SetMethod == null,
-                    DisplayName = IxtadorCore.Util.StringUtil.ParseByCase(propInfo.Name, capitalizedFirstLetter: true),
+                    DisplayName = IxtadorCore.Util.StringUtil.ParseByCase(propInfo.Name, initialUpper: true),
                     IsSkip = propInfo.HasAttribute(skipAttributes)
                 });
             }

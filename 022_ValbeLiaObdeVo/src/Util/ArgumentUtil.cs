@@ -2,9 +2,9 @@ using System;
 
 namespace ValbeLia.IxtadorCore.Util
 {
-    public class ArgumentUtil
+    public static class ArgumentUtil
     {
-        public static TValue VerifyMandatoryArgument<TValue>(TValue value, string variableName)
+        public static TValue VerifyMandatoryArgument<TValue>(this TValue value, string variableName)
         {
             // Equals(value, null) works for unconstrained TValue; a value type is never null and
             // always passes.

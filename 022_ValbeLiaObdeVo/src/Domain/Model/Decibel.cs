@@ -35,7 +35,7 @@ namespace ValbeLia.IxtadorCore.Domain.Model
         public static readonly Decibel DefaultValue = MinimumValue;
 
         public Decibel(double value)
-            : base(Constraint.Verify(value), Unit.Decibel)
+            : base(ConstraintUtil.Verify(Constraint, value), Unit.Decibel)
         {
         }
 

@@ -119,7 +119,7 @@ namespace ValbeLia.IxtadorCore.Domain.Model
             this.propertyFactory.CreateProperty(
                 ValuesTypePropertyName,
                 out this.valuesTypeProperty,
-                initialValueChooser.ChooseSerializable(x => x.ValuesType));
+                initialValueChooser.Choose(x => x.ValuesType));
             // Copies P1 to P4 in order, so Values[0] is P1 and Values[3] is P4. Later changes to
             // P1 to P4 are not copied into Values.
             this.Values.Add(this.P1);

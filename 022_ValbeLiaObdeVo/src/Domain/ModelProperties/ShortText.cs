@@ -1,0 +1,51 @@
+using System;
+using ValbeLia.IxtadorCore.Framework;
+
+namespace ValbeLia.IxtadorCore.Domain.ModelProperties
+{
+    /// <summary>
+    /// A short piece of text such as a name, an identifier or a serial number. It compares by its
+    /// text and is written to XML as the text itself.
+    /// </summary>
+    public class ShortText : IMoniker
+    {
+        private readonly string text;
+
+        public ShortText(string text)
+        {
+            this.text = text ?? string.Empty;
+        }
+
+        public static ShortText CreateShortText(string text)
+        {
+            return new ShortText(text);
+        }
+
+        public static ShortText Convert(string text)
+        {
+            return new ShortText(text);
+        }
+
+        public string Moniker => text;
+
+        public bool IsEmpty()
+        {
+            return text.Length == 0;
+        }
+
+        public override string ToString()
+        {
+            return text;
+        }
+
+        public override bool Equals(object obj)
+        {
+            return obj is ShortText other && string.Equals(text, other.text, StringComparison.Ordinal);
+        }
+
+        public override int GetHashCode()
+        {
+            return text.GetHashCode();
+        }
+    }
+}

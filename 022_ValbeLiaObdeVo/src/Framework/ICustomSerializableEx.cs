@@ -1,0 +1,11 @@
+namespace ValbeLia.IxtadorCore.Framework
+{
+    /// <summary>
+    /// An object that XmlSerializer writes inline: its attributes and nodes go straight into the
+    /// element named after the property, with no type name.
+    /// </summary>
+    public interface ICustomSerializableEx
+    {
+        void Serialize(ISerializer serializer);
+    }
+}
