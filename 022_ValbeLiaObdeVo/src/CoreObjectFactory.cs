@@ -33,7 +33,6 @@ namespace ValbeLia.IxtadorCore
                 Instance.Add(MarginSettings.Moniker, objectSource => new MarginSettings(objectSource));
                 Instance.Add(ConfigurationProperty.Moniker, objectSource => new ConfigurationProperty(objectSource));
                 Instance.Add(Facility.Moniker, objectSource => new Facility(objectSource));
-                Instance.Add(Patient.Moniker, objectSource => new Patient(objectSource));
             }
         }
     }

@@ -6,7 +6,7 @@ namespace ValbeLia.IxtadorCore.Repositories
 	class CryptoFields
 	{
 		//---------------------------------------------------------------------------
-		internal static string InitVector = "<init-vector>";
+		internal static string InitVector = "<init-vector-16>";
 		internal static int BitsInKey = 256;
 		internal static string PassPhrase = "<pass-phrase>";
 		internal static string SaltValue = "<salt-value>";
