@@ -1,0 +1,81 @@
+using System;
+using System.Linq;
+using System.Xml.Linq;
+using ValbeLia.IxtadorCore;
+using ValbeLia.IxtadorCore.Domain.Model;
+using ValbeLia.IxtadorCore.Domain.ModelEntities;
+using ValbeLia.IxtadorCore.Domain.ModelProperties;
+using ValbeLia.IxtadorCore.Framework;
+using ValbeLia.IxtadorCore.Util;
+using ValbeLia.IxtadorCore.Xml;
+using Xunit;
+
+namespace IXTADORCore.Tests
+{
+    public class PatientRoundTripTests
+    {
+        static PatientRoundTripTests() => MonoWpfEnums.Register();
+
+        /// <summary>
+        /// The smallest concrete test: Test is abstract and each module brings its own.
+        /// </summary>
+        private class NoteTest : Test
+        {
+            public const string Moniker = "NoteTest";
+
+            public NoteTest() { }
+
+            public NoteTest(IObjectSource objectSource) : base(objectSource) { }
+
+            public override string TestDescription => Moniker;
+
+            public override ITest Clone() => new NoteTest();
+
+            public override bool IsSameKind(IKind other) => other is NoteTest;
+
+            public override void Serialize(ISerializer serializer)
+            {
+                base.Serialize(serializer);
+                serializer.Name = Moniker;
+            }
+        }
+
+        [Fact]
+        public void PatientWrittenByXmlSerializerIsReadBackTheSame()
+        {
+            var patient = new Patient
+            {
+                FirstName = new ShortText("Ann"),
+                LastName = new ShortText("Smith"),
+                Identifier = new ShortText("ID-17"),
+                Gender = Gender.Female,
+                Birthdate = new DateTime(1970, 5, 17)
+            };
+            var session = new Session();
+            session.Add(new NoteTest { InstrumentSerialNumber = new ShortText("SN-1") });
+            patient.Add(session);
+
+            var serializer = new XmlSerializer(Patient.Moniker);
+            patient.Serialize(serializer);
+            var factory = new ObjectFactory();
+            factory.Add(NoteTest.Moniker, source => new NoteTest(source));
+            factory.Add(CoreObjectFactory.Instance);
+            var read = new Patient(new ObjectSource(new XmlDeserializer(XElement.Parse(serializer.XElement.ToString())), factory));
+
+            Assert.Equal(patient, read);
+            Assert.Equal("SN-1", read.Sessions.Single().Tests.OfType<NoteTest>().Single().InstrumentSerialNumber.ToString());
+        }
+
+        [Fact]
+        public void PatientOfANewerVersionIsRefused()
+        {
+            var serializer = new XmlSerializer(Patient.Moniker);
+            new Patient().Serialize(serializer);
+            serializer.XElement.SetAttributeValue(SerializableUtil.VersionMoniker, "99.0");
+
+            var exception = Assert.Throws<FrameworkException>(() =>
+                new Patient(new ObjectSource(new XmlDeserializer(serializer.XElement), CoreObjectFactory.Instance)));
+            Assert.Contains("newer version", exception.Message);
+        }
+    }
+}
