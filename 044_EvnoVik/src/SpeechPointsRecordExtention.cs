@@ -17,7 +17,7 @@ namespace EvnoVik
         /// </summary>
         public static EarSide GetEarSide(this SpeechPointsRecord point, SpeechDataSpeechTest test)
         {
-            return point.GetMeasurementConditonRecord(test)?.EarSide ?? EarSide.None;
+            return point.GetMeasurementConditonRecord(test)?.EarSide ?? EarSide.Unknown;
         }
 
         /// <summary>

@@ -12,7 +12,7 @@ namespace EvnoVik
       Both = 0,
       Left = 1,
       Right = 2,
-      None = 3
+      Unknown = 3
    }
 
    [Serializable]

@@ -1,3 +1,4 @@
+using TestSupport;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

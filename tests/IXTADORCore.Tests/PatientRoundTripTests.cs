@@ -1,3 +1,4 @@
+using TestSupport;
 using System;
 using System.Linq;
 using System.Xml.Linq;

@@ -1,3 +1,4 @@
+using TestSupport;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Threading;

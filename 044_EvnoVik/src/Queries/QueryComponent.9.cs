@@ -190,7 +190,7 @@ namespace EvnoVik.Queries
                     // ToList below materialises this query before removal starts, because removing
                     // from SpeechResultPoint while this lazy query still enumerated it would
                     // throw.
-                    var removedPoints = t.SpeechResultPoint.Where(p => p.UseBlackSFSymbol(t)&& p.GetEarSide(t) != EarSide.None);
+                    var removedPoints = t.SpeechResultPoint.Where(p => p.UseBlackSFSymbol(t)&& p.GetEarSide(t) != EarSide.Unknown);
                     RemovePointsFromSpeechTest(t, removedPoints != null ? removedPoints.ToList() : null);
 
                     var sfNonTestNormalPoints = t.SpeechResultPoint.Where(p => p.SpeechPointStatus == PointStatus.NonTestEarOccluded);

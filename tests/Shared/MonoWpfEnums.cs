@@ -2,10 +2,10 @@ using System;
 using System.Reflection;
 using System.Reflection.Emit;
 
-namespace IXTADORCore.Tests
+namespace TestSupport
 {
     /// <summary>
-    /// Test helper: Mono has no PresentationFramework, yet IObjectSource names its
+    /// Test helper shared by the test projects (linked into each): Mono has no PresentationFramework, yet IObjectSource names its
     /// System.Windows.HorizontalAlignment enum, so no object source can load there. When the
     /// runtime cannot find that assembly, this supplies one holding just that enum.
     /// </summary>
