@@ -5,6 +5,8 @@ namespace ValbeLia.SpiritDeviceConnector.Instruments.DeviceConnection
     using ZALNERO.Common.GeneralHardware;
     using ZALNERO.Common.GeneralHardware.Auxiliary;
     using ZALNERO.Common.GeneralHardware.DeviceSync;
+    using IPatient = Ixtador.Spirit.ClinicInformation.Interface.IPatient;
+    using IPatientList = Ixtador.Spirit.ClinicInformation.Interface.IPatientList;
     using ValbeLia.IxtadorCore.Domain.Model;
     using ValbeLia.IxtadorCore.Domain.ModelEntities;
     using ValbeLia.IxtadorCore.Domain.ModelProperties;

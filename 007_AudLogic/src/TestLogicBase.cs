@@ -10,6 +10,7 @@ using ZALNERO.Common.GeneralHardware.Audiometer.Calibration;
 using IXTADOR.Spirit.Audiometer.Enums;
 using EarSide = IXTADOR.Common.EarSide;
 using Transducer = IXTADOR.Spirit.Audiometer.Enums.Transducer;
+using PulseType = ZALNERO.Common.GeneralHardware.Audiometer.PulseType;
 
 
 namespace AudLogic

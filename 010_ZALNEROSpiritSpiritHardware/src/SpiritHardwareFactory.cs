@@ -7,8 +7,6 @@ using ZALNERO.Common.GeneralHardware;
 using ZALNERO.Common.GeneralHardware.Audiometer;
 using ZALNERO.Common.GeneralHardware.Auxiliary;
 using ZALNERO.Common.GeneralHardware.Calibration;
-using ZALNERO.Common.GeneralHardware.Calibration.Common;
-using ZALNERO.Common.GeneralHardware.Calibration.Speaker;
 using ZALNERO.Common.GeneralHardware.DeviceSync;
 using ZALNERO.Common.GeneralHardware.Impedance;
 using ZALNERO.Common.GeneralHardware.Impedance.Calibration;
