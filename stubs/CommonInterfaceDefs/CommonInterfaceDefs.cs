@@ -16,7 +16,10 @@ namespace CommonInterfaceDefs.SpiritII
         Both = 2
     }
 
-    /// <summary>Results of a session transfer that the PC asked for.</summary>
+    /// <summary>
+    /// Results of a session transfer that the PC asked for. 0 is success; 1 is left out, as
+    /// SpiritDeviceSource.PcRequestTransfer returns it itself for a missing instrument.
+    /// </summary>
     public enum XPcRequestSessionTransferErrors
     {
         XSessionTransferPcOk = 0,
