@@ -219,7 +219,12 @@ namespace SuiteDataConverter
 
             foreach (var toneTest in toneTests)
             {
-                var testType = ParseEnum(GetValue(toneTest, N.StrPurpose), SuiteMeasurementType.HearingLevel).ToShelbyAudTestType();
+                // Purposes with no Shelby test type (TEN, Weber) are left out.
+                var purpose = GetValue(toneTest, N.StrPurpose);
+                if (!string.IsNullOrEmpty(purpose) && !Enum.TryParse(purpose, true, out SuiteMeasurementType _))
+                    continue;
+
+                var testType = ParseEnum(purpose, SuiteMeasurementType.HearingLevel).ToShelbyAudTestType();
                 var test = pureToneData.PureToneTest.FirstOrDefault(t => t.TestType == testType);
                 if (test == null)
                 {
@@ -450,9 +455,9 @@ namespace SuiteDataConverter
             var group = new QuickSinGroup();
             foreach (var ear in EarElements(groupElm))
             {
-                AddAverage(group.Basic, ear.Key, GetValue(ear.Value, N.StrBasicSNRLossAvg));
-                AddAverage(group.Hfe, ear.Key, GetValue(ear.Value, N.StrHfeSNRLossAvg));
-                AddAverage(group.HfeLp, ear.Key, GetValue(ear.Value, N.StrHfeLpSNRLossAvg));
+                AddAverage(group.Basic, ear.Key, FindValue(ear.Value, N.StrBasicSNRLossAvg));
+                AddAverage(group.Hfe, ear.Key, FindValue(ear.Value, N.StrHfeSNRLossAvg));
+                AddAverage(group.HfeLp, ear.Key, FindValue(ear.Value, N.StrHfeLpSNRLossAvg));
             }
 
             return group;
@@ -483,27 +488,27 @@ namespace SuiteDataConverter
                     });
                 }
 
-                var groups = bkb.Descendants(N.StrBkbGroup).ToList();
-                if (groups.Count > 0)
-                    bkbSinData.CalculatedData.Group1 = ReadBkbGroup(groups[0]);
-                if (groups.Count > 1)
-                    bkbSinData.CalculatedData.Group2 = ReadBkbGroup(groups[1]);
+                var group1 = bkb.Element(N.StrGroup1);
+                if (group1 != null)
+                    bkbSinData.CalculatedData.Group1 = ReadBkbGroup(group1);
+                var group2 = bkb.Element(N.StrGroup2);
+                if (group2 != null)
+                    bkbSinData.CalculatedData.Group2 = ReadBkbGroup(group2);
             }
 
             return bkbSinData;
         }
 
         /// <summary>
-        /// The per-ear SNR loss averages of a BKB group (RightSnrLossAverage, LeftSnrLossAverage,
-        /// BothSnrLossAverage).
+        /// The per-ear SNR loss averages of a BKB group (Group1 or Group2: RightSnrLossAverage,
+        /// LeftSnrLossAverage, BothSnrLossAverage of its calculated values).
         /// </summary>
         private static List<BqDataPoint> ReadBkbGroup(XElement groupElm)
         {
             var points = new List<BqDataPoint>();
-            var calculated = groupElm.Descendants(N.StrBkbCalculated).FirstOrDefault() ?? groupElm;
-            AddAverage(points, EarSide.Right, GetValue(calculated, N.StrRightSnrLossAverage));
-            AddAverage(points, EarSide.Left, GetValue(calculated, N.StrLeftSnrLossAverage));
-            AddAverage(points, EarSide.Both, GetValue(calculated, N.StrBothSnrLossAverage));
+            AddAverage(points, EarSide.Right, FindValue(groupElm, N.StrRightSnrLossAverage));
+            AddAverage(points, EarSide.Left, FindValue(groupElm, N.StrLeftSnrLossAverage));
+            AddAverage(points, EarSide.Both, FindValue(groupElm, N.StrBothSnrLossAverage));
             return points;
         }
 
@@ -548,6 +553,15 @@ namespace SuiteDataConverter
         private static string GetValue(XElement element, string name)
         {
             return element.Attribute(name)?.Value ?? element.Element(name)?.Value;
+        }
+
+        /// <summary>
+        /// The first attribute of that name on the element or below it (a nested value such as a
+        /// group's ear values).
+        /// </summary>
+        private static string FindValue(XElement element, string name)
+        {
+            return element.DescendantsAndSelf().Select(e => e.Attribute(name)?.Value).FirstOrDefault(v => v != null);
         }
 
         /// <summary>
