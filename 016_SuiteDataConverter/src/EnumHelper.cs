@@ -264,7 +264,7 @@ namespace SuiteDataConverter
         }
 
         /// <summary>
-        /// The three WRS variants all become WRS and both SRS variants become QUICKSIN; anything
+        /// The three WRS variants all become WRS and both SRS variants become SRS; anything
         /// else yields UnKnown.
         /// </summary>
         public static SpeechTestType ToShelbySpeechTestType(this SuiteSpeechMeasurement suiteSpMeasurement)
@@ -285,7 +285,7 @@ namespace SuiteDataConverter
                     return SpeechTestType.WRS;
                 case SuiteSpeechMeasurement.SRS:
                 case SuiteSpeechMeasurement.SRSA:
-                    return SpeechTestType.QUICKSIN;
+                    return SpeechTestType.SRS;
                 default:
                     return SpeechTestType.UnKnown;
             }
@@ -315,7 +315,7 @@ namespace SuiteDataConverter
         }
 
         /// <summary>
-        /// Only meaningful when the speech test maps to QUICKSIN; unlisted sentence types return
+        /// Only meaningful when the speech test maps to SRS; unlisted sentence types return
         /// Undefined.
         /// </summary>
         public static QuicksinSentenceType ToShelbySentenceType(this SuiteSentenceType suiteSentenceType)

@@ -29,5 +29,6 @@ namespace EvnoVik
         UCL = 6,
         BKBSIN = 7,
         QUICKSIN = 8,
+        SRT_QS = 9,
     }
 }

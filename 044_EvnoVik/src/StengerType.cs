@@ -11,7 +11,9 @@ namespace EvnoVik
     {
         False = 0,
         Plus,
-        Minus
+        Minus,
+        Eighty,
+        EightyOne
     }
 
 }

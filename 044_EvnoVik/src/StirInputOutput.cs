@@ -46,7 +46,14 @@ namespace EvnoVik
       NoCondition,
       Aided,
       Unaided,
-      CochlearImplant
+      CochlearImplant,
+      Unmasked,
+      HearingAidNotTested,
+      CochlearImplantNotTested,
+      NotTested,
+      Aided1,
+      Aided2,
+      HearingAidComparedWithCI
    } ;
 
    [Serializable]
@@ -64,7 +71,14 @@ namespace EvnoVik
       WeberRight = 7,
       WeberLeftRight = 8,
       NonTestEarOccluded = 9,
-      NonTestEarOccludedNoResponse = 10
+      NonTestEarOccludedNoResponse = 10,
+      BelowLimit = 11,
+      RevCompleted = 12,
+      BekesyCompleted = 13,
+      WaveFormCompleted = 14,
+      Manual = 15,
+      NotCompleted = 16,
+      AboveLimit = 17
    }
 
    [Serializable]
@@ -100,7 +114,8 @@ namespace EvnoVik
       Wavefile,
       Microphone,
       TEN_Noise,
-      PediatricNoise
+      PediatricNoise,
+      Aux2
    } ;
 
    [Serializable]
@@ -112,7 +127,8 @@ namespace EvnoVik
       Steady,
       FM,
       Pulsed,
-      FMPulsed
+      FMPulsed,
+      Gated
    } ;
 
    [Serializable]
@@ -219,6 +235,14 @@ namespace EvnoVik
       BoneConductor,
       FreeField,
       InsertPhone,
-      BoneConductorForehead
+      BoneConductorForehead,
+      Closed,
+      Stereo,
+      AirWithMasking,
+      AirWithoutMasking,
+      BoneWithMasking,
+      BoneWithoutMasking,
+      InsertForeground,
+      InsertHeadphone
    } ;
 }

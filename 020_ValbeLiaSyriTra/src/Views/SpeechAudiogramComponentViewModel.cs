@@ -91,10 +91,10 @@ namespace ValbeLia.SyriTra.Views
             AddDataPoints(graphViewModel, dataManager.UclData);
 
             // RW50
-            AddCurve(graphViewModel, dataManager, audSession, SpeechTestType.Rw50);
+            AddCurve(graphViewModel, dataManager, audSession, SpeechTestType.WRS);
 
             // QSIN
-            AddCurve(graphViewModel, dataManager, audSession, SpeechTestType.Qsin);
+            AddCurve(graphViewModel, dataManager, audSession, SpeechTestType.SRS);
 
             // NORM CURVES
             AddNormCurves(graphViewModel, audSession);
@@ -190,7 +190,7 @@ namespace ValbeLia.SyriTra.Views
             var firstSpeechResultPoint = speechTest?.SpeechResultPoint?.FirstOrDefault();
             if (speechTest != null && firstSpeechResultPoint != null)
             {
-                isFreeField = firstSpeechResultPoint.GetMeasurementConditonRecord(speechTest).StimulusSignalOutput == EvnoVik.SignalOutputTypeDevice.ff;
+                isFreeField = firstSpeechResultPoint.GetMeasurementConditonRecord(speechTest).StimulusSignalOutput == EvnoVik.SignalOutputTypeDevice.FreeField;
             }
 
             return isFreeField;

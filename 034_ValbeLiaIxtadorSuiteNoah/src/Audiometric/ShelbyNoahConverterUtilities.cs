@@ -20,30 +20,30 @@ namespace ValbeLia.IxtadorSuite.Noah.Audiometric
             var noahType = AudioMetricMeasurementConditions_TypeStimulusSignalType.Unknown;
             switch (shelbySignalType)
             {
-                case SignalTypeDevice.PT:
+                case SignalTypeDevice.PureTone:
                     // Pure tone becomes warble tone only when the caller says so; other signal
                     // types ignore the flag.
                     noahType = isWarbleTone
                         ? AudioMetricMeasurementConditions_TypeStimulusSignalType.WarbleTone
                         : AudioMetricMeasurementConditions_TypeStimulusSignalType.PureTone;
                     break;
-                case SignalTypeDevice.NB:
+                case SignalTypeDevice.NarrowBandNoise:
                     noahType = AudioMetricMeasurementConditions_TypeStimulusSignalType.NarrowBandNoise;
                     break;
-                case SignalTypeDevice.WN:
+                case SignalTypeDevice.WhiteNoise:
                     noahType = AudioMetricMeasurementConditions_TypeStimulusSignalType.WhiteNoise;
                     break;
-                case SignalTypeDevice.Mic:
+                case SignalTypeDevice.Microphone:
                     noahType = AudioMetricMeasurementConditions_TypeStimulusSignalType.Microphone;
                     break;
-                case SignalTypeDevice.Aux1:
+                case SignalTypeDevice.AuxiliarySignal:
                 case SignalTypeDevice.Aux2:
                     noahType = AudioMetricMeasurementConditions_TypeStimulusSignalType.AuxiliarySignal;
                     break;
-                case SignalTypeDevice.Speech:
+                case SignalTypeDevice.SpeechNoise:
                     noahType = AudioMetricMeasurementConditions_TypeStimulusSignalType.SpeechNoise;
                     break;
-                case SignalTypeDevice.None:
+                case SignalTypeDevice.NoSignalApplied:
                     noahType = AudioMetricMeasurementConditions_TypeStimulusSignalType.NoSignalApplied;
                     break;
             }
@@ -59,7 +59,7 @@ namespace ValbeLia.IxtadorSuite.Noah.Audiometric
             var noahType = SignalOutput_Type.Unknown;
             switch (shelbySignalOutputDevice)
             {
-                case SignalOutputTypeDevice.TDH:
+                case SignalOutputTypeDevice.AirConductor:
                     // With a dual channel stimulus the ear is ignored; otherwise any ear value
                     // other than Left maps to the right-ear output.
                     noahType = dualChannelStimulus
@@ -68,32 +68,32 @@ namespace ValbeLia.IxtadorSuite.Noah.Audiometric
                             ? SignalOutput_Type.TDHLeft
                             : SignalOutput_Type.TDHRight);
                     break;
-                case SignalOutputTypeDevice.Insert:
+                case SignalOutputTypeDevice.InsertPhone:
                     noahType = dualChannelStimulus
                         ? SignalOutput_Type.InsertDualChannelStimulus
                         : (ear == EarSide.Left
                             ? SignalOutput_Type.InsertLeft
                             : SignalOutput_Type.InsertRight);
                     break;
-                case SignalOutputTypeDevice.BoneCondBinaural:
+                case SignalOutputTypeDevice.BoneConductorForehead:
                     // Binaural bone conduction ignores both the ear and the dual channel flag.
                     noahType = SignalOutput_Type.BoneConductorBinaural;
                     break;
-                case SignalOutputTypeDevice.BoneCond:
+                case SignalOutputTypeDevice.BoneConductor:
                     noahType = dualChannelStimulus
                         ? SignalOutput_Type.BoneConductorDualChannelStimulus
                         : (ear == EarSide.Left
                             ? SignalOutput_Type.BoneConductorLeft
                             : SignalOutput_Type.BoneConductorRight);
                     break;
-                case SignalOutputTypeDevice.SoundField:
+                case SignalOutputTypeDevice.FreeField:
                     noahType = dualChannelStimulus
                         ? SignalOutput_Type.SoundFieldDualChannelStimulus
                         : (ear == EarSide.Left
                             ? SignalOutput_Type.SoundFieldLeft35dBInputHearingLevel
                             : SignalOutput_Type.SoundFieldRight35dBInputHearingLevel);
                     break;
-                case SignalOutputTypeDevice.None:
+                case SignalOutputTypeDevice.NoSignalOutput:
                     noahType = SignalOutput_Type.NoSignalOutput;
                     break;
             }
@@ -109,11 +109,11 @@ namespace ValbeLia.IxtadorSuite.Noah.Audiometric
             {
                 // Warble presentation counts as continuous and gated counts as pulsed; any other
                 // value stays Unknown.
-                case SignalPresentationType.Continuous:
-                case SignalPresentationType.Warble:
+                case SignalPresentationType.Steady:
+                case SignalPresentationType.FM:
                     noahPresentation = AudioMetricMeasurementConditions_TypeStimulusPresentationType.Continuous;
                     break;
-                case SignalPresentationType.Pulse:
+                case SignalPresentationType.Pulsed:
                 case SignalPresentationType.Gated:
                     noahPresentation = AudioMetricMeasurementConditions_TypeStimulusPresentationType.PulsedPresentation;
                     break;
@@ -171,8 +171,8 @@ namespace ValbeLia.IxtadorSuite.Noah.Audiometric
                     break;
                 // Hearing aids and cochlear implants both become Aided1; ToDeviceSolutionsType
                 // keeps the device kind apart.
-                case HearingConditionDevice.AidedHearingAid:
-                case HearingConditionDevice.AidedCI:
+                case HearingConditionDevice.Aided:
+                case HearingConditionDevice.CochlearImplant:
                     noahHc = HearingInstrumentCondition_Type.Aided1;
                     break;
                 case HearingConditionDevice.Unknown:
@@ -191,11 +191,11 @@ namespace ValbeLia.IxtadorSuite.Noah.Audiometric
             var deviceSolutionsType = new DeviceSolutions_Type();
             switch (shelbyConditionDevice)
             {
-                case HearingConditionDevice.AidedHearingAid:
+                case HearingConditionDevice.Aided:
                     deviceSolutionsType.LeftEarDevice = AidedSolutions_Type.AcousticHearingAid;
                     deviceSolutionsType.RightEarDevice = AidedSolutions_Type.AcousticHearingAid;
                     break;
-                case HearingConditionDevice.AidedCI:
+                case HearingConditionDevice.CochlearImplant:
                     deviceSolutionsType.LeftEarDevice = AidedSolutions_Type.CochlearImplant;
                     deviceSolutionsType.RightEarDevice = AidedSolutions_Type.CochlearImplant;
                     break;
@@ -238,13 +238,13 @@ namespace ValbeLia.IxtadorSuite.Noah.Audiometric
 
             switch (shelbyPointStatus)
             {
-                case EvnoVik.PointStatus.WeberDirectedLeft:
+                case EvnoVik.PointStatus.WeberLeft:
                     noahType = WeberPointStatus_Type.Left;
                     break;
-                case EvnoVik.PointStatus.WeberDirectedRight:
+                case EvnoVik.PointStatus.WeberRight:
                     noahType = WeberPointStatus_Type.Right;
                     break;
-                case EvnoVik.PointStatus.WeberCenter:
+                case EvnoVik.PointStatus.WeberLeftRight:
                     noahType = WeberPointStatus_Type.Center;
                     break;
             }
@@ -345,7 +345,7 @@ namespace ValbeLia.IxtadorSuite.Noah.Audiometric
             // The test type takes priority over the speech material: SIN always gives sentence
             // material, and SRT_QS picks the QuickSIN variant by whether the words are
             // monosyllabic.
-            if (spType == SpeechTestType.SIN)
+            if (spType == SpeechTestType.QUICKSIN)
             {
                 aux1 = AuxiliaryParameter_Type.SentenceMaterial;
             }
@@ -367,14 +367,14 @@ namespace ValbeLia.IxtadorSuite.Noah.Audiometric
                     case SpeechType.MultiSyllabicWords:
                         aux1 = AuxiliaryParameter_Type.MultiSyllabicWords;
                         break;
-                    case SpeechType.Numerals:
+                    case SpeechType.Numbers:
                         aux1 = AuxiliaryParameter_Type.Numerals;
                         break;
-                    case SpeechType.SentenceMaterial:
+                    case SpeechType.Sentences:
                         aux1 = AuxiliaryParameter_Type.SentenceMaterial;
                         break;
                     // Spondees are stored as multisyllabic words.
-                    case SpeechType.SpondeesSnr50:
+                    case SpeechType.Spondees:
                         aux1 = AuxiliaryParameter_Type.MultiSyllabicWords;
                         break;
                 }
@@ -622,7 +622,7 @@ namespace ValbeLia.IxtadorSuite.Noah.Audiometric
         {
             // Only the SoundField output counts as free field; an output of None or any other
             // device returns false.
-            return Equals(measurementCondition.StimulusSignalOutput, SignalOutputTypeDevice.SoundField);
+            return Equals(measurementCondition.StimulusSignalOutput, SignalOutputTypeDevice.FreeField);
         }
 
         /// <summary>

@@ -98,7 +98,7 @@ namespace ValbeLia.IxtadorSuite.Noah.Audiometric
       {
          var result = new List<HIMSAAudiometricStandardToneThresholdAudiogram>();
 
-         var htlTest = audSession.AudData?.PureToneData?.PureToneTest?.FirstOrDefault(t => t.TestType == AudTestType.HTL);
+         var htlTest = audSession.AudData?.PureToneData?.PureToneTest?.FirstOrDefault(t => t.TestType == AudTestType.HL);
          if (htlTest == null)
          {
             return result;
@@ -514,7 +514,7 @@ namespace ValbeLia.IxtadorSuite.Noah.Audiometric
          // Mastoid bone conduction overrides the opposite-ear routing and puts masking on the
          // stimulus ear's side. For example, a right-ear mastoid test gives BoneConductorRight
          // masking.
-         if (c.StimulusSignalOutput == SignalOutputTypeDevice.BCMastoid && c.MaskingSignalOutputSpecified)
+         if (c.StimulusSignalOutput == SignalOutputTypeDevice.BoneConductor && c.MaskingSignalOutputSpecified)
          {
             // For bone conduction using mastoid as location,
             // the masking ear should be on the same side of the, stimulus ear
@@ -593,13 +593,13 @@ namespace ValbeLia.IxtadorSuite.Noah.Audiometric
             c.DualChannelBilateralStimulusSpecified));
 
          results.AddRange(orgAudMeasConditionsRecords.Where(c =>
-            c.StimulusSignalOutput == SignalOutputTypeDevice.BCMastoid && c.EarSide == EarSide.Left &&
+            c.StimulusSignalOutput == SignalOutputTypeDevice.BoneConductor && c.EarSide == EarSide.Left &&
             !c.DualChannelBilateralStimulusSpecified));
          results.AddRange(orgAudMeasConditionsRecords.Where(c =>
-            c.StimulusSignalOutput == SignalOutputTypeDevice.BCMastoid && c.EarSide == EarSide.Right &&
+            c.StimulusSignalOutput == SignalOutputTypeDevice.BoneConductor && c.EarSide == EarSide.Right &&
             !c.DualChannelBilateralStimulusSpecified));
          results.AddRange(orgAudMeasConditionsRecords.Where(c =>
-            c.StimulusSignalOutput == SignalOutputTypeDevice.BCMastoid &&
+            c.StimulusSignalOutput == SignalOutputTypeDevice.BoneConductor &&
             c.DualChannelBilateralStimulusSpecified));
 
 

@@ -69,7 +69,7 @@ namespace ValbeLia.IxtadorSuite.Noah.Audiometric
             // Sound-field points are processed before HTL pruning, so that pruning sees their
             // processed state.
             EvnoVik.Queries.QueryComponent.ProcessSFPoint(session);
-            PureToneDataPureToneTest htlTest = session.AudData?.PureToneData?.PureToneTest?.FirstOrDefault(t => t.TestType == AudTestType.AudHTL);
+            PureToneDataPureToneTest htlTest = session.AudData?.PureToneData?.PureToneTest?.FirstOrDefault(t => t.TestType == AudTestType.HL);
             //remove VT, mastoid_BC_unassigned and fine Hz points
             if (htlTest?.AudTonePoint != null && htlTest.AudTonePoint.Any())
             {
@@ -78,11 +78,11 @@ namespace ValbeLia.IxtadorSuite.Noah.Audiometric
                 RemoveFineHzPoints(htlTest);
             }
             //remove MCL points
-            PureToneDataPureToneTest mclTest = session?.AudData?.PureToneData?.PureToneTest?.FirstOrDefault(t => t.TestType == AudTestType.AudMCL);
+            PureToneDataPureToneTest mclTest = session?.AudData?.PureToneData?.PureToneTest?.FirstOrDefault(t => t.TestType == AudTestType.MCL);
             RemoveFineHzPoints(mclTest);
 
             //remove UCL points
-            PureToneDataPureToneTest uclTest = session?.AudData?.PureToneData?.PureToneTest?.FirstOrDefault(t => t.TestType == AudTestType.AudUCL);
+            PureToneDataPureToneTest uclTest = session?.AudData?.PureToneData?.PureToneTest?.FirstOrDefault(t => t.TestType == AudTestType.UCL);
             RemoveFineHzPoints(uclTest);
 
 
@@ -135,19 +135,19 @@ namespace ValbeLia.IxtadorSuite.Noah.Audiometric
         public static AudSession MergePureToneDataForNoah(AudSession session)
         {
             //htl
-            PureToneDataPureToneTest htlTest = session.AudData?.PureToneData?.PureToneTest?.FirstOrDefault(t => t.TestType == AudTestType.AudHTL);
+            PureToneDataPureToneTest htlTest = session.AudData?.PureToneData?.PureToneTest?.FirstOrDefault(t => t.TestType == AudTestType.HL);
 
             MergeHtlData(htlTest, EarSide.Right);
             MergeHtlData(htlTest, EarSide.Left);
 
 
             //mcl
-            PureToneDataPureToneTest mclTest = session.AudData?.PureToneData?.PureToneTest?.FirstOrDefault(t => t.TestType == AudTestType.AudMCL);
+            PureToneDataPureToneTest mclTest = session.AudData?.PureToneData?.PureToneTest?.FirstOrDefault(t => t.TestType == AudTestType.MCL);
             MergeMclUclData(mclTest, EarSide.Right);
             MergeMclUclData(mclTest, EarSide.Left);
 
             //ucl
-            PureToneDataPureToneTest uclTest = session.AudData?.PureToneData?.PureToneTest?.FirstOrDefault(t => t.TestType == AudTestType.AudUCL);
+            PureToneDataPureToneTest uclTest = session.AudData?.PureToneData?.PureToneTest?.FirstOrDefault(t => t.TestType == AudTestType.UCL);
             MergeMclUclData(uclTest, EarSide.Right);
             MergeMclUclData(uclTest, EarSide.Left);
 
@@ -265,61 +265,61 @@ namespace ValbeLia.IxtadorSuite.Noah.Audiometric
         }
         private static bool IsBCUnmaskedCondition(AudMeasConditionsRecord c)
         {
-            return !c.Masked && c.StimulusSignalOutput == SignalOutputTypeDevice.MastoidBoneDevice && !c.DualChannelBilateralStimulusSpecified;
+            return !c.Masked && c.StimulusSignalOutput == SignalOutputTypeDevice.BoneConductor && !c.DualChannelBilateralStimulusSpecified;
         }
 
         private static bool IsBCMaskedCondition(AudMeasConditionsRecord c)
         {
-            return c.Masked && c.StimulusSignalOutput == SignalOutputTypeDevice.MastoidBoneDevice;
+            return c.Masked && c.StimulusSignalOutput == SignalOutputTypeDevice.BoneConductor;
         }
 
         private static bool IsBCForeheadUnmaskedCondition(AudMeasConditionsRecord c)
         {
-            return !c.Masked && c.StimulusSignalOutput == SignalOutputTypeDevice.ForeheadBoneDevice && !c.DualChannelBilateralStimulusSpecified;
+            return !c.Masked && c.StimulusSignalOutput == SignalOutputTypeDevice.BoneConductorForehead && !c.DualChannelBilateralStimulusSpecified;
         }
 
         private static bool IsBCForeheadBilateralCondition(AudMeasConditionsRecord c)
         {
-            return !c.Masked && c.StimulusSignalOutput == SignalOutputTypeDevice.ForeheadBoneDevice && c.DualChannelBilateralStimulusSpecified;
+            return !c.Masked && c.StimulusSignalOutput == SignalOutputTypeDevice.BoneConductorForehead && c.DualChannelBilateralStimulusSpecified;
         }
         private static bool IsBCForeheadCondition(AudMeasConditionsRecord c)
         {
-            return c.StimulusSignalOutput == SignalOutputTypeDevice.ForeheadBoneDevice;
+            return c.StimulusSignalOutput == SignalOutputTypeDevice.BoneConductorForehead;
         }
 
         private static bool IsSFUnaidedUnmaskedCondition(AudMeasConditionsRecord c)
         {
-            return !c.Masked && c.StimulusSignalOutput == SignalOutputTypeDevice.SoundFieldDevice && c.HearingCondition == HearingConditionDevice.Unaided && !c.DualChannelBilateralStimulusSpecified;
+            return !c.Masked && c.StimulusSignalOutput == SignalOutputTypeDevice.FreeField && c.HearingCondition == HearingConditionDevice.Unaided && !c.DualChannelBilateralStimulusSpecified;
         }
 
         private static bool IsSFUnaidedMaskedCondition(AudMeasConditionsRecord c)
         {
-            return c.Masked && c.StimulusSignalOutput == SignalOutputTypeDevice.SoundFieldDevice && c.HearingCondition == HearingConditionDevice.Unaided;
+            return c.Masked && c.StimulusSignalOutput == SignalOutputTypeDevice.FreeField && c.HearingCondition == HearingConditionDevice.Unaided;
         }
 
         private static bool IsSFUnaidedBilateralCondition(AudMeasConditionsRecord c)
         {
-            return !c.Masked && c.StimulusSignalOutput == SignalOutputTypeDevice.SoundFieldDevice && c.HearingCondition == HearingConditionDevice.Unaided && c.DualChannelBilateralStimulusSpecified;
+            return !c.Masked && c.StimulusSignalOutput == SignalOutputTypeDevice.FreeField && c.HearingCondition == HearingConditionDevice.Unaided && c.DualChannelBilateralStimulusSpecified;
         }
 
         private static bool IsSFAidedCondition(AudMeasConditionsRecord c)
         {
-            return c.StimulusSignalOutput == SignalOutputTypeDevice.SoundFieldDevice && c.HearingCondition == HearingConditionDevice.Aided && !c.DualChannelBilateralStimulusSpecified;
+            return c.StimulusSignalOutput == SignalOutputTypeDevice.FreeField && c.HearingCondition == HearingConditionDevice.Aided && !c.DualChannelBilateralStimulusSpecified;
         }
 
         private static bool IsSFAidedBilateralCondition(AudMeasConditionsRecord c)
         {
-            return c.StimulusSignalOutput == SignalOutputTypeDevice.SoundFieldDevice && c.HearingCondition == HearingConditionDevice.Aided && c.DualChannelBilateralStimulusSpecified;
+            return c.StimulusSignalOutput == SignalOutputTypeDevice.FreeField && c.HearingCondition == HearingConditionDevice.Aided && c.DualChannelBilateralStimulusSpecified;
         }
 
         private static bool IsSFCICondition(AudMeasConditionsRecord c)
         {
-            return c.StimulusSignalOutput == SignalOutputTypeDevice.SoundFieldDevice && c.HearingCondition == HearingConditionDevice.HearingAidComparedWithCI && !c.DualChannelBilateralStimulusSpecified;
+            return c.StimulusSignalOutput == SignalOutputTypeDevice.FreeField && c.HearingCondition == HearingConditionDevice.HearingAidComparedWithCI && !c.DualChannelBilateralStimulusSpecified;
         }
 
         private static bool IsSFCIBilateralCondition(AudMeasConditionsRecord c)
         {
-            return c.StimulusSignalOutput == SignalOutputTypeDevice.SoundFieldDevice && c.HearingCondition == HearingConditionDevice.HearingAidComparedWithCI && c.DualChannelBilateralStimulusSpecified;
+            return c.StimulusSignalOutput == SignalOutputTypeDevice.FreeField && c.HearingCondition == HearingConditionDevice.HearingAidComparedWithCI && c.DualChannelBilateralStimulusSpecified;
         }
         #endregion
 
@@ -345,7 +345,7 @@ namespace ValbeLia.IxtadorSuite.Noah.Audiometric
             // measConds is lazy, it is re-evaluated here against the current condition list.
             var targetConditon = measConds?.LastOrDefault();
 
-            if (test.TestType == AudTestType.AudHTL)
+            if (test.TestType == AudTestType.HL)
             {
                 // In the HTL test the surviving AC condition is stripped of its bilateral flags,
                 // so bilateral and monaural AC conditions end up in one non-bilateral condition.
@@ -390,7 +390,7 @@ namespace ValbeLia.IxtadorSuite.Noah.Audiometric
             var targetConditon = measConds?.LastOrDefault();
 
             //Guarantuee that one of the Forehead data will remain and not be merged into mastoid conditon
-            if (test.TestType == AudTestType.AudHTL && IsBCForeheadCondition(targetConditon))
+            if (test.TestType == AudTestType.HL && IsBCForeheadCondition(targetConditon))
             {
                 // Conditon with BCMaskingSignalOutput
                 if (measConds.Any(c => c.MaskingSignalOutputSpecified))
@@ -405,7 +405,7 @@ namespace ValbeLia.IxtadorSuite.Noah.Audiometric
             {
                 // remove the other meas condition but BC or BC forehead
                 //let the target condition to be unmasked, so don't compare the masked here
-                if (i.StimulusSignalOutput == SignalOutputTypeDevice.MastoidBoneDevice || i.StimulusSignalOutput == SignalOutputTypeDevice.ForeheadBoneDevice)
+                if (i.StimulusSignalOutput == SignalOutputTypeDevice.BoneConductor || i.StimulusSignalOutput == SignalOutputTypeDevice.BoneConductorForehead)
                 {
                     if (i != targetConditon)
                         test.AudMeasurementConditions.Remove(i);
@@ -462,7 +462,7 @@ namespace ValbeLia.IxtadorSuite.Noah.Audiometric
                     // remove the other meas condition but SF corresoding to specific condition
 
                     //don't compare the masked here, let the target meas to be unmasked
-                    if (i.StimulusSignalOutput == SignalOutputTypeDevice.SoundFieldDevice && i.HearingCondition == hearingCondition && i != targetConditon)
+                    if (i.StimulusSignalOutput == SignalOutputTypeDevice.FreeField && i.HearingCondition == hearingCondition && i != targetConditon)
                         test.AudMeasurementConditions.Remove(i);
                 }
 

@@ -43,6 +43,8 @@ namespace EvnoVik
         Full,
         High,
         Standard,
+        China,
+        Low,
     }
 
     [System.SerializableAttribute()]
@@ -65,6 +67,7 @@ namespace EvnoVik
         HongKong,
         UK,
         Israel,
+        MaskTriangle,
     }
 
     [System.SerializableAttribute()]
@@ -88,6 +91,8 @@ namespace EvnoVik
         Tinn,
         Ten,
         Weber,
+        QUAL,
+        DISC,
     }
 
     [System.SerializableAttribute()]

@@ -20,6 +20,7 @@ namespace EvnoVik.TestData.Speech
 			    case SpeechTestType.UCL:
 			    case SpeechTestType.BKBSIN:
 			    case SpeechTestType.QUICKSIN:
+			    case SpeechTestType.SRT_QS:
 				    return false;
 					
 				//script score percent tests, define a curve
@@ -47,6 +48,7 @@ namespace EvnoVik.TestData.Speech
 			    case SpeechTestType.UCL:
 			    case SpeechTestType.BKBSIN:
 			    case SpeechTestType.QUICKSIN:
+			    case SpeechTestType.SRT_QS:
 				    return false;
 
 				//is a score percent test

@@ -118,7 +118,7 @@ namespace ValbeLia.IxtadorSuite.Domain.ModelEntities
 
                     fromGamePureTone = new PureToneDataPureToneTest
                     {
-                        TestType = AudTestType.PureToneWeberTest
+                        TestType = AudTestType.Weber
                     };
 
                     // make some meas conditions
@@ -128,8 +128,8 @@ namespace ValbeLia.IxtadorSuite.Domain.ModelEntities
                     // and must be unique within the device session.
                     AudMeasConditionsRecord record = new AudMeasConditionsRecord
                     {
-                        EarSide = EarSide.NoAssociation,
-                        StimulusSignalType = SignalTypeDevice.Continuous,
+                        EarSide = EarSide.None,
+                        StimulusSignalType = SignalTypeDevice.PureTone,
                         StimulusSignalOutput = SignalOutputTypeDevice.Closed,
                         HearingCondition = HearingConditionDevice.Unmasked,
                         // VERY IMPORTANT

@@ -65,7 +65,7 @@ namespace ValbeLia.IxtadorSuiteCore.Domain.ModelEntities
             var puretoneTest = (session?.SpiritIIAudData?.DeviceAudSession
                                         ?.AudData
                                         ?.PureToneData?.PureToneTest)
-                               ?.FirstOrDefault(x => x.TestType == AudTestType.PURE_TONE);
+                               ?.FirstOrDefault(x => x.TestType == AudTestType.HL);
             // No pure-tone test in the device data means there is nothing to fill.
             if (puretoneTest == null)
             {

@@ -100,7 +100,7 @@ namespace ValbeLia.IxtadorSuiteCore.Graphing.Audiometry
                 var areBoneSymbolsConnected = AreBoneSymbolsConnected(viewModel, suiteDataProvider);
                 // Only threshold-search tests get connecting lines. Symbols come from
                 // GetAudTonePointRecords, which reads records from all tests.
-                var pureToneAudiograms = pureToneData.PureToneTest.Where(x => x.TestType == AudTestType.ThresholdSearch).ToList();
+                var pureToneAudiograms = pureToneData.PureToneTest.Where(x => x.TestType == AudTestType.HL).ToList();
                 var earSide = ear.ToShelbyEarSide();
                 var audiogramFormat = viewModel.AudiogramFormat;
                 var isBothEars = Equals(ear, Ear.Both);
@@ -191,14 +191,14 @@ namespace ValbeLia.IxtadorSuiteCore.Graphing.Audiometry
         /// </summary>
         public static List<AudTonePointRecord> GetAudTonePointRecords(PureToneData pureToneData, EarSide earSide)
         {
-            var rightEarData = pureToneData.GetAudTonePointRdsAllTestForCharting(EarSide.RightEar);
-            var leftEarData = pureToneData.GetAudTonePointRdsAllTestForCharting(EarSide.LeftEar);
+            var rightEarData = pureToneData.GetAudTonePointRdsAllTestForCharting(EarSide.Right);
+            var leftEarData = pureToneData.GetAudTonePointRdsAllTestForCharting(EarSide.Left);
             // A DualEar chart plots both ears together, and isBothEars passes this overlay to
             // GetDataPositionsFromAPoint.
-            if (earSide == EarSide.DualEar)
+            if (earSide == EarSide.Both)
                 return rightEarData.Concat(leftEarData).ToList();
 
-            return earSide == EarSide.RightEar ? rightEarData : leftEarData;
+            return earSide == EarSide.Right ? rightEarData : leftEarData;
         }
 
         private enum FreqRange { Standard, High, Full }

@@ -306,7 +306,7 @@ namespace ValbeLia.IxtadorSuiteCore.Views.Audiometry
             var ptaValues = pureToneData?.PTAs?.Where(x => x != null && x.EarSide == earSide);
             // Takes the first entry whose output is any air kind, in list order, with no
             // preference between masked and unmasked.
-            return GetFormattedShelbyPta(ptaValues?.FirstOrDefault(x => x.StimulusSignalOutput == EvnoVik.SignalOutputTypeDevice.Air || x.StimulusSignalOutput == EvnoVik.SignalOutputTypeDevice.AirWithMasking || x.StimulusSignalOutput == EvnoVik.SignalOutputTypeDevice.AirWithoutMasking)?.PtaValue);
+            return GetFormattedShelbyPta(ptaValues?.FirstOrDefault(x => x.StimulusSignalOutput == EvnoVik.SignalOutputTypeDevice.AirConductor || x.StimulusSignalOutput == EvnoVik.SignalOutputTypeDevice.AirWithMasking || x.StimulusSignalOutput == EvnoVik.SignalOutputTypeDevice.AirWithoutMasking)?.PtaValue);
         }
 
         /// <summary>

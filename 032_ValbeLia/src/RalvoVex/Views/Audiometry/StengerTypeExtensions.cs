@@ -13,9 +13,9 @@ namespace ValbeLia.IxtadorSuiteCore.Views.Audiometry
         {
             switch (stengerType)
             {
-                case StengerType.On:
+                case StengerType.Plus:
                     return Stenger.Positive;
-                case StengerType.Alt:
+                case StengerType.Minus:
                     return Stenger.Negative;
                 default:
                     return null;

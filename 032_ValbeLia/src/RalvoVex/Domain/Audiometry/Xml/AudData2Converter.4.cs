@@ -579,7 +579,7 @@ namespace ValbeLia.IxtadorSuiteCore.Domain.Audiometry.Xml
                     ear = Ear.Right;
                     break;
 
-                case EarSide.Unknown:
+                case EarSide.Both:
                     ear = Ear.Both;
                     break;
             }

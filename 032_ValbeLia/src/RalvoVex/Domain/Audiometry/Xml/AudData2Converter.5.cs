@@ -35,7 +35,7 @@ namespace ValbeLia.IxtadorSuiteCore.Domain.Audiometry.Xml
                     {
                         type = SignalOutputType.BoneConductor; break;
                     }
-                case SignalOutputTypeDevice.Speakers:
+                case SignalOutputTypeDevice.FreeField:
                     {
                         // Speakers and Stereo both map to FreeField, so the conversion cannot be
                         // reversed for these two.
@@ -87,17 +87,17 @@ namespace ValbeLia.IxtadorSuiteCore.Domain.Audiometry.Xml
             Stenger output = null;
             switch (shelbyStengerType)
             {
-                case StengerType.Positive:
+                case StengerType.Plus:
                     {
                         output = Stenger.Positive;
                         break;
                     }
-                case StengerType.Negative:
+                case StengerType.Minus:
                     {
                         output = Stenger.Negative;
                         break;
                     }
-                case StengerType.NotApplicable:
+                case StengerType.False:
                     {
                         // NotApplicable has no suite counterpart and yields null, as does any
                         // value not listed here.

@@ -78,13 +78,13 @@ namespace ValbeLia.IxtadorSuiteCore.Views.Audiometry.FineResolution
                     return MeasurementType.MostComfortableLevel;
                 case AudTestType.UCL:
                     return MeasurementType.UncomfortableLevel;
-                case AudTestType.Tinnitus:
+                case AudTestType.Tinn:
                     return MeasurementType.Tinnitus;
-                case AudTestType.TEN:
+                case AudTestType.Ten:
                     return MeasurementType.Ten;
                 case AudTestType.Weber:
                     return MeasurementType.Weber;
-                case AudTestType.AudiometricThreshold:
+                case AudTestType.HL:
                 default:
                     return MeasurementType.HearingLevel;
             }
@@ -148,11 +148,11 @@ namespace ValbeLia.IxtadorSuiteCore.Views.Audiometry.FineResolution
                 case PointStatus.WaveFormCompleted:
                 case PointStatus.Manual:
                     return CompletionStatus.Successful;
-                case PointStatus.NullResponse:
+                case PointStatus.NoResponse:
                 case PointStatus.NotCompleted:
                 case PointStatus.AboveLimit:
                     return CompletionStatus.NoResponse;
-                case PointStatus.NotTested:
+                case PointStatus.DidNotTest:
                 default:
                     return CompletionStatus.NotTested;
             }

@@ -17,24 +17,24 @@ namespace ValbeLia.IxtadorSuiteCore.Views.Audiometry.SpeechViews
         {
             switch (signalType)
             {
-                case SignalTypeDevice.T:
+                case SignalTypeDevice.PureTone:
                     return Stimulus.Tone;
-                case SignalTypeDevice.N:
+                case SignalTypeDevice.NarrowBandNoise:
                     return Stimulus.NarrowbandNoise;
-                case SignalTypeDevice.SN:
+                case SignalTypeDevice.SpeechNoise:
                     return Stimulus.SpeechNoise;
-                case SignalTypeDevice.WN:
+                case SignalTypeDevice.WhiteNoise:
                     return Stimulus.WhiteNoise;
-                case SignalTypeDevice.AUX1:
-                case SignalTypeDevice.AUX2:
+                case SignalTypeDevice.AuxiliarySignal:
+                case SignalTypeDevice.Aux2:
                     return Stimulus.Recorded;
-                case SignalTypeDevice.MIC:
+                case SignalTypeDevice.Microphone:
                     return Stimulus.Mic;
-                case SignalTypeDevice.TN:
+                case SignalTypeDevice.TEN_Noise:
                     return Stimulus.TenNoise;
-                case SignalTypeDevice.PBN:
+                case SignalTypeDevice.PediatricNoise:
                     return Stimulus.PedNoise;
-                case SignalTypeDevice.None:
+                case SignalTypeDevice.NoSignalApplied:
                 default:
                     return Stimulus.Undefined;
             }

@@ -64,7 +64,7 @@ namespace ValbeLia.IxtadorSuiteCore.Views.Audiometry.SpeechViews
             assist = speechPoint.SpeechMeasConditionsRecord.HearingCondition.ToAssist();
             signal = speechPoint.SpeechMeasConditionsRecord.StimulusSignalType.ToStimulus();
             Ear = speechPoint.EarSide.FromShelbyEarSide();
-            IntensityLevel = speechPoint.SpeechPointsRecord.SpeechPointStatus.Equals(PointStatus.NoRESP) ? Resources.NoRespnseAcronym : Decibel.FormatUnadorned(new ValbeLia.IxtadorCore.Domain.Model.Decibel(speechPoint.SpeechPointsRecord.StimulusLevel));
+            IntensityLevel = speechPoint.SpeechPointsRecord.SpeechPointStatus.Equals(PointStatus.NoResponse) ? Resources.NoRespnseAcronym : Decibel.FormatUnadorned(new ValbeLia.IxtadorCore.Domain.Model.Decibel(speechPoint.SpeechPointsRecord.StimulusLevel));
             ConductionType = speechPoint.SpeechMeasConditionsRecord.StimulusSignalOutput.ToSymbolConductionTypes(speechPoint.SpeechMeasConditionsRecord.HearingCondition).ToConductionType();
             IsBlackSF = speechPoint.IsBlackSF;
             // This depends on Ear, which is set above, so keep this order.

@@ -69,17 +69,17 @@ public static class SpeechTestTypeExtensions
     {
         switch (testType)
         {
-            case SpeechTestType.Srt:
+            case SpeechTestType.SRT:
                 return SpeechMeasurement.SpeechReceptionThreshold;
-            case SpeechTestType.Sdt:
+            case SpeechTestType.SDT:
                 return SpeechMeasurement.SpeechDetectionThreshold;
-            case SpeechTestType.Wrs:
+            case SpeechTestType.WRS:
                 return SpeechMeasurement.WordRecognitionScore;
-            case SpeechTestType.Srs:
+            case SpeechTestType.SRS:
                 return SpeechMeasurement.SentenceRecognitionScore;
-            case SpeechTestType.MinCom:
+            case SpeechTestType.MCL:
                 return SpeechMeasurement.MostComfortableListening;
-            case SpeechTestType.Uncomf:
+            case SpeechTestType.UCL:
                 return SpeechMeasurement.UncomfortableListening;
         }
 

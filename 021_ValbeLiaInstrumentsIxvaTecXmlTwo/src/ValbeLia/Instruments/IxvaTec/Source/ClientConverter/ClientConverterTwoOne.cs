@@ -20,13 +20,13 @@ namespace ValbeLia.Instruments.IxvaTec.Source.ClientConverter
     {
         private static readonly Tuple<SignalOutputTypeDevice, ConductionType>[] ConductionTypeMapper = new[]
         {
-            new Tuple<SignalOutputTypeDevice, ConductionType>(SignalOutputTypeDevice.Headphone, ConductionType.Air),
-            new Tuple<SignalOutputTypeDevice, ConductionType>(SignalOutputTypeDevice.Bone, ConductionType.Bone),
-            new Tuple<SignalOutputTypeDevice, ConductionType>(SignalOutputTypeDevice.BoneFH, ConductionType.Forehead),
-            new Tuple<SignalOutputTypeDevice, ConductionType>(SignalOutputTypeDevice.Speaker, ConductionType.SoundField),
-            new Tuple<SignalOutputTypeDevice, ConductionType>(SignalOutputTypeDevice.Natural, ConductionType.Air),
-            new Tuple<SignalOutputTypeDevice, ConductionType>(SignalOutputTypeDevice.None, null),
-            new Tuple<SignalOutputTypeDevice, ConductionType>(SignalOutputTypeDevice.Undefined, null)
+            new Tuple<SignalOutputTypeDevice, ConductionType>(SignalOutputTypeDevice.AirConductor, ConductionType.Air),
+            new Tuple<SignalOutputTypeDevice, ConductionType>(SignalOutputTypeDevice.BoneConductor, ConductionType.Bone),
+            new Tuple<SignalOutputTypeDevice, ConductionType>(SignalOutputTypeDevice.BoneConductorForehead, ConductionType.Forehead),
+            new Tuple<SignalOutputTypeDevice, ConductionType>(SignalOutputTypeDevice.FreeField, ConductionType.SoundField),
+            new Tuple<SignalOutputTypeDevice, ConductionType>(SignalOutputTypeDevice.InsertPhone, ConductionType.Air),
+            new Tuple<SignalOutputTypeDevice, ConductionType>(SignalOutputTypeDevice.NoSignalOutput, null),
+            new Tuple<SignalOutputTypeDevice, ConductionType>(SignalOutputTypeDevice.Unknown, null)
         };
 
         private static readonly Tuple<EarSide, Ear>[] EarSideMapper = new[]
@@ -46,9 +46,9 @@ namespace ValbeLia.Instruments.IxvaTec.Source.ClientConverter
 
         private static readonly Tuple<StengerType, Stenger>[] StengerMapper = new[]
         {
-            new Tuple<StengerType, Stenger>(EvnoVik.StengerType.Undefined, null),
-            new Tuple<StengerType, Stenger>(EvnoVik.StengerType.NegativeDrop, Stenger.Negative),
-            new Tuple<StengerType, Stenger>(EvnoVik.StengerType.PositiveGain, Stenger.Positive)
+            new Tuple<StengerType, Stenger>(EvnoVik.StengerType.False, null),
+            new Tuple<StengerType, Stenger>(EvnoVik.StengerType.Minus, Stenger.Negative),
+            new Tuple<StengerType, Stenger>(EvnoVik.StengerType.Plus, Stenger.Positive)
         };
 
         private static readonly Tuple<AudSessionAudSettingsFrequencyRange, TestType>[] TestTypeMapper = new[]
@@ -60,33 +60,33 @@ namespace ValbeLia.Instruments.IxvaTec.Source.ClientConverter
 
         private static readonly Tuple<SpeechTestType, SpeechMeasurement>[] SpeechMeasurementMapper = new[]
         {
-            new Tuple<SpeechTestType, SpeechMeasurement>(SpeechTestType.MostComfly, SpeechMeasurement.MostComfortableListening),
+            new Tuple<SpeechTestType, SpeechMeasurement>(SpeechTestType.MCL, SpeechMeasurement.MostComfortableListening),
             new Tuple<SpeechTestType, SpeechMeasurement>(EvnoVik.SpeechTestType.SDT, SpeechMeasurement.SpeechDetectionThreshold),
             new Tuple<SpeechTestType, SpeechMeasurement>(SpeechTestType.SRS, SpeechMeasurement.SentenceRecognitionScore),
             new Tuple<SpeechTestType, SpeechMeasurement>(EvnoVik.SpeechTestType.SRT, SpeechMeasurement.SpeechReceptionThreshold),
-            new Tuple<SpeechTestType, SpeechMeasurement>(SpeechTestType.UnComfly, SpeechMeasurement.UncomfortableListening),
+            new Tuple<SpeechTestType, SpeechMeasurement>(SpeechTestType.UCL, SpeechMeasurement.UncomfortableListening),
             new Tuple<SpeechTestType, SpeechMeasurement>(SpeechTestType.WRS, SpeechMeasurement.WordRecognitionScore)
         };
 
         private static readonly Tuple<SignalOutputTypeDevice, SignalOutputType>[] SignalOutputMapper = new[]
         {
-            new Tuple<SignalOutputTypeDevice, SignalOutputType>(EvnoVik.SignalOutputTypeDevice.Headphone, SignalOutputType.AirConductor),
-            new Tuple<SignalOutputTypeDevice, SignalOutputType>(EvnoVik.SignalOutputTypeDevice.Bone, SignalOutputType.BoneConductor),
-            new Tuple<SignalOutputTypeDevice, SignalOutputType>(EvnoVik.SignalOutputTypeDevice.BoneFH, SignalOutputType.BoneConductorForehead),
-            new Tuple<SignalOutputTypeDevice, SignalOutputType>(EvnoVik.SignalOutputTypeDevice.Speaker, SignalOutputType.FreeField),
-            new Tuple<SignalOutputTypeDevice, SignalOutputType>(EvnoVik.SignalOutputTypeDevice.Natural, SignalOutputType.InsertPhone),
-            new Tuple<SignalOutputTypeDevice, SignalOutputType>(EvnoVik.SignalOutputTypeDevice.None, SignalOutputType.NoSignalOutput),
-            new Tuple<SignalOutputTypeDevice, SignalOutputType>(EvnoVik.SignalOutputTypeDevice.Undefined, SignalOutputType.Unknown)
+            new Tuple<SignalOutputTypeDevice, SignalOutputType>(EvnoVik.SignalOutputTypeDevice.AirConductor, SignalOutputType.AirConductor),
+            new Tuple<SignalOutputTypeDevice, SignalOutputType>(EvnoVik.SignalOutputTypeDevice.BoneConductor, SignalOutputType.BoneConductor),
+            new Tuple<SignalOutputTypeDevice, SignalOutputType>(EvnoVik.SignalOutputTypeDevice.BoneConductorForehead, SignalOutputType.BoneConductorForehead),
+            new Tuple<SignalOutputTypeDevice, SignalOutputType>(EvnoVik.SignalOutputTypeDevice.FreeField, SignalOutputType.FreeField),
+            new Tuple<SignalOutputTypeDevice, SignalOutputType>(EvnoVik.SignalOutputTypeDevice.InsertPhone, SignalOutputType.InsertPhone),
+            new Tuple<SignalOutputTypeDevice, SignalOutputType>(EvnoVik.SignalOutputTypeDevice.NoSignalOutput, SignalOutputType.NoSignalOutput),
+            new Tuple<SignalOutputTypeDevice, SignalOutputType>(EvnoVik.SignalOutputTypeDevice.Unknown, SignalOutputType.Unknown)
         };
 
         private static readonly Tuple<AudSessionAudSettingsSymbolSet, SymbolSets>[] SymbolSetMapper = new[]
         {
             new Tuple<AudSessionAudSettingsSymbolSet, SymbolSets>(AudSessionAudSettingsSymbolSet.Australia, SymbolSets.Australia),
             new Tuple<AudSessionAudSettingsSymbolSet, SymbolSets>(AudSessionAudSettingsSymbolSet.China, SymbolSets.China),
-            new Tuple<AudSessionAudSettingsSymbolSet, SymbolSets>(AudSessionAudSettingsSymbolSet.Hongkong, SymbolSets.HongKong),
+            new Tuple<AudSessionAudSettingsSymbolSet, SymbolSets>(AudSessionAudSettingsSymbolSet.HongKong, SymbolSets.HongKong),
             new Tuple<AudSessionAudSettingsSymbolSet, SymbolSets>(AudSessionAudSettingsSymbolSet.Israel, SymbolSets.Israel),
-            new Tuple<AudSessionAudSettingsSymbolSet, SymbolSets>(AudSessionAudSettingsSymbolSet.Uk, SymbolSets.UK),
-            new Tuple<AudSessionAudSettingsSymbolSet, SymbolSets>(AudSessionAudSettingsSymbolSet.Usa, SymbolSets.USA)
+            new Tuple<AudSessionAudSettingsSymbolSet, SymbolSets>(AudSessionAudSettingsSymbolSet.UK, SymbolSets.UK),
+            new Tuple<AudSessionAudSettingsSymbolSet, SymbolSets>(AudSessionAudSettingsSymbolSet.USA, SymbolSets.USA)
         };
 
         private const string DateOfBirthFormat = "yyyy-MM-dd";
