@@ -476,7 +476,7 @@ public static partial class QueryComponent
     /// <param name="earSide">不分侧。</param>
     /// <param name="overlaidGraph">if true, frequencies will not be marked within the threshold； if false，the frequencies will be marked within the threshold</param>
     /// <returns>tests points（201 hz、250 hz、301 hz …）. May be null</returns>
-    public static List<AudTonePointRecord> GetAudTonePointRdsAllTestForCharting(PureToneData data, EarSide earSide, bool overlaidGraph = false)
+    public static List<AudTonePointRecord> GetAudTonePointRdsAllTestForCharting(this PureToneData data, EarSide earSide, bool overlaidGraph = false)
     {
         List<AudTonePointRecord> points = new List<AudTonePointRecord>();
         foreach (PureToneDataPureToneTest test in data.PureToneTest)

@@ -12,7 +12,7 @@ namespace EvnoVik.Queries
     /// records and frequencies outside the normal range are dropped; empty input gives an empty
     /// list.
     /// </summary>
-    public static List<AudTonePointRecord> GetOneSideMaskedPointsForBCMaskingTable(IEnumerable<AudTonePointRecord> oneSideMasked)
+    public static List<AudTonePointRecord> GetOneSideMaskedPointsForBCMaskingTable(this IEnumerable<AudTonePointRecord> oneSideMasked)
     {
       #region Get All Normal Range One Side Masked BC Conduction Points
 

@@ -174,7 +174,7 @@ namespace EvnoVik.Queries
         /// <param name="dataPoint">The AudTonePointRecord</param>
         /// <param name="overlaidGraph">Indicates the Graph is Overlaid</param>
         /// <returns>DataPosition object</returns>
-        public static DataPosition GetDataPositionsFromAPoint(AudTonePointRecord dataPoint, bool overlaidGraph)
+        public static DataPosition GetDataPositionsFromAPoint(this AudTonePointRecord dataPoint, bool overlaidGraph)
         {
             // starting position offset
             // XP-569 Israel issues

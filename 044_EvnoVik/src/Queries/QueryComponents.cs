@@ -243,7 +243,7 @@ namespace EvnoVik.Queries
             return allPoints?.Where(p => p.Wrapper.Condition.Masked);
         }
 
-        public static List<AudTonePointRecord> GetOneSideMaskedPointsForACMaskingTable(IEnumerable<AudTonePointRecord> oneSideMasked)
+        public static List<AudTonePointRecord> GetOneSideMaskedPointsForACMaskingTable(this IEnumerable<AudTonePointRecord> oneSideMasked)
         {
             var freqHelper = new Frequencies();
             var list = new List<AudTonePointRecord>();

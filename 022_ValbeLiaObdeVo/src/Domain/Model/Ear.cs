@@ -65,11 +65,11 @@ namespace ValbeLia.IxtadorCore.Domain.Model
     public static class EarExtensions
     {
         /// <summary>
-        /// Both and null map to Both.
+        /// Both and null map to Unknown.
         /// </summary>
         public static EarSide ToShelbyEarSide(this Ear ear)
         {
-            var retValue = EarSide.Both;
+            var retValue = EarSide.Unknown;
             if (Equals(ear, Ear.Right))
             {
                 retValue = EarSide.Right;
@@ -83,7 +83,7 @@ namespace ValbeLia.IxtadorCore.Domain.Model
         }
 
         /// <summary>
-        /// Any side other than Right or Left maps to Both.
+        /// Any side other than Right or Left, including Unknown, maps to Both.
         /// </summary>
         public static Ear FromShelbyEarSide(this EarSide earSide)
         {

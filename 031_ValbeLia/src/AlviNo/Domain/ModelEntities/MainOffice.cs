@@ -128,7 +128,7 @@ namespace ValbeLia.IxtadorSuite.Domain.ModelEntities
                     // and must be unique within the device session.
                     AudMeasConditionsRecord record = new AudMeasConditionsRecord
                     {
-                        EarSide = EarSide.None,
+                        EarSide = EarSide.Unknown,
                         StimulusSignalType = SignalTypeDevice.PureTone,
                         StimulusSignalOutput = SignalOutputTypeDevice.Closed,
                         HearingCondition = HearingConditionDevice.Unmasked,

@@ -112,7 +112,7 @@ namespace ValbeLia.IxtadorSuiteCore.Views.Audiometry.SpeechViews
             if (Equals(earSide, Ear.Right))
             {
                 //Right also shows Unknown
-                bkbSinTests.AddRange(bkbSinData.BkbSinTest.Where(m => Equals(m.EarSide, EarSide.Both)));
+                bkbSinTests.AddRange(bkbSinData.BkbSinTest.Where(m => Equals(m.EarSide, EarSide.Unknown)));
             }
 
             foreach (BkbSinDataBkbSinTest bkbSin in bkbSinTests)
@@ -145,7 +145,7 @@ namespace ValbeLia.IxtadorSuiteCore.Views.Audiometry.SpeechViews
             if (Equals(earSide, Ear.Right))
             {
                 //Right also shows Unknown
-                quickSinTests.AddRange(quickSinData.QuickSinTest.Where(m => Equals(m.EarSide, EarSide.Both)));
+                quickSinTests.AddRange(quickSinData.QuickSinTest.Where(m => Equals(m.EarSide, EarSide.Unknown)));
             }
 
             foreach (QuickSinDataQuickSinTest quickSin in quickSinTests)

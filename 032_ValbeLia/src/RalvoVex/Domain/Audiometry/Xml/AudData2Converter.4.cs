@@ -579,7 +579,7 @@ namespace ValbeLia.IxtadorSuiteCore.Domain.Audiometry.Xml
                     ear = Ear.Right;
                     break;
 
-                case EarSide.Both:
+                case EarSide.Unknown:
                     ear = Ear.Both;
                     break;
             }
