@@ -11,7 +11,8 @@ namespace EvnoVik
    {
       Both = 0,
       Left = 1,
-      Right = 2
+      Right = 2,
+      Unknown = 3
    }
 
    [Serializable]
@@ -45,7 +46,14 @@ namespace EvnoVik
       NoCondition,
       Aided,
       Unaided,
-      CochlearImplant
+      CochlearImplant,
+      Unmasked,
+      HearingAidNotTested,
+      CochlearImplantNotTested,
+      NotTested,
+      Aided1,
+      Aided2,
+      HearingAidComparedWithCI
    } ;
 
    [Serializable]
@@ -63,7 +71,14 @@ namespace EvnoVik
       WeberRight = 7,
       WeberLeftRight = 8,
       NonTestEarOccluded = 9,
-      NonTestEarOccludedNoResponse = 10
+      NonTestEarOccludedNoResponse = 10,
+      BelowLimit = 11,
+      RevCompleted = 12,
+      BekesyCompleted = 13,
+      WaveFormCompleted = 14,
+      Manual = 15,
+      NotCompleted = 16,
+      AboveLimit = 17
    }
 
    [Serializable]
@@ -99,7 +114,8 @@ namespace EvnoVik
       Wavefile,
       Microphone,
       TEN_Noise,
-      PediatricNoise
+      PediatricNoise,
+      Aux2
    } ;
 
    [Serializable]
@@ -111,7 +127,8 @@ namespace EvnoVik
       Steady,
       FM,
       Pulsed,
-      FMPulsed
+      FMPulsed,
+      Gated
    } ;
 
    [Serializable]
@@ -136,7 +153,8 @@ namespace EvnoVik
       MultiSyllabicWords,
       Numbers,
       Sentences,
-      Multiple
+      Multiple,
+      Spondees
    } ;
 
    [Serializable]
@@ -217,6 +235,14 @@ namespace EvnoVik
       BoneConductor,
       FreeField,
       InsertPhone,
-      BoneConductorForehead
+      BoneConductorForehead,
+      Closed,
+      Stereo,
+      AirWithMasking,
+      AirWithoutMasking,
+      BoneWithMasking,
+      BoneWithoutMasking,
+      InsertForeground,
+      InsertHeadphone
    } ;
 }

@@ -12,7 +12,7 @@ namespace EvnoVik.Queries
     /// records and frequencies outside the normal range are dropped; empty input gives an empty
     /// list.
     /// </summary>
-    public static List<AudTonePointRecord> GetOneSideMaskedPointsForBCMaskingTable(IEnumerable<AudTonePointRecord> oneSideMasked)
+    public static List<AudTonePointRecord> GetOneSideMaskedPointsForBCMaskingTable(this IEnumerable<AudTonePointRecord> oneSideMasked)
     {
       #region Get All Normal Range One Side Masked BC Conduction Points
 
@@ -314,7 +314,7 @@ namespace EvnoVik.Queries
       {
         // The test type does not change inside the loop, so secondary symbols are marked only for
         // SISI tests, once for each normal-range frequency on this ear.
-        if (test.TestType == AudTestType.SISI)
+        if (test.TestType == AudTestType.HL)
         {
           MarkUsingSecondarySymbols(isUKSymbolSet, test, earSide, nrFreq);
         }
