@@ -17,7 +17,6 @@ using System.ComponentModel;
 using System.Linq;
 using System.Windows;
 using Telerik.Charting;
-using Telerik.Windows.Media.Imaging;
 using ValbeLia.IxtadorCore.Interfaces;
 using ValbeLia.IxtadorCore.Domain.Model.Printing.ReportConfiguration;
 using ValbeLia.IxtadorSuiteCore.Source.Domain.Audiometry.ModelEntities;
