@@ -60,6 +60,10 @@ namespace Telerik.Windows.Controls
         }
     }
 
+    public class RadExpander : Expander
+    {
+    }
+
     public class RadContextMenu : ContextMenu
     {
     }

@@ -1,7 +1,8 @@
 // Stand-in for Telerik UI for WPF's drag and drop (namespaces Telerik.Windows.DragDrop and
-// Telerik.Windows.DragDrop.Behaviors, not served here), with the members the project's code uses. It
-// runs on WPF's own drag and drop: a press and a move past the system's drag distance on an element
-// with a DragInitialize handler raises DragInitialize; when a handler gives Data, WPF's DoDragDrop
+// Telerik.Windows.DragDrop.Behaviors, not served here), with the members the project's code and XAML
+// use. It runs on WPF's own drag and drop: a press on an element whose AllowDrag is true, inside an
+// element with a DragInitialize handler, and a move past the system's drag distance raise
+// DragInitialize (its OriginalSource is that element); when a handler gives Data, WPF's DoDragDrop
 // carries it, and DragOver, Drop and GiveFeedback reach the handlers wrapped in the types below.
 // DragDropCompleted follows the end of the drag. The drag visual is kept but not shown.
 using System;
@@ -10,6 +11,7 @@ using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
+using System.Windows.Media;
 
 namespace Telerik.Windows.DragDrop
 {
@@ -106,6 +108,15 @@ namespace Telerik.Windows.DragDrop
 
     public static class DragDropManager
     {
+        /// <summary>Whether a drag may start from the element (XAML: <c>DragDropManager.AllowDrag</c>).</summary>
+        public static readonly DependencyProperty AllowDragProperty =
+            DependencyProperty.RegisterAttached("AllowDrag", typeof(bool), typeof(DragDropManager), new PropertyMetadata(false));
+
+        /// <summary>Whether the element takes drops (XAML: <c>DragDropManager.AllowDrop</c>); sets UIElement.AllowDrop.</summary>
+        public static readonly DependencyProperty AllowDropProperty =
+            DependencyProperty.RegisterAttached("AllowDrop", typeof(bool), typeof(DragDropManager),
+                new PropertyMetadata(false, (d, e) => (d as UIElement)?.SetValue(UIElement.AllowDropProperty, e.NewValue)));
+
         public static readonly RoutedEvent DragInitializeEvent = EventManager.RegisterRoutedEvent(
             "DragInitialize", RoutingStrategy.Bubble, typeof(DragInitializeEventHandler), typeof(DragDropManager));
 
@@ -115,7 +126,28 @@ namespace Telerik.Windows.DragDrop
         private static readonly Dictionary<Tuple<UIElement, Delegate>, Delegate> Wrappers = new Dictionary<Tuple<UIElement, Delegate>, Delegate>();
         private static readonly HashSet<UIElement> DragSources = new HashSet<UIElement>();
         private static UIElement pressedElement;
+        private static DependencyObject dragSource;
         private static Point pressPoint;
+
+        public static bool GetAllowDrag(DependencyObject element)
+        {
+            return (bool)element.GetValue(AllowDragProperty);
+        }
+
+        public static void SetAllowDrag(DependencyObject element, bool value)
+        {
+            element.SetValue(AllowDragProperty, value);
+        }
+
+        public static bool GetAllowDrop(DependencyObject element)
+        {
+            return (bool)element.GetValue(AllowDropProperty);
+        }
+
+        public static void SetAllowDrop(DependencyObject element, bool value)
+        {
+            element.SetValue(AllowDropProperty, value);
+        }
 
         public static void AddDragInitializeHandler(UIElement element, DragInitializeEventHandler handler, bool handledEventsToo = false)
         {
@@ -174,10 +206,28 @@ namespace Telerik.Windows.DragDrop
             inner.Handled = args.Handled;
         }
 
+        /// <summary>
+        /// Remembers the press when it is on an element that allows dragging: the pressed element or
+        /// its nearest ancestor, up to the element with the handler, whose AllowDrag is true.
+        /// </summary>
         private static void OnSourcePressed(object sender, MouseButtonEventArgs e)
         {
-            pressedElement = (UIElement)sender;
-            pressPoint = e.GetPosition(pressedElement);
+            var element = (UIElement)sender;
+            var source = e.OriginalSource as DependencyObject;
+            while (source != null && !GetAllowDrag(source) && !ReferenceEquals(source, element))
+            {
+                source = source is Visual || source is System.Windows.Media.Media3D.Visual3D
+                    ? VisualTreeHelper.GetParent(source)
+                    : LogicalTreeHelper.GetParent(source);
+            }
+            if (source == null || !GetAllowDrag(source))
+            {
+                pressedElement = null;
+                return;
+            }
+            pressedElement = element;
+            dragSource = source;
+            pressPoint = e.GetPosition(element);
         }
 
         private static void OnSourceMouseMove(object sender, MouseEventArgs e)
@@ -194,7 +244,7 @@ namespace Telerik.Windows.DragDrop
                 return;
             }
             pressedElement = null;
-            var initialize = new DragInitializeEventArgs(DragInitializeEvent, element, pressPoint);
+            var initialize = new DragInitializeEventArgs(DragInitializeEvent, dragSource, pressPoint);
             element.RaiseEvent(initialize);
             if (initialize.Data == null)
             {
