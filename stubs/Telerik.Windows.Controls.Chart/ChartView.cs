@@ -156,31 +156,17 @@ namespace Telerik.Windows.Controls.ChartView
         public AreaSeriesStrokeMode StrokeMode { get; set; }
     }
 
-    /// <summary>A series over a categorical horizontal axis.</summary>
+    /// <summary>A series over a categorical horizontal axis, its points made from ItemsSource.</summary>
     public abstract class CategoricalSeries : CartesianSeries
     {
-        protected CategoricalSeries()
-        {
-            DataPoints = new DataPointCollection<CategoricalDataPoint>();
-        }
-
-        public DataPointCollection<CategoricalDataPoint> DataPoints { get; }
     }
 
     public class LineSeries : CategoricalSeries
     {
-        public Brush Stroke { get; set; }
-
-        public double StrokeThickness { get; set; }
-
-        public DoubleCollection DashArray { get; set; }
     }
 
     public class AreaSeries : LineSeries
     {
-        public Brush Fill { get; set; }
-
-        public AreaSeriesStrokeMode StrokeMode { get; set; }
     }
 
     /// <summary>How the labels of a series' points are placed.</summary>
@@ -215,8 +201,6 @@ namespace Telerik.Windows.Controls.ChartView
         public int LabelInterval { get; set; } = 1;
 
         public AxisLastLabelVisibility LastLabelVisibility { get; set; }
-
-        public Brush LineStroke { get; set; }
     }
 
     public abstract class CartesianAxis : Axis
@@ -287,7 +271,7 @@ namespace Telerik.Windows.Controls.ChartView
     {
     }
 
-    /// <summary>Picks the descriptor for an item; the base picks none.</summary>
+    /// <summary>Picks the descriptor for an item of an annotations provider; the base picks none.</summary>
     public class ChartAnnotationDescriptorSelector
     {
         public virtual ChartAnnotationDescriptor SelectDescriptor(ChartAnnotationsProvider provider, object context)
@@ -307,8 +291,8 @@ namespace Telerik.Windows.Controls.ChartView
     }
 
     /// <summary>
-    /// Makes one annotation for each item of Source that its selector (when set) gives a descriptor for,
-    /// raises AnnotationCreated for it and puts it on the chart.
+    /// Makes one annotation for each item of Source, raises AnnotationCreated for it and puts it on the
+    /// chart.
     /// </summary>
     public class ChartAnnotationsProvider : FrameworkElement
     {
@@ -326,8 +310,6 @@ namespace Telerik.Windows.Controls.ChartView
             get { return (IEnumerable)GetValue(SourceProperty); }
             set { SetValue(SourceProperty, value); }
         }
-
-        public ChartAnnotationDescriptorSelector AnnotationDescriptorSelector { get; set; }
 
         internal void SetChart(RadCartesianChart owner)
         {
@@ -348,10 +330,6 @@ namespace Telerik.Windows.Controls.ChartView
             }
             foreach (var item in Source)
             {
-                if (AnnotationDescriptorSelector != null && AnnotationDescriptorSelector.SelectDescriptor(this, item) == null)
-                {
-                    continue;
-                }
                 var annotation = new CartesianCustomAnnotation { Content = item, DataContext = item };
                 AnnotationCreated?.Invoke(this, new ChartAnnotationCreatedEventArgs(annotation));
                 created.Add(annotation);

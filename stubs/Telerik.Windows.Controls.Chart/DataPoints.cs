@@ -28,9 +28,6 @@ namespace Telerik.Charting
     /// <summary>A point on a categorical axis.</summary>
     public class CategoricalDataPoint : DataPoint
     {
-        public object Category { get; set; }
-
-        public double? Value { get; set; }
     }
 
     public class DataPointCollection<T> : ObservableCollection<T> where T : DataPoint

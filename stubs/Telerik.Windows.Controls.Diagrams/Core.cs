@@ -171,12 +171,9 @@ namespace Telerik.Windows.Diagrams.Core
 
     public class ShapeRoutedEventArgs : RoutedEventArgs
     {
-        public ShapeRoutedEventArgs(IShape shape)
+        public ShapeRoutedEventArgs(IShape shape) : base(null, shape)
         {
-            Shape = shape;
         }
-
-        public IShape Shape { get; }
     }
 
     public class ResizeRoutedEventArgs : RoutedEventArgs
@@ -254,7 +251,7 @@ namespace Telerik.Windows.Diagrams.Core
     public class DataTransferService : IDataTransferService
     {
         /// <summary>The data format under which copied diagram items travel.</summary>
-        public const string DiagramDataFormat = "DiagramSerializationInfo";
+        private const string DiagramDataFormat = "DiagramSerializationInfo";
 
         private readonly RadDiagram diagram;
 

@@ -2,7 +2,7 @@
 // Telerik.Windows.Controls.Diagrams, not served here). The diagram is a renderer: a plain WPF items
 // control on a canvas that makes one shape for each node of its graph source, with the selection,
 // events, services and delete command that the project's code uses. It draws no adorners and has no
-// interactive resizing or connection tools.
+// interactive dragging, resizing or connection tools; clicking a shape selects it.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -261,14 +261,11 @@ namespace Telerik.Windows.Controls.Diagrams
         }
     }
 
-    /// <summary>Moves shapes only within AllowedArea, when it is set.</summary>
+    /// <summary>Holds the area that dragged shapes are to stay within (this stand-in has no dragging tool).</summary>
     public class RadDiagramDraggingService : IDraggingService
     {
-        private readonly RadDiagram diagram;
-
         public RadDiagramDraggingService(RadDiagram diagram)
         {
-            this.diagram = diagram;
         }
 
         public Rect AllowedArea { get; set; } = Rect.Empty;

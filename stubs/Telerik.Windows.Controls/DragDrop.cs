@@ -57,12 +57,6 @@ namespace Telerik.Windows.DragDrop
         /// <summary>The dragged data (an <see cref="IDataObject"/>).</summary>
         public object Data => inner.Data;
 
-        public DragDropEffects Effects
-        {
-            get { return inner.Effects; }
-            set { inner.Effects = value; }
-        }
-
         public Point GetPosition(IInputElement relativeTo)
         {
             return inner.GetPosition(relativeTo);
@@ -78,8 +72,6 @@ namespace Telerik.Windows.DragDrop
             this.inner = inner;
         }
 
-        public DragDropEffects Effects => inner.Effects;
-
         /// <summary>Shows <paramref name="cursor"/> instead of the system's drag cursors.</summary>
         public void SetCursor(Cursor cursor)
         {
@@ -90,14 +82,10 @@ namespace Telerik.Windows.DragDrop
 
     public class DragDropCompletedEventArgs : RoutedEventArgs
     {
-        public DragDropCompletedEventArgs(RoutedEvent routedEvent, object source, DragDropEffects effects)
+        public DragDropCompletedEventArgs(RoutedEvent routedEvent, object source)
             : base(routedEvent, source)
         {
-            Effects = effects;
         }
-
-        /// <summary>The effect that the drop target chose, None when nothing took the data.</summary>
-        public DragDropEffects Effects { get; }
     }
 
     /// <summary>The picture that follows the pointer while dragging.</summary>
@@ -117,10 +105,10 @@ namespace Telerik.Windows.DragDrop
             DependencyProperty.RegisterAttached("AllowDrop", typeof(bool), typeof(DragDropManager),
                 new PropertyMetadata(false, (d, e) => (d as UIElement)?.SetValue(UIElement.AllowDropProperty, e.NewValue)));
 
-        public static readonly RoutedEvent DragInitializeEvent = EventManager.RegisterRoutedEvent(
+        private static readonly RoutedEvent DragInitializeEvent = EventManager.RegisterRoutedEvent(
             "DragInitialize", RoutingStrategy.Bubble, typeof(DragInitializeEventHandler), typeof(DragDropManager));
 
-        public static readonly RoutedEvent DragDropCompletedEvent = EventManager.RegisterRoutedEvent(
+        private static readonly RoutedEvent DragDropCompletedEvent = EventManager.RegisterRoutedEvent(
             "DragDropCompleted", RoutingStrategy.Bubble, typeof(DragDropCompletedEventHandler), typeof(DragDropManager));
 
         private static readonly Dictionary<Tuple<UIElement, Delegate>, Delegate> Wrappers = new Dictionary<Tuple<UIElement, Delegate>, Delegate>();
@@ -250,8 +238,8 @@ namespace Telerik.Windows.DragDrop
             {
                 return;
             }
-            var effects = System.Windows.DragDrop.DoDragDrop(element, initialize.Data, initialize.AllowedEffects);
-            element.RaiseEvent(new DragDropCompletedEventArgs(DragDropCompletedEvent, element, effects));
+            System.Windows.DragDrop.DoDragDrop(element, initialize.Data, initialize.AllowedEffects);
+            element.RaiseEvent(new DragDropCompletedEventArgs(DragDropCompletedEvent, element));
         }
     }
 

@@ -103,7 +103,7 @@ namespace Telerik.Windows.Documents.Model
             Property = property;
         }
 
-        public DependencyProperty Property { get; }
+        internal DependencyProperty Property { get; }
     }
 
     /// <summary>A document: its content, caret, selection and line layout.</summary>
@@ -130,7 +130,7 @@ namespace Telerik.Windows.Documents.Model
         internal Telerik.Windows.Controls.RadRichTextBox Host { get; set; }
 
         /// <summary>The WPF document that holds the content.</summary>
-        public FlowDocument FlowDocument { get; }
+        internal FlowDocument FlowDocument { get; }
 
         public DocumentPosition CaretPosition { get; }
 
