@@ -26,6 +26,7 @@ using Telerik.Windows.Documents.RichTextBoxCommands;
 using ContextMenuEventArgs = Telerik.Windows.Controls.RichTextBoxUI.Menus.ContextMenuEventArgs;
 using RadRichTextBox = Telerik.Windows.Controls.RadRichTextBox;
 using RichTextBoxContextMenu = Telerik.Windows.Controls.RichTextBoxUI.ContextMenu;
+using Unit = Telerik.Windows.Documents.Model.Unit;
 using Ribbon = Microsoft.Windows.Controls.Ribbon.Ribbon;
 using RibbonButton = Microsoft.Windows.Controls.Ribbon.RibbonButton;
 using RibbonGroup = Microsoft.Windows.Controls.Ribbon.RibbonGroup;
