@@ -12,7 +12,6 @@ using System.Windows.Media;
 
 [assembly: XmlnsDefinition("http://schemas.telerik.com/2008/xaml/presentation", "Telerik.Windows.Controls")]
 [assembly: XmlnsDefinition("http://schemas.telerik.com/2008/xaml/presentation", "Telerik.Windows.DragDrop")]
-[assembly: XmlnsDefinition("http://schemas.telerik.com/2008/xaml/presentation", "Telerik.Windows.DragDrop.Behaviors")]
 
 namespace Telerik.Windows.Controls
 {
@@ -58,6 +57,10 @@ namespace Telerik.Windows.Controls
         {
             PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
         }
+    }
+
+    public class RadExpander : Expander
+    {
     }
 
     public class RadContextMenu : ContextMenu
