@@ -458,7 +458,7 @@ namespace PackageInstall
             try
             {
                 var deviceVersion = new Version(deviceVersionStr);
-                ret = !versionReqCompare.Any(x =>
+                ret = versionReqCompare.Any(x =>
                 {
                     var packageVersion = new Version(x.Value);
                     var compareValue = deviceVersion.CompareTo(packageVersion);
@@ -500,7 +500,7 @@ namespace PackageInstall
                 {
                     return false;
                 }
-                ret = !versionReqCompare.Any(x =>
+                ret = versionReqCompare.Any(x =>
                 {
                     int packageVersion;
                     if (!IntTryParse(x.Value, out packageVersion))

@@ -1,7 +1,9 @@
+using Common;
 using CommonInterfaceDefs.SpiritII;
 using NLog;
 using System;
 using System.IO;
+using System.Linq;
 
 namespace PackageInstall
 {
@@ -46,7 +48,7 @@ namespace PackageInstall
                     startTime = Environment.TickCount;
                     while ((bytesRead = inStream.Read(buff, 0, buff.Length)) > 0)
                     {
-                        uint crc = Crc32.GetCrc32(buff);
+                        uint crc = Crc32.GetCrc32(buff.Take(bytesRead).ToArray());
                         Log.Info($"WriteInstallPackageToDevice : send {bytesRead} {crc}");
                         int sendResult = 0;
                         do
