@@ -41,9 +41,25 @@ namespace ZALNERO.Common.StandardCommunication
     {
         private readonly List<byte> data = new List<byte>();
 
+        public Parameters()
+        {
+        }
+
+        /// <summary>The parameters that a frame from the instrument carries.</summary>
+        public Parameters(byte[] bytes)
+        {
+            data.AddRange(bytes);
+        }
+
         public void Write(int value)
         {
             data.AddRange(BitConverter.GetBytes(value));
+        }
+
+        /// <summary>The bytes written, in order, as a frame to the instrument carries them.</summary>
+        public byte[] ToArray()
+        {
+            return data.ToArray();
         }
     }
 
