@@ -3,14 +3,11 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.IO;
 using System.Linq;
-using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using System.Text;
 using System.Threading;
 using Microsoft.Win32.SafeHandles;
 using ZALNERO.Common.StandardCommunication;
-
-[assembly: InternalsVisibleTo("UsbCommunication.Tests")]
 
 namespace ZALNERO.Common.UsbCommunication
 {
