@@ -21,7 +21,10 @@ namespace ZALNERO.Common.UsbCommunication
 	/// </summary>
 	public class UsbCommunication : IStandardCommunication
 	{
-		/// <summary>The device interface class that the instruments' WinUSB driver registers.</summary>
+		/// <summary>
+		/// The device interface class that the instruments' WinUSB driver registers. The driver's own GUID is not
+		/// in the tree: the INF that installs WinUSB for the instruments must name this one.
+		/// </summary>
 		public static readonly Guid InterfaceGuid = new Guid("c3f7bd38-124a-4130-9e89-3fb9ef6e7eac");
 
 		private const int HeaderSize = 12;
