@@ -22,7 +22,7 @@ namespace ValbeLia.IxtadorCore.Framework
         /// Constructs a new instance of Delegate Value Chooser.
         /// </summary>
         /// <param name="other">The other.</param>
-        public DelegateValueChooser(TOther other)
+        public DelegateValueChooser(TOther other = null)
         {
             this.other = other;
         }
