@@ -1,6 +1,7 @@
 using ValbeLia.IxtadorCore.Domain.Model;
 using ValbeLia.IxtadorCore.Util;
 using ValbeLia.IxtadorTympanometry.Domain.Model;
+using ValbeLia.IxtadorTympanometry.Domain.ModelEntities;
 using NLog;
 using System;
 using System.Collections.Generic;

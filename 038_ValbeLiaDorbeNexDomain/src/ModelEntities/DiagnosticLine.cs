@@ -4,9 +4,7 @@ using System.Linq;
 using ValbeLia.IxtadorCore.Domain.Model;
 using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorCore.Framework.Property;
-using ValbeLia.IxtadorCore.UnitManagement;
 using ValbeLia.IxtadorCore.Util;
-using ValbeLia.IxtadorCore.Framework.Enums;
 using System.Linq.Expressions;
 using ValbeLia.IxtadorTympanometry.Domain.Model;
 

@@ -16,6 +16,14 @@ namespace ValbeLia.IxtadorTympanometry.Domain.ModelEntities
 
         public override string TestDescription => GetDescription();
 
+        /// <summary>
+        /// The same description as the patulous test that replaced this one.
+        /// </summary>
+        private static string GetDescription()
+        {
+            return string.Format(Properties.Resources.PatulousETFTestDescriptionPhrase);
+        }
+
         #endregion SupportsValidationBase
 
         #region Constructors

@@ -13,6 +13,7 @@ namespace ValbeLia.IxtadorTympanometry.Domain.ModelEntities
     using ValbeLia.IxtadorCore.Util;
     using ValbeLia.IxtadorTympanometry.Domain.Model;
     using ValbeLia.IxtadorTympanometry.Properties;
+    using Resources = ValbeLia.IxtadorTympanometry.Properties.Resources;
 
     #endregion Using Directives
 

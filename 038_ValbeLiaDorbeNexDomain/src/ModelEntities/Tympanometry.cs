@@ -136,7 +136,7 @@ namespace ValbeLia.IxtadorTympanometry.Domain.ModelEntities
             // OriginatingDevice null, and a null description counts as TympStar.
             if (OriginatingDevice == null)
             {
-                switch (InstrumentDescription)
+                switch (InstrumentDescription?.ToString())
                 {
                     case null:
                     case "TympStar":
