@@ -1,0 +1,47 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using TestSupport;
+using ValbeLia.IxtadorCore.Domain.Model;
+using ValbeLia.IxtadorTympanometry.Domain.Model;
+using ValbeLia.IxtadorTympanometry.Domain.ModelEntities;
+using Xunit;
+
+namespace IXTADORTympanometry.Tests
+{
+    /// <summary>
+    /// The rules a session uses to find the test a new one replaces (IsSameKind) and to list the
+    /// reflex tests (EntityIdComparer).
+    /// </summary>
+    public class KindAndOrderTests
+    {
+        static KindAndOrderTests() => MonoWpfEnums.Register();
+
+        [Fact]
+        public void WideBandStandardTestsAreTheSameKindForOneEarToneAndDeviceTest()
+        {
+            var device = Guid.NewGuid();
+            Func<Ear, ProbeTone, Guid, WideBandStandardTympanometry> test =
+                (ear, tone, guid) => new WideBandStandardTympanometry { Ear = ear, ProbeTone = tone, DeviceTestGuid = guid };
+            var first = test(Ear.Right, ProbeTone.Hz678, device);
+
+            Assert.True(first.IsSameKind(test(Ear.Right, ProbeTone.Hz678, device)));
+            Assert.False(first.IsSameKind(test(Ear.Right, ProbeTone.Hz678, Guid.NewGuid())));
+            Assert.False(first.IsSameKind(test(Ear.Left, ProbeTone.Hz678, device)));
+            Assert.False(first.IsSameKind(test(Ear.Right, ProbeTone.Hz1000, device)));
+            Assert.False(first.IsSameKind(new DiagnosticTympanometry { Ear = Ear.Right, ProbeTone = ProbeTone.Hz678 }));
+        }
+
+        [Fact]
+        public void ReflexTestsAreListedByEntityIdWithMissingOnesFirst()
+        {
+            var tests = new List<ReflexThresholdTympanometry> { new ReflexThresholdTympanometry(), null, new ReflexThresholdTympanometry(), new ReflexThresholdTympanometry() };
+            var byId = tests.Where(t => t != null).Select(t => t.EntityId).OrderBy(id => id).ToList();
+
+            tests.Sort(ReflexThresholdTympanometry.EntityIdComparer);
+
+            Assert.Null(tests[0]);
+            Assert.Equal(byId, tests.Skip(1).Select(t => t.EntityId));
+        }
+    }
+}
