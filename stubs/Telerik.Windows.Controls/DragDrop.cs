@@ -1,7 +1,8 @@
 // Stand-in for Telerik UI for WPF's drag and drop (namespaces Telerik.Windows.DragDrop and
-// Telerik.Windows.DragDrop.Behaviors, not served here), with the members the project's code uses. It
-// runs on WPF's own drag and drop: a press and a move past the system's drag distance on an element
-// with a DragInitialize handler raises DragInitialize; when a handler gives Data, WPF's DoDragDrop
+// Telerik.Windows.DragDrop.Behaviors, not served here), with the members the project's code and XAML
+// use. It runs on WPF's own drag and drop: a press on an element whose AllowDrag is true, inside an
+// element with a DragInitialize handler, and a move past the system's drag distance raise
+// DragInitialize (its OriginalSource is that element); when a handler gives Data, WPF's DoDragDrop
 // carries it, and DragOver, Drop and GiveFeedback reach the handlers wrapped in the types below.
 // DragDropCompleted follows the end of the drag. The drag visual is kept but not shown.
 using System;
@@ -10,6 +11,7 @@ using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
+using System.Windows.Media;
 
 namespace Telerik.Windows.DragDrop
 {
@@ -55,12 +57,6 @@ namespace Telerik.Windows.DragDrop
         /// <summary>The dragged data (an <see cref="IDataObject"/>).</summary>
         public object Data => inner.Data;
 
-        public DragDropEffects Effects
-        {
-            get { return inner.Effects; }
-            set { inner.Effects = value; }
-        }
-
         public Point GetPosition(IInputElement relativeTo)
         {
             return inner.GetPosition(relativeTo);
@@ -76,8 +72,6 @@ namespace Telerik.Windows.DragDrop
             this.inner = inner;
         }
 
-        public DragDropEffects Effects => inner.Effects;
-
         /// <summary>Shows <paramref name="cursor"/> instead of the system's drag cursors.</summary>
         public void SetCursor(Cursor cursor)
         {
@@ -88,14 +82,10 @@ namespace Telerik.Windows.DragDrop
 
     public class DragDropCompletedEventArgs : RoutedEventArgs
     {
-        public DragDropCompletedEventArgs(RoutedEvent routedEvent, object source, DragDropEffects effects)
+        public DragDropCompletedEventArgs(RoutedEvent routedEvent, object source)
             : base(routedEvent, source)
         {
-            Effects = effects;
         }
-
-        /// <summary>The effect that the drop target chose, None when nothing took the data.</summary>
-        public DragDropEffects Effects { get; }
     }
 
     /// <summary>The picture that follows the pointer while dragging.</summary>
@@ -106,16 +96,46 @@ namespace Telerik.Windows.DragDrop
 
     public static class DragDropManager
     {
-        public static readonly RoutedEvent DragInitializeEvent = EventManager.RegisterRoutedEvent(
+        /// <summary>Whether a drag may start from the element (XAML: <c>DragDropManager.AllowDrag</c>).</summary>
+        public static readonly DependencyProperty AllowDragProperty =
+            DependencyProperty.RegisterAttached("AllowDrag", typeof(bool), typeof(DragDropManager), new PropertyMetadata(false));
+
+        /// <summary>Whether the element takes drops (XAML: <c>DragDropManager.AllowDrop</c>); sets UIElement.AllowDrop.</summary>
+        public static readonly DependencyProperty AllowDropProperty =
+            DependencyProperty.RegisterAttached("AllowDrop", typeof(bool), typeof(DragDropManager),
+                new PropertyMetadata(false, (d, e) => (d as UIElement)?.SetValue(UIElement.AllowDropProperty, e.NewValue)));
+
+        private static readonly RoutedEvent DragInitializeEvent = EventManager.RegisterRoutedEvent(
             "DragInitialize", RoutingStrategy.Bubble, typeof(DragInitializeEventHandler), typeof(DragDropManager));
 
-        public static readonly RoutedEvent DragDropCompletedEvent = EventManager.RegisterRoutedEvent(
+        private static readonly RoutedEvent DragDropCompletedEvent = EventManager.RegisterRoutedEvent(
             "DragDropCompleted", RoutingStrategy.Bubble, typeof(DragDropCompletedEventHandler), typeof(DragDropManager));
 
         private static readonly Dictionary<Tuple<UIElement, Delegate>, Delegate> Wrappers = new Dictionary<Tuple<UIElement, Delegate>, Delegate>();
         private static readonly HashSet<UIElement> DragSources = new HashSet<UIElement>();
         private static UIElement pressedElement;
+        private static DependencyObject dragSource;
         private static Point pressPoint;
+
+        public static bool GetAllowDrag(DependencyObject element)
+        {
+            return (bool)element.GetValue(AllowDragProperty);
+        }
+
+        public static void SetAllowDrag(DependencyObject element, bool value)
+        {
+            element.SetValue(AllowDragProperty, value);
+        }
+
+        public static bool GetAllowDrop(DependencyObject element)
+        {
+            return (bool)element.GetValue(AllowDropProperty);
+        }
+
+        public static void SetAllowDrop(DependencyObject element, bool value)
+        {
+            element.SetValue(AllowDropProperty, value);
+        }
 
         public static void AddDragInitializeHandler(UIElement element, DragInitializeEventHandler handler, bool handledEventsToo = false)
         {
@@ -174,10 +194,28 @@ namespace Telerik.Windows.DragDrop
             inner.Handled = args.Handled;
         }
 
+        /// <summary>
+        /// Remembers the press when it is on an element that allows dragging: the pressed element or
+        /// its nearest ancestor, up to the element with the handler, whose AllowDrag is true.
+        /// </summary>
         private static void OnSourcePressed(object sender, MouseButtonEventArgs e)
         {
-            pressedElement = (UIElement)sender;
-            pressPoint = e.GetPosition(pressedElement);
+            var element = (UIElement)sender;
+            var source = e.OriginalSource as DependencyObject;
+            while (source != null && !GetAllowDrag(source) && !ReferenceEquals(source, element))
+            {
+                source = source is Visual || source is System.Windows.Media.Media3D.Visual3D
+                    ? VisualTreeHelper.GetParent(source)
+                    : LogicalTreeHelper.GetParent(source);
+            }
+            if (source == null || !GetAllowDrag(source))
+            {
+                pressedElement = null;
+                return;
+            }
+            pressedElement = element;
+            dragSource = source;
+            pressPoint = e.GetPosition(element);
         }
 
         private static void OnSourceMouseMove(object sender, MouseEventArgs e)
@@ -194,14 +232,14 @@ namespace Telerik.Windows.DragDrop
                 return;
             }
             pressedElement = null;
-            var initialize = new DragInitializeEventArgs(DragInitializeEvent, element, pressPoint);
+            var initialize = new DragInitializeEventArgs(DragInitializeEvent, dragSource, pressPoint);
             element.RaiseEvent(initialize);
             if (initialize.Data == null)
             {
                 return;
             }
-            var effects = System.Windows.DragDrop.DoDragDrop(element, initialize.Data, initialize.AllowedEffects);
-            element.RaiseEvent(new DragDropCompletedEventArgs(DragDropCompletedEvent, element, effects));
+            System.Windows.DragDrop.DoDragDrop(element, initialize.Data, initialize.AllowedEffects);
+            element.RaiseEvent(new DragDropCompletedEventArgs(DragDropCompletedEvent, element));
         }
     }
 
