@@ -2,6 +2,7 @@ using ValbeLia.IxtadorCore.Configurations;
 using ValbeLia.IxtadorCore.Domain.Model;
 using ValbeLia.IxtadorCore.Domain.ModelEntities;
 using ValbeLia.IxtadorCore.Framework;
+using ValbeLia.IxtadorSuiteCore.Domain.ModelEntities;
 
 namespace ValbeLia.IxtadorCore
 {
@@ -33,6 +34,11 @@ namespace ValbeLia.IxtadorCore
                 Instance.Add(MarginSettings.Moniker, objectSource => new MarginSettings(objectSource));
                 Instance.Add(ConfigurationProperty.Moniker, objectSource => new ConfigurationProperty(objectSource));
                 Instance.Add(Facility.Moniker, objectSource => new Facility(objectSource));
+                Instance.Add(Patient.Moniker, objectSource => new Patient(objectSource));
+                Instance.Add(Session.Moniker, objectSource => new Session(objectSource));
+                Instance.Add(SpiritIIAudData.Moniker, objectSource => new SpiritIIAudData(objectSource));
+                Instance.Add(GeneralSessionInfo.Moniker, objectSource => new GeneralSessionInfo(objectSource));
+                Instance.Add(ClinicalSessionInfo.Moniker, objectSource => new ClinicalSessionInfo(objectSource));
             }
         }
     }

@@ -54,6 +54,7 @@ namespace IXTADORCore.Tests
             };
             var session = new Session();
             session.Add(new NoteTest { InstrumentSerialNumber = new ShortText("SN-1") });
+            session.Add(new ClinicalSessionInfo { Comments = "Wax removed" });
             patient.Add(session);
 
             var serializer = new XmlSerializer(Patient.Moniker);
@@ -64,7 +65,22 @@ namespace IXTADORCore.Tests
             var read = new Patient(new ObjectSource(new XmlDeserializer(XElement.Parse(serializer.XElement.ToString())), factory));
 
             Assert.Equal(patient, read);
-            Assert.Equal("SN-1", read.Sessions.Single().Tests.OfType<NoteTest>().Single().InstrumentSerialNumber.ToString());
+            var readSession = read.Sessions.Single();
+            Assert.Equal("SN-1", readSession.Tests.OfType<NoteTest>().Single().InstrumentSerialNumber.ToString());
+            Assert.Equal("Wax removed", readSession.FindSessionInfo<ClinicalSessionInfo>().Comments);
+        }
+
+        [Fact]
+        public void UserDefinedFieldsOfASessionAreReadBack()
+        {
+            var session = new Session { UserDefinedFields = new[] { new UserDefinedFieldData("Field1", "Referral", "GP", true) } };
+            var serializer = new XmlSerializer(Session.Moniker);
+            session.Serialize(serializer);
+
+            var read = new Session(new ObjectSource(new XmlDeserializer(serializer.XElement), CoreObjectFactory.Instance));
+
+            var field = read.UserDefinedFields.Single();
+            Assert.Equal(new object[] { "Field1", "Referral", "GP", true }, new object[] { field.FieldKey, field.Label, field.Value, field.IsEnabled });
         }
 
         [Fact]

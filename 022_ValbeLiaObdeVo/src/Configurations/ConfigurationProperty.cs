@@ -11,7 +11,7 @@ namespace ValbeLia.IxtadorCore.Configurations
     /// Stores a configurable property's moniker, position and configured flag. Label, ToolTip and
     /// ValueProvider are not serialized.
     /// </summary>
-    public class ConfigurationProperty : NotifyPropertyChanged, IConfigurationProperty
+    public class ConfigurationProperty : NotifyPropertyChanged, IConfigurationProperty, ISerializable
     {
         private const string VersionValue = "1.0";
         public const string Moniker = "ConfigurationProperty";

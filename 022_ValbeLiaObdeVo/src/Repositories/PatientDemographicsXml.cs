@@ -37,7 +37,7 @@ namespace ValbeLia.IxtadorCore.Repositories
 			if (to is PatientDemographics)
 			{
 				string id = XmlUtil.ToString(from.Attribute(ENTITY_ID_MONIKER));
-				PatientDemographics demographics = (PatientDemographics)to;
+				PatientDemographics demographics = (PatientDemographics)(object)to;
 				if (id != null)
 					demographics.EntityId = new System.Guid(id);
 			}

@@ -82,7 +82,7 @@ namespace ValbeLia.IxtadorCore.Util
 		}
 
 		//------------------------------------------
-		public static string CommaSeparate(string s0, string s1)
+		public static string CommaSeparate(this string s0, string s1)
 		{
 			return s0 + ", " + s1;
 		}

@@ -16,7 +16,7 @@ namespace ValbeLia.IxtadorCore.Domain.Model
         public const int ToolTipMaxLength = 40;
     }
 
-    public class FieldLabel : NotifyPropertyChanged, IFieldLabel
+    public class FieldLabel : NotifyPropertyChanged, IFieldLabel, ISerializable
     {
         public string LabelMaxLengthToolTip { get { return string.Format(Resources.FieldLabelMaxLabelLengthToolTip,FieldLabelConstants.LabelMaxLength); }  }
         public string ToolTipMaxLengthToolTip { get { return string.Format(Resources.FieldLabelMaxToolTipLengthToolTip, FieldLabelConstants.ToolTipMaxLength); } }

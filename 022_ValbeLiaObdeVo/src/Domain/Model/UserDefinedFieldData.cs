@@ -10,7 +10,7 @@ namespace ValbeLia.IxtadorCore.Domain.Model
     /// <summary>
     /// user data for a user defined field
     /// </summary>
-    public class UserDefinedFieldData : NotifyPropertyChanged, IUserDefinedFieldData
+    public class UserDefinedFieldData : NotifyPropertyChanged, IUserDefinedFieldData, ISerializable
     {
         /// <summary>
         /// Moniker and VersionValue are written at the start of every serialized record, so

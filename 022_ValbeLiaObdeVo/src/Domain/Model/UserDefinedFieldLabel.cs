@@ -8,7 +8,7 @@ namespace ValbeLia.IxtadorCore.Domain.Model
     /// <summary>
     /// label for a user defined field
     /// </summary>
-    public class UserDefinedFieldLabel : NotifyPropertyChanged, IUserDefinedFieldLabel
+    public class UserDefinedFieldLabel : NotifyPropertyChanged, IUserDefinedFieldLabel, ISerializable
     {
         public const string Moniker = "UserDefinedFieldLabel";
         public const string VersionValue = "1.0";

@@ -8,7 +8,7 @@ namespace ValbeLia.IxtadorSuiteCore.Domain.ModelEntities
     using IxtadorCore.Xml;
     using NLog;
 
-    public class PatientUtil
+    public class PatientUtil : IxtadorCore.Domain.PatientUtil
     {
         /// <summary>
         /// Expects an XML string whose root element is Patient. Null or empty input gives null, and
