@@ -84,6 +84,52 @@ namespace IXTADORCore.Tests
         }
 
         [Fact]
+        public void PatientAndSessionWithoutVersionAreUpgradedWhileRead()
+        {
+            var old = XElement.Parse(
+                $"<Patient EntityId='{Guid.NewGuid()}' FirstName='Ann' LastName='Smith' Id='ID-17'>" +
+                $"<Session EntityId='{Guid.NewGuid()}' Date='2001-02-03T04:05:06' Tester='Dr Lee' InstrumentSerialNumber='SN-9'>" +
+                $"<NoteTest EntityId='{Guid.NewGuid()}' /></Session></Patient>");
+            var factory = new ObjectFactory();
+            factory.Add(NoteTest.Moniker, source => new NoteTest(source));
+            factory.Add(CoreObjectFactory.Instance);
+
+            var read = new Patient(new ObjectSource(new XmlDeserializer(old), factory));
+
+            Assert.Equal("ID-17", read.Identifier.ToString());
+            var session = read.Sessions.Single();
+            var test = session.Tests.OfType<NoteTest>().Single();
+            Assert.True(session.IsLocked);
+            Assert.Equal(new DateTime(2001, 2, 3, 4, 5, 6), test.CreationDate);
+            Assert.Equal("Dr Lee", test.ExaminerName);
+            Assert.Equal("SN-9", test.InstrumentSerialNumber.ToString());
+            Assert.False(test.IsChanged());
+        }
+
+        [Fact]
+        public void SessionKeepsOneTestAndOneInfoOfEachKindAndTakesNoTestWhileLocked()
+        {
+            var session = new Session();
+            var first = new NoteTest();
+            var second = new NoteTest();
+            session.Add(first);
+            Assert.True(session.Add(second));
+            Assert.False(session.Add(second));
+            session.Add(new GeneralSessionInfo { Comments = "a" });
+            session.Add(new GeneralSessionInfo { Comments = "b" });
+            session.Add(new ClinicalSessionInfo { Comments = "c" });
+
+            Assert.Same(second, session.Tests.Single());
+            Assert.Equal(new[] { "b", "c" }, session.SessionInfos.Select(info => info.Comments));
+
+            session.Lock();
+            Assert.False(session.Add(new NoteTest(), true));
+            session.Unlock();
+            Assert.True(session.Add(new NoteTest(), true));
+            Assert.Equal(2, session.Tests.Count());
+        }
+
+        [Fact]
         public void PatientOfANewerVersionIsRefused()
         {
             var serializer = new XmlSerializer(Patient.Moniker);
