@@ -9,7 +9,7 @@ namespace ValbeLia.IxtadorCore.Domain.Model
     /// <summary>
     /// Represents a single point in an X-Y plane
     /// </summary>
-    public class XyPair : IXyPair, ISerializable
+    public class XyPair : IXyPair, ISerializable, IDisposable
     {
         /// <summary>
         /// Alternate record name for a peak point. This class never uses it itself.
