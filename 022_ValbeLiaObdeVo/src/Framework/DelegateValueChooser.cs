@@ -27,6 +27,13 @@ namespace ValbeLia.IxtadorCore.Framework
             this.other = other;
         }
 
+        /// <summary>
+        /// With no source object, every value takes its fixed default.
+        /// </summary>
+        public DelegateValueChooser() : this(null)
+        {
+        }
+
         #region IValueChooser<TOther> Members
 
         public Func<string, Pressure> Choose(Func<TOther, Pressure> f)

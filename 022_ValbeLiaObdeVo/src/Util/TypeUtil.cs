@@ -17,7 +17,7 @@ namespace ValbeLia.IxtadorCore.Util
 		}
 
 		//------------------------------------------
-		public static string GetPropertyName<T>(Expression<Func<T, object>> propertyExpression)
+		public static string GetPropertyName<T>(this Expression<Func<T, object>> propertyExpression)
 		{
 			LambdaExpression lambda = propertyExpression;
 			MemberExpression memberExpression;

@@ -80,6 +80,23 @@ namespace ValbeLia.GaldaLin.Domain.ModelEntities
             CtorHelper(CreateValueChooser(ArgumentUtil.VerifyMandatoryArgument(objectSource, nameof(objectSource))));
         }
 
+        private void CtorHelper(IValueChooser<IAcousticContrastThresholdTest> initialValueChooser)
+        {
+            propertyFactory = new PropertyFactory<AcousticContrastThresholdTest>(OnPropertyChangedEvent);
+            propertyFactory.CreateProperty(Channel1EarSidePropertyName, out channel1EarSideProperty, initialValueChooser.Choose(x => x.Channel1EarSide));
+            propertyFactory.CreateProperty(Channel2EarSidePropertyName, out channel2EarSideProperty, initialValueChooser.Choose(x => x.Channel2EarSide));
+            propertyFactory.CreateProperty(Channel1SignalOutputPropertyName, out channel1SignalOutputProperty, initialValueChooser.Choose(x => x.Channel1SignalOutput));
+            propertyFactory.CreateProperty(Channel2SignalOutputPropertyName, out channel2SignalOutputProperty, initialValueChooser.Choose(x => x.Channel2SignalOutput));
+            propertyFactory.CreateProperty(Channel1TransducerGuidPropertyName, out channel1TransducerGuidProperty, initialValueChooser.Choose(x => x.Channel1TransducerGuid));
+            propertyFactory.CreateProperty(Channel2TransducerGuidPropertyName, out channel2TransducerGuidProperty, initialValueChooser.Choose(x => x.Channel2TransducerGuid));
+            propertyFactory.CreateProperty(RightAudiogramDataPropertyName, out rightAudiogramDataProperty, initialValueChooser.Choose(x => x.RightAudiogramData));
+            propertyFactory.CreateProperty(LeftAudiogramDataPropertyName, out leftAudiogramDataProperty, initialValueChooser.Choose(x => x.LeftAudiogramData));
+            propertyFactory.CreateProperty(LeftIntensityPropertyName, out leftIntensityProperty, initialValueChooser.Choose(x => x.LeftIntensity));
+            propertyFactory.CreateProperty(RightIntensityPropertyName, out rightIntensityProperty, initialValueChooser.Choose(x => x.RightIntensity));
+            propertyFactory.CreateProperty(ActThresholdPropertyName, out actThresholdProperty, initialValueChooser.Choose(x => x.ACTThreshold));
+            propertyFactory.CreateProperty(PointsPropertyName, out pointsProperty, initialValueChooser.Choose(x => x.Points));
+        }
+
         #endregion
 
         #region Public Properties

@@ -32,6 +32,15 @@ namespace ValbeLia.GaldaLin.Domain.ModelEntities
             CtorHelper(new DeserializerValueChooser<IAudiometry>(objectSource));
         }
 
+        private void CtorHelper(IValueChooser<IAudiometry> initialValueChooser)
+        {
+            propertyFactory = new PropertyFactory<Test>(OnPropertyChangedEvent);
+            propertyFactory.CreateProperty(OriginatingAudiometerPropertyName, out originatingAudiometerProperty,
+                initialValueChooser.Choose(x => x.OriginatingAudiometer));
+            propertyFactory.CreateProperty(IsFromAmtasPropertyName, out isFromAmtasProperty,
+                initialValueChooser.Choose(x => x.IsFromAmtas));
+        }
+
         #region InitializerHelper class
         /// <summary>
         /// This is a placeholder source used only to seed a new instance. Its getters give

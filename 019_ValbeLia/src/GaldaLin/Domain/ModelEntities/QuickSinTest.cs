@@ -110,6 +110,16 @@ namespace ValbeLia.GaldaLin.Domain.ModelEntities
             this.CtorHelper(CreateValueChooser(ArgumentUtil.VerifyMandatoryArgument(objectSource, "objectSource")));
         }
 
+        private void CtorHelper(IValueChooser<IQuickSinTest> initialValueChooser)
+        {
+            this.propertyFactory = new PropertyFactory<QuickSinTest>(this.OnPropertyChangedEvent);
+            this.propertyFactory.CreateProperty(MeasuredName, out this.measuredProperty, initialValueChooser.Choose(x => x.Measured));
+            this.propertyFactory.CreateProperty(Group1PropertyName, out this.group1Property,
+                initialValueChooser.ChooseSerializable(x => x.Group1, typeof(QuickSinGroup)));
+            this.propertyFactory.CreateProperty(Group2PropertyName, out this.group2Property,
+                initialValueChooser.ChooseSerializable(x => x.Group2, typeof(QuickSinGroup)));
+        }
+
         /// <summary>
         /// Gets the Quick Sin Measured
         /// </summary>

@@ -35,6 +35,17 @@ namespace ValbeLia.GaldaLin.Domain.ModelEntities
          CtorHelper(CreateValueChooser(objectSource.VerifyMandatoryArgument("objectSource")));
       }
 
+      private void CtorHelper(IValueChooser<QuickSinTest11> initialValueChooser)
+      {
+         propertyFactory = new PropertyFactory<QuickSinTest11>(OnPropertyChangedEvent);
+         propertyFactory.CreateProperty(LeftEarSignalToNoiseRatioPropertyName, out leftEarSignalToNoiseRatioProperty,
+            initialValueChooser.Choose(x => x.LeftEarSignalToNoiseRatio));
+         propertyFactory.CreateProperty(RightEarSignalToNoiseRatioPropertyName, out rightEarSignalToNoiseRatioProperty,
+            initialValueChooser.Choose(x => x.RightEarSignalToNoiseRatio));
+         propertyFactory.CreateProperty(BothEarsSignalToNoiseRatioPropertyName, out bothEarsSignalToNoiseRatioProperty,
+            initialValueChooser.Choose(x => x.BothEarsSignalToNoiseRatio));
+      }
+
       public static readonly string LeftEarSignalToNoiseRatioPropertyName =
          GetPropertyName(x => x.LeftEarSignalToNoiseRatio);
 

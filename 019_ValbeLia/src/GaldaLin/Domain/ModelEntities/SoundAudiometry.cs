@@ -403,6 +403,30 @@ namespace ValbeLia.GaldaLin.Domain.ModelEntities
             CtorHelper(CreateValueChooser(ArgumentUtil.VerifyMandatoryArgument(objectSource, "objectSource")));
         }
 
+        private void CtorHelper(IValueChooser<SoundAudiometry> initialValueChooser)
+        {
+            propertyFactory = new PropertyFactory<SoundAudiometry>(OnPropertyChangedEvent);
+            propertyFactory.CreateProperty(AssistPropertyName, out assistProperty, initialValueChooser.Choose(x => x.Assist));
+            propertyFactory.CreateProperty(BoneVibratorCalibrationPropertyName, out boneVibratorCalibrationProperty, initialValueChooser.Choose(x => x.BoneVibratorCalibration));
+            propertyFactory.CreateProperty(EarPropertyName, out earProperty, initialValueChooser.Choose(x => x.Ear));
+            propertyFactory.CreateProperty(PureToneAveragePropertyName, out pureToneAverageProperty, initialValueChooser.Choose(x => x.PureToneAverage));
+            propertyFactory.CreateProperty(PurposePropertyName, out purposeProperty, initialValueChooser.Choose(x => x.Purpose));
+            propertyFactory.CreateProperty(TestDetailsPropertyName, out testDetailsProperty, initialValueChooser.Choose(x => x.TestDetails));
+            propertyFactory.CreateProperty(TestTypePropertyName, out testTypeProperty, initialValueChooser.Choose(x => x.TestType));
+            propertyFactory.CreateProperty(TransmissionMediumPropertyName, out transmissionMediumProperty, initialValueChooser.Choose(x => x.TransmissionMedium));
+            propertyFactory.CreateProperty(SignalTypePropertyName, out signalTypeProperty, initialValueChooser.Choose(x => x.SignalType));
+            propertyFactory.CreateProperty(MaskingSignalTypePropertyName, out maskingSignalTypeProperty, initialValueChooser.Choose(x => x.MaskingSignalType));
+            propertyFactory.CreateProperty(SiiPropertyName, out siiProperty, initialValueChooser.Choose(x => x.SII));
+            propertyFactory.CreateProperty(AcTransducerModelPropertyName, out acTransducerModelProperty, initialValueChooser.Choose(x => x.ACTransducerModel));
+            propertyFactory.CreateProperty(IsSecondaryPropertyName, out isSecondaryProperty, initialValueChooser.Choose(x => x.IsSecondary));
+            propertyFactory.CreateProperty(AllowMaskedUnmaskedCohabitPropertyName, out allowMaskedUnmaskedCohabitProperty, initialValueChooser.Choose(x => x.AllowMaskedUnmaskedCohabit));
+
+            // A kind is one test type, ear, medium, purpose, assist and signal pair; similar
+            // tests share only the KeyComparer key (test type, ear and medium).
+            kindProperties.AddRange(new IModelProperty[] { testTypeProperty, earProperty, transmissionMediumProperty, purposeProperty, assistProperty, signalTypeProperty, maskingSignalTypeProperty });
+            similarProperties = new List<IModelProperty> { testTypeProperty, earProperty, transmissionMediumProperty };
+        }
+
         private static IValueChooser<SoundAudiometry> CreateValueChooser(IObjectSource objectSource)
         {
             // The version picks the reader. 1.2 is read directly. A missing version or 1.0 goes

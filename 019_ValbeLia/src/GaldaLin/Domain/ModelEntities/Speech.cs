@@ -116,6 +116,13 @@ namespace ValbeLia.GaldaLin.Domain.ModelEntities
       CtorHelper(CreateValueChooser(ArgumentUtil.VerifyMandatoryArgument(objectSource, nameof(objectSource))));
     }
 
+    private void CtorHelper(IValueChooser<ISpeech<SpeechMeasure>> initialValueChooser)
+    {
+      propertyFactory = new PropertyFactory<Speech>(OnPropertyChangedEvent);
+      propertyFactory.CreateProperty(StengerPropertyName, out stengerProperty, initialValueChooser.Choose(x => x.Stenger));
+      propertyFactory.CreateProperty(SpeechMeasuresPropertyName, out speechMeasuresProperty, initialValueChooser.Choose(x => x.SpeechMeasures));
+    }  // CtorHelper()
+
     /// <inheritdoc />
     public void Add(SpeechMeasure speechMeasure, SpeechPoint speechPoint)
     {

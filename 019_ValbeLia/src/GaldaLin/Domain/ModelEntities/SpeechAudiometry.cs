@@ -75,6 +75,15 @@ namespace ValbeLia.GaldaLin.Domain.ModelEntities
             CtorHelper(CreateValueChooser(ArgumentUtil.VerifyMandatoryArgument(objectSource, "objectSource")));
         }
 
+        private void CtorHelper(IValueChooser<ISpeechAudiometry> initialValueChooser)
+        {
+            propertyFactory = new PropertyFactory<SpeechAudiometry>(OnPropertyChangedEvent);
+            propertyFactory.CreateProperty(SpeechAudiometryDetailsPropertyName, out speechAudiometryDetailsProperty,
+                initialValueChooser.Choose(x => x.SpeechAudiometryDetails));
+            propertyFactory.CreateProperty(PresentationPropertyName, out presentationProperty,
+                initialValueChooser.Choose(x => x.Presentation));
+        }
+
         private static DeserializerValueChooser<ISpeechAudiometry> CreateValueChooser(IObjectSource objectSource)
         {
             string version = SerializableUtil.ReadVersion(objectSource);

@@ -1,6 +1,5 @@
 using System.Linq;
 using ValbeLia.GaldaLin.Domain.Model;
-using ValbeLia.GaldaLin.Util;
 using ValbeLia.IxtadorCore.Domain.Model;
 using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorCore.Util;

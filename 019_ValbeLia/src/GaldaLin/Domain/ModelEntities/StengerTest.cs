@@ -46,6 +46,12 @@ namespace ValbeLia.GaldaLin.Domain.ModelEntities
 			CtorHelper(CreateValueChooser(objectSource.VerifyMandatoryArgument("objectSource")));
 		}
 
+		private void CtorHelper(IValueChooser<StengerTest> initialValueChooser)
+		{
+			propertyFactory = new PropertyFactory<StengerTest>(OnPropertyChangedEvent);
+			propertyFactory.CreateProperty(StengerPropertyName, out stengerProperty, initialValueChooser.Choose(x => x.Stenger));
+		}
+
 		#endregion Constructors
 		#region Properties
 
