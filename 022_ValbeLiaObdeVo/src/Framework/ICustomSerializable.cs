@@ -4,7 +4,7 @@ namespace ValbeLia.IxtadorCore.Framework
     /// An object that XmlSerializer writes as a child element wrapping an element that carries the
     /// object's type name, so that a reader can rebuild the concrete type.
     /// </summary>
-    public interface ICustomSerializable
+    public interface ICustomSerializable : ISerializable
     {
         void Serialize(ISerializer serializer);
     }

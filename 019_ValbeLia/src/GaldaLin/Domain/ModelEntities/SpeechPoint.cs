@@ -15,7 +15,7 @@ namespace ValbeLia.GaldaLin.Domain.ModelEntities
   /// <summary>
   /// Represents one SpeechPoint in a Speech test.
   /// </summary>
-  public class SpeechPoint : NotifyPropertyChanged, ISpeechPoint
+  public class SpeechPoint : NotifyPropertyChanged, ISpeechPoint, ISerializable, IChanged, IDisposable
   {
     #region Properties
 
