@@ -88,6 +88,24 @@ namespace GaldaLin.Tests
         }
 
         [Fact]
+        public void AudiometrySessionInfoReadsBackItsNormCurvesAndPtaFrequencies()
+        {
+            var info = new AudiometrySessionInfo
+            {
+                Comments = "Quiet room",
+                PhoneSingleSyllabicNormCurve = new[] { new SpeechCurvePoint(new Percent(50), new Decibel(20)), new SpeechCurvePoint(new Percent(100), new Decibel(40)) },
+                PtaFrequenciesAc = new[] { 500.0, 1000, 2000 }.Select(x => new Frequency { Value = x })
+            };
+
+            var read = Read<AudiometrySessionInfo>(Write(info));
+
+            Assert.Equal("Quiet room", read.Comments);
+            Assert.Equal(new[] { 500.0, 1000, 2000 }, read.PtaFrequenciesAc.Select(x => x.Value));
+            Assert.Equal(new[] { new Decibel(20), new Decibel(40) }, read.PhoneSingleSyllabicNormCurve.Select(x => x.IntensityLevel));
+            Assert.False(read.IsChanged());
+        }
+
+        [Fact]
         public void VersionOnePureToneRecordReadsItsOldNames()
         {
             // A 1.0 record has no version, its average under "PTA" and its details as direct children.

@@ -10,7 +10,7 @@ namespace ValbeLia.GaldaLin.Domain.Model
 	/// A frequency value whose change state is tracked and whose stored form carries a version
 	/// check.
 	/// </summary>
-	public sealed class Frequency : IFrequency
+	public sealed class Frequency : IFrequency, ISerializable, IChanged
 	{
 		public Frequency()
 		{
