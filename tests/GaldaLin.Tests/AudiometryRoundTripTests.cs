@@ -146,6 +146,25 @@ namespace GaldaLin.Tests
         }
 
         [Fact]
+        public void BkbTestReadsBackItsMeasuredListAndGroups()
+        {
+            var bkb = new BkbTest
+            {
+                AgeGroup = AgeGroup.Adult,
+                Measured = new[] { new BkbMeasured { EarSide = Ear.Left, TotalSNR = new SignalToNoiseRatio(4.5), IntensityHl = new Decibel(70), WordList = "List 1" } }
+            };
+            bkb.Group1.CalculatedValues.LeftSnrLossAverage = new SignalToNoiseRatio(2.5);
+
+            var read = Read<BkbTest>(Write(bkb));
+
+            var measured = read.Measured.Single();
+            Assert.Equal(new object[] { AgeGroup.Adult, Ear.Left, new SignalToNoiseRatio(4.5), new Decibel(70), "List 1" },
+                new object[] { read.AgeGroup, measured.EarSide, measured.TotalSNR, measured.IntensityHl, measured.WordList });
+            Assert.Equal(new SignalToNoiseRatio(2.5), read.Group1.CalculatedValues.LeftSnrLossAverage);
+            Assert.NotNull(read.Group2.RightEar);
+        }
+
+        [Fact]
         public void QuickSinVersion11RecordBecomesGroupOneCalculatedValues()
         {
             var old = new QuickSinTest11
