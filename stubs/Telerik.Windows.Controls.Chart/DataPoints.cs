@@ -5,7 +5,6 @@ using System.Windows.Markup;
 
 [assembly: XmlnsDefinition("http://schemas.telerik.com/2008/xaml/presentation", "Telerik.Windows.Controls")]
 [assembly: XmlnsDefinition("http://schemas.telerik.com/2008/xaml/presentation", "Telerik.Windows.Controls.ChartView")]
-[assembly: XmlnsDefinition("http://schemas.telerik.com/2008/xaml/presentation", "Telerik.Charting")]
 
 namespace Telerik.Charting
 {
@@ -28,9 +27,6 @@ namespace Telerik.Charting
     /// <summary>A point on a categorical axis.</summary>
     public class CategoricalDataPoint : DataPoint
     {
-        public object Category { get; set; }
-
-        public double? Value { get; set; }
     }
 
     public class DataPointCollection<T> : ObservableCollection<T> where T : DataPoint
