@@ -22,7 +22,7 @@ namespace ValbeLia.IxtadorCore.Framework
         /// Constructs a new instance of Delegate Value Chooser.
         /// </summary>
         /// <param name="other">The other.</param>
-        public DelegateValueChooser(TOther other = null)
+        public DelegateValueChooser(TOther other)
         {
             this.other = other;
         }
