@@ -270,15 +270,15 @@ namespace ValbeLia.Instruments.Audiometers.Beldevia
 
             switch (currentStatus)
             {
-                case ConnectionStatus.NoConnection:
+                case ConnectionStatus.Disconnected:
                     FindBeldevia();
                     if (!terminate)
                     {
-                        connectionStatus = ConnectionStatus.Send;
+                        connectionStatus = ConnectionStatus.Connecting;
                     }
                     break;
 
-                case ConnectionStatus.Send: // Tried to connect last cycle but it didn't work.
+                case ConnectionStatus.Connecting: // Tried to connect last cycle but it didn't work.
                     // Post-increment with <= allows three requests (counts 0, 1 and 2) before the
                     // connection is dropped.
                     if (numConnectTries++ <= MAX_CONNECT_ATTEMPTS) // Request device info again.
@@ -293,13 +293,13 @@ namespace ValbeLia.Instruments.Audiometers.Beldevia
 
                     break;
 
-                case ConnectionStatus.Receive:
+                case ConnectionStatus.Connected:
                     // Processing is event-driven.
                     break;
             }
 
 
-            // Note that CloseConnection() assigns connectionStatus = ConnectionStatus.NoConnection;
+            // Note that CloseConnection() assigns connectionStatus = ConnectionStatus.Disconnected;
             // but we still want both purposes to be executed, 
             if (this.serialPort != null && !this.serialPort.IsOpen)
             {
@@ -366,7 +366,7 @@ namespace ValbeLia.Instruments.Audiometers.Beldevia
         /// </summary>
         private void CloseConnection(bool regristerAgain = true)
         {
-            connectionStatus = ConnectionStatus.NoConnection;
+            connectionStatus = ConnectionStatus.Disconnected;
 
             SerialPort localSerialPort = null;
             bool localOfferedSerialPort = false;
@@ -459,9 +459,9 @@ namespace ValbeLia.Instruments.Audiometers.Beldevia
                     // The port counts as confirmed only if the record types together consumed
                     // exactly every character, checksum and terminator included.
                     if (totalBytesProcessed == rxData.Length &&
-                        connectionStatus != ConnectionStatus.Receive)
+                        connectionStatus != ConnectionStatus.Connected)
                     {
-                        connectionStatus = ConnectionStatus.Receive;
+                        connectionStatus = ConnectionStatus.Connected;
 
                         // This indicate that port is operational.
                         lock (serialPortMonitor)

@@ -54,12 +54,32 @@ namespace ValbeLia.Instruments.Audiometers.Norrinix
 
     private Timer transferTimer;
 
+    /// <summary>
+    /// The quiet period after the last finished test before the tests are published.
+    /// </summary>
+    private const double TransferIntervalMilliseconds = 1000;
+
     public event Action<object, EventArgs> IoActivityEvent;
     public event Action<object, EventArgs> CommunicationErrorEvent;
     public event Action<int, EventArgs> InstrumentErrorMessage;
     public event Action<Tympanometry> NewTestEvent;
     public event Action<string> UnsupportedTestEvent;
     public event Action<string> MessageErrorEvent;
+
+    public Brinodor9AutoTymp(IMessageChannel messageChannel)
+    {
+      this.messageChannel = messageChannel.VerifyMandatoryArgument(nameof(messageChannel));
+      var propertyFactory = new PropertyFactory<Brinodor9AutoTymp>(OnPropertyChangedEvent);
+      propertyFactory.CreateProperty(IsEnabledPropertyName, out isEnabledProperty, true);
+      propertyFactory.CreateProperty(TestBatteryPropertyName, out audiometryTestBatteryProperty);
+      propertyFactory.CreateProperty(TympanometryTestBatteryPropertyName, out tympanometryTestBatteryProperty);
+      tympanometries = new List<Tympanometry>();
+      audiometries = new List<Audiometry>();
+      transferTimer = new Timer(TransferIntervalMilliseconds);
+      transferTimer.Elapsed += TransferTimerOnElapsed;
+      messageChannel.MessageReceivedEvent += OnMessageReceivedEvent;
+      messageChannel.CommunicationErrorEvent += OnCommunicationError;
+    }
 
     public override bool IsEnabled => isEnabledProperty.Value;
     public override ShortText SerialNumber => serialNumber;

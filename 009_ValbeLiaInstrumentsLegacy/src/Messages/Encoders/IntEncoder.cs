@@ -1,7 +1,6 @@
 using System.Globalization;
 using System.IO;
 using ValbeLia.IxtadorCore.Domain.Communication;
-using ValbeLia.IxtadorCore.Util;
 
 namespace ValbeLia.Instruments.Legacy.Messages.Encoders;
 
@@ -19,7 +18,7 @@ public class IntEncoder : IEncoder<int>
     public int NumberOfCharacters { get; }
 
     public void Encode(TextWriter textWriter, int value) =>
-        textWriter?.Write(value.ToString(CultureInfo.InvariantCulture).TrimPad(NumberOfCharacters));
+        textWriter?.Write(value.ToString(CultureInfo.InvariantCulture).PadLeft(NumberOfCharacters));
 
     public int Decode(TextReader textReader) =>
         int.Parse(textReader.ReadCharacters(NumberOfCharacters), NumberStyles.Integer, CultureInfo.InvariantCulture);

@@ -188,6 +188,14 @@ namespace ValbeLia.Instruments.Audiometers.Norrinix.Messages.Output
 			public Volume ReflexAverage => reflexAverageField.Value;
 			public IEnumerable<ReflexComplianceMeasurement> ReflexComplianceMeasurements => reflexComplianceMeasurementsField.Value;
 
+			/// <summary>
+			/// Like the 226 Hz record, this record is only ever read from the instrument.
+			/// </summary>
+			public void Encode(TextWriter textWriter)
+			{
+				throw new NotSupportedException();
+			}
+
 
 
 
@@ -212,6 +220,11 @@ namespace ValbeLia.Instruments.Audiometers.Norrinix.Messages.Output
 					set => complianceVolumeField.Value = value;
 				}
 
+				public void Encode(TextWriter textWriter)
+				{
+					throw new NotSupportedException();
+				}
+
 				private Field<Volume> complianceVolumeField;
 				private readonly OutputFieldFactory fieldFactory = new OutputFieldFactory();
 			}
@@ -233,6 +246,11 @@ namespace ValbeLia.Instruments.Audiometers.Norrinix.Messages.Output
 				public static readonly PackedBitFieldEncoder Instance = new PackedBitFieldEncoder();
 
 				public int NumberOfCharacters => Encoder.NumberOfCharacters;
+
+				public void Encode(TextWriter textWriter, PackedBitField value)
+				{
+					throw new NotSupportedException();
+				}
 
 				/// <summary>
 				/// Splits one two-character hex value into bit groups: bits 0-1 select the

@@ -4,7 +4,6 @@ using System.IO;
 using ValbeLia.GaldaLin.Domain;
 using ValbeLia.GaldaLin.Domain.Model;
 using ValbeLia.IxtadorCore.Domain.Communication;
-using ValbeLia.IxtadorCore.Domain.Messages;
 using ValbeLia.IxtadorCore.Domain.Model;
 using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorCore.Framework.Constraints;

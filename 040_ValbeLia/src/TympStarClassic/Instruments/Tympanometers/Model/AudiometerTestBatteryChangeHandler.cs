@@ -1,6 +1,6 @@
 using ValbeLia.IxtadorCore.Domain.Model;
 
-namespace TympStarClassic.Instruments.Tympanometers.Model
+namespace ValbeLia.Instruments.Audiometers.Model
 {
 	/// <summary>
 	/// Raised with the test battery that changed.
