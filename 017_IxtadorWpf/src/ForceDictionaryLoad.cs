@@ -1,5 +1,5 @@
 using System.Windows;
-using IXTADORCore.Annotations;
+using JetBrains.Annotations;
 
 namespace Ixtador.Wpf
 {

@@ -1,7 +1,7 @@
 using System.Linq;
 using System.Windows;
 using System.Windows.Interactivity;
-using IXTADORCore.Annotations;
+using JetBrains.Annotations;
 
 namespace Ixtador.Wpf
 {

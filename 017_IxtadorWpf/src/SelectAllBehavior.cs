@@ -4,7 +4,7 @@ using System.Reflection;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Interactivity;
-using IXTADORCore.Annotations;
+using JetBrains.Annotations;
 
 namespace Ixtador.Wpf
 {

@@ -236,10 +236,10 @@ namespace Ixtador.Wpf.Model
         protected int totalChoices;
         private bool isDirty;
 
-        public Ixtador.Wpf.Commands.DelegateCommand AddOptionCommand { get; set; }
-        public Ixtador.Wpf.Commands.DelegateCommand RemoveOptionCommand { get; set; }
-        public Ixtador.Wpf.Commands.DelegateCommand MoveOptionUpCommand { get; set; }
-        public Ixtador.Wpf.Commands.DelegateCommand MoveOptionDownCommand { get; set; }
+        public ValbeLia.IxtadorCore.Framework.Command.DelegateCommand AddOptionCommand { get; set; }
+        public ValbeLia.IxtadorCore.Framework.Command.DelegateCommand RemoveOptionCommand { get; set; }
+        public ValbeLia.IxtadorCore.Framework.Command.DelegateCommand MoveOptionUpCommand { get; set; }
+        public ValbeLia.IxtadorCore.Framework.Command.DelegateCommand MoveOptionDownCommand { get; set; }
 
         public OrderedOptionsItemViewModel(OrderedOptionsConfigurationItem<TOptions> configurationItem)
         {
@@ -247,10 +247,10 @@ namespace Ixtador.Wpf.Model
             // Counted once at construction. It does not follow later changes to the stored
             // options.
             totalChoices = configurationItem.Options.OrderedOptions.Count();
-            AddOptionCommand = new Ixtador.Wpf.Commands.DelegateCommand(new Action(AddOptionExecuted), new Func<bool>(AddOptionCanExecute));
-            RemoveOptionCommand = new Ixtador.Wpf.Commands.DelegateCommand(new Action(RemoveOptionExecuted), new Func<bool>(RemoveOptionCanExecute));
-            MoveOptionUpCommand = new Ixtador.Wpf.Commands.DelegateCommand(new Action(MoveOptionUpExecuted), new Func<bool>(MoveOptionUpCanExecute));
-            MoveOptionDownCommand = new Ixtador.Wpf.Commands.DelegateCommand(new Action(MoveOptionDownExecuted), new Func<bool>(MoveOptionDownCanExecute));
+            AddOptionCommand = new ValbeLia.IxtadorCore.Framework.Command.DelegateCommand(new Action(AddOptionExecuted), new Func<bool>(AddOptionCanExecute));
+            RemoveOptionCommand = new ValbeLia.IxtadorCore.Framework.Command.DelegateCommand(new Action(RemoveOptionExecuted), new Func<bool>(RemoveOptionCanExecute));
+            MoveOptionUpCommand = new ValbeLia.IxtadorCore.Framework.Command.DelegateCommand(new Action(MoveOptionUpExecuted), new Func<bool>(MoveOptionUpCanExecute));
+            MoveOptionDownCommand = new ValbeLia.IxtadorCore.Framework.Command.DelegateCommand(new Action(MoveOptionDownExecuted), new Func<bool>(MoveOptionDownCanExecute));
             choiceList = new System.Collections.ObjectModel.ObservableCollection<OrderedOptionViewModel>(from option in configurationItem.Options.OrderedOptions where !option.IsSelected select new OrderedOptionViewModel(option));
             // Picked options start sorted by their stored Position. Unpicked ones keep their
             // stored order.

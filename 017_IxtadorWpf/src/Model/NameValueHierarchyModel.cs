@@ -1,10 +1,11 @@
 using ValbeLia.IxtadorCore.Xml;
-using Ixtador.Wpf.Commands;
+using ValbeLia.IxtadorCore.Framework.Command;
 using System;
 using System.IO;
 using System.Linq;
 using System.Windows.Input;
 using System.Xml.Serialization;
+using XmlSerializer = ValbeLia.IxtadorCore.Xml.XmlSerializer;
 
 namespace Ixtador.Wpf.Model
 {

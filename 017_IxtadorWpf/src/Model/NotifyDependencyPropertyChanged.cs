@@ -85,6 +85,11 @@ namespace Ixtador.Wpf.Model
             PropertyChanged?.Invoke(this, new System.ComponentModel.PropertyChangedEventArgs(propertyName));
         }
 
+        protected override void OnDependencyPropertyChanged(string propertyName)
+        {
+            PostPropertyChanged(propertyName);
+        }
+
         /// <summary>
         /// Equal values, compared with static Equals so nulls are handled, return false without
         /// touching IsDirty or raising an event.
