@@ -6,7 +6,7 @@ using ValbeLia.IxtadorCore.Interfaces;
 using ValbeLia.IxtadorCore.Printing;
 using ValbeLia.IxtadorCoreReporting.Interfaces;
 using ValbeLia.IxtadorCoreReporting.Model;
-using Ixtador.Wpf.Commands;
+using ValbeLia.IxtadorCore.Framework.Command;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

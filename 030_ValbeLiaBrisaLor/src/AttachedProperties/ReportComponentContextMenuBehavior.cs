@@ -1,6 +1,6 @@
 using System.Windows;
 using ValbeLia.IxtadorCore.Interfaces;
-using Ixtador.Wpf.Commands;
+using DelegateCommand = ValbeLia.IxtadorCore.Framework.Command.DelegateCommand;
 using System.Linq;
 using Telerik.Windows.Controls;
 

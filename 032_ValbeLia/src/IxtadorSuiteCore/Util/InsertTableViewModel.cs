@@ -1,7 +1,7 @@
 using System;
 using System.Linq.Expressions;
 using System.Windows.Input;
-using Ixtador.Wpf.Commands;
+using ValbeLia.IxtadorCore.Framework.Command;
 using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorCore.Framework.Property;
 using ValbeLia.IxtadorCore.Util;

@@ -10,7 +10,7 @@ using ValbeLia.IxtadorCore.Util;
 using ValbeLia.IxtadorSuite.Domain.ModelEntities;
 using ValbeLia.IxtadorSuiteCore.Util;
 using ValbeLia.IxtadorSuiteCore.Views.Audiometry.SpeechViews;
-using Ixtador.Wpf.Commands;
+using ValbeLia.IxtadorCore.Framework.Command;
 using Session = ValbeLia.IxtadorCore.Domain.ModelEntities.Session;
 
 namespace ValbeLia.IxtadorSuite.Screens.MainScreen.Audiometry.SpeechViews

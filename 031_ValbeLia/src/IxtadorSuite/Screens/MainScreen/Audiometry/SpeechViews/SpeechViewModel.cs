@@ -1,7 +1,7 @@
 using System.ComponentModel;
 using System.Linq.Expressions;
 using System.Windows;
-using Ixtador.Wpf.Commands;
+using ValbeLia.IxtadorCore.Framework.Command;
 using ValbeLia.IxtadorCore.Domain;
 using ValbeLia.IxtadorCore.Domain.Model;
 using ValbeLia.IxtadorCore.Domain.ModelEntities;
