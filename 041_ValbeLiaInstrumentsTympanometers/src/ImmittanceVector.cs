@@ -1,4 +1,5 @@
 using ValbeLia.Source.Instruments.Tympanometers.TympStarPro.Xml;
+using BaselineMode = ValbeLia.Instruments.Tympanometers.TympStarPro.Xml.Two_Zero.BaselineMode;
 
 namespace ValbeLia.Instruments.Tympanometers.TympStarPro.Xml
 {

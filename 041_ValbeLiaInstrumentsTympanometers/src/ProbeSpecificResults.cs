@@ -8,6 +8,7 @@ using ValbeLia.IxtadorTympanometry.Domain.ModelEntities;
 using ValbeLia.Instruments.Tympanometers.TympStarPro.Xml.Two_Zero;
 using ValbeLia.Source.Instruments.Tympanometers.TympStarPro.Xml;
 using NLog;
+using StimulusEar = ValbeLia.Instruments.Tympanometers.TympStarPro.Xml.Two_Zero.StimulusEar;
 
 namespace ValbeLia.Instruments.Tympanometers.TympStarPro.Xml
 {
@@ -134,7 +135,7 @@ namespace ValbeLia.Instruments.Tympanometers.TympStarPro.Xml
                     reflexDataX.IntensityLevel = lvl;
                     reflexDataX.StimulusEar = reflexType;
                     // Any value other than Ipsilateral is reported as ContralateralNone.
-                    if (reflexType == StimulusEar.Ipsilateral)
+                    if (reflexType == StimulusEar.Ipsi)
                     {
                         thresholdTest.StimulusEarStatus = StimulusEarStatus.Ipsilateral;
                     }

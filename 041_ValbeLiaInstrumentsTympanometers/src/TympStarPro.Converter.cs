@@ -11,7 +11,7 @@ using ValbeLia.IxtadorCore.Domain.ModelProperties;
 using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorTympanometry.Domain.Model;
 using ValbeLia.IxtadorTympanometry.Domain.ModelEntities;
-using static ValbeLia.IxtadorTympanometry.Domain.ModelEntities.ImmittanceCalculator;
+using ValbeLia.IxtadorTympanometry.Domain;
 
 namespace ValbeLia.Instruments.Tympanometers.TympStarPro.Xml
 {

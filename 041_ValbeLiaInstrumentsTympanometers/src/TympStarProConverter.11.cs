@@ -16,6 +16,7 @@ using ValbeLia.Source.Instruments.Tympanometers.TympStarPro.Xml;
 
 using ValbeLia.IxtadorCore.Framework;
 using Model = ValbeLia.IxtadorTympanometry.Domain.Model;
+using BaselineMode = ValbeLia.Instruments.Tympanometers.TympStarPro.Xml.Two_Zero.BaselineMode;
 using TestBattery = ValbeLia.IxtadorCore.Domain.ModelEntities.TestBattery<ValbeLia.IxtadorCore.Domain.ModelEntities.Test>;
 
 namespace ValbeLia.Instruments.Tympanometers.TympStarPro.Xml
@@ -260,14 +261,14 @@ namespace ValbeLia.Instruments.Tympanometers.TympStarPro.Xml
 
                     for( int baselineModeCount = 0; baselineModeCount < v.NUM_BASELINE_MODES; baselineModeCount++ )
                     {
-                        ComplCrv[] Tmpcompliance = CreateComplCrv(  pressureStart: startPressure,
-                                                                    pressureStop: stopPressure,
-                                                                    numData: numDataPoints,
-                                                                    opPointArray: operatingPointArray,
-                                                                    impedance: immVector,
-                                                                    probeToneFreq: curveProbeToneFreq,
-                                                                    baselineMmhos: tymSummary[baselineModeCount].BaselineMmhos,
-                                                                    mode: (BaselineMode)baselineModeCount );  
+                        ComplCrv[] Tmpcompliance = CreateComplCrv(  startPressure,
+                                                                    stopPressure,
+                                                                    numDataPoints,
+                                                                    operatingPointArray,
+                                                                    immVector,
+                                                                    curveProbeToneFreq,
+                                                                    tymSummary[baselineModeCount].BaselineMmhos,
+                                                                    (BaselineMode)baselineModeCount );  
                         compliance[baselineModeCount] = Tmpcompliance;
                     }
 
@@ -635,14 +636,14 @@ namespace ValbeLia.Instruments.Tympanometers.TympStarPro.Xml
 
                     for (int baselineModeCount = 0; baselineModeCount < v.NUM_BASELINE_MODES; baselineModeCount++)
                     {
-                        ComplCrv[] TmpCompliance = CreateComplCrv(pressureStart: startPressure,
-                                                              pressureStop: stopPressure,
-                                                              numData: numDataPoints,
-                                                              opPointArray: operatingPointArray,
-                                                              impedance: immVector,
-                                                              probeToneFreq: curveProbeToneFreq,
-                                                              baselineMmhos: tymSummary[baselineModeCount].BaselineMmhos,
-                                                              mode: (BaselineMode)baselineModeCount);
+                        ComplCrv[] TmpCompliance = CreateComplCrv(startPressure,
+                                                              stopPressure,
+                                                              numDataPoints,
+                                                              operatingPointArray,
+                                                              immVector,
+                                                              curveProbeToneFreq,
+                                                              tymSummary[baselineModeCount].BaselineMmhos,
+                                                              (BaselineMode)baselineModeCount);
                         compliance[baselineModeCount] = TmpCompliance;
 
                     }

@@ -537,10 +537,6 @@ namespace ValbeLia.Instruments.Tympanometers.TympStarPro.Xml
                 WbAbsGraphType.Reflectance)
         };
 
-        /// <summary>
-        /// One logger shared by all parts of this partial class.
-        /// </summary>
-        private static readonly Logger Logger = LogManager.GetCurrentClassLogger();
 
         /// <summary>
         /// The allowed maximum dB levels in ascending 5 dB steps from 90 to 110. Unlike the other

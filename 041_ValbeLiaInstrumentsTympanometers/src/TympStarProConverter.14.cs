@@ -2,7 +2,7 @@ namespace ValbeLia.Instruments.Tympanometers.TympStarPro.Xml {
     /// <summary>
     /// Holds small point types shared by the reflex and Eustachian-tube readers in this namespace.
     /// </summary>
-    public class TympStarProConverter {
+    public partial class TympStarProConverter {
 
         internal class ReflexPoint {
             public IxtadorCore.Framework.Millisecond Time { get; set; }

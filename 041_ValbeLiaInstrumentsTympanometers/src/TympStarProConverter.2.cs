@@ -4,6 +4,10 @@ using System.Linq;
 using ValbeLia.IxtadorCore.Domain.Model;
 using ValbeLia.IxtadorTympanometry.Domain.Model;
 using ValbeLia.Instruments.Tympanometers.TympStarPro.Xml.One_Two_One;
+using Gender = ValbeLia.IxtadorCore.Domain.Model.Gender;
+using PressureRange = ValbeLia.IxtadorTympanometry.Domain.Model.PressureRange;
+using StimulusEar = ValbeLia.IxtadorTympanometry.Domain.Model.StimulusEar;
+using TestErrorCode = ValbeLia.IxtadorTympanometry.Domain.Model.TestErrorCode;
 
 namespace ValbeLia.Instruments.Tympanometers.TympStarPro.Xml
 {

@@ -350,7 +350,7 @@ namespace ValbeLia.Instruments.Tympanometers.TympStarPro.Xml
                             GradientStatus = gradStatus
                         };
 
-                        // Only Off clears the gradient. On and Auto both store VolumeGradient
+                        // Only Off clears the gradient. Ratio and TympWidth both store VolumeGradient
                         // truncated toward zero by the int cast, for example 87.9 becomes 87 and
                         // -3.6 becomes -3.
                         switch (gradient)
@@ -358,10 +358,10 @@ namespace ValbeLia.Instruments.Tympanometers.TympStarPro.Xml
                             case Gradient.Off:
                                 tempDiagLine.Gradient = null;
                                 break;
-                            case Gradient.On:
+                            case Gradient.Ratio:
                                 tempDiagLine.Gradient = (int)multiHzTympanometryData.VolumeGradient;
                                 break;
-                            case Gradient.Auto:
+                            case Gradient.TympWidth:
                                 tempDiagLine.Gradient = (int)multiHzTympanometryData.VolumeGradient;
                                 break;
                         }

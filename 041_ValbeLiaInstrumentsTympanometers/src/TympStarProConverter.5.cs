@@ -11,6 +11,7 @@ using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorTympanometry.Domain.Model;
 using ValbeLia.IxtadorTympanometry.Domain.ModelEntities;
 using ValbeLia.Instruments.Tympanometers.TympStarPro.Xml.Two_Zero;
+using TympanometryPeak = ValbeLia.IxtadorTympanometry.Domain.ModelEntities.TympanometryPeak;
 
 namespace ValbeLia.Instruments.Tympanometers.TympStarPro.Xml
 {

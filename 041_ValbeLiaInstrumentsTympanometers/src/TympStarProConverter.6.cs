@@ -12,28 +12,8 @@ using System.Linq;
 
 namespace ValbeLia.Instruments.Tympanometers.TympStarPro.Xml
 {
-    public class TympStarProConverter
+    public partial class TympStarProConverter
     {
-        #region Conversion Mappings
-
-        /// <summary>
-        /// These are the lookup keys for probe tones, matched exactly against the frequency text
-        /// from the file. The array order only matters if the same key appears twice, in which case
-        /// the first match wins.
-        /// </summary>
-        private static readonly Tuple<string, MultiHzProbeTone>[] MultiHzProbeToneMapper = new[]
-        {
-            new Tuple<string, MultiHzProbeTone>(Frequencies.M226Hz, MultiHzProbeTone.MultiHz226),
-            new Tuple<string, MultiHzProbeTone>(Frequencies.M678Hz, MultiHzProbeTone.MultiHz678),
-            new Tuple<string, MultiHzProbeTone>(Frequencies.M800Hz, MultiHzProbeTone.MultiHz800),
-            new Tuple<string, MultiHzProbeTone>(Frequencies.M1000Hz, MultiHzProbeTone.MultiHz1000),
-            new Tuple<string, MultiHzProbeTone>(Frequencies.M1226Hz, MultiHzProbeTone.MultiHz1226),
-            new Tuple<string, MultiHzProbeTone>(Frequencies.M2678Hz, MultiHzProbeTone.MultiHz2678),
-            new Tuple<string, MultiHzProbeTone>(Frequencies.M4678Hz, MultiHzProbeTone.MultiHz4678),
-        };
-
-        #endregion
-        private static readonly Logger Logger = LogManager.GetCurrentClassLogger();
 
         public static MultiHzStandardTympanometry BuildMultiHzSavedTympanometry(Two_Zero.Client client,
             Two_Zero.MultiHzDataGroup dataGroup, Two_Zero.MultiHzSavedTympData savedTympData,

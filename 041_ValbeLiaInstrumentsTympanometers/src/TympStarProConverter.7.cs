@@ -9,7 +9,7 @@ using ValbeLia.IxtadorTympanometry.Domain.Model;
 using ValbeLia.IxtadorTympanometry.Domain.ModelEntities;
 using ValbeLia.Instruments.Tympanometers.TympStarPro.Xml.Two_Zero;
 using NLog;
-using Ear = ValbeLia.IxtadorTympanometry.Domain.Model.Ear;
+using Ear = ValbeLia.IxtadorCore.Domain.Model.Ear;
 using EtfPatulousData = ValbeLia.Instruments.Tympanometers.TympStarPro.Xml.Two_Zero.EtfPatulousData;
 using EtfPatulousDataGroup = ValbeLia.Instruments.Tympanometers.TympStarPro.Xml.Two_Zero.EtfPatulousDataGroup;
 using EtfPatulousDataSettings = ValbeLia.Instruments.Tympanometers.TympStarPro.Xml.Two_Zero.EtfPatulousDataSettings;

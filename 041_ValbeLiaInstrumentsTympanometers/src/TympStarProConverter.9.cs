@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using ValbeLia.IxtadorCore.Domain.Model;
 using ValbeLia.IxtadorCore.Framework;
+using ValbeLia.IxtadorTympanometry.Domain;
 using ValbeLia.IxtadorTympanometry.Domain.Model;
 using ValbeLia.IxtadorTympanometry.Domain.ModelEntities;
 using ValbeLia.Instruments.Tympanometers.TympStarPro.Xml.Two_Zero;
@@ -110,7 +111,7 @@ namespace ValbeLia.Instruments.Tympanometers.TympStarPro.Xml
                         PrestimulusTime = new Millisecond(item.PreStimulusTime),
                         MeasurementType = activeMeasurement != null && activeMeasurement.Name == MeasurementType.Norris
                             ? LatencyMeasurementType.Norris
-                            : LatencyMeasurementType.Standard,
+                            : LatencyMeasurementType.TympStar,
                         Inverted = inversion != null && inversion.Inverted,
                         PeakPoint = peakPoint,
                         ContralateralEarSide = contralateralEarSide

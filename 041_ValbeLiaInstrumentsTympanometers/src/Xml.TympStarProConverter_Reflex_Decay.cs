@@ -117,7 +117,7 @@ namespace ValbeLia.Instruments.Tympanometers.TympStarPro.Xml
 
 					// A NaN intensity means no trace is added. The curve points are still added.
 					if (!double.IsNaN(decayData.IntensityLevel))
-						ti2.Add(new ValbeLia.IxtadorTympanometry.Domain.Model.Trace(new ValbeLia.IxtadorCore.Domain.Model.Decibel(decayData.IntensityLevel), ValbeLia.IxtadorTympanometry.Domain.ModelEntities.ImmittanceCalculator.GetImmittance(peak.Impedance, peak.Phase, ti2.AdmittanceStatus)));
+						ti2.Add(new ValbeLia.IxtadorTympanometry.Domain.Model.Trace(new ValbeLia.IxtadorCore.Domain.Model.Decibel(decayData.IntensityLevel), ValbeLia.IxtadorTympanometry.Domain.ImmittanceCalculator.GetImmittance(peak.Impedance, peak.Phase, ti2.AdmittanceStatus)));
 
 					foreach (var item in graphList)
 					{

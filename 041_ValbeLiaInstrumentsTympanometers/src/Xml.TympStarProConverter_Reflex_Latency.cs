@@ -47,7 +47,7 @@ namespace ValbeLia.Instruments.Tympanometers.TympStarPro.Xml
 				{
 					var peakPoint = ToXyPair(latencyData.Peak);
 					// The selected measurement is preferred, otherwise the first one. mdata is
-					// null when Measurements is empty, and MeasurementType then becomes None.
+					// null when Measurements is empty, and MeasurementType then becomes TympStar.
 					var mdata = System.Linq.Enumerable.FirstOrDefault(latencyData.Measurements, m => m.Selected);
 					if (mdata == null)
 						mdata = System.Linq.Enumerable.FirstOrDefault(latencyData.Measurements);
@@ -75,7 +75,7 @@ namespace ValbeLia.Instruments.Tympanometers.TympStarPro.Xml
 						AdmittanceStatus = GetAdmittanceStatusFromTSP1(admittanceInfo),
 						NumberAveraged = latencyData.NumberOfAverages,
 						PrestimulusTime = new ValbeLia.IxtadorCore.Framework.Millisecond(latencyData.PreStimulusTime),
-						MeasurementType = mdata?.Name == ValbeLia.Instruments.Tympanometers.TympStarPro.Xml.One_Two_One.MeasurementType.Norris ? ValbeLia.IxtadorTympanometry.Domain.Model.LatencyMeasurementType.NorrisLegilet : ValbeLia.IxtadorTympanometry.Domain.Model.LatencyMeasurementType.None,
+						MeasurementType = mdata?.Name == ValbeLia.Instruments.Tympanometers.TympStarPro.Xml.One_Two_One.MeasurementType.Norris ? ValbeLia.IxtadorTympanometry.Domain.Model.LatencyMeasurementType.Norris : ValbeLia.IxtadorTympanometry.Domain.Model.LatencyMeasurementType.TympStar,
 						Inverted = inversion != null && inversion.Inverted,
 						PeakPoint = peakPoint,
 						ContralateralEarSide = contralateralEarSide
@@ -106,7 +106,7 @@ namespace ValbeLia.Instruments.Tympanometers.TympStarPro.Xml
 							{
 								if (yval != -1)
 								{
-									yValue = ValbeLia.IxtadorTympanometry.Domain.ModelEntities.ImmittanceCalculator.GetYValueForTSPro(points, yval);
+									yValue = ValbeLia.IxtadorTympanometry.Domain.ImmittanceCalculator.GetYValueForTSPro(points, yval);
 								}
 							}
 

@@ -7,7 +7,7 @@ namespace ValbeLia.Source.Instruments.Tympanometers.TympStarPro.Xml
     /// a newer one. Enum values are matched by member name, not by numeric value, so reordering or
     /// renumbering members in any version does not change the mapping. Only renaming does.
     /// </summary>
-    public class ClientConverter
+    public partial class ClientConverter
     {
         // 1.1 -> 2.0
         static ValbeLia.Instruments.Tympanometers.TympStarPro.Xml.Two_Zero.TestDirection ConvertTestDirectionTwoZero(ValbeLia.Instruments.Tympanometers.TympStarPro.Xml.One_One.TestDirection testDirectionOneOne)
