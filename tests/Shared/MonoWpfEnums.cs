@@ -76,6 +76,19 @@ namespace TestSupport
                 brush.CreateTypeInfo();
                 module.DefineType("System.Windows.Media.SolidColorBrush", TypeAttributes.Public, brush).CreateTypeInfo();
                 module.DefineType("System.Windows.Media.DoubleCollection", TypeAttributes.Public).CreateTypeInfo();
+                // StringUtil's static colour (Colors.Black) is set up whenever the class is first used.
+                var color = module.DefineType("System.Windows.Media.Color", TypeAttributes.Public | TypeAttributes.Sealed, typeof(ValueType));
+                var colors = module.DefineType("System.Windows.Media.Colors", TypeAttributes.Public | TypeAttributes.Abstract | TypeAttributes.Sealed);
+                var black = colors.DefineMethod("get_Black", MethodAttributes.Public | MethodAttributes.Static | MethodAttributes.SpecialName, color, Type.EmptyTypes);
+                var blackIl = black.GetILGenerator();
+                blackIl.DeclareLocal(color);
+                blackIl.Emit(OpCodes.Ldloca_S, (byte)0);
+                blackIl.Emit(OpCodes.Initobj, color);
+                blackIl.Emit(OpCodes.Ldloc_0);
+                blackIl.Emit(OpCodes.Ret);
+                colors.DefineProperty("Black", PropertyAttributes.None, color, null).SetGetMethod(black);
+                color.CreateTypeInfo();
+                colors.CreateTypeInfo();
                 var bindings = module.DefineType("System.Windows.Input.CommandBindingCollection", TypeAttributes.Public);
                 EmptyConstructor(bindings, typeof(object));
                 bindings.CreateTypeInfo();

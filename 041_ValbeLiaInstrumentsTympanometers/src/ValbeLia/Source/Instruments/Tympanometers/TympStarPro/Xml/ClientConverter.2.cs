@@ -17,8 +17,9 @@ namespace ValbeLia.Source.Instruments.Tympanometers.TympStarPro.Xml
     {
         /// <summary>
         /// Converts 1.2.1 test settings to the 2.0 shape, section by section. A null input returns
-        /// null, so a file saved without settings stays without them. Every other section is read
-        /// straight from the input, so each one must be present there.
+        /// null, so a file saved without settings stays without them. The screener, patulous and
+        /// latency sections stay null where the input has none, as in a file lifted from 1.0 or 1.1;
+        /// every other section is read straight from the input, so each one must be present there.
         /// </summary>
         private static Two_Zero.TestDataSettings ConvertTestDataSettingsTwoZero(One_Two_One.TestDataSettings testDataSettingsOneTwoOne)
         {
@@ -52,7 +53,7 @@ namespace ValbeLia.Source.Instruments.Tympanometers.TympStarPro.Xml
             var converted = new Two_Zero.TestDataSettings
             {
                 TestDataContralateralEarSide = contralateralEarSide,
-                ScreenerDataSettings = new Two_Zero.ScreenerDataSettings { TympanometryDataSettings = new Two_Zero.ScreenerDataSettingsTympanometryDataSettings { Gradient = ConvertGradientTwoZero(testDataSettingsOneTwoOne.ScreenerDataSettings.TympanometryDataSettings.Gradient) } },
+                ScreenerDataSettings = testDataSettingsOneTwoOne.ScreenerDataSettings?.TympanometryDataSettings == null ? null : new Two_Zero.ScreenerDataSettings { TympanometryDataSettings = new Two_Zero.ScreenerDataSettingsTympanometryDataSettings { Gradient = ConvertGradientTwoZero(testDataSettingsOneTwoOne.ScreenerDataSettings.TympanometryDataSettings.Gradient) } },
                 TympanometryDataSettings = new Two_Zero.TympanometryDataSettings { Gradient = ConvertGradientTwoZero(testDataSettingsOneTwoOne.TympanometryDataSettings.Gradient) },
                 ReflexDataSettings = new Two_Zero.ReflexDataSettings
                 {
@@ -68,13 +69,13 @@ namespace ValbeLia.Source.Instruments.Tympanometers.TympStarPro.Xml
                     ClickRate = testDataSettingsOneTwoOne.ReflexDecayDataSettings.ClickRate,
                     TimeScalings = ConvertTimeScalingsTwoZero(testDataSettingsOneTwoOne.ReflexDecayDataSettings.TimeScalings)
                 },
-                EtfPatulousDataSettings = new Two_Zero.EtfPatulousDataSettings
+                EtfPatulousDataSettings = testDataSettingsOneTwoOne.EtfPatulousDataSettings == null ? null : new Two_Zero.EtfPatulousDataSettings
                 {
                     PreStimulusTime = testDataSettingsOneTwoOne.EtfPatulousDataSettings.PreStimulusTime,
                     TimeScalings = ConvertTimeScalingsTwoZero(testDataSettingsOneTwoOne.EtfPatulousDataSettings.TimeScalings),
                     AdmittanceScalings = ConvertAdmittanceScalingsTwoZero(testDataSettingsOneTwoOne.EtfPatulousDataSettings.AdmittanceScalings)
                 },
-                ReflexLatencyDataSettings = new Two_Zero.ReflexLatencyDataSettings()
+                ReflexLatencyDataSettings = testDataSettingsOneTwoOne.ReflexLatencyDataSettings == null ? null : new Two_Zero.ReflexLatencyDataSettings()
                 {
                     PreStimulusTime = testDataSettingsOneTwoOne.ReflexLatencyDataSettings.PreStimulusTime,
                     TimeScalings = ConvertTimeScalingsTwoZero(testDataSettingsOneTwoOne.ReflexLatencyDataSettings.TimeScalings),
