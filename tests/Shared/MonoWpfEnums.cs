@@ -9,8 +9,8 @@ namespace TestSupport
     /// System.Windows.HorizontalAlignment enum, so no object source can load there. When the
     /// runtime cannot find that assembly, this supplies one holding just that enum. Mono also
     /// resolves the type of every field before it lays a class out, so the WPF classes that domain
-    /// fields name (a wide-band graph line's Style, Brush and DoubleCollection, a screening reflex's SolidColorBrush) are supplied as
-    /// empty classes, PresentationCore's in an assembly of that name.
+    /// fields name (a wide-band graph line's Style, Brush and DoubleCollection, a screening reflex's SolidColorBrush, the core
+    /// string helpers' Color, a screening reflex's Brushes) are supplied as empty types, PresentationCore's in an assembly of that name.
     /// </summary>
     internal static class MonoWpfEnums
     {
@@ -58,8 +58,30 @@ namespace TestSupport
                 var module = assembly.DefineDynamicModule("PresentationCore");
                 var brush = module.DefineType("System.Windows.Media.Brush", TypeAttributes.Public);
                 brush.CreateTypeInfo();
-                module.DefineType("System.Windows.Media.SolidColorBrush", TypeAttributes.Public, brush).CreateTypeInfo();
+                var solidColorBrush = module.DefineType("System.Windows.Media.SolidColorBrush", TypeAttributes.Public, brush);
+                solidColorBrush.CreateTypeInfo();
                 module.DefineType("System.Windows.Media.DoubleCollection", TypeAttributes.Public).CreateTypeInfo();
+                // A screening reflex takes its colour from Brushes: here each brush is null.
+                var brushes = module.DefineType("System.Windows.Media.Brushes", TypeAttributes.Public | TypeAttributes.Sealed | TypeAttributes.Abstract);
+                foreach (var name in new[] { "Black", "Blue", "Red" })
+                {
+                    var getter = brushes.DefineMethod("get_" + name, MethodAttributes.Public | MethodAttributes.Static | MethodAttributes.SpecialName, solidColorBrush, Type.EmptyTypes).GetILGenerator();
+                    getter.Emit(OpCodes.Ldnull);
+                    getter.Emit(OpCodes.Ret);
+                }
+                brushes.CreateTypeInfo();
+                // StringUtil keeps Colors.Black in a static field, so a Color value type and a
+                // Colors.Black that gives the empty Color let the core's string helpers load.
+                var color = module.DefineType("System.Windows.Media.Color", TypeAttributes.Public | TypeAttributes.Sealed | TypeAttributes.SequentialLayout, typeof(ValueType));
+                color.CreateTypeInfo();
+                var colors = module.DefineType("System.Windows.Media.Colors", TypeAttributes.Public | TypeAttributes.Sealed | TypeAttributes.Abstract);
+                var black = colors.DefineMethod("get_Black", MethodAttributes.Public | MethodAttributes.Static | MethodAttributes.SpecialName, color, Type.EmptyTypes).GetILGenerator();
+                black.DeclareLocal(color);
+                black.Emit(OpCodes.Ldloca_S, (byte) 0);
+                black.Emit(OpCodes.Initobj, color);
+                black.Emit(OpCodes.Ldloc_0);
+                black.Emit(OpCodes.Ret);
+                colors.CreateTypeInfo();
                 presentationCore = assembly;
             }
             return presentationCore;

@@ -32,7 +32,7 @@ namespace ValbeLia.IxtadorCore.Domain.ModelEntities
             SessionInfo = other.SessionInfo;
         }
 
-        public TestBattery(IEnumerable<TTest> tests, ISessionInfo sessionInfo,
+        public TestBattery(IEnumerable<TTest> tests, ISessionInfo sessionInfo = null,
             IPatientDemographics patientDemographics = null,
             Guid sessionId = new Guid())
         {
