@@ -77,7 +77,7 @@ namespace ValbeLia.IxtadorOAEScreener
 					new Tuple<string, List<string>>("TE 64s", new List<string> { Label15, Label20, Label25, Label30, Label35, Label40 }),
 					new Tuple<string, List<string>>("TE 0.7-4.0", new List<string> { Label07, Label1, Label14, Label20, Label28, Label40 }),
 					new Tuple<string, List<string>>("TE 1.5-4.0", new List<string> { Label15, Label20, Label25, Label30, Label40 }),
-					new Tuple<string, List<string>>("TE*0.7_4.0", new List<string> { Label07, Label1, Label14, Label20, Label28, Label40 }),
+					new Tuple<string, List<string>>("TE*0.7-4.0", new List<string> { Label07, Label1, Label14, Label20, Label28, Label40 }),
 					new Tuple<string, List<string>>("TE*1.5-4.0", new List<string> { Label15, Label20, Label25, Label30, Label40 })
 				};
 

@@ -28,6 +28,14 @@ namespace ValbeLia.IxtadorCore.Domain.ModelProperties
 
         public string Moniker => text;
 
+        /// <summary>
+        /// Callers hand a short text to string properties (examiner, facility, reliability of a test).
+        /// </summary>
+        public static implicit operator string(ShortText shortText)
+        {
+            return shortText?.text;
+        }
+
         public bool IsEmpty()
         {
             return text.Length == 0;
