@@ -34,7 +34,7 @@ namespace ValbeLia.Instruments.OAE.Corti
         private const byte PcResponseByte = 0xF2;
         /// <summary>
         /// Compared with the value GetBrandId builds from two device words. The device must report
-        /// exactly this value, or the request ends with InvaliddBrandId.
+        /// exactly this value, or the request ends with DeviceNotSupported.
         /// </summary>
         private const uint IxtadorBrandId = 0x8F181DA9;
         private readonly List<IOAEScreenerTest> tests = new List<IOAEScreenerTest>();
@@ -76,7 +76,7 @@ namespace ValbeLia.Instruments.OAE.Corti
         /// </summary>
         public void DetermineFirmwareVersions(SerialPort port)
         {
-            if (!CanExecute(RequestType.DeviceVersion, port))
+            if (!CanExecute(RequestType.DetermineFirmwareVersions, port))
                 return;
             serialPort = port;
             try
@@ -92,16 +92,16 @@ namespace ValbeLia.Instruments.OAE.Corti
                 var hwplatformVersion = ReadNextByte(serialPort);
                 var firmwarePlatformVersion = GetWord(serialPort);
                 DeviceVersionInfoReceived?.Invoke(dspFirmwareVersion, hwplatformVersion, firmwarePlatformVersion);
-                NotifyRequestEnded(RequestType.DeviceVersion);
+                NotifyRequestEnded(RequestType.DetermineFirmwareVersions);
             }
             catch (TimeoutException e)
             {
                 AbortTest(false);
-                NotifyRequestEnded(new RequestEndedEventArgs(RequestType.DeviceVersion, ErrorCode.TimeOutError, e));
+                NotifyRequestEnded(new RequestEndedEventArgs(RequestType.DetermineFirmwareVersions, ErrorCode.DeviceConnectionTimedOut, e));
             }
             catch (Exception e)
             {
-                NotifyRequestEnded(new RequestEndedEventArgs(RequestType.DeviceVersion, e));
+                NotifyRequestEnded(new RequestEndedEventArgs(RequestType.DetermineFirmwareVersions, e));
             }
             finally
             {
@@ -117,7 +117,7 @@ namespace ValbeLia.Instruments.OAE.Corti
         /// </summary>
         public void TransferResults(SerialPort port)
         {
-            if (!CanExecute(RequestType.TransferResults, port))
+            if (!CanExecute(RequestType.TransferTests, port))
                 return;
 
             serialPort = port;
@@ -129,7 +129,7 @@ namespace ValbeLia.Instruments.OAE.Corti
                 ConnectToDevice();
                 dspFirmwareVersion = RetrieveDspFirmwareVersion();
 
-                if (!ValidateBrand(RequestType.TransferResults))
+                if (!ValidateBrand(RequestType.TransferTests))
                     return;
 
                 // This must run after RetrieveDspFirmwareVersion, because both the sector choice
@@ -161,14 +161,14 @@ namespace ValbeLia.Instruments.OAE.Corti
                         ? ShortText.Convert(tests.First()
                             .InstrumentSerialNo) // all tests have the same serial number
                         : null;
-                    NotifyUserConfirmationRequest(RequestType.TransferResults, ContinueTransferResults, tests.ToList());
+                    NotifyUserConfirmationRequest(RequestType.TransferTests, ContinueTransferResults, tests.ToList());
                 }
                 else
                 {
                     // With zero stored tests, the user is still shown the empty list, and
                     // continuing only closes the port.
                     NotifyUserConfirmationRequest(
-                        RequestType.TransferResults,
+                        RequestType.TransferTests,
                         () =>
                         {
                             AbortTest(true);
@@ -178,18 +178,18 @@ namespace ValbeLia.Instruments.OAE.Corti
             catch (TimeoutException e)
             {
                 AbortTest(false);
-                NotifyRequestEnded(new RequestEndedEventArgs(RequestType.TransferResults, ErrorCode.TimeOutError, e));
+                NotifyRequestEnded(new RequestEndedEventArgs(RequestType.TransferTests, ErrorCode.DeviceConnectionTimedOut, e));
             }
             catch (RecordNotSupportedException e)
             {
                 AbortTest(false);
                 NotifyRequestEnded(
-                    new RequestEndedEventArgs(RequestType.TransferResults, ErrorCode.RecordNotSupported, e));
+                    new RequestEndedEventArgs(RequestType.TransferTests, ErrorCode.RecordVersionNotSupported, e));
             }
             catch (Exception e)
             {
                 AbortTest(false);
-                NotifyRequestEnded(new RequestEndedEventArgs(RequestType.TransferResults, e));
+                NotifyRequestEnded(new RequestEndedEventArgs(RequestType.TransferTests, e));
             }
         }
 
@@ -231,7 +231,7 @@ namespace ValbeLia.Instruments.OAE.Corti
             catch (TimeoutException e)
             {
                 AbortTest(false);
-                NotifyRequestEnded(new RequestEndedEventArgs(RequestType.ClearDevice, ErrorCode.TimeOutError, e));
+                NotifyRequestEnded(new RequestEndedEventArgs(RequestType.ClearDevice, ErrorCode.DeviceConnectionTimedOut, e));
             }
             catch (Exception e)
             {
@@ -277,7 +277,7 @@ namespace ValbeLia.Instruments.OAE.Corti
             catch (TimeoutException e)
             {
                 AbortTest(false);
-                NotifyRequestEnded(new RequestEndedEventArgs(RequestType.TransferPatients, ErrorCode.TimeOutError, e));
+                NotifyRequestEnded(new RequestEndedEventArgs(RequestType.TransferPatients, ErrorCode.DeviceConnectionTimedOut, e));
             }
             catch (Exception e)
             {
@@ -288,7 +288,7 @@ namespace ValbeLia.Instruments.OAE.Corti
 
         /// <summary>
         /// Returns false while a confirmation is pending, without raising RequestEnded. A null port
-        /// raises DeviceNotAvailable.
+        /// raises DeviceNotPluggedIn.
         /// </summary>
         public bool CanExecute(RequestType request, SerialPort port)
         {
@@ -296,7 +296,7 @@ namespace ValbeLia.Instruments.OAE.Corti
                              && !isWaitingForConfirmation;
             if (port == null)
             {
-                NotifyRequestEnded(new RequestEndedEventArgs(request, ErrorCode.DeviceNotAvailable));
+                NotifyRequestEnded(new RequestEndedEventArgs(request, ErrorCode.DeviceNotPluggedIn));
             }
 
             return canExecute;
@@ -329,7 +329,7 @@ namespace ValbeLia.Instruments.OAE.Corti
                 return true;
             }
 
-            NotifyRequestEnded(new RequestEndedEventArgs(request, ErrorCode.InvaliddBrandId));
+            NotifyRequestEnded(new RequestEndedEventArgs(request, ErrorCode.DeviceNotSupported));
             AbortTest(false);
             return false;
         }
@@ -593,13 +593,13 @@ namespace ValbeLia.Instruments.OAE.Corti
                 SendWord(11);
                 SendWord(1);
                 AbortTest(false);
-                NotifyRequestEnded(RequestType.TransferResults);
+                NotifyRequestEnded(RequestType.TransferTests);
             }
             catch (TimeoutException e)
             {
                 AbortTest(false);
-                // Failures in this step are reported as SetDate, not as TransferResults.
-                NotifyRequestEnded(new RequestEndedEventArgs(RequestType.SetDate, ErrorCode.TimeOutError, e));
+                // Failures in this step are reported as SetDate, not as TransferTests.
+                NotifyRequestEnded(new RequestEndedEventArgs(RequestType.SetDate, ErrorCode.DeviceConnectionTimedOut, e));
             }
             catch (Exception e)
             {

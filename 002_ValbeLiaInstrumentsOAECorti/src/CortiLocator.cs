@@ -10,7 +10,6 @@ using ValbeLia.IxtadorCore.Util;
 using ValbeLia.IxtadorOAEScreener.Model;
 using ValbeLia.IxtadorOAEScreener.ModelEntity;
 using ValbeLia.Instruments.Common;
-using ValbeLia.Instruments.OAE.Spirit;
 
 namespace ValbeLia.Instruments.OAE.Corti
 {

@@ -34,6 +34,10 @@ namespace ValbeLia.IxtadorOAEScreener.Model
 		/// <summary>
 		/// determine firmware versions
 		/// </summary>
-		DetermineFirmwareVersions = 5
+		DetermineFirmwareVersions = 5,
+		/// <summary>
+		/// set the device date after a transfer
+		/// </summary>
+		SetDate = 6
 	}
 }

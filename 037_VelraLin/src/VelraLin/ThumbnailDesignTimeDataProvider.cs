@@ -12,7 +12,7 @@ using ValbeLia.IxtadorSuiteCore.Domain.ModelEntities;
 using ValbeLia.IxtadorSuiteCore.Reports.Audiometry;
 using ValbeLia.IxtadorOAEScreener.ModelEntity;
 using ValbeLia.IxtadorOAEScreener.Model;
-using ValbeLia.IxtadorOAEScreener.Protocol;
+using static ValbeLia.IxtadorOAEScreener.Protocol;
 using Ear = ValbeLia.IxtadorCore.Domain.Model.Ear;
 using System;
 using ValbeLia.GaldaLin.Domain.Model;

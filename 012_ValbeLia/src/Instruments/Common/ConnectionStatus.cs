@@ -10,5 +10,6 @@ namespace ValbeLia.Instruments.Common
     Connecting = 1,
 
     Connected = 2,
+    Uninitialized = 3,
   }
 }

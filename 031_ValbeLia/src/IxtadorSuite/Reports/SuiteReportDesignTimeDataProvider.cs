@@ -19,7 +19,7 @@ using ValbeLia.IxtadorCore.Repositories;
 using ValbeLia.IxtadorCore.Util;
 using ValbeLia.IxtadorOAEScreener.Model;
 using ValbeLia.IxtadorOAEScreener.ModelEntity;
-using ValbeLia.IxtadorOAEScreener.Protocol;
+using static ValbeLia.IxtadorOAEScreener.Protocol;
 using ValbeLia.IxtadorOtoscopy.Domain.ModelEntities;
 using ValbeLia.IxtadorSuite.Domain.ModelEntities;
 using ValbeLia.IxtadorSuite.IxtadorSuiteApplication.Domain.ModelEntities;

@@ -10,7 +10,7 @@ using ValbeLia.IxtadorCore.Framework.Property;
 using ValbeLia.IxtadorCore.Util;
 using ValbeLia.IxtadorOAEScreener.Model;
 using ValbeLia.IxtadorOAEScreener.ModelEntity;
-using ValbeLia.IxtadorOAEScreener.Protocol;
+using static ValbeLia.IxtadorOAEScreener.Protocol;
 using ComponentConfiguration = ValbeLia.IxtadorSuiteCore.Views.OAE.Configuration.OaeGraphConfiguration;
 
 namespace ValbeLia.IxtadorSuiteCore.Views.OAE

@@ -11,7 +11,7 @@ using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorOAEScreener;
 using ValbeLia.IxtadorOAEScreener.Model;
 using ValbeLia.IxtadorOAEScreener.ModelEntity;
-using ValbeLia.IxtadorOAEScreener.Protocol;
+using static ValbeLia.IxtadorOAEScreener.Protocol;
 using ValbeLia.IxtadorSuiteCore.Views.OAE.Configuration;
 
 namespace ValbeLia.IxtadorSuiteCore.Views.OAE

@@ -10,7 +10,7 @@ using ValbeLia.IxtadorCore.Framework.Property;
 using ValbeLia.IxtadorCore.Util;
 using ValbeLia.IxtadorOAEScreener.Model;
 using ValbeLia.IxtadorOAEScreener.ModelEntity;
-using ValbeLia.IxtadorOAEScreener.Protocol;
+using static ValbeLia.IxtadorOAEScreener.Protocol;
 using ValbeLia.IxtadorSuite.Domain.ModelEntities;
 using ValbeLia.IxtadorSuite.Gui.Framework;
 using ValbeLia.IxtadorSuite.IxtadorSuiteApplication.Domain.ModelEntities;
