@@ -4,6 +4,7 @@ using System.Windows;
 using System.Windows.Controls;
 using Ixtador.Audiogram.Helpers;
 using Ixtador.Audiogram.Models;
+using ValbeLia.IxtadorSuiteCore.Source.Domain.ModelEntities;
 
 namespace Ixtador.Audiogram.Controls
 {

@@ -1,5 +1,6 @@
 using Ixtador.Audiogram.Helpers;
 using Ixtador.Audiogram.Models;
+using ValbeLia.IxtadorSuiteCore.Source.Domain.ModelEntities;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;

@@ -7,6 +7,7 @@ using ShelbyConfigData;
 using EvnoVik;
 using EvnoVik.Queries;
 using EvnoVik.TestData.Speech;
+using ValbeLia.IxtadorSuiteCore.Source.Domain.Audiometry.ModelEntities;
 
 namespace Ixtador.Audiogram.Helpers
 {
@@ -83,7 +84,7 @@ namespace Ixtador.Audiogram.Helpers
         /// <param name="dataItems">List of ordered SpeechAudiogramDataItems</param>
         /// <param name="curveId">The IDataPointRenderer id to tag the converted lines</param>
         /// <returns></returns>
-        public static IEnumerable<AudiogramLine> GetAudiogramLines(List<SpeechAudiogramDataItem> dataItems, string curveId)
+        public static List<AudiogramLine> GetAudiogramLines(List<SpeechAudiogramDataItem> dataItems, string curveId)
         {
             var audiogramLines = new List<AudiogramLine>();
             // Starting at 1 pairs each item with the one before it; a list of zero or one item

@@ -19,7 +19,7 @@ namespace Ixtador.Audiogram.Helpers
         /// <param name="pureToneTest">The pure tone test.</param>
         /// <param name="lowestFrequency">The lowest frequency.</param>
         /// <param name="highestFrequency">The highest frequency.</param>
-        public static List<AudTonePointRecord> GetDisplayedMaskedPoints(PureToneDataPureToneTest pureToneTest, double lowestFrequency, double highestFrequency)
+        public static List<AudTonePointRecord> GetDisplayedMaskedPoints(this PureToneDataPureToneTest pureToneTest, double lowestFrequency, double highestFrequency)
         {
             // A null test yields null rather than an empty list, so callers must check for null
             // before enumerating.

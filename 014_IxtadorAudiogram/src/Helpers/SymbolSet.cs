@@ -16,7 +16,7 @@ namespace Ixtador.Audiogram.Helpers
         private static readonly Dictionary<SymbolSetType, bool> BlackMaskedSpeakerSymbolPerSymbolSet =
             new Dictionary<SymbolSetType, bool>
             {
-                {SymbolSetType.Default, false},
+                {SymbolSetType.USA, false},
                 {SymbolSetType.Australia, false},
                 {SymbolSetType.China, true},
                 {SymbolSetType.HongKong, false},
@@ -24,7 +24,7 @@ namespace Ixtador.Audiogram.Helpers
                 {SymbolSetType.Israel, false}
             };
 
-        private const SymbolSetType DefaultSymbolSetType = SymbolSetType.Default;
+        private const SymbolSetType DefaultSymbolSetType = SymbolSetType.USA;
         private SymbolSetType _currentSymbolSet;
 
         public SymbolSet()
@@ -38,7 +38,7 @@ namespace Ixtador.Audiogram.Helpers
         public bool IsChinaSet => _currentSymbolSet == SymbolSetType.China;
         public bool IsIsraelSet => _currentSymbolSet == SymbolSetType.Israel;
 
-        public bool IsDefaultSet => _currentSymbolSet == SymbolSetType.Default;
+        public bool IsDefaultSet => _currentSymbolSet == SymbolSetType.USA;
 
         /// <summary>
         /// The indexer throws for any SymbolSetType missing from the table, so a new set type needs
@@ -128,7 +128,7 @@ namespace Ixtador.Audiogram.Helpers
                 case AudSessionAudSettingsSymbolSet.Israel:
                     return SymbolSetType.Israel;
                 default:
-                    return SymbolSetType.Default;
+                    return SymbolSetType.USA;
             }
         }
     }

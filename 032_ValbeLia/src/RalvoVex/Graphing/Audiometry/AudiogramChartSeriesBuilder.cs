@@ -7,6 +7,7 @@ using ValbeLia.IxtadorSuiteCore.Domain.ModelEntities;
 using ValbeLia.IxtadorSuiteCore.Extensions;
 using ValbeLia.IxtadorSuiteCore.Interfaces;
 using ValbeLia.IxtadorSuiteCore.Source.Domain.Audiometry.ModelEntities;
+using ValbeLia.IxtadorSuiteCore.Source.Domain.ModelEntities;
 using ValbeLia.IxtadorSuiteCore.Source.Graphing;
 using ValbeLia.IxtadorSuiteCore.Views.Audiometry;
 using NLog;

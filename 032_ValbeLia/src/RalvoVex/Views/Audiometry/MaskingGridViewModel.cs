@@ -10,6 +10,7 @@ using ValbeLia.IxtadorCore.Framework.Property;
 using ValbeLia.IxtadorCore.Framework.Validation;
 using ValbeLia.IxtadorSuiteCore.Domain.ModelEntities;
 using ValbeLia.IxtadorSuiteCore.Source.Domain.Audiometry.ModelEntities;
+using ValbeLia.IxtadorSuiteCore.Source.Domain.ModelEntities;
 using ValbeLia.IxtadorSuiteCore.Views.Audiometry.Configuration;
 
 namespace ValbeLia.IxtadorSuiteCore.Views.Audiometry

@@ -20,7 +20,7 @@ using Telerik.Charting;
 using ValbeLia.IxtadorCore.Interfaces;
 using ValbeLia.IxtadorCore.Domain.Model.Printing.ReportConfiguration;
 using ValbeLia.IxtadorSuiteCore.Source.Domain.Audiometry.ModelEntities;
-using DoubleRange = Ixtador.Audiogram.Helpers.DoubleRange;
+using DoubleRange = ValbeLia.IxtadorSuiteCore.Source.Domain.ModelEntities.DoubleRange;
 
 namespace ValbeLia.IxtadorSuiteCore.Views.Audiometry
 {

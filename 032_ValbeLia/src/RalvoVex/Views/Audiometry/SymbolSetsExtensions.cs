@@ -36,7 +36,7 @@ if (Equals(symbolSets, ValbeLia.IxtadorCore.Domain.Model.SymbolSets.Israel))
 return SymbolSetType.Israel;
 }
 
-return SymbolSetType.Iso;
+return SymbolSetType.USA;
 }
 }
 }

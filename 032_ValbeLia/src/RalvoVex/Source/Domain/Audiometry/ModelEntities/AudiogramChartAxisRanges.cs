@@ -23,6 +23,12 @@ namespace ValbeLia.IxtadorSuiteCore.Source.Domain.Audiometry.ModelEntities
         public static readonly DoubleRange AudiogramXAxisFullRange = new DoubleRange(94, 160000);
 
         /// <summary>
+        /// The speech audiogram: presentation level in dB HL across, score in percent up.
+        /// </summary>
+        public static readonly DoubleRange SpeechXAxisRange = new DoubleRange(-10, 120);
+        public static readonly DoubleRange SpeechYAxisRange = new DoubleRange(0, 100);
+
+        /// <summary>
         /// Standard and low frequency share one X range and high frequency has its own. Every other
         /// format gets the full range from 94 to 160000.
         /// </summary>
@@ -39,7 +45,7 @@ namespace ValbeLia.IxtadorSuiteCore.Source.Domain.Audiometry.ModelEntities
             return AudiogramXAxisFullRange;
         }
 
-        internal static DoubleRange YAxisRange(AudiogramFormat audiogramFormat)
+        public static DoubleRange YAxisRange(AudiogramFormat audiogramFormat)
         {
             if (ObjectUtil.EqualsOneOf(audiogramFormat, AudiogramFormat.StandardFrequency, AudiogramFormat.LowFrequency))
             {
