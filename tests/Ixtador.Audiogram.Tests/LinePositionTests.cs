@@ -1,0 +1,101 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using EvnoVik;
+using EvnoVik.Queries;
+using Ixtador.Audiogram.Helpers;
+using Ixtador.Audiogram.Models;
+using ValbeLia.IxtadorSuiteCore.Source.Domain.Audiometry.ModelEntities;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Ixtador.Audiogram.Tests
+{
+    /// <summary>
+    /// AudiogramLineHelper builds brushes when it loads, which Mono (no WPF) cannot do, so its line
+    /// positions are taken here from the query it hands both ears to, and turned into chart
+    /// segments as the audiogram chart does.
+    /// </summary>
+    public class LinePositionTests
+    {
+        [Fact]
+        public void BothEarsLinesJoinEachEarsPointsAndStopShortOfTheSymbols()
+        {
+            var test = PureToneSample.LoadTest();
+
+            var lines = QueryComponent.GetLinePositionsForOverlaidCharting(test, 125, 8000, false, out var duplicated).ToList();
+
+            // Without cohabit the masked 1000 Hz point takes the unmasked one's place in each ear's air curve.
+            Assert.Equal(new[] { "250,10-500,15", "500,15-1000,35", "1000,35-2000,25", "2000,25-4000,30" }, Segments(lines, EarSide.Right, false));
+            Assert.Equal(new[] { "250,40-500,45", "500,45-1000,65", "1000,65-2000,55", "2000,55-4000,60" }, Segments(lines, EarSide.Left, false));
+            Assert.Equal(new[] { "500,20-1000,30", "1000,30-2000,35" }, Segments(lines, EarSide.Left, true));
+            Assert.Empty(duplicated);
+
+            // With cohabit the unmasked 1000 Hz points stay on the curves too.
+            var cohabiting = QueryComponent.GetLinePositionsForOverlaidCharting(PureToneSample.LoadTest(), 125, 8000, true, out _).ToList();
+            Assert.Contains("1000,20-2000,25", Segments(cohabiting, EarSide.Right, false));
+            Assert.Contains("1000,50-2000,55", Segments(cohabiting, EarSide.Left, false));
+
+            // The chart draws a segment from symbol edge to symbol edge: each end moves one symbol
+            // radius (in pixels of the standard audiogram's plot area) towards the other.
+            var line = lines.First(l => l.Side == EarSide.Right);
+            var yRange = AudiogramChartAxisRanges.AudiogramYAxisStandardRange;
+            var xRange = AudiogramChartAxisRanges.AudiogramXAxisStandardRange;
+            var start = AudiogramCurvePointTranslation.GetAudiogramSeriesPoint(line.StartingPoint, yRange, xRange, 320, 460, null, null, p => p.X);
+            var end = AudiogramCurvePointTranslation.GetAudiogramSeriesPoint(line.EndingPoint, yRange, xRange, 320, 460, null, null, p => p.X);
+            var renderStart = AudiogramCurvePointTranslation.GetRenderPoint(start, yRange, xRange, 320, 460);
+            var renderEnd = AudiogramCurvePointTranslation.GetRenderPoint(end, yRange, xRange, 320, 460);
+            var segmentStart = AudiogramCurvePointTranslation.GetRealPoint(AudiogramCurvePointTranslation.GetCloserPoint(renderStart, renderEnd), yRange, xRange, 320, 460);
+
+            Assert.Equal(AudiogramCurvePointTranslation.SymbolRadius, Distance(renderStart, AudiogramCurvePointTranslation.GetRenderPoint(segmentStart, yRange, xRange, 320, 460)), 6);
+            Assert.InRange(segmentStart.XValue, 250, 500);
+            Assert.InRange(segmentStart.YValue, 10, 15);
+        }
+
+        [Fact]
+        public void PointTranslationRoundTripsAndShiftsOverlappingSymbols()
+        {
+            var yRange = AudiogramChartAxisRanges.AudiogramYAxisStandardRange;
+            var xRange = AudiogramChartAxisRanges.AudiogramXAxisStandardRange;
+            var point = new AudiogramSeriesPoint(1000, 40, "RightAir", null) { IsSecondary = true };
+
+            // Log frequency axis: 1000 Hz sits where log(1000 / 94) falls in log(11264 / 94).
+            var render = AudiogramCurvePointTranslation.GetRenderPoint(point, yRange, xRange, 320, 460);
+            Assert.Equal(460 * Math.Log(1000 / 94.0) / Math.Log(11264 / 94.0), render.XValue, 6);
+            Assert.Equal(320 * 60 / 150.0, render.YValue, 6);
+            var back = AudiogramCurvePointTranslation.GetRealPoint(render, yRange, xRange, 320, 460);
+            Assert.Equal(1000, back.XValue, 6);
+            Assert.Equal(40, back.YValue, 6);
+            Assert.Equal("RightAir", back.SymbolTemplateName);
+            Assert.True(back.IsSecondary);
+
+            // The speech chart's level axis is linear.
+            var speech = AudiogramCurvePointTranslation.GetRenderPoint(new AudiogramSeriesPoint(55, 50, null, null),
+                AudiogramChartAxisRanges.SpeechYAxisRange, AudiogramChartAxisRanges.SpeechXAxisRange, 231, 500, true);
+            Assert.Equal(250, speech.XValue, 6);
+
+            // A symbol shifted aside for an overlapping one moves by its offset in pixels.
+            var shifted = AudiogramCurvePointTranslation.GetAudiogramSeriesPoint(new DataPosition(1000, 40, 0, "AC", -8, 0, null), yRange, xRange, 320, 460, "RightBone", null, p => p.X);
+            Assert.Equal(render.XValue - 8, AudiogramCurvePointTranslation.GetRenderPoint(shifted, yRange, xRange, 320, 460).XValue, 6);
+            Assert.Equal(40, shifted.YValue, 6);
+
+            // Symbols closer than two radii: the line ends meet halfway.
+            var a = new AudiogramSeriesPoint(100, 100, null, null);
+            var closer = AudiogramCurvePointTranslation.GetCloserPoint(a, new AudiogramSeriesPoint(104, 103, null, null));
+            Assert.Equal(102, closer.XValue, 6);
+            Assert.Equal(101.5, closer.YValue, 6);
+        }
+
+        private static string[] Segments(IEnumerable<LinePosition> lines, EarSide side, bool bone)
+        {
+            return lines.Where(l => l.Side == side && l.IsBCOrBCForheadLine == bone)
+                        .Select(l => $"{l.StartingPoint.X},{l.StartingPoint.Y}-{l.EndingPoint.X},{l.EndingPoint.Y}").ToArray();
+        }
+
+        private static double Distance(AudiogramSeriesPoint a, AudiogramSeriesPoint b)
+        {
+            return Math.Sqrt(Math.Pow(a.XValue - b.XValue, 2) + Math.Pow(a.YValue - b.YValue, 2));
+        }
+    }
+}
