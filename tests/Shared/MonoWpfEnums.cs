@@ -5,31 +5,41 @@ using System.Reflection.Emit;
 namespace TestSupport
 {
     /// <summary>
-    /// Test helper shared by the test projects (linked into each): Mono has no PresentationFramework, yet IObjectSource names its
-    /// System.Windows.HorizontalAlignment enum, so no object source can load there. When the
-    /// runtime cannot find that assembly, this supplies one holding just that enum. Mono also
-    /// resolves the type of every field before it lays a class out, so the WPF classes that domain
-    /// fields name (a wide-band graph line's Style, Brush and DoubleCollection, a screening reflex's SolidColorBrush, the core
-    /// string helpers' Color, a screening reflex's Brushes) are supplied as empty types, PresentationCore's in an assembly of that name.
+    /// Test helper shared by the test projects (linked into each): Mono has no WPF, yet the domain and
+    /// view-model types name some of its types (IObjectSource names HorizontalAlignment, wide-band graph
+    /// lines hold a Style, Brush and DoubleCollection, a screening reflex a SolidColorBrush, the core's
+    /// ViewModel a CommandBindingCollection, Ixtador.Wpf carries ThemeInfo, the core's StringUtil keeps a
+    /// Color from Colors.Black, a screening reflex takes its colour from Brushes). Mono resolves the type of every
+    /// field before it lays a class out, so when the runtime cannot find PresentationFramework or
+    /// PresentationCore this supplies a generated assembly of that name holding just those types, empty
+    /// (the colour and the brushes read as the empty Color and null).
+    /// Code that needs real WPF still cannot run.
     /// </summary>
     internal static class MonoWpfEnums
     {
+        private static readonly object Gate = new object();
         private static Assembly presentationFramework;
         private static Assembly presentationCore;
         private static bool registered;
 
         public static void Register()
         {
-            if (registered)
+            lock (Gate)
             {
-                return;
+                if (registered)
+                {
+                    return;
+                }
+                registered = true;
+                AppDomain.CurrentDomain.AssemblyResolve += (sender, args) =>
+                {
+                    var name = new AssemblyName(args.Name).Name;
+                    lock (Gate)
+                    {
+                        return name == "PresentationFramework" ? PresentationFramework() : name == "PresentationCore" ? PresentationCore() : null;
+                    }
+                };
             }
-            registered = true;
-            AppDomain.CurrentDomain.AssemblyResolve += (sender, args) =>
-            {
-                var name = new AssemblyName(args.Name).Name;
-                return name == "PresentationFramework" ? PresentationFramework() : name == "PresentationCore" ? PresentationCore() : null;
-            };
         }
 
         private static Assembly PresentationFramework()
@@ -45,6 +55,14 @@ namespace TestSupport
                 alignment.DefineLiteral("Stretch", 3);
                 alignment.CreateTypeInfo();
                 module.DefineType("System.Windows.Style", TypeAttributes.Public).CreateTypeInfo();
+                var location = module.DefineEnum("System.Windows.ResourceDictionaryLocation", TypeAttributes.Public, typeof(int));
+                location.DefineLiteral("None", 0);
+                location.DefineLiteral("SourceAssembly", 1);
+                location.DefineLiteral("ExternalAssembly", 2);
+                var locationType = location.CreateTypeInfo().AsType();
+                var themeInfo = module.DefineType("System.Windows.ThemeInfoAttribute", TypeAttributes.Public, typeof(Attribute));
+                EmptyConstructor(themeInfo, typeof(Attribute), locationType, locationType);
+                themeInfo.CreateTypeInfo();
                 presentationFramework = assembly;
             }
             return presentationFramework;
@@ -82,9 +100,20 @@ namespace TestSupport
                 black.Emit(OpCodes.Ldloc_0);
                 black.Emit(OpCodes.Ret);
                 colors.CreateTypeInfo();
+                var bindings = module.DefineType("System.Windows.Input.CommandBindingCollection", TypeAttributes.Public);
+                EmptyConstructor(bindings, typeof(object));
+                bindings.CreateTypeInfo();
                 presentationCore = assembly;
             }
             return presentationCore;
+        }
+
+        private static void EmptyConstructor(TypeBuilder type, Type baseType, params Type[] parameters)
+        {
+            var il = type.DefineConstructor(MethodAttributes.Public, CallingConventions.Standard, parameters).GetILGenerator();
+            il.Emit(OpCodes.Ldarg_0);
+            il.Emit(OpCodes.Call, baseType.GetConstructor(BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance, null, Type.EmptyTypes, null));
+            il.Emit(OpCodes.Ret);
         }
     }
 }
