@@ -101,14 +101,14 @@ public class FieldFactory
     /// <summary>
     /// A fixed number of parts, each read by the given function and written by itself.
     /// </summary>
-    public void Create<TValue>(out Field<List<TValue>> field, int count, Func<TextReader, TValue> factoryMethod) where TValue : IEncodable =>
-        Create(out field, () => count, factoryMethod);
+    public void Create<TValue>(out Field<List<TValue>> field, int count, Func<TextReader, TValue> decodeItem) =>
+        Create(out field, () => count, decodeItem);
 
     /// <summary>
     /// The number of parts is asked for when the field is read, so it may come from a field read
     /// before it.
     /// </summary>
-    public void Create<TValue>(out Field<List<TValue>> field, Func<int> countFunc, Func<TextReader, TValue> factoryMethod) where TValue : IEncodable =>
+    public void Create<TValue>(out Field<List<TValue>> field, Func<int> countFunc, Func<TextReader, TValue> factoryMethod) =>
         Create(out field, new ListEncoder<TValue>(countFunc, factoryMethod));
 
     public void Encode(TextWriter textWriter)

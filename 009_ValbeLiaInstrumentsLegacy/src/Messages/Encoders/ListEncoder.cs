@@ -9,7 +9,7 @@ namespace ValbeLia.Instruments.Legacy.Messages.Encoders;
 /// Encodes the repeated parts of a record: each part writes itself, and reading makes as many
 /// parts as the count asks for at that moment.
 /// </summary>
-public class ListEncoder<TValue> : IEncoder<List<TValue>> where TValue : IEncodable
+public class ListEncoder<TValue> : IEncoder<List<TValue>>
 {
     private readonly Func<int> count;
     private readonly Func<TextReader, TValue> decodeItem;
@@ -29,7 +29,7 @@ public class ListEncoder<TValue> : IEncoder<List<TValue>> where TValue : IEncoda
     {
         foreach (var item in value ?? new List<TValue>())
         {
-            item.Encode(textWriter);
+            ((IEncodable) item).Encode(textWriter);
         }
     }
 
