@@ -120,6 +120,20 @@ namespace EvnoVik {
                 return this.SpeechData?.SpeechTest?.Any(t => t?.SpeechResultPoint?.Any() == true) == true;
             }
         }
+
+        [System.Xml.Serialization.XmlIgnoreAttribute()]
+        public bool HasQuickSinData {
+            get {
+                return this.QuickSinData != null;
+            }
+        }
+
+        [System.Xml.Serialization.XmlIgnoreAttribute()]
+        public bool HasBkbSinData {
+            get {
+                return this.BkbSinData != null;
+            }
+        }
     }
 
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.8.3928.0")]

@@ -22,6 +22,9 @@ using NLog;
 
 namespace ValbeLia.IxtadorSuiteCore.Domain.ModelEntities
 {
+    using Audiometry = ValbeLia.GaldaLin.Domain.ModelEntities.Audiometry;
+    using Tympanometry = ValbeLia.IxtadorTympanometry.Domain.ModelEntities.Tympanometry;
+
     /// <summary>
     /// The aggregate root for Suite. This entity is home to many Tests and AuditItems.
     /// All objects that are that are added to the session are considered part of the session.
@@ -789,7 +792,7 @@ namespace ValbeLia.IxtadorSuiteCore.Domain.ModelEntities
 
                 // 1.3 files only need the threshold conversion, run with the flag false. Older
                 // versions pass true and also run the reflex decay conversion.
-                ThresholdConverter.Convert(session, dataBeingConvertedIsFromSuite13: false);
+                ThresholdConverter.Convert(session, isVersion12OrEarlier: false);
 
                 if (useUnLock)
                 {

@@ -114,7 +114,7 @@ namespace ValbeLia.IxtadorSuiteCore.Domain.Audiometry.Xml
         }
 
         private static System.Collections.Generic.IEnumerable<AudTonePoint> ToAudTonePoints(
-            XElement audTonePointsElement)
+            this XElement audTonePointsElement)
         {
             // A null or childless element yields null, not an empty list. Callers must handle both
             // null and a populated list.

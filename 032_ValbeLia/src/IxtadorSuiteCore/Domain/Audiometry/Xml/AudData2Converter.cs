@@ -4,20 +4,12 @@ using System.Linq;
 using System.Xml.Linq;
 using ValbeLia.GaldaLin.Domain.Model;
 using ValbeLia.GaldaLin.Domain.Model.AutomatedAudiometry;
-using ValbeLia.GaldaLin.Domain.Model.Reporting;
 using ValbeLia.GaldaLin.Domain.ModelEntities;
-using ValbeLia.GaldaLin.Presentation.Framework.ExtensionMethods;
-using ValbeLia.GaldaLin.Presentation.Framework.Reporting.Pdf;
 using ValbeLia.IxtadorCore.Domain.Model;
 using ValbeLia.IxtadorCore.Domain.Model.AutomatedAudiometry;
 using ValbeLia.IxtadorCore.Domain.ModelProperties;
 using ValbeLia.IxtadorCore.Framework;
-using ValbeLia.IxtadorCore.Framework.Files;
-using ValbeLia.IxtadorCore.Framework.ModelPropertyValues;
-using ConditionType = ValbeLia.GaldaLin.Domain.Model.ConditionType;
 using ConductionType = ValbeLia.GaldaLin.Domain.Model.ConductionType;
-using InsertHeadphone = ValbeLia.GaldaLin.Domain.ModelProperties.InsertHeadphone;
-using Session = ValbeLia.IxtadorCore.Domain.Model.Session;
 using TestType = ValbeLia.GaldaLin.Domain.Model.TestType;
 
 namespace ValbeLia.IxtadorSuiteCore.Domain.Audiometry.Xml
@@ -346,7 +338,7 @@ namespace ValbeLia.IxtadorSuiteCore.Domain.Audiometry.Xml
             double? ptaValue = null;
             // Only air-conduction results have a PTA here; any other medium gives null. The &&
             // short-circuits, so soundAud is dereferenced only when audClassification is non-null.
-            if(!(audClassification is null) && soundAud.TransmissionMedium.Equals(ConductionType.Air))
+            if(!(audClassification is null) && soundAud.TransmissionMedium.Equals(ValbeLia.GaldaLin.Domain.Model.ConductionType.Air))
             {
                 // Only the first PTA entry for the ear, and the first value within it, is
                 // returned. Further entries for the same ear are ignored. Null-conditional access

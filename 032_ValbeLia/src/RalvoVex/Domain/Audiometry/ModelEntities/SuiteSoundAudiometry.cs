@@ -203,6 +203,13 @@ namespace ValbeLia.IxtadorSuiteCore.Domain.Audiometry.ModelEntities
 
         #region instance methods
 
+        private void CtorHelper(IValueChooser<SuiteSoundAudiometry> initialValueChooser)
+        {
+            propertyFactory = new PropertyFactory<SuiteSoundAudiometry>();
+            propertyFactory.CreateProperty(IsPureToneAverageSuppliedByDevicePropertyName, out isPureToneAverageSuppliedByDeviceProperty,
+                initialValueChooser.Choose(x => x.IsPureToneAverageSuppliedByDevice));
+        }
+
         /// <summary>
         /// Serializes the specified serializer.
         /// </summary>

@@ -27,28 +27,28 @@ namespace ValbeLia.IxtadorSuiteCore.Domain.Audiometry.Xml
             // Shared by all three loops, and every TryParse writes it before it is read.
             EarSide earSide;
 
-            // Basic maps to Staircase, which UpdateQuickSinEar stores in BasicSNRLossAvg. Hfe maps
-            // to Constant (HfeSNRLossAvg) and HfeLp maps to Progressive (HfeLpSNRLossAvg).
+            // Basic maps to SentenceType.Basic, which UpdateQuickSinEar stores in BasicSNRLossAvg. Hfe
+            // maps to Hfe (HfeSNRLossAvg) and HfeLp maps to HfeLp (HfeLpSNRLossAvg).
             // Changing a SentenceType here moves the value into a different field.
             foreach (var basicElement in groupElement.Descendants(AudiostarXmlNamespace + "Basic"))
             if (Enum.TryParse<EarSide>(ObjectUtil.GetValue(basicElement.Element(AudiostarXmlNamespace + "EarSide"), x => x.Value), out earSide))
             {
                 var signalToNoiseRatio = ToSignalToNoiseRatio(ObjectUtil.GetValue(basicElement.Element(AudiostarXmlNamespace + "SNRLossAvg"), x => x.Value));
-                UpdateQuickSinGroup(quickSinGroup, earSide, SentenceType.Staircase, signalToNoiseRatio);
+                UpdateQuickSinGroup(quickSinGroup, earSide, SentenceType.Basic, signalToNoiseRatio);
             }
 
             foreach (var hfeElement in groupElement.Descendants(AudiostarXmlNamespace + "Hfe"))
             if (Enum.TryParse<EarSide>(ObjectUtil.GetValue(hfeElement.Element(AudiostarXmlNamespace + "EarSide"), x => x.Value), out earSide))
             {
                 var signalToNoiseRatio = ToSignalToNoiseRatio(ObjectUtil.GetValue(hfeElement.Element(AudiostarXmlNamespace + "SNRLossAvg"), x => x.Value));
-                UpdateQuickSinGroup(quickSinGroup, earSide, SentenceType.Constant, signalToNoiseRatio);
+                UpdateQuickSinGroup(quickSinGroup, earSide, SentenceType.Hfe, signalToNoiseRatio);
             }
 
             foreach (var hfeLpElement in groupElement.Descendants(AudiostarXmlNamespace + "HfeLp"))
             if (Enum.TryParse<EarSide>(ObjectUtil.GetValue(hfeLpElement.Element(AudiostarXmlNamespace + "EarSide"), x => x.Value), out earSide))
             {
                 var signalToNoiseRatio = ToSignalToNoiseRatio(ObjectUtil.GetValue(hfeLpElement.Element(AudiostarXmlNamespace + "SNRLossAvg"), x => x.Value));
-                UpdateQuickSinGroup(quickSinGroup, earSide, SentenceType.Progressive, signalToNoiseRatio);
+                UpdateQuickSinGroup(quickSinGroup, earSide, SentenceType.HfeLp, signalToNoiseRatio);
             }
         }
 
@@ -78,15 +78,15 @@ namespace ValbeLia.IxtadorSuiteCore.Domain.Audiometry.Xml
         {
             switch (sentenceType)
             {
-                case SentenceType.Staircase:
+                case SentenceType.Basic:
                     quickSinEar.BasicSNRLossAvg = signalToNoiseRatio;
                     break;
 
-                case SentenceType.Constant:
+                case SentenceType.Hfe:
                     quickSinEar.HfeSNRLossAvg = signalToNoiseRatio;
                     break;
 
-                case SentenceType.Progressive:
+                case SentenceType.HfeLp:
                     quickSinEar.HfeLpSNRLossAvg = signalToNoiseRatio;
                     break;
             }
@@ -129,9 +129,9 @@ namespace ValbeLia.IxtadorSuiteCore.Domain.Audiometry.Xml
         /// Produces one BkbTest for each RecordedData found under any Data element of BkbSinData. A
         /// session without BkbSinData yields an empty list, never null.
         /// </summary>
-        private static IEnumerable<ValbeLia.GaldaLin.Domain.Model.Audiometry> ExtractBkbAudiometry(XElement sessionElement)
+        private static IEnumerable<ValbeLia.GaldaLin.Domain.ModelEntities.Audiometry> ExtractBkbAudiometry(XElement sessionElement)
         {
-            var audiometries = new List<ValbeLia.GaldaLin.Domain.Model.Audiometry>();
+            var audiometries = new List<ValbeLia.GaldaLin.Domain.ModelEntities.Audiometry>();
             var bkbSinDataElement = sessionElement.Element(AudiostarXmlNamespace + "BkbSinData");
 
             if (bkbSinDataElement == null)

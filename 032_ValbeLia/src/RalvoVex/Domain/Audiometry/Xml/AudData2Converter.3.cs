@@ -1,16 +1,8 @@
 using ValbeLia.GaldaLin.Domain;
-using ValbeLia.GaldaLin.Domain.Core.Repositories;
-using ValbeLia.GaldaLin.Domain.Iso389;
 using ValbeLia.GaldaLin.Domain.Model;
 using ValbeLia.GaldaLin.Domain.ModelEntities;
-using ValbeLia.IxtadorCore.Domain.DataAccess;
 using ValbeLia.IxtadorCore.Domain.Model;
-using ValbeLia.IxtadorCore.Domain.PluralModelEntities;
 using ValbeLia.IxtadorCore.Util;
-using Corti.Domain.Otoscopy;
-using IxtadorSpiritDevicesCommon.Domain.Administration.Query;
-using IxtadorSpiritDevicesCommon.Domain.DataAccess;
-using IxtadorSpiritDevicesCommon.Domain.Model.Administration.Query;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -279,11 +271,11 @@ namespace ValbeLia.IxtadorSuiteCore.Domain.Audiometry.Xml
 
                             // The bone vibrator placement follows the conduction type. Air
                             // conduction leaves the calibration unset.
-                            if (Equals(soundAudiometry.TransmissionMedium, ConductionType.Bone))
+                            if (Equals(soundAudiometry.TransmissionMedium, ValbeLia.GaldaLin.Domain.Model.ConductionType.Bone))
                             {
                                 soundAudiometry.BoneVibratorCalibration = BoneVibrator.Mastoid;
                             }
-                            else if (Equals(soundAudiometry.TransmissionMedium, ConductionType.Forehead))
+                            else if (Equals(soundAudiometry.TransmissionMedium, ValbeLia.GaldaLin.Domain.Model.ConductionType.Forehead))
                             {
                                 soundAudiometry.BoneVibratorCalibration = BoneVibrator.Forehead;
                             }

@@ -14,6 +14,8 @@ using System.Xml.Linq;
 
 namespace ValbeLia.IxtadorSuiteCore.Domain.Audiometry.Xml
 {
+    using SignalOutputType = ValbeLia.GaldaLin.Domain.Model.AutomatedAudiometry.SignalOutputType;
+
     public static partial class AudData2Converter
     {
         /// <summary>
@@ -565,21 +567,21 @@ namespace ValbeLia.IxtadorSuiteCore.Domain.Audiometry.Xml
         /// <summary>
         /// An unknown ear side maps to Ear.Both. Any value without a case leaves ear null.
         /// </summary>
-        private static void ConvertToSuiteEar(EarSide earSide, out Ear ear)
+        private static void ConvertToSuiteEar(EvnoVik.EarSide earSide, out Ear ear)
         {
             ear = null;
 
             switch (earSide)
             {
-                case EarSide.Left:
+                case EvnoVik.EarSide.Left:
                     ear = Ear.Left;
                     break;
 
-                case EarSide.Right:
+                case EvnoVik.EarSide.Right:
                     ear = Ear.Right;
                     break;
 
-                case EarSide.Unknown:
+                case EvnoVik.EarSide.Unknown:
                     ear = Ear.Both;
                     break;
             }

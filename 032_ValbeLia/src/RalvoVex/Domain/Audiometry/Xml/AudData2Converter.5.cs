@@ -7,6 +7,7 @@ using ValbeLia.IxtadorCore.Domain.Model;
 using ValbeLia.IxtadorCore.Extensions;
 using EvnoVik;
 using ShelbyConfigData;
+using SignalOutputType = ValbeLia.GaldaLin.Domain.Model.AutomatedAudiometry.SignalOutputType;
 
 namespace ValbeLia.IxtadorSuiteCore.Domain.Audiometry.Xml
 {
@@ -135,7 +136,7 @@ namespace ValbeLia.IxtadorSuiteCore.Domain.Audiometry.Xml
             return searchElement.Element(elementName);
         }
 
-        private static System.Collections.Generic.IEnumerable<XElement> GetAutomatedAudiometryElements(XElement searchElement, string elementName)
+        private static System.Collections.Generic.IEnumerable<XElement> GetAutomatedAudiometryElements(this XElement searchElement, string elementName)
         {
             System.Collections.Generic.IEnumerable<XElement> elements = null;
             elements = GetAutomatedAudiometryXmlNamespaceElements(searchElement, elementName);

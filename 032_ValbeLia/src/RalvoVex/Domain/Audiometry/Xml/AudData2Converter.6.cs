@@ -4,7 +4,6 @@ using System.Globalization;
 using System.Linq;
 using System.Xml.Linq;
 using ValbeLia.GaldaLin.Domain;
-using ValbeLia.GaldaLin.Domain.Extensions;
 using ValbeLia.GaldaLin.Domain.Model;
 using ValbeLia.GaldaLin.Domain.Model.AutomatedAudiometry;
 using ValbeLia.GaldaLin.Domain.ModelEntities;
@@ -52,24 +51,24 @@ namespace ValbeLia.IxtadorSuiteCore.Domain.Audiometry.Xml
         /// Both ears selects the bilateral variant. Any element name other than the two comfort
         /// levels is treated as a hearing-level test.
         /// </summary>
-        static MeasurementType ExtractMeasurementType(this System.Xml.Linq.XName elementName, Ear ear)
+        static GaldaLin.GaldaLin.Domain.Model.MeasurementType ExtractMeasurementType(this System.Xml.Linq.XName elementName, Ear ear)
         {
-            var result = MeasurementType.HearingLevel;
+            var result = GaldaLin.GaldaLin.Domain.Model.MeasurementType.HearingLevel;
             if (Equals(elementName.LocalName, "MostComfortableLevel"))
             {
                 result = Equals(ear, Ear.Both)
-                                        ? MeasurementType.MostComfortableLevelBilateral
-                                        : MeasurementType.MostComfortableLevel;
+                                        ? GaldaLin.GaldaLin.Domain.Model.MeasurementType.MostComfortableLevelBilateral
+                                        : GaldaLin.GaldaLin.Domain.Model.MeasurementType.MostComfortableLevel;
             }
             else if (Equals(elementName.LocalName, "UncomfortableLevel"))
             {
                 result = Equals(ear, Ear.Both)
-                                        ? MeasurementType.UncomfortableLevelBilateral
-                                        : MeasurementType.UncomfortableLevel;
+                                        ? GaldaLin.GaldaLin.Domain.Model.MeasurementType.UncomfortableLevelBilateral
+                                        : GaldaLin.GaldaLin.Domain.Model.MeasurementType.UncomfortableLevel;
             }
             else if (Equals(ear, Ear.Both))
             {
-                result = MeasurementType.HearingLevelBilateral;
+                result = GaldaLin.GaldaLin.Domain.Model.MeasurementType.HearingLevelBilateral;
             }
             return result;
         }
@@ -365,10 +364,10 @@ namespace ValbeLia.IxtadorSuiteCore.Domain.Audiometry.Xml
                         switch (value)
                         {
                             case "Air":
-                                alert.ToneType = ConductionType.Air;
+                                alert.ToneType = GaldaLin.Domain.Model.ConductionType.Air;
                                 break;
                             case "Bone":
-                                alert.ToneType = ConductionType.Bone;
+                                alert.ToneType = GaldaLin.Domain.Model.ConductionType.Bone;
                                 break;
                             default:
                                 alert.ToneType = null;

@@ -150,11 +150,11 @@ namespace ValbeLia.IxtadorSuiteCore.Domain.Audiometry.Xml
 
                         // Only bone and forehead conduction set a vibrator calibration. Any other
                         // medium leaves it as the constructor set it.
-                        if (Equals(amtasSoundAudiogram.TransmissionMedium, ConductionType.Bone))
+                        if (Equals(amtasSoundAudiogram.TransmissionMedium, GaldaLin.Domain.Model.ConductionType.Bone))
                         {
                             amtasSoundAudiogram.BoneVibratorCalibration = BoneVibrator.Mastoid;
                         }
-                        else if (Equals(amtasSoundAudiogram.TransmissionMedium, ConductionType.Forehead))
+                        else if (Equals(amtasSoundAudiogram.TransmissionMedium, GaldaLin.Domain.Model.ConductionType.Forehead))
                         {
                             amtasSoundAudiogram.BoneVibratorCalibration = BoneVibrator.Forehead;
                         }

@@ -13,6 +13,9 @@ using ValbeLia.IxtadorCore.Domain.ModelProperties;
 using ValbeLia.IxtadorSuiteCore.Domain.Audiometry.ModelEntities;
 using ValbeLia.IxtadorSuiteCore.Domain.Audiometry.Xml;
 using EvnoVik;
+using ConductionType = ValbeLia.GaldaLin.Domain.Model.ConductionType;
+using EarSide = EvnoVik.EarSide;
+using SignalOutputType = ValbeLia.GaldaLin.Domain.Model.AutomatedAudiometry.SignalOutputType;
 
 namespace ValbeLia.Instruments.IxvaTec.Source.ClientConverter
 {

@@ -1,0 +1,29 @@
+// AudData 2.0 XML class, written from AudData2Converter's use of it (the schema is not in the tree).
+using System.Xml.Serialization;
+
+namespace ValbeLia.IxtadorSuiteCore.Domain.Audiometry.Xml
+{
+	/// <remarks/>
+	[System.SerializableAttribute()]
+	[System.Xml.Serialization.XmlTypeAttribute(AnonymousType = true, Namespace = "uuid:ee2fbfd9-47a5-4dc8-a9eb-42d9995802ab")]
+	public partial class DataTypeSession
+	{
+		/// <remarks/>
+		public System.DateTime Created { get; set; }
+
+		/// <remarks/>
+		[System.Xml.Serialization.XmlIgnoreAttribute()]
+		public bool CreatedSpecified { get; set; }
+
+		/// <remarks/>
+		public System.DateTime Changed { get; set; }
+
+		/// <remarks/>
+		[System.Xml.Serialization.XmlIgnoreAttribute()]
+		public bool ChangedSpecified { get; set; }
+
+		/// <remarks/>
+		[System.Xml.Serialization.XmlElementAttribute("Test")]
+		public DataTypeSessionTest[] Test { get; set; }
+	}
+}

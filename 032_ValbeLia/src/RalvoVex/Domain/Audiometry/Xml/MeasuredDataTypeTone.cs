@@ -1,0 +1,36 @@
+// AudData 2.0 XML class, written from AudData2Converter's use of it (the schema is not in the tree).
+using System.Xml.Serialization;
+
+namespace ValbeLia.IxtadorSuiteCore.Domain.Audiometry.Xml
+{
+	/// <remarks/>
+	[System.SerializableAttribute()]
+	[System.Xml.Serialization.XmlTypeAttribute(AnonymousType = true, Namespace = "uuid:ee2fbfd9-47a5-4dc8-a9eb-42d9995802ab")]
+	public partial class MeasuredDataTypeTone
+	{
+		/// <remarks/>
+		public EarSide Earside { get; set; }
+
+		/// <remarks/>
+		public ConductionType ConductionTypes { get; set; }
+
+		/// <remarks/>
+		public THCondidtionType THCondidtion { get; set; }
+
+		/// <remarks/>
+		public MeasurementType MeasurementType { get; set; }
+
+		/// <remarks/>
+		public InputType SignalType { get; set; }
+
+		/// <remarks/>
+		public InputType SignalTypeMasking { get; set; }
+
+		/// <remarks/>
+		public PulseType PresentationType { get; set; }
+
+		/// <remarks/>
+		[System.Xml.Serialization.XmlElementAttribute("TonePoint")]
+		public TonePointType[] TonePoint { get; set; }
+	}
+}
