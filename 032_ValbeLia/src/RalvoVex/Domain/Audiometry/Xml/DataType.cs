@@ -6,6 +6,7 @@ namespace ValbeLia.IxtadorSuiteCore.Domain.Audiometry.Xml
 	/// <remarks/>
 	[System.SerializableAttribute()]
 	[System.Xml.Serialization.XmlTypeAttribute(Namespace = "uuid:ee2fbfd9-47a5-4dc8-a9eb-42d9995802ab")]
+	[System.Xml.Serialization.XmlRootAttribute(Namespace = "uuid:ee2fbfd9-47a5-4dc8-a9eb-42d9995802ab", IsNullable = false)]
 	public partial class DataType
 	{
 		/// <remarks/>

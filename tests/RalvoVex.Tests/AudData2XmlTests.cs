@@ -1,0 +1,41 @@
+using System.Linq;
+using TestSupport;
+using ValbeLia.GaldaLin.Domain;
+using ValbeLia.GaldaLin.Domain.Model;
+using ValbeLia.GaldaLin.Domain.ModelEntities;
+using ValbeLia.IxtadorCore.Domain.Model;
+using ValbeLia.IxtadorSuiteCore.Domain.Audiometry.ModelEntities;
+using ValbeLia.IxtadorSuiteCore.Domain.Audiometry.Xml;
+using ValbeLia.IxtadorSuiteCore.Domain.ModelEntities;
+using Xunit;
+using ConductionType = ValbeLia.GaldaLin.Domain.Model.ConductionType;
+using MeasurementType = ValbeLia.GaldaLin.GaldaLin.Domain.Model.MeasurementType;
+
+namespace RalvoVex.Tests
+{
+    public class AudData2XmlTests
+    {
+        static AudData2XmlTests() => MonoWpfEnums.Register();
+
+        [Fact]
+        public void SessionWrittenAsAudData2ReadsBackWithItsMaskedAndUnmaskedThresholds()
+        {
+            var session = new SuiteSession();
+            var audiogram = new SoundAudiometry(TestType.PureToneLowFrequency) { Ear = Ear.Right, TransmissionMedium = ConductionType.Air, Assist = Assist.Unaided, Purpose = MeasurementType.HearingLevel };
+            audiogram.Add(new SoundAudiometryDetail(CompletionStatus.Successful, Ear.Right, FrequencyUtil.F1000, new Decibel(20), null, ConductionType.Air, TestType.PureToneLowFrequency));
+            audiogram.Add(new SoundAudiometryDetail(CompletionStatus.Successful, Ear.Right, FrequencyUtil.F2000, new Decibel(45), new Decibel(60), ConductionType.Air, TestType.PureToneLowFrequency));
+            session.Add(audiogram);
+
+            var xml = AudData2Converter.ToXDocument(session);
+            var read = AudData2Converter.ToSessions(xml).Single();
+
+            Assert.Equal("Tone", xml.Descendants(xml.Root.Name.Namespace + "TestName").Single().Value);
+            var readAudiogram = Assert.IsType<SuiteSoundAudiometry>(read.Tests.Single());
+            Assert.Equal(new object[] { TestType.PureToneLowFrequency, Ear.Right, ConductionType.Air, Assist.Unaided, MeasurementType.HearingLevel },
+                new object[] { readAudiogram.TestType, readAudiogram.Ear, readAudiogram.TransmissionMedium, readAudiogram.Assist, readAudiogram.Purpose });
+            Assert.Equal(new[] { (1000.0, 20.0, double.NaN), (2000.0, 45.0, 60.0) },
+                readAudiogram.TestDetails.Select(d => ((double)d.Frequency, (double)d.TestEarThreshold, (double)d.MaskingEarThreshold)));
+            Assert.All(readAudiogram.TestDetails, d => Assert.Equal(CompletionStatus.Successful, d.CompletionStatus));
+        }
+    }
+}
