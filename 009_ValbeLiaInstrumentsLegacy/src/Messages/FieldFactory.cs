@@ -108,8 +108,8 @@ public class FieldFactory
     /// The number of parts is asked for when the field is read, so it may come from a field read
     /// before it.
     /// </summary>
-    public void Create<TValue>(out Field<List<TValue>> field, Func<int> count, Func<TextReader, TValue> decodeItem) =>
-        Create(out field, new ListEncoder<TValue>(count, decodeItem));
+    public void Create<TValue>(out Field<List<TValue>> field, Func<int> countFunc, Func<TextReader, TValue> factoryMethod) =>
+        Create(out field, new ListEncoder<TValue>(countFunc, factoryMethod));
 
     public void Encode(TextWriter textWriter)
     {

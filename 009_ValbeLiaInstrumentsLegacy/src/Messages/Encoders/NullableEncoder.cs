@@ -4,8 +4,8 @@ using ValbeLia.IxtadorCore.Domain.Communication;
 namespace ValbeLia.Instruments.Legacy.Messages.Encoders;
 
 /// <summary>
-/// Lets a field of another encoder be left blank: no value is written as spaces, and spaces are
-/// read as no value.
+/// Lets a field of another encoder be left blank: no value is written as spaces, and spaces or
+/// dashes are read as no value.
 /// </summary>
 public class NullableEncoder<TValue> : IEncoder<TValue?> where TValue : struct
 {
@@ -33,6 +33,6 @@ public class NullableEncoder<TValue> : IEncoder<TValue?> where TValue : struct
     public TValue? Decode(TextReader textReader)
     {
         var text = textReader.ReadCharacters(NumberOfCharacters);
-        return string.IsNullOrWhiteSpace(text) ? (TValue?) null : encoder.Decode(new StringReader(text));
+        return text.Trim(' ', '-').Length == 0 ? (TValue?) null : encoder.Decode(new StringReader(text));
     }
 }

@@ -3,6 +3,7 @@ using ValbeLia.IxtadorCore.Domain.Model;
 using ValbeLia.IxtadorCore.Domain.ModelEntities;
 using ValbeLia.IxtadorCore.Domain.ModelProperties;
 using ValbeLia.IxtadorCore.Framework;
+using ValbeLia.IxtadorTympanometry.Domain;
 using ValbeLia.IxtadorTympanometry.Domain.Model;
 using ValbeLia.IxtadorTympanometry.Domain.ModelEntities;
 using ValbeLia.Instruments.Tympanometers.TympStarClassic.Messages.Output;
@@ -79,7 +80,7 @@ namespace ValbeLia.Instruments.Tympanometers.TympStarClassic
 					NumberAveraged = line.NumberAveraged,
 
 					//ArltMachine specific
-					MeasurementType = LatencyMeasurementType.Manual,
+					MeasurementType = LatencyMeasurementType.TympStar,
 					PrestimulusTime = new Millisecond(0),
 				};
 

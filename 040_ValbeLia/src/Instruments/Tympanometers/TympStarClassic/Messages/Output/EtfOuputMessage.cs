@@ -7,7 +7,6 @@ using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorCore.Framework.Constraints;
 using ValbeLia.IxtadorSuiteCore.Domain.Tympanometry.Tympanometers.TympStar.Messages.Output.Types;
 using ValbeLia.IxtadorTympanometry.Domain.Model;
-using ValbeLia.IxtadorTympanometry.Domain.Model.Operation.Test;
 using ValbeLia.Instruments.Legacy.Messages;
 
 namespace ValbeLia.Instruments.Tympanometers.TympStarClassic.Messages.Output

@@ -8,7 +8,7 @@ namespace ValbeLia.Instruments.Tympanometers.TympStarClassic.Messages.Output
     using global::ValbeLia.IxtadorCore.Domain.Communication;
     using global::ValbeLia.IxtadorCore.Domain.Model;
     using global::ValbeLia.Instruments.Legacy.Messages;
-    using Types = global::ValbeLia.IxtadorSuiteCore.Domain.Tympanometry.Tympanometers.TympStar.Messages.Output.Types;
+    using OutputTypes = global::ValbeLia.IxtadorSuiteCore.Domain.Tympanometry.Tympanometers.TympStar.Messages.Output.Types;
 
     /// <summary>
     /// Reflex decay record that follows the shared summary part. Its fields are read and written in
@@ -30,7 +30,7 @@ namespace ValbeLia.Instruments.Tympanometers.TympStarClassic.Messages.Output
         /// For derived records that supply their own record type. The fields are registered here
         /// but nothing is decoded, so they keep their default values.
         /// </summary>
-        protected ReflexDecayOutputMessage(Types.RecordType type)
+        protected ReflexDecayOutputMessage(OutputTypes.RecordType type)
             : base(type)
         {
             this.CtorHelper();

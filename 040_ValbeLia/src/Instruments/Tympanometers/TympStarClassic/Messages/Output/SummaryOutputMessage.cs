@@ -55,7 +55,7 @@ namespace ValbeLia.Instruments.Tympanometers.TympStarClassic.Messages.Output
         }
 
         protected SummaryOutputMessage(RecordType type)
-            : base(RecordTypeConstraint.Verify(type))
+            : base(ConstraintUtil.Verify(RecordTypeConstraint, type))
         {
             CtorHelper();
         }
