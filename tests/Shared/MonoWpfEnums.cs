@@ -7,8 +7,9 @@ namespace TestSupport
     /// <summary>
     /// Test helper shared by the test projects (linked into each): Mono has no WPF, yet the domain and
     /// view-model types name some of its types (IObjectSource names HorizontalAlignment, wide-band graph
-    /// lines hold a Style, Brush and DoubleCollection, a screening reflex a SolidColorBrush, the core's
-    /// ViewModel a CommandBindingCollection, Ixtador.Wpf carries ThemeInfo). Mono resolves the type of every
+    /// lines hold a Style, Brush and DoubleCollection, a screening reflex a SolidColorBrush from Brushes,
+    /// the core's ViewModel a CommandBindingCollection and its StringUtil Colors.Black, Ixtador.Wpf carries
+    /// ThemeInfo). Mono resolves the type of every
     /// field before it lays a class out, so when the runtime cannot find PresentationFramework or
     /// PresentationCore this supplies a generated assembly of that name holding just those types, empty.
     /// Code that needs real WPF still cannot run.
@@ -74,14 +75,35 @@ namespace TestSupport
                 var module = assembly.DefineDynamicModule("PresentationCore");
                 var brush = module.DefineType("System.Windows.Media.Brush", TypeAttributes.Public);
                 brush.CreateTypeInfo();
-                module.DefineType("System.Windows.Media.SolidColorBrush", TypeAttributes.Public, brush).CreateTypeInfo();
+                var solidColorBrush = module.DefineType("System.Windows.Media.SolidColorBrush", TypeAttributes.Public, brush).CreateTypeInfo().AsType();
+                StaticClass(module, "System.Windows.Media.Brushes", solidColorBrush, "Black", "Blue", "Red");
                 module.DefineType("System.Windows.Media.DoubleCollection", TypeAttributes.Public).CreateTypeInfo();
+                var color = module.DefineType("System.Windows.Media.Color", TypeAttributes.Public | TypeAttributes.Sealed | TypeAttributes.SequentialLayout, typeof(ValueType));
+                StaticClass(module, "System.Windows.Media.Colors", color.CreateTypeInfo().AsType(), "Black");
                 var bindings = module.DefineType("System.Windows.Input.CommandBindingCollection", TypeAttributes.Public);
                 EmptyConstructor(bindings, typeof(object));
                 bindings.CreateTypeInfo();
                 presentationCore = assembly;
             }
             return presentationCore;
+        }
+
+        /// <summary>
+        /// A static class whose properties all give the empty value of their type.
+        /// </summary>
+        private static void StaticClass(ModuleBuilder module, string name, Type valueType, params string[] properties)
+        {
+            var type = module.DefineType(name, TypeAttributes.Public | TypeAttributes.Sealed | TypeAttributes.Abstract);
+            foreach (var property in properties)
+            {
+                var getter = type.DefineMethod("get_" + property, MethodAttributes.Public | MethodAttributes.Static | MethodAttributes.SpecialName, valueType, Type.EmptyTypes);
+                var il = getter.GetILGenerator();
+                il.DeclareLocal(valueType);
+                il.Emit(OpCodes.Ldloc_0);
+                il.Emit(OpCodes.Ret);
+                type.DefineProperty(property, PropertyAttributes.None, valueType, null).SetGetMethod(getter);
+            }
+            type.CreateTypeInfo();
         }
 
         private static void EmptyConstructor(TypeBuilder type, Type baseType, params Type[] parameters)

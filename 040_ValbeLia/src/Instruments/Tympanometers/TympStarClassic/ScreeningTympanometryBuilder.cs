@@ -187,7 +187,7 @@ namespace ValbeLia.Instruments.Tympanometers.TympStarClassic
             length = xyGraphical.Line2NumberOfDataPointsField;
             if (length > 0)
             {
-                AddPoints(currentTympanometry.Lines.ElementAt(0),
+                AddPoints(currentTympanometry.Lines.ElementAt(1),
                     baselineCompValue,
                     remainingPoints.Take(length));
                 remainingPoints.RemoveRange(0, length);

@@ -48,6 +48,7 @@ namespace ValbeLia.IxtadorSuiteCore.Domain.Tympanometry.Tympanometers.TympStar.M
             Add(YAxisScaleReflexEncoder.Instance);
             Add(ScreeningReflexTypeStatusEncoder.Instance);
             Add(ScreeningReflexDataEncoder.Instance);
+            Add(CharEncoder.Instance);
         }
 
         #endregion
