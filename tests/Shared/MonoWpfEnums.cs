@@ -7,11 +7,12 @@ namespace TestSupport
     /// <summary>
     /// Test helper shared by the test projects (linked into each): Mono has no WPF, yet the domain and
     /// view-model types name some of its types (IObjectSource names HorizontalAlignment, wide-band graph
-    /// lines hold a Style, Brush and DoubleCollection, a screening reflex a SolidColorBrush from Brushes,
-    /// the core's ViewModel a CommandBindingCollection and its StringUtil Colors.Black, Ixtador.Wpf carries
-    /// ThemeInfo). Mono resolves the type of every
+    /// lines hold a Style, Brush and DoubleCollection, a screening reflex a SolidColorBrush, the core's
+    /// ViewModel a CommandBindingCollection, Ixtador.Wpf carries ThemeInfo, the core's StringUtil keeps a
+    /// Color from Colors.Black, a screening reflex takes its colour from Brushes). Mono resolves the type of every
     /// field before it lays a class out, so when the runtime cannot find PresentationFramework or
-    /// PresentationCore this supplies a generated assembly of that name holding just those types, empty.
+    /// PresentationCore this supplies a generated assembly of that name holding just those types, empty
+    /// (the colour and the brushes read as the empty Color and null).
     /// Code that needs real WPF still cannot run.
     /// </summary>
     internal static class MonoWpfEnums
@@ -75,35 +76,36 @@ namespace TestSupport
                 var module = assembly.DefineDynamicModule("PresentationCore");
                 var brush = module.DefineType("System.Windows.Media.Brush", TypeAttributes.Public);
                 brush.CreateTypeInfo();
-                var solidColorBrush = module.DefineType("System.Windows.Media.SolidColorBrush", TypeAttributes.Public, brush).CreateTypeInfo().AsType();
-                StaticClass(module, "System.Windows.Media.Brushes", solidColorBrush, "Black", "Blue", "Red");
+                var solidColorBrush = module.DefineType("System.Windows.Media.SolidColorBrush", TypeAttributes.Public, brush);
+                solidColorBrush.CreateTypeInfo();
                 module.DefineType("System.Windows.Media.DoubleCollection", TypeAttributes.Public).CreateTypeInfo();
+                // A screening reflex takes its colour from Brushes: here each brush is null.
+                var brushes = module.DefineType("System.Windows.Media.Brushes", TypeAttributes.Public | TypeAttributes.Sealed | TypeAttributes.Abstract);
+                foreach (var name in new[] { "Black", "Blue", "Red" })
+                {
+                    var getter = brushes.DefineMethod("get_" + name, MethodAttributes.Public | MethodAttributes.Static | MethodAttributes.SpecialName, solidColorBrush, Type.EmptyTypes).GetILGenerator();
+                    getter.Emit(OpCodes.Ldnull);
+                    getter.Emit(OpCodes.Ret);
+                }
+                brushes.CreateTypeInfo();
+                // StringUtil keeps Colors.Black in a static field, so a Color value type and a
+                // Colors.Black that gives the empty Color let the core's string helpers load.
                 var color = module.DefineType("System.Windows.Media.Color", TypeAttributes.Public | TypeAttributes.Sealed | TypeAttributes.SequentialLayout, typeof(ValueType));
-                StaticClass(module, "System.Windows.Media.Colors", color.CreateTypeInfo().AsType(), "Black");
+                color.CreateTypeInfo();
+                var colors = module.DefineType("System.Windows.Media.Colors", TypeAttributes.Public | TypeAttributes.Sealed | TypeAttributes.Abstract);
+                var black = colors.DefineMethod("get_Black", MethodAttributes.Public | MethodAttributes.Static | MethodAttributes.SpecialName, color, Type.EmptyTypes).GetILGenerator();
+                black.DeclareLocal(color);
+                black.Emit(OpCodes.Ldloca_S, (byte) 0);
+                black.Emit(OpCodes.Initobj, color);
+                black.Emit(OpCodes.Ldloc_0);
+                black.Emit(OpCodes.Ret);
+                colors.CreateTypeInfo();
                 var bindings = module.DefineType("System.Windows.Input.CommandBindingCollection", TypeAttributes.Public);
                 EmptyConstructor(bindings, typeof(object));
                 bindings.CreateTypeInfo();
                 presentationCore = assembly;
             }
             return presentationCore;
-        }
-
-        /// <summary>
-        /// A static class whose properties all give the empty value of their type.
-        /// </summary>
-        private static void StaticClass(ModuleBuilder module, string name, Type valueType, params string[] properties)
-        {
-            var type = module.DefineType(name, TypeAttributes.Public | TypeAttributes.Sealed | TypeAttributes.Abstract);
-            foreach (var property in properties)
-            {
-                var getter = type.DefineMethod("get_" + property, MethodAttributes.Public | MethodAttributes.Static | MethodAttributes.SpecialName, valueType, Type.EmptyTypes);
-                var il = getter.GetILGenerator();
-                il.DeclareLocal(valueType);
-                il.Emit(OpCodes.Ldloc_0);
-                il.Emit(OpCodes.Ret);
-                type.DefineProperty(property, PropertyAttributes.None, valueType, null).SetGetMethod(getter);
-            }
-            type.CreateTypeInfo();
         }
 
         private static void EmptyConstructor(TypeBuilder type, Type baseType, params Type[] parameters)
