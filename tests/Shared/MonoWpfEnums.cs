@@ -8,9 +8,11 @@ namespace TestSupport
     /// Test helper shared by the test projects (linked into each): Mono has no WPF, yet the domain and
     /// view-model types name some of its types (IObjectSource names HorizontalAlignment, wide-band graph
     /// lines hold a Style, Brush and DoubleCollection, a screening reflex a SolidColorBrush, the core's
-    /// ViewModel a CommandBindingCollection, Ixtador.Wpf carries ThemeInfo). Mono resolves the type of every
+    /// ViewModel a CommandBindingCollection, Ixtador.Wpf carries ThemeInfo, the core's StringUtil keeps a
+    /// Color from Colors.Black, a screening reflex takes its colour from Brushes). Mono resolves the type of every
     /// field before it lays a class out, so when the runtime cannot find PresentationFramework or
-    /// PresentationCore this supplies a generated assembly of that name holding just those types, empty.
+    /// PresentationCore this supplies a generated assembly of that name holding just those types, empty
+    /// (the colour and the brushes read as the empty Color and null).
     /// Code that needs real WPF still cannot run.
     /// </summary>
     internal static class MonoWpfEnums
@@ -74,20 +76,29 @@ namespace TestSupport
                 var module = assembly.DefineDynamicModule("PresentationCore");
                 var brush = module.DefineType("System.Windows.Media.Brush", TypeAttributes.Public);
                 brush.CreateTypeInfo();
-                module.DefineType("System.Windows.Media.SolidColorBrush", TypeAttributes.Public, brush).CreateTypeInfo();
+                var solidColorBrush = module.DefineType("System.Windows.Media.SolidColorBrush", TypeAttributes.Public, brush);
+                solidColorBrush.CreateTypeInfo();
                 module.DefineType("System.Windows.Media.DoubleCollection", TypeAttributes.Public).CreateTypeInfo();
-                // StringUtil's static colour (Colors.Black) is set up whenever the class is first used.
-                var color = module.DefineType("System.Windows.Media.Color", TypeAttributes.Public | TypeAttributes.Sealed, typeof(ValueType));
-                var colors = module.DefineType("System.Windows.Media.Colors", TypeAttributes.Public | TypeAttributes.Abstract | TypeAttributes.Sealed);
-                var black = colors.DefineMethod("get_Black", MethodAttributes.Public | MethodAttributes.Static | MethodAttributes.SpecialName, color, Type.EmptyTypes);
-                var blackIl = black.GetILGenerator();
-                blackIl.DeclareLocal(color);
-                blackIl.Emit(OpCodes.Ldloca_S, (byte)0);
-                blackIl.Emit(OpCodes.Initobj, color);
-                blackIl.Emit(OpCodes.Ldloc_0);
-                blackIl.Emit(OpCodes.Ret);
-                colors.DefineProperty("Black", PropertyAttributes.None, color, null).SetGetMethod(black);
+                // A screening reflex takes its colour from Brushes: here each brush is null.
+                var brushes = module.DefineType("System.Windows.Media.Brushes", TypeAttributes.Public | TypeAttributes.Sealed | TypeAttributes.Abstract);
+                foreach (var name in new[] { "Black", "Blue", "Red" })
+                {
+                    var getter = brushes.DefineMethod("get_" + name, MethodAttributes.Public | MethodAttributes.Static | MethodAttributes.SpecialName, solidColorBrush, Type.EmptyTypes).GetILGenerator();
+                    getter.Emit(OpCodes.Ldnull);
+                    getter.Emit(OpCodes.Ret);
+                }
+                brushes.CreateTypeInfo();
+                // StringUtil keeps Colors.Black in a static field, so a Color value type and a
+                // Colors.Black that gives the empty Color let the core's string helpers load.
+                var color = module.DefineType("System.Windows.Media.Color", TypeAttributes.Public | TypeAttributes.Sealed | TypeAttributes.SequentialLayout, typeof(ValueType));
                 color.CreateTypeInfo();
+                var colors = module.DefineType("System.Windows.Media.Colors", TypeAttributes.Public | TypeAttributes.Sealed | TypeAttributes.Abstract);
+                var black = colors.DefineMethod("get_Black", MethodAttributes.Public | MethodAttributes.Static | MethodAttributes.SpecialName, color, Type.EmptyTypes).GetILGenerator();
+                black.DeclareLocal(color);
+                black.Emit(OpCodes.Ldloca_S, (byte) 0);
+                black.Emit(OpCodes.Initobj, color);
+                black.Emit(OpCodes.Ldloc_0);
+                black.Emit(OpCodes.Ret);
                 colors.CreateTypeInfo();
                 var bindings = module.DefineType("System.Windows.Input.CommandBindingCollection", TypeAttributes.Public);
                 EmptyConstructor(bindings, typeof(object));
