@@ -69,6 +69,11 @@ namespace IxtadorTympStarPro.Tests
             Assert.Equal(0.88, screening.EarCanalVolumeOrC1);
             Assert.Equal(GradientStatus.TympWithDaPa, screening.GradientStatus);
             Assert.Equal(-50, screening.Lines.Single().PeakPressure.Value);
+            // One reflex per group, at the level of its first reading.
+            var screeningReflex = screening.ScreeningReflexs.Single();
+            Assert.Equal("90", screeningReflex.Intensity);
+            Assert.Equal(ScreeningStimulusEarStatus.Contralateral, screeningReflex.StimulusEarStatus);
+            Assert.Equal(Stimulus.Tone1000Hz, screeningReflex.ReflexFrequency);
 
             var intact = Assert.Single(TympStarProConverter.FindEtfIntact(client));
             Assert.Equal(1.0, intact.EarCanalVolumeOrC1);

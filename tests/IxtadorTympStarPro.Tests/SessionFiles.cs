@@ -176,7 +176,8 @@ namespace IxtadorTympStarPro.Tests
         private static string Screener() =>
             "<ScreenerData Guid=\"sc-1\" TestTime=\"2024-05-06T11:30:00\"><EarSide>Left</EarSide><ProbeToneFrequency>226Hz</ProbeToneFrequency>" +
             "<Marked>true</Marked><TestErrorCode>NoError</TestErrorCode><TympanometryDataSet>" + TympGroup(4, "sc-2", "Left", true, "0.88", "-50,0.55,9") +
-            "</TympanometryDataSet><ReflexDataSets /></ScreenerData>";
+            "</TympanometryDataSet><ReflexDataSets><ReflexDataSet>" + GrowthGroup(4).Replace("<StimulusEar>Ipsi</StimulusEar>", "<StimulusEar>Contra</StimulusEar>") +
+            "</ReflexDataSet></ReflexDataSets></ScreenerData>";
 
         private static string WideBandSet() =>
             "<WbTympDataSet><WbTympDataGroup Guid=\"0a6e1f34-5d1c-4a52-9d1f-0b0f7d3e1a08\" TestTime=\"2024-05-06T10:50:00\">" +
