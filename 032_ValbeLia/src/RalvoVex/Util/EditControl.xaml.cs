@@ -27,11 +27,11 @@ using ContextMenuEventArgs = Telerik.Windows.Controls.RichTextBoxUI.Menus.Contex
 using RadRichTextBox = Telerik.Windows.Controls.RadRichTextBox;
 using RichTextBoxContextMenu = Telerik.Windows.Controls.RichTextBoxUI.ContextMenu;
 using Unit = Telerik.Windows.Documents.Model.Unit;
-using Ribbon = Microsoft.Windows.Controls.Ribbon.Ribbon;
-using RibbonButton = Microsoft.Windows.Controls.Ribbon.RibbonButton;
-using RibbonGroup = Microsoft.Windows.Controls.Ribbon.RibbonGroup;
-using RibbonRadioButton = Microsoft.Windows.Controls.Ribbon.RibbonRadioButton;
-using RibbonToggleButton = Microsoft.Windows.Controls.Ribbon.RibbonToggleButton;
+using Ribbon = System.Windows.Controls.Ribbon.Ribbon;
+using RibbonButton = System.Windows.Controls.Ribbon.RibbonButton;
+using RibbonGroup = System.Windows.Controls.Ribbon.RibbonGroup;
+using RibbonRadioButton = System.Windows.Controls.Ribbon.RibbonRadioButton;
+using RibbonToggleButton = System.Windows.Controls.Ribbon.RibbonToggleButton;
 
 namespace ValbeLia.IxtadorSuiteCore.Util
 {
