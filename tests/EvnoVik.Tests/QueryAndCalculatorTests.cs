@@ -5,8 +5,6 @@ using EvnoVik.ModelData.PureTone;
 using EvnoVik.Queries;
 using Xunit;
 
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
 namespace EvnoVik.Tests
 {
     public class QueryAndCalculatorTests : IDisposable

@@ -8,8 +8,6 @@ using Ixtador.Audiogram.Models;
 using ValbeLia.IxtadorSuiteCore.Source.Domain.Audiometry.ModelEntities;
 using Xunit;
 
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
 namespace Ixtador.Audiogram.Tests
 {
     /// <summary>

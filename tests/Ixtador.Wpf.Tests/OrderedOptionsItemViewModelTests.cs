@@ -6,9 +6,6 @@ using ValbeLia.IxtadorCore.Configurations;
 using ValbeLia.IxtadorCore.Framework;
 using Xunit;
 
-// Mono aborts when two threads resolve the generated PresentationCore for the same assembly at once.
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
 namespace Ixtador.Wpf.Tests
 {
     public class OrderedOptionsItemViewModelTests

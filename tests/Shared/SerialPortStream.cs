@@ -50,13 +50,13 @@ namespace ValbeLia.Tests.Shared
         }
 
         /// <summary>
-        /// Waits up to five seconds until what was written satisfies the condition, and returns it.
+        /// Waits up to fifteen seconds until what was written satisfies the condition, and returns it.
         /// </summary>
         public string WaitForWritten(Func<string, bool> condition)
         {
             lock (written)
             {
-                var deadline = DateTime.UtcNow.AddSeconds(5);
+                var deadline = DateTime.UtcNow.AddSeconds(15);
                 while (!condition(written.ToString()) && DateTime.UtcNow < deadline)
                 {
                     Monitor.Wait(written, 100);

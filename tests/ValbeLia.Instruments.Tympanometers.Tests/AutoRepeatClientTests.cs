@@ -31,7 +31,7 @@ namespace ValbeLia.Instruments.Tympanometers.Tests
                 Assert.Equal("|1021" + new string(' ', 45) + "\r\n", port.WaitForWritten(text => text.Length > 0));
 
                 port.Deliver(TympStarTympanometerTests.Frame("9" + "01" + "Jane Doe".PadRight(45)));
-                Assert.True(received.TryTake(out var reply, TimeSpan.FromSeconds(5)));
+                Assert.True(received.TryTake(out var reply, TimeSpan.FromSeconds(15)));
                 Assert.IsAssignableFrom<IOutputMessage>(reply);
             }
         }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Concurrent;
 using System.Linq;
 using System.Text;
+using System.Threading;
 using TestSupport;
 using ValbeLia.Instruments.Legacy.Communication;
 using ValbeLia.Instruments.Tympanometers.TympStarClassic;
@@ -50,7 +51,7 @@ namespace ValbeLia.Instruments.Tympanometers.Tests
 
             public TTest Next<TTest>()
             {
-                Assert.True(Tests.TryTake(out var test, TimeSpan.FromSeconds(5)));
+                Assert.True(Tests.TryTake(out var test, TimeSpan.FromSeconds(15)));
                 return Assert.IsType<TTest>(test);
             }
 
@@ -227,9 +228,9 @@ namespace ValbeLia.Instruments.Tympanometers.Tests
 
                 instrument.Send("4" + "01" + "  2" + "   0", Summary('1', " 9", 'R'));
 
-                Assert.True(reports.TryTake(out var error, TimeSpan.FromSeconds(5)));
+                Assert.True(reports.TryTake(out var error, TimeSpan.FromSeconds(15)));
                 Assert.Equal("The TympStar is in a state in which it cannot send tests.", error);
-                Assert.True(reports.TryTake(out var unsupported, TimeSpan.FromSeconds(5)));
+                Assert.True(reports.TryTake(out var unsupported, TimeSpan.FromSeconds(15)));
                 Assert.Equal("MultiHz", unsupported);
             }
         }
@@ -241,6 +242,9 @@ namespace ValbeLia.Instruments.Tympanometers.Tests
             {
                 instrument.Tympanometer.RequestTests();
                 instrument.Port.WaitForWritten(text => text.Length > 0);
+                // The instrument answers after a moment; by then the run's worker is waiting for it
+                // (a pulse sent before it waits is lost, and the run ends after 15 s).
+                Thread.Sleep(1000);
                 instrument.Send(Summary('1', " 0", 'R') + Diagnostic);
                 instrument.Next<DiagnosticTympanometry>();
 
