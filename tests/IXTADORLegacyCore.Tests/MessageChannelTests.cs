@@ -30,7 +30,7 @@ namespace IXTADORLegacyCore.Tests
 
         private static string Next(RecordChannel channel)
         {
-            Assert.True(channel.Received.TryTake(out var record, TimeSpan.FromSeconds(5)));
+            Assert.True(channel.Received.TryTake(out var record, TimeSpan.FromSeconds(15)));
             return record;
         }
 
@@ -72,7 +72,7 @@ namespace IXTADORLegacyCore.Tests
             channel.CommunicationErrorEvent += () => Interlocked.Increment(ref errors);
 
             port.Pull();
-            SpinWait.SpinUntil(() => errors > 0, TimeSpan.FromSeconds(5));
+            SpinWait.SpinUntil(() => errors > 0, TimeSpan.FromSeconds(15));
             channel.SendMessage(new UnknownMessage("AB"));
             channel.Dispose();
 

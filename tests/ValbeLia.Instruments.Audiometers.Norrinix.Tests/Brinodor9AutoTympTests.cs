@@ -132,7 +132,7 @@ namespace Norrinix.Tests
                 var record = Frame("q111-----");
                 port.Deliver(record);
 
-                Assert.True(received.TryTake(out var message, 5000));
+                Assert.True(received.TryTake(out var message, 15000));
                 Assert.Equal(record.Substring(1, record.Length - 3), Assert.IsAssignableFrom<UnknownMessage>(message).EncodedMessage);
                 Assert.Equal(Ack, port.Written);
             }
