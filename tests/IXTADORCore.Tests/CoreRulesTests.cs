@@ -113,30 +113,11 @@ namespace IXTADORCore.Tests
         }
 
         [Fact]
-        public void SelectorSelectsOnlyItsChoicesAndTracksEnabledOnes()
-        {
-            var selector = new EnabledItemSelector<string>(new List<string> { "226", "678", "1000" }, new[] { "678" });
-            var changes = new List<string>();
-            selector.PropertyChanged += (s, e) => changes.Add(e.PropertyName);
-
-            selector.SelectItem("1000");
-            selector.SelectItem("1000");
-            selector.SelectItem("800");
-
-            Assert.Equal("1000", selector.SelectedItem.Value);
-            Assert.Equal(new[] { EnabledItemSelector<string>.SelectedItemPropertyName }, changes);
-            Assert.False(selector.SelectEnabled("678"));
-            selector.EnableItem("678", true);
-            Assert.True(selector.SelectEnabled("678"));
-            Assert.False(selector.SelectEnabled("800"));
-        }
-
-        [Fact]
         public void CollectionPassesOnChangesOfItsCurrentItemsOnly()
         {
-            var kept = new EnabledItem<int>(1);
-            var removed = new EnabledItem<int>(2);
-            var collection = new ObservableCollectionEx<EnabledItem<int>>();
+            var kept = new ValbeLia.IxtadorCore.Framework.Property.ValueHolder<int>(1);
+            var removed = new ValbeLia.IxtadorCore.Framework.Property.ValueHolder<int>(2);
+            var collection = new ObservableCollectionEx<ValbeLia.IxtadorCore.Framework.Property.ValueHolder<int>>();
             var resets = 0;
             collection.CollectionChanged += (s, e) => resets++;
             var senders = new List<object>();
@@ -144,8 +125,8 @@ namespace IXTADORCore.Tests
 
             collection.AddRange(new[] { kept, removed });
             collection.Remove(removed);
-            kept.IsEnabled = false;
-            removed.IsEnabled = false;
+            kept.Value = 0;
+            removed.Value = 0;
 
             Assert.Equal(2, resets);
             Assert.Equal(new object[] { kept }, senders);

@@ -10,7 +10,7 @@ namespace ValbeLia.IxtadorSuiteCore.Framework
     /// <summary>
     /// Wraps a held value with change-notifying enabled and visible flags.
     /// </summary>
-    public class EnabledValue<TValue> : ValueHolder<TValue>, IEnabled
+    public class EnabledValue<TValue> : IxtadorCore.Framework.Property.ValueHolder<TValue>, IEnabled
     {
         public static readonly string IsEnabledPropertyName   = GetPropertyName(x => x.IsEnabled);
         /// <summary>
@@ -21,6 +21,17 @@ namespace ValbeLia.IxtadorSuiteCore.Framework
         private readonly       Property<bool> isEnabledProperty;
         private readonly       Property<bool> isVisibileProperty;
         private readonly       string         toStringFormater;
+
+        /// <summary>
+        /// A value starts enabled and visible; the format, when given, frames its text.
+        /// </summary>
+        public EnabledValue(TValue value, string toStringFormater) : base(value)
+        {
+            this.toStringFormater = toStringFormater;
+            var factory = new PropertyFactory<EnabledValue<TValue>>(OnPropertyChangedEvent);
+            factory.CreateProperty(IsEnabledPropertyName, out isEnabledProperty, true);
+            factory.CreateProperty(IsVisibilePropertyName, out isVisibileProperty, true);
+        }
 
         public bool IsEnabled
         {
