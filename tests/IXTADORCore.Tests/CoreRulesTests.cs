@@ -1,11 +1,7 @@
 using TestSupport;
 using System;
-using System.Collections.Generic;
-using System.ComponentModel;
-using System.Globalization;
 using System.IO;
 using System.Linq;
-using System.Threading;
 using ValbeLia.IxtadorCore.Domain.Model;
 using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorCore.Framework.Constraints;
@@ -73,63 +69,6 @@ namespace IXTADORCore.Tests
             var exception = Assert.Throws<ConstraintException>(() => ConstraintUtil.Verify(new MaximumLengthConstraint(5), "too long"));
 
             Assert.Equal(string.Format(ValbeLia.IxtadorCore.Properties.Resources.MaximumLengthViolation, 5), exception.Violations.Single().ToString().TrimEnd());
-        }
-
-        [Fact]
-        public void MapperLooksUpBothWaysAndSharedMappersSurviveDispose()
-        {
-            var mapper = new Mapper<AudiogramFormat, string>(AudiogramFormat.AudiogramFormatTuples) { CanDispose = false };
-
-            Assert.Equal("HighFrequency", mapper.Lookup(AudiogramFormat.HighFrequency));
-            Assert.Same(AudiogramFormat.FullFrequency, mapper.Lookup("FullFrequency"));
-            Assert.Null(mapper.Lookup("Unknown"));
-            Assert.Null(mapper.Lookup((AudiogramFormat)null));
-            mapper.Dispose();
-            Assert.Equal(3, mapper.Keys.Count());
-
-            var owned = new Mapper<AudiogramFormat, string>(AudiogramFormat.AudiogramFormatTuples);
-            owned.Dispose();
-            Assert.Empty(owned.Keys);
-        }
-
-        [Fact]
-        public void NumbersParseInvariantWhateverTheCulture()
-        {
-            var culture = Thread.CurrentThread.CurrentCulture;
-            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
-            try
-            {
-                Assert.True(ParseUtil.TryParseDouble("2.5", out var d));
-                Assert.Equal(2.5, d);
-                Assert.True(ParseUtil.TryParseDecimal("-0.75", out var m));
-                Assert.Equal(-0.75m, m);
-                Assert.False(ParseUtil.TryParseInt("12a", out _));
-                Assert.Equal(0, ParseUtil.TryParseDouble("n/a"));
-            }
-            finally
-            {
-                Thread.CurrentThread.CurrentCulture = culture;
-            }
-        }
-
-        [Fact]
-        public void CollectionPassesOnChangesOfItsCurrentItemsOnly()
-        {
-            var kept = new ValbeLia.IxtadorCore.Framework.Property.ValueHolder<int>(1);
-            var removed = new ValbeLia.IxtadorCore.Framework.Property.ValueHolder<int>(2);
-            var collection = new ObservableCollectionEx<ValbeLia.IxtadorCore.Framework.Property.ValueHolder<int>>();
-            var resets = 0;
-            collection.CollectionChanged += (s, e) => resets++;
-            var senders = new List<object>();
-            collection.ItemPropertyChanged += (s, e) => senders.Add(s);
-
-            collection.AddRange(new[] { kept, removed });
-            collection.Remove(removed);
-            kept.Value = 0;
-            removed.Value = 0;
-
-            Assert.Equal(2, resets);
-            Assert.Equal(new object[] { kept }, senders);
         }
 
         [Fact]

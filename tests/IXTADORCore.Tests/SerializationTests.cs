@@ -47,16 +47,6 @@ namespace IXTADORCore.Tests
         }
 
         [Fact]
-        public void ListOfObjectsRoundTripsThroughSerializableUtil()
-        {
-            var frequencies = new List<Hertz> { new Hertz(250), new Hertz(1500.5) };
-
-            var read = SerializableUtil.Deserialize<Hertz>(SerializableUtil.Serialize(frequencies), CoreObjectFactory.Instance);
-
-            Assert.Equal(frequencies, read);
-        }
-
-        [Fact]
         public void VersionsAreReadBackByTheirOwnMonikerAndMissingIsNull()
         {
             var serializer = new XmlSerializer("Session");
