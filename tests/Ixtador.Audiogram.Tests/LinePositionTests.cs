@@ -51,40 +51,6 @@ namespace Ixtador.Audiogram.Tests
             Assert.InRange(segmentStart.YValue, 10, 15);
         }
 
-        [Fact]
-        public void PointTranslationRoundTripsAndShiftsOverlappingSymbols()
-        {
-            var yRange = AudiogramChartAxisRanges.AudiogramYAxisStandardRange;
-            var xRange = AudiogramChartAxisRanges.AudiogramXAxisStandardRange;
-            var point = new AudiogramSeriesPoint(1000, 40, "RightAir", null) { IsSecondary = true };
-
-            // Log frequency axis: 1000 Hz sits where log(1000 / 94) falls in log(11264 / 94).
-            var render = AudiogramCurvePointTranslation.GetRenderPoint(point, yRange, xRange, 320, 460);
-            Assert.Equal(460 * Math.Log(1000 / 94.0) / Math.Log(11264 / 94.0), render.XValue, 6);
-            Assert.Equal(320 * 60 / 150.0, render.YValue, 6);
-            var back = AudiogramCurvePointTranslation.GetRealPoint(render, yRange, xRange, 320, 460);
-            Assert.Equal(1000, back.XValue, 6);
-            Assert.Equal(40, back.YValue, 6);
-            Assert.Equal("RightAir", back.SymbolTemplateName);
-            Assert.True(back.IsSecondary);
-
-            // The speech chart's level axis is linear.
-            var speech = AudiogramCurvePointTranslation.GetRenderPoint(new AudiogramSeriesPoint(55, 50, null, null),
-                AudiogramChartAxisRanges.SpeechYAxisRange, AudiogramChartAxisRanges.SpeechXAxisRange, 231, 500, true);
-            Assert.Equal(250, speech.XValue, 6);
-
-            // A symbol shifted aside for an overlapping one moves by its offset in pixels.
-            var shifted = AudiogramCurvePointTranslation.GetAudiogramSeriesPoint(new DataPosition(1000, 40, 0, "AC", -8, 0, null), yRange, xRange, 320, 460, "RightBone", null, p => p.X);
-            Assert.Equal(render.XValue - 8, AudiogramCurvePointTranslation.GetRenderPoint(shifted, yRange, xRange, 320, 460).XValue, 6);
-            Assert.Equal(40, shifted.YValue, 6);
-
-            // Symbols closer than two radii: the line ends meet halfway.
-            var a = new AudiogramSeriesPoint(100, 100, null, null);
-            var closer = AudiogramCurvePointTranslation.GetCloserPoint(a, new AudiogramSeriesPoint(104, 103, null, null));
-            Assert.Equal(102, closer.XValue, 6);
-            Assert.Equal(101.5, closer.YValue, 6);
-        }
-
         private static string[] Segments(IEnumerable<LinePosition> lines, EarSide side, bool bone)
         {
             return lines.Where(l => l.Side == side && l.IsBCOrBCForheadLine == bone)

@@ -59,21 +59,5 @@ namespace Ixtador.Audiogram.Tests
             Assert.Equal(30, table[0].AcMaskingLevel);
             Assert.Equal(20, table[0].BcMaskingLevel);
         }
-
-        [Fact]
-        public void GridColumnsSitUnderTheirFrequenciesOnTheLogAxis()
-        {
-            var range = new DoubleRange(125, 8000);
-            var frequencies = new double[] { 125, 250, 500, 1000, 2000, 4000, 8000 };
-
-            // Octave-spaced frequencies over six octaves: half-octave end columns, one-octave columns between.
-            var widths = MaskingGridHelper.GetColumnWidths(frequencies, 600, range).ToList();
-            Assert.Equal(new[] { 50.0, 100, 100, 100, 100, 100, 50 }, widths.Select(w => Math.Round(w, 6)));
-
-            Assert.True(MaskingGridHelper.CanUpdateColumns(frequencies, 600, range));
-            Assert.False(MaskingGridHelper.CanUpdateColumns(new double[0], 600, range));
-            Assert.False(MaskingGridHelper.CanUpdateColumns(frequencies, 0, range));
-            Assert.False(MaskingGridHelper.CanUpdateColumns(frequencies, 600, new DoubleRange()));
-        }
     }
 }

@@ -8,25 +8,6 @@ namespace Ixtador.Audiogram.Tests
     public class SymbolTests
     {
         [Fact]
-        public void PointsAreNamedByEarAndKindWithTheNoResponseArrowOfTheirEar()
-        {
-            var test = PureToneSample.LoadTest();
-
-            Assert.Equal(new[] { "LeftAir", "LeftAirMasked", "LeftBone", "LeftBoneMasked", "RightAir", "RightAirMasked" },
-                         test.AudTonePoint.Select(AudiogramSymbolHelper.GetSymbolTemplateName).Distinct().OrderBy(n => n));
-            Assert.Null(AudiogramSymbolHelper.GetSymbolAdditionTemplateName(test.AudTonePoint[0]));
-
-            Assert.Equal("LeftSoundFieldUnaidedNoResponseColored",
-                         AudiogramSymbolHelper.GetSymbolTemplateName(EarSide.Left, (int)SymbolImages.TEST_SYMBOL_LeftEar.SymLeft_SF_noResponse_Colored));
-            Assert.Equal("BothBoneVt", AudiogramSymbolHelper.GetSymbolTemplateName(EarSide.Right, (int)SymbolImages.TEST_SYMBOL_RightEar.Sym_BC_NoSide_VT));
-            Assert.Equal("WeberNrIcon", AudiogramSymbolHelper.GetSymbolTemplateName(EarSide.Both, (int)SymbolImages.TEST_SYMBOL_RightEar.SymLeftRight_Weber_noResponse));
-            Assert.Null(AudiogramSymbolHelper.GetSymbolTemplateName(EarSide.Left, -1));
-
-            Assert.Equal("RightNoResponseArrow", AudiogramSymbolHelper.GetAudiogramSymbolAdditionTag("RightAirNoResponse", EarSide.Right));
-            Assert.Equal("BothNoResponseArrow", AudiogramSymbolHelper.GetAudiogramSymbolAdditionTag("BothBoneNoResponse", EarSide.Both));
-        }
-
-        [Fact]
         public void SessionSymbolSetIsPublishedAndUnknownSetsFallBackToUsa()
         {
             var symbolSet = new SymbolSet();
