@@ -41,7 +41,6 @@ using System.Windows.Markup;
 [assembly: XmlnsPrefix("http://schemas.telerik.com/2008/xaml/presentation", "telerik")]
 [assembly: XmlnsDefinition("http://schemas.telerik.com/WPF/2010/layout", "Telerik.Windows.Controls")]
 [assembly: XmlnsPrefix("http://schemas.telerik.com/WPF/2010/layout", "telerik")]
-[assembly: LocalizationFixationModel( "Original" )]
 // Version information for an assembly consists of the following four values:
 //
 //      Major Version

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Windows;
 using ValbeLia.IxtadorCore.Framework;
-using ValbeLia.IxtadorCore.Resources;
 
 namespace ValbeLia.ElreBex.Model
 {

@@ -10,10 +10,6 @@ namespace ValbeLia.IxtadorSuiteCore.Views
     using ValbeLia.IxtadorCore.Framework;
     using ValbeLia.IxtadorCore.Framework.Property;
     using ValbeLia.IxtadorCore.Util;
-    using ValbeLia.IxtadorSuiteCore.Configuration.GaldaLin;
-    using ValbeLia.IxtadorSuiteCore.Configuration.IxtadorOAE;
-    using ValbeLia.IxtadorSuiteCore.Configuration.IxtadorOto;
-    using ValbeLia.IxtadorSuiteCore.Configuration.IxtadorTymp;
     using ValbeLia.IxtadorSuiteCore.Configuration.Suite;
     using ValbeLia.IxtadorSuiteCore.Domain.ModelEntities;
     using ValbeLia.IxtadorSuiteCore.Repositories;

@@ -8,7 +8,6 @@ using ValbeLia.IxtadorCore.Framework.Property;
 using ValbeLia.IxtadorCore.Interfaces;
 using ValbeLia.IxtadorCore.Util;
 using ValbeLia.IxtadorSuiteCore.Domain.ModelEntities;
-using Property = ValbeLia.IxtadorCore.Framework.Property.Property;
 
 namespace ValbeLia.IxtadorSuiteCore.Configuration {
     /// <summary>

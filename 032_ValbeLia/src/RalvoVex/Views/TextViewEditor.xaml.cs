@@ -1,4 +1,3 @@
-using ValbeLia.IxtadorSuiteCore.ViewModels;
 using System.Windows;
 using System.Windows.Controls;
 

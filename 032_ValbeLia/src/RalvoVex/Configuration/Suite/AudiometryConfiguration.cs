@@ -10,7 +10,6 @@ using System.Linq.Expressions;
 
 using NLog;
 
-using ValbeLia.IxtadorCore.CustomCollections;
 using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorCore.Framework.Constraints;
 using ValbeLia.IxtadorCore.Framework.Property;
@@ -29,8 +28,6 @@ using ValbeLia.IxtadorSuiteCore.Domain.Audiometry.ModelEntities;
 using ValbeLia.IxtadorSuiteCore.Domain.ModelEntities;
 
 using ValbeLia.IxtadorCore.Configurations;
-using ValbeLia.IxtadorSuiteCore.Domain.Audiometry.Interfaces;
-using ValbeLia.IxtadorCore.Framework.Operation;
 
 namespace ValbeLia.IxtadorSuiteCore.Configuration.Suite
 {

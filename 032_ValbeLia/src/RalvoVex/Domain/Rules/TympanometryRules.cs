@@ -11,7 +11,7 @@ namespace ValbeLia.IxtadorSuiteCore.Domain.Rules
     /// </summary>
     public class TympanometryRules
     {
-        public static Violation Verify(Tympanometry test)
+        public static Violation Verify(IxtadorTympanometry.Domain.ModelEntities.Tympanometry test)
         {
             if (test == null)
             {

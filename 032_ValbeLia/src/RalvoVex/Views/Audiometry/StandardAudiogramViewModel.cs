@@ -2,7 +2,6 @@ using Ixtador.Audiogram.Helpers;
 using ValbeLia.GaldaLin.Domain;
 using ValbeLia.IxtadorCore.Configurations;
 using ValbeLia.IxtadorCore.Domain.Model;
-using ValbeLia.IxtadorCore.Domain.Model.Printing.ReportHeader;
 using ValbeLia.IxtadorCore.Domain.ModelEntities;
 using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorCore.Framework.Property;
@@ -18,7 +17,6 @@ using System.Linq;
 using System.Windows;
 using Telerik.Charting;
 using ValbeLia.IxtadorCore.Interfaces;
-using ValbeLia.IxtadorCore.Domain.Model.Printing.ReportConfiguration;
 using ValbeLia.IxtadorSuiteCore.Source.Domain.Audiometry.ModelEntities;
 using DoubleRange = ValbeLia.IxtadorSuiteCore.Source.Domain.ModelEntities.DoubleRange;
 

@@ -2,13 +2,9 @@ using System.Diagnostics.CodeAnalysis;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
-using ValbeLia.IxtadorSuiteCore.ViewModels.OAE;
-using IXTADOROtoscopyData;
-using ValbeLia.IxtadorSuiteCore.Utilities;
 using Telerik.Windows.Controls;
 using Telerik.Windows.Controls.ChartView;
 using Color = System.Windows.Media.Color;
-using Condition = ValbeLia.IxtadorSuiteCore.ViewModels.OAE.ZoomCanvasViewModel.ConditionStatus;
 
 namespace ValbeLia.IxtadorSuiteCore.Views.OAE
 {

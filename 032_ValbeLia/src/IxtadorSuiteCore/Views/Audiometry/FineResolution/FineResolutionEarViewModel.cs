@@ -16,7 +16,7 @@ using ValbeLia.IxtadorCore.Util;
 using ValbeLia.GaldaLin.Domain;
 using EvnoVik;
 using ValbeLia.GaldaLin.Domain.ModelEntities;
-using ValbeLia.Ixtador.Shelby.SuiteDataConverter;
+using SuiteDataConverter;
 
 namespace ValbeLia.IxtadorSuiteCore.Views.Audiometry.FineResolution
 {

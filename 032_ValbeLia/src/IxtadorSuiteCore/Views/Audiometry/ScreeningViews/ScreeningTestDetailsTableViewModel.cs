@@ -1,16 +1,13 @@
 using System;
 using System.Linq.Expressions;
 using System.ComponentModel;
-using ValbeLia.IxtadorCore.Exceptions;
 using ValbeLia.IxtadorCore.Domain;
 using ValbeLia.IxtadorCore.Domain.ModelEntities;
 using ValbeLia.IxtadorSuiteCore.Properties;
 using ValbeLia.IxtadorCore.Util;
 using ValbeLia.IxtadorCore.Framework;
-using ValbeLia.IxtadorCore.Framework.ValueAccessor;
 using ValbeLia.IxtadorCore.Framework.Property;
 using ValbeLia.GaldaLin.Domain.ModelEntities;
-using ValbeLia.IxtadorCore.Framework.Commands;
 using ValbeLia.IxtadorCore.Domain.Model;
 
 namespace ValbeLia.IxtadorSuiteCore.Views.Audiometry.ScreeningViews

@@ -9,6 +9,7 @@ namespace ValbeLia.IxtadorSuiteCore.Views.Audiometry.SpeechViews
     using ValbeLia.IxtadorCore.Framework.Property;
     using ValbeLia.IxtadorCore.Util;
     using EvnoVik;
+    using QuickSinGroup = EvnoVik.QuickSinGroup;
     using System.ComponentModel;
 
     #endregion

@@ -6,7 +6,7 @@ using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorCore.Framework.Property;
 using ValbeLia.IxtadorCore.Interfaces;
 using ValbeLia.IxtadorCore.Util;
-using ValbeLia.IxtadorSuiteCore.Annotations;
+using JetBrains.Annotations;
 using ValbeLia.IxtadorSuiteCore.Views.Audiometry.Model;
 
 namespace ValbeLia.IxtadorSuiteCore.Views.Audiometry.Configuration

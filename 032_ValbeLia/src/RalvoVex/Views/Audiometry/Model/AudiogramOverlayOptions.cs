@@ -4,7 +4,7 @@ using System.Linq;
 using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorCore.Framework.Property;
 using ValbeLia.IxtadorCore.Util;
-using ValbeLia.IxtadorSuiteCore.Annotations;
+using JetBrains.Annotations;
 
 namespace ValbeLia.IxtadorSuiteCore.Views.Audiometry.Model
 {

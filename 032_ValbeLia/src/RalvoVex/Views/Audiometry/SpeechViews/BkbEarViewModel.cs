@@ -9,7 +9,6 @@ using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorCore.Framework.Property;
 using ValbeLia.IxtadorSuiteCore.Configuration;
 using ValbeLia.IxtadorSuiteCore.Domain.ModelEntities;
-using ValbeLia.IxtadorSuiteCore.Views.Audiometry.StaticLevelViews;
 using EvnoVik;
 
 /// <summary>

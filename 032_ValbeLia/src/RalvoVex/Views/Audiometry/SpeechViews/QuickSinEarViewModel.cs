@@ -9,6 +9,7 @@ namespace ValbeLia.IxtadorSuiteCore.Views.Audiometry.SpeechViews
     using ValbeLia.IxtadorSuiteCore.Domain.ModelEntities;
     using EvnoVik;
     using Session = ValbeLia.IxtadorCore.Domain.ModelEntities.Session;
+    using QuickSinGroup = EvnoVik.QuickSinGroup;
 
     /// <summary>
     /// Holds one ear's sentence-in-noise SNR loss averages for up to two groups. The data is read

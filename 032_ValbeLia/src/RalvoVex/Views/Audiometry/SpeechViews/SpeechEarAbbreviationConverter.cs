@@ -5,7 +5,6 @@ using System.Globalization;
 using System.Windows.Data;
 using ValbeLia.GaldaLin.Domain.Model;
 using ValbeLia.IxtadorCore.Domain.Model;
-using ValbeLia.IxtadorSuiteCore.Views.Audiometry.StaticLevelViews;
 
 [ValueConversion(typeof(Ear), typeof(string))]
 public class SpeechEarAbbreviationConverter : IMultiValueConverter

@@ -5,7 +5,6 @@ using System.Globalization;
 using System.Windows.Data;
 using System.Windows.Media;
 using ValbeLia.IxtadorCore.Domain.Model;
-using ValbeLia.IxtadorSuiteCore.Views.Audiometry.StaticLevelViews;
 
 [ValueConversion(typeof(Ear), typeof(SolidColorBrush))]
 public class SpeechEarColorConverter : IMultiValueConverter
