@@ -1,0 +1,27 @@
+// Client proxy of the Atlas data service (WCF Data Services): the entity sets that the adapter reads and writes.
+using System;
+using System.Data.Services.Client;
+using System.Data.Services.Common;
+
+namespace ZALNERO.Atlas.Adapter.DataService
+{
+  public partial class Entities : DataServiceContext
+  {
+    public Entities(Uri serviceRoot)
+      : base(serviceRoot)
+    {
+    }
+
+    public DataServiceQuery<GlobalSetting> GlobalSettings
+    {
+      get { return CreateQuery<GlobalSetting>("GlobalSettings"); }
+    }
+  }
+
+  [DataServiceKey("Name")]
+  public partial class GlobalSetting
+  {
+    public string Name { get; set; }
+    public string Value { get; set; }
+  }
+}
