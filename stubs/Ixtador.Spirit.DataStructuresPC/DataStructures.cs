@@ -15,16 +15,3 @@ namespace Ixtador.Spirit.DataStructures
         public double Y { get; set; }
     }
 }
-
-namespace IXTADOR.Common
-{
-    public enum EarSide
-    {
-        None,
-        Left,
-        Right,
-        Both,
-        LeftRightTogether,
-        Undefined
-    }
-}

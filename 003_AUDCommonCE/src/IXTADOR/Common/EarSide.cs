@@ -1,0 +1,12 @@
+namespace IXTADOR.Common
+{
+    public enum EarSide
+    {
+        None,
+        Left,
+        Right,
+        Both,
+        LeftRightTogether,
+        Undefined
+    }
+}
