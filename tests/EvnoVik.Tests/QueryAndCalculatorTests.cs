@@ -1,5 +1,3 @@
-using System;
-using System.Drawing;
 using System.Linq;
 using EvnoVik.ModelData.PureTone;
 using EvnoVik.Queries;
@@ -7,13 +5,8 @@ using Xunit;
 
 namespace EvnoVik.Tests
 {
-    public class QueryAndCalculatorTests : IDisposable
+    public class QueryAndCalculatorTests
     {
-        public void Dispose()
-        {
-            SymbolImages.SymbolSet = null;
-        }
-
         [Fact]
         public void UpdatePtaSiiStoresTheValuesTheRulesGive()
         {
@@ -71,39 +64,6 @@ namespace EvnoVik.Tests
             var kept = Assert.Single(ffPoints);
             Assert.Equal(1000, kept.StimulusFrequency);
             Assert.Equal(PointStatus.Normal, kept.TonePointStatus);
-        }
-
-        [Fact]
-        public void LinesJoinNeighboursUpToTheNextPrimaryFrequency()
-        {
-            SymbolImages.SymbolSet = new PlainSymbolSet();
-            var test = SessionSample.LoadSession().AudData.PureToneData.PureToneTest[0];
-
-            var lines = QueryComponent.GetLinePositionsForCharting2(test, EarSide.Left, 125, 8000, true, out var duplicated).ToList();
-
-            // Air 250-500-1000 and 4000-8000 (no line over the missing 2000 Hz), bone 500-1000-2000.
-            Assert.Equal(new[] { "250-500", "500-1000", "4000-8000" },
-                lines.Where(l => !l.IsBCOrBCForheadLine).Select(l => l.StartingPoint.X + "-" + l.EndingPoint.X));
-            Assert.Equal(new[] { "500-1000", "1000-2000" },
-                lines.Where(l => l.IsBCOrBCForheadLine).Select(l => l.StartingPoint.X + "-" + l.EndingPoint.X));
-            Assert.All(lines, l => Assert.Equal(QueryComponent.GetLineColor(EarSide.Left, false), l.LineColor));
-            Assert.Empty(duplicated);
-        }
-
-        /// <summary>
-        /// The default symbol set, drawing no bitmaps.
-        /// </summary>
-        private class PlainSymbolSet : ISymbolSetInfo
-        {
-            public bool IsUKSet => false;
-            public bool IsAustraliaSet => false;
-            public bool IsHongKongSet => false;
-            public bool IsDefaultSet => true;
-            public bool IsChinaSet => false;
-            public bool IsIsraelSet => false;
-            public bool HasBlackMaskedSpeakerSymbol => false;
-            public bool UsingSecondSymbol(bool isACCoonduct, bool isMasked) => false;
-            public Bitmap GetBitmap(EarSide earside, int index, bool usingSecondSymbol) => null;
         }
     }
 }

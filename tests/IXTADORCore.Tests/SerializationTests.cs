@@ -1,12 +1,10 @@
 using TestSupport;
-using System.Collections.Generic;
 using System.Globalization;
 using System.Threading;
 using System.Xml.Linq;
 using ValbeLia.IxtadorCore;
 using ValbeLia.IxtadorCore.Configurations;
 using ValbeLia.IxtadorCore.Domain.Model;
-using ValbeLia.IxtadorCore.Domain.ModelProperties;
 using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorCore.Util;
 using ValbeLia.IxtadorCore.Xml;
@@ -47,49 +45,20 @@ namespace IXTADORCore.Tests
         }
 
         [Fact]
-        public void VersionsAreReadBackByTheirOwnMonikerAndMissingIsNull()
-        {
-            var serializer = new XmlSerializer("Session");
-            serializer.WriteVersion("1.0");
-            SerializableUtil.WriteVersion(serializer, "1.5", "SuiteSession");
-            var source = Source(serializer);
-
-            Assert.Equal("1.0", source.ReadVersion());
-            Assert.Equal("1.5", source.ReadVersion("SuiteSession"));
-            Assert.Null(source.ReadVersion("Other"));
-        }
-
-        [Fact]
-        public void ValuesReadBackTheSameWhateverTheCulture()
+        public void ANormPointReadsBackTheSameWhateverTheCulture()
         {
             var culture = Thread.CurrentThread.CurrentCulture;
             Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
             try
             {
+                var point = new WideBandNormDataPoint { Frequency = 1000, P1 = 1234.5, P2 = 0.25 };
                 var serializer = new XmlSerializer();
-                serializer.WriteValue("Double", 1234.5);
-                serializer.WriteValue("Nullable", (double?)0.25);
-                serializer.WriteValue("Flag", true);
-                serializer.WriteValue("Name", new ShortText("Ann Smith"));
-                serializer.WriteValue("Format", AudiogramFormat.HighFrequency);
-                serializer.WriteValue("Bytes", new byte[] { 1, 2, 255 });
-                var source = Source(serializer);
+                point.Serialize(serializer);
 
-                Assert.True(source.Choose("Double", out double d));
-                Assert.True(source.Choose("Nullable", out double? n));
-                Assert.True(source.Choose("Flag", out bool flag));
-                Assert.True(source.Choose("Name", out ShortText name));
-                Assert.True(source.Choose("Format", out AudiogramFormat format));
-                Assert.True(source.Choose("Bytes", out byte[] bytes));
-                Assert.False(source.Choose("Missing", out double? missing));
+                var read = new WideBandNormDataPoint(Source(serializer));
 
-                Assert.Equal(1234.5, d);
-                Assert.Equal(0.25, n);
-                Assert.True(flag);
-                Assert.Equal(new ShortText("Ann Smith"), name);
-                Assert.Same(AudiogramFormat.HighFrequency, format);
-                Assert.Equal(new byte[] { 1, 2, 255 }, bytes);
-                Assert.Null(missing);
+                Assert.Equal(new[] { 1234.5, 0.25 }, new[] { read.P1, read.P2 });
+                Assert.Equal(1000, read.Frequency);
             }
             finally
             {

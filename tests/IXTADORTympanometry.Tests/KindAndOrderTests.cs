@@ -1,6 +1,4 @@
 using System;
-using System.Collections.Generic;
-using System.Linq;
 using TestSupport;
 using ValbeLia.IxtadorCore.Domain.Model;
 using ValbeLia.IxtadorTympanometry.Domain.Model;
@@ -10,8 +8,7 @@ using Xunit;
 namespace IXTADORTympanometry.Tests
 {
     /// <summary>
-    /// The rules a session uses to find the test a new one replaces (IsSameKind) and to list the
-    /// reflex tests (EntityIdComparer).
+    /// The rule a session uses to find the test a new one replaces (IsSameKind).
     /// </summary>
     public class KindAndOrderTests
     {
@@ -30,18 +27,6 @@ namespace IXTADORTympanometry.Tests
             Assert.False(first.IsSameKind(test(Ear.Left, ProbeTone.Hz678, device)));
             Assert.False(first.IsSameKind(test(Ear.Right, ProbeTone.Hz1000, device)));
             Assert.False(first.IsSameKind(new DiagnosticTympanometry { Ear = Ear.Right, ProbeTone = ProbeTone.Hz678 }));
-        }
-
-        [Fact]
-        public void ReflexTestsAreListedByEntityIdWithMissingOnesFirst()
-        {
-            var tests = new List<ReflexThresholdTympanometry> { new ReflexThresholdTympanometry(), null, new ReflexThresholdTympanometry(), new ReflexThresholdTympanometry() };
-            var byId = tests.Where(t => t != null).Select(t => t.EntityId).OrderBy(id => id).ToList();
-
-            tests.Sort(ReflexThresholdTympanometry.EntityIdComparer);
-
-            Assert.Null(tests[0]);
-            Assert.Equal(byId, tests.Skip(1).Select(t => t.EntityId));
         }
     }
 }

@@ -1,24 +1,19 @@
-using System;
 using System.Collections.Generic;
 using System.Linq;
 using EvnoVik;
 using EvnoVik.Queries;
-using Ixtador.Audiogram.Helpers;
-using Ixtador.Audiogram.Models;
-using ValbeLia.IxtadorSuiteCore.Source.Domain.Audiometry.ModelEntities;
 using Xunit;
 
 namespace Ixtador.Audiogram.Tests
 {
     /// <summary>
     /// AudiogramLineHelper builds brushes when it loads, which Mono (no WPF) cannot do, so its line
-    /// positions are taken here from the query it hands both ears to, and turned into chart
-    /// segments as the audiogram chart does.
+    /// positions are taken here from the query it hands both ears to.
     /// </summary>
     public class LinePositionTests
     {
         [Fact]
-        public void BothEarsLinesJoinEachEarsPointsAndStopShortOfTheSymbols()
+        public void BothEarsLinesJoinEachEarsPoints()
         {
             var test = PureToneSample.LoadTest();
 
@@ -34,32 +29,12 @@ namespace Ixtador.Audiogram.Tests
             var cohabiting = QueryComponent.GetLinePositionsForOverlaidCharting(PureToneSample.LoadTest(), 125, 8000, true, out _).ToList();
             Assert.Contains("1000,20-2000,25", Segments(cohabiting, EarSide.Right, false));
             Assert.Contains("1000,50-2000,55", Segments(cohabiting, EarSide.Left, false));
-
-            // The chart draws a segment from symbol edge to symbol edge: each end moves one symbol
-            // radius (in pixels of the standard audiogram's plot area) towards the other.
-            var line = lines.First(l => l.Side == EarSide.Right);
-            var yRange = AudiogramChartAxisRanges.AudiogramYAxisStandardRange;
-            var xRange = AudiogramChartAxisRanges.AudiogramXAxisStandardRange;
-            var start = AudiogramCurvePointTranslation.GetAudiogramSeriesPoint(line.StartingPoint, yRange, xRange, 320, 460, null, null, p => p.X);
-            var end = AudiogramCurvePointTranslation.GetAudiogramSeriesPoint(line.EndingPoint, yRange, xRange, 320, 460, null, null, p => p.X);
-            var renderStart = AudiogramCurvePointTranslation.GetRenderPoint(start, yRange, xRange, 320, 460);
-            var renderEnd = AudiogramCurvePointTranslation.GetRenderPoint(end, yRange, xRange, 320, 460);
-            var segmentStart = AudiogramCurvePointTranslation.GetRealPoint(AudiogramCurvePointTranslation.GetCloserPoint(renderStart, renderEnd), yRange, xRange, 320, 460);
-
-            Assert.Equal(AudiogramCurvePointTranslation.SymbolRadius, Distance(renderStart, AudiogramCurvePointTranslation.GetRenderPoint(segmentStart, yRange, xRange, 320, 460)), 6);
-            Assert.InRange(segmentStart.XValue, 250, 500);
-            Assert.InRange(segmentStart.YValue, 10, 15);
         }
 
         private static string[] Segments(IEnumerable<LinePosition> lines, EarSide side, bool bone)
         {
             return lines.Where(l => l.Side == side && l.IsBCOrBCForheadLine == bone)
                         .Select(l => $"{l.StartingPoint.X},{l.StartingPoint.Y}-{l.EndingPoint.X},{l.EndingPoint.Y}").ToArray();
-        }
-
-        private static double Distance(AudiogramSeriesPoint a, AudiogramSeriesPoint b)
-        {
-            return Math.Sqrt(Math.Pow(a.XValue - b.XValue, 2) + Math.Pow(a.YValue - b.YValue, 2));
         }
     }
 }

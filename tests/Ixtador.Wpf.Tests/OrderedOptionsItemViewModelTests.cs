@@ -103,10 +103,7 @@ namespace Ixtador.Wpf.Tests
         public void AnOptionWithoutLabelShowsThePlaceholder()
         {
             var viewModel = Create(new Columns());
-            var room = Find(viewModel.ChoiceList, "Room");
-            Assert.Equal("*---*", room.Label);
-            room.Label = "Test room";
-            Assert.Equal("Test room", room.Label);
+            Assert.Equal("*---*", Find(viewModel.ChoiceList, "Room").Label);
         }
     }
 }

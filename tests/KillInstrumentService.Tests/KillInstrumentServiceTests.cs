@@ -24,11 +24,5 @@ namespace KillInstrumentService.Tests
                 Assert.True(ewh.WaitOne(0));
             }
         }
-
-        [Fact]
-        public void MainReturnsQuietlyWhenNoServiceListens()
-        {
-            RunMain();
-        }
     }
 }

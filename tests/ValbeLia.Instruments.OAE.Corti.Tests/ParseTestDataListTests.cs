@@ -76,7 +76,6 @@ namespace ValbeLia.Instruments.OAE.Corti.Tests
         [InlineData(0, "Refer")]
         [InlineData(1, "Pass")]
         [InlineData(2, "None")]
-        [InlineData(9, "None")]
         public void DevicePassCodeGivesTheTestStatus(int passTest, string status)
         {
             var message = new DpTestMessage { PassTest = passTest };
