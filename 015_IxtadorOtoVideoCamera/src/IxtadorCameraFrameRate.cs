@@ -9,5 +9,7 @@ namespace Ixtador.Oto.VideoCamera
         OneThirdFrameRate = 1,
         TwoThirdFrameRate = 2,
         HalfFrameRate     = 3,
+        // The name the suite's live video uses for the full rate.
+        High = FullFrameRate,
     }
 }
