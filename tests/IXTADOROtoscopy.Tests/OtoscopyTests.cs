@@ -21,7 +21,7 @@ namespace IXTADOROtoscopy.Tests
 
         private static readonly DateTime Taken = new DateTime(2024, 5, 6, 9, 41, 12);
 
-        private static Otoscopy Test(Ear ear, byte firstByte)
+        private static Otoscopy EarTest(Ear ear, byte firstByte)
         {
             return new Otoscopy
             {
@@ -43,8 +43,8 @@ namespace IXTADOROtoscopy.Tests
         public void SessionWithBothEarsIsWrittenAndReadBackWithItsImages()
         {
             var session = new Session();
-            session.Add(Test(Ear.Right, 200));
-            session.Add(Test(Ear.Left, 100));
+            session.Add(EarTest(Ear.Right, 200));
+            session.Add(EarTest(Ear.Left, 100));
 
             var factory = new ObjectFactory();
             factory.Add(OtoscopeObjectFactory.Instance);
@@ -76,10 +76,10 @@ namespace IXTADOROtoscopy.Tests
         public void NewTestReplacesOnlyTheTestOfItsEar()
         {
             var session = new Session();
-            var left = Test(Ear.Left, 1);
-            session.Add(Test(Ear.Right, 1));
+            var left = EarTest(Ear.Left, 1);
+            session.Add(EarTest(Ear.Right, 1));
             session.Add(left);
-            var newRight = Test(Ear.Right, 2);
+            var newRight = EarTest(Ear.Right, 2);
 
             session.Add(newRight);
 
