@@ -19,7 +19,6 @@ using ValbeLia.IxtadorCoreReporting.Interfaces;
 using ValbeLia.IxtadorCoreReporting.Model;
 using ValbeLia.IxtadorCoreReporting.Properties;
 using NLog;
-using Ixtador.Wpf.Extensions;
 
 namespace ValbeLia.IxtadorCoreReporting
 {

@@ -15,13 +15,13 @@ namespace ValbeLia.IxtadorCore.Framework
 		{
 		}
 
-		public OrderedOption(bool isSelected, string name, int position)
+		public OrderedOption(bool isSelected, string name, int sortOrder)
 		{
 			var helper = new InitializerHelper
 												{
 													IsSelected = isSelected,
 													Name = name,
-													Position = position
+													Position = sortOrder
 												};
 			CtorHelper(new DelegateValueChooser<IOrderedOption>(helper));
 		}

@@ -1,7 +1,5 @@
 using ValbeLia.IxtadorCore.Domain;
-using ValbeLia.IxtadorCore.Toolbox;
 using ValbeLia.IxtadorCoreReporting.Interfaces;
-using ValbeLia.IxtadorCore.Logging;
 
 namespace ValbeLia.IxtadorCoreReporting.Domain
 {

@@ -5,7 +5,6 @@ namespace ValbeLia.IxtadorCoreReporting.Interfaces
 	using ValbeLia.IxtadorCore.Domain.Model;
 	using ValbeLia.IxtadorCore.Interfaces;
 	using ValbeLia.IxtadorCoreReporting.Reports;
-	using ValbeLia.IxtadorCoreReporting.ViewModel;
 
 	public interface IComponentFactory
 	{

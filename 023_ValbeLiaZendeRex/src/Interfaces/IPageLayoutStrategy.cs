@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel;
 using System.Windows;
-using ValbeLia.IxtadorCoreReporting.ComponentType;
 using ValbeLia.IxtadorCoreReporting.Model;
 
 

@@ -1,18 +1,18 @@
 namespace ValbeLia.IxtadorCoreReporting.Interfaces
 {
+	using System;
+	using System.ComponentModel;
 	using System.Windows;
 	using ValbeLia.IxtadorCore;
 	using ValbeLia.IxtadorCore.Domain.Model;
 	using ValbeLia.IxtadorCore.Framework;
 	using ValbeLia.IxtadorCore.Interfaces;
-	using ValbeLia.IxtadorCoreReporting.ComponentType;
 	using ValbeLia.IxtadorCoreReporting.Model;
-	using ValbeLia.IxtadorCoreReporting.ViewModel;
 
 	/// <summary>
 	/// ComponentConfiguration is set-only, so its value cannot be read back through this interface.
 	/// </summary>
-	public interface IReportComponent : ICustomSerializable
+	public interface IReportComponent : ICustomSerializable, IChanged, IDisposable, INotifyPropertyChanged
 	{
 		/// <summary>
 		/// Gets the component type.

@@ -1,7 +1,6 @@
 namespace ValbeLia.IxtadorCoreReporting.Interfaces
 {
 	using System.Windows;
-	using ValbeLia.IxtadorCoreReporting.ViewModel;
 
 	/// <summary>
 	/// Saving and clearing the changed flag are separate calls, so callers decide when IsChanged is

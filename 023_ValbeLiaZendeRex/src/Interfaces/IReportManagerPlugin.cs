@@ -6,7 +6,6 @@ namespace ValbeLia.IxtadorCoreReporting.Interfaces
 	using IxtadorCore.Interfaces;
 	using IxtadorCore.Services;
 	using Services;
-	using ViewModel;
 
 	/// <summary>
 	/// One entry point for printing, saving and managing templates; deleteTemplateAfterPrint is

@@ -11,11 +11,8 @@ namespace ValbeLia.IxtadorCoreReporting.Model
     using ValbeLia.IxtadorCore.Framework.Constraints;
     using ValbeLia.IxtadorCore.Util;
 
-    using ValbeLia.IxtadorCoreReporting.Column;
     using ValbeLia.IxtadorCoreReporting.Domain;
-    using ValbeLia.IxtadorCoreReporting.Helper;
     using ValbeLia.IxtadorCoreReporting.Interfaces;
-    using ValbeLia.IxtadorCoreReporting.Helper.Extensions;
 
     /// <summary>
     /// The template class derives from the domain entity class.  It provides for the in-memory storage of all the attributes of a template.  

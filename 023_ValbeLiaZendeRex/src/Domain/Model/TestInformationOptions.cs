@@ -134,6 +134,27 @@ namespace ValbeLia.IxtadorCoreReporting.Domain.Model {
 
 
       /// <summary>
+      /// Copies each option of another instance, with its flags, under the given otoscopy choice.
+      /// </summary>
+      public TestInformationOptions(TestInformationOptions other, bool isFromOtoscopy)
+         : this(
+         new DelegateValueChooser<ITestInformationOptions>(
+            new Initializer {
+               TestDate = new OrderedOption(other.TestDate),
+               TestTime = new OrderedOption(other.TestTime),
+               Instrument = new OrderedOption(other.Instrument),
+               InstrumentSN = new OrderedOption(other.InstrumentSN),
+               InstrumentLastCalibration = new OrderedOption(other.InstrumentLastCalibration),
+               Location = new OrderedOption(other.Location),
+               Examiner = new OrderedOption(other.Examiner),
+               Reliability = new OrderedOption(other.Reliability),
+               PhysicianName = new OrderedOption(other.PhysicianName),
+               AgeAtTimeOfTest = new OrderedOption(other.AgeAtTimeOfTest),
+               Empty = new OrderedOption(other.Empty)
+            }),
+          other.DefaultReliability, other.DefaultInstrumentLastCalibration, isFromOtoscopy) {}
+
+      /// <summary>
       /// Values come from saved data. The flags stay at true, true and false, so the full 11-entry
       /// list is used and reliability and calibration are read from the source.
       /// </summary>
@@ -369,6 +390,9 @@ namespace ValbeLia.IxtadorCoreReporting.Domain.Model {
          this.ageAtTimeOfTestProperty.Value.Label = Properties.Resources.AgeAtTimeOfTestPhrase;
          // Empty has no resource phrase; it always gets an empty label.
          this.emptyProperty.Value.Label = string.Empty;
+      }
+
+      protected override void SetOptionTooltips() {
       }
 
       /// <summary>

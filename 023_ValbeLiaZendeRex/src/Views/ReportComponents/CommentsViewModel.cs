@@ -3,7 +3,7 @@ using System.Linq.Expressions;
 using ValbeLia.IxtadorCore.Framework.Property;
 using ValbeLia.IxtadorCore.Util;
 
-namespace ValbeLia.IxtadorCoreReporting.Views.ReportComponents
+namespace ValbeLia.IxtadorCoreReporting.Views
 {
     /// <summary>
     /// Holds the free-text comment of a report component and tracks whether it was edited.

@@ -5,7 +5,7 @@ using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorCore.Interfaces;
 using ValbeLia.IxtadorCoreReporting.Interfaces;
 
-namespace ValbeLia.IxtadorCoreReporting.Views.ReportComponents
+namespace ValbeLia.IxtadorCoreReporting.Views
 {
     /// <summary>
     /// Wraps each configuration item of a component in its own view model; saving and change

@@ -1,7 +1,7 @@
 using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorCoreReporting.Interfaces;
 
-namespace ValbeLia.IxtadorCoreReporting.Views.ReportComponents
+namespace ValbeLia.IxtadorCoreReporting.Views
 {
     /// <summary>
     /// Fallback configuration for a component type without its own settings; nothing to save or

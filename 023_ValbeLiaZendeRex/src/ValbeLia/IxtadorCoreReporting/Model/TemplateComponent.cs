@@ -293,7 +293,7 @@ namespace ValbeLia.IxtadorCoreReporting.Model
         // ISerializable
         public object Serialize()
         {
-            ISerializer serializer = new XmlSerializer();
+            var serializer = new XmlSerializer();
             Serialize(serializer);
             // The XML string returned here is the input the string constructor expects.
             return serializer.XElement.ToString();
