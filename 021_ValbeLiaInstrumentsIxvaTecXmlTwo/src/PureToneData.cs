@@ -145,5 +145,10 @@ namespace EvnoVik {
                 this.testTypeField = value;
             }
         }
+
+        /// <summary>Whether the chart joins every pair of neighbouring points of a curve; set by the
+        /// chart before it draws, never stored.</summary>
+        [System.Xml.Serialization.XmlIgnoreAttribute()]
+        public bool IsLineFullyConnected { get; set; }
     }
 }

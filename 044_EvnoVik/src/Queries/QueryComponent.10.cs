@@ -58,7 +58,7 @@ namespace EvnoVik.Queries
             foreach (var curve in GetStdHzNameCurveDictionaryForTest(test, earSide, startFreq, endFreq, maskUnmaskCohabit))
             {
                 var points = curve.Value.Where(p => p != null).OrderBy(p => p.StimulusFrequency).ToList();
-                MarkLineIndexInPointsForACurve(points, false);
+                MarkLineIndexInPointsForACurve(points, test.IsLineFullyConnected);
 
                 var lines = new List<LinePosition>();
                 for (int i = 0; i < points.Count - 1; i++)
