@@ -61,6 +61,9 @@ namespace Telerik.Windows.Documents.Proofing
             File.WriteAllLines(path, new[] { "#LID " + culture.LCID }.Concat(dictionary.Words));
             SpellCheck.GetCustomDictionaries(owner).Add(new Uri(path));
         }
+
+        /// <summary>The word lists added so far; clearing it forgets them.</summary>
+        public System.Collections.IList DictionaryList => SpellCheck.GetCustomDictionaries(owner);
     }
 }
 

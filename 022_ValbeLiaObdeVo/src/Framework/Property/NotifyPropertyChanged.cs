@@ -42,6 +42,14 @@ namespace ValbeLia.IxtadorCore.Framework.Property
         }
 
         /// <summary>
+        /// The same, with the property named by an expression such as <c>() => Ear</c>.
+        /// </summary>
+        protected bool SetProperty<T>(ref T storage, T value, System.Linq.Expressions.Expression<Func<T>> property)
+        {
+            return SetProperty(ref storage, value, ValbeLia.IxtadorCore.Util.TypeUtil.GetName(property));
+        }
+
+        /// <summary>
         /// An event handler for events that are secondarily observable from an object.
         /// </summary>
         /// <param name="source">The object from which additional events are being raised.</param>
