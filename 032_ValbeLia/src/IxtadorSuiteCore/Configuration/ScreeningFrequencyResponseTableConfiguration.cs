@@ -7,7 +7,6 @@ using ValbeLia.IxtadorCore.Framework.Property;
 using ValbeLia.IxtadorCore.Interfaces;
 using ValbeLia.IxtadorCore.Util;
 using ValbeLia.IxtadorSuiteCore.Properties;
-using ValbeLia.IxtadorSuiteCore.Reporting;
 using ValbeLia.GaldaLin.Domain.ModelEntities;
 
 namespace ValbeLia.IxtadorSuiteCore.Configuration

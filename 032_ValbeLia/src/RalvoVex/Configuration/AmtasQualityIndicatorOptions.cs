@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorCore.Framework.Property;
 using ValbeLia.IxtadorCore.Util;
-using ValbeLia.IxtadorSuiteCore.Interaction;
 using ValbeLia.IxtadorSuiteCore.Properties;
 using Options = System.Collections.Generic.IEnumerable<ValbeLia.IxtadorCore.Framework.OrderedOption>;
 

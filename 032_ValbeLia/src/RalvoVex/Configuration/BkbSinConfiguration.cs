@@ -5,7 +5,6 @@ using System.Linq.Expressions;
 
 using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorSuiteCore.Domain.ModelEntities;
-using ValbeLia.IxtadorSuiteCore.UserInterface.Controls;
 using ValbeLia.IxtadorCore.Util;
 using ValbeLia.IxtadorCore.Framework.Property;
 using ValbeLia.IxtadorCore.Configurations;

@@ -1,5 +1,5 @@
 using ValbeLia.IxtadorCore.Domain.Model;
-using IxtadorOtoscopy.Domain.Model;
+using ValbeLia.IxtadorOtoscopy.Domain.Model;
 
 namespace ValbeLia.IxtadorSuiteCore.Configuration
 {

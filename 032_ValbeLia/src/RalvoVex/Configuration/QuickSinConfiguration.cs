@@ -208,12 +208,12 @@ namespace ValbeLia.IxtadorSuiteCore.Configuration
         {
             get
             {
-                return ((ValueHolder<EarBinaural>)this.layoutProperty).Value;
+                return ((IxtadorCore.Framework.Property.ValueHolder<EarBinaural>)this.layoutProperty).Value;
             }
 
             set
             {
-                ((ValueHolder<EarBinaural>)this.layoutProperty).Value = value;
+                ((IxtadorCore.Framework.Property.ValueHolder<EarBinaural>)this.layoutProperty).Value = value;
             }
         }
 
@@ -226,12 +226,12 @@ namespace ValbeLia.IxtadorSuiteCore.Configuration
             {
                 // The field keeps the ShowGroups name while the property is SinGroupOptions; both
                 // refer to the same value.
-                return ((ValueHolder<SinGroupOptions>)this.showGroupsProperty).Value;
+                return ((IxtadorCore.Framework.Property.ValueHolder<SinGroupOptions>)this.showGroupsProperty).Value;
             }
 
             set
             {
-                ((ValueHolder<SinGroupOptions>)this.showGroupsProperty).Value = value;
+                ((IxtadorCore.Framework.Property.ValueHolder<SinGroupOptions>)this.showGroupsProperty).Value = value;
             }
         }
 
@@ -244,12 +244,12 @@ namespace ValbeLia.IxtadorSuiteCore.Configuration
             {
                 // Reads and writes go through the factory-created property, which is what
                 // Serialize writes and IsChanged checks.
-                return ((ValueHolder<ShowLabelsOptions>)this.showLabelsProperty).Value;
+                return ((IxtadorCore.Framework.Property.ValueHolder<ShowLabelsOptions>)this.showLabelsProperty).Value;
             }
 
             set
             {
-                ((ValueHolder<ShowLabelsOptions>)this.showLabelsProperty).Value = value;
+                ((IxtadorCore.Framework.Property.ValueHolder<ShowLabelsOptions>)this.showLabelsProperty).Value = value;
             }
         }
         

@@ -20,6 +20,15 @@ namespace ValbeLia.IxtadorSuiteCore.Framework
         private readonly Property<bool> isVisibleProperty;
         private readonly string         toStringFormater;
 
+        /// <summary>
+        /// A value starts visible; the format, when given, frames its text.
+        /// </summary>
+        public VisibilityValue(TValue value, string toStringFormater) : base(value)
+        {
+            this.toStringFormater = toStringFormater;
+            new PropertyFactory<VisibilityValue<TValue>>(OnPropertyChangedEvent).CreateProperty(IsVisiblePropertyName, out isVisibleProperty, true);
+        }
+
         public bool IsVisible
         {
             get { return isVisibleProperty.Value; }

@@ -19,7 +19,7 @@ namespace ValbeLia.IxtadorSuiteCore.Services
         {
             // The view model is disposed when the using block ends, so vm.Text must be read before
             // the method returns.
-            using (var vm = new TextViewEditorViewModel(Text))
+            using (var vm = new TextViewEditorViewModel(Text, null))
             {
                 var view = new TextViewEditor { TextViewEditorViewModel = vm };
 

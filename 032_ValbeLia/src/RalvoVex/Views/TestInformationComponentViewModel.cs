@@ -250,13 +250,13 @@ namespace ValbeLia.IxtadorSuiteCore.Views
             }
 
             if (testInformationType == TestInformationType.Tympanometry)
-                return GetTest<Tympanometry>(dataProvider);
+                return GetTest<IxtadorTympanometry.Domain.ModelEntities.Tympanometry>(dataProvider);
 
             if (testInformationType == TestInformationType.OAE)
                 return GetTest<OAEScreenerTest>(dataProvider);
 
             if (testInformationType == TestInformationType.Otoscopy)
-                return GetTest<Otoscopy>(dataProvider);
+                return GetTest<IxtadorOtoscopy.Domain.ModelEntities.Otoscopy>(dataProvider);
 
             // Any other type takes whichever test FindTest<Test> returns first.
             return GetTest<ModelEntity.Test>(dataProvider);

@@ -27,10 +27,10 @@ namespace ValbeLia.IxtadorSuiteCore.Xaml
         {
             switch (dialogType)
             {
-                case FileDialogType.Pdf:
+                case FileDialogType.SAVE_PDF_FILE_DIALOG:
                     return FileNameDialogBuilder.CreateSavePdfFileDialog();
 
-                // Every type other than Pdf, including the unset default, yields an open-image
+                // Every type other than SAVE_PDF_FILE_DIALOG, including the unset default, yields an open-image
                 // dialog. Each ProvideValue call builds a new dialog.
                 default:
                     return FileNameDialogBuilder.CreateOpenImageFileDialog();

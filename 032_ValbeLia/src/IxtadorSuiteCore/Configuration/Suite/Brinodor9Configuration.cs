@@ -65,7 +65,7 @@ namespace ValbeLia.IxtadorSuiteCore.Configuration.Suite
 
         private void CtorHelper(IValueChooser<IBrinodor9Configuration> initialValueChooser)
         {
-            Contract.Require<ArgumentNullException>(initialValueChooser != null, "initialValueChooser");
+            ArgumentUtil.VerifyMandatoryArgument(initialValueChooser, "initialValueChooser");
 
             // PropertyFactory shall always be, and is, initialized first, before any other properties, even ids.
 

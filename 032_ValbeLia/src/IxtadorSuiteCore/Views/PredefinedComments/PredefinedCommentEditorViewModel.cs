@@ -371,7 +371,7 @@ namespace ValbeLia.IxtadorSuiteCore.Views.PredefinedComments
             {
                 name = currentName;
             }
-            var view = new CommentNameView();
+            var view = new CommentNameDialog();
             // A root node has no Comment, so Guid.Empty is passed in that case.
             var entityId = (this.selectedItemProperty.Value.Comment != null) ? this.selectedItemProperty.Value.Comment.EntityId : Guid.Empty;
             var viewModel = new CommentNameViewModel(name, entityId, repository);

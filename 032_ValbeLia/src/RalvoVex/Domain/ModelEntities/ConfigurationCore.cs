@@ -73,46 +73,46 @@ namespace ValbeLia.IxtadorSuiteCore.Domain.ModelEntities
             // folder already exists.
             Directory.CreateDirectory(ConfigurationUtil.IxtadorSuiteRepositoryPath);
 
-			var audiometryConfiguration = AudiometryConfiguration.CreateAudiometryConfiguration();
+			var audiometryConfiguration = IxtadorSuiteCore.Configuration.Suite.AudiometryConfiguration.CreateAudiometryConfiguration();
 			audiometryConfigurationPrincipalHolder = new PrincipalHolder<IAudiometryConfiguration>(audiometryConfiguration);
 			// Both events go to the same handler. It raises AudiometryConfiguration only when the
 			// whole principal is replaced, but it re-syncs the report and saves on every change.
 			audiometryConfigurationPrincipalHolder.PrincipalsPropertiesChanged += OnAudiometryConfigurationPropertyChangedEvent;
 			audiometryConfigurationPrincipalHolder.PropertyChanged += OnAudiometryConfigurationPropertyChangedEvent;
 
-		    var cortiConfiguration = CortiConfiguration.CreateCortiConfiguration();
+		    var cortiConfiguration = IxtadorSuiteCore.Configuration.Suite.CortiConfiguration.CreateCortiConfiguration();
 		    cortiConfigurationPrincipalHolder = new PrincipalHolder<ICortiConfiguration>(cortiConfiguration);
 		    cortiConfigurationPrincipalHolder.PrincipalsPropertiesChanged += OnCortiConfigurationPropertyChangedEvent;
 		    cortiConfigurationPrincipalHolder.PropertyChanged += OnCortiConfigurationPropertyChangedEvent;
 
-		    var flexConfiguration = FlexConfiguration.CreateFlexConfiguration();
+		    var flexConfiguration = IxtadorSuiteCore.Configuration.Suite.FlexConfiguration.CreateFlexConfiguration();
 		    flexConfigurationPrincipalHolder = new PrincipalHolder<IFlexConfiguration>(flexConfiguration);
 		    flexConfigurationPrincipalHolder.PrincipalsPropertiesChanged += OnFlexConfigurationPropertyChangedEvent;
 		    flexConfigurationPrincipalHolder.PropertyChanged += OnFlexConfigurationPropertyChangedEvent;
 
-            var generalConfiguration = GeneralConfiguration.CreateGeneralConfiguration();
+            var generalConfiguration = IxtadorSuiteCore.Configuration.Suite.GeneralConfiguration.CreateGeneralConfiguration();
 		    generalConfigurationPrincipalHolder = new PrincipalHolder<IGeneralConfiguration>(generalConfiguration);
 		    generalConfigurationPrincipalHolder.PrincipalsPropertiesChanged += OnGeneralConfigurationPropertyChangedEvent;
 		    generalConfigurationPrincipalHolder.PropertyChanged += OnGeneralConfigurationPropertyChangedEvent;
 
-		    var brinodor9Configuration = Brinodor9Configuration.CreateBrinodor9Configuration();
+		    var brinodor9Configuration = IxtadorSuiteCore.Configuration.Suite.Brinodor9Configuration.CreateBrinodor9Configuration();
 		    brinodor9ConfigurationPrincipalHolder = new PrincipalHolder<IBrinodor9Configuration>(brinodor9Configuration);
 		    brinodor9ConfigurationPrincipalHolder.PrincipalsPropertiesChanged += OnBrinodor9ConfigurationPropertyChangedEvent;
 		    brinodor9ConfigurationPrincipalHolder.PropertyChanged += OnBrinodor9ConfigurationPropertyChangedEvent;
 
-		    var tympanometryConfiguration = TympanometryConfiguration.CreateTympanometryConfiguration();
+		    var tympanometryConfiguration = IxtadorSuiteCore.Configuration.Suite.TympanometryConfiguration.CreateTympanometryConfiguration();
 		    tympanometryConfigurationPrincipalHolder = new PrincipalHolder<ITympanometryConfiguration>(tympanometryConfiguration);
 		    tympanometryConfigurationPrincipalHolder.PrincipalsPropertiesChanged += OnTympanometryConfigurationPropertyChangedEvent;
 		    tympanometryConfigurationPrincipalHolder.PropertyChanged += OnTympanometryConfigurationPropertyChangedEvent;
 
-            var videoOtoscopeConfiguration = VideoOtoscopeConfiguration.CreateVideoOtoscopeConfiguration();
+            var videoOtoscopeConfiguration = IxtadorSuiteCore.Configuration.Suite.VideoOtoscopeConfiguration.CreateVideoOtoscopeConfiguration();
             videoOtoscopeConfigurationPrincipalHolder = new PrincipalHolder<IVideoOtoscopeConfiguration>(videoOtoscopeConfiguration);
             videoOtoscopeConfigurationPrincipalHolder.PrincipalsPropertiesChanged += OnVideoOtoscopeConfigurationPropertyChangedEvent;
             videoOtoscopeConfigurationPrincipalHolder.PropertyChanged += OnVideoOtoscopeConfigurationPropertyChangedEvent;
 
 			// The report configuration must be created after the audiometry and tympanometry
 			// holders exist, because UpdateReportConfiguration reads from both.
-			var reportConfiguration = ReportConfiguration.CreateReportConfiguration();
+			var reportConfiguration = IxtadorSuiteCore.Configuration.Suite.ReportConfiguration.CreateReportConfiguration();
 			reportConfigurationPrincipalHolder = new PrincipalHolder<IReportConfiguration>(reportConfiguration);
 			// The report is synced before its handlers are attached below, so this first copy does
 			// not trigger OnReportConfigurationPropertyChangedEvent or its save.

@@ -12,7 +12,7 @@ namespace ValbeLia.IxtadorSuiteCore.Domain.ModelEntities
 	/// Physician class represents physician, which is by far the most trivial possible entity. 
 	/// It only has one string property with some standard methods of NotifyPropertyChanged.
 	/// </summary>
-	public class Physician : NotifyPropertyChanged, IPhysician, IPrincipalCollectionValue<Physician>
+	public class Physician : NotifyPropertyChanged, IPhysician, IPrincipalCollectionValue<Physician>, ICustomSerializable, ISerializable, IChanged
 	{
 		/// <summary>
 		/// The Name Property Name.

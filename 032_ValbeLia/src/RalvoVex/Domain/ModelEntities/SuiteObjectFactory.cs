@@ -67,7 +67,7 @@ namespace ValbeLia.IxtadorSuiteCore.Domain.ModelEntities
                 //VWinTouch Save format compatability
                 theInstance.Add<SuiteSoundAudiometry>(
                     "SoundAudiometry",
-                    objectSource => new SuiteSoundAudiometry(new ValbeLia.GaldaLin.Domain.ModelEntities.SoundAudiometry(objectSource))
+                    objectSource => new SuiteSoundAudiometry(new ValbeLia.GaldaLin.Domain.ModelEntities.SoundAudiometry(objectSource), false)
                     );
 
 

@@ -4,7 +4,6 @@ using Ixtador.Audiogram.Converters;
 using ValbeLia.IxtadorCore.Domain.Model;
 using ValbeLia.IxtadorSuiteCore.Converters;
 using ValbeLia.IxtadorSuiteCore.Domain.ModelEntities;
-using ValbeLia.IxtadorSuiteCore.Extensions;
 using ValbeLia.IxtadorSuiteCore.Interfaces;
 using ValbeLia.IxtadorSuiteCore.Source.Domain.Audiometry.ModelEntities;
 using ValbeLia.IxtadorSuiteCore.Source.Domain.ModelEntities;

@@ -15,13 +15,12 @@ namespace ValbeLia.IxtadorSuiteCore.Gui.Framework
     {
         private readonly Property<string> messageProperty;
         private readonly Property<bool?> completionStatusProperty;
-        private PropertyFactory<MessageBoxViewModel> propertyFactory;
+        private PropertyFactory<WhisperViewModel> propertyFactory;
         public WhisperViewModel(string message)
         {
-                propertyFactory = new PropertyFactory<MessageBoxViewModel>(new PropertyChangedEventHandler(OnPropertyChangedEvent));
-                propertyFactory
-                    .CreateProperty(MessagePropertyName, out messageProperty, message)
-                    .CreateProperty(CompletionStatusPropertyName, out completionStatusProperty);
+                propertyFactory = new PropertyFactory<WhisperViewModel>(new PropertyChangedEventHandler(OnPropertyChangedEvent));
+                propertyFactory.CreateProperty(MessagePropertyName, out messageProperty, message);
+                propertyFactory.CreateProperty(CompletionStatusPropertyName, out completionStatusProperty);
         }
 
 

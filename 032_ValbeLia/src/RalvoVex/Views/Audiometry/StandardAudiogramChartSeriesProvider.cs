@@ -10,6 +10,7 @@ using System.Windows;
 using System.Windows.Media;
 using Ixtador.Audiogram.Helpers;
 using ValbeLia.IxtadorSuiteCore.Converters;
+using ValbeLia.SyriTra.Converters;
 using ValbeLia.IxtadorSuiteCore.Graphing;
 using ValbeLia.IxtadorSuiteCore.Graphing.Audiometry;
 using ValbeLia.IxtadorSuiteCore.Source.Domain.Audiometry.ModelEntities;

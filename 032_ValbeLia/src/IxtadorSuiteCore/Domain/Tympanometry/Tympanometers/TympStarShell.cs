@@ -57,17 +57,17 @@ namespace ValbeLia.IxtadorSuiteCore.Domain.Tympanometry.Tympanometers
 
         private void OnTympStarClassicLocated(ITympanometer<TympanometryEntity> tympanometer)
         {
-            // A null instrument is reported as CommunicatingNormally rather than DeviceDetected,
-            // and no test subscription is made.
+            // A null instrument is reported as Connecting rather than Connected, and no test
+            // subscription is made.
             if (tympanometer == null) 
             { 
-                this.OnConnectionStatusChanged(ConnectionStatus.CommunicatingNormally);
+                this.OnConnectionStatusChanged(ConnectionStatus.Connecting);
                 return;
             }
 
             this.tympanometer = (TympStarTympanometer)tympanometer;
             this.tympanometer.NewTestEvent += OnNewTestArrived;
-            OnConnectionStatusChanged(ConnectionStatus.DeviceDetected);
+            OnConnectionStatusChanged(ConnectionStatus.Connected);
         }
 
         private void OnNewTestArrived(TympanometryEntity tympanometry)

@@ -90,27 +90,27 @@ namespace ValbeLia.IxtadorSuiteCore.Views.Audiometry.FineResolution
             }
         }
         /// <summary>
-        /// Masked AC variants all become Air, because masking is carried separately by
-        /// MaskingThreshold. NotSpecified and unknown codes give null, so TransmissionMedium can be
+        /// Every earphone becomes Air, because masking is carried separately by
+        /// MaskingThreshold. UnDefined and unknown codes give null, so TransmissionMedium can be
         /// null.
         /// </summary>
         public static ConductionType ToConductionType(this SymbolConductionTypes conductionType)
         {
             switch (conductionType)
             {
-                case SymbolConductionTypes.AC:
-                case SymbolConductionTypes.AC_Masked:
-                case SymbolConductionTypes.AC_MaskedUnassigned:
+                case SymbolConductionTypes.Phone:
+                case SymbolConductionTypes.HFPhone:
+                case SymbolConductionTypes.InsertPhone:
                     return ConductionType.Air;
-                case SymbolConductionTypes.Bone:
+                case SymbolConductionTypes.BC:
                     return ConductionType.Bone;
-                case SymbolConductionTypes.BoneMastoid:
+                case SymbolConductionTypes.BCForehead:
                     return ConductionType.Forehead;
-                case SymbolConductionTypes.FF_RT:
-                case SymbolConductionTypes.FF_LT:
-                case SymbolConductionTypes.FF_BIN:
+                case SymbolConductionTypes.FF:
+                case SymbolConductionTypes.FFAided:
+                case SymbolConductionTypes.FFCI:
                     return ConductionType.SoundField;
-                case SymbolConductionTypes.NotSpecified:
+                case SymbolConductionTypes.UnDefined:
                 default:
                     return null;
             }
@@ -118,7 +118,7 @@ namespace ValbeLia.IxtadorSuiteCore.Views.Audiometry.FineResolution
 
         /// <summary>
         /// Free-field is checked first. Anything neither free-field nor bone, including
-        /// NotSpecified, falls back to AC.
+        /// UnDefined, falls back to AC.
         /// </summary>
         public static TransducerTypes ToTransducerTypes(this SymbolConductionTypes conductionTypes)
         {

@@ -136,13 +136,13 @@ namespace ValbeLia.IxtadorSuiteCore.Views.OAE.Configuration
                                                   this,
                                                   p => p.Layout,
                                                   Resources.EarPhrase, Resources.LayoutToolTip,
-                                                  new Util.Mapper<Ear, string>(Ear.EarTuples)));
+                                                  new IxtadorCore.Util.Mapper<Ear, string>(Ear.EarTuples)));
 
             items.Add(new ListConfigurationItem<OaeGraphConfiguration, GraphLayout>(
                                                   this,
                                                   p => p.GraphLayout,
                                                   Resources.GraphLayout, Resources.GraphLayoutToolTip,
-                                                  new Util.Mapper<GraphLayout, string>(GraphLayout.OaeGraphLayoutTuples)));
+                                                  new IxtadorCore.Util.Mapper<GraphLayout, string>(GraphLayout.OaeGraphLayoutTuples)));
 
             // The options objects are passed as instances, not as expressions, so their properties
             // must already be created above. The item receives whatever instance the property
