@@ -67,11 +67,19 @@ namespace ValbeLia.IxtadorSuiteCore.Domain.ModelEntities
 		/// </summary>
 		private readonly TestType testType = TestType.PureToneLowFrequency;
 	    private static readonly Logger Logger = LogManager.GetCurrentClassLogger();
+		private const string ExaminersFileName = "Examiners.dat";
+		private const string PhysiciansFileName = "Physicians.dat";
         public ConfigurationCore() {
 			Logger.Info("command line: " + Environment.CommandLine);
             // Creates the suite folder that BuildPath resolves against. This does nothing if the
             // folder already exists.
             Directory.CreateDirectory(ConfigurationUtil.IxtadorSuiteRepositoryPath);
+
+			// The names used before, each list kept in its file in the suite folder.
+			locationNameProperty = new PersistentCollectionProperty<string>(BuildPath(ConfigurationUtil.CompanyLocationsFileName), LocationNamePropertyName);
+			reliabilityNameProperty = new PersistentCollectionProperty<string>(BuildPath(ConfigurationUtil.ReliabilityFileName), ReliabilityPropertyName);
+			examinerNameProperty = new PersistentCollectionProperty<string>(BuildPath(ExaminersFileName), ExaminerNamePropertyName);
+			physicianNameProperty = new PersistentCollectionProperty<string>(BuildPath(PhysiciansFileName), PhysicianNamePropertyName);
 
 			var audiometryConfiguration = IxtadorSuiteCore.Configuration.Suite.AudiometryConfiguration.CreateAudiometryConfiguration();
 			audiometryConfigurationPrincipalHolder = new PrincipalHolder<IAudiometryConfiguration>(audiometryConfiguration);

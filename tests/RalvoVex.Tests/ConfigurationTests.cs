@@ -1,0 +1,83 @@
+using System.IO;
+using System.Linq;
+using TestSupport;
+using ValbeLia.IxtadorCore.Domain.Model;
+using ValbeLia.IxtadorSuiteCore.Configuration.Suite;
+using ValbeLia.IxtadorSuiteCore.Domain.ModelEntities;
+using Xunit;
+
+namespace RalvoVex.Tests
+{
+    /// <summary>
+    /// The suite's configurations in their files under the suite's repository folder (on Mono under
+    /// /usr/share), which the test empties of the files it writes.
+    /// </summary>
+    public class ConfigurationTests : System.IDisposable
+    {
+        static ConfigurationTests() => MonoWpfEnums.Register();
+
+        private static readonly string[] Files =
+        {
+            ConfigurationUtil.AudiometryConfigurationFilePath, ConfigurationUtil.TympanometryConfigurationFilePath,
+            ConfigurationUtil.Brinodor9ConfigurationFilePath, ConfigurationUtil.CortiConfigurationFilePath,
+            ConfigurationUtil.FlexConfigurationFilePath, ConfigurationUtil.GeneralConfigurationFilePath,
+            ConfigurationUtil.ReportConfigurationFilePath, ConfigurationUtil.VideoOtoscopeConfigurationFilePath,
+            ConfigurationCore.BuildPath(ConfigurationUtil.ReliabilityFileName), ConfigurationCore.BuildPath(ConfigurationUtil.CompanyLocationsFileName),
+            ConfigurationCore.BuildPath("Examiners.dat"), ConfigurationCore.BuildPath("Physicians.dat")
+        };
+
+        public ConfigurationTests() => Dispose();
+
+        public void Dispose()
+        {
+            foreach (var file in Files.Where(File.Exists))
+            {
+                File.Delete(file);
+            }
+
+            if (Directory.Exists(ConfigurationUtil.PatientRepositoryPath))
+            {
+                Directory.Delete(ConfigurationUtil.PatientRepositoryPath, true);
+            }
+        }
+
+        [Fact]
+        public void EachConfigurationIsSavedOnChangeAndLoadedBack()
+        {
+            var core = new ConfigurationCore();
+            core.AudiometryConfiguration.ShowPhonemesOverlay = !core.AudiometryConfiguration.ShowPhonemesOverlay;
+            core.GeneralConfiguration.PrimaryEar = Ear.Left;
+            core.TympanometryConfiguration.DisplayNormativeCurves = !core.TympanometryConfiguration.DisplayNormativeCurves;
+            core.CortiConfiguration.Identifier2FieldKey = FieldNames.FirstName.Key;
+            core.Brinodor9Configuration.Brinodor9PortName = "COM7";
+            core.VideoOtoscopeConfiguration.PrimaryCamera = "Otoscope camera";
+
+            var reloaded = new ConfigurationCore();
+            Assert.Equal(core.AudiometryConfiguration.ShowPhonemesOverlay, reloaded.AudiometryConfiguration.ShowPhonemesOverlay);
+            Assert.Equal(Ear.Left, reloaded.GeneralConfiguration.PrimaryEar);
+            Assert.Equal(core.TympanometryConfiguration.DisplayNormativeCurves, reloaded.TympanometryConfiguration.DisplayNormativeCurves);
+            Assert.Equal(FieldNames.FirstName.Key, reloaded.CortiConfiguration.Identifier2FieldKey);
+            Assert.Equal("COM7", reloaded.Brinodor9Configuration.Brinodor9PortName);
+            Assert.Equal("Otoscope camera", reloaded.VideoOtoscopeConfiguration.PrimaryCamera);
+            // The report takes the audiometry settings it draws by.
+            Assert.Equal(reloaded.AudiometryConfiguration.AreGraphsFullyConnected, reloaded.ReportConfiguration.AreGraphsFullyConnected);
+        }
+
+        [Fact]
+        public void AMissingOrBrokenFileGivesTheDefaults()
+        {
+            var defaults = new ConfigurationCore();
+            Assert.Equal(FieldNames.PatientId.Key, defaults.CortiConfiguration.Identifier1FieldKey);
+            Assert.Equal(string.Empty, defaults.VideoOtoscopeConfiguration.PrimaryCamera);
+            var primaryEar = defaults.GeneralConfiguration.PrimaryEar;
+
+            File.WriteAllText(ConfigurationUtil.GeneralConfigurationFilePath, "<GeneralConfiguration><not closed");
+            File.WriteAllText(ConfigurationUtil.VideoOtoscopeConfigurationFilePath, "<VideoOtoscopeConfiguration Version=\"9.9\" />");
+            File.WriteAllText(ConfigurationUtil.CortiConfigurationFilePath, "<Other />");
+
+            Assert.Equal(primaryEar, GeneralConfiguration.CreateGeneralConfiguration().PrimaryEar);
+            Assert.Equal(string.Empty, VideoOtoscopeConfiguration.CreateVideoOtoscopeConfiguration().PrimaryCamera);
+            Assert.Equal(FieldNames.PatientId.Key, CortiConfiguration.CreateCortiConfiguration().Identifier1FieldKey);
+        }
+    }
+}
