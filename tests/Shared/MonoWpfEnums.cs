@@ -8,7 +8,7 @@ namespace TestSupport
     /// Test helper shared by the test projects (linked into each): Mono has no WPF, yet the domain and
     /// view-model types name some of its types (IObjectSource names HorizontalAlignment, wide-band graph
     /// lines hold a Style, Brush and DoubleCollection, a screening reflex a SolidColorBrush, the core's
-    /// ViewModel a CommandBindingCollection, Ixtador.Wpf carries ThemeInfo, the core's StringUtil keeps a
+    /// ViewModel a CommandBindingCollection, the PTA panel a Visibility, Ixtador.Wpf carries ThemeInfo, the core's StringUtil keeps a
     /// Color from Colors.Black, a screening reflex takes its colour from Brushes). Mono resolves the type of every
     /// field before it lays a class out, so when the runtime cannot find PresentationFramework or
     /// PresentationCore this supplies a generated assembly of that name holding just those types, empty
@@ -79,6 +79,12 @@ namespace TestSupport
                 var solidColorBrush = module.DefineType("System.Windows.Media.SolidColorBrush", TypeAttributes.Public, brush);
                 solidColorBrush.CreateTypeInfo();
                 module.DefineType("System.Windows.Media.DoubleCollection", TypeAttributes.Public).CreateTypeInfo();
+                // The audiogram's PTA/SII panel keeps a Visibility per value.
+                var visibility = module.DefineEnum("System.Windows.Visibility", TypeAttributes.Public, typeof(byte));
+                visibility.DefineLiteral("Visible", (byte) 0);
+                visibility.DefineLiteral("Hidden", (byte) 1);
+                visibility.DefineLiteral("Collapsed", (byte) 2);
+                visibility.CreateTypeInfo();
                 // A screening reflex takes its colour from Brushes: here each brush is null.
                 var brushes = module.DefineType("System.Windows.Media.Brushes", TypeAttributes.Public | TypeAttributes.Sealed | TypeAttributes.Abstract);
                 foreach (var name in new[] { "Black", "Blue", "Red" })
