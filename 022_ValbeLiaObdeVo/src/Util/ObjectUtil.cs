@@ -10,7 +10,7 @@ namespace ValbeLia.IxtadorCore.Util
         /// <summary>
         /// Reads a value from an object that may be null; a null object gives the default.
         /// </summary>
-        public static TValue GetValue<TObject, TValue>(TObject instance, Func<TObject, TValue> getter, TValue defaultValue = default(TValue))
+        public static TValue GetValue<TObject, TValue>(this TObject instance, Func<TObject, TValue> getter, TValue defaultValue = default(TValue))
         {
             return Equals(instance, null) ? defaultValue : getter(instance);
         }
