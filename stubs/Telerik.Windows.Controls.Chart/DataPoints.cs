@@ -16,12 +16,12 @@ namespace Telerik.Charting
         public object Label { get; set; }
     }
 
-    /// <summary>A point with a numeric X and Y.</summary>
+    /// <summary>A point with a numeric X and a Y that may be missing.</summary>
     public class ScatterDataPoint : DataPoint
     {
         public double XValue { get; set; }
 
-        public double YValue { get; set; }
+        public double? YValue { get; set; }
     }
 
     /// <summary>A point on a categorical axis.</summary>
