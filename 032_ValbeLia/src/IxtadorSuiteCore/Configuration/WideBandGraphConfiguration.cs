@@ -8,7 +8,6 @@ using ValbeLia.IxtadorCore.Framework.Property;
 using ValbeLia.IxtadorCore.Interfaces;
 using ValbeLia.IxtadorCore.Util;
 using ValbeLia.IxtadorSuiteCore.Properties;
-using ValbeLia.IxtadorSuiteCore.Reporting;
 using ValbeLia.IxtadorTympanometry.Domain.Model;
 namespace ValbeLia.IxtadorSuiteCore.Configuration
 {

@@ -7,7 +7,6 @@ using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorCore.Framework.Property;
 using ValbeLia.IxtadorCore.Util;
 using ValbeLia.IxtadorSuiteCore.Properties;
-using Property = ValbeLia.IxtadorCore.Framework.Property.Property;
 
 namespace ValbeLia.IxtadorSuiteCore.Configuration
 {

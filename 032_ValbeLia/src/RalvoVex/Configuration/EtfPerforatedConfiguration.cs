@@ -173,12 +173,12 @@ namespace ValbeLia.IxtadorSuiteCore.Configuration
             {
                 // Reads and writes go through the factory-created property, which is what
                 // Serialize writes and IsChanged checks.
-                return ((ValueHolder<Ear>)this.layoutProperty).Value;
+                return ((IxtadorCore.Framework.Property.ValueHolder<Ear>)this.layoutProperty).Value;
             }
 
             set
             {
-                ((ValueHolder<Ear>)this.layoutProperty).Value = value;
+                ((IxtadorCore.Framework.Property.ValueHolder<Ear>)this.layoutProperty).Value = value;
             }
         }
 
@@ -189,12 +189,12 @@ namespace ValbeLia.IxtadorSuiteCore.Configuration
         {
             get
             {
-                return ((ValueHolder<PerforatedOptions>)this.optionsProperty).Value;
+                return ((IxtadorCore.Framework.Property.ValueHolder<PerforatedOptions>)this.optionsProperty).Value;
             }
 
             set
             {
-                ((ValueHolder<PerforatedOptions>)this.optionsProperty).Value = value;
+                ((IxtadorCore.Framework.Property.ValueHolder<PerforatedOptions>)this.optionsProperty).Value = value;
             }
         }
 

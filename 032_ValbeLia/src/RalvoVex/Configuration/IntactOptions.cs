@@ -5,7 +5,6 @@ using System.Linq.Expressions;
 using ValbeLia.IxtadorCore.Framework.Property;
 using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorCore.Util;
-using ValbeLia.IxtadorCore.Util.i18n;
 using ValbeLia.IxtadorSuiteCore.Properties;
 
 namespace ValbeLia.IxtadorSuiteCore.Configuration

@@ -164,12 +164,12 @@ namespace ValbeLia.IxtadorSuiteCore.Configuration
             {
                 // Reads and writes go through the factory-created property, which is what
                 // Serialize writes and IsChanged checks.
-                return ((ValueHolder<Option>)this.etfGraphProperty).Value;
+                return ((IxtadorCore.Framework.Property.ValueHolder<Option>)this.etfGraphProperty).Value;
             }
 
             set
             {
-                ((ValueHolder<Option>)this.etfGraphProperty).Value = value;
+                ((IxtadorCore.Framework.Property.ValueHolder<Option>)this.etfGraphProperty).Value = value;
             }
         }
 
@@ -180,12 +180,12 @@ namespace ValbeLia.IxtadorSuiteCore.Configuration
         {
             get
             {
-                return ((ValueHolder<Option>)this.etfTableProperty).Value;
+                return ((IxtadorCore.Framework.Property.ValueHolder<Option>)this.etfTableProperty).Value;
             }
 
             set
             {
-                ((ValueHolder<Option>)this.etfTableProperty).Value = value;
+                ((IxtadorCore.Framework.Property.ValueHolder<Option>)this.etfTableProperty).Value = value;
             }
         }
 

@@ -424,6 +424,12 @@ namespace ValbeLia.IxtadorSuiteCore.Configuration.Reflex {
 		}
 
 		/// <summary>
+		/// The stimulus options show no tooltips.
+		/// </summary>
+		protected override void SetOptionTooltips() {
+		}
+
+		/// <summary>
 		/// Fills any property still null after loading with the same enabled default the
 		/// parameterless constructor uses, so a source that lacks an entry still yields all
 		/// thirteen options.

@@ -4,8 +4,6 @@ using System.ComponentModel.Composition;
 using System.Linq.Expressions;
 
 using ValbeLia.IxtadorCore.Configurations;
-using ValbeLia.IxtadorCore.Domain.ComponentInitialization;
-using ValbeLia.IxtadorCore.Domain.ComponentInitialization.Data;
 using ValbeLia.IxtadorCore.Domain.Model;
 using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorCore.Framework.Property;
@@ -14,7 +12,6 @@ using ValbeLia.IxtadorCore.Util;
 
 using ValbeLia.IxtadorSuiteCore.Properties;
 using ValbeLia.IxtadorSuiteCore.Views.Reflex;
-using ValbeLia.IxtadorTympanometry.Domain.Factory;
 using ValbeLia.IxtadorTympanometry.Domain.Model;
 
 namespace ValbeLia.IxtadorSuiteCore.Configuration.Reflex

@@ -14,6 +14,7 @@ using ValbeLia.IxtadorCore.Util;
 using ValbeLia.IxtadorSuiteCore.Configuration.Reflex;
 using ValbeLia.IxtadorSuiteCore.Properties;
 using ValbeLia.IxtadorSuiteCore.Source.Domain.ModelEntities;
+using ValbeLia.IxtadorTympanometry.Domain;
 using ValbeLia.IxtadorTympanometry.Domain.Model;
 using ValbeLia.IxtadorTympanometry.Domain.ModelEntities;
 using NLog;

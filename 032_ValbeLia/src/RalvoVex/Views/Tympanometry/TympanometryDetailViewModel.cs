@@ -354,7 +354,7 @@ namespace ValbeLia.IxtadorSuiteCore.Views.Tympanometry
 
         #region Constructor
 
-        public TympanometryDetailViewModel(TympanometryGraphConfiguration configuration, IDataProvider dataProvider, bool isEtf, Ear ear = null)
+        public TympanometryDetailViewModel(TympanometryGraphConfiguration configuration, IDataProvider dataProvider, bool isEtf = false, Ear ear = null)
         {
             this.CtorHelper(configuration, isEtf, ear);
             // Picks the session test that matches both the ear and the configured probe tone. With
@@ -374,7 +374,7 @@ namespace ValbeLia.IxtadorSuiteCore.Views.Tympanometry
             this.UpdateData((IDiagnosticTympanometry<DiagnosticLine>)null);
         }
 
-        public TympanometryDetailViewModel(ScreeningConfiguration configuration, IDataProvider dataProvider, bool isEtf, Ear ear = null)
+        public TympanometryDetailViewModel(ScreeningConfiguration configuration, IDataProvider dataProvider, bool isEtf = false, Ear ear = null)
         {
             // The screening settings are wrapped in a fresh graph configuration that carries only
             // Layout. The probe tone used for the search below still comes from the screening

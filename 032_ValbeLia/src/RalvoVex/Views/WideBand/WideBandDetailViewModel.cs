@@ -14,6 +14,8 @@ using SweepDirection = ValbeLia.IxtadorTympanometry.Domain.Model.SweepDirection;
 
 namespace ValbeLia.IxtadorSuiteCore.Views.WideBand
 {
+  using Util = ValbeLia.IxtadorCore.Util;
+
   /// <summary>
   /// Table row for one ear's wideband result. Each public value is backed by a factory-created
   /// Property, so setting it raises change notification for bindings under the matching

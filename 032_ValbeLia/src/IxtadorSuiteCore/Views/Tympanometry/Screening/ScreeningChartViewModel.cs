@@ -11,10 +11,12 @@ namespace ValbeLia.IxtadorSuiteCore.Views.Tympanometry.Screening
     using ValbeLia.IxtadorCore.Util;
     using ValbeLia.IxtadorSuiteCore.Configuration;
     using ValbeLia.IxtadorSuiteCore.Source.Domain.ModelEntities;
+    using ValbeLia.IxtadorTympanometry.Domain;
     using ValbeLia.IxtadorTympanometry.Domain.Model;
     using ValbeLia.IxtadorTympanometry.Domain.ModelEntities;
     using NLog;
     using Telerik.Charting;
+    using SweepDirection = ValbeLia.IxtadorTympanometry.Domain.Model.SweepDirection;
 
     /// <summary>
     ///     View model for the screening chart.

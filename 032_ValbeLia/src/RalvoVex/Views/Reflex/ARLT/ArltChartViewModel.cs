@@ -9,6 +9,7 @@ using ValbeLia.IxtadorSuiteCore.Configuration.Reflex;
 using ValbeLia.IxtadorSuiteCore.Properties;
 using ValbeLia.IxtadorSuiteCore.Source.Domain.ModelEntities;
 using ValbeLia.IxtadorSuiteCore.Source.ValbeLia.IxtadorSuiteCore.Views;
+using ValbeLia.IxtadorTympanometry.Domain;
 using ValbeLia.IxtadorTympanometry.Domain.Model;
 using ValbeLia.IxtadorTympanometry.Domain.ModelEntities;
 

@@ -14,6 +14,7 @@ namespace ValbeLia.IxtadorSuiteCore.Views.Reflex.Decay
     using ValbeLia.IxtadorCore.Util;
     using ValbeLia.IxtadorSuiteCore.Configuration.Reflex;
     using ValbeLia.IxtadorSuiteCore.Source.Domain.ModelEntities;
+    using ValbeLia.IxtadorTympanometry.Domain;
     using ValbeLia.IxtadorTympanometry.Domain.Model;
     using ValbeLia.IxtadorTympanometry.Domain.ModelEntities;
 

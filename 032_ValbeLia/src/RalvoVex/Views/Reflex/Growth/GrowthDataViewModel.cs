@@ -187,7 +187,7 @@ namespace ValbeLia.IxtadorSuiteCore.Views.Reflex.Growth
 			propertyFactory.CreateProperty(SelectedChartPropertyName, out selectedChartProperty);
 			propertyFactory.CreateProperty(DisplayReflexesPropertyName, out displayReflexesProperty, new List<ReflexThresholdTympanometry>());
 			propertyFactory.CreateProperty(ViewModelsPropertyName, out viewModels, new ObservableCollection<ReflexChartViewModel>());
-			propertyFactory.CreateProperty(ShowScrollButtonsPropertyName, out showScrollButtonsProperty, defaultValue: true);
+			propertyFactory.CreateProperty(ShowScrollButtonsPropertyName, out showScrollButtonsProperty, initialValue: true);
 			RefreshReflexGraph = true;
 		}
 
@@ -298,12 +298,12 @@ namespace ValbeLia.IxtadorSuiteCore.Views.Reflex.Growth
 				{
 					double minimum = yAxisRange.Minimum;
 					DoubleRange yAxisRange2 = new DoubleRange(yAxisRange.Maximum * -1.0, minimum * -1.0);
-					reflexChartViewModel.UpdateData(reflex, yAxisRange2, isLineDown: true);
+					reflexChartViewModel.UpdateData(reflex, yAxisRange2, invertReflexGraph: true);
 					yAxisRange2.Dispose();
 				}
 				else
 				{
-					reflexChartViewModel.UpdateData(reflex, yAxisRange, isLineDown: false);
+					reflexChartViewModel.UpdateData(reflex, yAxisRange, invertReflexGraph: false);
 				}
 				ViewModels.Add(reflexChartViewModel);
 				yAxisRange.Dispose();
@@ -352,7 +352,7 @@ namespace ValbeLia.IxtadorSuiteCore.Views.Reflex.Growth
 			int num = DisplayReflexes.IndexOf(threshold);
 			if (num >= 0 && num <= ViewModels.Count - 1)
 			{
-				ViewModels[num].UpdateData(threshold, null, isLineDown: false);
+				ViewModels[num].UpdateData(threshold, null, invertReflexGraph: false);
 			}
 		}
 

@@ -183,6 +183,35 @@ namespace ValbeLia.IxtadorSuiteCore.Views.Reflex.Growth
             return infoA.CompareTo(infoB);
         }
 
+        /// <summary>
+        /// Shows the growth test at DisplayIndex among the session's growth tests that the graph
+        /// configuration takes in (see VariableGraphListViewModel.FindReflexTests); without one the
+        /// report shows no data. A change raised while an update runs starts no second one.
+        /// </summary>
+        public void UpdateData(Session session)
+        {
+            if (updateInProgress) return;
+
+            updateInProgress = true;
+            try
+            {
+                ReflexGrowthTestList = VariableGraphListViewModel.FindReflexTests<ReflexGrowthTympanometry>(session, reflexGraphConfigurationHolder.Principal);
+                ReflexGrowthTest = ReflexGrowthTestList.ElementAtOrDefault(DisplayIndex);
+                if (ReflexGrowthTest == null)
+                {
+                    UpdateNoMatchingData();
+                }
+                else
+                {
+                    UpdateData(ReflexGrowthTest);
+                }
+            }
+            finally
+            {
+                updateInProgress = false;
+            }
+        }
+
         public void UpdateData(ReflexGrowthTympanometry growth)
         {
             // A null growth test leaves every value and chart as it was.

@@ -1,5 +1,4 @@
 using ValbeLia.IxtadorCore.Domain.Model;
-using ValbeLia.IxtadorSuiteCore.Extensions;
 using ValbeLia.IxtadorTympanometry.Domain.Model;
 using System;
 using System.Linq.Expressions;

@@ -146,7 +146,7 @@ namespace ValbeLia.IxtadorSuiteCore.Views.Tympanometry.MultiHz
             // No multi-frequency test for this ear leaves both panels empty.
             if (tympanometry == null)
             {
-                tympanometryChartViewModelProperty.Value.UpdateData(null, true);
+                tympanometryChartViewModelProperty.Value.UpdateData((IDiagnosticTympanometry<DiagnosticLine>)null, true);
                 tympanometryDetailViewModelProperty.Value.UpdateData(null, 1, false, false, true);
                 return;
             }
@@ -189,7 +189,7 @@ namespace ValbeLia.IxtadorSuiteCore.Views.Tympanometry.MultiHz
             {
                 if (savedTympanometries == null)
                 {
-                    tympanometryChartViewModelProperty.Value.UpdateData(null, true);
+                    tympanometryChartViewModelProperty.Value.UpdateData((IDiagnosticTympanometry<DiagnosticLine>)null, true);
                     tympanometryDetailViewModelProperty.Value.UpdateData(null, 1, false, false, true);
                     return;
                 }
@@ -202,7 +202,7 @@ namespace ValbeLia.IxtadorSuiteCore.Views.Tympanometry.MultiHz
                     tympanometryDetailViewModelProperty.Value.UpdateData(savedTympanometries[0], 1, false, false, true);
                     return;
                 }
-                tympanometryChartViewModelProperty.Value.UpdateData(null, true);
+                tympanometryChartViewModelProperty.Value.UpdateData((IDiagnosticTympanometry<DiagnosticLine>)null, true);
                 tympanometryDetailViewModelProperty.Value.UpdateData(null, 1, false, false, true);
                 return;
             }
@@ -210,7 +210,7 @@ namespace ValbeLia.IxtadorSuiteCore.Views.Tympanometry.MultiHz
             {
                 if (savedTympanometries == null)
                 {
-                    tympanometryChartViewModelProperty.Value.UpdateData(null, true);
+                    tympanometryChartViewModelProperty.Value.UpdateData((IDiagnosticTympanometry<DiagnosticLine>)null, true);
                     tympanometryDetailViewModelProperty.Value.UpdateData(null, 1, false, false, true);
                     return;
                 }
@@ -223,7 +223,7 @@ namespace ValbeLia.IxtadorSuiteCore.Views.Tympanometry.MultiHz
                     tympanometryDetailViewModelProperty.Value.UpdateData(savedTympanometries[1], 1, false, false, true);
                     return;
                 }
-                tympanometryChartViewModelProperty.Value.UpdateData(null, true);
+                tympanometryChartViewModelProperty.Value.UpdateData((IDiagnosticTympanometry<DiagnosticLine>)null, true);
                 tympanometryDetailViewModelProperty.Value.UpdateData(null, 1, false, false, true);
                 return;
             }
@@ -231,7 +231,7 @@ namespace ValbeLia.IxtadorSuiteCore.Views.Tympanometry.MultiHz
             {
                 if (savedTympanometries == null)
                 {
-                    tympanometryChartViewModelProperty.Value.UpdateData(null, true);
+                    tympanometryChartViewModelProperty.Value.UpdateData((IDiagnosticTympanometry<DiagnosticLine>)null, true);
                     tympanometryDetailViewModelProperty.Value.UpdateData(null, 1, false, false, true);
                     return;
                 }
@@ -243,11 +243,11 @@ namespace ValbeLia.IxtadorSuiteCore.Views.Tympanometry.MultiHz
                     tympanometryDetailViewModelProperty.Value.UpdateData(savedTympanometries[2], 1, false, false, true);
                     return;
                 }
-                tympanometryChartViewModelProperty.Value.UpdateData(null, true);
+                tympanometryChartViewModelProperty.Value.UpdateData((IDiagnosticTympanometry<DiagnosticLine>)null, true);
                 tympanometryDetailViewModelProperty.Value.UpdateData(null, 1, false, false, true);
                 return;
             }
-            tympanometryChartViewModelProperty.Value.UpdateData(null, true);
+            tympanometryChartViewModelProperty.Value.UpdateData((IDiagnosticTympanometry<DiagnosticLine>)null, true);
             tympanometryDetailViewModelProperty.Value.UpdateData(null, 1, false, false, true);
         }
 

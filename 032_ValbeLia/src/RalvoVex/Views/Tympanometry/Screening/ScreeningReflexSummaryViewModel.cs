@@ -9,7 +9,6 @@ using System.Linq.Expressions;
 using System.Collections.Generic;
 using ValbeLia.IxtadorTympanometry.Domain.Model;
 using ValbeLia.IxtadorTympanometry.Domain.ModelEntities;
-using ValbeLia.IxtadorCore.DataModel.Beldevia;
 using NLog;
 
 namespace ValbeLia.IxtadorSuiteCore.Views.Tympanometry.Screening

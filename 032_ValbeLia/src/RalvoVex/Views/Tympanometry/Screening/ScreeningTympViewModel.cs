@@ -9,7 +9,6 @@ using ValbeLia.IxtadorCore.Util;
 using ValbeLia.IxtadorSuiteCore.Configuration;
 using ValbeLia.IxtadorTympanometry.Domain.Model;
 using ValbeLia.IxtadorTympanometry.Domain.ModelEntities;
-using ValbeLia.IxtadorCore.DataModel.Beldevia;
 using System;
 using NLog;
 

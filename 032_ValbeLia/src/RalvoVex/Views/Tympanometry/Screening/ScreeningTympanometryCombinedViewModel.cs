@@ -96,8 +96,8 @@ namespace ValbeLia.IxtadorSuiteCore.Views.Tympanometry.Screening
             // CreateScreeningGraphViewModel reads configurationHolder, so the holder must exist
             // before this line.
             propertyFactory.CreateProperty(ScreeningGraphViewModelPropertyName, out this.screeningGraphViewModelProperty, CreateScreeningGraphViewModel(dataProvider));
-            propertyFactory.CreateProperty(RightTympanometryDetailViewModelPropertyName, out this.rightTympanometryDetailViewModelProperty, new TympanometryDetailViewModel(rightScreeningConfiguration, dataProvider, isSummary: false, ear: Ear.Right));
-            propertyFactory.CreateProperty(LeftTympanometryDetailViewModelPropertyName, out this.leftTympanometryDetailViewModelProperty, new TympanometryDetailViewModel(leftScreeningConfiguration, dataProvider, isSummary: false, ear: Ear.Left));
+            propertyFactory.CreateProperty(RightTympanometryDetailViewModelPropertyName, out this.rightTympanometryDetailViewModelProperty, new TympanometryDetailViewModel(rightScreeningConfiguration, dataProvider, isEtf: false, ear: Ear.Right));
+            propertyFactory.CreateProperty(LeftTympanometryDetailViewModelPropertyName, out this.leftTympanometryDetailViewModelProperty, new TympanometryDetailViewModel(leftScreeningConfiguration, dataProvider, isEtf: false, ear: Ear.Left));
             propertyFactory.CreateProperty(RightScreeningReflexSummaryViewModelPropertyName, out this.rightScreeningReflextSummaryViewModelProperty, new ScreeningReflexSummaryViewModel(rightScreeningConfiguration) { ReflexPhraseDisplay = true });
             propertyFactory.CreateProperty(LeftScreeningReflexSummaryViewModelPropertyName, out this.leftScreeningReflexSummaryViewModelProperty, new ScreeningReflexSummaryViewModel(leftScreeningConfiguration) { ReflexPhraseDisplay = true });
             propertyFactory.CreateProperty(IsCombinedPropertyName, out isCombinedProperty, Equals(configurationHolder.Principal.Layout, Ear.Both));
@@ -214,8 +214,8 @@ namespace ValbeLia.IxtadorSuiteCore.Views.Tympanometry.Screening
             {
                 var tympanometryTestEmptyList = new List<IScreeningTympanometry<DiagnosticLine>>();
                 ScreeningGraphViewModel.UpdateData(tympanometryTestEmptyList);
-                RightTympanometryDetailViewModel.UpdateData(null, 1, true, showBaselineText: true);
-                LefTympanometryDetailViewModel.UpdateData(null, 1, true, showBaselineText: true);
+                RightTympanometryDetailViewModel.UpdateData(null, 1, true);
+                LefTympanometryDetailViewModel.UpdateData(null, 1, true);
                 return;
             }
 

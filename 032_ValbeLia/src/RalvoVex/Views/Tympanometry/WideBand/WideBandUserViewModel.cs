@@ -13,8 +13,6 @@ using ValbeLia.IxtadorSuiteCore.Source.Views.Tympanometry.WideBand;
 using ValbeLia.IxtadorSuiteCore.Views.WideBand;
 using ValbeLia.IxtadorTympanometry.Domain.Model;
 using ValbeLia.IxtadorTympanometry.Domain.ModelEntities;
-using ValbeLia.IxtadorTympanometry.Reporting.Report.Tympanometry;
-using ValbeLia.IxtadorTympanometry.Reporting.Report.Tympanometry.WideBand;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -991,9 +989,9 @@ namespace ValbeLia.IxtadorSuiteCore.Views.Tympanometry.WideBand
 
                 absorbanceChartViewModelProperty.Value.UpdateData(null, UserIndex);
                 diffChartViewModelProperty.Value.UpdateData(null, UserIndex);
-                tympChartViewModelProperty.Value.UpdateData(null, false);
+                tympChartViewModelProperty.Value.UpdateData((IDiagnosticTympanometry<DiagnosticLine>)null, false);
                 widebandDetailViewModelProperty.Value.UpdateData(null);
-                tympDetailViewModelProperty.Value.UpdateData(null);
+                tympDetailViewModelProperty.Value.UpdateData((IDiagnosticTympanometry<DiagnosticLine>)null);
                 return;
             }
 

@@ -1,6 +1,5 @@
 using ValbeLia.IxtadorCore.Domain.Model;
 using ValbeLia.IxtadorSuiteCore.Converters;
-using ValbeLia.IxtadorSuiteCore.Source.ViewModels;
 using ValbeLia.IxtadorSuiteCore.Views;
 using ValbeLia.IxtadorSuiteCore.Views.Tympanometry;
 using ValbeLia.IxtadorTympanometry.Domain.Model;
