@@ -18,6 +18,9 @@ namespace Telerik.Windows.Controls
     [ContentProperty("Series")]
     public class RadCartesianChart : Control
     {
+        private CartesianAxis horizontalAxis;
+        private CartesianAxis verticalAxis;
+
         public static readonly DependencyProperty AnnotationsProviderProperty =
             DependencyProperty.Register("AnnotationsProvider", typeof(ChartAnnotationsProvider), typeof(RadCartesianChart),
                 new PropertyMetadata(null, OnAnnotationsProviderChanged));
@@ -35,9 +38,18 @@ namespace Telerik.Windows.Controls
 
         public ObservableCollection<CartesianChartAnnotation> Annotations { get; }
 
-        public CartesianAxis HorizontalAxis { get; set; }
+        /// <summary>The axes are logical children of the chart, so their bindings see its DataContext.</summary>
+        public CartesianAxis HorizontalAxis
+        {
+            get { return horizontalAxis; }
+            set { ReplaceLogicalChild(ref horizontalAxis, value); }
+        }
 
-        public CartesianAxis VerticalAxis { get; set; }
+        public CartesianAxis VerticalAxis
+        {
+            get { return verticalAxis; }
+            set { ReplaceLogicalChild(ref verticalAxis, value); }
+        }
 
         public ChartAnnotationsProvider AnnotationsProvider
         {
@@ -50,6 +62,19 @@ namespace Telerik.Windows.Controls
             var size = base.ArrangeOverride(arrangeBounds);
             UIUpdated?.Invoke(this, EventArgs.Empty);
             return size;
+        }
+
+        private void ReplaceLogicalChild(ref CartesianAxis axis, CartesianAxis value)
+        {
+            if (axis != null)
+            {
+                RemoveLogicalChild(axis);
+            }
+            axis = value;
+            if (axis != null)
+            {
+                AddLogicalChild(axis);
+            }
         }
 
         private static void OnAnnotationsProviderChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
@@ -212,11 +237,32 @@ namespace Telerik.Windows.Controls.ChartView
 
     public abstract class NumericalAxis : CartesianAxis
     {
-        public double Minimum { get; set; } = double.NegativeInfinity;
+        public static readonly DependencyProperty MinimumProperty =
+            DependencyProperty.Register("Minimum", typeof(double), typeof(NumericalAxis), new PropertyMetadata(double.NegativeInfinity));
 
-        public double Maximum { get; set; } = double.PositiveInfinity;
+        public static readonly DependencyProperty MaximumProperty =
+            DependencyProperty.Register("Maximum", typeof(double), typeof(NumericalAxis), new PropertyMetadata(double.PositiveInfinity));
 
-        public double MajorStep { get; set; }
+        public static readonly DependencyProperty MajorStepProperty =
+            DependencyProperty.Register("MajorStep", typeof(double), typeof(NumericalAxis), new PropertyMetadata(0.0));
+
+        public double Minimum
+        {
+            get { return (double)GetValue(MinimumProperty); }
+            set { SetValue(MinimumProperty, value); }
+        }
+
+        public double Maximum
+        {
+            get { return (double)GetValue(MaximumProperty); }
+            set { SetValue(MaximumProperty, value); }
+        }
+
+        public double MajorStep
+        {
+            get { return (double)GetValue(MajorStepProperty); }
+            set { SetValue(MajorStepProperty, value); }
+        }
 
         public bool IsInverse { get; set; }
     }
