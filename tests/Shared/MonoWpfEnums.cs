@@ -9,10 +9,11 @@ namespace TestSupport
     /// view-model types name some of its types (IObjectSource names HorizontalAlignment, wide-band graph
     /// lines hold a Style, Brush and DoubleCollection, a screening reflex a SolidColorBrush, the core's
     /// ViewModel a CommandBindingCollection, Ixtador.Wpf carries ThemeInfo, the core's StringUtil keeps a
-    /// Color from Colors.Black, a screening reflex takes its colour from Brushes). Mono resolves the type of every
-    /// field before it lays a class out, so when the runtime cannot find PresentationFramework or
-    /// PresentationCore this supplies a generated assembly of that name holding just those types, empty
-    /// (the colour and the brushes read as the empty Color and null).
+    /// Color from Colors.Black, a screening reflex takes its colour from Brushes, the chart view models look
+    /// their brushes up through Application.Current and build GridLength rows and dash patterns). Mono
+    /// resolves the type of every field before it lays a class out, so when the runtime cannot find
+    /// PresentationFramework or PresentationCore this supplies a generated assembly of that name holding
+    /// just those types, empty (colours, brushes and resources read as the empty Color and null).
     /// Code that needs real WPF still cannot run.
     /// </summary>
     internal static class MonoWpfEnums
@@ -63,6 +64,33 @@ namespace TestSupport
                 var themeInfo = module.DefineType("System.Windows.ThemeInfoAttribute", TypeAttributes.Public, typeof(Attribute));
                 EmptyConstructor(themeInfo, typeof(Attribute), locationType, locationType);
                 themeInfo.CreateTypeInfo();
+                // The chart view models build GridLength rows and read their brushes with
+                // Application.Current.FindResource: here a current application that finds nothing.
+                var gridLength = module.DefineType("System.Windows.GridLength", TypeAttributes.Public | TypeAttributes.Sealed | TypeAttributes.SequentialLayout, typeof(ValueType));
+                var gridLengthValue = gridLength.DefineField("value", typeof(double), FieldAttributes.Private);
+                var gridLengthConstructor = gridLength.DefineConstructor(MethodAttributes.Public, CallingConventions.Standard, new[] { typeof(double) }).GetILGenerator();
+                gridLengthConstructor.Emit(OpCodes.Ldarg_0);
+                gridLengthConstructor.Emit(OpCodes.Ldarg_1);
+                gridLengthConstructor.Emit(OpCodes.Stfld, gridLengthValue);
+                gridLengthConstructor.Emit(OpCodes.Ret);
+                gridLength.CreateTypeInfo();
+                var application = module.DefineType("System.Windows.Application", TypeAttributes.Public);
+                var current = application.DefineField("current", application, FieldAttributes.Private | FieldAttributes.Static);
+                var applicationConstructor = application.DefineDefaultConstructor(MethodAttributes.Public);
+                var initializer = application.DefineTypeInitializer().GetILGenerator();
+                initializer.Emit(OpCodes.Newobj, applicationConstructor);
+                initializer.Emit(OpCodes.Stsfld, current);
+                initializer.Emit(OpCodes.Ret);
+                var getCurrent = application.DefineMethod("get_Current", MethodAttributes.Public | MethodAttributes.Static | MethodAttributes.SpecialName, application, Type.EmptyTypes).GetILGenerator();
+                getCurrent.Emit(OpCodes.Ldsfld, current);
+                getCurrent.Emit(OpCodes.Ret);
+                foreach (var name in new[] { "FindResource", "TryFindResource" })
+                {
+                    var find = application.DefineMethod(name, MethodAttributes.Public, typeof(object), new[] { typeof(object) }).GetILGenerator();
+                    find.Emit(OpCodes.Ldnull);
+                    find.Emit(OpCodes.Ret);
+                }
+                application.CreateTypeInfo();
                 presentationFramework = assembly;
             }
             return presentationFramework;
@@ -75,10 +103,18 @@ namespace TestSupport
                 var assembly = AppDomain.CurrentDomain.DefineDynamicAssembly(new AssemblyName("PresentationCore"), AssemblyBuilderAccess.Run);
                 var module = assembly.DefineDynamicModule("PresentationCore");
                 var brush = module.DefineType("System.Windows.Media.Brush", TypeAttributes.Public);
-                brush.CreateTypeInfo();
+                var brushType = brush.CreateTypeInfo().AsType();
+                // StringUtil keeps Colors.Black in a static field, so a Color value type and
+                // Colors that give the empty Color let the core's string helpers load; the
+                // multi-Hz delta chart makes a SolidColorBrush of Colors.Gray.
+                var color = module.DefineType("System.Windows.Media.Color", TypeAttributes.Public | TypeAttributes.Sealed | TypeAttributes.SequentialLayout, typeof(ValueType));
+                var colorType = color.CreateTypeInfo().AsType();
                 var solidColorBrush = module.DefineType("System.Windows.Media.SolidColorBrush", TypeAttributes.Public, brush);
+                EmptyConstructor(solidColorBrush, brushType);
+                EmptyConstructor(solidColorBrush, brushType, colorType);
                 solidColorBrush.CreateTypeInfo();
-                module.DefineType("System.Windows.Media.DoubleCollection", TypeAttributes.Public).CreateTypeInfo();
+                // A dash pattern is written as a collection initializer: a list of doubles.
+                module.DefineType("System.Windows.Media.DoubleCollection", TypeAttributes.Public, typeof(System.Collections.Generic.List<double>)).CreateTypeInfo();
                 // A screening reflex takes its colour from Brushes: here each brush is null.
                 var brushes = module.DefineType("System.Windows.Media.Brushes", TypeAttributes.Public | TypeAttributes.Sealed | TypeAttributes.Abstract);
                 foreach (var name in new[] { "Black", "Blue", "Red" })
@@ -88,17 +124,16 @@ namespace TestSupport
                     getter.Emit(OpCodes.Ret);
                 }
                 brushes.CreateTypeInfo();
-                // StringUtil keeps Colors.Black in a static field, so a Color value type and a
-                // Colors.Black that gives the empty Color let the core's string helpers load.
-                var color = module.DefineType("System.Windows.Media.Color", TypeAttributes.Public | TypeAttributes.Sealed | TypeAttributes.SequentialLayout, typeof(ValueType));
-                color.CreateTypeInfo();
                 var colors = module.DefineType("System.Windows.Media.Colors", TypeAttributes.Public | TypeAttributes.Sealed | TypeAttributes.Abstract);
-                var black = colors.DefineMethod("get_Black", MethodAttributes.Public | MethodAttributes.Static | MethodAttributes.SpecialName, color, Type.EmptyTypes).GetILGenerator();
-                black.DeclareLocal(color);
-                black.Emit(OpCodes.Ldloca_S, (byte) 0);
-                black.Emit(OpCodes.Initobj, color);
-                black.Emit(OpCodes.Ldloc_0);
-                black.Emit(OpCodes.Ret);
+                foreach (var name in new[] { "Black", "Gray" })
+                {
+                    var getter = colors.DefineMethod("get_" + name, MethodAttributes.Public | MethodAttributes.Static | MethodAttributes.SpecialName, colorType, Type.EmptyTypes).GetILGenerator();
+                    getter.DeclareLocal(colorType);
+                    getter.Emit(OpCodes.Ldloca_S, (byte) 0);
+                    getter.Emit(OpCodes.Initobj, colorType);
+                    getter.Emit(OpCodes.Ldloc_0);
+                    getter.Emit(OpCodes.Ret);
+                }
                 colors.CreateTypeInfo();
                 var bindings = module.DefineType("System.Windows.Input.CommandBindingCollection", TypeAttributes.Public);
                 EmptyConstructor(bindings, typeof(object));
