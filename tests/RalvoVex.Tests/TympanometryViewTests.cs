@@ -12,6 +12,7 @@ using ValbeLia.IxtadorCore.Framework.Property;
 using ValbeLia.IxtadorCore.Interfaces;
 using ValbeLia.IxtadorSuiteCore.Configuration;
 using ValbeLia.IxtadorSuiteCore.Configuration.Reflex;
+using ValbeLia.IxtadorSuiteCore.Configuration.Suite;
 using ValbeLia.IxtadorSuiteCore.Domain.ModelEntities;
 using ValbeLia.IxtadorSuiteCore.Source.Views.Tympanometry.WideBand;
 using ValbeLia.IxtadorSuiteCore.Util;
@@ -19,6 +20,7 @@ using ValbeLia.IxtadorSuiteCore.Views.Reflex;
 using ValbeLia.IxtadorSuiteCore.Views.Reflex.Decay;
 using ValbeLia.IxtadorSuiteCore.Views.Tympanometry;
 using ValbeLia.IxtadorSuiteCore.Views.Tympanometry.Diagnostic;
+using ValbeLia.IxtadorSuiteCore.Views.Tympanometry.WideBand;
 using ValbeLia.IxtadorTympanometry.Domain.Model;
 using ValbeLia.IxtadorTympanometry.Domain.ModelEntities;
 using Xunit;
@@ -151,20 +153,26 @@ namespace RalvoVex.Tests
         }
 
         [Fact]
-        public void TheDifferenceChartDrawsTheDifferenceCurveOfItsUserTab()
+        public void AUserTabHoldingADifferenceShowsTheDifferenceChartOfItsOperands()
         {
-            var difference = new WBDiffData { WbAbsGraphType = WbAbsGraphType.Reflectance };
+            var difference = new WBDiffData { WbAbsGraphType = WbAbsGraphType.Reflectance, OperandLeft = "Norm", OperandRight = "R", NormSettingName = "Adult" };
             difference.WideBandGraphLines.Add(GraphLine(WbAbsGraphLineType.MainDiffLine, (250, -10), (1000, 15), (4000, 5)));
-            var test = new WideBandTympanometry { Ear = Ear.Right, WBUserTab2 = new WBUserTab { Item = difference } };
-            var chart = new WideBandDiffChartViewModel(new WideBandGraphConfiguration { Layout = Ear.Right });
+            var session = new SuiteSession();
+            session.Add(new WideBandTympanometry
+            {
+                Ear = Ear.Right,
+                WBUserTab1 = new WBUserTab { WideBandSubTestType = WideBandSubTestType.Diff, Item = difference, WBDiffData = difference }
+            });
+            var configuration = new WideBandGraphConfiguration { Layout = Ear.Right };
+            var provider = new DataProvider(session) { ReportConfiguration = new ReportConfiguration() };
 
-            chart.UpdateData(test, 2);
+            var view = new WideBandUserViewModel(configuration, provider, WideBandSubTestType.Diff, 1);
 
+            Assert.True(view.IsDiffChartDisplay);
+            Assert.Equal("Norm - R", view.DiffLeftRightOperand);
             Assert.Equal(new[] { (250.0, -10.0), (1000, 15), (4000, 5) },
-                chart.ChartLines.Single().DataPointCollection.Select(p => (p.XValue, p.YValue.Value)));
-            Assert.Equal(ValbeLia.IxtadorSuiteCore.Properties.Resources.ReflectancePercentPhrase, chart.YAxisLabel);
-            chart.UpdateData(test, 1);
-            Assert.Empty(chart.ChartLines);
+                view.DiffChartViewModel.ChartLines.Single().DataPointCollection.Select(p => (p.XValue, p.YValue.Value)));
+            Assert.Equal(ValbeLia.IxtadorSuiteCore.Properties.Resources.ReflectancePercentPhrase, view.DiffChartViewModel.YAxisLabel);
         }
 
         private static DiagnosticTympanometry Tympanogram(Ear ear, int peakPressure, double peakAdmittance, double volume, double pressureGradient)
@@ -248,7 +256,7 @@ namespace RalvoVex.Tests
 
             public bool IsDesignTime { get; set; }
 
-            public IReportConfiguration ReportConfiguration => null;
+            public IReportConfiguration ReportConfiguration { get; set; }
         }
     }
 }

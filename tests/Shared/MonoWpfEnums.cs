@@ -10,7 +10,7 @@ namespace TestSupport
     /// lines hold a Style, Brush and DoubleCollection, a screening reflex a SolidColorBrush, the core's
     /// ViewModel a CommandBindingCollection, Ixtador.Wpf carries ThemeInfo, the core's StringUtil keeps a
     /// Color from Colors.Black, a screening reflex takes its colour from Brushes, the chart view models look
-    /// their brushes up through Application.Current and build GridLength rows and dash patterns). Mono
+    /// their brushes up through Application.Current and build GridLength rows, dash patterns and Visibility values). Mono
     /// resolves the type of every field before it lays a class out, so when the runtime cannot find
     /// PresentationFramework or PresentationCore this supplies a generated assembly of that name holding
     /// just those types, empty (colours, brushes and resources read as the empty Color and null).
@@ -135,6 +135,11 @@ namespace TestSupport
                     getter.Emit(OpCodes.Ret);
                 }
                 colors.CreateTypeInfo();
+                var visibility = module.DefineEnum("System.Windows.Visibility", TypeAttributes.Public, typeof(byte));
+                visibility.DefineLiteral("Visible", (byte) 0);
+                visibility.DefineLiteral("Hidden", (byte) 1);
+                visibility.DefineLiteral("Collapsed", (byte) 2);
+                visibility.CreateTypeInfo();
                 var bindings = module.DefineType("System.Windows.Input.CommandBindingCollection", TypeAttributes.Public);
                 EmptyConstructor(bindings, typeof(object));
                 bindings.CreateTypeInfo();
