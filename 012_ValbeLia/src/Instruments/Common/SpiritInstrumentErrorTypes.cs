@@ -1,7 +1,7 @@
 namespace ValbeLia.Instruments.Common
 {
   /// <summary>
-  /// Error reported to listeners when communication with an instrument fails; values 0–5 with None
+  /// Error reported to listeners when communication with an instrument fails; values 0–8 with None
   /// meaning no error.
   /// </summary>
   public enum SpiritInstrumentErrorTypes
@@ -34,6 +34,21 @@ namespace ValbeLia.Instruments.Common
     /// <summary>
     /// A data format error occurred.
     /// </summary>
-    DataFormatError = 5
+    DataFormatError = 5,
+
+    /// <summary>
+    /// Communication with the instrument failed.
+    /// </summary>
+    SpiritInstrumentComError = 6,
+
+    /// <summary>
+    /// The instrument holds no session.
+    /// </summary>
+    SpiritInstrumentEmptySession = 7,
+
+    /// <summary>
+    /// The instrument did not give its patient or session once connected.
+    /// </summary>
+    SpiritInstrumentInvalidDeviceInSteadyState = 8
   }
 }
