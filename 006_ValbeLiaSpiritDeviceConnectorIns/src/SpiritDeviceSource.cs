@@ -35,6 +35,7 @@ namespace ValbeLia.SpiritDeviceConnector.Instruments.DeviceConnection
     using System.Xml.Linq;
     using EvnoVik;
     using Timer = System.Timers.Timer;
+    using Instruments = ValbeLia.Instruments.Common.Instrument;
 
     /// <summary>
     ///     This class monitors the following Spirit Devices
@@ -353,7 +354,7 @@ namespace ValbeLia.SpiritDeviceConnector.Instruments.DeviceConnection
 
             // The first connection allocates the list; later connections clear and reuse it. Keys
             // are checked in the order of AudLicenseFeatureKeys.
-            if (this.audExtendedLicenseFeatures == null)
+            if (this.audLicenseFeatures == null)
             {
                 this.audLicenseFeatures = new List<string>();
             }
