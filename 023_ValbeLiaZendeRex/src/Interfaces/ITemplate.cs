@@ -9,7 +9,7 @@ namespace ValbeLia.IxtadorCoreReporting.Interfaces
 	/// <summary>
 	/// Extends IEntity; SetTemplateEntityId lets callers assign the Guid directly.
 	/// </summary>
-	public interface ITemplate : IEntity, ICustomSerializable, IChanged
+	public interface ITemplate : IEntity, ICustomSerializable, IChanged, IDisposable
 	{
 		string Name { get; set; }
 
