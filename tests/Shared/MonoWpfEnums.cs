@@ -55,6 +55,18 @@ namespace TestSupport
                 alignment.DefineLiteral("Stretch", 3);
                 alignment.CreateTypeInfo();
                 module.DefineType("System.Windows.Style", TypeAttributes.Public).CreateTypeInfo();
+                // The reporting core's component types hold a factory of FrameworkElement visuals.
+                module.DefineType("System.Windows.FrameworkElement", TypeAttributes.Public).CreateTypeInfo();
+                // The reporting core's template manager tells of a bad name or a failed save in a message
+                // box: here it shows nothing and answers None.
+                var button = DefineEnum(module, "System.Windows.MessageBoxButton", "OK", 0, "OKCancel", 1, "YesNoCancel", 3, "YesNo", 4);
+                var image = DefineEnum(module, "System.Windows.MessageBoxImage", "None", 0, "Error", 16, "Question", 32, "Warning", 48, "Information", 64);
+                var answer = DefineEnum(module, "System.Windows.MessageBoxResult", "None", 0, "OK", 1, "Cancel", 2, "Yes", 6, "No", 7);
+                var messageBox = module.DefineType("System.Windows.MessageBox", TypeAttributes.Public | TypeAttributes.Sealed | TypeAttributes.Abstract);
+                var show = messageBox.DefineMethod("Show", MethodAttributes.Public | MethodAttributes.Static, answer, new[] { typeof(string), typeof(string), button, image }).GetILGenerator();
+                show.Emit(OpCodes.Ldc_I4_0);
+                show.Emit(OpCodes.Ret);
+                messageBox.CreateTypeInfo();
                 var location = module.DefineEnum("System.Windows.ResourceDictionaryLocation", TypeAttributes.Public, typeof(int));
                 location.DefineLiteral("None", 0);
                 location.DefineLiteral("SourceAssembly", 1);
@@ -106,6 +118,16 @@ namespace TestSupport
                 presentationCore = assembly;
             }
             return presentationCore;
+        }
+
+        private static Type DefineEnum(ModuleBuilder module, string name, params object[] members)
+        {
+            var type = module.DefineEnum(name, TypeAttributes.Public, typeof(int));
+            for (var i = 0; i < members.Length; i += 2)
+            {
+                type.DefineLiteral((string)members[i], members[i + 1]);
+            }
+            return type.CreateTypeInfo().AsType();
         }
 
         private static void EmptyConstructor(TypeBuilder type, Type baseType, params Type[] parameters)

@@ -78,10 +78,8 @@ namespace ValbeLia.IxtadorCore.Framework
         // Ensure that type-initializer is run so the static fields get initialized.
         private static void LoadClass()
         {
-            FieldInfo[] fields = typeof(TEnumeration).GetFields();
-            // A type with no public fields is never loaded, and Values stays empty.
-            if (fields.Length == 0) return;
-            fields[0].GetValue(null);
+            // Reading a field would not do when the first one is a constant (TemplateType).
+            System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(TEnumeration).TypeHandle);
         }
 
         #region Publics

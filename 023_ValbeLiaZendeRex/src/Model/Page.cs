@@ -10,7 +10,7 @@ using System.Windows;
 
 namespace ValbeLia.IxtadorCoreReporting.Model
 {
-    public class Page : NotifyPropertyChanged, IPage, IDisposable, ITemplateComponentContainer, IPrincipalCollectionValue<Page>
+    public class Page : NotifyPropertyChanged, IPage, IDisposable, ITemplateComponentContainer, IPrincipalCollectionValue<Page>, ICustomSerializable, ISerializable, IChanged
     {
         public class FlowPageLayoutStrategy : NotifyPropertyChanged, IPageLayoutStrategy, IDisposable
         {

@@ -1,0 +1,125 @@
+using System;
+using PropertyChangedEventHandler = System.ComponentModel.PropertyChangedEventHandler;
+using System.IO;
+using System.Windows;
+using ValbeLia.IxtadorCore.Configurations;
+using ValbeLia.IxtadorCore.Framework;
+using ValbeLia.IxtadorCore.Interfaces;
+using ValbeLia.IxtadorCoreReporting;
+using ValbeLia.IxtadorCoreReporting.Domain;
+using ValbeLia.IxtadorCoreReporting.Domain.Model;
+using ValbeLia.IxtadorCoreReporting.Interfaces;
+using ValbeLia.IxtadorCoreReporting.Model;
+using ValbeLia.IxtadorCoreReporting.Views;
+using ValbeLia.IxtadorCore.Domain.Model;
+using ValbeLia.IxtadorCore.Domain.ModelEntities;
+using ValbeLia.IxtadorCore.Framework.Property;
+
+namespace IXTADORCoreReporting.Tests
+{
+    /// <summary>
+    /// A user and a locked template folder under a fresh temporary folder, with the object factory
+    /// the report manager registers (030's ReportingObjectFactory) and the test's note component.
+    /// </summary>
+    internal sealed class TemplateFolders : IReportingConfiguration, ITemplateConfigurationDefaults, IDisposable
+    {
+        private readonly string root = Path.Combine(Path.GetTempPath(), "TemplateTests" + Guid.NewGuid().ToString("N"));
+
+        public TemplateFolders()
+        {
+            Objects.Add("TemplateConfiguration", source => new TemplateConfiguration(source));
+            Objects.Add("Option", source => new Option(source));
+            Objects.Add("OrderedOption", source => new OrderedOption(source));
+            Objects.Add("Page", source => new Page(source));
+            Objects.Add("Page", (source, initializer) => new Page(source, initializer));
+            Objects.Add("TemplateComponent", (source, initializer) => new TemplateComponent(source, initializer));
+            Objects.Add("TemplateComponentConfiguration", source => new TemplateComponentConfiguration(source));
+            Objects.Add("TemplateComponentConfiguration", (source, initializer) => new TemplateComponentConfiguration(source, initializer));
+            Objects.Add("TemplateContainer", source => new TemplateContainer(source));
+            Objects.Add("TemplateContainer", (source, initializer) => new TemplateContainer(source, initializer));
+            Objects.Add("TextSettings", source => new TextSettings(source));
+            Objects.Add("TextSettings", (source, initializer) => new TextSettings(source, initializer));
+            Objects.Add("MarginSettings", source => new MarginSettings(source));
+            Objects.Add("TestInformationConfiguration", source => new TestInformationConfiguration(source));
+            Objects.Add("TestInformationOptions", source => new TestInformationOptions(source));
+            Objects.Add(NoteComponent.Moniker, source => new NoteComponent(source));
+        }
+
+        public ObjectFactory Objects { get; } = new ObjectFactory();
+
+        public string TemplateRepositoryDirectoryPath => Path.Combine(root, "User");
+
+        public string LockedTemplateRepositoryPath => Path.Combine(root, "Locked");
+
+        public ITemplateSettings TemplateSettings { get; set; }
+
+        public TextSettings HeaderTextSettings { get; } = new TextSettings(new TextSettings.Initializer { FontFamily = "Arial", FontSize = 14 });
+
+        public TextSettings TextSettings { get; } = new TextSettings(new TextSettings.Initializer { FontFamily = "Arial", FontSize = 10 });
+
+        /// <summary>The program's template manager, started on these folders as the report manager starts it.</summary>
+        public ITemplateManager StartManager()
+        {
+            ReportingFactory.Instance.Initialize(this, null, new NoData(), this, null, Objects, null);
+            return ReportingFactory.Instance.TemplateManager;
+        }
+
+        public void Dispose()
+        {
+            Directory.Delete(root, true);
+        }
+    }
+
+    /// <summary>A data provider with no patient, session or report configuration.</summary>
+    internal sealed class NoData : IDataProvider
+    {
+        public event PropertyChangedEventHandler PropertyChanged;
+        public Patient Patient => null;
+        public Session Session => null;
+        public PrincipalHolder<Session> SessionHolder => null;
+        public Facility Facility => null;
+        public IReportDataProvider ReportDataProvider => null;
+        public IReportSetup ReportSetup => null;
+        public bool IsDesignTime { get; set; }
+        public IReportConfiguration ReportConfiguration => null;
+    }
+
+    /// <summary>A report component holding one text, with its component type.</summary>
+    public class NoteComponent : Component
+    {
+        public const string Moniker = "NoteComponent";
+
+        public NoteComponent() : base(ComponentType<NoteComponentType>.Instance)
+        {
+        }
+
+        public NoteComponent(IReportComponent other) : this()
+        {
+            Text = ((NoteComponent)other).Text;
+        }
+
+        public NoteComponent(IObjectSource source) : this()
+        {
+            source.Choose(nameof(Text), out string text);
+            Text = text;
+        }
+
+        public string Text { get; set; }
+
+        public override void Serialize(ISerializer serializer)
+        {
+            serializer.Name = Moniker;
+            serializer.WriteValue(nameof(Text), Text);
+        }
+
+        public override IReportComponentViewModel CreateReportComponentViewModel(bool designMode, IDataProvider dataProvider, Size? size = null) => null;
+
+        public override IReportComponentConfigurationViewModel CreateReportComponentConfigurationViewModel() => new DefaultConfigurationViewModel(ReportComponentType);
+    }
+
+    public class NoteComponentType : ComponentType<NoteComponentType>
+    {
+        private const int ComponentDefaultHeight = 80;
+        private const int ComponentDefaultWidth = 200;
+    }
+}
