@@ -699,8 +699,9 @@ namespace ValbeLia.IxtadorCoreReporting
 				if (index > -1)
 				{
 					TemplateInfo oldInfo = TemplateInfoList[index] as TemplateInfo;
-					TemplateInfoList.RemoveAt(index);
-					TemplateInfoList.Insert(index, info);
+					// Replaced in place: removing first would leave a one-entry list empty, and the
+					// list reloads itself from the repository when read empty.
+					TemplateInfoList[index] = info;
 					TemplateInfoList.Sort(TemplateInfoSort);
 					oldInfo?.Dispose();
 				}

@@ -5,7 +5,9 @@ using System.Windows;
 using ValbeLia.IxtadorCore.Configurations;
 using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorCore.Interfaces;
+using ValbeLia.IxtadorCore.Repositories;
 using ValbeLia.IxtadorCoreReporting;
+using ValbeLia.IxtadorCoreReporting.Data;
 using ValbeLia.IxtadorCoreReporting.Domain;
 using ValbeLia.IxtadorCoreReporting.Domain.Model;
 using ValbeLia.IxtadorCoreReporting.Interfaces;
@@ -62,6 +64,14 @@ namespace IXTADORCoreReporting.Tests
         {
             ReportingFactory.Instance.Initialize(this, null, new NoData(), this, null, Objects, null);
             return ReportingFactory.Instance.TemplateManager;
+        }
+
+        /// <summary>Writes a locked template into the locked folder, as shipped templates arrive.</summary>
+        public void AddLocked(string name)
+        {
+            var template = new Template { Name = name, Type = TemplateType.Locked };
+            new FilesystemTemplateRepository(TemplateRepositoryDirectoryPath, LockedTemplateRepositoryPath, new CryptoTextReaderWriterFactory(), Objects)
+                .SaveTemplate(template, new TemplateInfo(template));
         }
 
         public void Dispose()

@@ -1,7 +1,8 @@
 using System.IO;
 using System.Linq;
 using System.Windows;
-using TestSupport;
+using ValbeLia.IxtadorCore.Domain.ModelProperties;
+using ValbeLia.IxtadorCoreReporting.Interfaces;
 using ValbeLia.IxtadorCoreReporting.Domain;
 using ValbeLia.IxtadorCoreReporting.Model;
 using Xunit;
@@ -10,8 +11,6 @@ namespace IXTADORCoreReporting.Tests
 {
     public class TemplateManagerTests
     {
-        static TemplateManagerTests() => MonoWpfEnums.Register();
-
         private static Template NewTemplate(string name, string note)
         {
             var template = new Template { Name = name };
@@ -20,6 +19,9 @@ namespace IXTADORCoreReporting.Tests
             ((NoteComponent)page.TemplateComponents.Single().ReportComponent).Text = note;
             return template;
         }
+
+        private static string[] Listed(ITemplateManager manager) =>
+            manager.GetTemplateInfoList().Select(info => info.NameString + ":" + info.Type).ToArray();
 
         [Fact]
         public void TemplateWithPagesAndComponentsIsSavedToTheUserFolderAndLoadsBack()
@@ -42,6 +44,69 @@ namespace IXTADORCoreReporting.Tests
                 Assert.Equal(new[] { 200.0, 80.0 }, new[] { component.Width, component.Height });
                 Assert.Equal("Hello", ((NoteComponent)component.ReportComponent).Text);
                 Assert.Same(NoteComponentType.Instance, component.ReportComponent.ReportComponentType);
+            }
+        }
+
+        [Fact]
+        public void UserTemplatesAreCopiedRenamedAndDeletedInTheUserFolder()
+        {
+            using (var folders = new TemplateFolders())
+            {
+                var manager = folders.StartManager();
+                manager.Save(NewTemplate("Audio", "Left ear"));
+                var audio = manager.GetTemplateInfoList().Single();
+
+                var copy = manager.CopyTemplate(manager.GetTemplateFromInfo(audio), audio, true);
+                Assert.Equal("Audio - Copy(1)", copy.NameString);
+                copy.Name = new ShortText("Speech");
+                Assert.True(manager.UpdateName(copy, "Audio - Copy(1)"));
+                manager.Delete(audio);
+
+                Assert.Equal(new[] { "Speech.xml", "TemplateDirectory.xml" },
+                    Directory.GetFiles(folders.TemplateRepositoryDirectoryPath).Select(Path.GetFileName).OrderBy(n => n));
+                manager = folders.StartManager();
+                Assert.Equal(new[] { "Speech:UserDefined" }, Listed(manager));
+                var speech = (Template)manager.GetTemplateFromInfo(manager.GetTemplateInfoList().Single());
+                Assert.Equal("Left ear", ((NoteComponent)speech.Pages[1].TemplateComponents.Single().ReportComponent).Text);
+            }
+        }
+
+        [Fact]
+        public void ReconcilingListsTheTemplatesOfBothFoldersAndMakesTheLockedOneDefault()
+        {
+            using (var folders = new TemplateFolders())
+            {
+                folders.StartManager().Save(NewTemplate("Audio", "Left ear"));
+                folders.AddLocked("Standard");
+                File.Delete(Path.Combine(folders.TemplateRepositoryDirectoryPath, "TemplateDirectory.xml"));
+                Assert.Empty(Listed(folders.StartManager()));
+
+                folders.StartManager().ReconcileAllTemplates();
+
+                var manager = folders.StartManager();
+                Assert.Equal(new[] { "Audio:UserDefined", "Standard:Locked" }, Listed(manager));
+                Assert.Equal("Standard", manager.DefaultTemplateInfo.NameString);
+                Assert.True(manager.DefaultTemplateInfo.IsDefault);
+            }
+        }
+
+        [Fact]
+        public void ALockedTemplateIsCopiedToTheUserFolderAndNotOverwritten()
+        {
+            using (var folders = new TemplateFolders())
+            {
+                folders.AddLocked("Standard");
+                var lockedFile = Path.Combine(folders.LockedTemplateRepositoryPath, "Standard.xml");
+                var shipped = File.ReadAllBytes(lockedFile);
+                var manager = folders.StartManager();
+                var locked = manager.GetTemplateInfoList().Single();
+
+                var copy = manager.CopyTemplate(manager.GetTemplateFromInfo(locked), locked, true);
+
+                Assert.Equal("Standard - Copy(1)", copy.NameString);
+                Assert.True(File.Exists(Path.Combine(folders.TemplateRepositoryDirectoryPath, "Standard - Copy(1).xml")));
+                Assert.Equal(shipped, File.ReadAllBytes(lockedFile));
+                Assert.Equal(new[] { "Standard:Locked", "Standard - Copy(1):UserDefined" }, Listed(folders.StartManager()));
             }
         }
     }

@@ -1158,7 +1158,9 @@ namespace ValbeLia.IxtadorCoreReporting.Data
                 // "Alpha".
                 defaultTemplate = infoList.FirstOrDefault(t => t.Type.Equals(TemplateType.Locked)) ?? infoList.First();
                 defaultTemplate.IsDefault = true;
-                this.UpdateDirectoryEntry(defaultTemplate);
+                // Saved as the default flag itself: UpdateDirectoryEntry would take the flag back
+                // from the index.
+                this.Save(defaultTemplate, TemplateInfo.IsDefaultPropertyName);
             }
 
             // Infos created for this pass are disposed once the default is written.
