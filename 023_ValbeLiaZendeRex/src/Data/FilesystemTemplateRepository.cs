@@ -498,10 +498,8 @@ namespace ValbeLia.IxtadorCoreReporting.Data
                 }
                 else if (templatePropertyName == TemplateInfo.ThumbnailPropertyName)
                 {
-                    // Copies one byte less than the source length (GetUpperBound is length - 1)
-                    // into the existing thumbnail array, which must already be at least that
-                    // large.
-                    Buffer.BlockCopy(info.Thumbnail, 0, directoryEntry.Thumbnail, 0, info.Thumbnail.GetUpperBound(0));
+                    directoryEntry.Thumbnail = new byte[info.Thumbnail.Length];
+                    Buffer.BlockCopy(info.Thumbnail, 0, directoryEntry.Thumbnail, 0, info.Thumbnail.Length);
                 }
 
                 this.UpdateDirectoryEntry(directoryEntry);
@@ -865,10 +863,8 @@ namespace ValbeLia.IxtadorCoreReporting.Data
             // update the thumbnail
             if (info.Thumbnail?.GetUpperBound(0) > -1)
             {
-                // The new array is GetUpperBound(0) bytes, one shorter than the source, so the
-                // last thumbnail byte is not carried over; a one-byte thumbnail becomes empty.
-                directoryEntry.Thumbnail = new byte[info.Thumbnail.GetUpperBound(0)];
-                Buffer.BlockCopy(info.Thumbnail, 0, directoryEntry.Thumbnail, 0, info.Thumbnail.GetUpperBound(0));
+                directoryEntry.Thumbnail = new byte[info.Thumbnail.Length];
+                Buffer.BlockCopy(info.Thumbnail, 0, directoryEntry.Thumbnail, 0, info.Thumbnail.Length);
             }
 
             if (nameUpdate)
