@@ -121,6 +121,13 @@ namespace AUDCommonCE.Enums
                     return SignalType.WaveFileLeft;
                 case InputChannel.Wave2:
                     return SignalType.WaveFileRight;
+                case InputChannel.External2:
+                    return SignalType.ExternalLeft;
+                case InputChannel.External4:
+                    return SignalType.ExternalRight;
+                case InputChannel.Informative2:
+                    // Channel 2's input when a remote session starts: nothing is played.
+                    return SignalType.Off;
                 default:
                     // Values outside the enum also throw.
                     throw new ArgumentOutOfRangeException("inputChannel");

@@ -6,7 +6,8 @@ namespace IXTADOR.Common
         Left,
         Right,
         Both,
-        LeftRightTogether,
+        // The remote commands' name for both ears.
+        LeftRightTogether = Both,
         Undefined
     }
 }
