@@ -14,7 +14,8 @@ namespace CommonTools
     {
         SpiritII,
         SpiritII2P,
-        MBLite
+        MBLite,
+        Spirit3
     }
 }
 

@@ -7,6 +7,7 @@ using System.Xml;
 using System.Xml.Linq;
 using AUDCommonCE;
 using AUDCommonCE.Enums;
+using CommonTools;
 using ValbeLia.Instruments.Common;
 using IXTADOR.RemoteAudFramework.enums;
 using IXTADOR.RemoteAudFramework.Events;

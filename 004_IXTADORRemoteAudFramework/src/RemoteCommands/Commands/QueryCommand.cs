@@ -1,6 +1,4 @@
-using IXTADOR.RemoteAudFramework.Database;
 using IXTADOR.RemoteAudFramework.IXTADOR.RemoteConnection;
-using IXTADOR.RemoteAudFramework.Api;
 
 namespace IXTADOR.RemoteAudFramework.RemoteCommands.Commands
 {

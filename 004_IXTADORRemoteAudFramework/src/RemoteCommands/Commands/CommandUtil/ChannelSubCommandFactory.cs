@@ -55,7 +55,7 @@ namespace IXTADOR.RemoteAudFramework.RemoteCommands.Commands.CommandUtil
         {
             var command = new ChannelCommand()
             {
-                Channel = element.Name.ToString().Equals("Channel1") ? Channel.One : Channel.Two,
+                Channel = element.Name.ToString().Equals("Channel1") ? Channel.Channel1 : Channel.Channel2,
                 CommandXml = element.ToString()
             };
 
