@@ -434,8 +434,9 @@ namespace IXTADOR.RemoteAudFramework.RemoteCommands
             else if (command.Query == QueryType.Transducer)
             {
                 var transducerList = new TransducerListCommand(deviceManager);
-                // Only calibrated transducers are listed in the reply.
-                foreach (Transducer nextTransducer in Enum.GetValues(typeof(Transducer)))
+                // Only calibrated transducers are listed in the reply, each value once although
+                // the enum gives some values several names.
+                foreach (Transducer nextTransducer in Enum.GetValues(typeof(Transducer)).Cast<Transducer>().Distinct())
                 {
                     if (remoteLogic.Transducercalibrated(nextTransducer))
                     {

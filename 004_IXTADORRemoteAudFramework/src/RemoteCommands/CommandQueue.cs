@@ -23,10 +23,10 @@ namespace IXTADOR.RemoteAudFramework.RemoteCommands
         private static bool commandExecuting = false;
 
         /// <summary>
-        /// Starts signalled and is never reset, so after the first wait the worker polls the queue
-        /// instead of blocking.
+        /// Set when a command is queued or the queue is disposed; the worker's wait resets it, so
+        /// an empty queue blocks the worker.
         /// </summary>
-        private readonly EventWaitHandle waitHandle = new ManualResetEvent(true);
+        private readonly EventWaitHandle waitHandle = new AutoResetEvent(false);
         /// <summary>
         /// Reset while a command runs and set when it finishes, so ClearPendingCommands can wait
         /// for the current command.
