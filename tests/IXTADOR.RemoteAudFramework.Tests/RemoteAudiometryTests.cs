@@ -140,7 +140,7 @@ namespace IXTADOR.RemoteAudFramework.Tests
                 Assert.Equal(new[] { OutputTransducer.TDH_MASK, OutputTransducer.TDH },
                     new[] { instrument.Audiometer.Ch2.Hw1.Output, instrument.Audiometer.Ch2.Hw2.Output });
 
-                Assert.Equal(0, instrument.Queue(9, "<Query type='Channel1'/><Query type='Channel2'/><Query type='Transducer'/><Query type='License'/>"));
+                Assert.Equal(0, instrument.Queue(9, "<Query type='Channel1'/><Query type='Channel2'/><Query type='Transducer'/><Query type='License'/><Query type='LastCalibration'/>"));
                 var reply = instrument.Reply(9);
 
                 Assert.Equal("9", reply.Attribute("id").Value);
@@ -159,6 +159,9 @@ namespace IXTADOR.RemoteAudFramework.Tests
                 Assert.Equal(new[] { "Phone", "Bone-Mastoid" }, reply.Element("TransducerList").Elements("Transducer").Select(t => t.Value));
                 Assert.Equal("00000001", reply.Element("License").Attribute("LicenseNumber").Value);
                 Assert.Empty(reply.Element("License").Elements("Feature"));
+                Assert.False(instrument.Manager.CheckForLicence("IXTADOR-AMTAS"));
+                Assert.Equal(new[] { "LastCalibration", new DateTime(2024, 3, 1).ToShortDateString() },
+                    reply.Element("Settings").Elements().Select(e => e.Value));
             }
         }
 
@@ -180,7 +183,7 @@ namespace IXTADOR.RemoteAudFramework.Tests
         }
 
         [Fact]
-        public void StopDropsTheQueuedCommandsOnceTheRunningOneEnds()
+        public void StopDropsTheWaitingCommandsAndTheInstrumentReturnsToItsUser()
         {
             using (var instrument = new RemoteInstrument())
             {
@@ -197,6 +200,11 @@ namespace IXTADOR.RemoteAudFramework.Tests
                 Thread.Sleep(300);
                 Assert.Empty(instrument.States);
                 Assert.Equal(0, instrument.Audiometer.Ch1.Level);
+
+                // The service then hands the instrument back to its user.
+                instrument.Manager.SetPcControlMode = false;
+                Assert.Equal(PcControlMode.UserControlled, instrument.Control.PcControlMode);
+                Assert.False(instrument.Audiometer.Running);
             }
         }
 
