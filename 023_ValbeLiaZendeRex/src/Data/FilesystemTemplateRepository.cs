@@ -498,10 +498,8 @@ namespace ValbeLia.IxtadorCoreReporting.Data
                 }
                 else if (templatePropertyName == TemplateInfo.ThumbnailPropertyName)
                 {
-                    // Copies one byte less than the source length (GetUpperBound is length - 1)
-                    // into the existing thumbnail array, which must already be at least that
-                    // large.
-                    Buffer.BlockCopy(info.Thumbnail, 0, directoryEntry.Thumbnail, 0, info.Thumbnail.GetUpperBound(0));
+                    directoryEntry.Thumbnail = new byte[info.Thumbnail.Length];
+                    Buffer.BlockCopy(info.Thumbnail, 0, directoryEntry.Thumbnail, 0, info.Thumbnail.Length);
                 }
 
                 this.UpdateDirectoryEntry(directoryEntry);
@@ -865,10 +863,8 @@ namespace ValbeLia.IxtadorCoreReporting.Data
             // update the thumbnail
             if (info.Thumbnail?.GetUpperBound(0) > -1)
             {
-                // The new array is GetUpperBound(0) bytes, one shorter than the source, so the
-                // last thumbnail byte is not carried over; a one-byte thumbnail becomes empty.
-                directoryEntry.Thumbnail = new byte[info.Thumbnail.GetUpperBound(0)];
-                Buffer.BlockCopy(info.Thumbnail, 0, directoryEntry.Thumbnail, 0, info.Thumbnail.GetUpperBound(0));
+                directoryEntry.Thumbnail = new byte[info.Thumbnail.Length];
+                Buffer.BlockCopy(info.Thumbnail, 0, directoryEntry.Thumbnail, 0, info.Thumbnail.Length);
             }
 
             if (nameUpdate)
@@ -1158,7 +1154,9 @@ namespace ValbeLia.IxtadorCoreReporting.Data
                 // "Alpha".
                 defaultTemplate = infoList.FirstOrDefault(t => t.Type.Equals(TemplateType.Locked)) ?? infoList.First();
                 defaultTemplate.IsDefault = true;
-                this.UpdateDirectoryEntry(defaultTemplate);
+                // Saved as the default flag itself: UpdateDirectoryEntry would take the flag back
+                // from the index.
+                this.Save(defaultTemplate, TemplateInfo.IsDefaultPropertyName);
             }
 
             // Infos created for this pass are disposed once the default is written.
