@@ -1,4 +1,3 @@
-using ValbeLia.AlriNex.Models.Components;
 using ValbeLia.IxtadorCore.Domain.Model;
 
 using ValbeLia.IxtadorCore.Framework;
@@ -68,7 +67,7 @@ namespace ValbeLia.IxtadorOtoscopy.Models.Components
         }
 
         private OtoscopyTestInformationComponent(IValueChooser<IOtoscopyTestInformationComponent> initialValueChooser)
-            : base(ComponentType<ValbeLia.AlriNex.Models.Components.OtoscopyTestInformationComponentType>.Instance)
+            : base(ComponentType<OtoscopyTestInformationComponentType>.Instance)
         {
             // Every constructor ends here. The change flag is reset so a newly built or loaded
             // component reports no changes.
