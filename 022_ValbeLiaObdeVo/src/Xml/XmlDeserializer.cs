@@ -64,7 +64,7 @@ namespace ValbeLia.IxtadorCore.Xml
         /// </summary>
         public IDeserializer FindDeserializer(string name)
         {
-            var element = xElement.Element(name);
+            var element = Child(name);
             if (element == null)
             {
                 return null;
@@ -80,7 +80,7 @@ namespace ValbeLia.IxtadorCore.Xml
         /// </summary>
         public IDeserializer FindDeserializer(string name, Type type)
         {
-            var element = xElement.Element(name);
+            var element = Child(name);
             if (element == null)
             {
                 return null;
@@ -116,6 +116,16 @@ namespace ValbeLia.IxtadorCore.Xml
 
         public void Dispose()
         {
+        }
+
+        /// <summary>
+        /// The child element of that name, else the child whose Name attribute it is: a set of
+        /// options is written as the list of its options, each under its moniker and carrying its
+        /// name, which is the name of the options' property that holds it.
+        /// </summary>
+        private XElement Child(string name)
+        {
+            return xElement.Element(name) ?? xElement.Elements().FirstOrDefault(e => (string)e.Attribute("Name") == name);
         }
 
         private static XElement TypedChild(XElement element)
