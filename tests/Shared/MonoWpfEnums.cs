@@ -57,6 +57,8 @@ namespace TestSupport
                 module.DefineType("System.Windows.Style", TypeAttributes.Public).CreateTypeInfo();
                 // The reporting core's component types hold a factory of FrameworkElement visuals.
                 module.DefineType("System.Windows.FrameworkElement", TypeAttributes.Public).CreateTypeInfo();
+                // A report plug-in's view is a UserControl, and MEF loads every type of the plug-in.
+                module.DefineType("System.Windows.Controls.UserControl", TypeAttributes.Public).CreateTypeInfo();
                 // The reporting core's template manager tells of a bad name or a failed save in a message
                 // box: here it shows nothing and answers None.
                 var button = DefineEnum(module, "System.Windows.MessageBoxButton", "OK", 0, "OKCancel", 1, "YesNoCancel", 3, "YesNo", 4);
