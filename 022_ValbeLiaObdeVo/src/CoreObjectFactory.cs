@@ -1,6 +1,7 @@
 using ValbeLia.IxtadorCore.Configurations;
 using ValbeLia.IxtadorCore.Domain.Model;
 using ValbeLia.IxtadorCore.Domain.ModelEntities;
+using ValbeLia.IxtadorCore.Domain.ModelProperties;
 using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorSuiteCore.Domain.ModelEntities;
 
@@ -21,6 +22,7 @@ namespace ValbeLia.IxtadorCore
             static SingletonHelper()
             {
                 Instance = new ObjectFactory();
+                Instance.Add(ShortText.ElementName, objectSource => new ShortText(objectSource));
                 Instance.Add(XyPair.Moniker, objectSource => new XyPair(objectSource));
                 Instance.Add(XyPair.PeakPointMoniker, objectSource => new XyPair(objectSource));
                 Instance.Add("ScaleRange", objectSource => new ScaleRange(objectSource));

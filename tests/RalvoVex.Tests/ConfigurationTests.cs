@@ -2,6 +2,7 @@ using System.IO;
 using System.Linq;
 using TestSupport;
 using ValbeLia.IxtadorCore.Domain.Model;
+using ValbeLia.IxtadorCore.Domain.ModelProperties;
 using ValbeLia.IxtadorSuiteCore.Configuration.Suite;
 using ValbeLia.IxtadorSuiteCore.Domain.ModelEntities;
 using Xunit;
@@ -23,7 +24,7 @@ namespace RalvoVex.Tests
             ConfigurationUtil.FlexConfigurationFilePath, ConfigurationUtil.GeneralConfigurationFilePath,
             ConfigurationUtil.ReportConfigurationFilePath, ConfigurationUtil.VideoOtoscopeConfigurationFilePath,
             ConfigurationCore.BuildPath(ConfigurationUtil.ReliabilityFileName), ConfigurationCore.BuildPath(ConfigurationUtil.CompanyLocationsFileName),
-            ConfigurationCore.BuildPath("Examiners.dat"), ConfigurationCore.BuildPath("Physicians.dat")
+            ConfigurationCore.BuildPath("Testers.dat"), ConfigurationCore.BuildPath("Physicians.dat")
         };
 
         public ConfigurationTests() => Dispose();
@@ -50,6 +51,8 @@ namespace RalvoVex.Tests
             core.TympanometryConfiguration.DisplayNormativeCurves = !core.TympanometryConfiguration.DisplayNormativeCurves;
             core.CortiConfiguration.Identifier2FieldKey = FieldNames.FirstName.Key;
             core.Brinodor9Configuration.Brinodor9PortName = "COM7";
+            core.AudiometryConfiguration.AudiometerSerialNumber = new ShortText("A1");
+            core.AudiometryConfiguration.AudiometerSerialNumber = new ShortText("B2");
             core.VideoOtoscopeConfiguration.PrimaryCamera = "Otoscope camera";
 
             var reloaded = new ConfigurationCore();
@@ -58,6 +61,7 @@ namespace RalvoVex.Tests
             Assert.Equal(core.TympanometryConfiguration.DisplayNormativeCurves, reloaded.TympanometryConfiguration.DisplayNormativeCurves);
             Assert.Equal(FieldNames.FirstName.Key, reloaded.CortiConfiguration.Identifier2FieldKey);
             Assert.Equal("COM7", reloaded.Brinodor9Configuration.Brinodor9PortName);
+            Assert.Equal(new[] { "A1", "B2" }, reloaded.AudiometryConfiguration.AudiometerSerialNumbers.Select(n => n.ToString()));
             Assert.Equal("Otoscope camera", reloaded.VideoOtoscopeConfiguration.PrimaryCamera);
             // The report takes the audiometry settings it draws by.
             Assert.Equal(reloaded.AudiometryConfiguration.AreGraphsFullyConnected, reloaded.ReportConfiguration.AreGraphsFullyConnected);

@@ -5,15 +5,29 @@ namespace ValbeLia.IxtadorCore.Domain.ModelProperties
 {
     /// <summary>
     /// A short piece of text such as a name, an identifier or a serial number. It compares by its
-    /// text and is written to XML as the text itself.
+    /// text and is written to XML as the text itself; in a list, each is an element of its own.
     /// </summary>
-    public class ShortText : IMoniker
+    public class ShortText : IMoniker, ISerializable
     {
+        public const string ElementName = "ShortText";
+        private const string ValueName = "Value";
         private readonly string text;
 
         public ShortText(string text)
         {
             this.text = text ?? string.Empty;
+        }
+
+        public ShortText(IObjectSource objectSource)
+        {
+            objectSource.Choose(ValueName, out string value);
+            this.text = value ?? string.Empty;
+        }
+
+        public void Serialize(ISerializer serializer)
+        {
+            serializer.Name = ElementName;
+            serializer.WriteValue(ValueName, text);
         }
 
         public static ShortText CreateShortText(string text)

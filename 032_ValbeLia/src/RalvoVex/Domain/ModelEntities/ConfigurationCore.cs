@@ -67,7 +67,7 @@ namespace ValbeLia.IxtadorSuiteCore.Domain.ModelEntities
 		/// </summary>
 		private readonly TestType testType = TestType.PureToneLowFrequency;
 	    private static readonly Logger Logger = LogManager.GetCurrentClassLogger();
-		private const string ExaminersFileName = "Examiners.dat";
+		private const string ExaminersFileName = "Testers.dat";
 		private const string PhysiciansFileName = "Physicians.dat";
         public ConfigurationCore() {
 			Logger.Info("command line: " + Environment.CommandLine);
