@@ -5,8 +5,6 @@ using ValbeLia.IxtadorCore.Domain.ModelEntities;
 using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorCore.Framework.Property;
 using ValbeLia.IxtadorCore.Interfaces;
-using ValbeLia.IxtadorCore.IO;
-using ValbeLia.IxtadorCore.SeqMgr;
 using ValbeLia.IxtadorCore.Util;
 using ValbeLia.IxtadorCoreReporting.Views;
 using ValbeLia.ElreBex.Model;

@@ -1,7 +1,5 @@
 using System;
 using ValbeLia.IxtadorCore.Domain.Model;
-using ValbeLia.IxtadorCore.Domain.ModelEntities.Context;
-using ValbeLia.IxtadorCore.IO;
 using ValbeLia.IxtadorCore.Util;
 using ValbeLia.IxtadorCoreReporting.Views;
 using ValbeLia.ElreBex.Model.Configuration;

@@ -3,8 +3,6 @@ using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Linq;
 using System.Windows.Data;
-using Ixtador.Silverlight.Utilities.ComponentModel;
-using Ixtador.Wpf.Utilities;
 using ValbeLia.IxtadorCore.Domain.Model;
 using ValbeLia.IxtadorCore.Domain.ModelEntities;
 using ValbeLia.IxtadorCore.Framework;

@@ -1,7 +1,5 @@
 using System;
 using System.Linq.Expressions;
-using Ixtador.Silverlight.Utilities.ComponentModel;
-using Ixtador.Wpf.Utilities;
 using ValbeLia.IxtadorCore.Domain.Model;
 using ValbeLia.IxtadorCore.Framework.Property;
 using ValbeLia.IxtadorCore.Interfaces;

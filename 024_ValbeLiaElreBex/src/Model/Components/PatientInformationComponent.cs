@@ -52,7 +52,7 @@ namespace ValbeLia.ElreBex.Model.Components
     }
 
     public PatientInformationComponent(IObjectSource objectSource)
-      : this(objectSource.ToValueChooser())
+      : this(objectSource.ToValueChooser<IPatientInformationComponent>())
     {
     }
 

@@ -7,7 +7,6 @@ using ValbeLia.IxtadorCore.Util;
 using ValbeLia.IxtadorCoreReporting.Interfaces;
 using ValbeLia.IxtadorCoreReporting.Domain;
 using ValbeLia.IxtadorCoreReporting.Model;
-using ValbeLia.IxtadorCoreReporting.Util;
 using ValbeLia.IxtadorCoreReporting.Views;
 using ValbeLia.ElreBex.Views;
 using System.Collections.Generic;
@@ -40,11 +39,11 @@ namespace ValbeLia.ElreBex.Model.Components
     {
     }
 
-    public SessionCommentsComponent(SessionCommentsComponent other) : this(new Initializer() { })
+    public SessionCommentsComponent(SessionCommentsComponent other) : this(new Initializer() { }.ToValueChooser())
     {
     }
 
-    public SessionCommentsComponent(IObjectSource objectSource) : this(objectSource.ToValueChooser())
+    public SessionCommentsComponent(IObjectSource objectSource) : this(objectSource.ToValueChooser<ISessionCommentsComponent>())
     {
     }
 

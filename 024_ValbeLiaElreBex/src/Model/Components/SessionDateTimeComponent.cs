@@ -11,7 +11,6 @@ using ValbeLia.IxtadorCoreReporting.Interfaces;
 using ValbeLia.IxtadorCoreReporting.Domain;
 using ValbeLia.IxtadorCoreReporting.Model;
 using ValbeLia.IxtadorCoreReporting.Views;
-using ValbeLia.IxtadorCoreReporting.Util;
 using ValbeLia.ElreBex.Model.Configuration;
 using ValbeLia.ElreBex.Views;
 
@@ -58,7 +57,7 @@ namespace ValbeLia.ElreBex.Model.Components
     }
 
     public SessionDateTimeComponent(IObjectSource objectSource)
-      : this(objectSource.ToValueChooser())
+      : this(objectSource.ToValueChooser<ISessionDateTimeComponent>())
     {
     }
 

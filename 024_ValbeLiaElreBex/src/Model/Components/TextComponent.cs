@@ -7,7 +7,6 @@ using ValbeLia.IxtadorCore.Util;
 using ValbeLia.IxtadorCoreReporting.Interfaces;
 using ValbeLia.IxtadorCoreReporting.Domain;
 using ValbeLia.IxtadorCoreReporting.Model;
-using ValbeLia.IxtadorCoreReporting.Util;
 using ValbeLia.IxtadorCoreReporting.Views;
 using ValbeLia.ElreBex.Model.Configuration;
 using ValbeLia.ElreBex.Properties;
@@ -49,7 +48,7 @@ namespace ValbeLia.ElreBex.Model.Components
     }
 
     public TextComponent(IObjectSource objectSource)
-      : this(objectSource.ToValueChooser())
+      : this(objectSource.ToValueChooser<ITextComponent>())
     {
     }
 

@@ -13,7 +13,7 @@ namespace ValbeLia.ElreBex.Model.Configuration
     /// <summary>
     /// This component class defines the configuration for the Facility Information
     /// </summary>
-    public class FacilityInformationConfiguration : Configuration, IFacilityInformationConfiguration
+    public class FacilityInformationConfiguration : Configuration, IComponentConfiguration, IFacilityInformationConfiguration, ICustomSerializable
     {
         /// <summary>
         /// Moniker

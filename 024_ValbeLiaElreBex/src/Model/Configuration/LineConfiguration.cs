@@ -10,7 +10,7 @@ namespace ValbeLia.ElreBex.Model.Configuration
     /// Line style for a report: colour, thickness, dash length and gap length. Instances can be
     /// copied, serialized and loaded, and they track unsaved changes through the property factory.
     /// </summary>
-    public class LineConfiguration : Configuration, ILineConfiguration
+    public class LineConfiguration : Configuration, ILineConfiguration, ICustomSerializable
     {
         #region  -  Properties  ----------------------------------------------------------------
         public const string Moniker = "LineConfiguration";

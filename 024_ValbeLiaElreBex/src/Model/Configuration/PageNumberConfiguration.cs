@@ -68,7 +68,7 @@ namespace ValbeLia.ElreBex.Model.Configuration
     /// Page number settings for the report footer. They also supply the header and editable items
     /// shown for this component.
     /// </summary>
-    public class PageNumberConfiguration : Configuration, IComponentConfiguration, IPageNumberConfiguration
+    public class PageNumberConfiguration : Configuration, IComponentConfiguration, IPageNumberConfiguration, ICustomSerializable
     {
         #region  -  Properties  ----------------------------------------------------------------
 

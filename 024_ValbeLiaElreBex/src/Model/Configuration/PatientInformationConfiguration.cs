@@ -14,7 +14,7 @@ namespace ValbeLia.ElreBex.Model.Configuration
     /// Chooses which patient details appear on the report. Data saved as version 1.0 is upgraded
     /// when it is loaded.
     /// </summary>
-    public class PatientInformationConfiguration : Configuration, IComponentConfiguration, IPatientInformationConfiguration
+    public class PatientInformationConfiguration : Configuration, IComponentConfiguration, IPatientInformationConfiguration, ICustomSerializable
     {
         #region  -  Properties  ----------------------------------------------------------------
 

@@ -15,7 +15,7 @@ namespace ValbeLia.ElreBex.Model.Configuration
     /// Settings for the session date and time display format, with change tracking, saving and one
     /// item for the settings screen.
     /// </summary>
-    public class SessionDateTimeConfiguration : NotifyPropertyChanged, IComponentConfiguration, ISessionDateTimeConfiguration
+    public class SessionDateTimeConfiguration : NotifyPropertyChanged, IComponentConfiguration, ISessionDateTimeConfiguration, ICustomSerializable
     {
         public const string Moniker = "SessionDateTimeConfiguration";
         private const string VersionValue = "1.0";

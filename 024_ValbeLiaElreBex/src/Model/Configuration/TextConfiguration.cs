@@ -13,7 +13,7 @@ namespace ValbeLia.ElreBex.Model.Configuration
     /// Settings for a single free text value. This configuration has no editable items for the
     /// settings screen.
     /// </summary>
-    public class TextConfiguration : Configuration, ITextConfiguration
+    public class TextConfiguration : Configuration, ITextConfiguration, ICustomSerializable
     {
         public const String Moniker = "TextConfiguration";
         private const String VersionValue = "1.0";

@@ -15,7 +15,7 @@ namespace ValbeLia.ElreBex.Model.Configuration
     /// Settings for the user-defined fields options. Their order is edited through a single
     /// ordered-options item.
     /// </summary>
-    public class UserDefinedFieldsConfiguration : Configuration, IUserDefinedFieldsConfiguration
+    public class UserDefinedFieldsConfiguration : Configuration, IComponentConfiguration, IUserDefinedFieldsConfiguration, ICustomSerializable
     {
         public const String Moniker = "UserDefinedFieldsConfiguration";
         /// <summary>

@@ -35,6 +35,19 @@ namespace ValbeLia.ElreBex.Source.ValbeLia.ElreBex.Model.Components
 				return new GeneralComponentView() { Content = viewModel };
 			};
 		}
+
+		/// <summary>
+		/// The component class stands in another namespace than this type, so it is named here.
+		/// </summary>
+		protected override Func<IReportComponent> CreateComponentFactory()
+		{
+			return () => new global::ValbeLia.ElreBex.Model.Components.UserDefinedFieldsComponent();
+		}
+
+		protected override Func<IReportComponent, IReportComponent> CreateCopyFactory()
+		{
+			return component => new global::ValbeLia.ElreBex.Model.Components.UserDefinedFieldsComponent(component);
+		}
 		#endregion
 	}
 }

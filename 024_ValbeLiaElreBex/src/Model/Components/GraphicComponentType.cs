@@ -1,0 +1,20 @@
+using System;
+using System.ComponentModel.Composition;
+using System.Windows;
+using ValbeLia.IxtadorCore.Domain.Model;
+using ValbeLia.IxtadorCoreReporting.Domain;
+using ValbeLia.IxtadorCoreReporting.Interfaces;
+using ValbeLia.ElreBex.Views;
+
+namespace ValbeLia.ElreBex.Model.Components
+{
+    [Export(typeof(IReportComponentType))]
+    public class GraphicComponentType : ComponentType<GraphicComponentType>
+    {
+        /// <summary>
+        /// The preview shows a graphic block with no picture yet.
+        /// </summary>
+        private static readonly Func<IDataProvider, FrameworkElement> componentVisualFactory =
+            provider => new GeneralComponentView { Content = new GraphicViewModel(null, new GraphicComponent(), provider) };
+    }
+}
