@@ -76,11 +76,14 @@ namespace ValbeLia.IxtadorCore.Xml
 
         /// <summary>
         /// The named child's object of the given type: the wrapped element whose type name is the
-        /// type's, else the first wrapped element, else the child itself.
+        /// type's, else the first wrapped element, else the child itself. An options list is written
+        /// as its options, elements named for their type that carry the option's name: where no
+        /// child has the name, the item of the type carrying it is the one read.
         /// </summary>
         public IDeserializer FindDeserializer(string name, Type type)
         {
-            var element = xElement.Element(name);
+            var element = xElement.Element(name)
+                          ?? xElement.Elements(type?.Name ?? string.Empty).FirstOrDefault(e => (string)e.Attribute("Name") == name);
             if (element == null)
             {
                 return null;
