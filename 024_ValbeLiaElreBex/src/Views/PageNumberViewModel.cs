@@ -86,11 +86,11 @@ namespace ValbeLia.ElreBex.Views
             // of 5.
             if (configurationHolder.Principal.PageNumberFormat.Equals(PageNumberFormat.PageNumber))
             {
-                formattedPageNumber = string.Format(Resources.PagePhrase, dataProviderHolder.Principal.Page);
+                formattedPageNumber = string.Format("{0} {1}", Resources.PagePhrase, dataProviderHolder.Principal.Page);
             }
             else
             {
-                formattedPageNumber = string.Format(Resources.PageOfPhrase, dataProviderHolder.Principal.Page, dataProviderHolder.Principal.TotalPages);
+                formattedPageNumber = string.Format("{0} {1} {2} {3}", Resources.PagePhrase, dataProviderHolder.Principal.Page, Resources.PageOfPhrase, dataProviderHolder.Principal.TotalPages);
             }
 
             // Raised only when the text is rebuilt, so a locked component sends no updates.
