@@ -58,6 +58,10 @@ namespace TestSupport
                 module.DefineType("System.Windows.Style", TypeAttributes.Public).CreateTypeInfo();
                 // The reporting core's component types hold a factory of FrameworkElement visuals.
                 module.DefineType("System.Windows.FrameworkElement", TypeAttributes.Public).CreateTypeInfo();
+                // A plug-in's views derive from UserControl, and a MEF catalog loads every type of the plug-in.
+                module.DefineType("System.Windows.Controls.UserControl", TypeAttributes.Public).CreateTypeInfo();
+                module.DefineType("System.Windows.Controls.Grid", TypeAttributes.Public).CreateTypeInfo();
+                module.DefineType("System.Windows.Controls.RichTextBox", TypeAttributes.Public).CreateTypeInfo();
                 // The reporting core's template manager tells of a bad name or a failed save in a message
                 // box: here it shows nothing and answers None.
                 var button = DefineEnum(module, "System.Windows.MessageBoxButton", "OK", 0, "OKCancel", 1, "YesNoCancel", 3, "YesNo", 4);
@@ -155,6 +159,15 @@ namespace TestSupport
                 var bindings = module.DefineType("System.Windows.Input.CommandBindingCollection", TypeAttributes.Public);
                 EmptyConstructor(bindings, typeof(object));
                 bindings.CreateTypeInfo();
+                // Report blocks keep their pictures as ImageSource and a text block's edit command is a RoutedUICommand.
+                module.DefineType("System.Windows.Media.ImageSource", TypeAttributes.Public).CreateTypeInfo();
+                module.DefineType("System.Windows.Media.Imaging.BitmapImage", TypeAttributes.Public).CreateTypeInfo();
+                module.DefineType("System.Windows.Input.RoutedUICommand", TypeAttributes.Public).CreateTypeInfo();
+                // A MEF catalog reads every member's signature, event handlers' among them.
+                foreach (var name in new[] { "System.Windows.RoutedEventArgs", "System.Windows.Input.ExecutedRoutedEventArgs", "System.Windows.Input.CanExecuteRoutedEventArgs", "System.Windows.Input.CanExecuteRoutedEventHandler" })
+                {
+                    module.DefineType(name, TypeAttributes.Public).CreateTypeInfo();
+                }
                 presentationCore = assembly;
             }
             return presentationCore;

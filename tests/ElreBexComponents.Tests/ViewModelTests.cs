@@ -1,0 +1,94 @@
+using System;
+using System.ComponentModel;
+using ValbeLia.ElreBex.Model.Configuration;
+using ValbeLia.ElreBex.Views;
+using ValbeLia.GaldaLin.Domain.Model;
+using ValbeLia.GaldaLin.Domain.ModelEntities;
+using ValbeLia.IxtadorCore.Configurations;
+using ValbeLia.IxtadorCore.Domain.Model;
+using ValbeLia.IxtadorCore.Domain.ModelEntities;
+using ValbeLia.IxtadorCore.Framework.Property;
+using ValbeLia.IxtadorCore.Interfaces;
+using Xunit;
+
+namespace ElreBexComponents.Tests
+{
+    /// <summary>
+    /// What the blocks show on a report page, from the data the report is printed with.
+    /// </summary>
+    public class ViewModelTests
+    {
+        [Fact]
+        public void ThePageNumberFollowsThePagesAndItsFormatUntilItIsLocked()
+        {
+            var report = new ReportData();
+            report.ReportDataProvider.Page = "2";
+            report.ReportDataProvider.TotalPages = "5";
+            var configuration = new PageNumberConfiguration();
+            var viewModel = new PageNumberViewModel(null, configuration, report, false);
+
+            Assert.Equal("Page 2 of 5", viewModel.PageNumber);
+            configuration.PageNumberFormat = PageNumberFormat.PageNumber;
+            report.ReportDataProvider.Page = "3";
+            Assert.Equal("Page 3", viewModel.PageNumber);
+            viewModel.Lock();
+            report.ReportDataProvider.Page = "4";
+            Assert.Equal("Page 3", viewModel.PageNumber);
+        }
+
+        [Fact]
+        public void TheLineDashFollowsItsDashAndGapLengths()
+        {
+            var configuration = new LineConfiguration { StrokeDashLength = 4, StrokeGapLength = 2 };
+            var viewModel = new LineViewModel(configuration, new ReportData());
+
+            Assert.Equal("4,2", viewModel.DashArray);
+            configuration.StrokeGapLength = 5;
+            Assert.Equal("4,5", viewModel.DashArray);
+        }
+
+        [Fact]
+        public void ASessionWithoutCreationDateShowsTheReportTimeInTheChosenFormat()
+        {
+            var generated = new DateTime(2024, 3, 5, 14, 30, 0);
+            var report = new ReportData { Session = new Session { CreationDate = DateTime.MinValue } };
+            report.ReportDataProvider.ReportGenerationTime = generated;
+            var configuration = new SessionDateTimeConfiguration();
+            var viewModel = new SessionDateTimeComponentViewModel(null, configuration, report);
+
+            Assert.Equal(generated.ToShortDateString(), viewModel.DateTime);
+            configuration.DateTimeOptions = DateTimeFormat.Time;
+            Assert.Equal(generated.ToShortTimeString(), viewModel.DateTime);
+        }
+
+        [Fact]
+        public void TheApprovalBlockSignsWithTheFirstTestThatNamesItsExaminer()
+        {
+            var session = new Session();
+            session.Add(new Test[]
+            {
+                new SoundAudiometry(TestType.PureToneLowFrequency) { ExaminerName = " ", ExaminerLicense = "A-1" },
+                new Speech { ExaminerName = "Dr. Lee", ExaminerLicense = "S-2" }
+            }, true);
+
+            var viewModel = new ApprovalBlockViewModel(null, new ApprovalBlockConfiguration(), new ReportData { Session = session });
+
+            Assert.Equal("Dr. Lee", viewModel.ExaminerName);
+            Assert.Equal("S-2", viewModel.ExaminerLicense);
+        }
+
+        private sealed class ReportData : IDataProvider
+        {
+            public event PropertyChangedEventHandler PropertyChanged;
+            public Patient Patient => null;
+            public Session Session { get; set; } = new Session();
+            public PrincipalHolder<Session> SessionHolder => null;
+            public Facility Facility => null;
+            public ReportDataProvider ReportDataProvider { get; } = new ReportDataProvider();
+            IReportDataProvider IDataProvider.ReportDataProvider => ReportDataProvider;
+            public IReportSetup ReportSetup => null;
+            public bool IsDesignTime { get; set; }
+            public IReportConfiguration ReportConfiguration => null;
+        }
+    }
+}
