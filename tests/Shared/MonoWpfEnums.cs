@@ -58,8 +58,9 @@ namespace TestSupport
                 module.DefineType("System.Windows.Style", TypeAttributes.Public).CreateTypeInfo();
                 // The reporting core's component types hold a factory of FrameworkElement visuals.
                 module.DefineType("System.Windows.FrameworkElement", TypeAttributes.Public).CreateTypeInfo();
-                // A plug-in's views derive from UserControl, and a MEF catalog loads every type of the plug-in.
+                // A report plug-in's view is a UserControl, and MEF loads every type of the plug-in.
                 module.DefineType("System.Windows.Controls.UserControl", TypeAttributes.Public).CreateTypeInfo();
+                // ... and the types of its views' fields.
                 module.DefineType("System.Windows.Controls.Grid", TypeAttributes.Public).CreateTypeInfo();
                 module.DefineType("System.Windows.Controls.RichTextBox", TypeAttributes.Public).CreateTypeInfo();
                 // The reporting core's template manager tells of a bad name or a failed save in a message
