@@ -45,6 +45,23 @@ namespace ZALNERO.Common.CommonTools.CollectionTools
             }
         }
 
+        /// <summary>The position of the first item that matches, or -1 when none does.</summary>
+        public static int IndexOf<T>(this IEnumerable<T> source, Func<T, bool> predicate)
+        {
+            var index = 0;
+            foreach (var item in source)
+            {
+                if (predicate(item))
+                {
+                    return index;
+                }
+
+                index++;
+            }
+
+            return -1;
+        }
+
         /// <summary>Sets every item of the array to value.</summary>
         public static void Populate<T>(this T[] array, T value)
         {

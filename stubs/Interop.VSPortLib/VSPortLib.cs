@@ -34,6 +34,8 @@ namespace VSPortLib
 
         bool Attach(string portName);
 
+        void DeletePort();
+
         object ReadArray(int count);
 
         void WriteArray(object data);

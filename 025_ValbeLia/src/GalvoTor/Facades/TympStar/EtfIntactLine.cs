@@ -49,7 +49,7 @@ namespace ValbeLia.GalvoTor.Facades.TympStar
 			peakComplianceData = Math.Round(peak.Compliance*1000);
 			peakPressureData = peak.Pressure;
 
-            sweepDirectionStatus = tympanometryData.TestDirection == TestDirection.Ascending ? '0' : '1';
+            sweepDirectionStatus = tympanometryData.TestDirection == TestDirection.NegativeToPositive ? '0' : '1';
 		}
 
 		public string GetMessagePart()

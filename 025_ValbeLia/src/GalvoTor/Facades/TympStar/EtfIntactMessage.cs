@@ -4,6 +4,7 @@ using System.Globalization;
 using System.Linq;
 using ValbeLia.Instruments.Tympanometers.TympStarPro.Xml.One_One;
 using ValbeLia.IxtadorTympanometry.Domain.Model;
+using PressureRange = ValbeLia.Instruments.Tympanometers.TympStarPro.Xml.One_One.PressureRange;
 
 namespace ValbeLia.GalvoTor.Facades.TympStar
 {
@@ -55,7 +56,7 @@ namespace ValbeLia.GalvoTor.Facades.TympStar
 				return;
 
 			int numberOfTmpData = etfIntactDataGroup.Items.Count();
-			char pressureRangeStatus = etfIntactDataGroup.PressureRange == PressureRange.P400
+			char pressureRangeStatus = etfIntactDataGroup.PressureRange == PressureRange.Normal
 				? '0'
 				: '1';
 		    char pressureRateStatus = ' ';

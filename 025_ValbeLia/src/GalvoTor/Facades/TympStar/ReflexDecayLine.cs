@@ -1,8 +1,11 @@
 using System.Linq;
 using ValbeLia.IxtadorCore.Util;
+using ValbeLia.IxtadorTympanometry.Domain;
 using ValbeLia.IxtadorTympanometry.Domain.Model;
 using ValbeLia.IxtadorTympanometry.Domain.ModelEntities;
 using ValbeLia.Instruments.Tympanometers.TympStarPro.Xml.One_One;
+using Stimulus = ValbeLia.Instruments.Tympanometers.TympStarPro.Xml.One_One.Stimulus;
+using StimulusEar = ValbeLia.Instruments.Tympanometers.TympStarPro.Xml.One_One.StimulusEar;
 
 namespace ValbeLia.GalvoTor.Facades.TympStar
 {
@@ -57,7 +60,7 @@ namespace ValbeLia.GalvoTor.Facades.TympStar
             numberOfTraces = "1";
             // External stimuli A and B report intensity unit '2'; every other stimulus reports
             // '0'.
-            intensityUnit = activatorStimulus.EqualsOneOf(Stimulus.EXTERNAL_A, Stimulus.EXTERNAL_B) ? '2' : '0';
+            intensityUnit = activatorStimulus.EqualsOneOf(Stimulus.External) ? '2' : '0';
 
             // ToReflexPoint returns null for a malformed peak string, and the next line then
             // throws on trace1Point.

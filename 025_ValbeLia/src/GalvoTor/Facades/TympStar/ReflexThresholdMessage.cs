@@ -5,10 +5,13 @@ namespace ValbeLia.GalvoTor.Facades.TympStar
     using System.Linq;
 
     using ValbeLia.IxtadorCore.Util;
+    using ValbeLia.IxtadorTympanometry.Domain;
     using ValbeLia.IxtadorTympanometry.Domain.Model;
     using ValbeLia.IxtadorTympanometry.Domain.ModelEntities;
     using ZALNERO.Common.CommonTools.CollectionTools;
     using Instruments.Tympanometers.TympStarPro.Xml.One_One;
+    using Stimulus = ValbeLia.Instruments.Tympanometers.TympStarPro.Xml.One_One.Stimulus;
+    using StimulusEar = ValbeLia.Instruments.Tympanometers.TympStarPro.Xml.One_One.StimulusEar;
 
     /// <summary>
     /// Builds one trace-line segment of a reflex threshold record from a reflex data group. When
@@ -132,9 +135,9 @@ namespace ValbeLia.GalvoTor.Facades.TympStar
             }
 
             this.pressure = tmpData.Pressure;
-            // Thd and Pulsed activators are flagged with intensity unit '2'; every other stimulus
-            // gets '0'.
-            this.intensityUnit = this.activatorStimulus.EqualsOneOf(Stimulus.Thd, Stimulus.Pulsed) ? '2' : '0';
+            // An external activator is flagged with intensity unit '2'; every other stimulus gets
+            // '0'.
+            this.intensityUnit = this.activatorStimulus.EqualsOneOf(Stimulus.External) ? '2' : '0';
 
             var index = 0;
 
@@ -169,17 +172,17 @@ namespace ValbeLia.GalvoTor.Facades.TympStar
             this.markedTrace = TympStarMessageBase.FormatToLength(markedTraceIndex, 2, ' ');
 
             string tracePosition;
-            // Pass and Fail map to different codes depending on threshold seek: without seek 0/1,
+            // No reflex (NR) and a reflex (Yes) map to different codes depending on threshold seek: without seek 0/1,
             // with seek 1/3. Any other result is written as "--".
             switch (reflexGroup.ReflexResult)
             {
-                case ReflexResult.NotPerformed:
+                case ReflexResult.DNT:
                     tracePosition = EmptyField;
                     break;
-                case ReflexResult.Pass:
+                case ReflexResult.NR:
                     tracePosition = this.thresholdSeek ? "1" : "0";
                     break;
-                case ReflexResult.Fail:
+                case ReflexResult.Yes:
                     tracePosition = this.thresholdSeek ? "3" : "1";
                     break;
                 default:
@@ -210,7 +213,7 @@ namespace ValbeLia.GalvoTor.Facades.TympStar
                         //Stimulus Ear Status
                         + TympStarMessageBase.GetStimulusEarStatus(this.stimulusEarStatus)
             //Stimulus Timing Status
-                        + (this.timing == ReflexTiming.Fixed ? '0' : '1')
+                        + (this.timing == ReflexTiming.Manual ? '0' : '1')
                         //Stimulus On time
                         + TympStarMessageBase.FormatToLength(this.onTime, 5, ' ')
                         //Stimulus Off time

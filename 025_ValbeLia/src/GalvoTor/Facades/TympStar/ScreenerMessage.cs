@@ -5,6 +5,8 @@ using System.Globalization;
 
 using ValbeLia.Instruments.Tympanometers.TympStarPro.Xml.One_One;
 using ValbeLia.IxtadorTympanometry.Domain.Model;
+using PressureRange = ValbeLia.Instruments.Tympanometers.TympStarPro.Xml.One_One.PressureRange;
+using StimulusEar = ValbeLia.Instruments.Tympanometers.TympStarPro.Xml.One_One.StimulusEar;
 
 namespace ValbeLia.GalvoTor.Facades.TympStar
 {
@@ -43,9 +45,9 @@ namespace ValbeLia.GalvoTor.Facades.TympStar
             // A gradient value outside these three cases leaves the status as the default char.
             switch (gradient)
             {
-                case Gradient.None: gradientStatus = '0'; break;
-                case Gradient.Pressure: gradientStatus = '1'; break;
-                case Gradient.Volume: gradientStatus = '2'; break;
+                case Gradient.Off: gradientStatus = '0'; break;
+                case Gradient.TympWidth: gradientStatus = '1'; break;
+                case Gradient.Ratio: gradientStatus = '2'; break;
             }
             var firstverview = firstDataGroup.Items.FirstOrDefault();
             var ecv = firstverview == null ? 0 : firstverview.Volume;
@@ -57,7 +59,7 @@ namespace ValbeLia.GalvoTor.Facades.TympStar
             yAxisScale = YAxisScale.GetScaleIndex(YAxisScaling.Max);
             lineData = new List<TympDiagnosticLine>();
 
-            var highlowContext = firstDataGroup.PressureRange == PressureRange.LowPressure ? '0' : '1';
+            var highlowContext = firstDataGroup.PressureRange == PressureRange.Normal ? '0' : '1';
             // Only the first character of the invariant sweep rate is mapped. For example, 200
             // gives '2', which maps to factor '2'. An unmatched character leaves the factor as a
             // space.
@@ -95,13 +97,13 @@ namespace ValbeLia.GalvoTor.Facades.TympStar
                     double? gradientResult = null;
                     switch (gradient)
                     {
-                        case Gradient.None:
+                        case Gradient.Off:
                             gradientResult = null;
                             break;
-                        case Gradient.Pressure:
+                        case Gradient.TympWidth:
                             gradientResult = data.PressureGradient;
                             break;
-                        case Gradient.Volume:
+                        case Gradient.Ratio:
                             gradientResult = data.VolumeGradient;
                             break;
                     }
@@ -136,8 +138,8 @@ namespace ValbeLia.GalvoTor.Facades.TympStar
 			// reflex 1 and reflex 2.
 			var reflexDataSets = screenerData.ReflexDataSets.ToList().FindAll(x => x != null && x.Any());
 			// Both results start as not-tested, so a missing reflex still writes '-'.
-			reflexData1 = GetReflexResult(ReflexResult.NotTested);
-			reflexData2 = GetReflexResult(ReflexResult.NotTested);
+			reflexData1 = GetReflexResult(ReflexResult.DNT);
+			reflexData2 = GetReflexResult(ReflexResult.DNT);
 			if (reflexDataSets.Count > 0)
 			{
 				var reflex1 = reflexDataSets[0].FirstOrDefault();
@@ -169,14 +171,14 @@ namespace ValbeLia.GalvoTor.Facades.TympStar
 			// When both reflexes use the same stimulus ear, or the second was not tested, the type
 			// follows the first ear. With no ear, the type is '0' and the second frequency is
 			// blanked to '-'. Differing ears give type '3'.
-			if (stimulusEar1 == stimulusEar2 || reflexData2 == GetReflexResult(ReflexResult.NotTested))
+			if (stimulusEar1 == stimulusEar2 || reflexData2 == GetReflexResult(ReflexResult.DNT))
 			{
 				switch (stimulusEar1)
 				{
-					case StimulusEar.Left:
+					case StimulusEar.Ipsi:
 						reflexType = '1';
 						break;
-					case StimulusEar.Right:
+					case StimulusEar.Contra:
 						reflexType = '2';
 						break;
 					default:
@@ -200,11 +202,11 @@ namespace ValbeLia.GalvoTor.Facades.TympStar
         {
             switch (reflexResult)
             {
-                case ReflexResult.NotPresent:
+                case ReflexResult.NR:
                     return '1';
-                case ReflexResult.Present:
+                case ReflexResult.Yes:
                     return '2';
-                case ReflexResult.Indeterminate:
+                case ReflexResult.Error:
                     return '3';
             }
 

@@ -100,7 +100,7 @@ namespace ValbeLia.GalvoTor.Facades.TympStar
             this.peakPressureData = peak.Pressure;
 
             // Any direction other than descending is written as '1'.
-            this.sweepDirectionStatus = (tympanometryData.TestDirection == TestDirection.DescendingSweep ? '0' : '1');
+            this.sweepDirectionStatus = (tympanometryData.TestDirection == TestDirection.PositiveToNegative ? '0' : '1');
             this.gradientData = gradient;
         }
 

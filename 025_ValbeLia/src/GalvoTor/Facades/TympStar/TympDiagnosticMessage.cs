@@ -4,9 +4,11 @@ namespace ValbeLia.GalvoTor.Facades.TympStar
     using System.Collections.Generic;
     using System.Globalization;
     using System.Linq;
+    using ValbeLia.IxtadorTympanometry.Domain;
     using ValbeLia.IxtadorTympanometry.Domain.Model;
     using ValbeLia.IxtadorTympanometry.Domain.ModelEntities;
     using ValbeLia.Instruments.Tympanometers.TympStarPro.Xml.One_One;
+    using PressureRange = ValbeLia.Instruments.Tympanometers.TympStarPro.Xml.One_One.PressureRange;
     using TympStarProClient = ValbeLia.Instruments.Tympanometers.TympStarPro.Xml.One_One.Client;
 
     /// <summary>
@@ -48,13 +50,13 @@ namespace ValbeLia.GalvoTor.Facades.TympStar
             // the record as is.
             switch (gradient)
             {
-                case Gradient.None:
+                case Gradient.Off:
                     this.gradientStatusLastTymp = '0';
                     break;
-                case Gradient.Pressure:
+                case Gradient.TympWidth:
                     this.gradientStatusLastTymp = '1';
                     break;
-                case Gradient.Volume:
+                case Gradient.Ratio:
                     this.gradientStatusLastTymp = '2';
                     break;
             }
@@ -78,7 +80,7 @@ namespace ValbeLia.GalvoTor.Facades.TympStar
             }
 
             var numLinesOfData = group.Items.Count();
-            var ambientCalibration = group.PressureRange == PressureRange.AmbientRange ? '0' : '1';
+            var ambientCalibration = group.PressureRange == PressureRange.Normal ? '0' : '1';
             // Only the first character of the invariant-culture sweep rate picks the code, so 2
             // and 200 both map to '2'; a first digit not listed leaves a space.
             var sweepRate = group.SweepRate.ToString(CultureInfo.InvariantCulture)[0];
@@ -119,14 +121,14 @@ namespace ValbeLia.GalvoTor.Facades.TympStar
 
                 switch (gradient)
                 {
-                    case Gradient.None:
+                    case Gradient.Off:
                         gradientValue = null;
                         break;
-                    case Gradient.Pressure:
+                    case Gradient.TympWidth:
 
                         gradientValue = line.PressureGradient;
                         break;
-                    case Gradient.Volume:
+                    case Gradient.Ratio:
                         gradientValue = line.VolumeGradient;
                         break;
                 }

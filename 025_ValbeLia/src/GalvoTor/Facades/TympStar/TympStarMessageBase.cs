@@ -5,6 +5,8 @@ namespace ValbeLia.GalvoTor.Facades.TympStar
     using ValbeLia.IxtadorTympanometry.Domain.Model;
     using ValbeLia.Instruments.Tympanometers.TympStarPro.Xml.One_One;
     using ChecksumAlgorithms = ValbeLia.Instruments.Legacy.Communication.ChecksumAlgorithms;
+    using Stimulus = ValbeLia.Instruments.Tympanometers.TympStarPro.Xml.One_One.Stimulus;
+    using StimulusEar = ValbeLia.Instruments.Tympanometers.TympStarPro.Xml.One_One.StimulusEar;
 
     /// <summary>
     /// Shared record layout: start character, record type and two-digit sequence number, then the
@@ -39,50 +41,46 @@ namespace ValbeLia.GalvoTor.Facades.TympStar
             new Tuple<Admittance, AdmittanceStatus>(Admittance.Y, AdmittanceStatus.Y),
             new Tuple<Admittance, AdmittanceStatus>(Admittance.B, AdmittanceStatus.B),
             new Tuple<Admittance, AdmittanceStatus>(Admittance.G, AdmittanceStatus.G),
-            new Tuple<Admittance, AdmittanceStatus>(Admittance.Bg, AdmittanceStatus.Bg),
+            new Tuple<Admittance, AdmittanceStatus>(Admittance.BG, AdmittanceStatus.Bg),
         };
 
         private static readonly Tuple<ProbeToneFrequency, short>[] ProbeToneFrequencyMapper = new[]
         {
-            new Tuple<ProbeToneFrequency, short>(ProbeToneFrequency._226, 0),
-            new Tuple<ProbeToneFrequency, short>(ProbeToneFrequency._1000, 1),
-            new Tuple<ProbeToneFrequency, short>(ProbeToneFrequency._678, 2)
+            new Tuple<ProbeToneFrequency, short>(ProbeToneFrequency.Item226Hz, 0),
+            new Tuple<ProbeToneFrequency, short>(ProbeToneFrequency.Item1000Hz, 1),
+            new Tuple<ProbeToneFrequency, short>(ProbeToneFrequency.Item678Hz, 2)
         };
 
         private static readonly Tuple<Stimulus, char>[] ActivatorStimulusMapper = new[]
         {
-            new Tuple<Stimulus, char>(Stimulus.None, '0'),
-            new Tuple<Stimulus, char>(Stimulus.Screener220, '1'),
-            new Tuple<Stimulus, char>(Stimulus.Screener226, '2'),
-            new Tuple<Stimulus, char>(Stimulus.Screener660, '3'),
-            new Tuple<Stimulus, char>(Stimulus.Screener678, '4'),
-            new Tuple<Stimulus, char>(Stimulus.Screener1000, '5'),
-            new Tuple<Stimulus, char>(Stimulus.ManualMode, '6'),
-            new Tuple<Stimulus, char>(Stimulus.PTArc, '7'),
-            new Tuple<Stimulus, char>(Stimulus.PureTone, '9')
+            new Tuple<Stimulus, char>(Stimulus.PureTone250, '0'),
+            new Tuple<Stimulus, char>(Stimulus.PureTone500, '1'),
+            new Tuple<Stimulus, char>(Stimulus.PureTone1000, '2'),
+            new Tuple<Stimulus, char>(Stimulus.PureTone2000, '3'),
+            new Tuple<Stimulus, char>(Stimulus.PureTone4000, '4'),
+            new Tuple<Stimulus, char>(Stimulus.LowPass, '5'),
+            new Tuple<Stimulus, char>(Stimulus.HighPass, '6'),
+            new Tuple<Stimulus, char>(Stimulus.BroadBand, '7'),
+            new Tuple<Stimulus, char>(Stimulus.External, '9')
         };
 
-        /// <summary>
-        /// Note that Screener220 and PTArc both map to '0'.
-        /// </summary>
         private static readonly Tuple<Stimulus, char>[] ScreenerActivatorStimulusMapper = new[]
         {
-            new Tuple<Stimulus, char>(Stimulus.Screener220, '0'),
-            new Tuple<Stimulus, char>(Stimulus.Screener226, '1'),
-            new Tuple<Stimulus, char>(Stimulus.Screener660, '2'),
-            new Tuple<Stimulus, char>(Stimulus.Screener678, '3'),
-            new Tuple<Stimulus, char>(Stimulus.PTArc, '0')
+            new Tuple<Stimulus, char>(Stimulus.PureTone500, '0'),
+            new Tuple<Stimulus, char>(Stimulus.PureTone1000, '1'),
+            new Tuple<Stimulus, char>(Stimulus.PureTone2000, '2'),
+            new Tuple<Stimulus, char>(Stimulus.PureTone4000, '3')
         };
 
         /// <summary>
-        /// Left appears twice, and FirstOrDefault returns the first match, so '2' is never
-        /// returned; Right gives '0' and any value not listed gives '\0'.
+        /// Contra appears twice, and FirstOrDefault returns the first match, so '2' is never
+        /// returned; Ipsi gives '0' and any value not listed gives '\0'.
         /// </summary>
         private static readonly Tuple<StimulusEar, char>[] StimulusEarMapper = new[]
         {
-            new Tuple<StimulusEar, char>(StimulusEar.Right, '0'),
-            new Tuple<StimulusEar, char>(StimulusEar.Left, '1'),
-            new Tuple<StimulusEar, char>(StimulusEar.Left, '2')
+            new Tuple<StimulusEar, char>(StimulusEar.Ipsi, '0'),
+            new Tuple<StimulusEar, char>(StimulusEar.Contra, '1'),
+            new Tuple<StimulusEar, char>(StimulusEar.Contra, '2')
         };
 
         /// <summary>

@@ -6,6 +6,7 @@ namespace ValbeLia.GalvoTor.Facades.TympStar
 	using System.Text;
 
 	using ValbeLia.IxtadorCore.Domain.Model;
+	using ValbeLia.IxtadorTympanometry.Domain;
 	using ValbeLia.IxtadorTympanometry.Domain.Model;
 	using ValbeLia.IxtadorTympanometry.Domain.ModelEntities;
 	using ValbeLia.Instruments.Tympanometers.TympStarPro.Xml.One_One;
