@@ -10,7 +10,7 @@ namespace ValbeLia.Instruments.Audiometers.Beldevia.Messages
     /// Every message starts with a one-character record type field, followed by any fields the
     /// subclass adds.
     /// </summary>
-    public abstract class Message : IMessage
+    public abstract class Message : IMessage, IEncodable
     {
         #region Protected
 

@@ -536,7 +536,7 @@ namespace ValbeLia.GalvoTor.Facades.Beldevia
                         foreach (var measured in tonePoints)
                         {
                             var frequency = Hertz.Convert(measured.Element(AudiostarXmlNamespace + FrequencyMoniker).Value);
-                            if (frequency == null || !FrequencyUtil.SortedAllFrequencies.Contains(frequency))
+                            if (frequency == null || !FrequencyUtil.SortedFullFrequencies.Contains(frequency))
                             {
                                 continue;
                             }
