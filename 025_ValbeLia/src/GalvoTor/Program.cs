@@ -194,7 +194,7 @@ namespace ValbeLia.GalvoTor
 
                 contextMenu.MenuItems.Add(Resources.ClosePhrase, Close_Click);
 
-                var usbState = PowerProfileUtil.UsbSelectiveSuspendState == PowerSettingsUtil.UsbSelectiveSuspendState.Disabled ? "Disabled" : "Enabled";
+                var usbState = PowerProfileUtil.UsbSelectiveSuspendState == (int)PowerSettingsUtil.UsbSelectiveSuspendState.Disabled ? "Disabled" : "Enabled";
                 log.Info($"USB selective suspend state is {usbState}");
                 if (usbState.Equals("Enabled"))
                 {
@@ -267,11 +267,12 @@ namespace ValbeLia.GalvoTor
         private static void WaitForTerminationEvent()
         {
             // Blocks until the named event is signalled, either by another process or by
-            // Close_Click. Only this thread waits on the handle. The field is closed and set to
-            // null here, so any later Set on ewh would need a null check.
+            // Close_Click, then runs the shutdown. Only this thread waits on the handle. The field
+            // is closed and set to null here, so any later Set on ewh would need a null check.
             ewh.WaitOne();
             ewh.Close();
             ewh = null;
+            CloseActions();
         }
 
         #region Events
@@ -467,7 +468,7 @@ namespace ValbeLia.GalvoTor
                 publicInterfaceService.DeviceConnectionChanged += OnDeviceConnectionChanged;
                 // The state is reported as true for every value except Disabled, so an
                 // access-denied-by-policy value counts as enabled.
-                publicInterfaceService.UsbSelectiveSuspendState = (PowerProfileUtil.UsbSelectiveSuspendState == PowerSettingsUtil.UsbSelectiveSuspendState.Disabled) == false;
+                publicInterfaceService.UsbSelectiveSuspendState = (PowerProfileUtil.UsbSelectiveSuspendState == (int)PowerSettingsUtil.UsbSelectiveSuspendState.Disabled) == false;
 
                 // All the devices block too long prevent long blocking start each in separete thread
                 new Thread(StartDevices) { Name = "Start Devices" }.Start();
@@ -1285,13 +1286,11 @@ namespace ValbeLia.GalvoTor
         #endregion
 
         /// <summary>
-        /// Signals the wait handle so the waiting thread ends, then runs the shutdown.
+        /// Signals the wait handle; the waiting thread then runs the shutdown.
         /// </summary>
         private static void Close_Click(object sender, EventArgs e)
         {
             ewh.Set();
-
-            CloseActions();
         }
 
         private static void CloseActions()

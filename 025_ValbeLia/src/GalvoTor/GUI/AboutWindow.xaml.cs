@@ -9,6 +9,8 @@ namespace ValbeLia.GalvoTor.GUI
         public AboutWindow()
         {
             InitializeComponent();
+            // The view model's command bindings serve the window's buttons.
+            DataContextChanged += (sender, e) => CommandBindings.AddRange(((AboutViewModel)e.NewValue).CommandBindings);
         }
 
         /// <summary>

@@ -13,6 +13,8 @@ namespace ValbeLia.GalvoTor.GUI
         public ErrorView()
         {
             InitializeComponent();
+            // The view model's command bindings serve the window's buttons.
+            DataContextChanged += (sender, e) => CommandBindings.AddRange(((ErrorViewModel)e.NewValue).CommandBindings);
         }
 
         /// <summary>

@@ -12,6 +12,8 @@ namespace ValbeLia.GalvoTor.GUI
         public LogFilesWindow()
         {
             InitializeComponent();
+            // The view model's command bindings serve the window's buttons.
+            DataContextChanged += (sender, e) => CommandBindings.AddRange(((LogFilesViewModel)e.NewValue).CommandBindings);
         }
 
         /// <summary>

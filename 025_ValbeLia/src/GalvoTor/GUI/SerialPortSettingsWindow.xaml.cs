@@ -9,6 +9,8 @@ namespace ValbeLia.GalvoTor.GUI
         public SerialPortSettingsWindow()
         {
             InitializeComponent();
+            // The view model's command bindings serve the window's buttons.
+            DataContextChanged += (sender, e) => CommandBindings.AddRange(((SerialSettingsViewModel)e.NewValue).CommandBindings);
         }
 
         /// <summary>

@@ -15,6 +15,8 @@ namespace ValbeLia.GalvoTor.GUI
         public SettingsWindow()
         {
             InitializeComponent();
+            // The view model's command bindings serve the window's buttons.
+            DataContextChanged += (sender, e) => CommandBindings.AddRange(((SettingsViewModel)e.NewValue).CommandBindings);
         }
 
         public void RequestBringToFront()

@@ -16,6 +16,8 @@ namespace ValbeLia.Source.ValbeLia.GalvoTor.GUI
 		public DevicePdfSettingsWindow()
 		{
 			this.InitializeComponent();
+			// The view model's command bindings serve the window's buttons.
+			this.DataContextChanged += (sender, e) => this.CommandBindings.AddRange(((DevicePdfSettingsViewModel)e.NewValue).CommandBindings);
 		}
 
 		#endregion
