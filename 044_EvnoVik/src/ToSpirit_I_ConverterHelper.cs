@@ -475,7 +475,7 @@ namespace EvnoVik
             return ptaValue;
         }
 
-        public static string GetSessionCreatedDateFromXmlString(string xmlString)
+        public static string GetSessionCreatedDateFromXmlString(this string xmlString)
         {
             string result;
             using (var reader = new StringReader(xmlString))
