@@ -19,7 +19,7 @@ namespace ValbeLia.GalvoTor.Facades.TympStar
             : base(9)
         {
             firstName = client.FirstName;
-            lastName = client.FirstName;
+            lastName = client.LastName;
         }
 
         public override string GetMessagePart()
