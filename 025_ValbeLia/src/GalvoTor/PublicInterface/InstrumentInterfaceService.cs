@@ -790,7 +790,7 @@ namespace ValbeLia.GalvoTor.PublicInterface
                 }
 
                 // Spirit 1 sw cannot handle WbDataSet 
-                var node = xmlElement?.SelectSingleNode("Session/TestDataSet/WbTympDataSet");
+                var node = XmlHelper.SelectSingleNode(xmlElement, "Session/TestDataSet/WbTympDataSet");
 
                 if (node != null)
                 {
