@@ -414,7 +414,7 @@ namespace ValbeLia.Source.ValbeLia.GalvoTor.AutomatedAudiometry
                 // connecting.
                 PrepareConnectErrors prepareErrorCode = deviceManager.PrepareDevice();
 
-                if (prepareErrorCode != PrepareConnectErrors.NoError)
+                if (prepareErrorCode != PrepareConnectErrors.NoErr)
                 {
                     if (prepareErrorCode == PrepareConnectErrors.HighFreqPhonesNotCalibrated)
                     {
