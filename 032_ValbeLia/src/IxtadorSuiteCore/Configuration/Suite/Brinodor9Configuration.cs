@@ -6,7 +6,6 @@ using System.Linq;
 using System.Linq.Expressions;
 using System.Xml;
 using System.Xml.Linq;
-using Sellelio.WindowsDeviceSupport;
 using ValbeLia.IxtadorCore;
 using ValbeLia.IxtadorCore.Domain.ModelEntities;
 using ValbeLia.IxtadorCore.Domain.ModelProperties;
@@ -14,7 +13,6 @@ using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorCore.Framework.Property;
 using ValbeLia.IxtadorCore.Util;
 using ValbeLia.IxtadorCore.Xml;
-using ValbeLia.GaldaLin.Constants;
 using ValbeLia.GaldaLin.Domain;
 using ValbeLia.IxtadorSuiteCore.Domain.ModelEntities;
 using NLog;
@@ -67,7 +65,7 @@ namespace ValbeLia.IxtadorSuiteCore.Configuration.Suite
 
         private void CtorHelper(IValueChooser<IBrinodor9Configuration> initialValueChooser)
         {
-            Contract.Require<ArgumentNullException>(initialValueChooser != null, "initialValueChooser");
+            ArgumentUtil.VerifyMandatoryArgument(initialValueChooser, "initialValueChooser");
 
             // PropertyFactory shall always be, and is, initialized first, before any other properties, even ids.
 
