@@ -1,13 +1,15 @@
 namespace ValbeLia.IxtadorSuiteCore.Views
 {
     /// <summary>
-    /// The four test kinds: audiometry, tympanometry, OAE and otoscopy.
+    /// The four test kinds: audiometry, tympanometry, OAE and otoscopy; Default takes the
+    /// session's first test.
     /// </summary>
     public enum TestInformationType
     {
         Audiometry,
         Tympanometry,
         OAE,
-        Otoscopy
+        Otoscopy,
+        Default
     }
 }
