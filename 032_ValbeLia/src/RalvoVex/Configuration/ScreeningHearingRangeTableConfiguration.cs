@@ -15,7 +15,7 @@ namespace ValbeLia.IxtadorSuiteCore.Configuration
     /// Settings for the screening hearing range table. It holds one AudiometryClassification, saved
     /// under Moniker with version "1.0", and offers no items for the user to edit.
     /// </summary>
-    public class ScreeningHearingRangeTableConfiguration : NotifyPropertyChanged, IDisposable, IScreeningHearingRangeTableConfiguration
+    public class ScreeningHearingRangeTableConfiguration : NotifyPropertyChanged, IComponentConfiguration, IScreeningHearingRangeTableConfiguration
     {
         private Property<AudiometryClassification> audiometryClassificationProperty;
 

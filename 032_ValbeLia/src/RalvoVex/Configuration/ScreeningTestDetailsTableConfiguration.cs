@@ -16,7 +16,7 @@ namespace ValbeLia.IxtadorSuiteCore.Configuration
     /// AudiometryClassification, saved under its own Moniker with version "1.0", and has no
     /// editable items.
     /// </summary>
-    public class ScreeningTestDetailsTableConfiguration : NotifyPropertyChanged, IDisposable, IScreeningTestDetailsTableConfiguration
+    public class ScreeningTestDetailsTableConfiguration : NotifyPropertyChanged, IComponentConfiguration, IScreeningTestDetailsTableConfiguration
     {
         private Property<AudiometryClassification> audiometryClassificationProperty;
 
