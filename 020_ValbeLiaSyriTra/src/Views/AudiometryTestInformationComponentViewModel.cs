@@ -23,7 +23,7 @@ namespace ValbeLia.SyriTra.Views
             testHolder.Principal = GetTest<SoundAudiometry>(dataProvider) ??
                                    (GetTest<Speech>(dataProvider) ??
                                    (GetTest<AudiometryClassification>(dataProvider) ??
-                                   (GetTest<NoiseMonitoring>(dataProvider) as DomainEntity)));
+                                   GetTest<NoiseMonitoring>(dataProvider)));
 
             // The header text always comes from the audiometer phrase resource, replacing any
             // configured header.

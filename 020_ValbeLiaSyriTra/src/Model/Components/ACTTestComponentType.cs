@@ -5,6 +5,7 @@ using ValbeLia.IxtadorCoreReporting.Domain;
 using ValbeLia.IxtadorCoreReporting.Interfaces;
 using ValbeLia.IxtadorCoreReporting.Views;
 using ValbeLia.SyriTra.Model.Components;
+using ValbeLia.SyriTra.Properties;
 using ValbeLia.SyriTra.Views;
 
 namespace ValbeLia.SyriTra.Model.Components
@@ -16,6 +17,14 @@ namespace ValbeLia.SyriTra.Model.Components
     [Export(typeof(IReportComponentType))]
     public class ACTTestComponentType : ComponentType<ACTTestComponentType>
     {
+        /// <summary>
+        /// The label and default header are the resource ACTTestReportComponentHeaderText, not one named after the type.
+        /// </summary>
+        public ACTTestComponentType()
+        {
+            Label = DefaultHeader = Resources.ACTTestReportComponentHeaderText;
+        }
+
         private static readonly Func<IDataProvider, System.Windows.FrameworkElement> componentVisualFactory;
 
         static ACTTestComponentType()

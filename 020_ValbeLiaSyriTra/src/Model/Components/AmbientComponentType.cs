@@ -5,10 +5,8 @@ using ValbeLia.SyriTra.Converters;
 using ValbeLia.SyriTra.Properties;
 using ValbeLia.SyriTra.Views;
 using ValbeLia.IxtadorCore.Domain.Model;
-using ValbeLia.IxtadorCore.Domain.View;
 using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorCoreReporting.Domain;
-using ValbeLia.IxtadorCoreReporting.Domain.Converter;
 using ValbeLia.IxtadorCoreReporting.Interfaces;
 using ValbeLia.IxtadorCoreReporting.Model;
 using ValbeLia.IxtadorSuiteCore.Configuration;
@@ -21,6 +19,14 @@ namespace ValbeLia.SyriTra.Model.Components
     [Export(typeof(IReportComponentType))]
     public class AmbientComponentType : ComponentType<AmbientComponentType>
     {
+        /// <summary>
+        /// The label and default header are the resource AmbientNoisePhrase, not one named after the type.
+        /// </summary>
+        public AmbientComponentType()
+        {
+            Label = DefaultHeader = Resources.AmbientNoisePhrase;
+        }
+
         /// <summary>
         /// Default visual factory for this component.
         /// </summary>

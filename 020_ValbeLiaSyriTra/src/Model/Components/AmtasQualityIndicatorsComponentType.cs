@@ -3,7 +3,6 @@ using System.ComponentModel.Composition;
 using System.Windows;
 using ValbeLia.SyriTra.Views;
 using ValbeLia.IxtadorCore.Domain.Model;
-using ValbeLia.IxtadorCore.Domain.View;
 using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorCore.Util;
 using ValbeLia.IxtadorCoreReporting.Domain;

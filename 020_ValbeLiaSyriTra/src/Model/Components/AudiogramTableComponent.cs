@@ -14,7 +14,6 @@ using ValbeLia.IxtadorCoreReporting.Domain;
 using ValbeLia.IxtadorCoreReporting.Interfaces;
 using ValbeLia.IxtadorCoreReporting.Model;
 using ValbeLia.IxtadorCoreReporting.Views;
-using ValbeLia.IxtadorSuiteCore.Components.ViewModel;
 using ValbeLia.IxtadorSuiteCore.Configuration;
 using ValbeLia.IxtadorSuiteCore.Converters;
 using ValbeLia.IxtadorSuiteCore.Views.Audiometry.FineResolution;

@@ -11,7 +11,6 @@ using ValbeLia.IxtadorCoreReporting.Domain;
 using ValbeLia.IxtadorCoreReporting.Interfaces;
 using ValbeLia.IxtadorCoreReporting.Model;
 using ValbeLia.IxtadorCoreReporting.Views;
-using ValbeLia.IxtadorSuiteCore.Components.ViewModel;
 using ValbeLia.IxtadorSuiteCore.Views.Audiometry.Configuration;
 
 namespace ValbeLia.SyriTra.Model.Components

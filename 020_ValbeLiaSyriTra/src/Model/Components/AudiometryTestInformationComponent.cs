@@ -2,6 +2,7 @@ using System.Windows;
 
 using System.ComponentModel.Composition;
 
+using ValbeLia.SyriTra.Properties;
 using ValbeLia.SyriTra.Views;
 using ValbeLia.IxtadorCore.Domain.Model;
 using ValbeLia.IxtadorCore.Framework;
@@ -12,7 +13,6 @@ using ValbeLia.IxtadorCoreReporting.Domain.Model;
 using ValbeLia.IxtadorCoreReporting.Interfaces;
 using ValbeLia.IxtadorCoreReporting.Model;
 using ValbeLia.IxtadorCoreReporting.Views;
-using ValbeLia.IxtadorSuiteCore.Components.ViewModel;
 
 namespace ValbeLia.SyriTra.Model.Components
 {
@@ -134,6 +134,14 @@ namespace ValbeLia.SyriTra.Model.Components
     [Export(typeof(IReportComponentType))]
     public class AudiometryTestInformationComponentType : ComponentType<AudiometryTestInformationComponentType>
     {
+        /// <summary>
+        /// The label and default header are the resource TestInformationPhrase, not one named after the type.
+        /// </summary>
+        public AudiometryTestInformationComponentType()
+        {
+            Label = DefaultHeader = Resources.TestInformationPhrase;
+        }
+
         public override FrameworkElement CreateReportComponentVisual(IDataProvider dataProvider)
         {
             // Built on first use and cached in visualFactory. Later calls reuse the delegate but

@@ -1,5 +1,3 @@
-using ValbeLia.GaldaLin.Screening;
-using ValbeLia.IxtadorCore.Component;
 using ValbeLia.IxtadorSuiteCore.Configuration;
 
 namespace ValbeLia.SyriTra.Model.Components

@@ -1,11 +1,5 @@
 using ValbeLia.GaldaLin;
-using ValbeLia.GaldaLin.Speech;
 using ValbeLia.SyriTra.Model.Configuration;
-using ValbeLia.SyriTra.Model.Data.SideData;
-using ValbeLia.SyriTra.Model.Sides;
-using ValbeLia.SyriTra.Model.Structs;
-using ValbeLia.IxtadorCore.Component;
-using ValbeLia.IxtadorSuiteCore.Types.Graphs;
 
 namespace ValbeLia.SyriTra.Model.Components
 {

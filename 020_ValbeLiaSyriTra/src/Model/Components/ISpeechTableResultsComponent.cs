@@ -1,5 +1,3 @@
-using ValbeLia.GaldaLin.Speech;
-using ValbeLia.IxtadorCore.Component;
 using ValbeLia.IxtadorSuiteCore.Configuration;
 
 namespace ValbeLia.SyriTra.Model.Components

@@ -1,7 +1,4 @@
-using ValbeLia.GaldaLin.Threshold;
-using ValbeLia.IxtadorCore.Component;
 using ValbeLia.IxtadorSuiteCore.Configuration;
-using ValbeLia.IxtadorSuiteCore.Types.Graphs;
 
 namespace ValbeLia.SyriTra.Model.Components
 {

@@ -1,6 +1,7 @@
 using ValbeLia.IxtadorCoreReporting.Domain;
 using System.ComponentModel.Composition;
 using System.Windows;
+using ValbeLia.SyriTra.Properties;
 using ValbeLia.SyriTra.Views;
 using ValbeLia.IxtadorCore.Domain.Model;
 using ValbeLia.IxtadorCoreReporting.Interfaces;
@@ -15,6 +16,14 @@ namespace ValbeLia.SyriTra.Model.Components
     [Export(typeof(IReportComponentType))]
     public class ScreeningFrequencyResponseTableComponentType : ComponentType<ScreeningFrequencyResponseTableComponentType>
     {
+        /// <summary>
+        /// The label and default header are the resource ScreeningHzResponsePhrase, not one named after the type.
+        /// </summary>
+        public ScreeningFrequencyResponseTableComponentType()
+        {
+            Label = DefaultHeader = Resources.ScreeningHzResponsePhrase;
+        }
+
         /// <summary>
         /// Create a new instance of <see cref="ScreeningFrequencyResponseTableComponentViewModel"/> with a default configuration.
         /// </summary>

@@ -1,6 +1,7 @@
 using ValbeLia.IxtadorCoreReporting.Domain;
 using System.ComponentModel.Composition;
 using System.Windows;
+using ValbeLia.SyriTra.Properties;
 using ValbeLia.SyriTra.Views;
 using ValbeLia.IxtadorCore.Domain.Model;
 using ValbeLia.IxtadorCoreReporting.Interfaces;
@@ -15,6 +16,14 @@ namespace ValbeLia.SyriTra.Model.Components
     [Export(typeof(IReportComponentType))]
     public class ScreeningHearingRangeTableComponentType : ComponentType<ScreeningHearingRangeTableComponentType>
     {
+        /// <summary>
+        /// The label and default header are the resource ScreeningClassificationPhrase, not one named after the type.
+        /// </summary>
+        public ScreeningHearingRangeTableComponentType()
+        {
+            Label = DefaultHeader = Resources.ScreeningClassificationPhrase;
+        }
+
         /// <summary>
         /// Create a new instance of <see cref="ScreeningHearingRangeTableComponentViewModel"/> with a default configuration.
         /// </summary>

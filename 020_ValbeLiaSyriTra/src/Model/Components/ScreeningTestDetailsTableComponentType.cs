@@ -1,6 +1,7 @@
 using ValbeLia.IxtadorCoreReporting.Domain;
 using System.ComponentModel.Composition;
 using System.Windows;
+using ValbeLia.SyriTra.Properties;
 using ValbeLia.SyriTra.Views;
 using ValbeLia.IxtadorCore.Domain.Model;
 using ValbeLia.IxtadorCore.Util;
@@ -16,6 +17,14 @@ namespace ValbeLia.SyriTra.Model.Components
     [Export(typeof(IReportComponentType))]
     public class ScreeningTestDetailsTableComponentType : ComponentType<ScreeningTestDetailsTableComponentType>
     {
+        /// <summary>
+        /// The label and default header are the resource ScreeningTestDetailsPhrase, not one named after the type.
+        /// </summary>
+        public ScreeningTestDetailsTableComponentType()
+        {
+            Label = DefaultHeader = Resources.ScreeningTestDetailsPhrase;
+        }
+
         /// <summary>
         /// Create a new instance of <see cref="ScreeningTestDetailsTableComponentViewModel"/> with a default configuration.
         /// </summary>
