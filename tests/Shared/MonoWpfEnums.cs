@@ -57,7 +57,9 @@ namespace TestSupport
                 alignment.CreateTypeInfo();
                 module.DefineType("System.Windows.Style", TypeAttributes.Public).CreateTypeInfo();
                 // The reporting core's component types hold a factory of FrameworkElement visuals.
-                module.DefineType("System.Windows.FrameworkElement", TypeAttributes.Public).CreateTypeInfo();
+                var frameworkElement = module.DefineType("System.Windows.FrameworkElement", TypeAttributes.Public).CreateTypeInfo();
+                // A report plug-in's views are user controls; a catalog over the plug-in loads their types.
+                module.DefineType("System.Windows.Controls.UserControl", TypeAttributes.Public, frameworkElement).CreateTypeInfo();
                 // The reporting core's template manager tells of a bad name or a failed save in a message
                 // box: here it shows nothing and answers None.
                 var button = DefineEnum(module, "System.Windows.MessageBoxButton", "OK", 0, "OKCancel", 1, "YesNoCancel", 3, "YesNo", 4);

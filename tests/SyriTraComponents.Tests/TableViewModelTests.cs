@@ -1,0 +1,83 @@
+using System.ComponentModel;
+using System.Linq;
+using EvnoVik.Tests;
+using ValbeLia.GaldaLin.Domain.ModelEntities;
+using ValbeLia.IxtadorCore.Configurations;
+using ValbeLia.IxtadorCore.Domain.Model;
+using ValbeLia.IxtadorCore.Domain.ModelEntities;
+using ValbeLia.IxtadorCore.Framework.Property;
+using ValbeLia.IxtadorCore.Interfaces;
+using ValbeLia.IxtadorSuiteCore.Domain.ModelEntities;
+using ValbeLia.SyriTra.Model.Components;
+using ValbeLia.SyriTra.Views;
+using Xunit;
+
+namespace SyriTraComponents.Tests
+{
+    /// <summary>
+    /// The tables a report shows of a session holding an audiometer's export (EvnoVik's sample:
+    /// right ear air 250 to 8000 Hz with a masked 2000 Hz point and two sound-field points, left ear
+    /// air without 2000 Hz and bone at 500 to 2000 Hz, right-ear SRT and word recognition).
+    /// </summary>
+    public class TableViewModelTests
+    {
+        private static DataProvider NewDataProvider()
+        {
+            var session = new Session();
+            session.Add(new Speech());
+            session.SpiritIIAudData = new SpiritIIAudData { DeviceAudSession = SessionSample.LoadSession() };
+            return new DataProvider(session);
+        }
+
+        [Fact]
+        public void AudiogramTableListsTheConfiguredEarsAirPointsByFrequency()
+        {
+            var component = new AudiogramTableComponent();
+            var viewModel = (AudiogramTableComponentViewModel)component.CreateReportComponentViewModel(false, NewDataProvider());
+
+            var rows = viewModel.FineResolutionTableViewModel.FineResolutionList;
+            Assert.Equal(new[] { "250:10", "500:20", "1000:30", "2000:40", "2000:55", "4000:50", "8000:60" },
+                rows.Select(p => p.Frequency + ":" + Decibel.FormatUnadorned(p.Threshold)));
+
+            // Another ear rebuilds the table; the left ear's bone points stay out of an air table.
+            component.Configuration.Layout = Ear.Left;
+            Assert.Equal(new[] { 250, 500, 1000, 4000, 8000 }, viewModel.FineResolutionTableViewModel.FineResolutionList.Select(p => (int)(double)p.Frequency));
+        }
+
+        [Fact]
+        public void SpeechTableListsTheConfiguredEarsSpeechPoints()
+        {
+            var component = new SpeechTableResultsComponent();
+            var viewModel = (SpeechTableResultsComponentViewModel)component.CreateReportComponentViewModel(false, NewDataProvider());
+
+            Assert.Equal(new[] { "25", "70", "50" }, viewModel.SpeechComponentMeasureEarViewModel.SpeechPointViewModels.Select(p => p.IntensityLevel));
+        }
+
+        /// <summary>The session a report hands its components.</summary>
+        private sealed class DataProvider : IDataProvider
+        {
+            public DataProvider(Session session)
+            {
+                Session = session;
+            }
+
+            public event PropertyChangedEventHandler PropertyChanged;
+
+            public Patient Patient => null;
+
+            public Session Session { get; }
+
+            public PrincipalHolder<Session> SessionHolder => null;
+
+            public Facility Facility => null;
+
+            public IReportDataProvider ReportDataProvider => null;
+
+            public IReportSetup ReportSetup => null;
+
+            public bool IsDesignTime { get; set; }
+
+            public IReportConfiguration ReportConfiguration => null;
+        }
+    }
+}
