@@ -11,7 +11,7 @@ namespace ValbeLia.IxtadorSuiteCore.Configuration
     /// Configuration of the AMCLASS table. The table has no configurable values, so this
     /// configuration holds only a header and an empty item list.
     /// </summary>
-    public class AmclassTableConfiguration : NotifyPropertyChanged, IComponentConfiguration, ICustomSerializable, IChanged
+    public class AmclassTableConfiguration : NotifyPropertyChanged, IComponentConfiguration
     {
         public const string Moniker = "AmclassTableConfiguration";
         private const string VersionValue = "1.0";
