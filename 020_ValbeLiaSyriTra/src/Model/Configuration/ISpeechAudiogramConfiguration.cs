@@ -1,0 +1,11 @@
+using ValbeLia.IxtadorCore.Interfaces;
+
+namespace ValbeLia.SyriTra.Model.Configuration
+{
+    /// <summary>
+    /// The speech audiogram's configuration: a header and no values of its own.
+    /// </summary>
+    public interface ISpeechAudiogramConfiguration : IComponentConfiguration
+    {
+    }
+}
