@@ -6,7 +6,9 @@ namespace ValbeLia.IxtadorCore.Domain.ModelProperties
     /// <summary>
     /// A short piece of text such as a name, an identifier or a serial number. It compares by its
     /// text and is written to XML as the text itself; in a list, each is an element of its own.
+    /// A list of names kept in a file (PersistentCollectionProperty) holds it by its text.
     /// </summary>
+    [Serializable]
     public class ShortText : IMoniker, ISerializable
     {
         public const string ElementName = "ShortText";
