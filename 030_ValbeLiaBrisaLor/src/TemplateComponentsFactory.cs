@@ -1,11 +1,7 @@
 using System.Windows;
-using ValbeLia.BrisaLor.Annotations;
 using ValbeLia.BrisaLor.Views;
 
-using ValbeLia.IxtadorCoreReporting.Annotations;
-using ValbeLia.IxtadorCoreReporting.XmlNodeRepresentations;
 using ValbeLia.IxtadorCoreReporting.Model;
-using ValbeLia.IxtadorCoreReporting.ReportComponents;
 using ValbeLia.IxtadorCoreReporting.Reports;
 using ValbeLia.IxtadorCoreReporting.Interfaces;
 

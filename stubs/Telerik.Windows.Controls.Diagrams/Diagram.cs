@@ -269,7 +269,10 @@ namespace Telerik.Windows.Controls.Diagrams
 
         public Rect AllowedArea { get; set; } = Rect.Empty;
     }
+}
 
+namespace Telerik.Windows.Diagrams.Core
+{
     /// <summary>Keeps points and bounds inside an area.</summary>
     public class RadDiagramPlacementService
     {

@@ -10,7 +10,6 @@ using ValbeLia.IxtadorCore.Util;
 using ValbeLia.IxtadorCoreReporting;
 using ValbeLia.IxtadorCoreReporting.Interfaces;
 using ValbeLia.IxtadorCoreReporting.Model;
-using ValbeLia.IxtadorCoreReporting.Primitives;
 using ValbeLia.IxtadorCoreReporting.Views;
 using ValbeLia.BrisaLor.Properties;
 

@@ -1,7 +1,6 @@
 using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorCoreReporting.Interfaces;
 using ValbeLia.IxtadorCoreReporting.Model;
-using ValbeLia.IxtadorCoreReporting.Primitives;
 using ValbeLia.BrisaLor.Properties;
 
 namespace ValbeLia.BrisaLor.Views

@@ -12,7 +12,6 @@ using ValbeLia.IxtadorCore;
 using ValbeLia.IxtadorCore.Configurations;
 using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorCore.Framework.Property;
-using ValbeLia.IxtadorCore.Framework.Runtime;
 using ValbeLia.IxtadorCore.Printing;
 using ValbeLia.IxtadorCore.Services;
 using ValbeLia.IxtadorCore.Util;

@@ -23,7 +23,6 @@ using System.Windows.Input;
 using System.Windows.Threading;
 using Application = System.Windows.Application;
 using MessageBox = System.Windows.MessageBox;
-using ValbeLia.IxtadorCore.Framework.Logging;
 using ValbeLia.IxtadorCore.Framework.Property;
 
 namespace ValbeLia.BrisaLor.Services

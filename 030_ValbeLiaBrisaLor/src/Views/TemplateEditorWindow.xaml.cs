@@ -1,0 +1,12 @@
+using System.Windows;
+
+namespace ValbeLia.BrisaLor.Views
+{
+    public partial class TemplateEditorWindow : Window
+    {
+        public TemplateEditorWindow()
+        {
+            InitializeComponent();
+        }
+    }
+}
