@@ -9,7 +9,8 @@ namespace TestSupport
     /// view-model types name some of its types (IObjectSource names HorizontalAlignment, wide-band graph
     /// lines hold a Style, Brush and DoubleCollection, a screening reflex a SolidColorBrush, the core's
     /// ViewModel a CommandBindingCollection, Ixtador.Wpf carries ThemeInfo, the core's StringUtil keeps a
-    /// Color from Colors.Black, a screening reflex takes its colour from Brushes). Mono resolves the type of every
+    /// Color from Colors.Black, a screening reflex takes its colour from Brushes, and MEF reads every type of
+    /// the reporting plug-in, its windows and views among them). Mono resolves the type of every
     /// field before it lays a class out, so when the runtime cannot find PresentationFramework or
     /// PresentationCore this supplies a generated assembly of that name holding just those types, empty
     /// (the colour and the brushes read as the empty Color and null).
@@ -57,6 +58,17 @@ namespace TestSupport
                 module.DefineType("System.Windows.Style", TypeAttributes.Public).CreateTypeInfo();
                 // The reporting core's component types hold a factory of FrameworkElement visuals.
                 module.DefineType("System.Windows.FrameworkElement", TypeAttributes.Public).CreateTypeInfo();
+                // The reporting plug-in's windows, views and diagram are listed when MEF reads its types.
+                foreach (var name in new[] { "System.Windows.Window", "System.Windows.SizeChangedEventArgs", "System.Windows.Controls.UserControl",
+                    "System.Windows.Controls.ItemsControl", "System.Windows.Controls.ContentControl", "System.Windows.Controls.ListBox",
+                    "System.Windows.Controls.SelectionChangedEventHandler", "System.Windows.Controls.SelectionChangedEventArgs",
+                    "System.Windows.Controls.Button", "System.Windows.Controls.Slider", "System.Windows.Controls.Border",
+                    "System.Windows.Controls.ScrollViewer", "System.Windows.Controls.TextBox" })
+                {
+                    module.DefineType(name, TypeAttributes.Public).CreateTypeInfo();
+                }
+                // A behaviour's element must be a DependencyObject.
+                module.DefineType("System.Windows.Controls.ContextMenu", TypeAttributes.Public, Type.GetType("System.Windows.DependencyObject, WindowsBase, Version=4.0.0.0, Culture=neutral, PublicKeyToken=31bf3856ad364e35", true)).CreateTypeInfo();
                 // The reporting core's template manager tells of a bad name or a failed save in a message
                 // box: here it shows nothing and answers None.
                 var button = DefineEnum(module, "System.Windows.MessageBoxButton", "OK", 0, "OKCancel", 1, "YesNoCancel", 3, "YesNo", 4);
@@ -91,6 +103,13 @@ namespace TestSupport
                 var solidColorBrush = module.DefineType("System.Windows.Media.SolidColorBrush", TypeAttributes.Public, brush);
                 solidColorBrush.CreateTypeInfo();
                 module.DefineType("System.Windows.Media.DoubleCollection", TypeAttributes.Public).CreateTypeInfo();
+                // The reporting plug-in's behaviours, commands and event handlers name these.
+                foreach (var name in new[] { "System.Windows.Media.Animation.Animatable", "System.Windows.RoutedEventArgs", "System.Windows.DataObject",
+                    "System.Windows.Input.RoutedUICommand", "System.Windows.Input.ExecutedRoutedEventArgs",
+                    "System.Windows.Input.CanExecuteRoutedEventArgs", "System.Windows.Input.MouseButtonEventArgs" })
+                {
+                    module.DefineType(name, TypeAttributes.Public).CreateTypeInfo();
+                }
                 // A screening reflex takes its colour from Brushes: here each brush is null.
                 var brushes = module.DefineType("System.Windows.Media.Brushes", TypeAttributes.Public | TypeAttributes.Sealed | TypeAttributes.Abstract);
                 foreach (var name in new[] { "Black", "Blue", "Red" })
@@ -114,6 +133,8 @@ namespace TestSupport
                 colors.CreateTypeInfo();
                 var bindings = module.DefineType("System.Windows.Input.CommandBindingCollection", TypeAttributes.Public);
                 EmptyConstructor(bindings, typeof(object));
+                // A disposed view model clears its bindings.
+                bindings.DefineMethod("Clear", MethodAttributes.Public, typeof(void), Type.EmptyTypes).GetILGenerator().Emit(OpCodes.Ret);
                 bindings.CreateTypeInfo();
                 presentationCore = assembly;
             }

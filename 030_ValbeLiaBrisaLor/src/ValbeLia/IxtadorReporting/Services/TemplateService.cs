@@ -827,9 +827,9 @@ namespace ValbeLia.BrisaLor.Services
             templateManager.Delete(template.TemplateInfo);
             // The stored selection follows the browser's selection after a delete. It is written
             // to the field directly, so the old info is not disposed.
-            if (!Object.Equals(selectedTemplateInfo?.EntityId, templateBrowserViewModel.SelectedTemplate?.TemplateInfo.EntityId))
+            if (!Object.Equals(selectedTemplateInfo?.EntityId, templateBrowserViewModel?.SelectedTemplate?.TemplateInfo.EntityId))
             {
-                selectedTemplateInfo = templateBrowserViewModel.SelectedTemplate?.TemplateInfo;
+                selectedTemplateInfo = templateBrowserViewModel?.SelectedTemplate?.TemplateInfo;
             }
 
             template?.Dispose();
