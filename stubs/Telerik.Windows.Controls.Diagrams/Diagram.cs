@@ -152,6 +152,7 @@ namespace Telerik.Windows.Controls
                 shape.SetBinding(RadDiagramShape.PositionProperty, new Binding("Position") { Mode = BindingMode.TwoWay });
                 shape.SetBinding(WidthProperty, new Binding("Width") { Mode = BindingMode.TwoWay });
                 shape.SetBinding(HeightProperty, new Binding("Height") { Mode = BindingMode.TwoWay });
+                shape.SetBinding(Panel.ZIndexProperty, new Binding("ZIndex") { Mode = BindingMode.TwoWay });
             }
         }
 
@@ -223,7 +224,7 @@ namespace Telerik.Windows.Controls
 
 namespace Telerik.Windows.Controls.Diagrams
 {
-    /// <summary>One item on the diagram, placed at X and Y of the canvas.</summary>
+    /// <summary>One item on the diagram, placed at X and Y of the canvas (a shape's Position follows them).</summary>
     public abstract class RadDiagramItem : ContentControl, IDiagramItem
     {
         public static readonly DependencyProperty IsSelectedProperty =
@@ -233,13 +234,27 @@ namespace Telerik.Windows.Controls.Diagrams
         public double X
         {
             get { return Canvas.GetLeft(this) is double x && !double.IsNaN(x) ? x : 0; }
-            set { Canvas.SetLeft(this, value); }
+            set
+            {
+                Canvas.SetLeft(this, value);
+                if (this is RadDiagramShape shape && shape.Position.X != value)
+                {
+                    shape.Position = new Point(value, shape.Position.Y);
+                }
+            }
         }
 
         public double Y
         {
             get { return Canvas.GetTop(this) is double y && !double.IsNaN(y) ? y : 0; }
-            set { Canvas.SetTop(this, value); }
+            set
+            {
+                Canvas.SetTop(this, value);
+                if (this is RadDiagramShape shape && shape.Position.Y != value)
+                {
+                    shape.Position = new Point(shape.Position.X, value);
+                }
+            }
         }
 
         public int ZIndex
