@@ -14,7 +14,8 @@ namespace CommonTools
     {
         SpiritII,
         SpiritII2P,
-        MBLite
+        MBLite,
+        Spirit3
     }
 }
 
@@ -43,6 +44,23 @@ namespace ZALNERO.Common.CommonTools.CollectionTools
             {
                 yield return new ArraySegment<T>(source, start, Math.Min(chunkSize, source.Length - start));
             }
+        }
+
+        /// <summary>The position of the first item that matches, or -1 when none does.</summary>
+        public static int IndexOf<T>(this IEnumerable<T> source, Func<T, bool> predicate)
+        {
+            var index = 0;
+            foreach (var item in source)
+            {
+                if (predicate(item))
+                {
+                    return index;
+                }
+
+                index++;
+            }
+
+            return -1;
         }
 
         /// <summary>Sets every item of the array to value.</summary>

@@ -9,11 +9,12 @@ namespace TestSupport
     /// view-model types name some of its types (IObjectSource names HorizontalAlignment, wide-band graph
     /// lines hold a Style, Brush and DoubleCollection, a screening reflex a SolidColorBrush, the core's
     /// ViewModel a CommandBindingCollection, Ixtador.Wpf carries ThemeInfo, the core's StringUtil keeps a
-    /// Color from Colors.Black, a screening reflex takes its colour from Brushes, and MEF reads every type of
-    /// the reporting plug-in, its windows and views among them). Mono resolves the type of every
-    /// field before it lays a class out, so when the runtime cannot find PresentationFramework or
-    /// PresentationCore this supplies a generated assembly of that name holding just those types, empty
-    /// (the colour and the brushes read as the empty Color and null).
+    /// Color from Colors.Black, a screening reflex takes its colour from Brushes, the chart view models look
+    /// their brushes up through Application.Current and build GridLength rows, dash patterns and Visibility values,
+    /// and MEF reads every type of the reporting plug-in, its windows and views among them). Mono
+    /// resolves the type of every field before it lays a class out, so when the runtime cannot find
+    /// PresentationFramework or PresentationCore this supplies a generated assembly of that name holding
+    /// just those types, empty (colours, brushes and resources read as the empty Color and null).
     /// Code that needs real WPF still cannot run.
     /// </summary>
     internal static class MonoWpfEnums
@@ -58,8 +59,13 @@ namespace TestSupport
                 module.DefineType("System.Windows.Style", TypeAttributes.Public).CreateTypeInfo();
                 // The reporting core's component types hold a factory of FrameworkElement visuals.
                 module.DefineType("System.Windows.FrameworkElement", TypeAttributes.Public).CreateTypeInfo();
+                // A report plug-in's view is a UserControl, and MEF loads every type of the plug-in.
+                module.DefineType("System.Windows.Controls.UserControl", TypeAttributes.Public).CreateTypeInfo();
+                // ... and the types of its views' fields.
+                module.DefineType("System.Windows.Controls.Grid", TypeAttributes.Public).CreateTypeInfo();
+                module.DefineType("System.Windows.Controls.RichTextBox", TypeAttributes.Public).CreateTypeInfo();
                 // The reporting plug-in's windows, views and diagram are listed when MEF reads its types.
-                foreach (var name in new[] { "System.Windows.Window", "System.Windows.SizeChangedEventArgs", "System.Windows.Controls.UserControl",
+                foreach (var name in new[] { "System.Windows.Window", "System.Windows.SizeChangedEventArgs",
                     "System.Windows.Controls.ItemsControl", "System.Windows.Controls.ContentControl", "System.Windows.Controls.ListBox",
                     "System.Windows.Controls.SelectionChangedEventHandler", "System.Windows.Controls.SelectionChangedEventArgs",
                     "System.Windows.Controls.Button", "System.Windows.Controls.Slider", "System.Windows.Controls.Border",
@@ -87,6 +93,33 @@ namespace TestSupport
                 var themeInfo = module.DefineType("System.Windows.ThemeInfoAttribute", TypeAttributes.Public, typeof(Attribute));
                 EmptyConstructor(themeInfo, typeof(Attribute), locationType, locationType);
                 themeInfo.CreateTypeInfo();
+                // The chart view models build GridLength rows and read their brushes with
+                // Application.Current.FindResource: here a current application that finds nothing.
+                var gridLength = module.DefineType("System.Windows.GridLength", TypeAttributes.Public | TypeAttributes.Sealed | TypeAttributes.SequentialLayout, typeof(ValueType));
+                var gridLengthValue = gridLength.DefineField("value", typeof(double), FieldAttributes.Private);
+                var gridLengthConstructor = gridLength.DefineConstructor(MethodAttributes.Public, CallingConventions.Standard, new[] { typeof(double) }).GetILGenerator();
+                gridLengthConstructor.Emit(OpCodes.Ldarg_0);
+                gridLengthConstructor.Emit(OpCodes.Ldarg_1);
+                gridLengthConstructor.Emit(OpCodes.Stfld, gridLengthValue);
+                gridLengthConstructor.Emit(OpCodes.Ret);
+                gridLength.CreateTypeInfo();
+                var application = module.DefineType("System.Windows.Application", TypeAttributes.Public);
+                var current = application.DefineField("current", application, FieldAttributes.Private | FieldAttributes.Static);
+                var applicationConstructor = application.DefineDefaultConstructor(MethodAttributes.Public);
+                var initializer = application.DefineTypeInitializer().GetILGenerator();
+                initializer.Emit(OpCodes.Newobj, applicationConstructor);
+                initializer.Emit(OpCodes.Stsfld, current);
+                initializer.Emit(OpCodes.Ret);
+                var getCurrent = application.DefineMethod("get_Current", MethodAttributes.Public | MethodAttributes.Static | MethodAttributes.SpecialName, application, Type.EmptyTypes).GetILGenerator();
+                getCurrent.Emit(OpCodes.Ldsfld, current);
+                getCurrent.Emit(OpCodes.Ret);
+                foreach (var name in new[] { "FindResource", "TryFindResource" })
+                {
+                    var find = application.DefineMethod(name, MethodAttributes.Public, typeof(object), new[] { typeof(object) }).GetILGenerator();
+                    find.Emit(OpCodes.Ldnull);
+                    find.Emit(OpCodes.Ret);
+                }
+                application.CreateTypeInfo();
                 presentationFramework = assembly;
             }
             return presentationFramework;
@@ -99,17 +132,18 @@ namespace TestSupport
                 var assembly = AppDomain.CurrentDomain.DefineDynamicAssembly(new AssemblyName("PresentationCore"), AssemblyBuilderAccess.Run);
                 var module = assembly.DefineDynamicModule("PresentationCore");
                 var brush = module.DefineType("System.Windows.Media.Brush", TypeAttributes.Public);
-                brush.CreateTypeInfo();
+                var brushType = brush.CreateTypeInfo().AsType();
+                // StringUtil keeps Colors.Black in a static field, so a Color value type and
+                // Colors that give the empty Color let the core's string helpers load; the
+                // multi-Hz delta chart makes a SolidColorBrush of Colors.Gray.
+                var color = module.DefineType("System.Windows.Media.Color", TypeAttributes.Public | TypeAttributes.Sealed | TypeAttributes.SequentialLayout, typeof(ValueType));
+                var colorType = color.CreateTypeInfo().AsType();
                 var solidColorBrush = module.DefineType("System.Windows.Media.SolidColorBrush", TypeAttributes.Public, brush);
+                EmptyConstructor(solidColorBrush, brushType);
+                EmptyConstructor(solidColorBrush, brushType, colorType);
                 solidColorBrush.CreateTypeInfo();
-                module.DefineType("System.Windows.Media.DoubleCollection", TypeAttributes.Public).CreateTypeInfo();
-                // The reporting plug-in's behaviours, commands and event handlers name these.
-                foreach (var name in new[] { "System.Windows.Media.Animation.Animatable", "System.Windows.RoutedEventArgs", "System.Windows.DataObject",
-                    "System.Windows.Input.RoutedUICommand", "System.Windows.Input.ExecutedRoutedEventArgs",
-                    "System.Windows.Input.CanExecuteRoutedEventArgs", "System.Windows.Input.MouseButtonEventArgs" })
-                {
-                    module.DefineType(name, TypeAttributes.Public).CreateTypeInfo();
-                }
+                // A dash pattern is written as a collection initializer: a list of doubles.
+                module.DefineType("System.Windows.Media.DoubleCollection", TypeAttributes.Public, typeof(System.Collections.Generic.List<double>)).CreateTypeInfo();
                 // A screening reflex takes its colour from Brushes: here each brush is null.
                 var brushes = module.DefineType("System.Windows.Media.Brushes", TypeAttributes.Public | TypeAttributes.Sealed | TypeAttributes.Abstract);
                 foreach (var name in new[] { "Black", "Blue", "Red" })
@@ -119,23 +153,37 @@ namespace TestSupport
                     getter.Emit(OpCodes.Ret);
                 }
                 brushes.CreateTypeInfo();
-                // StringUtil keeps Colors.Black in a static field, so a Color value type and a
-                // Colors.Black that gives the empty Color let the core's string helpers load.
-                var color = module.DefineType("System.Windows.Media.Color", TypeAttributes.Public | TypeAttributes.Sealed | TypeAttributes.SequentialLayout, typeof(ValueType));
-                color.CreateTypeInfo();
                 var colors = module.DefineType("System.Windows.Media.Colors", TypeAttributes.Public | TypeAttributes.Sealed | TypeAttributes.Abstract);
-                var black = colors.DefineMethod("get_Black", MethodAttributes.Public | MethodAttributes.Static | MethodAttributes.SpecialName, color, Type.EmptyTypes).GetILGenerator();
-                black.DeclareLocal(color);
-                black.Emit(OpCodes.Ldloca_S, (byte) 0);
-                black.Emit(OpCodes.Initobj, color);
-                black.Emit(OpCodes.Ldloc_0);
-                black.Emit(OpCodes.Ret);
+                foreach (var name in new[] { "Black", "Gray" })
+                {
+                    var getter = colors.DefineMethod("get_" + name, MethodAttributes.Public | MethodAttributes.Static | MethodAttributes.SpecialName, colorType, Type.EmptyTypes).GetILGenerator();
+                    getter.DeclareLocal(colorType);
+                    getter.Emit(OpCodes.Ldloca_S, (byte) 0);
+                    getter.Emit(OpCodes.Initobj, colorType);
+                    getter.Emit(OpCodes.Ldloc_0);
+                    getter.Emit(OpCodes.Ret);
+                }
                 colors.CreateTypeInfo();
+                var visibility = module.DefineEnum("System.Windows.Visibility", TypeAttributes.Public, typeof(byte));
+                visibility.DefineLiteral("Visible", (byte) 0);
+                visibility.DefineLiteral("Hidden", (byte) 1);
+                visibility.DefineLiteral("Collapsed", (byte) 2);
+                visibility.CreateTypeInfo();
                 var bindings = module.DefineType("System.Windows.Input.CommandBindingCollection", TypeAttributes.Public);
                 EmptyConstructor(bindings, typeof(object));
                 // A disposed view model clears its bindings.
                 bindings.DefineMethod("Clear", MethodAttributes.Public, typeof(void), Type.EmptyTypes).GetILGenerator().Emit(OpCodes.Ret);
                 bindings.CreateTypeInfo();
+                // Report blocks keep their pictures as ImageSource and a text block's edit command is a RoutedUICommand.
+                module.DefineType("System.Windows.Media.ImageSource", TypeAttributes.Public).CreateTypeInfo();
+                module.DefineType("System.Windows.Media.Imaging.BitmapImage", TypeAttributes.Public).CreateTypeInfo();
+                module.DefineType("System.Windows.Input.RoutedUICommand", TypeAttributes.Public).CreateTypeInfo();
+                // A MEF catalog reads every member's signature, event handlers' among them.
+                foreach (var name in new[] { "System.Windows.RoutedEventArgs", "System.Windows.Input.ExecutedRoutedEventArgs", "System.Windows.Input.CanExecuteRoutedEventArgs", "System.Windows.Input.CanExecuteRoutedEventHandler",
+                    "System.Windows.Input.MouseButtonEventArgs", "System.Windows.DataObject", "System.Windows.Media.Animation.Animatable" })
+                {
+                    module.DefineType(name, TypeAttributes.Public).CreateTypeInfo();
+                }
                 presentationCore = assembly;
             }
             return presentationCore;
