@@ -1,8 +1,11 @@
+using System;
 using System.IO;
 using System.Linq;
+using System.Windows;
 using System.Xml.Linq;
 using ValbeLia.BrisaLor;
 using ValbeLia.BrisaLor.Services;
+using ValbeLia.ElreBex.Model.Components;
 using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorCore.Util;
 using ValbeLia.IxtadorCore.Xml;
@@ -14,13 +17,20 @@ namespace IXTADORReporting.Tests
 {
     public class ReportManagerTests
     {
+        /// <summary>A template with a second page holding a plug-in's text block.</summary>
         private static Template NewTemplate(string name)
         {
             var template = new Template { Name = name };
-            template.AddPage();
+            var page = template.AddPage();
             template.Configuration.MarginSettings.LeftMargin = 1.5;
+            var textType = ComponentFactory.Instance.ComponentTypes.Single(type => type.Name == "Text");
+            page.AddComponent(textType, template.Configuration, new Point(40, 60));
+            ((TextComponent)page.TemplateComponents.Single().ReportComponent).Configuration.Text = "Normal hearing";
             return template;
         }
+
+        private static string Text(Template template) =>
+            ((TextComponent)template.Pages[1].TemplateComponents.Single().ReportComponent).Configuration.Text;
 
         [Fact]
         public void TheSuitesCatalogFindsTheReportManager()
@@ -29,6 +39,16 @@ namespace IXTADORReporting.Tests
             {
                 Assert.IsType<ReportManager>(host.ReportManager);
             }
+        }
+
+        [Fact]
+        public void TheComponentFactoryListsTheTypesOfEveryPluginByCategoryAndLabel()
+        {
+            var types = ComponentFactory.Instance.ComponentTypes.ToList();
+
+            var plugins = Directory.GetFiles(AppDomain.CurrentDomain.BaseDirectory, "*Components.dll").Select(Path.GetFileNameWithoutExtension);
+            Assert.Equal(plugins.OrderBy(name => name), types.Select(type => type.GetType().Assembly.GetName().Name).Distinct().OrderBy(name => name));
+            Assert.Equal(types.OrderBy(type => type.Category.DisplayOrder).ThenBy(type => type.Label), types);
         }
 
         [Fact]
@@ -43,9 +63,11 @@ namespace IXTADORReporting.Tests
                 var info = service.GetTemplateInfoList().Single();
                 Assert.Equal("Audio", info.NameString);
                 Assert.True(File.Exists(Path.Combine(host.TemplateRepositoryDirectoryPath, "Audio.xml")));
+                // Read back through the reporting object factory with the plug-ins' factories.
                 var loaded = (Template)service.GetTemplateFromInfo(info);
                 Assert.Equal(2, loaded.Pages.Count);
                 Assert.Equal(1.5, loaded.Configuration.MarginSettings.LeftMargin);
+                Assert.Equal("Normal hearing", Text(loaded));
 
                 service.DeleteTemplate(new TemplateBrowseViewModel(info, service));
 
@@ -62,6 +84,7 @@ namespace IXTADORReporting.Tests
                 host.Start();
                 var xml = SerializableUtil.Serialize(NewTemplate("Speech"));
 
+                // The template, its pages and settings; the blocks' own types are the plug-ins'.
                 using (var source = new ObjectSource(new XmlDeserializer(XElement.Parse(xml)), ReportBuilderObjectFactory.Instance))
                 {
                     Assert.True(ReportBuilderObjectFactory.Instance.Deserialize(source, out Template rebuilt));
