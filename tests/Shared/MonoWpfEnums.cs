@@ -58,9 +58,9 @@ namespace TestSupport
                 alignment.CreateTypeInfo();
                 module.DefineType("System.Windows.Style", TypeAttributes.Public).CreateTypeInfo();
                 // The reporting core's component types hold a factory of FrameworkElement visuals.
-                module.DefineType("System.Windows.FrameworkElement", TypeAttributes.Public).CreateTypeInfo();
+                var frameworkElement = module.DefineType("System.Windows.FrameworkElement", TypeAttributes.Public).CreateTypeInfo();
                 // A report plug-in's view is a UserControl, and MEF loads every type of the plug-in.
-                module.DefineType("System.Windows.Controls.UserControl", TypeAttributes.Public).CreateTypeInfo();
+                module.DefineType("System.Windows.Controls.UserControl", TypeAttributes.Public, frameworkElement).CreateTypeInfo();
                 // ... and the types of its views' fields.
                 module.DefineType("System.Windows.Controls.Grid", TypeAttributes.Public).CreateTypeInfo();
                 module.DefineType("System.Windows.Controls.RichTextBox", TypeAttributes.Public).CreateTypeInfo();
