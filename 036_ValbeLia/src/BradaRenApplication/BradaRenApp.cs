@@ -3,7 +3,6 @@ using System.CodeDom.Compiler;
 using System.Diagnostics;
 using System.IO;
 using System.Windows;
-using ValbeLia.IxtadorCore.Events;
 using ValbeLia.IxtadorCore.Logging;
 using ValbeLia.IxtadorCore.Util;
 using ValbeLia.BradaRen;

@@ -15,8 +15,6 @@ using Ear = ValbeLia.IxtadorCore.Domain.Model.Ear;
 using IxtadorSDataProvider = ValbeLia.IxtadorCore.Domain.Model.IDataProvider;
 using IxtadorSPatient = ValbeLia.IxtadorCore.Domain.ModelEntities.Patient;
 using IxtadorSTest = ValbeLia.IxtadorCore.Domain.ModelEntities.Test;
-using ModelEntities = ValbeLia.IxtadorSuiteCore.IxtadorXmlDataProvider.ModelEntities;
-using ModelProperties = ValbeLia.IxtadorSuiteCore.IxtadorXmlDataProvider.ModelProperties;
 using TestType = ValbeLia.GaldaLin.Domain.Model.TestType;
 
 namespace ValbeLia.IxtadorSuite.BradaRenApplication
