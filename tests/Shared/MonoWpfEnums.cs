@@ -73,6 +73,8 @@ namespace TestSupport
                 {
                     module.DefineType(name, TypeAttributes.Public).CreateTypeInfo();
                 }
+                // The template editor's settings keep the window's last state.
+                DefineEnum(module, "System.Windows.WindowState", "Normal", 0, "Minimized", 1, "Maximized", 2);
                 // A behaviour's element must be a DependencyObject.
                 module.DefineType("System.Windows.Controls.ContextMenu", TypeAttributes.Public, Type.GetType("System.Windows.DependencyObject, WindowsBase, Version=4.0.0.0, Culture=neutral, PublicKeyToken=31bf3856ad364e35", true)).CreateTypeInfo();
                 // The reporting core's template manager tells of a bad name or a failed save in a message
