@@ -10,7 +10,6 @@ using ValbeLia.IxtadorSuiteCore.Configuration;
 using ValbeLia.IxtadorSuiteCore.Domain.Model;
 using ValbeLia.IxtadorSuiteCore.Views.Tympanometry.Screening;
 using ValbeLia.IxtadorTympanometry.Domain.Model;
-using ValbeLia.IxtadorTympanometry.Domain.ModelEntities.Common;
 
 namespace ValbeLia.SyteRio.Views
 {

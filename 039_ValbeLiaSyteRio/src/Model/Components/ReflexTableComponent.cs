@@ -9,7 +9,6 @@ using ValbeLia.IxtadorCoreReporting.Domain;
 using ValbeLia.IxtadorCoreReporting.Interfaces;
 using ValbeLia.IxtadorCoreReporting.Model;
 using ValbeLia.IxtadorCoreReporting.Views;
-using ValbeLia.SyteRio.Model.Components.Tympanometry;
 using ValbeLia.IxtadorSuiteCore.Configuration;
 using ValbeLia.SyteRio.Views;
 

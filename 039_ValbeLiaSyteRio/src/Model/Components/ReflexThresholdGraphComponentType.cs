@@ -1,7 +1,6 @@
 using System.ComponentModel.Composition;
 using System.Windows;
 using ValbeLia.IxtadorCore.Domain.Model;
-using ValbeLia.IxtadorCore.Environment;
 using ValbeLia.IxtadorSuiteCore.Configuration.Reflex;
 using ValbeLia.IxtadorSuiteCore.Domain;
 using ValbeLia.IxtadorSuiteCore.Domain.Model;

@@ -5,7 +5,6 @@ using ValbeLia.IxtadorCoreReporting.Interfaces;
 using ValbeLia.IxtadorCoreReporting.Model;
 using ValbeLia.IxtadorCoreReporting.Views;
 using ValbeLia.IxtadorSuiteCore.Configuration;
-using ValbeLia.IxtadorSuiteCore.Configuration.Migration;
 using System.Collections.Generic;
 
 namespace ValbeLia.SyteRio.Model.Components
