@@ -16,7 +16,7 @@ namespace ValbeLia.IxtadorSuiteCore.Configuration
     /// subtest type and a header. All of them are factory properties, so they share change tracking
     /// and serialization.
     /// </summary>
-    public class WideBandGraphConfiguration : NotifyPropertyChanged, IComponentConfiguration, IWideBandGraphConfiguration
+    public class WideBandGraphConfiguration : NotifyPropertyChanged, IComponentConfiguration, IWideBandGraphConfiguration, ICustomSerializable
   {
     /// <summary>
     /// Carries the starting values into a DelegateValueChooser. CtorHelper takes its initial

@@ -19,7 +19,7 @@ namespace ValbeLia.IxtadorSuiteCore.Configuration
    /// Settings for the intact-eardrum ETF view. Each value is held in a Property created by the
    /// factory, which handles change notification, change tracking and serialization.
    /// </summary>
-   public class EtfIntactConfiguration : NotifyPropertyChanged, IComponentConfiguration, IEtfTableConfiguration, ITympanometryBaseConfiguration
+   public class EtfIntactConfiguration : NotifyPropertyChanged, IComponentConfiguration, IEtfTableConfiguration, ITympanometryBaseConfiguration, ICustomSerializable
    {
       /// <summary>
       /// Written as the serializer name in Serialize.

@@ -14,7 +14,7 @@ namespace ValbeLia.IxtadorSuiteCore.Configuration
     /// <summary>
     /// Configuration for the Etf Perforated component.
     /// </summary>
-    public class EtfPerforatedConfiguration : NotifyPropertyChanged, IComponentConfiguration, IEtfPerforatedConfiguration
+    public class EtfPerforatedConfiguration : NotifyPropertyChanged, IComponentConfiguration, IEtfPerforatedConfiguration, ICustomSerializable
     {
         /// <summary>
         /// Name of the options param.

@@ -17,7 +17,7 @@ namespace ValbeLia.IxtadorSuiteCore.Configuration
     /// Screening settings: the ear the graphs show, the probe tone, and the graph element options.
     /// ConfigurationItems and Header describe these settings to a settings editor.
     /// </summary>
-    public class ScreeningConfiguration : NotifyPropertyChanged, IComponentConfiguration, IScreeningConfiguration
+    public class ScreeningConfiguration : NotifyPropertyChanged, IComponentConfiguration, IScreeningConfiguration, ICustomSerializable
     {
         private class Initializer : IScreeningConfiguration
         {

@@ -13,7 +13,7 @@ using ProbeTone = ValbeLia.IxtadorTympanometry.Domain.Model.ProbeTone;
 
 namespace ValbeLia.IxtadorSuiteCore.Configuration
 {
-    public class TympanometryGraphConfiguration : NotifyPropertyChanged, IComponentConfiguration, ITympanometryGraphConfiguration
+    public class TympanometryGraphConfiguration : NotifyPropertyChanged, IComponentConfiguration, ITympanometryGraphConfiguration, ICustomSerializable
     {
         // ReSharper disable InconsistentNaming
 

@@ -18,7 +18,7 @@ namespace ValbeLia.IxtadorSuiteCore.Configuration.Reflex
 {
     public class ReflexArltGraphConfiguration :
         NotifyPropertyChanged, IComponentConfiguration,
-        IReflexArltGraphConfiguration
+        IReflexArltGraphConfiguration, ICustomSerializable
     {
         #region Construction
 

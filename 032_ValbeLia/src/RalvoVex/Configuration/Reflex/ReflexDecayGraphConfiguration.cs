@@ -13,7 +13,7 @@ using ValbeLia.IxtadorTympanometry.Domain.Model;
 
 namespace ValbeLia.IxtadorSuiteCore.Configuration.Reflex
 {
-    public class ReflexDecayGraphConfiguration : NotifyPropertyChanged, IComponentConfiguration, IReflexDecayGraphConfiguration
+    public class ReflexDecayGraphConfiguration : NotifyPropertyChanged, IComponentConfiguration, IReflexDecayGraphConfiguration, ICustomSerializable
     {
         public const string Moniker = "ReflexDecayGraphConfiguration";
 

@@ -14,7 +14,7 @@ using ValbeLia.IxtadorSuiteCore.Views.Reflex;
 
 namespace ValbeLia.IxtadorSuiteCore.Configuration.Reflex
 {
-	public class ReflexGraphConfiguration : NotifyPropertyChanged, IComponentConfiguration, IReflexGraphConfiguration
+	public class ReflexGraphConfiguration : NotifyPropertyChanged, IComponentConfiguration, IReflexGraphConfiguration, ICustomSerializable
 
 	{
 		#region Fields

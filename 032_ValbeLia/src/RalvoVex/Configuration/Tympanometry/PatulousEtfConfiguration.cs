@@ -16,7 +16,7 @@ namespace ValbeLia.IxtadorSuiteCore.Configuration.Tympanometry
 	/// Holds ear, probe tone and graph layout for the patulous tube screen. Storage, change
 	/// tracking and serialization go through the property factory.
 	/// </summary>
-	public class PatulousEtfConfiguration: NotifyPropertyChanged, IPatulousEtfConfiguration, IComponentConfiguration
+	public class PatulousEtfConfiguration: NotifyPropertyChanged, IPatulousEtfConfiguration, IComponentConfiguration, ICustomSerializable
 	{
         /// <summary>
         /// Names come from lambdas so they follow a property rename. They are the keys the
