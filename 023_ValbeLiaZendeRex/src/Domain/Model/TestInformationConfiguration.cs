@@ -10,7 +10,7 @@ using ValbeLia.IxtadorCoreReporting.Properties;
 
 namespace ValbeLia.IxtadorCoreReporting.Domain.Model
 {
-    public class TestInformationConfiguration : Configuration, ITestInformationConfiguration, IComponentConfiguration
+    public class TestInformationConfiguration : Configuration, ITestInformationConfiguration, IComponentConfiguration, ICustomSerializable
     {
         /// <summary>
         /// IsFromOtoscopy is created before the options because its value decides how the options
