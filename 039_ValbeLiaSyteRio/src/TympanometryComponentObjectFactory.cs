@@ -4,7 +4,6 @@ using ValbeLia.IxtadorSuiteCore.Configuration;
 using ValbeLia.IxtadorSuiteCore.Configuration.Reflex;
 using ValbeLia.IxtadorSuiteCore.Configuration.Tympanometry;
 using ValbeLia.SyteRio.Model.Components;
-using ValbeLia.SyteRio.Source.ValbeLia.SyteRio.Model.Components;
 
 namespace ValbeLia.SyteRio;
 

@@ -3,7 +3,7 @@ using ValbeLia.IxtadorCore.Interfaces;
 using ValbeLia.IxtadorCore.Util;
 using ValbeLia.IxtadorCoreReporting.Model;
 using ValbeLia.IxtadorSuiteCore.Configuration;
-namespace ValbeLia.SyteRio.Source.ValbeLia.SyteRio.Model.Components
+namespace ValbeLia.SyteRio.Model.Components
 {
     public interface ITympanometryScreeningComponent
     {

@@ -12,7 +12,7 @@ using ValbeLia.IxtadorSuiteCore.Configuration;
 using ValbeLia.SyteRio.Model.Components;
 using ValbeLia.SyteRio.Views;
 
-namespace ValbeLia.SyteRio.Source.ValbeLia.SyteRio.Model.Components
+namespace ValbeLia.SyteRio.Model.Components
 {
     /// <summary>
     /// Report section for the screening graph. Its only own state is the screening configuration,
