@@ -10,7 +10,8 @@ namespace TestSupport
     /// lines hold a Style, Brush and DoubleCollection, a screening reflex a SolidColorBrush, the core's
     /// ViewModel a CommandBindingCollection, Ixtador.Wpf carries ThemeInfo, the core's StringUtil keeps a
     /// Color from Colors.Black, a screening reflex takes its colour from Brushes, the chart view models look
-    /// their brushes up through Application.Current and build GridLength rows, dash patterns and Visibility values). Mono
+    /// their brushes up through Application.Current and build GridLength rows, dash patterns and Visibility values, a report
+    /// plug-in's views are user controls that MEF's catalog loads, and a reflex row's colour comes from an IValueConverter). Mono
     /// resolves the type of every field before it lays a class out, so when the runtime cannot find
     /// PresentationFramework or PresentationCore this supplies a generated assembly of that name holding
     /// just those types, empty (colours, brushes and resources read as the empty Color and null).
@@ -57,7 +58,17 @@ namespace TestSupport
                 alignment.CreateTypeInfo();
                 module.DefineType("System.Windows.Style", TypeAttributes.Public).CreateTypeInfo();
                 // The reporting core's component types hold a factory of FrameworkElement visuals.
-                module.DefineType("System.Windows.FrameworkElement", TypeAttributes.Public).CreateTypeInfo();
+                var frameworkElement = module.DefineType("System.Windows.FrameworkElement", TypeAttributes.Public).CreateTypeInfo();
+                // A report plug-in's views are user controls, and MEF's catalog loads every type of the plug-in.
+                module.DefineType("System.Windows.Controls.UserControl", TypeAttributes.Public, frameworkElement).CreateTypeInfo();
+                // A reflex table row takes its colour from the suite's ear colour converter.
+                var converter = module.DefineType("System.Windows.Data.IValueConverter", TypeAttributes.Public | TypeAttributes.Interface | TypeAttributes.Abstract);
+                foreach (var name in new[] { "Convert", "ConvertBack" })
+                {
+                    converter.DefineMethod(name, MethodAttributes.Public | MethodAttributes.Abstract | MethodAttributes.Virtual | MethodAttributes.HideBySig | MethodAttributes.NewSlot,
+                        typeof(object), new[] { typeof(object), typeof(Type), typeof(object), typeof(System.Globalization.CultureInfo) });
+                }
+                converter.CreateTypeInfo();
                 // The reporting core's template manager tells of a bad name or a failed save in a message
                 // box: here it shows nothing and answers None.
                 var button = DefineEnum(module, "System.Windows.MessageBoxButton", "OK", 0, "OKCancel", 1, "YesNoCancel", 3, "YesNo", 4);

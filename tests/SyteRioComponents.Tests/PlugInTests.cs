@@ -1,0 +1,87 @@
+using System;
+using System.ComponentModel.Composition.Hosting;
+using System.Linq;
+using System.Xml.Linq;
+using ValbeLia.IxtadorCore;
+using ValbeLia.IxtadorCore.Domain.Model;
+using ValbeLia.IxtadorCore.Framework;
+using ValbeLia.IxtadorCore.Util;
+using ValbeLia.IxtadorCore.Xml;
+using ValbeLia.IxtadorCoreReporting.Domain.Model;
+using ValbeLia.IxtadorCoreReporting.Interfaces;
+using ValbeLia.SyteRio;
+using Xunit;
+
+namespace SyteRioComponents.Tests
+{
+    /// <summary>
+    /// The plug-in as the report manager (030) loads it: MEF over the "*Components.dll" files beside
+    /// the program, and templates read back through the object factories it joins.
+    /// </summary>
+    public class PlugInTests
+    {
+        private static readonly CompositionContainer PlugIns =
+            new CompositionContainer(new DirectoryCatalog(AppDomain.CurrentDomain.BaseDirectory, "*Components.dll"));
+
+        [Fact]
+        public void MefFindsEveryTympanometryBlockUnderTheTympanometryCategoryAndTheObjectFactory()
+        {
+            var types = PlugIns.GetExportedValues<IReportComponentType>().ToList();
+
+            Assert.Equal(new[]
+                {
+                    "EtfIntact", "EtfPerforated", "MultiHz", "MultiHzDelta", "PatulousGraph", "ReflexArltGraph", "ReflexDecayGraph", "ReflexGraph",
+                    "ReflexTable", "TympanometryGraph", "TympanometryScreening", "TympanometryTestInformation", "WideBandAbsorbance",
+                    "WideBandTympanometryGraph", "WideBandUser", "WideBandWBT"
+                },
+                types.Select(t => t.Name).OrderBy(n => n, StringComparer.Ordinal));
+            var category = Assert.Single(PlugIns.GetExportedValues<IReportComponentCategory>());
+            Assert.Equal("Tympanometry", category.Name);
+            Assert.All(types, t => Assert.Same(TympanometryReportCategory.Instance, t.Category));
+            Assert.IsType<TympanometryComponentObjectFactory>(Assert.Single(PlugIns.GetExportedValues<IObjectFactory>()));
+            var reflexTable = types.Single(t => t.Name == "ReflexTable");
+            var decay = types.Single(t => t.Name == "ReflexDecayGraph");
+            Assert.Equal(new object[] { "Reflex table", "Reflex decay graph", 400.0, 180.0 },
+                new object[] { reflexTable.Label, decay.Label, decay.DefaultWidth, decay.DefaultHeight });
+        }
+
+        [Fact]
+        public void EveryBlockIsWrittenAndReadBackWithItsSettingsThroughThePlugInsObjectFactory()
+        {
+            var factory = new ObjectFactory();
+            // What the report manager registers beside the plug-ins' factories.
+            factory.Add("TestInformationConfiguration", source => new TestInformationConfiguration(source));
+            factory.Add("TestInformationOptions", source => new TestInformationOptions(source));
+            factory.Add(CoreObjectFactory.Instance);
+            factory.Add(PlugIns.GetExportedValues<IObjectFactory>().Single());
+
+            foreach (var type in PlugIns.GetExportedValues<IReportComponentType>())
+            {
+                var component = type.CreateReportComponent();
+                var configuration = component.GetType().GetProperty("Configuration").GetValue(component);
+                configuration.GetType().GetProperties().FirstOrDefault(p => p.PropertyType == typeof(Ear) && p.CanWrite)?.SetValue(configuration, Ear.Left);
+                var written = XElement.Parse(SerializableUtil.Serialize((ISerializable)component));
+
+                IReportComponent read;
+                using (var source = new ObjectSource(new XmlDeserializer(written), factory))
+                {
+                    Assert.True(factory.Deserialize(source, out read), type.Name);
+                }
+
+                Assert.IsType(component.GetType(), read);
+                Assert.Equal(Settings(written), Settings(XElement.Parse(SerializableUtil.Serialize((ISerializable)read))));
+            }
+        }
+
+        /// <summary>
+        /// Every element and attribute written, but two that are worked out again on reading (032's
+        /// and 023's rules): the wide-band report sub-test, and the test information's ordered
+        /// options, which then always list the reliability.
+        /// </summary>
+        private static string Settings(XElement written)
+        {
+            return string.Join("\n", written.DescendantsAndSelf().Where(e => e.Name != "OrderedOption")
+                .Select(e => e.Name + " " + string.Join(" ", e.Attributes().Where(a => a.Name != "ReportSubTestType"))));
+        }
+    }
+}
