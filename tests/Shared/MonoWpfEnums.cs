@@ -10,8 +10,8 @@ namespace TestSupport
     /// lines hold a Style, Brush and DoubleCollection, a screening reflex a SolidColorBrush, the core's
     /// ViewModel a CommandBindingCollection, Ixtador.Wpf carries ThemeInfo, the core's StringUtil keeps a
     /// Color from Colors.Black, a screening reflex takes its colour from Brushes, the chart view models look
-    /// their brushes up through Application.Current and build GridLength rows, dash patterns and Visibility values, a report
-    /// plug-in's views are user controls that MEF's catalog loads, and a reflex row's colour comes from an IValueConverter). Mono
+    /// their brushes up through Application.Current and build GridLength rows, dash patterns and Visibility values, a reflex
+    /// row takes its colour from an IValueConverter). Mono
     /// resolves the type of every field before it lays a class out, so when the runtime cannot find
     /// PresentationFramework or PresentationCore this supplies a generated assembly of that name holding
     /// just those types, empty (colours, brushes and resources read as the empty Color and null).
@@ -58,9 +58,12 @@ namespace TestSupport
                 alignment.CreateTypeInfo();
                 module.DefineType("System.Windows.Style", TypeAttributes.Public).CreateTypeInfo();
                 // The reporting core's component types hold a factory of FrameworkElement visuals.
-                var frameworkElement = module.DefineType("System.Windows.FrameworkElement", TypeAttributes.Public).CreateTypeInfo();
-                // A report plug-in's views are user controls, and MEF's catalog loads every type of the plug-in.
-                module.DefineType("System.Windows.Controls.UserControl", TypeAttributes.Public, frameworkElement).CreateTypeInfo();
+                module.DefineType("System.Windows.FrameworkElement", TypeAttributes.Public).CreateTypeInfo();
+                // A report plug-in's view is a UserControl, and MEF loads every type of the plug-in.
+                module.DefineType("System.Windows.Controls.UserControl", TypeAttributes.Public).CreateTypeInfo();
+                // ... and the types of its views' fields.
+                module.DefineType("System.Windows.Controls.Grid", TypeAttributes.Public).CreateTypeInfo();
+                module.DefineType("System.Windows.Controls.RichTextBox", TypeAttributes.Public).CreateTypeInfo();
                 // A reflex table row takes its colour from the suite's ear colour converter.
                 var converter = module.DefineType("System.Windows.Data.IValueConverter", TypeAttributes.Public | TypeAttributes.Interface | TypeAttributes.Abstract);
                 foreach (var name in new[] { "Convert", "ConvertBack" })
@@ -166,6 +169,15 @@ namespace TestSupport
                 var bindings = module.DefineType("System.Windows.Input.CommandBindingCollection", TypeAttributes.Public);
                 EmptyConstructor(bindings, typeof(object));
                 bindings.CreateTypeInfo();
+                // Report blocks keep their pictures as ImageSource and a text block's edit command is a RoutedUICommand.
+                module.DefineType("System.Windows.Media.ImageSource", TypeAttributes.Public).CreateTypeInfo();
+                module.DefineType("System.Windows.Media.Imaging.BitmapImage", TypeAttributes.Public).CreateTypeInfo();
+                module.DefineType("System.Windows.Input.RoutedUICommand", TypeAttributes.Public).CreateTypeInfo();
+                // A MEF catalog reads every member's signature, event handlers' among them.
+                foreach (var name in new[] { "System.Windows.RoutedEventArgs", "System.Windows.Input.ExecutedRoutedEventArgs", "System.Windows.Input.CanExecuteRoutedEventArgs", "System.Windows.Input.CanExecuteRoutedEventHandler" })
+                {
+                    module.DefineType(name, TypeAttributes.Public).CreateTypeInfo();
+                }
                 presentationCore = assembly;
             }
             return presentationCore;

@@ -13,7 +13,7 @@ using ProbeTone = ValbeLia.IxtadorTympanometry.Domain.Model.ProbeTone;
 
 namespace ValbeLia.IxtadorSuiteCore.Configuration
 {
-    public class TympanometryGraphConfiguration : NotifyPropertyChanged, IComponentConfiguration, ITympanometryGraphConfiguration, ICustomSerializable
+    public class TympanometryGraphConfiguration : NotifyPropertyChanged, IComponentConfiguration, ITympanometryGraphConfiguration
     {
         // ReSharper disable InconsistentNaming
 
