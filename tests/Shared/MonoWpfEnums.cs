@@ -11,7 +11,8 @@ namespace TestSupport
     /// ViewModel a CommandBindingCollection, Ixtador.Wpf carries ThemeInfo, the core's StringUtil keeps a
     /// Color from Colors.Black, a screening reflex takes its colour from Brushes, the chart view models look
     /// their brushes up through Application.Current and build GridLength rows, dash patterns and Visibility values, a reflex
-    /// row takes its colour from an IValueConverter). Mono
+    /// row takes its colour from an IValueConverter, and MEF reads every type of the reporting plug-in, its windows and
+    /// views among them). Mono
     /// resolves the type of every field before it lays a class out, so when the runtime cannot find
     /// PresentationFramework or PresentationCore this supplies a generated assembly of that name holding
     /// just those types, empty (colours, brushes and resources read as the empty Color and null).
@@ -72,6 +73,17 @@ namespace TestSupport
                         typeof(object), new[] { typeof(object), typeof(Type), typeof(object), typeof(System.Globalization.CultureInfo) });
                 }
                 converter.CreateTypeInfo();
+                // The reporting plug-in's windows, views and diagram are listed when MEF reads its types.
+                foreach (var name in new[] { "System.Windows.Window", "System.Windows.SizeChangedEventArgs",
+                    "System.Windows.Controls.ItemsControl", "System.Windows.Controls.ContentControl", "System.Windows.Controls.ListBox",
+                    "System.Windows.Controls.SelectionChangedEventHandler", "System.Windows.Controls.SelectionChangedEventArgs",
+                    "System.Windows.Controls.Button", "System.Windows.Controls.Slider", "System.Windows.Controls.Border",
+                    "System.Windows.Controls.ScrollViewer", "System.Windows.Controls.TextBox" })
+                {
+                    module.DefineType(name, TypeAttributes.Public).CreateTypeInfo();
+                }
+                // A behaviour's element must be a DependencyObject.
+                module.DefineType("System.Windows.Controls.ContextMenu", TypeAttributes.Public, Type.GetType("System.Windows.DependencyObject, WindowsBase, Version=4.0.0.0, Culture=neutral, PublicKeyToken=31bf3856ad364e35", true)).CreateTypeInfo();
                 // The reporting core's template manager tells of a bad name or a failed save in a message
                 // box: here it shows nothing and answers None.
                 var button = DefineEnum(module, "System.Windows.MessageBoxButton", "OK", 0, "OKCancel", 1, "YesNoCancel", 3, "YesNo", 4);
@@ -168,13 +180,16 @@ namespace TestSupport
                 visibility.CreateTypeInfo();
                 var bindings = module.DefineType("System.Windows.Input.CommandBindingCollection", TypeAttributes.Public);
                 EmptyConstructor(bindings, typeof(object));
+                // A disposed view model clears its bindings.
+                bindings.DefineMethod("Clear", MethodAttributes.Public, typeof(void), Type.EmptyTypes).GetILGenerator().Emit(OpCodes.Ret);
                 bindings.CreateTypeInfo();
                 // Report blocks keep their pictures as ImageSource and a text block's edit command is a RoutedUICommand.
                 module.DefineType("System.Windows.Media.ImageSource", TypeAttributes.Public).CreateTypeInfo();
                 module.DefineType("System.Windows.Media.Imaging.BitmapImage", TypeAttributes.Public).CreateTypeInfo();
                 module.DefineType("System.Windows.Input.RoutedUICommand", TypeAttributes.Public).CreateTypeInfo();
                 // A MEF catalog reads every member's signature, event handlers' among them.
-                foreach (var name in new[] { "System.Windows.RoutedEventArgs", "System.Windows.Input.ExecutedRoutedEventArgs", "System.Windows.Input.CanExecuteRoutedEventArgs", "System.Windows.Input.CanExecuteRoutedEventHandler" })
+                foreach (var name in new[] { "System.Windows.RoutedEventArgs", "System.Windows.Input.ExecutedRoutedEventArgs", "System.Windows.Input.CanExecuteRoutedEventArgs", "System.Windows.Input.CanExecuteRoutedEventHandler",
+                    "System.Windows.Input.MouseButtonEventArgs", "System.Windows.DataObject", "System.Windows.Media.Animation.Animatable" })
                 {
                     module.DefineType(name, TypeAttributes.Public).CreateTypeInfo();
                 }

@@ -41,8 +41,9 @@ namespace SyteRioComponents.Tests
             Assert.IsType<TympanometryComponentObjectFactory>(Assert.Single(PlugIns.GetExportedValues<IObjectFactory>()));
             var reflexTable = types.Single(t => t.Name == "ReflexTable");
             var decay = types.Single(t => t.Name == "ReflexDecayGraph");
-            Assert.Equal(new object[] { "Reflex table", "Reflex decay graph", 400.0, 180.0 },
-                new object[] { reflexTable.Label, decay.Label, decay.DefaultWidth, decay.DefaultHeight });
+            var wbt = types.Single(t => t.Name == "WideBandWBT");
+            Assert.Equal(new object[] { "Reflex table", "Reflex decay graph", 400.0, 180.0, "WBT" },
+                new object[] { reflexTable.Label, decay.Label, decay.DefaultWidth, decay.DefaultHeight, wbt.Label });
         }
 
         [Fact]

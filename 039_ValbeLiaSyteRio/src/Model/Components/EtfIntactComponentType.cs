@@ -15,6 +15,14 @@ namespace ValbeLia.SyteRio.Model.Components
 	[Export(typeof(IReportComponentType))]
 	public class EtfIntactComponentType : ComponentType<EtfIntactComponentType>
 	{
+		/// <summary>
+		/// The label and default header are the resource EtfNonPerfPhrase, not one named after the type.
+		/// </summary>
+		public EtfIntactComponentType()
+		{
+			Label = DefaultHeader = Properties.Resources.EtfNonPerfPhrase;
+		}
+
 		private static readonly Func<IDataProvider, FrameworkElement> componentVisualFactory;
 
 		#region Static Ctors and Such

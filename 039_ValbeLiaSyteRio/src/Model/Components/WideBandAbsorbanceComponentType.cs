@@ -15,6 +15,14 @@ namespace ValbeLia.SyteRio.Model.Components
     public class WideBandAbsorbanceComponentType : ComponentType<WideBandAbsorbanceComponentType>
     {
         /// <summary>
+        /// The label and default header are the resource WideBandAbsorbanceGraphPhrase, not one named after the type.
+        /// </summary>
+        public WideBandAbsorbanceComponentType()
+        {
+            Label = DefaultHeader = Properties.Resources.WideBandAbsorbanceGraphPhrase;
+        }
+
+        /// <summary>
         /// Builds a preview visual from a default absorbance configuration rather than from any
         /// component's saved settings. It uses the data provider passed in.
         /// </summary>
