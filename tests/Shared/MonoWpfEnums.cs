@@ -10,8 +10,9 @@ namespace TestSupport
     /// lines hold a Style, Brush and DoubleCollection, a screening reflex a SolidColorBrush, the core's
     /// ViewModel a CommandBindingCollection, Ixtador.Wpf carries ThemeInfo, the core's StringUtil keeps a
     /// Color from Colors.Black, a screening reflex takes its colour from Brushes, the chart view models look
-    /// their brushes up through Application.Current and build GridLength rows, dash patterns and Visibility values,
-    /// and MEF reads every type of the reporting plug-in, its windows and views among them). Mono
+    /// their brushes up through Application.Current and build GridLength rows, dash patterns and Visibility values, a reflex
+    /// row takes its colour from an IValueConverter, and MEF reads every type of the reporting plug-in, its windows and
+    /// views among them). Mono
     /// resolves the type of every field before it lays a class out, so when the runtime cannot find
     /// PresentationFramework or PresentationCore this supplies a generated assembly of that name holding
     /// just those types, empty (colours, brushes and resources read as the empty Color and null).
@@ -64,6 +65,14 @@ namespace TestSupport
                 // ... and the types of its views' fields.
                 module.DefineType("System.Windows.Controls.Grid", TypeAttributes.Public).CreateTypeInfo();
                 module.DefineType("System.Windows.Controls.RichTextBox", TypeAttributes.Public).CreateTypeInfo();
+                // A reflex table row takes its colour from the suite's ear colour converter.
+                var converter = module.DefineType("System.Windows.Data.IValueConverter", TypeAttributes.Public | TypeAttributes.Interface | TypeAttributes.Abstract);
+                foreach (var name in new[] { "Convert", "ConvertBack" })
+                {
+                    converter.DefineMethod(name, MethodAttributes.Public | MethodAttributes.Abstract | MethodAttributes.Virtual | MethodAttributes.HideBySig | MethodAttributes.NewSlot,
+                        typeof(object), new[] { typeof(object), typeof(Type), typeof(object), typeof(System.Globalization.CultureInfo) });
+                }
+                converter.CreateTypeInfo();
                 // The reporting plug-in's windows, views and diagram are listed when MEF reads its types.
                 foreach (var name in new[] { "System.Windows.Window", "System.Windows.SizeChangedEventArgs",
                     "System.Windows.Controls.ItemsControl", "System.Windows.Controls.ContentControl", "System.Windows.Controls.ListBox",

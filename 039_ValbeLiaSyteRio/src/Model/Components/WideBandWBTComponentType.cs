@@ -15,6 +15,14 @@ namespace ValbeLia.SyteRio.Model.Components
     public class WideBandWBTComponentType : ComponentType<WideBandWBTComponentType>
     {
         /// <summary>
+        /// The label and default header are the resource WBTPhrase, not one named after the type.
+        /// </summary>
+        public WideBandWBTComponentType()
+        {
+            Label = DefaultHeader = Properties.Resources.WBTPhrase;
+        }
+
+        /// <summary>
         /// Builds a preview visual from a default WBT configuration, not from a component's saved
         /// settings, using the given data provider.
         /// </summary>
