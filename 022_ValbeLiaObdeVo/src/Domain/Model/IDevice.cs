@@ -14,7 +14,15 @@ namespace ValbeLia.IxtadorCore.Domain.Model
         None = 0,
         SingleSession = 1,
         Batch = 2,
-        Both = SingleSession | Batch
+        Both = SingleSession | Batch,
+        Sent,
+        Stored,
+        Monaural,
+        All,
+        Tympanometry,
+        AllegroTymp,
+        TestsInFile,
+        Other
     }
 
     /// <summary>
