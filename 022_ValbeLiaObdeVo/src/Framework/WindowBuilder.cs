@@ -27,9 +27,9 @@ namespace ValbeLia.IxtadorCore.Framework
         /// A null title or icon path falls back to the defaults; without an owner the window is
         /// parented to the visible main window, so it centres on it and closes with it.
         /// </summary>
-        public static Window CreateWindow(string title, object view, object viewModel, Window owner = null, string iconPath = DefaultIconPath)
+        public static Window CreateWindow(string title, object view, object viewModel, Window owner = null, string resourcePath = DefaultIconPath)
         {
-            Window window = CreateWindowImpl(title, iconPath);
+            Window window = CreateWindowImpl(title, resourcePath);
             
             window.Content = view;
             window.DataContext = viewModel;
