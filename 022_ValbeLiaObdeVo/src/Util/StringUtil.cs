@@ -183,7 +183,7 @@ namespace ValbeLia.IxtadorCore.Util
 		}
 
 		//------------------------------------------
-		public static string RtfToPlainText(string rtf)
+		public static string RtfToPlainText(this string rtf)
 		{
 			using (MemoryStream memoryStream = new MemoryStream())
 			{
