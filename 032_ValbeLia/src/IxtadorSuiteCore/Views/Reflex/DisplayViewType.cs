@@ -6,7 +6,8 @@ namespace ValbeLia.IxtadorSuiteCore.Views.Reflex
     public enum DisplayViewType
     {
         TympanometryEarView,
-        TympanometryCombinedView
+        TympanometryCombinedView,
+        ReflexThreshold
     }
 
 }
