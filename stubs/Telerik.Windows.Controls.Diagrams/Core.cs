@@ -374,4 +374,17 @@ namespace Telerik.Windows.Diagrams.Core
             return new Point(newPoint.X - lastPoint.X, newPoint.Y - lastPoint.Y);
         }
     }
+
+    /// <summary>Collection helpers of the diagram library that the suite's view models use.</summary>
+    public static class ExtensionMethods
+    {
+        /// <summary>Adds each item in turn.</summary>
+        public static void AddRange<T>(this ICollection<T> collection, IEnumerable<T> items)
+        {
+            foreach (var item in items)
+            {
+                collection.Add(item);
+            }
+        }
+    }
 }
