@@ -15,7 +15,6 @@ namespace ValbeLia.IxtadorSuite
 	using System.Windows.Controls;
 	using System.Windows.Data;
 	using ValbeLia.IXTADORAssemblyAttributes;
-	using ValbeLia.GaldaLin.Framework;
 	using ValbeLia.IxtadorCore.Domain.ModelEntities;
 	using ValbeLia.IxtadorCore.Framework;
 	using ValbeLia.IxtadorCore.Interfaces;
@@ -36,7 +35,6 @@ namespace ValbeLia.IxtadorSuite
 	using ValbeLia.IxtadorSuiteCore.Domain.ModelEntities;
 	using ValbeLia.IxtadorSuiteCore.Util;
 	using ValbeLia.IxtadorSuiteCore.Views;
-	using ValbeLia.IxtadorTympanometry.Framework;
 	using NLog;
 
 	/// <summary>
@@ -361,7 +359,7 @@ namespace ValbeLia.IxtadorSuite
 			this.SetMainWindowBindings(window);
 			this.SetMainWindowInVisibleArea(window);
 
-			window.Closing += this.OnWindowClosing;
+			window.Closing += OnWindowClosing;
 
 			return window;
 		}
@@ -401,11 +399,11 @@ namespace ValbeLia.IxtadorSuite
 		{
 			if (CommandLineUtil.FindOption(OtoAccessOptionMoniker, commandLineArguments))
 			{
-				return Properties.Resources.IXTADORSuiteTitleOtoAccess;
+				return IxtadorSuite.Properties.Resources.IXTADORSuiteTitleOtoAccess;
 			}
 			else if (CommandLineUtil.FindOption(NoahOptionMoniker, commandLineArguments))
 			{
-				var winTitle = Properties.Resources.IXTADORSuiteTitleNoah;
+				var winTitle = IxtadorSuite.Properties.Resources.IXTADORSuiteTitleNoah;
 				if (this.FoundPublicDataOnlyOption())
 				{
 					InternalTestModeUtil.SuiteRunningAsNoahModule(true);
@@ -415,7 +413,7 @@ namespace ValbeLia.IxtadorSuite
 			}
 			else
 			{
-				return Properties.Resources.IXTADORSuiteTitleLocal + " " + InternalTestModeUtil.InternalTestModeTitle;
+				return IxtadorSuite.Properties.Resources.IXTADORSuiteTitleLocal + " " + InternalTestModeUtil.InternalTestModeTitle;
 			}
 		}
 
@@ -429,11 +427,11 @@ namespace ValbeLia.IxtadorSuite
 		/// </summary>
 		private void SetMainWindowBindings(Window window)
 		{
-			window.SetBinding(Control.HeightProperty, new Binding("LastHeight") { Source = Properties.Settings.Default, Mode = BindingMode.TwoWay });
-			window.SetBinding(Control.WidthProperty, new Binding("LastWidth") { Source = Properties.Settings.Default, Mode = BindingMode.TwoWay });
-			window.SetBinding(Canvas.LeftProperty, new Binding("LastLeft") { Source = Properties.Settings.Default, Mode = BindingMode.TwoWay });
-			window.SetBinding(Canvas.TopProperty, new Binding("LastTop") { Source = Properties.Settings.Default, Mode = BindingMode.TwoWay });
-			window.SetBinding(Window.WindowStateProperty, new Binding("LastWindowState") { Source = Properties.Settings.Default, Mode = BindingMode.TwoWay });
+			window.SetBinding(Control.HeightProperty, new Binding("LastHeight") { Source = IxtadorSuite.Properties.Settings.Default, Mode = BindingMode.TwoWay });
+			window.SetBinding(Control.WidthProperty, new Binding("LastWidth") { Source = IxtadorSuite.Properties.Settings.Default, Mode = BindingMode.TwoWay });
+			window.SetBinding(Canvas.LeftProperty, new Binding("LastLeft") { Source = IxtadorSuite.Properties.Settings.Default, Mode = BindingMode.TwoWay });
+			window.SetBinding(Canvas.TopProperty, new Binding("LastTop") { Source = IxtadorSuite.Properties.Settings.Default, Mode = BindingMode.TwoWay });
+			window.SetBinding(Window.WindowStateProperty, new Binding("LastWindowState") { Source = IxtadorSuite.Properties.Settings.Default, Mode = BindingMode.TwoWay });
 		}
 
 		private void SetMainWindowInVisibleArea(Window window)
@@ -564,8 +562,8 @@ namespace ValbeLia.IxtadorSuite
 				else
 				{
 					MessageBox.Show(string.Format(
-						Properties.Resources.ApplicationAlreadyRunningPhrase,
-						Properties.Resources.IXTADORSuiteName), string.Empty, MessageBoxButton.OK, MessageBoxImage.Information);
+						IxtadorSuite.Properties.Resources.ApplicationAlreadyRunningPhrase,
+						IxtadorSuite.Properties.Resources.IXTADORSuiteName), string.Empty, MessageBoxButton.OK, MessageBoxImage.Information);
 
 					Application.Current.Shutdown();
 				}

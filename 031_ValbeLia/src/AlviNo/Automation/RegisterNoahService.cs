@@ -147,7 +147,7 @@ namespace ValbeLia.IxtadorSuite.Automation
         public bool OkToChangePatient()
         {
             // Declining the first prompt stops the switch without checking for unsaved work.
-            if(!AskMessage(string.Format(Properties.Resources.SwitchPatientPhrase, Properties.Resources.NoahPhrase)))
+            if(!AskMessage(string.Format(IxtadorSuiteCore.Properties.Resources.SwitchPatientPhrase, IxtadorSuiteCore.Properties.Resources.NoahPhrase)))
             {
                 return false;
             }
@@ -179,7 +179,7 @@ namespace ValbeLia.IxtadorSuite.Automation
         {
             // The second prompt, which may shut the application down, is reached only when the
             // first is answered Yes.
-            return AskMessage(Properties.Resources.NoahModuleRequest) && PreChange();
+            return AskMessage(IxtadorSuiteCore.Properties.Resources.NoahModuleRequest) && PreChange();
         }
 
         private static bool AskMessage(string message)

@@ -8,6 +8,7 @@ using ValbeLia.IxtadorSuiteCore.Domain.ModelEntities;
 using ValbeLia.IxtadorCore.Interfaces;
 using ValbeLia.IxtadorSuiteCore.Reports.Audiometry;
 using System.ComponentModel;
+using Configuration = ValbeLia.IxtadorSuite.IxtadorSuiteApplication.Domain.ModelEntities.Configuration;
 
 namespace ValbeLia.IxtadorSuite.Reports
 {

@@ -1,6 +1,7 @@
 using ValbeLia.IxtadorCore.Interfaces;
 using ValbeLia.IxtadorCore.Configurations;
 using ValbeLia.IxtadorSuite.IxtadorSuiteApplication.Domain.ModelEntities;
+using Configuration = ValbeLia.IxtadorSuite.IxtadorSuiteApplication.Domain.ModelEntities.Configuration;
 
 namespace ValbeLia.IxtadorSuite.Reports
 {

@@ -2,6 +2,7 @@ using ValbeLia.IxtadorCore.Configurations;
 using ValbeLia.IxtadorCoreReporting.Interfaces;
 using ValbeLia.IxtadorSuite.IxtadorSuiteApplication.Domain.ModelEntities;
 using System.ComponentModel;
+using Configuration = ValbeLia.IxtadorSuite.IxtadorSuiteApplication.Domain.ModelEntities.Configuration;
 
 namespace ValbeLia.IxtadorSuite.Reports
 {

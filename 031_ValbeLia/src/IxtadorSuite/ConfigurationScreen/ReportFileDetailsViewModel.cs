@@ -14,9 +14,9 @@ using ValbeLia.IxtadorCore.Reports.Model;
 using ValbeLia.IxtadorCore.Services;
 using ValbeLia.IxtadorCore.Util;
 
-using ValbeLia.IxtadorSuite.Common;
 using ValbeLia.IxtadorSuite.IxtadorSuiteApplication.Domain.ModelEntities;
 using ValbeLia.IxtadorSuite.Properties;
+using Configuration = ValbeLia.IxtadorSuite.IxtadorSuiteApplication.Domain.ModelEntities.Configuration;
 
 #endregion
 

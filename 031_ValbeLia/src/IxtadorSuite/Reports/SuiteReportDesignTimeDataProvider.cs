@@ -6,7 +6,6 @@ using System.Linq;
 using System.Windows;
 using ValbeLia.GaldaLin.Domain.Model;
 using ValbeLia.GaldaLin.Domain.ModelEntities;
-using ValbeLia.GaldaLin.Reports;
 using ValbeLia.IxtadorCore.Configurations;
 using ValbeLia.IxtadorCore.Domain.Model;
 using ValbeLia.IxtadorCore.Domain.Model.AutomatedAudiometry;
@@ -30,6 +29,7 @@ using ValbeLia.IxtadorSuiteCore.Reports.Audiometry;
 using ValbeLia.IxtadorTympanometry.Domain.Model;
 using ValbeLia.IxtadorTympanometry.Domain.ModelEntities;
 using TestType = ValbeLia.GaldaLin.Domain.Model.TestType;
+using Configuration = ValbeLia.IxtadorSuite.IxtadorSuiteApplication.Domain.ModelEntities.Configuration;
 
 #endregion
 

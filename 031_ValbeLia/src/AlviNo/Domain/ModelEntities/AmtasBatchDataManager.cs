@@ -13,7 +13,6 @@ using ValbeLia.IxtadorCore.Repositories;
 using ValbeLia.IxtadorCore.Services;
 using ValbeLia.IxtadorCore.Util;
 using ValbeLia.IxtadorSuite.IxtadorSuiteApplication.Domain.ModelEntities;
-using ValbeLia.IxtadorSuiteCore.Domain.Manager;
 using ValbeLia.IxtadorSuiteCore.Domain.ModelEntities;
 using Ionic.Zip;
 using NLog;

@@ -16,55 +16,17 @@ using ValbeLia.IxtadorCore.Services;
 using ValbeLia.IxtadorCore.Util;
 using ValbeLia.IxtadorOAEScreener.ModelEntity;
 using ValbeLia.IxtadorOtoscopy.Domain.ModelEntities;
-using ValbeLia.BrisaLor.Domain.Model;
-using ValbeLia.BrisaLor.Domain.ModelEntities;
-using ValbeLia.BrisaLor.Util;
-using ValbeLia.IxtadorSuite.Audiometry;
-using ValbeLia.IxtadorSuite.BluetoothCommunication;
-using ValbeLia.IxtadorSuite.Domain.ModelEntities.UpdateChecker.Audiometry;
 using ValbeLia.IxtadorSuite.IxtadorSuiteApplication;
-using ValbeLia.IxtadorSuite.AlviNoDataConverter;
 using ValbeLia.IxtadorSuite.Properties;
 using ValbeLia.IxtadorSuite.Services;
 using ValbeLia.IxtadorSuite.Source.Automation.OtoAccess;
 using ValbeLia.IxtadorSuite.Source.Domain.ModelEntities;
-using ValbeLia.IxtadorSuite.Source.Domain.ModelEntities.UpdateChecker;
-using ValbeLia.IxtadorSuite.Source.Domain.UpdateChecker;
-using ValbeLia.IxtadorSuite.Source.Infrastructure.SimulationManager;
-using ValbeLia.IxtadorSuite.Source.Util;
-using ValbeLia.IxtadorSuite.Source.VideoCamera;
-using ValbeLia.IxtadorSuite.ViewModel.Audiometry;
-using ValbeLia.IxtadorSuite.ViewModel.HearingAid;
-using ValbeLia.IxtadorSuite.ViewModel.OAE;
-using ValbeLia.IxtadorSuite.ViewModel.Otoscope;
-using ValbeLia.IxtadorSuite.ViewModel.Tympanometry;
-using ValbeLia.IxtadorSuite.ViewModel.Wpf;
 using ValbeLia.IxtadorSuiteCore.Domain.Audiometry;
 using ValbeLia.IxtadorSuiteCore.Domain.ModelEntities;
 using ValbeLia.IxtadorSuiteCore.ExportImport;
-using ValbeLia.IxtadorSuiteCore.Export;
-using ValbeLia.IxtadorSuiteCore.Framework.Settings.Configuration;
 using ValbeLia.IxtadorSuiteCore.Repositories;
 using Ixtador.Audiogram;
-using Ixtador.Audiogram.ViewModel;
 using Ixtador.Wpf.Services;
-using ValbeLia.GaldeRix.Ixtador.UsbCameraWatcher;
-using ValbeLia.IxtadorSuite.Biometry;
-using ValbeLia.GaldaLin.Services;
-using IxtadorPublicInterface;
-using Ixtador.Shelby.SuiteDataConverter;
-using ValbeLia.GaldaLin.Services.AudiometerCutoffs;
-using ValbeLia.IxtadorSuite.OtoAccess;
-using ValbeLia.GaldaLin.Services.CommunicationExceptions;
-using ValbeLia.IxtadorSuite.Source.Infrastructure.Configuration;
-using Ixtador.Wpf.Services.AccessControl;
-using ValbeLia.IxtadorSuite.DataConversion;
-using ValbeLia.IxtadorSuite.ViewModel.AudioStarPro;
-using ValbeLia.IxvaTec.DomainEntities;
-using ValbeLia.IxvaTec.VM;
-using ValbeLia.IxtadorSuiteCore.Domain.ModelEntities.Tympanometry;
-using ValbeLia.GaldaLin.Domain.SoundField;
-using ValbeLia.GaldaLin.DomainServices;
 
 namespace ValbeLia.IxtadorSuite.Domain.ModelEntities
 {
@@ -75,7 +37,7 @@ namespace ValbeLia.IxtadorSuite.Domain.ModelEntities
 	{
 		#region nested type for singleton
 
-		private class SingletonHelper
+		private partial class SingletonHelper
 		{
 			/// <summary>
 			/// Created once, when the nested class is first used, with the default message box,

@@ -10,11 +10,9 @@ using ValbeLia.IxtadorCore.Domain.Model;
 using ValbeLia.IxtadorCore.Domain.ModelEntities;
 using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorCore.Framework.Property;
-using ValbeLia.IxtadorCore.Globals;
 using ValbeLia.IxtadorCore.Util;
 using ValbeLia.IxtadorSuiteCore.Domain.ModelEntities;
 using ValbeLia.IxtadorSuiteCore.Util;
-using ValbeLia.IxtadorTympanometer.Domain.Model;
 
 using NLog;
 using EvnoVik;

@@ -16,6 +16,7 @@ using ValbeLia.IxtadorSuite.Screens.MainScreen.Audiometry;
 using ValbeLia.IxtadorSuiteCore.Configuration;
 using ValbeLia.IxtadorSuiteCore.Domain.Audiometry.ModelEntities;
 using ValbeLia.IxtadorSuiteCore.Domain.ModelEntities;
+using Suite = ValbeLia.IxtadorSuiteCore.Configuration.Suite;
 
 namespace ValbeLia.IxtadorSuite.Screens.ConfigurationScreen
 {

@@ -5,62 +5,35 @@ namespace ValbeLia.IxtadorSuite.Screens.MainScreen
   using System.Linq;
   using System.Windows;
   using System.Windows.Input;
-  using ChangeHistory;
   using ValbeLia.GaldaLin.Domain.Model;
   using ValbeLia.IxtadorCore;
   using ValbeLia.IxtadorCore.Domain.Model;
   using ValbeLia.IxtadorCore.Domain.ModelEntities;
   using ValbeLia.IxtadorCore.Framework;
-  using ValbeLia.IxtadorCore.Framework.KeyboardShortcuts;
-  using ValbeLia.IxtadorCore.Framework.Messengers;
-  using ValbeLia.IxtadorCore.Framework.Plugins;
   using ValbeLia.IxtadorCore.Framework.Property;
-  using ValbeLia.IxtadorCore.Framework.Services;
-  using ValbeLia.IxtadorCore.Framework.Views;
-  using ValbeLia.IxtadorCore.Reports.DataxReport;
-  using ValbeLia.IxtadorCore.Reports.ReportBuilderAr;
-  using ValbeLia.IxtadorCore.Reports.ReportBuilderXr;
   using ValbeLia.IxtadorCore.Repositories;
   using ValbeLia.IxtadorCore.Services;
   using ValbeLia.IxtadorCore.Util;
   using ValbeLia.IxtadorCoreReporting.Data;
-  using ValbeLia.IxtadorCoreReporting.Forms;
   using ValbeLia.IxtadorCoreReporting.Interfaces;
   using ValbeLia.IxtadorCoreReporting.Services;
   using ValbeLia.IxtadorCoreReporting.Views;
-  using ValbeLia.IxtadorOAEScreener.Domain.ModelEntities;
   using ValbeLia.IxtadorOtoscopy.Domain.ModelEntities;
-  using ValbeLia.IxtadorSuite.Atlas.Shelby.SuiteDataConverter;
-  using ValbeLia.IxtadorSuite.Domain.Model;
-  using ValbeLia.IxtadorSuite.Domain.Model.Enums;
   using ValbeLia.IxtadorSuite.Domain.ModelEntities;
   using ValbeLia.IxtadorSuite.IxtadorSuiteApplication.Domain.ModelEntities;
-  using ValbeLia.IxtadorSuite.Reporting;
   using ValbeLia.IxtadorSuite.Screens.MainScreen.Audiometry;
   using ValbeLia.IxtadorSuite.Screens.MainScreen.InformationPanel;
   using ValbeLia.IxtadorSuite.Screens.MainScreen.MultiHz;
-  using ValbeLia.IxtadorSuite.Screens.MainScreen.Oae;
-  using ValbeLia.IxtadorSuite.Screens.MainScreen.Otoscope;
   using ValbeLia.IxtadorSuite.Screens.MainScreen.Reflex;
-  using ValbeLia.IxtadorSuite.Screens.MainScreen.SessionList;
   using ValbeLia.IxtadorSuite.Screens.MainScreen.Tympanometry;
-  using ValbeLia.IxtadorSuite.Screens.ZeroScreen;
   using ValbeLia.IxtadorSuiteCore.Domain.ModelEntities;
-  using ValbeLia.IxtadorSuiteCore.Domain.ModelEntities.Enum;
   using ValbeLia.IxtadorSuiteCore.Services;
-  using ValbeLia.IxtadorSuiteCore.Source.Domain.Db;
   using ValbeLia.IxtadorSuiteCore.Source.Domain.ModelEntities;
-  using ValbeLia.IxtadorSuiteCore.Source.Reporting.NoahHtml5Report;
   using ValbeLia.IxtadorSuiteCore.Util;
-  using ValbeLia.IxtadorTympanometry.Console.TympLink;
   using ValbeLia.IxtadorTympanometry.Domain.Model;
   using ValbeLia.IxtadorTympanometry.Domain.ModelEntities;
-  using ValbeLia.IxtadorTympanometry.Services;
   using Ixtador.Wpf.Services;
-  using CreateListService = Screens.MainScreen.Services.CreateListService;
   using Path = System.IO.Path;
-  using SelectPatientService = Screens.MainScreen.Services.SelectPatientService;
-  using SelectSessionService = Screens.MainScreen.Services.SelectSessionService;
 
   public partial class PrimaryViewModel : ViewModel
   {
@@ -347,7 +320,7 @@ namespace ValbeLia.IxtadorSuite.Screens.MainScreen
 
     private void ManageTemplatesExecuted(object sender, ExecutedRoutedEventArgs e)
     {
-      ReportManager.ManageTemplatesFromPrimaryView(App.Current.MainWindow);
+      ReportManager.ManageTemplatesFromPrimaryView(IxtadorSuiteApp.Current.MainWindow);
     }
 
     public ITemplateInfo BrowseTemplates(bool browseAndEditMode, ref bool viewOnly, Window owner)
@@ -544,7 +517,7 @@ namespace ValbeLia.IxtadorSuite.Screens.MainScreen
       {
         // Editing is allowed only for an otoscopy test recorded by this application, identified by
         // its instrument description matching the application name.
-        return mainOffice.Session.Tests.Any(t => t is Otoscopy && t.InstrumentDescription.ToString().Equals(Properties.Resources.AlviNoName));
+        return mainOffice.Session.Tests.Any(t => t is IxtadorOtoscopy.Domain.ModelEntities.Otoscopy && t.InstrumentDescription.ToString().Equals(Properties.Resources.AlviNoName));
       }
       
       return false;
@@ -557,7 +530,7 @@ namespace ValbeLia.IxtadorSuite.Screens.MainScreen
         if (mainOffice.Session != null)
         {
           // A session may hold at most one otoscopy test; with no session a new test is allowed.
-          return !mainOffice.Session.Tests.Any(t => t is Otoscopy);
+          return !mainOffice.Session.Tests.Any(t => t is IxtadorOtoscopy.Domain.ModelEntities.Otoscopy);
         }
 
         return false;

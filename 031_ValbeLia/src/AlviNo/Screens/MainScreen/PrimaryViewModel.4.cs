@@ -13,55 +13,31 @@ namespace ValbeLia.IxtadorSuite.Screens.MainScreen
     using ValbeLia.GaldaLin.Domain.Model;
     using ValbeLia.GaldaLin.Domain.ModelEntities;
     using ValbeLia.IxtadorCore;
-    using ValbeLia.IxtadorCore.Command;
     using ValbeLia.IxtadorCore.Domain.Model;
     using ValbeLia.IxtadorCore.Domain.ModelEntities;
     using ValbeLia.IxtadorCore.Framework;
     using ValbeLia.IxtadorCore.Framework.Property;
     using ValbeLia.IxtadorOtoscopy.Domain.ModelEntities;
     using ValbeLia.BrisaLor.Services;
-    using ValbeLia.IxtadorSuite.AudiometryComponents;
-    using ValbeLia.IxtadorSuite.AudiometryComponents.Framework.Window;
-    using ValbeLia.IxtadorSuite.AudiometryComponents.View.SharedControls.Uac.ErrorDialog;
-    using ValbeLia.IxtadorSuite.Commands;
     using ValbeLia.IxtadorSuite.Domain.ModelEntities;
-    using ValbeLia.IxtadorSuite.Domain.ModelEntities.AudiometryTest;
-    using ValbeLia.IxtadorSuite.Domain.ModelEntities.OtoscopyImage;
-    using ValbeLia.IxtadorSuite.Domain.ModelEntities.OtoscopyImage.OtoscopyImageFile;
     using ValbeLia.IxtadorSuite.Properties;
-    using ValbeLia.IxtadorSuite.ReportingComponents.Services;
-    using ValbeLia.IxtadorSuite.Screens.MainScreen.ActivityCenter;
-    using ValbeLia.IxtadorSuite.Screens.MainScreen.AutomatedDiagnosticScreening;
-    using ValbeLia.IxtadorSuite.Screens.MainScreen.CompareAudiogram;
     using ValbeLia.IxtadorSuite.Screens.MainScreen.InformationPanel;
-    using ValbeLia.IxtadorSuite.Screens.MainScreen.PatientDemographics;
-    using ValbeLia.IxtadorSuite.Screens.MainScreen.Sessions;
-    using ValbeLia.IxtadorSuite.Screens.MainScreen.Toolbar;
-    using ValbeLia.IxtadorSuite.Screens.MainScreen.Toolbar.UploadTestParameter;
-    using ValbeLia.IxtadorSuite.Screens.MainScreen.TransferCell;
-    using ValbeLia.IxtadorSuite.Screens.MainScreen.TransferCell.UploadTest;
-    using ValbeLia.IxtadorSuite.Screens.MainScreen.TypeSelector;
-    using ValbeLia.IxtadorSuite.Screens.MainScreen.TypeSelector.Controls;
     using ValbeLia.IxtadorSuite.Screens.MainScreen.WideBand;
-    using ValbeLia.IxtadorSuite.Screens.MainScreen.Wizards.Import;
-    using ValbeLia.IxtadorSuite.ViewModel.Shared;
-    using ValbeLia.IxtadorSuite.ViewModel.SharedControls;
     using ValbeLia.IxtadorSuiteCore.Domain.Audiometry.Xml;
-    using ValbeLia.IxtadorSuiteCore.Domain.Audiometry.Xml.Xml_39;
     using ValbeLia.IxtadorSuiteCore.Domain.ModelEntities;
-    using ValbeLia.IxtadorSuiteCore.Otoscopy.Converter;
     using ValbeLia.IxtadorTympanometry.Domain.ModelEntities;
     using ValbeLia.Instruments.Tympanometers.TympStarPro.Xml;
     using ValbeLia.Instruments.Tympanometers.TympStarPro.Xml.Two_Zero;
     using ValbeLia.Source.Instruments.Tympanometers.TympStarPro.Xml;
 
     using Ixtador.Wpf;
-    using Ixtador.Wpf.Property.View;
     using Ixtador.Wpf.Services;
 
     using NLog;
 
     using EvnoVik;
+    using Client = ValbeLia.Instruments.Tympanometers.TympStarPro.Xml.Two_Zero.Client;
+    using Session = ValbeLia.IxtadorCore.Domain.ModelEntities.Session;
 
 
     public partial class PrimaryViewModel : IxtadorCore.Framework.ViewModel
@@ -347,7 +323,7 @@ namespace ValbeLia.IxtadorSuite.Screens.MainScreen
 	                }
 	            }
 
-	            private static TestBattery<Audiometry> ConvertEvnoVikToTopLevelTestBattery(string instrumentFileName, XElement automatedAudiometryElement, AudiometerType audiometerType, out AudSession audSession)
+	            private static TestBattery<GaldaLin.Domain.ModelEntities.Audiometry> ConvertEvnoVikToTopLevelTestBattery(string instrumentFileName, XElement automatedAudiometryElement, AudiometerType audiometerType, out AudSession audSession)
 	            {
 	                var legacyAudiometerTest = string.Empty;
 	                IxtadorCore.Domain.ModelEntities.PatientDemographics patientDemographics = null;
@@ -370,7 +346,7 @@ namespace ValbeLia.IxtadorSuite.Screens.MainScreen
 	                    return null;
 	                }
 
-	                return new TestBattery<Audiometry>(audiometries, sessionInfo, patientDemographics, sessionGuid);
+	                return new TestBattery<GaldaLin.Domain.ModelEntities.Audiometry>(audiometries, sessionInfo, patientDemographics, sessionGuid);
 	            }
 
 	            /// <summary>
@@ -380,14 +356,14 @@ namespace ValbeLia.IxtadorSuite.Screens.MainScreen
 	            /// <param name="instrument"></param>
 	            /// <param name="audiometerType"></param>
 	            /// <returns></returns>
-	            private static TestBattery<Audiometry> ConvertAudiometerFileToTestBattery(XElement mostRecentSession, string instrument, AudiometerType audiometerType)
+	            private static TestBattery<GaldaLin.Domain.ModelEntities.Audiometry> ConvertAudiometerFileToTestBattery(XElement mostRecentSession, string instrument, AudiometerType audiometerType)
 	            {
-	                var audiometriesList = new List<Audiometry>(AudData2Converter.FindAudiometries(mostRecentSession));
+	                var audiometriesList = new List<GaldaLin.Domain.ModelEntities.Audiometry>(AudData2Converter.FindAudiometries(mostRecentSession));
 
 	                // remove any "empty" audiometries
 	                audiometriesList.RemoveAll(audiometry => audiometry.IsEmpty);
 
-	                foreach (Audiometry audiometry in audiometriesList)
+	                foreach (GaldaLin.Domain.ModelEntities.Audiometry audiometry in audiometriesList)
 	                {
 	                    // Every remaining audiometry is labelled with the module name read from
 	                    // the file and the audiometer type chosen by the caller's switch.
@@ -400,7 +376,7 @@ namespace ValbeLia.IxtadorSuite.Screens.MainScreen
 	                Guid sessionGuid = AudData2Converter.FindSessionGuid(mostRecentSession);
 	                AudiometrySessionInfo sessionInfo = AudData2Converter.FindSessionInfo(mostRecentSession);
 
-	                var testBattery = new TestBattery<Audiometry>(
+	                var testBattery = new TestBattery<GaldaLin.Domain.ModelEntities.Audiometry>(
 	                    audiometriesList,
 	                    sessionInfo,
 	                    patientDemographics,
@@ -421,7 +397,7 @@ namespace ValbeLia.IxtadorSuite.Screens.MainScreen
 	            /// <param name="instrumentVersion"></param>
 	            /// <param name="isFromTSP1"></param>
 	            /// <returns></returns>
-	            private static TestBattery<Tympanometry> ConvertTympanometerFileToTestBattery(XNode mostRecentSession, string instrumentVersion, bool isFromTSP1)
+	            private static TestBattery<IxtadorTympanometry.Domain.ModelEntities.Tympanometry> ConvertTympanometerFileToTestBattery(XNode mostRecentSession, string instrumentVersion, bool isFromTSP1)
 	            {
 	                // The first-generation client is built only for files marked as first
 	                // generation. Otherwise it stays null and ARLT is read from the 2.0 client
@@ -440,7 +416,7 @@ namespace ValbeLia.IxtadorSuite.Screens.MainScreen
 	                // Results are appended in a fixed order: diagnostic, ETF intact, ETF
 	                // perforated, reflex growth, reflex decay, screening, ARLT, multi-Hz,
 	                // wideband, ETF patulous. Each finder may return null, and a null is skipped.
-	                var tympanometries = new List<Tympanometry>();
+	                var tympanometries = new List<IxtadorTympanometry.Domain.ModelEntities.Tympanometry>();
 
 	                IEnumerable<DiagnosticTympanometry> diagnosticTympanometries = TympStarProConverter.FindDiagnosticTympanometries(tympanometerClient);
 	                if (diagnosticTympanometries != null)
@@ -519,7 +495,7 @@ namespace ValbeLia.IxtadorSuite.Screens.MainScreen
 
 	                ClinicalSessionInfo sessionInfo = TympStarProConverter.FindSessionInfo(tympanometerClient);
 	                IPatientDemographics patientDemographics = TympStarProConverter.FindPatientDemographics(tympanometerClient);
-	                var testBattery = new TestBattery<Tympanometry>(
+	                var testBattery = new TestBattery<IxtadorTympanometry.Domain.ModelEntities.Tympanometry>(
 	                    tympanometries,
 	                    sessionInfo,
 	                    patientDemographics,

@@ -123,13 +123,13 @@ namespace ValbeLia.IxtadorSuite.Screens.MainScreen
             // Set up Watch to Main Office
             this.mainOffice = MainOffice.Instance;
             this.mainOffice.RefreshAudiometryGraphDisplay += this.MainOffice_RefreshAudiometryGraphDisplay;
-            this.mainOffice.StatusEvent += this.OnMainOfficeStatusEvent;
-            this.mainOffice.ViolationEvent += this.OnMainOfficeViolationEvent;
-            this.mainOffice.UnsupportedTestEvent += this.OnMainOfficeUnsupportedTestEvent;
-            this.mainOffice.UnsupportedDeviceVersionErrorEvent +=  this.OnUnsupportedDeviceVersionErrorEvent;
+            this.mainOffice.StatusEvent += OnMainOfficeStatusEvent;
+            this.mainOffice.ViolationEvent += OnMainOfficeViolationEvent;
+            this.mainOffice.UnsupportedTestEvent += OnMainOfficeUnsupportedTestEvent;
+            this.mainOffice.UnsupportedDeviceVersionErrorEvent +=  OnUnsupportedDeviceVersionErrorEvent;
             this.mainOffice.CheckCurrentActiveTympanometryView += this.OnCheckCurrentActiveTympanometryView;
             this.mainOffice.CheckReflexMultiHzTests += this.OnUpdateOptionalTabsVisibility;
-            this.mainOffice.InstrumentErrorEvent += this.OnInstrumentErrorEvent;
+            this.mainOffice.InstrumentErrorEvent += OnInstrumentErrorEvent;
             // Set up Watched values (Holder, Factory).
             var watched = new PropertyFactory<PrimaryViewModel>(this.OnPropertyChangedEvent);
             watched.CreateProperty(DisplayWBTabPropertyName, out this.displayWBTabProperty, false);
@@ -171,7 +171,7 @@ namespace ValbeLia.IxtadorSuite.Screens.MainScreen
             probeToneSelector.SelectItem(ProbeTone.Hz226);
             // Every probe tone starts disabled, with 226 Hz still selected, so none can be chosen
             // until something enables the items.
-            this.SetEnableItemForAllItems(probeToneSelector, false);
+            SetEnableItemForAllItems(probeToneSelector, false);
             probeToneSelector.PropertyChanged += this.OnTympanometryProbeToneSelectorChange;
 
             watched.CreateProperty(TympanometryProbeToneSelectorPropertyName, out this.tympanometryProbeToneSelectorProperty, probeToneSelector);
@@ -179,7 +179,7 @@ namespace ValbeLia.IxtadorSuite.Screens.MainScreen
             // Set up ReFlexProbeTone Selector
             var reflexProbeToneSelector = new EnabledItemSelector<ProbeTone>(new List<ProbeTone> { ProbeTone.Hz226, ProbeTone.Hz678, ProbeTone.Hz1000 });
             reflexProbeToneSelector.SelectItem(ProbeTone.Hz226);
-            this.SetEnableItemForAllItems(reflexProbeToneSelector, false);
+            SetEnableItemForAllItems(reflexProbeToneSelector, false);
             reflexProbeToneSelector.PropertyChanged += this.OnReflexProbeToneSelectorChange;
 
             watched.CreateProperty(ReflexProbeToneSelectorPropertyName, out this.reflexProbeToneSelectorProperty, reflexProbeToneSelector);
@@ -189,7 +189,7 @@ namespace ValbeLia.IxtadorSuite.Screens.MainScreen
             wbTympanometryProbeToneSelector.SelectItem(ProbeTone.Hz226);
             // The wide-band list also carries 800 Hz, so it has its own enable helper rather than
             // the three-tone one used for the classic selectors.
-            this.SetEnableItemForAllWBItems(wbTympanometryProbeToneSelector, false);
+            SetEnableItemForAllWBItems(wbTympanometryProbeToneSelector, false);
             wbTympanometryProbeToneSelector.PropertyChanged += this.OnWbTympProbeToneSelectorChange;
 
             watched.CreateProperty(WBTympanometryProbeToneSelectorPropertyName, out this.wbTympanometryProbeToneSelectorProperty, wbTympanometryProbeToneSelector);
@@ -258,7 +258,7 @@ namespace ValbeLia.IxtadorSuite.Screens.MainScreen
 
             this.singleTransferCommands = new ArrayList { TransferCommand, SingleTransferCommand };
             this.batchTransferCommands = new ArrayList { ImportCommand, LocalCommand, WirelessCommand };
-            this.otoscopyCommands = new ArrayList { this.NewOtoscopyTestCommand, this.EditOtoscopyTestCommand };
+            this.otoscopyCommands = new ArrayList { NewOtoscopyTestCommand, EditOtoscopyTestCommand };
             base.MyPropertyChanged += this.OnMyPropertyChanged;
 
             // If the repository cannot save, but has a mainOffice.Session at startup, make sure any necessary fixups are performed.

@@ -58,16 +58,16 @@ namespace ValbeLia.IxtadorSuite.Source.Services
             // otoscope configuration, not from resources.
             return new List<OtoscopyDetail>
             {
-                CreateOtoscopyDetail(ear, global::IxtadorOtoscopy.Domain.Model.ImageType.Canal1, Resources.Canal1Phrase),
-                CreateOtoscopyDetail(ear, global::IxtadorOtoscopy.Domain.Model.ImageType.Canal2, Resources.Canal2Phrase),
-                CreateOtoscopyDetail(ear, global::IxtadorOtoscopy.Domain.Model.ImageType.OuterEar1, Resources.OuterEar1Phrase),
-                CreateOtoscopyDetail(ear, global::IxtadorOtoscopy.Domain.Model.ImageType.OuterEar2, Resources.OuterEar2Phrase),
-                CreateOtoscopyDetail(ear, global::IxtadorOtoscopy.Domain.Model.ImageType.Other1, videoOtoscopeConfiguration.Other1),
-                CreateOtoscopyDetail(ear, global::IxtadorOtoscopy.Domain.Model.ImageType.Other2, videoOtoscopeConfiguration.Other2),
+                CreateOtoscopyDetail(ear, global::ValbeLia.IxtadorOtoscopy.Domain.Model.ImageType.Canal1, Resources.Canal1Phrase),
+                CreateOtoscopyDetail(ear, global::ValbeLia.IxtadorOtoscopy.Domain.Model.ImageType.Canal2, Resources.Canal2Phrase),
+                CreateOtoscopyDetail(ear, global::ValbeLia.IxtadorOtoscopy.Domain.Model.ImageType.OuterEar1, Resources.OuterEar1Phrase),
+                CreateOtoscopyDetail(ear, global::ValbeLia.IxtadorOtoscopy.Domain.Model.ImageType.OuterEar2, Resources.OuterEar2Phrase),
+                CreateOtoscopyDetail(ear, global::ValbeLia.IxtadorOtoscopy.Domain.Model.ImageType.Other1, videoOtoscopeConfiguration.Other1),
+                CreateOtoscopyDetail(ear, global::ValbeLia.IxtadorOtoscopy.Domain.Model.ImageType.Other2, videoOtoscopeConfiguration.Other2),
             };
         }
 
-        private OtoscopyDetail CreateOtoscopyDetail(Ear ear, global::IxtadorOtoscopy.Domain.Model.ImageType imageType, string label)
+        private OtoscopyDetail CreateOtoscopyDetail(Ear ear, global::ValbeLia.IxtadorOtoscopy.Domain.Model.ImageType imageType, string label)
         {
             return new OtoscopyDetail
             {

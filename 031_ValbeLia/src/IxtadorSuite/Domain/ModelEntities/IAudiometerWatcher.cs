@@ -1,4 +1,5 @@
 using System.ComponentModel;
+using ValbeLia.BluetoothCommunication;
 using ValbeLia.GaldaLin.Domain.Model;
 using ValbeLia.IxtadorSuite.Domain.ModelEntities.Watchers;
 

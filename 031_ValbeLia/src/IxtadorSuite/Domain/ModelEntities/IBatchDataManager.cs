@@ -2,16 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Xml.Serialization;
-using ValbeLia.IxtadorCore.Commands;
 using ValbeLia.IxtadorCore.Domain.ModelEntities;
-using ValbeLia.IxtadorCore.Domain.Persistence.AtlasDbService;
-using ValbeLia.IxtadorSuite.IxtadorSuiteApplication.Shared;
-using ValbeLia.IxtadorSuite.Model;
-using ValbeLia.IxtadorSuite.QueryDataSourceImplementation.Query;
 using ValbeLia.IxtadorSuite.Screens.MainScreen;
-using ValbeLia.IxtadorSuite.Screens.MainScreen.Source;
-using ValbeLia.IxtadorSuite.Shared;
-using EvnoVik.Query;
 
 namespace ValbeLia.IxtadorSuite.Domain.ModelEntities
 {

@@ -5,25 +5,17 @@ using System.ComponentModel.Composition;
 using System.Linq;
 using ValbeLia.GaldaLin.Domain.Model;
 using ValbeLia.GaldaLin.Domain.ModelEntities;
-using ValbeLia.GaldaLin.ModelProperties;
-using ValbeLia.IxtadorCore.Domain.Interfaces;
 using ValbeLia.IxtadorCore.Domain.Model;
 using ValbeLia.IxtadorCore.Domain.ModelEntities;
-using ValbeLia.IxtadorCore.Domain.ModelEntityParts;
 using ValbeLia.IxtadorCore.Domain.ModelProperties;
-using ValbeLia.IxtadorCore.Events;
-using ValbeLia.IxtadorCore.Framework.Validation.ValidationRule;
 using ValbeLia.IxtadorCore.Framework.Property;
 using ValbeLia.IxtadorCore.Util;
 using ValbeLia.IxtadorOAEScreener.ModelEntity;
-using ValbeLia.IxtadorOAEScreener.ModelProperties;
 using ValbeLia.IxtadorOtoscopy.Domain.ModelEntities;
 using ValbeLia.IxtadorSuiteCore.Domain.ModelEntities;
 using ValbeLia.IxtadorSuiteCore.Util;
 using ValbeLia.IxtadorTympanometry.Domain.ModelEntities;
-using ValbeLia.IxtadorTympanometry.ModelProperties;
 using NLog;
-using RequiredValidationRule = ValbeLia.IxtadorCore.Framework.Validation.ValidationRule.RequiredValidationRule;
 
 namespace ValbeLia.IxtadorSuite.Domain.ModelEntities
 {

@@ -5,44 +5,26 @@ using System.Linq;
 using System.Windows.Input;
 using ValbeLia.GaldaLin.Domain.Model;
 using ValbeLia.GaldaLin.Domain.ModelEntities;
-using ValbeLia.GaldaLin.ModelEntity;
-using ValbeLia.GaldaLin.ViewModel;
 using ValbeLia.IxtadorCore.Domain.Model;
 using ValbeLia.IxtadorCore.Domain.ModelEntities;
 using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorCore.Framework.Property;
 using ValbeLia.IxtadorCore.Repositories;
 using ValbeLia.IxtadorCore.Util;
-using ValbeLia.IxtadorCore.Wpf.ViewModel;
-using ValbeLia.IxtadorCore.Wpf.ViewModel.Button;
-using ValbeLia.IxtadorCore.Wpf.ViewModel.ReportToolbar;
 using ValbeLia.IxtadorCoreReporting.Interfaces;
 using ValbeLia.IxtadorCoreReporting.Reports;
-using ValbeLia.IxtadorOtoscopy.Reporting;
 using ValbeLia.BrisaLor;
 using ValbeLia.IxtadorSuite.IxtadorSuiteApplication.Domain.ModelEntities;
-using ValbeLia.IxtadorSuite.IxtadorSuiteApplication.Resources;
-using ValbeLia.IxtadorSuite.IxtadorSuiteApplication.ViewModel.Toolbar;
 using ValbeLia.IxtadorSuite.Properties;
-using ValbeLia.IxtadorSuite.Run;
 using ValbeLia.IxtadorSuiteCore.Configuration;
 using ValbeLia.IxtadorSuiteCore.Domain.Audiometry.ModelEntities;
 using ValbeLia.IxtadorSuiteCore.Domain.ModelEntities;
-using ValbeLia.IxtadorSuiteCore.Model;
-using ValbeLia.IxtadorSuiteCore.Report.Card.Configuration;
-using ValbeLia.IxtadorSuiteCore.Report.Card.ModelEntities.Configuration;
 using ValbeLia.IxtadorSuiteCore.Util;
-using ValbeLia.IxtadorSuiteCore.ViewModel.Report.Card;
 using ValbeLia.IxtadorTympanometry.Domain.Model;
 using ValbeLia.IxtadorTympanometry.Domain.ModelEntities;
-using IxtadorOAEScreener.Report.Card.ModelEntities;
-using IxtadorOAEScreener.ViewModel;
-using IxtadorOtoscopy.Protocol;
-using IxtadorOtoscopy.ViewModel;
-using IXTADORReporting.IxtadorOAEScreener.Report.Card.Configuration;
 using OAEScreenerTest = ValbeLia.IxtadorOAEScreener.ModelEntity.OAEScreenerTest;
-using TestEar = ValbeLia.IxtadorSuiteCore.Domain.ModelEntities.TestEar;
 using Telerik.Windows.Diagrams.Core;
+using Suite = ValbeLia.IxtadorSuiteCore.Configuration.Suite;
 
 namespace ValbeLia.IxtadorSuite.Domain.ModelEntities
 {
@@ -94,7 +76,7 @@ namespace ValbeLia.IxtadorSuite.Domain.ModelEntities
                 else
                 {
                     session.AddHistoricalTest(
-                        new SuiteSoundAudiometry(test, sessionId: primarySession.EntityId));
+                        new SuiteSoundAudiometry(test, false, primarySession.EntityId));
                 }
 
             // Tests from the non-primary sessions are always copied and flagged as secondary, so
@@ -102,7 +84,7 @@ namespace ValbeLia.IxtadorSuite.Domain.ModelEntities
             foreach (var s in sessionList.Where(x => x.EntityId != primarySession.EntityId))
                 foreach (SoundAudiometry test in s.FindTests<SoundAudiometry>())
                     session.AddHistoricalTest(
-                        new SuiteSoundAudiometry(new SoundAudiometry(test), sessionId: s.EntityId)
+                        new SuiteSoundAudiometry(new SoundAudiometry(test), false, s.EntityId)
                         {
                             IsSecondary = true,
                             OriginalSessionId = s.EntityId

@@ -45,7 +45,7 @@ namespace ValbeLia.IxtadorSuite.IxtadorSuiteApplication.Automation
                     return true;
                 }
 
-                return patient.FindSession(session => session.CreationDate.Date == today) == null;
+                return patient.FindSession<Session>(session => session.CreationDate.Date == today) == null;
             }
         }
 

@@ -2,7 +2,6 @@ using System.ComponentModel;
 using System.Windows.Input;
 using ValbeLia.IxtadorCoreReporting.Data;
 using ValbeLia.IxtadorCoreReporting.Interfaces;
-using ValbeLia.IxtadorSuite.Shared;
 
 namespace ValbeLia.IxtadorSuite.Screens.MainScreen
 {

@@ -5,8 +5,6 @@ using ValbeLia.IxtadorCore.Domain.ModelEntities;
 using ValbeLia.IxtadorCore.Domain.Model;
 using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorCore.Framework.Property;
-using ValbeLia.IxtadorSuite.Screens.MainScreen.Menus;
-using ValbeLia.IxtadorSuite.Screens.MainScreen.Menus.MenuItems;
 using ValbeLia.IxtadorSuite.Screens.MainScreen.Tympanometry;
 using ValbeLia.IxtadorSuite.Screens.MainScreen.WideBand;
 using ValbeLia.IxtadorTympanometry.Domain.ModelEntities;
@@ -14,9 +12,6 @@ using ValbeLia.IxtadorSuiteCore.Domain.ModelEntities;
 using ValbeLia.IxtadorSuiteCore.Framework;
 using ValbeLia.IxtadorSuiteCore.Util;
 using ValbeLia.IxtadorTympanometry.Domain.Model;
-using ValbeLia.IxtadorSuiteCore.Framework.Property;
-using ValbeLia.IxtadorSuite.Screens.MainScreen.Audiogram;
-using ValbeLia.IxtadorSuite.Screens.MainScreen.AudiogramPip;
 using ValbeLia.IxtadorSuite.Screens.MainScreen.Reflex;
 using ValbeLia.IxtadorSuite.Domain.ModelEntities;
 

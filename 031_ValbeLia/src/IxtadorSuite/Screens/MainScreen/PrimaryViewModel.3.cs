@@ -1,7 +1,6 @@
 using System.Windows;
 using ValbeLia.GaldaLin.Domain.Model;
 using ValbeLia.GaldaLin.Domain.ModelEntities;
-using ValbeLia.IxvaTec.Domain.ModelEntities;
 using ValbeLia.IxtadorCore.Domain.Model;
 using ValbeLia.IxtadorCore.Domain.ModelEntities;
 using ValbeLia.IxtadorCore.Framework;
@@ -9,24 +8,14 @@ using ValbeLia.IxtadorCore.Framework.Property;
 using ValbeLia.IxtadorCoreReporting;
 using ValbeLia.IxtadorCoreReporting.Data;
 using ValbeLia.IxtadorCoreReporting.Interfaces;
-using ValbeLia.IxtadorCoreReporting.ReportingConversionUtils;
 using ValbeLia.IxtadorSuite.Screens.MainScreen.Audiometry;
-using ValbeLia.IxtadorSuite.Screens.MainScreen.Oae;
 using ValbeLia.IxtadorSuite.Screens.MainScreen.Tympanometry;
 using ValbeLia.IxtadorSuite.Views;
-using ValbeLia.IxtadorSuite.Views.Toolbars;
 using ValbeLia.IxtadorSuiteCore;
-using ValbeLia.IxtadorSuiteCore.Framework.Menu;
-using ValbeLia.IxtadorSuiteCore.Framework.ModelEntities;
 using ValbeLia.IxtadorSuiteCore.Gui.Framework;
-using ValbeLia.IxtadorSuiteCore.OaeScreenerConnection;
-using ValbeLia.IxtadorSuiteCore.Reporting;
 using ValbeLia.IxtadorSuiteCore.Util;
-using ValbeLia.IxtadorTympanometry.Defaults;
 using ValbeLia.IxtadorTympanometry.Domain.Model;
 using ValbeLia.IxtadorTympanometry.Domain.ModelEntities;
-using ValbeLia.IxtadorTympanometry.IXTADORTymp40;
-using Ixtador.Oae.Eac;
 using Telerik.Windows.Controls;
 
 namespace ValbeLia.IxtadorSuite.Screens.MainScreen

@@ -18,15 +18,10 @@ using ValbeLia.IxtadorCoreReporting.Interfaces;
 using ValbeLia.IxtadorSuiteCore.Gui.Framework;
 using ValbeLia.IxtadorSuite.Domain.ModelEntities;
 using ValbeLia.IxtadorSuite.IxtadorSuiteApplication.Domain.ModelEntities;
-using ValbeLia.IxtadorSuite.Gui.Controls;
-using ValbeLia.IxtadorSuite.Gui.Framework;
 using ValbeLia.Source.Instruments.Tympanometers.TympStarPro.Xml;
-using ValbeLia.Source.Wpf.Controls;
 
 using NLog;
 
-using Assignments = ValbeLia.IxtadorSuite.Gui.Controls.Assignments;
-using ValbeLia.IxtadorSuite.Gui.Framework;
 using ValbeLia.IxtadorSuiteCore.Domain.ModelEntities;
 
 namespace ValbeLia.IxtadorSuite.Screens.MainScreen

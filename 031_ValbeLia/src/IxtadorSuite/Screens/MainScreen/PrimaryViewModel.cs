@@ -8,7 +8,6 @@ using ValbeLia.IxtadorCore.Domain.Model;
 using ValbeLia.IxtadorCore.Domain.ModelEntities;
 using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorCore.Framework.Command;
-using ValbeLia.IxtadorCore.Framework.Exception;
 using ValbeLia.IxtadorCore.Framework.Property;
 using ValbeLia.IxtadorCore.Interfaces;
 using ValbeLia.IxtadorCore.Logging;
@@ -16,17 +15,7 @@ using ValbeLia.IxtadorCore.Util;
 using ValbeLia.BrisaLor;
 using ValbeLia.BrisaLor.Services;
 using ValbeLia.BrisaLor.Views;
-using ValbeLia.IxtadorSuite.About;
-using ValbeLia.IxtadorSuite.Application;
-using ValbeLia.IxtadorSuite.Authentication;
-using ValbeLia.IxtadorSuite.Counsel;
 using ValbeLia.IxtadorSuite.Domain.ModelEntities;
-using ValbeLia.IxtadorSuite.Import.File;
-using ValbeLia.IxtadorSuite.Import.ShelbyDevice;
-using ValbeLia.IxtadorSuite.Import.Wireless;
-using ValbeLia.IxtadorSuite.Reporting;
-using ValbeLia.IxtadorSuite.Resources.Images;
-using ValbeLia.IxtadorSuite.Screens.AdministratorSettingsScreen;
 using ValbeLia.IxtadorSuite.Screens.MainScreen.Audiometry;
 using ValbeLia.IxtadorSuite.Screens.MainScreen.InformationPanel;
 using ValbeLia.IxtadorSuite.Screens.MainScreen.MultiHz;
@@ -35,21 +24,12 @@ using ValbeLia.IxtadorSuite.Screens.MainScreen.Otoscopy;
 using ValbeLia.IxtadorSuite.Screens.MainScreen.Reflex;
 using ValbeLia.IxtadorSuite.Screens.MainScreen.Tympanometry;
 using ValbeLia.IxtadorSuite.Screens.MainScreen.WideBand;
-using ValbeLia.IxtadorSuite.Screens.RemoteService;
-using ValbeLia.IxtadorSuite.Screens.SettingsScreen;
-using ValbeLia.IxtadorSuite.Wizards.NewSession;
 using ValbeLia.IxtadorSuiteCore.Domain.ModelEntities;
 using ValbeLia.IxtadorSuiteCore.Framework;
 using ValbeLia.IxtadorSuiteCore.Interfaces;
-using ValbeLia.IxtadorSuiteCore.Logging;
 using ValbeLia.IxtadorTympanometry.Domain.Model;
-using IxtadorCoreReporting.Utils;
-using IXTADORCore;
-using IXTADORPublicInterface;
 using Microsoft.Win32;
-using C = ValbeLia.IxtadorCore.Constants;
 using Resources = ValbeLia.IxtadorSuite.Properties.Resources;
-using WideBandOrthotropicsChecker = ValbeLia.IxtadorSuite.Screens.MainScreen.WideBand.OrthotropicsChecker;
 
 namespace ValbeLia.IxtadorSuite.Screens.MainScreen
 {
@@ -183,9 +163,9 @@ namespace ValbeLia.IxtadorSuite.Screens.MainScreen
         /// Separate hysteresis trackers keep busy state and device I/O activity from switching back
         /// and forth on short bursts of events.
         /// </summary>
-        private readonly EventHystereses isBusyHystereses = new EventHystereses();
+        private readonly EventHystereses isBusyHystereses;
 
-        private readonly EventHystereses ioActivityEventHystereses = new EventHystereses();
+        private readonly EventHystereses ioActivityEventHystereses;
 
         /// <summary>
         /// Each list gathers the commands of one group so the group can be enabled or disabled

@@ -10,7 +10,6 @@ using ValbeLia.IxtadorCoreReporting.Interfaces;
 using ValbeLia.IxtadorSuite.Views;
 using ValbeLia.IxtadorSuiteCore;
 using ValbeLia.IxtadorSuiteCore.Gui.Framework;
-using ValbeLia.IxtadorSuiteCore.Reporting;
 using ValbeLia.IxtadorSuiteCore.Util;
 using Telerik.Windows.Controls;
 

@@ -49,9 +49,9 @@ namespace ValbeLia.IxtadorSuite.Screens.OtoscopyScreen
          {
             MainOffice.Instance.AskBeforeDoing(
                () => { },
-               Resources.ConfirmCloseWindowPhrase,
+               Properties.Resources.ConfirmCloseWindowPhrase,
                string.Format(
-                  Resources.DeletingUnassignedSnapshotsPhrase,
+                  Properties.Resources.DeletingUnassignedSnapshotsPhrase,
                   viewModel.OtoscopySnapshotsListViewModel.UnassignedSnapshotsCount),
                delegate
                {

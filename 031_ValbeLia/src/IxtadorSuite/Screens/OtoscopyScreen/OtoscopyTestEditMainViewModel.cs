@@ -19,6 +19,7 @@ namespace ValbeLia.IxtadorSuite.Screens.OtoscopyScreen
    using ValbeLia.IxtadorSuiteCore.Util;
    using ValbeLia.GaldeRix;
    using CameraProperties = ValbeLia.GaldeRix.CameraProperties;
+   using CameraEventArgs = ValbeLia.GaldeRix.CameraEventArgs;
 
    public class OtoscopyTestEditMainViewModel : ViewModel
    {

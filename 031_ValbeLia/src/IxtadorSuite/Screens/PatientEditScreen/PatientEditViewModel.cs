@@ -4,8 +4,6 @@ using System.Linq.Expressions;
 using System.Text;
 using System.Windows;
 using System.Windows.Input;
-using ValbeLia.IxtadorCore.Domain.Constraints;
-using ValbeLia.IxtadorCore.Domain.Constraints.Attributes;
 using ValbeLia.IxtadorCore.Domain.Model;
 using ValbeLia.IxtadorCore.Domain.ModelEntities;
 using ValbeLia.IxtadorCore.Framework.Constraints;

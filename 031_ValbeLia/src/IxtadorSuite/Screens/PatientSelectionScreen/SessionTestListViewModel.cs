@@ -32,6 +32,7 @@ namespace ValbeLia.IxtadorSuite.Screens.PatientSelectionScreen
     using IxtadorOtoscopy.Domain.ModelEntities;
     using IxtadorTympanometry.Domain.ModelEntities;
     using IxtadorTympanometry.Domain.Model;
+    using TestType = ValbeLia.GaldaLin.Domain.Model.TestType;
     #endregion
 
     public class SessionTestListViewModel : ViewModel
@@ -58,7 +59,7 @@ namespace ValbeLia.IxtadorSuite.Screens.PatientSelectionScreen
 
         public event Action SessionTestSelectionChanged;
 
-        public SessionTestListViewModel(Session session)
+        public SessionTestListViewModel(Session session = null)
         {
             ListBorderThickness = 1;
 

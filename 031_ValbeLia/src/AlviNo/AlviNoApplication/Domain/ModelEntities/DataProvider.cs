@@ -2,10 +2,9 @@ using System.ComponentModel;
 using ValbeLia.IxtadorCore.Domain.Model;
 using ValbeLia.IxtadorCore.Domain.ModelEntities;
 using ValbeLia.IxtadorCore.Framework.Property;
-using ValbeLia.IxtadorCore.Domain.Model.Analysis;
 using ValbeLia.IxtadorCore.Configurations;
+using ValbeLia.IxtadorCore.Interfaces;
 using ValbeLia.IxtadorSuite.Domain.ModelEntities;
-using ValbeLia.IxtadorSuiteCore.Exports;
 using ValbeLia.IxtadorSuiteCore.Interfaces;
 using ValbeLia.IxtadorSuiteCore.Reports.Audiometry;
 using ValbeLia.IxtadorSuiteCore.Domain.ModelEntities;
@@ -66,6 +65,14 @@ namespace ValbeLia.IxtadorSuite.IxtadorSuiteApplication.Domain.ModelEntities
             }
         }
 
+        /// <summary>
+        /// Reports changes to the open session to the OAE screen, which shows the screener tests
+        /// among the session's tests.
+        /// </summary>
+        public static OaeSessionDataChanges OaeSessionData => oaeSessionData ??= new OaeSessionDataChanges();
+
+        private static OaeSessionDataChanges oaeSessionData;
+
         public Session Session => MainOffice.Instance.Session;
         public PrincipalHolder<Session> SessionHolder { get; }
 
@@ -102,6 +109,22 @@ namespace ValbeLia.IxtadorSuite.IxtadorSuiteApplication.Domain.ModelEntities
             // Points the holder at the new session; listeners on SessionHolder then see the
             // change.
             SessionHolder.Principal = mainOfficeHolder.Principal.Session;
+        }
+
+        /// <summary>
+        /// Raises OaeChangedEvent whenever the open session, or anything in it, changes.
+        /// </summary>
+        public class OaeSessionDataChanges
+        {
+            private readonly DataProvider dataProvider = new DataProvider();
+
+            public OaeSessionDataChanges()
+            {
+                dataProvider.SessionHolder.PropertyChanged += (sender, e) => OaeChangedEvent?.Invoke(sender, e);
+                dataProvider.SessionHolder.PrincipalsPropertiesChanged += (sender, e) => OaeChangedEvent?.Invoke(sender, e);
+            }
+
+            public event PropertyChangedEventHandler OaeChangedEvent;
         }
     }
 }

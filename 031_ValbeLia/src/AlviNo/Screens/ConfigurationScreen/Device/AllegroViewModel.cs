@@ -8,6 +8,7 @@ using ValbeLia.IxtadorSuite.IxtadorSuiteApplication.Domain.ModelEntities;
 using System;
 using System.Collections.Generic;
 using System.Linq.Expressions;
+using Configuration = ValbeLia.IxtadorSuite.IxtadorSuiteApplication.Domain.ModelEntities.Configuration;
 
 namespace ValbeLia.IxtadorSuite.Screens.ConfigurationScreen.Device
 {
@@ -43,8 +44,8 @@ namespace ValbeLia.IxtadorSuite.Screens.ConfigurationScreen.Device
         private static readonly Mapper<string, ReflexPolarityOption> ReflexPolarityOptionValueChoices =
             new Mapper<string, ReflexPolarityOption>(new List<Tuple<string, ReflexPolarityOption>>()
             {
-                new Tuple<string, ReflexPolarityOption>(ReflexPolarityOption.Downward.ToString(), ReflexPolarityOption.Downward),
-                new Tuple<string, ReflexPolarityOption>(ReflexPolarityOption.Upward.ToString(), ReflexPolarityOption.Upward),
+                new Tuple<string, ReflexPolarityOption>(IxtadorCore.Configurations.ReflexPolarityOption.Downward.ToString(), IxtadorCore.Configurations.ReflexPolarityOption.Downward),
+                new Tuple<string, ReflexPolarityOption>(IxtadorCore.Configurations.ReflexPolarityOption.Upward.ToString(), IxtadorCore.Configurations.ReflexPolarityOption.Upward),
             })
             {
                 CanDispose = false

@@ -22,7 +22,7 @@ namespace ValbeLia.IxtadorSuite.Screens.MainScreen.Audiometry {
     public AudiometryTabViewData(
       AudiometryTestTypes type,
       int index,
-      Test test,
+      Test test = null,
       SpeechAudiometry myType = null)
       : base(index, test) {
       // Both properties raise OnPropertyChangedEvent, so bindings to TestType and MyType refresh

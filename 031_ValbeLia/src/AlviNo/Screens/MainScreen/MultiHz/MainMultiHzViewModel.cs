@@ -13,7 +13,6 @@ using ValbeLia.IxtadorCore.Framework.Property;
 using ValbeLia.IxtadorCore.Util;
 using ValbeLia.IxtadorSuite.IxtadorSuiteApplication.Domain.ModelEntities;
 using ValbeLia.IxtadorSuite.Screens.MainScreen.Tympanometry;
-using ValbeLia.IxtadorSuite.Utility;
 using ValbeLia.IxtadorSuiteCore.Domain.ModelEntities;
 using ValbeLia.IxtadorSuiteCore.Util;
 using ValbeLia.IxtadorTympanometry.Domain.Model;

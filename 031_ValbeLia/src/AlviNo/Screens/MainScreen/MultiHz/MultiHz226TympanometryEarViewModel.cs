@@ -10,9 +10,7 @@ using ValbeLia.IxtadorCore.Framework.Property;
 using ValbeLia.IxtadorCore.Util;
 using ValbeLia.IxtadorSuite.Domain.ModelEntities;
 using ValbeLia.IxtadorSuiteCore.Configuration;
-using ValbeLia.IxtadorSuiteCore.Domain.Localization;
 using ValbeLia.IxtadorSuiteCore.Domain.ModelEntities;
-using ValbeLia.IxtadorSuiteCore.Domain.Reporting;
 using ValbeLia.IxtadorSuiteCore.Framework;
 using ValbeLia.IxtadorSuiteCore.Views.Tympanometry;
 using ValbeLia.IxtadorTympanometry.Domain.Model;
@@ -360,7 +358,7 @@ namespace ValbeLia.IxtadorSuite.Screens.MainScreen.MultiHz
 
                 if (standardTympanometry.ProbeTone == null)
                 {
-                    standardTympanometry.ProbeTone = ProbeTone.Hz226;
+                    standardTympanometry.ProbeTone = IxtadorTympanometry.Domain.Model.ProbeTone.Hz226;
                 }
 
             }

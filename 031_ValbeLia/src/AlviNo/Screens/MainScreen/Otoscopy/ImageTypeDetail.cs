@@ -11,7 +11,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Windows.Media.Imaging;
-using IxtadorOtoscopyModel = IxtadorOtoscopy.Domain.Model;
+using IxtadorOtoscopyModel = ValbeLia.IxtadorOtoscopy.Domain.Model;
 using OtoscopyTest = ValbeLia.IxtadorOtoscopy.Domain.ModelEntities.Otoscopy;
 
 namespace ValbeLia.IxtadorSuite.Screens.MainScreen.Otoscopy

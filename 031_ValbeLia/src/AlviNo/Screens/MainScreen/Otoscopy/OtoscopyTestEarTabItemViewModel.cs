@@ -5,7 +5,7 @@ using ValbeLia.IxtadorCore.Util;
 using ValbeLia.IxtadorSuite.Domain.ModelEntities;
 using ValbeLia.IxtadorSuite.IxtadorSuiteApplication.Domain.ModelEntities;
 using System.ComponentModel;
-using IxtadorOtoscopyModel = IxtadorOtoscopy.Domain.Model;
+using IxtadorOtoscopyModel = ValbeLia.IxtadorOtoscopy.Domain.Model;
 
 namespace ValbeLia.IxtadorSuite.Screens.MainScreen.Otoscopy
 {

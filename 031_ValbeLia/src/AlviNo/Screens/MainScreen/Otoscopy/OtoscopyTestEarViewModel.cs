@@ -1,7 +1,7 @@
 using ValbeLia.IxtadorCore.Domain.Model;
 using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorCore.Framework.Property;
-using IxtadorOtoscopyModel = IxtadorOtoscopy.Domain.Model;
+using IxtadorOtoscopyModel = ValbeLia.IxtadorOtoscopy.Domain.Model;
 
 namespace ValbeLia.IxtadorSuite.Screens.MainScreen.Otoscopy
 {

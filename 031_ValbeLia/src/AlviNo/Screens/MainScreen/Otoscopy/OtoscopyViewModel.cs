@@ -8,7 +8,7 @@ using ValbeLia.IxtadorSuite.Properties;
 using System;
 using System.ComponentModel;
 using System.Linq;
-using IxtadorOtoscopyModel = IxtadorOtoscopy.Domain.Model;
+using IxtadorOtoscopyModel = ValbeLia.IxtadorOtoscopy.Domain.Model;
 using OtoscopyTest = ValbeLia.IxtadorOtoscopy.Domain.ModelEntities.Otoscopy;
 
 namespace ValbeLia.IxtadorSuite.Screens.MainScreen.Otoscopy

@@ -504,7 +504,7 @@ namespace ValbeLia.IxtadorSuite.Screens.MainScreen.Tympanometry
 			// An empty selected tab falls back to the first test found for this tone in the fixed
 			// order screener, diagnostic, intact, perforated, patulous; the result is null when
 			// nothing matches or there is no session.
-			return tympanometry ?? screener ?? diagnostic ?? intact ?? perf ?? patulous;
+			return tympanometry ?? screener ?? diagnostic ?? intact ?? (IxtadorTympanometry.Domain.ModelEntities.Tympanometry)perf ?? patulous;
 		}
 
 

@@ -248,7 +248,7 @@ namespace ValbeLia.IxtadorSuite.Domain.ModelEntities.Watchers
             {
                 // Every connection status other than Operational, including intermediate states,
                 // counts as disabled.
-                this.isEnabledProperty.Value = connectionStatus == ValbeLia.Instruments.Common.ConnectionStatus.Operational;
+                this.isEnabledProperty.Value = connectionStatus == ValbeLia.Instruments.Common.ConnectionStatus.Connected;
             }
 
             #region IOAEControllable implementation

@@ -36,6 +36,7 @@ using NLog;
 using Ixtador.Wpf.Services;
 using System.Windows;
 using System.Windows.Threading;
+using Configuration = ValbeLia.IxtadorSuite.IxtadorSuiteApplication.Domain.ModelEntities.Configuration;
 
 #endregion
 

@@ -11,6 +11,7 @@ using ValbeLia.IxtadorSuite.Properties;
 using ValbeLia.IxtadorSuite.Services;
 using ValbeLia.IxtadorSuiteCore.Domain.ModelEntities;
 using Configuration = ValbeLia.IxtadorSuite.IxtadorSuiteApplication.Domain.ModelEntities.Configuration;
+using Suite = ValbeLia.IxtadorSuiteCore.Configuration.Suite;
 
 namespace ValbeLia.IxtadorSuite.Screens.ConfigurationScreen.Audiometry
 {

@@ -14,18 +14,15 @@ using System.Windows.Input;
 using System.Windows.Media;
 using ValbeLia.IxtadorCore.Domain.Model;
 using ValbeLia.IxtadorCore.Domain.ModelEntities;
-using ValbeLia.IxtadorCore.Domain.Repository;
 using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorCore.Framework.Property;
 using ValbeLia.IxtadorCore.Services;
-using ValbeLia.IxtadorCore.UI;
 using ValbeLia.IxtadorCore.Util;
 using ValbeLia.IxtadorCoreReporting.Interfaces;
 using ValbeLia.IxtadorSuite.Domain.ModelEntities;
 using ValbeLia.IxtadorSuite.IxtadorSuiteApplication.Domain.ModelEntities;
 using ValbeLia.IxtadorSuite.IxtadorSuiteApplication.Util;
 using ValbeLia.IxtadorSuite.Properties;
-using ValbeLia.IxtadorSuite.ProxyServices;
 using ValbeLia.IxtadorSuite.Source.Screens.ConfigurationScreen.General;
 using ValbeLia.IxtadorSuiteCore.Configuration.Suite;
 using ValbeLia.IxtadorSuiteCore.Domain.ModelEntities;
@@ -375,7 +372,7 @@ namespace ValbeLia.IxtadorSuite.Screens.ConfigurationScreen.General
             // helper's return value is the only success signal checked here.
             if (filePath != string.Empty)
             {
-                WhisperUtil.ShowWhisper(Resources.RepositorySavedPhrase + " " + filePath,seconds:2.5,delay:2.0);
+                WhisperUtil.ShowWhisper(Resources.RepositorySavedPhrase + " " + filePath, 2.5, 2.0);
             }
         }
 
@@ -390,7 +387,7 @@ namespace ValbeLia.IxtadorSuite.Screens.ConfigurationScreen.General
 
             // The restore goes ahead only on an explicit Yes. Any other answer, including closing
             // the box, cancels it.
-            if (MessageBoxUtil.ShowQuestion(Resources.DatabaseRestoreWarningPhrase, MessageBoxButton.YesNo, owner: null, tag: "Restore Repository") != MessageBoxResult.Yes)
+            if (MessageBoxUtil.ShowQuestion(Resources.DatabaseRestoreWarningPhrase, MessageBoxButton.YesNo, owner: null, title: "Restore Repository") != MessageBoxResult.Yes)
             {
                 return;
             }

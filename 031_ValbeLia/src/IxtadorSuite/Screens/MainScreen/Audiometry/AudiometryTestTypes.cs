@@ -1,6 +1,4 @@
-using ValbeLia.IxtadorCore.Domain.Persistence.AtlasDbService;
 using ValbeLia.IxtadorSuite.IxtadorSuiteApplication.Domain.ModelEntities;
-using ValbeLia.IxtadorSuite.Shared;
 
 namespace ValbeLia.IxtadorSuite.Screens.MainScreen.Audiometry
 {

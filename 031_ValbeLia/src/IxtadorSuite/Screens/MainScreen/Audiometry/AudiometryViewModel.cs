@@ -17,7 +17,6 @@ using ValbeLia.IxtadorCore.Domain.ModelEntities;
 using ValbeLia.IxtadorCore.Domain.ModelProperties;
 using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorCore.Framework.Property;
-using ValbeLia.IxtadorCore.Gui.Framework;
 using ValbeLia.IxtadorCore.Util;
 using ValbeLia.IxtadorSuite.Domain.ModelEntities;
 using ValbeLia.IxtadorSuite.Domain.ModelEntities.Watchers;

@@ -6,7 +6,6 @@ using System.Linq.Expressions;
 using System.Windows;
 using ValbeLia.IxtadorCore.Domain.ModelEntities;
 using ValbeLia.IxtadorCore.Framework;
-using ValbeLia.IxtadorCore.Framework.ModelEntities;
 using ValbeLia.IxtadorCore.Framework.Property;
 using ValbeLia.IxtadorCore.Util;
 using ValbeLia.IxtadorSuite.Domain.ModelEntities;

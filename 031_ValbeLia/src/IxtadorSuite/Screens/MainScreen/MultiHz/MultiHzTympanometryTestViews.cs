@@ -1,6 +1,5 @@
 using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorSuite.Properties;
-using ValbeLia.IxtadorTympanometry.Domain.Enums;
 using ValbeLia.IxtadorTympanometry.Domain.Model;
 
 

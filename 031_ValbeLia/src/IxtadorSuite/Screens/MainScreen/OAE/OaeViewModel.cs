@@ -12,7 +12,6 @@ using ValbeLia.IxtadorOAEScreener.Model;
 using ValbeLia.IxtadorOAEScreener.ModelEntity;
 using static ValbeLia.IxtadorOAEScreener.Protocol;
 using ValbeLia.IxtadorSuite.Domain.ModelEntities;
-using ValbeLia.IxtadorSuite.Gui.Framework;
 using ValbeLia.IxtadorSuite.IxtadorSuiteApplication.Domain.ModelEntities;
 using ValbeLia.IxtadorSuite.Properties;
 using ValbeLia.IxtadorSuite.Services;
@@ -369,7 +368,7 @@ namespace ValbeLia.IxtadorSuite.Screens.MainScreen.OAE
                         MainOffice.Instance.SetPatientAndSessionAndTest(AssignTestsService.SelectedNewPatient, AssignTestsService.SessionGuid,
                                                                         AssignTestsService.TestToSet.EntityId, TestFamily.OAE);
                     }
-                    WhisperUtil.ShowWhisper(Resources.SaveBatchTestsPhrase, whisperDuration: 2, showGaugeDuration: 1.5);
+                    WhisperUtil.ShowWhisper(Resources.SaveBatchTestsPhrase, 2, 1.5);
                 };
 
                 // When AskBeforeDoing returns false, the cancel action is called here as well, so
@@ -407,10 +406,10 @@ namespace ValbeLia.IxtadorSuite.Screens.MainScreen.OAE
         {
             switch (args.ErrorCode)
             {
-                case ErrorCode.UnsupportedDevice:
+                case ErrorCode.DeviceNotSupported:
                     MessageBoxUtil.ShowError(Resources.DeviceNotSupportedErrorPhrase);
                     break;
-                case ErrorCode.RecordNotSupported:
+                case ErrorCode.RecordVersionNotSupported:
                     RecordNotSupportedException exc = args.Exception as RecordNotSupportedException;
                     // If the exception is not a RecordNotSupportedException, the version passed to
                     // the message is null.
@@ -418,10 +417,10 @@ namespace ValbeLia.IxtadorSuite.Screens.MainScreen.OAE
                     Logger.Error(errMsg);
                     MessageBoxUtil.ShowError(errMsg);
                     break;
-                case ErrorCode.DispositivoCollegato:
+                case ErrorCode.DeviceConnectionTimedOut:
                     MessageBoxUtil.ShowWarning(string.Format(Resources.CommunicationErrorFormat, Resources.OaeDeviceCommunicationWarningMessage));
                     break;
-                case ErrorCode.UnexpectedException:
+                case ErrorCode.Error:
                     // The error is logged before it is shown, and an IOException is reported as a
                     // communication problem instead of an unknown error.
                     Logger.Error($"Error occurred when request to {args.RequestType}: {args.Exception.Message}");
@@ -438,9 +437,9 @@ namespace ValbeLia.IxtadorSuite.Screens.MainScreen.OAE
                     Logger.Info($"{args.RequestType} request is completed.");
                     // A success message is shown only for clearing the device or transferring
                     // patients. Other completed requests are only logged.
-                    if (ObjectUtil.EqualsOneOf(args.RequestType, RequestType.ClearDevice, RequestType.PatientTransfer))
+                    if (ObjectUtil.EqualsOneOf(args.RequestType, RequestType.ClearDevice, RequestType.TransferPatients))
                     {
-                        var requestActionName = args.RequestType.Equals(RequestType.PatientTransfer) ? Resources.TransferPatients : Resources.ClearDevice;
+                        var requestActionName = args.RequestType.Equals(RequestType.TransferPatients) ? Resources.TransferPatients : Resources.ClearDevice;
                         WhisperUtil.ShowWhisper(string.Format(Resources.RequestCompletedPhrase, requestActionName), 2.5d, 2d);
                     }
                     break;

@@ -1,10 +1,5 @@
 using ValbeLia.IxtadorCore.Domain.ModelEntities;
-using ValbeLia.IxtadorCore.Domain.Persistence.AtlasDbService;
 using ValbeLia.IxtadorSuite.IxtadorSuiteApplication.Domain.ModelEntities;
-using ValbeLia.IxtadorSuite.IxtadorSuiteApplication.Services;
-using ValbeLia.IxtadorSuite.IxtadorSuiteApplication.Shared;
-using ValbeLia.IxtadorSuite.Shared;
-using ShelbyOto39.UILib;
 
 namespace ValbeLia.IxtadorSuite.Screens.MainScreen.Tympanometry
 {

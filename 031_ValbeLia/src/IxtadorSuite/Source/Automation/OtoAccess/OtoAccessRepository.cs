@@ -16,7 +16,6 @@ using ValbeLia.IxtadorCore.Repositories;
 using ValbeLia.IxtadorCore.Util;
 using ValbeLia.IxtadorCore.Xml;
 using ValbeLia.IxtadorOAEScreener.ModelEntity;
-using ValbeLia.IxtadorSuite.Application;
 using ValbeLia.IxtadorSuite.Domain.ModelEntities;
 using ValbeLia.IxtadorSuiteCore.Domain.ModelEntities;
 using IA.Database.AtlasDatabase;
@@ -25,6 +24,8 @@ using NLog;
 using SuiteDataConverter;
 using Gender = ValbeLia.IxtadorCore.Domain.Model.Gender;
 using IPatient = DGS.Common.DatabaseInterface.IPatient;
+using ISession = DGS.Common.DatabaseInterface.ISession;
+using ITest = DGS.Common.DatabaseInterface.ITest;
 
 namespace ValbeLia.IxtadorSuite.Source.Automation.OtoAccess
 {

@@ -13,7 +13,6 @@ using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorCore.Framework.Property;
 using ValbeLia.IxtadorCore.Repositories;
 using ValbeLia.IxtadorCore.Util;
-using ValbeLia.IxtadorCore.Views;
 using ValbeLia.IxtadorSuite.Domain.ModelEntities;
 using ValbeLia.IxtadorSuite.Properties;
 using ValbeLia.IxtadorSuite.Services;
@@ -120,6 +119,8 @@ namespace ValbeLia.IxtadorSuite.Source.Screens.MainScreen.BatchTests
                 // null family, use the AMTAS manager.
                 batchDataManager = TestFamily.Equals(TestFamily.Tympanometry)
                     ? AllegroBatchDataManager.Instance
+                    : TestFamily.Equals(TestFamily.OAE)
+                    ? CortiBatchDataManager.Instance
                     : AmtasBatchDataManager.Instance;
             }
             else
@@ -525,7 +526,7 @@ namespace ValbeLia.IxtadorSuite.Source.Screens.MainScreen.BatchTests
 
                 // re-create the patient to save with!
                 var newPatient = new Patient(viewModel.Patient);
-                patientRepository.Save(newPatient, reloadData: false);
+                patientRepository.Save(newPatient, userChanged: false);
 
                 // use this for now
                 patient = newPatient;
@@ -573,7 +574,7 @@ namespace ValbeLia.IxtadorSuite.Source.Screens.MainScreen.BatchTests
             // element, so the list must not hold the same battery twice.
             if (!ReferenceEquals(testBattery, testBatteries.Last()))
             {
-                suiteSession = SessionUtil.CreateSession();
+                suiteSession = SessionUtil.CreateSession(null);
             }
 
             return suiteSession;
@@ -585,7 +586,7 @@ namespace ValbeLia.IxtadorSuite.Source.Screens.MainScreen.BatchTests
             // save or not
             if (isCurrentPatient
                     ? MainOffice.Instance.SavePatient()
-                    : MainOffice.Instance.Repository.Save(patient, reloadData: false))
+                    : MainOffice.Instance.Repository.Save(patient, userChanged: false))
             {
                 // clear the assigned view model or else - might save the same test multiple times
                 DoPostSave(isCurrentPatient, patient, suiteSession, assignedTests);

@@ -7,7 +7,6 @@ using ValbeLia.IxtadorCore.Framework.Property;
 using ValbeLia.IxtadorCore.Util;
 using ValbeLia.IxtadorSuite.IxtadorSuiteApplication;
 using ValbeLia.IxtadorSuiteCore.Configuration.Tympanometry;
-using ValbeLia.IxtadorSuiteCore.Domain.Model.Tympanometry;
 using ValbeLia.IxtadorSuiteCore.Source.Views.Tympanometry.EtfPatulous;
 using ValbeLia.IxtadorTympanometry.Domain.Model;
 using ValbeLia.IxtadorTympanometry.Domain.ModelEntities;

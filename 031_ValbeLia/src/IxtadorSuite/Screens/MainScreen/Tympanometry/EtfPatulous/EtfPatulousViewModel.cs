@@ -1,14 +1,11 @@
 using System.ComponentModel;
 using System.Linq.Expressions;
 using ValbeLia.IxtadorCore.Framework;
-using ValbeLia.IxtadorCore.Framework.Enumeration;
 using ValbeLia.IxtadorCore.Framework.Property;
 using ValbeLia.IxtadorCore.Util;
 using ValbeLia.IxtadorSuite.Domain.ModelEntities;
 using ValbeLia.IxtadorSuite.IxtadorSuiteApplication.Domain.ModelEntities;
-using ValbeLia.IxtadorSuite.IxtadorSuiteApplication.Sources.Ixtador.Suite.Screens.MainScreen.Tympanometry;
 using ValbeLia.IxtadorSuiteCore.Configuration.Tympanometry;
-using ValbeLia.IxtadorSuiteCore.Source.Framework.Events.Event;
 using ValbeLia.IxtadorTympanometry.Domain.Model;
 
 namespace ValbeLia.IxtadorSuite.Screens.MainScreen.Tympanometry.EtfPatulous

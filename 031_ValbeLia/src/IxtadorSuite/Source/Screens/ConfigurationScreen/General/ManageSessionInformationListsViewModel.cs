@@ -121,23 +121,23 @@ namespace ValbeLia.IxtadorSuite.Source.Screens.ConfigurationScreen.General
             // EditList or AddItem, and false for any other event. The editing tab ends up enabled
             // and the others disabled.
             isExaminerTabEnabledProperty.Value = e.PropertyName.Equals(ManageExaminersViewModel.ManageModePropertyName) &&
-                                                 ObjectUtil.EqualsOneOf(ManageExaminersViewModel.ManageMode, ManageMode.EditList, ManageMode.AddItem);
+                                                 ObjectUtil.EqualsOneOf(ManageExaminersViewModel.ManageMode, ManageMode.Edit, ManageMode.New);
 
             isLocationTabEnabledProperty.Value = e.PropertyName.Equals(ManageLocationsViewModel.ManageModePropertyName) &&
-                                                 ObjectUtil.EqualsOneOf(ManageLocationsViewModel.ManageMode, ManageMode.EditList, ManageMode.AddItem);
+                                                 ObjectUtil.EqualsOneOf(ManageLocationsViewModel.ManageMode, ManageMode.Edit, ManageMode.New);
 
             isReliabilityTabEnabledProperty.Value = e.PropertyName.Equals(ManageReliabilitiesViewModel.ManageModePropertyName) &&
-                                                    ObjectUtil.EqualsOneOf(ManageReliabilitiesViewModel.ManageMode, ManageMode.EditList, ManageMode.AddItem);
+                                                    ObjectUtil.EqualsOneOf(ManageReliabilitiesViewModel.ManageMode, ManageMode.Edit, ManageMode.New);
 
             isPhysicianTabEnabledProperty.Value = e.PropertyName.Equals(ManagePhysiciansViewModel.ManageModePropertyName) &&
-                                                  ObjectUtil.EqualsOneOf(ManagePhysiciansViewModel.ManageMode, ManageMode.EditList, ManageMode.AddItem);
+                                                  ObjectUtil.EqualsOneOf(ManagePhysiciansViewModel.ManageMode, ManageMode.Edit, ManageMode.New);
 
             // If no child is in EditList or AddItem, all four tabs are enabled again. This also
             // restores them after an unrelated property change has cleared the flags.
-            if (!ObjectUtil.EqualsOneOf(ManageExaminersViewModel.ManageMode, ManageMode.EditList, ManageMode.AddItem) &&
-                !ObjectUtil.EqualsOneOf(ManageLocationsViewModel.ManageMode, ManageMode.EditList, ManageMode.AddItem) &&
-                !ObjectUtil.EqualsOneOf(ManageReliabilitiesViewModel.ManageMode, ManageMode.EditList, ManageMode.AddItem) &&
-                !ObjectUtil.EqualsOneOf(ManagePhysiciansViewModel.ManageMode, ManageMode.EditList, ManageMode.AddItem))
+            if (!ObjectUtil.EqualsOneOf(ManageExaminersViewModel.ManageMode, ManageMode.Edit, ManageMode.New) &&
+                !ObjectUtil.EqualsOneOf(ManageLocationsViewModel.ManageMode, ManageMode.Edit, ManageMode.New) &&
+                !ObjectUtil.EqualsOneOf(ManageReliabilitiesViewModel.ManageMode, ManageMode.Edit, ManageMode.New) &&
+                !ObjectUtil.EqualsOneOf(ManagePhysiciansViewModel.ManageMode, ManageMode.Edit, ManageMode.New))
             {
                 isExaminerTabEnabledProperty.Value = true;
                 isLocationTabEnabledProperty.Value = true;

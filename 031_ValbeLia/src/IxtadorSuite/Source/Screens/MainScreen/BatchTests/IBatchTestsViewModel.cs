@@ -1,7 +1,5 @@
 using System;
 using ValbeLia.IxtadorCore.Domain.ModelEntities;
-using ValbeLia.IxtadorCore.Domain.Persistence.AtlasDbService;
-using ValbeLia.IxtadorSuite.IxtadorSuiteApplication.Shared;
 
 namespace ValbeLia.IxtadorSuite.Source.Screens.MainScreen.BatchTests
 {
