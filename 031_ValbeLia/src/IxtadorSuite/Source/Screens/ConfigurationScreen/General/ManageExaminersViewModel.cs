@@ -1,29 +1,21 @@
 namespace ValbeLia.IxtadorSuite.Source.Screens.ConfigurationScreen.General
 {
-    using ValbeLia.IxtadorCore.Framework;
+    using System;
+    using System.Collections.ObjectModel;
     using ValbeLia.IxtadorSuiteCore.Domain.ModelEntities;
+    using Examiner = ValbeLia.IxtadorCore.Domain.ModelEntities.Examiner;
 
     /// <summary>
-    /// View model of one session-information list page, in its smallest form (the screens are part
-    /// two of 031).
+    /// The examiners page of the session-information lists.
     /// </summary>
-    public class ManageExaminersViewModel : ViewModel
+    public class ManageExaminersViewModel : ManageSessionInformationListViewModel<Examiner>
     {
-        public static readonly string ManageModePropertyName = nameof(ManageMode);
+        protected override ObservableCollection<Examiner> GetItems(IGeneralConfiguration configuration) => configuration.Examiners;
 
-        private ManageMode manageMode;
+        protected override Examiner CreateItem(string name) => new Examiner { EntityId = Guid.NewGuid(), Name = name };
 
-        /// <summary>
-        /// Whether the list is viewed or an entry is being added or edited.
-        /// </summary>
-        public ManageMode ManageMode
-        {
-            get => manageMode;
-            set
-            {
-                manageMode = value;
-                RaisePropertyChangedEvent(ManageModePropertyName);
-            }
-        }
+        protected override string GetName(Examiner item) => item.Name;
+
+        protected override void SetName(Examiner item, string name) => item.Name = name;
     }
 }

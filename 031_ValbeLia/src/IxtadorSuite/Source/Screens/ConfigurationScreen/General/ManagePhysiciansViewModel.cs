@@ -1,29 +1,20 @@
 namespace ValbeLia.IxtadorSuite.Source.Screens.ConfigurationScreen.General
 {
-    using ValbeLia.IxtadorCore.Framework;
+    using System;
+    using System.Collections.ObjectModel;
     using ValbeLia.IxtadorSuiteCore.Domain.ModelEntities;
 
     /// <summary>
-    /// View model of one session-information list page, in its smallest form (the screens are part
-    /// two of 031).
+    /// The physicians page of the session-information lists.
     /// </summary>
-    public class ManagePhysiciansViewModel : ViewModel
+    public class ManagePhysiciansViewModel : ManageSessionInformationListViewModel<Physician>
     {
-        public static readonly string ManageModePropertyName = nameof(ManageMode);
+        protected override ObservableCollection<Physician> GetItems(IGeneralConfiguration configuration) => configuration.Physicians;
 
-        private ManageMode manageMode;
+        protected override Physician CreateItem(string name) => new Physician { EntityId = Guid.NewGuid(), Name = name };
 
-        /// <summary>
-        /// Whether the list is viewed or an entry is being added or edited.
-        /// </summary>
-        public ManageMode ManageMode
-        {
-            get => manageMode;
-            set
-            {
-                manageMode = value;
-                RaisePropertyChangedEvent(ManageModePropertyName);
-            }
-        }
+        protected override string GetName(Physician item) => item.Name;
+
+        protected override void SetName(Physician item, string name) => item.Name = name;
     }
 }

@@ -1,29 +1,20 @@
 namespace ValbeLia.IxtadorSuite.Source.Screens.ConfigurationScreen.General
 {
-    using ValbeLia.IxtadorCore.Framework;
+    using System;
+    using System.Collections.ObjectModel;
     using ValbeLia.IxtadorSuiteCore.Domain.ModelEntities;
 
     /// <summary>
-    /// View model of one session-information list page, in its smallest form (the screens are part
-    /// two of 031).
+    /// The reliabilities page of the session-information lists.
     /// </summary>
-    public class ManageReliabilitiesViewModel : ViewModel
+    public class ManageReliabilitiesViewModel : ManageSessionInformationListViewModel<Reliability>
     {
-        public static readonly string ManageModePropertyName = nameof(ManageMode);
+        protected override ObservableCollection<Reliability> GetItems(IGeneralConfiguration configuration) => configuration.Reliabilities;
 
-        private ManageMode manageMode;
+        protected override Reliability CreateItem(string name) => new Reliability { EntityId = Guid.NewGuid(), Name = name };
 
-        /// <summary>
-        /// Whether the list is viewed or an entry is being added or edited.
-        /// </summary>
-        public ManageMode ManageMode
-        {
-            get => manageMode;
-            set
-            {
-                manageMode = value;
-                RaisePropertyChangedEvent(ManageModePropertyName);
-            }
-        }
+        protected override string GetName(Reliability item) => item.Name;
+
+        protected override void SetName(Reliability item, string name) => item.Name = name;
     }
 }
