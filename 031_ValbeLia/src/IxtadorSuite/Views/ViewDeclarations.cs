@@ -75,16 +75,3 @@ namespace ValbeLia.IxtadorSuite.Screens.PatientEditScreen
     {
     }
 }
-
-namespace ValbeLia.IxtadorSuite.Screens.OtoscopyScreen
-{
-    using System.Windows.Controls;
-
-    public class ExpandImageView : UserControl
-    {
-    }
-
-    public class OtoscopySnapshotsListView : UserControl
-    {
-    }
-}
