@@ -8,36 +8,6 @@ namespace ValbeLia.IxtadorSuite.Screens.ConfigurationScreen
     public class ConfigurationView : UserControl
     {
     }
-
-    public class HearingLossOverlayConfigurationView : UserControl
-    {
-    }
-
-    public class PhonemesOverlayConfigurationView : UserControl
-    {
-    }
-
-    public class SpeechBananaOverlayConfigurationView : UserControl
-    {
-    }
-}
-
-namespace ValbeLia.IxtadorSuite.Screens.ConfigurationScreen.Device
-{
-    using System.Windows.Controls;
-
-    public class SelectFlexDeviceView : UserControl
-    {
-    }
-}
-
-namespace ValbeLia.IxtadorSuite.ConfigurationScreen
-{
-    using System.Windows.Controls;
-
-    public class ReportFileDetailsView : UserControl
-    {
-    }
 }
 
 namespace ValbeLia.IxtadorSuite.Screens.MainScreen
@@ -45,15 +15,6 @@ namespace ValbeLia.IxtadorSuite.Screens.MainScreen
     using System.Windows.Controls;
 
     public class PatientNewTestsOptionView : UserControl
-    {
-    }
-}
-
-namespace ValbeLia.IxtadorSuite.Screens.MainScreen.Audiometry
-{
-    using System.Windows.Controls;
-
-    public class CounselConfigurationView : UserControl
     {
     }
 }

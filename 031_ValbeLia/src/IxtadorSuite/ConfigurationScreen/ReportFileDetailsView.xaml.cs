@@ -1,0 +1,12 @@
+namespace ValbeLia.IxtadorSuite.ConfigurationScreen
+{
+    using System.Windows.Controls;
+
+    public partial class ReportFileDetailsView : UserControl
+    {
+        public ReportFileDetailsView()
+        {
+            InitializeComponent();
+        }
+    }
+}
