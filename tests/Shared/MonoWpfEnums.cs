@@ -82,6 +82,10 @@ namespace TestSupport
                 {
                     module.DefineType(name, TypeAttributes.Public).CreateTypeInfo();
                 }
+                // The suite's application class overrides OnStartup, whose argument must resolve, and MEF
+                // reads its handlers when it fills the report manager in.
+                module.DefineType("System.Windows.StartupEventArgs", TypeAttributes.Public).CreateTypeInfo();
+                module.DefineType("System.Windows.SessionEndingCancelEventArgs", TypeAttributes.Public).CreateTypeInfo();
                 // The template editor's settings keep the window's last state.
                 DefineEnum(module, "System.Windows.WindowState", "Normal", 0, "Minimized", 1, "Maximized", 2);
                 // A behaviour's element must be a DependencyObject.
@@ -130,6 +134,10 @@ namespace TestSupport
                     find.Emit(OpCodes.Ldnull);
                     find.Emit(OpCodes.Ret);
                 }
+                // The suite's office names the main window as the owner of its questions: here there is none.
+                var mainWindow = application.DefineMethod("get_MainWindow", MethodAttributes.Public | MethodAttributes.SpecialName, module.GetType("System.Windows.Window"), Type.EmptyTypes).GetILGenerator();
+                mainWindow.Emit(OpCodes.Ldnull);
+                mainWindow.Emit(OpCodes.Ret);
                 application.CreateTypeInfo();
                 presentationFramework = assembly;
             }

@@ -80,11 +80,11 @@ namespace ValbeLia.IxtadorSuite.Domain.ModelEntities
 
         private readonly AudiometerWatcher audiometerWatcher;
         private readonly TympanometerWatcher tympanometerWatcher;
-        private readonly OAEScreenerWatcher oaeScreenerWatcher;
         private readonly EventHystereses brinodor9NewTestHystereses;
 
         private IPatientRepository<Patient> configurationRepository;
         private FlexViewModel flexViewModel;
+        private OAEScreenerWatcher oaeScreenerWatcher;
         private Guid patientDeviceEntityId;
         private bool ignoreTymp;
 
@@ -140,11 +140,8 @@ namespace ValbeLia.IxtadorSuite.Domain.ModelEntities
             audiometerWatcher.PropertyChanged += OnAudiometerWatcherPropertyChanged;
             tympanometerWatcher = new TympanometerWatcher(configuration);
             tympanometerWatcher.PropertyChanged += OnTympanometerWatcherPropertyChanged;
-            oaeScreenerWatcher = new OAEScreenerWatcher(configuration);
-            oaeScreenerWatcher.PropertyChanged += OnOaeScreenerWatcherPropertyChanged;
             SetAudiometer(audiometerWatcher.CurrentAudiometer);
             SetTympanometer(tympanometerWatcher.CurrentTympanometer);
-            oaeScreenerProperty.Value = OAEScreenerProxy.CreateProxy(oaeScreenerWatcher.CurrentOaeScreener);
 
             configuration.PropertyChanged += OnConfigurationPropertyChangedEvent;
         }
@@ -186,7 +183,24 @@ namespace ValbeLia.IxtadorSuite.Domain.ModelEntities
 
         public ITympanometer<Tympanometry> Tympanometer => tympanometerHolder.Principal;
 
-        public IOAEScreener OaeScreener => oaeScreenerProperty.Value;
+        /// <summary>
+        /// The OAE screener is watched from the first time it is asked for (the OAE screen asks as
+        /// the main window opens).
+        /// </summary>
+        public IOAEScreener OaeScreener
+        {
+            get
+            {
+                if (oaeScreenerWatcher == null)
+                {
+                    oaeScreenerWatcher = new OAEScreenerWatcher(configuration);
+                    oaeScreenerWatcher.PropertyChanged += OnOaeScreenerWatcherPropertyChanged;
+                    oaeScreenerProperty.Value = OAEScreenerProxy.CreateProxy(oaeScreenerWatcher.CurrentOaeScreener);
+                }
+
+                return oaeScreenerProperty.Value;
+            }
+        }
 
         public ITympanometer<Tympanometry> AllegroTympanometer => tympanometerWatcher.ConnectedAllegroTympanometer;
 
@@ -687,7 +701,6 @@ namespace ValbeLia.IxtadorSuite.Domain.ModelEntities
 
         private void OnOaeScreenerWatcherPropertyChanged(object sender, PropertyChangedEventArgs e)
         {
-            oaeScreenerProperty.Value = OAEScreenerProxy.CreateProxy(oaeScreenerWatcher.CurrentOaeScreener);
         }
 
         private void SetAudiometer(IAudiometer audiometer)

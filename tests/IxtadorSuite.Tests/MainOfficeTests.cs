@@ -1,0 +1,210 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows;
+using System.Xml.Linq;
+using ValbeLia.GaldaLin.Domain.Model;
+using ValbeLia.GaldaLin.Domain.ModelEntities;
+using ValbeLia.IxtadorCore.Domain.ModelEntities;
+using ValbeLia.IxtadorCore.Domain.ModelProperties;
+using ValbeLia.IxtadorCore.Repositories;
+using ValbeLia.IxtadorCore.Services;
+using ValbeLia.IxtadorSuite.Domain.ModelEntities;
+using ValbeLia.IxtadorSuite.IxtadorSuiteApplication.Domain.ModelEntities;
+using ValbeLia.IxtadorSuite.Screens.MainScreen;
+using ValbeLia.IxtadorSuiteCore.Domain.ModelEntities;
+using ValbeLia.IxtadorSuiteCore.Repositories;
+using ValbeLia.IxtadorSuiteCore.Services;
+using Xunit;
+
+namespace IxtadorSuite.Tests
+{
+    /// <summary>
+    /// The office over a file repository in a folder made by the test: a patient, a session, the
+    /// tests of an instrument file, saving, and switching patient with unsaved work.
+    /// </summary>
+    public class MainOfficeTests : IDisposable
+    {
+        private static readonly XNamespace Ns = "uuid:ee2fbfd9-47a5-4dc8-a9eb-42d9995802ab";
+        private readonly string folder = Path.Combine(Path.GetTempPath(), "SuiteTests" + Guid.NewGuid().ToString("N"));
+        private readonly Questions questions = new Questions();
+        private readonly MainOffice office;
+
+        private readonly AudiometryConnectionChoices audiometryConnection;
+        private readonly TympanometryConnectionChoices tympanometryConnection;
+
+        public MainOfficeTests()
+        {
+            Directory.CreateDirectory(folder);
+
+            // No instrument is configured: the instrument service's named pipes do not run on Mono.
+            var general = Configuration.Instance.GeneralConfiguration;
+            audiometryConnection = general.AudiometryConnection;
+            tympanometryConnection = general.TympanometryConnection;
+            general.AudiometryConnection = AudiometryConnectionChoices.None;
+            general.TympanometryConnection = TympanometryConnectionChoices.None;
+
+            office = new MainOffice(questions, Configuration.Instance, new NoSelection()) { Repository = NewRepository() };
+        }
+
+        public void Dispose()
+        {
+            var general = Configuration.Instance.GeneralConfiguration;
+            general.AudiometryConnection = audiometryConnection;
+            general.TympanometryConnection = tympanometryConnection;
+            Directory.Delete(folder, true);
+        }
+
+        private IPatientRepository<Patient> NewRepository() =>
+            new FileSystemPatientRepository(Path.Combine(folder, "Patients"), new CryptoTextReaderWriterFactory(), SuiteObjectFactory.Instance);
+
+        /// <summary>
+        /// An AudioStar Pro file: patient P1, right ear air conduction heard at 30 dB at 1000 Hz.
+        /// </summary>
+        private string InstrumentFile(string patientId)
+        {
+            var file = Path.Combine(folder, patientId + ".xml");
+            new XElement(Ns + "Client",
+                new XElement(Ns + "Id", patientId),
+                new XElement(Ns + "FirstName", "Ann"),
+                new XElement(Ns + "LastName", "Smith"),
+                new XElement(Ns + "Session",
+                    new XElement(Ns + "Module", new XAttribute("ModuleName", "AudioStar Pro"), new XAttribute("ModuleVersion", "2.1.0")),
+                    new XElement(Ns + "DeviceInfo", new XElement(Ns + "Serial", "AS1234")),
+                    new XElement(Ns + "PureTone", new XElement(Ns + "Data", new XElement(Ns + "RecordedData", new XElement(Ns + "Measured",
+                        new XElement(Ns + "Tone",
+                            new XElement(Ns + "Earside", "Right"),
+                            new XElement(Ns + "ConductionTypes", "AC"),
+                            new XElement(Ns + "MeasurementType", "HL"),
+                            new XElement(Ns + "THCondidtion", "Unaided"),
+                            new XElement(Ns + "TonePoint",
+                                new XElement(Ns + "Frequency", "1000"),
+                                new XElement(Ns + "StatusUT", "Heard"),
+                                new XElement(Ns + "IntensityUT", "30"),
+                                new XElement(Ns + "Transducer", "Headphones"))))))))).Save(file);
+            return file;
+        }
+
+        /// <summary>
+        /// The suite's file import (the main screen's private instrument file processor).
+        /// </summary>
+        private void ProcessInstrumentFile(string file)
+        {
+            var processorType = typeof(PrimaryViewModel).GetNestedType("InstrumentFileProcessor", BindingFlags.NonPublic);
+            var processor = Activator.CreateInstance(processorType, office);
+            processorType.GetMethod("ProcessInstrumentFile", new[] { typeof(string) }).Invoke(processor, new object[] { file });
+        }
+
+        /// <summary>
+        /// A new patient without a session: the file's tests get a new session of their own (into a
+        /// session already open they would go through the comments' RTF, which needs WPF).
+        /// </summary>
+        private void NewPatient(string patientId)
+        {
+            office.CreateNewPatient(new PatientDemographics
+            {
+                Identifier = ShortText.CreateShortText(patientId),
+                FirstName = ShortText.CreateShortText("Ann"),
+                LastName = ShortText.CreateShortText("Smith")
+            });
+        }
+
+        [Fact]
+        public void TheTestsOfAnInstrumentFileAreSavedWithThePatientAndFoundAgain()
+        {
+            NewPatient("P1");
+            ProcessInstrumentFile(InstrumentFile("P1"));
+
+            var transferred = office.Session.FindTests<SoundAudiometry>();
+            Assert.Single(transferred);
+            Assert.Same(transferred[0], office.CurrentSelectedTest);
+            Assert.True(office.SavePatient());
+
+            var found = NewRepository().Find("P1");
+            var session = found.Sessions.Single(s => s.EntityId == office.Session.EntityId);
+            var audiometry = session.FindTest<SoundAudiometry>();
+            Assert.Equal("Ann", (string)found.FirstName);
+            Assert.Equal(30, (double)audiometry.TestDetails.Single().TestEarThreshold, 1);
+        }
+
+        [Fact]
+        public void AnUnsavedDeletionIsReportedBeforeAnotherPatientIsOpened()
+        {
+            NewPatient("P1");
+            ProcessInstrumentFile(InstrumentFile("P1"));
+            Assert.True(office.SavePatient());
+            var first = office.Patient;
+            var other = PatientUtilFor("P2");
+
+            questions.Answer = true;
+            office.DeleteAudiometryTests(TestType.PureToneLowFrequency);
+            Assert.Empty(office.Session.FindTests<SoundAudiometry>());
+
+            questions.Answer = false;
+            office.SetPatient(other);
+
+            Assert.Equal(2, questions.Asked.Count);
+            Assert.Same(first, office.Patient);
+
+            questions.Answer = true;
+            office.SetPatient(other);
+
+            Assert.Equal(3, questions.Asked.Count);
+            Assert.Same(other, office.Patient);
+            Assert.Null(office.Session);
+        }
+
+        private static Patient PatientUtilFor(string patientId) =>
+            ValbeLia.IxtadorCore.Domain.PatientUtil.CreatePatient(new PatientDemographics { Identifier = ShortText.CreateShortText(patientId) });
+
+        /// <summary>
+        /// Answers the office's questions as the test says and keeps what was asked.
+        /// </summary>
+        private sealed class Questions : IMessageBoxService
+        {
+            public bool Answer { get; set; }
+
+            public List<string> Asked { get; } = new List<string>();
+
+            public string Message { private get; set; }
+
+            public Action Yes { private get; set; }
+
+            public Action No { private get; set; }
+
+            public Window Owner { private get; set; }
+
+            public string Title { private get; set; }
+
+            public bool ShowDialog() => ShowDialog(MessageBoxButton.OK);
+
+            public bool ShowDialog(MessageBoxButton buttonOption)
+            {
+                Asked.Add(Message);
+                if (Answer)
+                {
+                    Yes?.Invoke();
+                }
+                else
+                {
+                    No?.Invoke();
+                }
+
+                return Answer;
+            }
+
+            public MessageBoxResult ShowDialogWithCancel() => ShowDialog() ? MessageBoxResult.Yes : MessageBoxResult.Cancel;
+
+            public MessageBoxResult ShowDialogWithOkOnly() => ShowDialog() ? MessageBoxResult.OK : MessageBoxResult.Cancel;
+        }
+
+        private sealed class NoSelection : IPatientSelectionService
+        {
+            public bool ForceSelectMode { get; set; }
+
+            public bool ShowDialog() => false;
+        }
+    }
+}
