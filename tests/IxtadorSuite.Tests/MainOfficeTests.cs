@@ -32,28 +32,18 @@ namespace IxtadorSuite.Tests
         private readonly Questions questions = new Questions();
         private readonly MainOffice office;
 
-        private readonly AudiometryConnectionChoices audiometryConnection;
-        private readonly TympanometryConnectionChoices tympanometryConnection;
+        private readonly NoInstruments noInstruments = new NoInstruments();
 
         public MainOfficeTests()
         {
             Directory.CreateDirectory(folder);
-
-            // No instrument is configured: the instrument service's named pipes do not run on Mono.
-            var general = Configuration.Instance.GeneralConfiguration;
-            audiometryConnection = general.AudiometryConnection;
-            tympanometryConnection = general.TympanometryConnection;
-            general.AudiometryConnection = AudiometryConnectionChoices.None;
-            general.TympanometryConnection = TympanometryConnectionChoices.None;
 
             office = new MainOffice(questions, Configuration.Instance, new NoSelection()) { Repository = NewRepository() };
         }
 
         public void Dispose()
         {
-            var general = Configuration.Instance.GeneralConfiguration;
-            general.AudiometryConnection = audiometryConnection;
-            general.TympanometryConnection = tympanometryConnection;
+            noInstruments.Dispose();
             Directory.Delete(folder, true);
         }
 

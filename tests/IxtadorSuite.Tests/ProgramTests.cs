@@ -66,7 +66,10 @@ namespace IxtadorSuite.Tests
             // The program looks in its base folder: here the test's, which holds IxtadorSuite.exe with
             // all that the program's references bring beside it.
             var app = (IxtadorSuiteApp)FormatterServices.GetUninitializedObject(typeof(IxtadorSuiteApp));
-            typeof(IxtadorSuiteApp).GetMethod("LoadReportPlugin", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(app, null);
+            using (new NoInstruments())
+            {
+                typeof(IxtadorSuiteApp).GetMethod("LoadReportPlugin", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(app, null);
+            }
 
             var reportManager = typeof(IxtadorSuiteApp).GetField("reportManager", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(app);
             Assert.IsAssignableFrom<IReportManagerPlugin>(reportManager);
