@@ -139,6 +139,10 @@ namespace TestSupport
                 mainWindow.Emit(OpCodes.Ldnull);
                 mainWindow.Emit(OpCodes.Ret);
                 application.CreateTypeInfo();
+                // The suite's reflex summary tables keep their borders as Thickness values.
+                var thickness = module.DefineType("System.Windows.Thickness", TypeAttributes.Public | TypeAttributes.Sealed | TypeAttributes.SequentialLayout, typeof(ValueType));
+                thickness.DefineConstructor(MethodAttributes.Public, CallingConventions.Standard, new[] { typeof(double), typeof(double), typeof(double), typeof(double) }).GetILGenerator().Emit(OpCodes.Ret);
+                thickness.CreateTypeInfo();
                 presentationFramework = assembly;
             }
             return presentationFramework;
@@ -165,7 +169,7 @@ namespace TestSupport
                 module.DefineType("System.Windows.Media.DoubleCollection", TypeAttributes.Public, typeof(System.Collections.Generic.List<double>)).CreateTypeInfo();
                 // A screening reflex takes its colour from Brushes: here each brush is null.
                 var brushes = module.DefineType("System.Windows.Media.Brushes", TypeAttributes.Public | TypeAttributes.Sealed | TypeAttributes.Abstract);
-                foreach (var name in new[] { "Black", "Blue", "Red" })
+                foreach (var name in new[] { "Black", "Blue", "Red", "Gray" })
                 {
                     var getter = brushes.DefineMethod("get_" + name, MethodAttributes.Public | MethodAttributes.Static | MethodAttributes.SpecialName, solidColorBrush, Type.EmptyTypes).GetILGenerator();
                     getter.Emit(OpCodes.Ldnull);
@@ -188,17 +192,55 @@ namespace TestSupport
                 visibility.DefineLiteral("Hidden", (byte) 1);
                 visibility.DefineLiteral("Collapsed", (byte) 2);
                 visibility.CreateTypeInfo();
+                // The suite's view models make routed commands and bind them to their handlers: the command
+                // keeps nothing, a binding and the class bindings are dropped (no view routes them here).
+                var routedCommand = module.DefineType("System.Windows.Input.RoutedCommand", TypeAttributes.Public);
+                EmptyConstructor(routedCommand, typeof(object));
+                EmptyConstructor(routedCommand, typeof(object), typeof(string), typeof(Type));
+                var routedCommandType = routedCommand.CreateTypeInfo().AsType();
+                var routedUiCommand = module.DefineType("System.Windows.Input.RoutedUICommand", TypeAttributes.Public, routedCommandType);
+                EmptyConstructor(routedUiCommand, routedCommandType, typeof(string), typeof(string), typeof(Type));
+                routedUiCommand.CreateTypeInfo();
+                var executedArgs = module.DefineType("System.Windows.Input.ExecutedRoutedEventArgs", TypeAttributes.Public).CreateTypeInfo().AsType();
+                var canExecuteArgs = module.DefineType("System.Windows.Input.CanExecuteRoutedEventArgs", TypeAttributes.Public).CreateTypeInfo().AsType();
+                var executed = DefineDelegate(module, "System.Windows.Input.ExecutedRoutedEventHandler", executedArgs);
+                var canExecute = DefineDelegate(module, "System.Windows.Input.CanExecuteRoutedEventHandler", canExecuteArgs);
+                var command = Type.GetType("System.Windows.Input.ICommand, System", true);
+                var commandBinding = module.DefineType("System.Windows.Input.CommandBinding", TypeAttributes.Public);
+                EmptyConstructor(commandBinding, typeof(object), command, executed);
+                EmptyConstructor(commandBinding, typeof(object), command, executed, canExecute);
+                var commandBindingType = commandBinding.CreateTypeInfo().AsType();
+                var commandManager = module.DefineType("System.Windows.Input.CommandManager", TypeAttributes.Public | TypeAttributes.Sealed | TypeAttributes.Abstract);
+                commandManager.DefineMethod("RegisterClassCommandBinding", MethodAttributes.Public | MethodAttributes.Static, typeof(void), new[] { typeof(Type), commandBindingType }).GetILGenerator().Emit(OpCodes.Ret);
+                commandManager.DefineMethod("InvalidateRequerySuggested", MethodAttributes.Public | MethodAttributes.Static, typeof(void), Type.EmptyTypes).GetILGenerator().Emit(OpCodes.Ret);
+                commandManager.CreateTypeInfo();
                 var bindings = module.DefineType("System.Windows.Input.CommandBindingCollection", TypeAttributes.Public);
                 EmptyConstructor(bindings, typeof(object));
                 // A disposed view model clears its bindings.
                 bindings.DefineMethod("Clear", MethodAttributes.Public, typeof(void), Type.EmptyTypes).GetILGenerator().Emit(OpCodes.Ret);
+                var add = bindings.DefineMethod("Add", MethodAttributes.Public, typeof(int), new[] { commandBindingType }).GetILGenerator();
+                add.Emit(OpCodes.Ldc_I4_0);
+                add.Emit(OpCodes.Ret);
+                bindings.DefineMethod("AddRange", MethodAttributes.Public, typeof(void), new[] { typeof(System.Collections.ICollection) }).GetILGenerator().Emit(OpCodes.Ret);
                 bindings.CreateTypeInfo();
                 // Report blocks keep their pictures as ImageSource and a text block's edit command is a RoutedUICommand.
                 module.DefineType("System.Windows.Media.ImageSource", TypeAttributes.Public).CreateTypeInfo();
                 module.DefineType("System.Windows.Media.Imaging.BitmapImage", TypeAttributes.Public).CreateTypeInfo();
-                module.DefineType("System.Windows.Input.RoutedUICommand", TypeAttributes.Public).CreateTypeInfo();
+                // The suite's reflex summary tables name a font weight.
+                var fontWeight = module.DefineType("System.Windows.FontWeight", TypeAttributes.Public | TypeAttributes.Sealed | TypeAttributes.SequentialLayout, typeof(ValueType)).CreateTypeInfo().AsType();
+                var fontWeights = module.DefineType("System.Windows.FontWeights", TypeAttributes.Public | TypeAttributes.Sealed | TypeAttributes.Abstract);
+                foreach (var name in new[] { "Normal", "Bold" })
+                {
+                    var getter = fontWeights.DefineMethod("get_" + name, MethodAttributes.Public | MethodAttributes.Static | MethodAttributes.SpecialName, fontWeight, Type.EmptyTypes).GetILGenerator();
+                    getter.DeclareLocal(fontWeight);
+                    getter.Emit(OpCodes.Ldloca_S, (byte) 0);
+                    getter.Emit(OpCodes.Initobj, fontWeight);
+                    getter.Emit(OpCodes.Ldloc_0);
+                    getter.Emit(OpCodes.Ret);
+                }
+                fontWeights.CreateTypeInfo();
                 // A MEF catalog reads every member's signature, event handlers' among them.
-                foreach (var name in new[] { "System.Windows.RoutedEventArgs", "System.Windows.Input.ExecutedRoutedEventArgs", "System.Windows.Input.CanExecuteRoutedEventArgs", "System.Windows.Input.CanExecuteRoutedEventHandler",
+                foreach (var name in new[] { "System.Windows.RoutedEventArgs",
                     "System.Windows.Input.MouseButtonEventArgs", "System.Windows.DataObject", "System.Windows.Media.Animation.Animatable" })
                 {
                     module.DefineType(name, TypeAttributes.Public).CreateTypeInfo();
@@ -206,6 +248,16 @@ namespace TestSupport
                 presentationCore = assembly;
             }
             return presentationCore;
+        }
+
+        private static Type DefineDelegate(ModuleBuilder module, string name, Type argsType)
+        {
+            var type = module.DefineType(name, TypeAttributes.Public | TypeAttributes.Sealed, typeof(MulticastDelegate));
+            type.DefineConstructor(MethodAttributes.Public | MethodAttributes.HideBySig | MethodAttributes.RTSpecialName | MethodAttributes.SpecialName,
+                CallingConventions.Standard, new[] { typeof(object), typeof(IntPtr) }).SetImplementationFlags(MethodImplAttributes.Runtime | MethodImplAttributes.Managed);
+            type.DefineMethod("Invoke", MethodAttributes.Public | MethodAttributes.HideBySig | MethodAttributes.NewSlot | MethodAttributes.Virtual,
+                typeof(void), new[] { typeof(object), argsType }).SetImplementationFlags(MethodImplAttributes.Runtime | MethodImplAttributes.Managed);
+            return type.CreateTypeInfo().AsType();
         }
 
         private static Type DefineEnum(ModuleBuilder module, string name, params object[] members)

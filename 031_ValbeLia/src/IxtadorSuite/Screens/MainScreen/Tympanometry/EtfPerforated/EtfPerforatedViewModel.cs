@@ -1,9 +1,35 @@
 namespace ValbeLia.IxtadorSuite.Screens.MainScreen.Tympanometry.EtfPerforated
 {
+    using ValbeLia.IxtadorCore.Util;
+    using ValbeLia.IxtadorSuite.Domain.ModelEntities;
+    using ValbeLia.IxtadorSuite.IxtadorSuiteApplication.Domain.ModelEntities;
+    using ValbeLia.IxtadorSuiteCore.Configuration;
+    using ValbeLia.IxtadorSuiteCore.Views.Tympanometry.ETF;
+
     /// <summary>
-    /// View model of the ETF perforated tab, in its smallest form (the screens are part two of 031).
+    /// View model of the ETF perforated tab: each ear's pressure curve and the opening and closing
+    /// points of its perforated test in the open session.
     /// </summary>
     public class EtfPerforatedViewModel : TympanometryBaseViewModel
     {
+        public EtfPerforatedViewModel()
+        {
+            var primaryEar = MainOffice.Instance.PrimaryEar;
+            var dataProvider = new DataProvider();
+            var primaryConfiguration = new EtfPerforatedConfiguration { Layout = primaryEar };
+            var secondaryConfiguration = new EtfPerforatedConfiguration { Layout = EarUtil.GetOtherEar(primaryEar) };
+            PrimaryEarChartViewModel = new EtfPerforatedChartViewModel(primaryConfiguration, dataProvider);
+            SecondaryEarChartViewModel = new EtfPerforatedChartViewModel(secondaryConfiguration, dataProvider);
+            PrimaryEarDetailViewModel = new EtfPerforatedDetailViewModel(primaryConfiguration, dataProvider);
+            SecondaryEarDetailViewModel = new EtfPerforatedDetailViewModel(secondaryConfiguration, dataProvider);
+        }
+
+        public EtfPerforatedChartViewModel PrimaryEarChartViewModel { get; }
+
+        public EtfPerforatedChartViewModel SecondaryEarChartViewModel { get; }
+
+        public EtfPerforatedDetailViewModel PrimaryEarDetailViewModel { get; }
+
+        public EtfPerforatedDetailViewModel SecondaryEarDetailViewModel { get; }
     }
 }

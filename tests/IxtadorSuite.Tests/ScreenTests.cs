@@ -1,0 +1,94 @@
+using System;
+using System.Linq;
+using ValbeLia.IxtadorCore.Domain.Model;
+using ValbeLia.IxtadorCore.Domain.ModelEntities;
+using ValbeLia.IxtadorCore.Domain.ModelProperties;
+using ValbeLia.IxtadorCore.Framework;
+using ValbeLia.IxtadorSuite.Domain.ModelEntities;
+using ValbeLia.IxtadorSuite.Screens.MainScreen.Reflex;
+using ValbeLia.IxtadorSuite.Screens.MainScreen.Tympanometry;
+using ValbeLia.IxtadorSuiteCore.Domain.ModelEntities;
+using ValbeLia.IxtadorTympanometry.Domain.Model;
+using ValbeLia.IxtadorTympanometry.Domain.ModelEntities;
+using Xunit;
+
+namespace IxtadorSuite.Tests
+{
+    /// <summary>
+    /// The main screen's tabs, each built over a session the test opens in the office: every tab
+    /// shows that session's tests of its kind.
+    /// </summary>
+    [Collection(nameof(ScreenTests))]
+    public class ScreenTests : IDisposable
+    {
+        private readonly NoInstruments noInstruments = new NoInstruments();
+        private readonly SuiteSession session = new SuiteSession();
+
+        public void Dispose()
+        {
+            MainOffice.Instance.SetPatientAndSessionAndTest(null, Guid.Empty, askIfUnsavedWork: false);
+            noInstruments.Dispose();
+        }
+
+        /// <summary>
+        /// Opens a new patient with the session made by the test.
+        /// </summary>
+        private void Open(params Test[] tests)
+        {
+            foreach (var test in tests)
+            {
+                session.Add(test, true);
+            }
+
+            var patient = ValbeLia.IxtadorCore.Domain.PatientUtil.CreatePatient(new PatientDemographics { Identifier = ShortText.CreateShortText("S1") });
+            patient.Add(session);
+            MainOffice.Instance.SetPatientAndSessionAndTest(patient, session.EntityId, askIfUnsavedWork: false);
+        }
+
+        [Fact]
+        public void TheTympanometryTabShowsTheSessionsTympanogramsOfBothEars()
+        {
+            var right = Tympanogram(Ear.Right, -50);
+            var left = Tympanogram(Ear.Left, -150);
+            Open(right, left);
+
+            var tab = new TympanometryViewModel();
+
+            Assert.Same(tab.DiagnosticData, tab.CurrentTest);
+            Assert.Contains(tab.DiagnosticData.Test, new[] { right, left });
+            var diagnostic = tab.DiagnosticTympanogramViewModel;
+            Assert.Equal(new[] { -50, -150 }, new[] { diagnostic.PrimaryEarViewModel, diagnostic.SecondaryEarViewModel }
+                .OrderBy(ear => ear.Ear == Ear.Left).Select(ear => ear.EarDetailViewModel.Lines.First().PeakPressure.Value));
+        }
+
+        [Fact]
+        public void TheReflexTabShowsTheSessionsReflexesAtTheProbeTone()
+        {
+            var threshold = new ReflexThresholdTympanometry { Ear = Ear.Right, ProbeTone = ProbeTone.Hz226 };
+            var decay = new DecayTympanometry { Ear = Ear.Left, ProbeTone = ProbeTone.Hz226 };
+            Open(threshold, decay);
+
+            var tab = new ReflexViewModel(null);
+
+            Assert.Same(threshold, tab.ThresholdData.Test);
+            Assert.Same(decay, tab.DecayData.Test);
+            Assert.Null(tab.GrowthData.Test);
+        }
+
+        private static DiagnosticTympanometry Tympanogram(Ear ear, int peakPressure)
+        {
+            var line = new DiagnosticLine { GradientStatus = GradientStatus.TympWithDaPa, AdmittanceStatus = AdmittanceStatus.Y, PeakCompliance = 1.2, PeakPressure = new Pressure(peakPressure) };
+            line.Add(new[] { new XyPair(-400, 0.9), new XyPair(peakPressure, 1.2), new XyPair(200, 0.6) });
+            line.Add(new TympanometryPeak(AdmittanceStatus.Y, new Pressure(peakPressure), 1.2, 0));
+            var test = new DiagnosticTympanometry
+            {
+                Ear = ear,
+                ProbeTone = ProbeTone.Hz226,
+                AdmittanceStatus = AdmittanceStatus.Y,
+                OriginatingDevice = TympanometerTypes.TympStarPro
+            };
+            test.Add(line);
+            return test;
+        }
+    }
+}
