@@ -5,8 +5,10 @@ using ValbeLia.IxtadorCore.Domain.ModelEntities;
 using ValbeLia.IxtadorCore.Domain.ModelProperties;
 using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorSuite.Domain.ModelEntities;
+using ValbeLia.IxtadorSuite.Screens.MainScreen.MultiHz;
 using ValbeLia.IxtadorSuite.Screens.MainScreen.Reflex;
 using ValbeLia.IxtadorSuite.Screens.MainScreen.Tympanometry;
+using ValbeLia.IxtadorSuite.Screens.MainScreen.WideBand;
 using ValbeLia.IxtadorSuiteCore.Domain.ModelEntities;
 using ValbeLia.IxtadorTympanometry.Domain.Model;
 using ValbeLia.IxtadorTympanometry.Domain.ModelEntities;
@@ -75,11 +77,43 @@ namespace IxtadorSuite.Tests
             Assert.Null(tab.GrowthData.Test);
         }
 
+        [Fact]
+        public void TheWideBandTabShowsTheSessionsWideBandTest()
+        {
+            var wideBand = new WideBandTympanometry { Ear = Ear.Right };
+            Open(wideBand);
+
+            var tab = new MainWideBandTympanometryViewModel();
+
+            Assert.Same(wideBand, tab.WideBandData.Test);
+            Assert.Equal(3, tab.PrimaryUserViewModels.Length);
+        }
+
+        [Fact]
+        public void TheMultiHzTabShowsTheSessionsStandardTympanogramAndItsSavedOnes()
+        {
+            var standard = new MultiHzStandardTympanometry { Ear = Ear.Right, MultiHzProbeTone = MultiHzProbeTone.Hz226, AdmittanceStatus = AdmittanceStatus.Y, BaselineStatus = OnOff.On, OriginatingDevice = TympanometerTypes.TympStarPro };
+            var saved = new MultiHzStandardTympanometry { Ear = Ear.Right, MultiHzProbeTone = MultiHzProbeTone.Hz226, AdmittanceStatus = AdmittanceStatus.Y, BaselineStatus = OnOff.On, OriginatingDevice = TympanometerTypes.TympStarPro };
+            standard.Add(Line(-50));
+            saved.Add(Line(-100));
+            var multiHz = new MultiHzTympanometry
+            {
+                Ear = Ear.Right,
+                StandardTympanometry = standard,
+                SavedTympanometries = new System.Collections.ObjectModel.ObservableCollection<MultiHzStandardTympanometry> { saved }
+            };
+            Open(multiHz);
+
+            var tab = new MainMultiHzViewModel(null);
+
+            Assert.Same(standard, tab.StandardData.Test);
+            Assert.Same(saved, tab.SavedTymp1Data.Test);
+            Assert.Same(saved, tab.SavedTymp1ViewModel.GetSavedTympanometry(Ear.Right));
+            Assert.Null(tab.SavedTymp2ViewModel.GetSavedTympanometry(Ear.Right));
+        }
+
         private static DiagnosticTympanometry Tympanogram(Ear ear, int peakPressure)
         {
-            var line = new DiagnosticLine { GradientStatus = GradientStatus.TympWithDaPa, AdmittanceStatus = AdmittanceStatus.Y, PeakCompliance = 1.2, PeakPressure = new Pressure(peakPressure) };
-            line.Add(new[] { new XyPair(-400, 0.9), new XyPair(peakPressure, 1.2), new XyPair(200, 0.6) });
-            line.Add(new TympanometryPeak(AdmittanceStatus.Y, new Pressure(peakPressure), 1.2, 0));
             var test = new DiagnosticTympanometry
             {
                 Ear = ear,
@@ -87,8 +121,16 @@ namespace IxtadorSuite.Tests
                 AdmittanceStatus = AdmittanceStatus.Y,
                 OriginatingDevice = TympanometerTypes.TympStarPro
             };
-            test.Add(line);
+            test.Add(Line(peakPressure));
             return test;
+        }
+
+        private static DiagnosticLine Line(int peakPressure)
+        {
+            var line = new DiagnosticLine { GradientStatus = GradientStatus.TympWithDaPa, AdmittanceStatus = AdmittanceStatus.Y, PeakCompliance = 1.2, PeakPressure = new Pressure(peakPressure) };
+            line.Add(new[] { new XyPair(-400, 0.9), new XyPair(peakPressure, 1.2), new XyPair(200, 0.6) });
+            line.Add(new TympanometryPeak(AdmittanceStatus.Y, new Pressure(peakPressure), 1.2, 0));
+            return line;
         }
     }
 }
