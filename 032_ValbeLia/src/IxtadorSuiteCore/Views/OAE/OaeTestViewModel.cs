@@ -198,7 +198,7 @@ namespace ValbeLia.IxtadorSuiteCore.Views.OAE {
             set {
                 // Returning on an equal value keeps the title and visibilities from being
                 // recomputed and raised again.
-                if( chartTypeProperty.Value.Equals( value ) ) {
+                if( Equals( chartTypeProperty.Value, value ) ) {
                     return;
                 }
                 var valueGraph = value.Equals( ChartType.ValueGraph );
