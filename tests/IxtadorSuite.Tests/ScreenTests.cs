@@ -6,10 +6,13 @@ using ValbeLia.IxtadorCore.Domain.ModelProperties;
 using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorSuite.Domain.ModelEntities;
 using ValbeLia.IxtadorSuite.Screens.MainScreen.MultiHz;
+using ValbeLia.IxtadorSuite.Screens.MainScreen.OAE;
 using ValbeLia.IxtadorSuite.Screens.MainScreen.Reflex;
 using ValbeLia.IxtadorSuite.Screens.MainScreen.Tympanometry;
 using ValbeLia.IxtadorSuite.Screens.MainScreen.WideBand;
+using ValbeLia.IxtadorOAEScreener.ModelEntity;
 using ValbeLia.IxtadorSuiteCore.Domain.ModelEntities;
+using ValbeLia.IxtadorSuiteCore.Views.OAE;
 using ValbeLia.IxtadorTympanometry.Domain.Model;
 using ValbeLia.IxtadorTympanometry.Domain.ModelEntities;
 using Xunit;
@@ -110,6 +113,26 @@ namespace IxtadorSuite.Tests
             Assert.Same(saved, tab.SavedTymp1Data.Test);
             Assert.Same(saved, tab.SavedTymp1ViewModel.GetSavedTympanometry(Ear.Right));
             Assert.Null(tab.SavedTymp2ViewModel.GetSavedTympanometry(Ear.Right));
+        }
+
+        /// <summary>
+        /// The OAE tab itself (OaeViewModel) watches the Corti screener, whose serial ports are looked
+        /// up through WMI, which Mono lacks: its DP tab is filled as it fills it.
+        /// </summary>
+        [Fact]
+        public void TheOaeTabListsTheSessionsTestsOfItsKindPerEar()
+        {
+            var older = new DpTest { Ear = Ear.Right, CreationDate = new DateTime(2024, 1, 1) };
+            var newer = new DpTest { Ear = Ear.Right, CreationDate = new DateTime(2024, 1, 2) };
+            var transient = new TeTest { Ear = Ear.Right, CreationDate = new DateTime(2024, 1, 3) };
+            Open(older, newer, transient);
+
+            var tab = new OaeTabItemViewModel<DpTestViewModel>(ValbeLia.IxtadorSuite.IxtadorSuiteApplication.Domain.ModelEntities.Configuration.Instance);
+            tab.SetSelectedTest(newer, true);
+
+            Assert.Equal(new[] { newer, older }, tab.RightEarTests.Select(t => t.OaeScreenerTest));
+            Assert.Empty(tab.LeftEarTests);
+            Assert.Same(newer, tab.SelectedTestViewModel.OaeScreenerTest);
         }
 
         private static DiagnosticTympanometry Tympanogram(Ear ear, int peakPressure)

@@ -1,42 +1,67 @@
 namespace ValbeLia.IxtadorSuite.Screens.MainScreen.OAE
 {
+    using System.Collections.ObjectModel;
+    using System.Linq;
+    using ValbeLia.IxtadorCore.Domain.Model;
     using ValbeLia.IxtadorCore.Framework;
     using ValbeLia.IxtadorOAEScreener.ModelEntity;
+    using ValbeLia.IxtadorSuite.Domain.ModelEntities;
     using ValbeLia.IxtadorSuiteCore.Domain.ModelEntities;
     using ValbeLia.IxtadorSuiteCore.Views.OAE;
 
     /// <summary>
-    /// View model of an OAE tab (DP or TE), in its smallest form (the screens are part two of 031):
-    /// the test it shows.
+    /// View model of an OAE tab (DP or TE): the open session's tests of the tab's kind, listed per
+    /// ear newest first, and the selected one shown in full (its result, data table and chart).
     /// </summary>
-    public class OaeTabItemViewModel<T> : ViewModel where T : OaeTestViewModel
+    public class OaeTabItemViewModel<T> : ViewModel where T : OaeTestViewModel, new()
     {
         public OaeTabItemViewModel(IConfiguration configuration)
         {
             Configuration = configuration;
+            SelectedTestViewModel = new T();
         }
 
         public IConfiguration Configuration { get; }
 
         public OAEScreenerTest SelectedTest { get; private set; }
 
+        /// <summary>
+        /// The selected test in full.
+        /// </summary>
+        public T SelectedTestViewModel { get; }
+
+        public ObservableCollection<T> RightEarTests { get; } = new ObservableCollection<T>();
+
+        public ObservableCollection<T> LeftEarTests { get; } = new ObservableCollection<T>();
+
+        /// <summary>
+        /// Shows a test in full; with refresh, the lists of both ears are read again from the session.
+        /// </summary>
         public void SetSelectedTest(OAEScreenerTest test, bool refresh)
         {
+            if (refresh)
+            {
+                Fill(RightEarTests, Ear.Right);
+                Fill(LeftEarTests, Ear.Left);
+            }
+
             SelectedTest = test;
+            SelectedTestViewModel.Update(test);
+            RaisePropertyChangedEvent(nameof(SelectedTest));
         }
-    }
 
-    /// <summary>
-    /// View model of a DP test row, in its smallest form (the screens are part two of 031).
-    /// </summary>
-    public class DpTestViewModel : OaeTestViewModel
-    {
-    }
-
-    /// <summary>
-    /// View model of a TE test row, in its smallest form (the screens are part two of 031).
-    /// </summary>
-    public class TeTestViewModel : OaeTestViewModel
-    {
+        private void Fill(ObservableCollection<T> tests, Ear ear)
+        {
+            tests.Clear();
+            var isTe = typeof(TeTestViewModel).IsAssignableFrom(typeof(T));
+            var session = MainOffice.Instance.Session;
+            var found = session?.FindTests<OAEScreenerTest>(t => Equals(t.Ear, ear) && t is TeTest == isTe) ?? Enumerable.Empty<OAEScreenerTest>();
+            foreach (var test in found.OrderByDescending(t => t.CreationDate))
+            {
+                var row = new T();
+                row.Update(test);
+                tests.Add(row);
+            }
+        }
     }
 }
