@@ -1,10 +1,13 @@
 using System;
 using System.Linq;
+using ValbeLia.GaldaLin.Domain.Model;
+using ValbeLia.GaldaLin.Domain.ModelEntities;
 using ValbeLia.IxtadorCore.Domain.Model;
 using ValbeLia.IxtadorCore.Domain.ModelEntities;
 using ValbeLia.IxtadorCore.Domain.ModelProperties;
 using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorSuite.Domain.ModelEntities;
+using ValbeLia.IxtadorSuite.Screens.MainScreen.Audiometry;
 using ValbeLia.IxtadorSuite.Screens.MainScreen.MultiHz;
 using ValbeLia.IxtadorSuite.Screens.MainScreen.OAE;
 using ValbeLia.IxtadorSuite.Screens.MainScreen.Reflex;
@@ -16,6 +19,8 @@ using ValbeLia.IxtadorSuiteCore.Views.OAE;
 using ValbeLia.IxtadorTympanometry.Domain.Model;
 using ValbeLia.IxtadorTympanometry.Domain.ModelEntities;
 using Xunit;
+using ConductionType = ValbeLia.GaldaLin.Domain.Model.ConductionType;
+using MeasurementType = ValbeLia.GaldaLin.GaldaLin.Domain.Model.MeasurementType;
 
 namespace IxtadorSuite.Tests
 {
@@ -27,6 +32,16 @@ namespace IxtadorSuite.Tests
     public class ScreenTests : IDisposable
     {
         private readonly NoInstruments noInstruments = new NoInstruments();
+
+        static ScreenTests()
+        {
+            // The audiogram's overlay pictures are named by pack URIs, a scheme WPF registers as it
+            // loads: here the scheme is registered as WPF registers it.
+            if (!UriParser.IsKnownScheme("pack"))
+            {
+                UriParser.Register(new GenericUriParser(GenericUriParserOptions.GenericAuthority), "pack", -1);
+            }
+        }
         private readonly SuiteSession session = new SuiteSession();
 
         public void Dispose()
@@ -113,6 +128,18 @@ namespace IxtadorSuite.Tests
             Assert.Same(saved, tab.SavedTymp1Data.Test);
             Assert.Same(saved, tab.SavedTymp1ViewModel.GetSavedTympanometry(Ear.Right));
             Assert.Null(tab.SavedTymp2ViewModel.GetSavedTympanometry(Ear.Right));
+        }
+
+        [Fact]
+        public void TheAudiometryTabShowsTheSessionsAudiogram()
+        {
+            var audiogram = new SoundAudiometry(TestType.PureToneLowFrequency) { Ear = Ear.Right, TransmissionMedium = ConductionType.Air, Assist = Assist.Unaided, Purpose = MeasurementType.HearingLevel };
+            Open(audiogram);
+
+            var tab = new AudiometryViewModel(ValbeLia.IxtadorSuite.IxtadorSuiteApplication.Domain.ModelEntities.Configuration.Instance);
+
+            Assert.Same(tab.AudiogramData, tab.CurrentTest);
+            Assert.Same(audiogram, tab.AudiogramData.Test);
         }
 
         /// <summary>
