@@ -225,7 +225,14 @@ namespace TestSupport
                 bindings.CreateTypeInfo();
                 // Report blocks keep their pictures as ImageSource and a text block's edit command is a RoutedUICommand.
                 module.DefineType("System.Windows.Media.ImageSource", TypeAttributes.Public).CreateTypeInfo();
-                module.DefineType("System.Windows.Media.Imaging.BitmapImage", TypeAttributes.Public).CreateTypeInfo();
+                // The suite's report page loads its logos (BeginInit, the source, EndInit): nothing is read here.
+                var cacheOption = DefineEnum(module, "System.Windows.Media.Imaging.BitmapCacheOption", "Default", 0, "OnDemand", 0, "OnLoad", 1, "None", 2);
+                var bitmapImage = module.DefineType("System.Windows.Media.Imaging.BitmapImage", TypeAttributes.Public);
+                foreach (var (name, parameter) in new[] { ("BeginInit", (Type)null), ("EndInit", null), ("set_CacheOption", cacheOption), ("set_UriSource", typeof(Uri)) })
+                {
+                    bitmapImage.DefineMethod(name, MethodAttributes.Public, typeof(void), parameter == null ? Type.EmptyTypes : new[] { parameter }).GetILGenerator().Emit(OpCodes.Ret);
+                }
+                bitmapImage.CreateTypeInfo();
                 // The suite's reflex summary tables name a font weight.
                 var fontWeight = module.DefineType("System.Windows.FontWeight", TypeAttributes.Public | TypeAttributes.Sealed | TypeAttributes.SequentialLayout, typeof(ValueType)).CreateTypeInfo().AsType();
                 var fontWeights = module.DefineType("System.Windows.FontWeights", TypeAttributes.Public | TypeAttributes.Sealed | TypeAttributes.Abstract);

@@ -1,0 +1,83 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.Serialization;
+using ValbeLia.IxtadorCore.Domain.Model;
+using ValbeLia.IxtadorCoreReporting.Interfaces;
+using ValbeLia.IxtadorSuite;
+using ValbeLia.IxtadorSuite.IxtadorSuiteApplication.Domain.ModelEntities;
+using ValbeLia.IxtadorSuite.Screens.ConfigurationScreen.General;
+using ValbeLia.IxtadorSuite.Source.Screens.ConfigurationScreen.General;
+using ValbeLia.IxtadorSuiteCore.Domain.ModelEntities;
+using Xunit;
+
+namespace IxtadorSuite.Tests
+{
+    /// <summary>
+    /// The configuration dialog over the suite's configuration: OK stores what its pages changed, and
+    /// a session-information list refuses an entry without a name.
+    /// </summary>
+    [Collection(nameof(ScreenTests))]
+    public class ConfigurationScreenTests
+    {
+        /// <summary>
+        /// The dialog's OK has each page store its changes; the whole dialog is not built here, as its
+        /// device page lists the serial ports through WMI, which Mono lacks. The general page stores
+        /// its own choices and the session-information lists edited from it.
+        /// </summary>
+        [Fact]
+        public void TheGeneralPageStoresWhatItAndTheSessionInformationListsChanged()
+        {
+            var primaryEar = Configuration.Instance.GeneralConfiguration.PrimaryEar;
+            var examiners = new ManageExaminersViewModel();
+            var name = "Dr Example " + Guid.NewGuid().ToString("N");
+            using (new NoInstruments())
+            using (var page = new GeneralViewModel(LoadReportManager()))
+            {
+                page.PrimaryEar.Value = page.PrimaryEar.ValueChoices.First(choice => choice != page.PrimaryEar.Value);
+                examiners.New();
+                examiners.ItemName = name;
+                Assert.True(examiners.Save());
+
+                try
+                {
+                    page.SaveChanges(false);
+
+                    var stored = Configuration.Instance.GeneralConfiguration;
+                    Assert.NotEqual(primaryEar, stored.PrimaryEar);
+                    Assert.Contains(stored.Examiners, examiner => examiner.Name == name);
+                    Assert.Same(stored.Examiners, examiners.Items);
+                }
+                finally
+                {
+                    var stored = Configuration.Instance.GeneralConfiguration;
+                    stored.PrimaryEar = primaryEar;
+                    stored.Examiners.Remove(stored.Examiners.First(examiner => examiner.Name == name));
+                }
+            }
+        }
+
+        [Fact]
+        public void AnEntryWithoutANameIsRefused()
+        {
+            var locations = new ManageLocationsViewModel();
+            var count = locations.Items.Count;
+            locations.New();
+            locations.ItemName = "  ";
+
+            Assert.False(locations.Save());
+            Assert.Equal(ManageMode.New, locations.ManageMode);
+            Assert.Equal(count, locations.Items.Count);
+        }
+
+        /// <summary>
+        /// The report manager as the program loads it, by MEF from its folder.
+        /// </summary>
+        private static IReportManagerPlugin LoadReportManager()
+        {
+            var app = (IxtadorSuiteApp)FormatterServices.GetUninitializedObject(typeof(IxtadorSuiteApp));
+            typeof(IxtadorSuiteApp).GetMethod("LoadReportPlugin", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(app, null);
+            return (IReportManagerPlugin)typeof(IxtadorSuiteApp).GetField("reportManager", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(app);
+        }
+    }
+}
