@@ -57,6 +57,14 @@ namespace EvnoVik
             return Serialize(Encoding.UTF8);
         }
 
+        /// <summary>
+        /// A copy that shares nothing with this session, made through its XML form.
+        /// </summary>
+        public AudSession DeepCopy()
+        {
+            return Deserialize(Serialize());
+        }
+
         public static AudSession Deserialize(string xml)
         {
             return SessionXml.Deserialize<AudSession>(xml);
