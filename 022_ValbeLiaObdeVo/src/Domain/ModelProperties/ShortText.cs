@@ -1,5 +1,6 @@
 using System;
 using ValbeLia.IxtadorCore.Framework;
+using ValbeLia.IxtadorCore.Util;
 
 namespace ValbeLia.IxtadorCore.Domain.ModelProperties
 {
@@ -48,6 +49,14 @@ namespace ValbeLia.IxtadorCore.Domain.ModelProperties
         public static implicit operator string(ShortText shortText)
         {
             return shortText?.text;
+        }
+
+        /// <summary>
+        /// The text cut to at most maxLength characters.
+        /// </summary>
+        public string Truncate(int maxLength)
+        {
+            return StringUtil.Truncate(text, maxLength);
         }
 
         public bool IsEmpty()
