@@ -100,7 +100,7 @@ namespace ValbeLia.IxtadorCore.Util
 		}
 
 		//------------------------------------------
-		public static string PlainTextToRtf(string plainText)
+		public static string PlainTextToRtf(this string plainText)
 		{
 			using (MemoryStream memoryStream = new MemoryStream())
 			{
@@ -183,7 +183,7 @@ namespace ValbeLia.IxtadorCore.Util
 		}
 
 		//------------------------------------------
-		public static string RtfToPlainText(string rtf)
+		public static string RtfToPlainText(this string rtf)
 		{
 			using (MemoryStream memoryStream = new MemoryStream())
 			{
@@ -261,7 +261,7 @@ namespace ValbeLia.IxtadorCore.Util
 		/// <param name="test"></param>
 		/// <returns></returns>
 		//------------------------------------------
-		public static bool IsRtfText(string test)
+		public static bool IsRtfText(this string test)
 		{
 			if (string.IsNullOrEmpty(test)) return false;
 			if (test.StartsWith(@"{\rtf")) return true;
