@@ -69,6 +69,14 @@ namespace ValbeLia.IxtadorSuiteCore.Domain.ModelEntities
         }
 
         /// <summary>
+        /// This data as the XML text of its element; the object source constructor reads it back.
+        /// </summary>
+        public string GetSerializedValue()
+        {
+            return SerializableUtil.Serialize(this);
+        }
+
+        /// <summary>
         /// Equal when both hold the same device session, compared as its XML text, with the same
         /// generated mark; so a session read back equals the one that was written.
         /// </summary>
