@@ -15,6 +15,14 @@ namespace ValbeLia.SyteRio.Model.Components
     public class WideBandUserComponentType : ComponentType<WideBandUserComponentType>
     {
         /// <summary>
+        /// The label and default header are the resource WideBandUserGraphPhrase, not one named after the type.
+        /// </summary>
+        public WideBandUserComponentType()
+        {
+            Label = DefaultHeader = Properties.Resources.WideBandUserGraphPhrase;
+        }
+
+        /// <summary>
         /// Builds a preview visual from a default user tab configuration, not from saved settings,
         /// using the given data provider.
         /// </summary>
