@@ -8,8 +8,9 @@ namespace ValbeLia.IxtadorSuite.Noah
     using Himsa.Noah.Modules;
 
     using ValbeLia.IxtadorCore.Domain.ModelEntities;
-    using ValbeLia.IxtadorCore.Persistence;
     using ValbeLia.IxtadorCore.Util;
+
+    using Session = ValbeLia.IxtadorCore.Domain.ModelEntities.Session;
 
     internal static class NoahToSuiteJournal
     {

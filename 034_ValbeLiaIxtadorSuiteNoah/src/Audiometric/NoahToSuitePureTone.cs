@@ -1,6 +1,6 @@
 using ValbeLia.IxtadorCore.Domain.ModelProperties;
 using ValbeLia.IxtadorCore.Util;
-using ValbeLia.IxtadorSuite.Core.Domain.Audiometry;
+using ValbeLia.GaldaLin.Domain;
 using ValbeLia.GaldaLin.GaldaLin.Domain.Model;
 using System;
 using System.Collections.Generic;

@@ -320,9 +320,10 @@ namespace ValbeLia.IxtadorSuite.Noah.Audiometric
 
                 speechPoint.IntensityLevel = new Decibel(Convert.ToDouble(noahSpeechPoint.StimulusLevel));
                 speechPoint.Score = new Percent((double)noahSpeechPoint.ScorePercent);
-                // The product goes through Convert.ToInt16, which rounds half to even and throws
-                // above 32767. For example 25 words times 0.5 gives 12.5, stored as 12.
-                speechPoint.TotalWordsRepeatedCorrectly = (int)Convert.ToInt16(numberOfWordsInList * Convert.ToDouble(noahSpeechPoint.ScorePercent));
+                // The score is a percentage of the words in the list. The product goes through
+                // Convert.ToInt16, which rounds half to even. For example 25 words at 50 percent
+                // gives 12.5, stored as 12.
+                speechPoint.TotalWordsRepeatedCorrectly = (int)Convert.ToInt16(numberOfWordsInList * Convert.ToDouble(noahSpeechPoint.ScorePercent) / 100);
                 // Masking level is set only when the source flags it as specified; otherwise it
                 // stays null.
                 speechPoint.IntensityMaskingLevel = noahSpeechPoint.MaskingLevelSpecified ? new Decibel((double)noahSpeechPoint.MaskingLevel) : null;

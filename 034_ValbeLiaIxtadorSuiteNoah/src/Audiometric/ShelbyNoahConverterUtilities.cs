@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
-using ValbeLia.IXTADOR.AudiometryModule;
 using ValbeLia.IxtadorCoreReporting;
 using EvnoVik;
 

@@ -527,7 +527,8 @@ namespace ValbeLia.IxtadorSuite.Noah.Impedance
                 // Only tests whose curves have at least two points are diagnostic, the complement
                 // of the screening rule.
                 foreach (var test in noahSession.ReflexTest.Where(x => x.ReflexCurve?.ReflexPoint != null && x.ReflexCurve.ReflexPoint.Length > 1 && x.ImpedanceMeasurementCondition.TestType.EqualsOneOf(
-                    ReflexTestType_Type.AutoThresholdSearch, ReflexTestType_Type.Reflex, ReflexTestType_Type.Multiplexed, ReflexTestType_Type.Sequence)))
+                    ReflexTestType_Type.AutoThresholdSearch, ReflexTestType_Type.Reflex, ReflexTestType_Type.Multiplexed, ReflexTestType_Type.Sequence,
+                    ReflexTestType_Type.UpDown, ReflexTestType_Type.SimpsonChristie)))
                 {
                     // Records without a pressure or probe frequency are skipped rather than
                     // failing the whole batch.
@@ -555,7 +556,7 @@ namespace ValbeLia.IxtadorSuite.Noah.Impedance
                             .FirstOrDefault()
                     };
 
-                    diagnosticReflex.ThresholdSeek = test.ImpedanceMeasurementCondition.TestType.Equals(ReflexTestType_Type.AutoThresholdSearch) ? OnOff.On : OnOff.Off;
+                    diagnosticReflex.ThresholdSeek = test.ImpedanceMeasurementCondition.TestType.EqualsOneOf(ReflexTestType_Type.AutoThresholdSearch, ReflexTestType_Type.UpDown) ? OnOff.On : OnOff.Off;
 
                     if (ParseUtil.TryParseInt(test.ImpedanceMeasurementCondition.Pressure, out var testPressure))
                     {

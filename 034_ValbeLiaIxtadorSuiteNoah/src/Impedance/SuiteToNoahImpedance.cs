@@ -2,16 +2,14 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
-using ValbeLia.IxtadorCore.Domain.DataMapper.Impedance;
 using ValbeLia.IxtadorCore.Domain.ModelEntities;
-using ValbeLia.IxtadorCore.Domain.ModelEntities.Impedance;
 using ValbeLia.IxtadorCore.Domain.Model;
 using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorCore.Util;
 using NLog;
 using ValbeLia.IxtadorTympanometry.Domain.Model;
 using ValbeLia.IxtadorTympanometry.Domain.ModelEntities;
-using ValbeLia.IxtadorTympanometry.Domain.ResourceDictionary;
+using ValbeLia.IxtadorTympanometry.Domain;
 
 namespace ValbeLia.IxtadorSuite.Noah.Impedance 
 {
@@ -482,13 +480,13 @@ namespace ValbeLia.IxtadorSuite.Noah.Impedance
             // signaltype is on test
             if (test.Activator != null)
             {
-                // For pure tones the stimulus name itself is written as Frequency. Any stimulus
+                // For pure tones the tone's frequency in Hz is written as Frequency. Any stimulus
                 // not listed here becomes MultiTone.
                 if (test.Activator.EqualsOneOf(Stimulus.Tone250Hz, Stimulus.Tone500Hz, Stimulus.Tone1000Hz,
                     Stimulus.Tone2000Hz, Stimulus.Tone4000Hz))
                 {
                     condition.SignalType = SignalType_Type.PureTone;
-                    condition.Frequency = (test.Activator).ToString();
+                    condition.Frequency = ImpedanceDataConverter.StimulusStringMap.Where(tuple => Equals(tuple.Item2, test.Activator)).Select(tuple => tuple.Item1).FirstOrDefault();
                 }
                 else if (Equals(test.Activator, Stimulus.BroadBandNoise))
                     condition.SignalType = SignalType_Type.BroadBandNoise;
@@ -543,7 +541,7 @@ namespace ValbeLia.IxtadorSuite.Noah.Impedance
                                                            Stimulus.Tone2000Hz, Stimulus.Tone4000Hz))
                 {
                     condition.SignalType = SignalType_Type.PureTone;
-                    condition.Frequency = (reflexData.ReflexFrequency).ToString();
+                    condition.Frequency = ImpedanceDataConverter.StimulusStringMap.Where(tuple => Equals(tuple.Item2, reflexData.ReflexFrequency)).Select(tuple => tuple.Item1).FirstOrDefault();
                 }
                 else if (Equals(reflexData.ReflexFrequency, Stimulus.BroadBandNoise))
                     condition.SignalType = SignalType_Type.BroadBandNoise;
@@ -615,7 +613,7 @@ namespace ValbeLia.IxtadorSuite.Noah.Impedance
                 if (test.Activator.EqualsOneOf(Stimulus.Tone250Hz, Stimulus.Tone500Hz, Stimulus.Tone1000Hz, Stimulus.Tone2000Hz, Stimulus.Tone4000Hz))
                 {
                     condition.SignalType = SignalType_Type.PureTone;
-                    condition.Frequency = (test.Activator).ToString();
+                    condition.Frequency = ImpedanceDataConverter.StimulusStringMap.Where(tuple => Equals(tuple.Item2, test.Activator)).Select(tuple => tuple.Item1).FirstOrDefault();
                 }
                 else if (Equals(test.Activator, Stimulus.BroadBandNoise))
                     condition.SignalType = SignalType_Type.BroadBandNoise;

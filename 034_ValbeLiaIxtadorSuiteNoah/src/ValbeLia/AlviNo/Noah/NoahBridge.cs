@@ -26,7 +26,6 @@ using ValbeLia.IxtadorSuite.Noah.Impedance;
 using ValbeLia.IxtadorSuite.Noah.Source.AudiogramMetadata;
 using ValbeLia.IxtadorSuiteCore.Domain.ModelEntities;
 using ValbeLia.IxtadorSuiteCore.ExportImport;
-using ValbeLia.IxtadorSuiteCore.Ixtador.Noah;
 using ValbeLia.IxtadorSuiteCore.Util;
 using ValbeLia.IxtadorTympanometry.Domain.Model;
 using ValbeLia.IxtadorTympanometry.Domain.ModelEntities;
