@@ -1,5 +1,4 @@
 using ValbeLia.IxtadorCoreReporting.Interfaces;
-using ValbeLia.IxtadorSuite.Audiometry;
 using ValbeLia.IxtadorSuite.Noah.Source;
 using ValbeLia.IxtadorSuite.Reports;
 using ValbeLia.IxtadorSuite.Util;

@@ -19,6 +19,8 @@ using DecayTympanometry = ValbeLia.IxtadorTympanometry.Domain.ModelEntities.Deca
 
 namespace ValbeLia.IxtadorSuite.Noah.Impedance
 {
+    using Util = ValbeLia.IxtadorTympanometry.Domain.Util;
+
     public static class SuiteToNoahImpedanceHelper
     {
         #region properties
