@@ -1,26 +1,34 @@
 namespace ValbeLia.IxtadorSuite.Screens.MainScreen.Audiometry.SpeechViews
 {
     using ValbeLia.IxtadorCore.Framework;
+    using ValbeLia.IxtadorCore.Util;
     using ValbeLia.IxtadorSuite.Domain.ModelEntities;
 
     /// <summary>
-    /// View model of the speech measures table, in its smallest form (the screens are part two of
-    /// 031).
+    /// View model of the speech measures table: the speech measures of each ear of the open session.
     /// </summary>
     public class SpeechMeasureViewModel : ViewModel
     {
         public SpeechMeasureViewModel(IMainOffice mainOffice)
         {
             MainOffice = mainOffice;
+            PrimaryEarViewModel = new SpeechMeasureEarViewModel(mainOffice, mainOffice.PrimaryEar);
+            SecondaryEarViewModel = new SpeechMeasureEarViewModel(mainOffice, EarUtil.GetOtherEar(mainOffice.PrimaryEar));
         }
 
         public IMainOffice MainOffice { get; }
+
+        public SpeechMeasureEarViewModel PrimaryEarViewModel { get; }
+
+        public SpeechMeasureEarViewModel SecondaryEarViewModel { get; }
 
         /// <summary>
         /// Shows the speech measures of the open session.
         /// </summary>
         public void Refresh()
         {
+            PrimaryEarViewModel.UpdateData();
+            SecondaryEarViewModel.UpdateData();
         }
     }
 }
