@@ -17,7 +17,6 @@ namespace IxtadorSuite.Tests
     /// The configuration dialog over the suite's configuration: OK stores what its pages changed, and
     /// a session-information list refuses an entry without a name.
     /// </summary>
-    [Collection(nameof(ScreenTests))]
     public class ConfigurationScreenTests
     {
         /// <summary>

@@ -28,7 +28,6 @@ namespace IxtadorSuite.Tests
     /// The main screen's tabs, each built over a session the test opens in the office: every tab
     /// shows that session's tests of its kind.
     /// </summary>
-    [Collection(nameof(ScreenTests))]
     public class ScreenTests : IDisposable
     {
         private readonly NoInstruments noInstruments = new NoInstruments();
