@@ -291,7 +291,7 @@ namespace ZALNERO.Atlas.Adapter
 
     private bool ExistsApplication(string id)
     {
-      throw new NotImplementedException();
+      return appSettings.Contains(id);
     }
 
     private bool ExistsDatabase(string id)

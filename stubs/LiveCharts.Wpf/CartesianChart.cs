@@ -1,11 +1,10 @@
-// Stand-in for LiveCharts 0.9 for WPF (namespaces LiveCharts, LiveCharts.Events, LiveCharts.Wpf and
+// Stand-in for LiveCharts 0.9 for WPF (namespaces LiveCharts, LiveCharts.Wpf and
 // LiveCharts.Wpf.Charts.Base, not served here). The chart is a renderer: a plain WPF control that holds
 // its axes and series, with the members the report code uses. It draws nothing.
 using System;
 using System.Collections.ObjectModel;
 using System.Windows;
 using System.Windows.Controls;
-using LiveCharts.Events;
 
 namespace LiveCharts
 {
@@ -13,11 +12,6 @@ namespace LiveCharts
     public class SeriesCollection : ObservableCollection<object>
     {
     }
-}
-
-namespace LiveCharts.Events
-{
-    public delegate void UpdaterTickHandler(object sender);
 }
 
 namespace LiveCharts.Wpf
@@ -54,9 +48,6 @@ namespace LiveCharts.Wpf.Charts.Base
 {
     public abstract class Chart : UserControl
     {
-        /// <summary>Raised each time the chart is updated.</summary>
-        public event UpdaterTickHandler UpdaterTick;
-
         public AxesCollection AxisX { get; set; } = new AxesCollection();
 
         public AxesCollection AxisY { get; set; } = new AxesCollection();
@@ -67,7 +58,6 @@ namespace LiveCharts.Wpf.Charts.Base
         public void Update(bool restartView, bool force)
         {
             InvalidateVisual();
-            UpdaterTick?.Invoke(this);
         }
     }
 }

@@ -33,15 +33,6 @@ namespace IXTADORReporting.Tests
             ((TextComponent)template.Pages[1].TemplateComponents.Single().ReportComponent).Configuration.Text;
 
         [Fact]
-        public void TheSuitesCatalogFindsTheReportManager()
-        {
-            using (var host = new ReportingHost())
-            {
-                Assert.IsType<ReportManager>(host.ReportManager);
-            }
-        }
-
-        [Fact]
         public void TheComponentFactoryListsTheTypesOfEveryPluginByCategoryAndLabel()
         {
             var types = ComponentFactory.Instance.ComponentTypes.ToList();

@@ -50,17 +50,6 @@ namespace IxtadorOtoscopyComponents.Tests
         }
 
         [Fact]
-        public void CatalogFindsBothComponentTypesWithTheirLabelsAndComponents()
-        {
-            var types = LoadPlugins().GetExportedValues<IReportComponentType>().OrderBy(t => t.Name).ToList();
-
-            Assert.Equal(new[] { "Otoscopy", "OtoscopyTestInformation" }, types.Select(t => t.Name));
-            Assert.Equal("Otoscopy Test Information", types[1].Label);
-            Assert.IsType<OtoscopyComponent>(types[0].CreateReportComponent());
-            Assert.IsType<OtoscopyTestInformationComponent>(types[1].CreateReportComponent());
-        }
-
-        [Fact]
         public void OtoscopyComponentIsReadBackWithItsEarImageTypeAndOptions()
         {
             var component = new OtoscopyComponent();

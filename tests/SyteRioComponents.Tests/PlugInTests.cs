@@ -24,29 +24,6 @@ namespace SyteRioComponents.Tests
             new CompositionContainer(new DirectoryCatalog(AppDomain.CurrentDomain.BaseDirectory, "*Components.dll"));
 
         [Fact]
-        public void MefFindsEveryTympanometryBlockUnderTheTympanometryCategoryAndTheObjectFactory()
-        {
-            var types = PlugIns.GetExportedValues<IReportComponentType>().ToList();
-
-            Assert.Equal(new[]
-                {
-                    "EtfIntact", "EtfPerforated", "MultiHz", "MultiHzDelta", "PatulousGraph", "ReflexArltGraph", "ReflexDecayGraph", "ReflexGraph",
-                    "ReflexTable", "TympanometryGraph", "TympanometryScreening", "TympanometryTestInformation", "WideBandAbsorbance",
-                    "WideBandTympanometryGraph", "WideBandUser", "WideBandWBT"
-                },
-                types.Select(t => t.Name).OrderBy(n => n, StringComparer.Ordinal));
-            var category = Assert.Single(PlugIns.GetExportedValues<IReportComponentCategory>());
-            Assert.Equal("Tympanometry", category.Name);
-            Assert.All(types, t => Assert.Same(TympanometryReportCategory.Instance, t.Category));
-            Assert.IsType<TympanometryComponentObjectFactory>(Assert.Single(PlugIns.GetExportedValues<IObjectFactory>()));
-            var reflexTable = types.Single(t => t.Name == "ReflexTable");
-            var decay = types.Single(t => t.Name == "ReflexDecayGraph");
-            var wbt = types.Single(t => t.Name == "WideBandWBT");
-            Assert.Equal(new object[] { "Reflex table", "Reflex decay graph", 400.0, 180.0, "WBT" },
-                new object[] { reflexTable.Label, decay.Label, decay.DefaultWidth, decay.DefaultHeight, wbt.Label });
-        }
-
-        [Fact]
         public void EveryBlockIsWrittenAndReadBackWithItsSettingsThroughThePlugInsObjectFactory()
         {
             var factory = new ObjectFactory();

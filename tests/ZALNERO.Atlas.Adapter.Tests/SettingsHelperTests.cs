@@ -67,7 +67,10 @@ namespace ZALNERO.Atlas.Adapter.Tests
       {
         new SettingsHelper(new HostSettings(), (IAdapterModel) null).SetSetting(this, "Port", SettingScope.Application, 4711);
 
-        Assert.Equal(4711, new SettingsHelper(new HostSettings(), (IAdapterModel) null).GetSetting<int>("Port", SettingScope.Application));
+        var helper = new SettingsHelper(new HostSettings(), (IAdapterModel) null);
+        Assert.Equal(4711, helper.GetSetting<int>("Port", SettingScope.Application));
+        Assert.True(helper.Exists("Port", SettingScope.Application));
+        Assert.False(helper.Exists("Host", SettingScope.Application));
       }
       finally
       {

@@ -23,7 +23,7 @@ namespace ZALNERO.Atlas.Adapter.Listener
     {
       add
       {
-        if (error == null || error.GetInvocationList().All(element => !element.Equals(value)))
+        if (error == null || error.GetInvocationList().All(element => element != value))
         {
           error += value;
         }
@@ -36,7 +36,7 @@ namespace ZALNERO.Atlas.Adapter.Listener
     {
       add
       {
-        if (changed == null || changed.GetInvocationList().All(element => !element.Equals(value)))
+        if (changed == null || changed.GetInvocationList().All(element => element != value))
         {
           changed += value;
         }

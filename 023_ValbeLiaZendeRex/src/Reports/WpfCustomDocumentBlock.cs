@@ -9,7 +9,6 @@ using Telerik.Windows.Controls;
 using ValbeLia.IxtadorCore.Configurations;
 using ValbeLia.IxtadorCoreReporting.Source.Interfaces;
 using Ixtador.Audiogram.ViewModels;
-using LiveCharts.Events;
 using LiveCharts.Wpf;
 using LiveCharts;
 using LiveCharts.Wpf.Charts.Base;
