@@ -3,14 +3,18 @@ using System.IO;
 using System.Linq;
 using System.Windows;
 using System.Xml.Linq;
+using Ixtador.Wpf.Model;
 using ValbeLia.BrisaLor;
 using ValbeLia.BrisaLor.Services;
 using ValbeLia.ElreBex.Model.Components;
+using ValbeLia.GaldaLin.Domain.Model;
+using ValbeLia.IxtadorCore.Domain.Model;
 using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorCore.Util;
 using ValbeLia.IxtadorCore.Xml;
 using ValbeLia.IxtadorCoreReporting.Model;
 using ValbeLia.IxtadorCoreReporting.Views;
+using ValbeLia.SyriTra.Model.Components;
 using Xunit;
 
 namespace IXTADORReporting.Tests
@@ -73,6 +77,35 @@ namespace IXTADORReporting.Tests
 
                 Assert.Empty(service.GetTemplateInfoList());
                 Assert.False(File.Exists(Path.Combine(host.TemplateRepositoryDirectoryPath, "Audio.xml")));
+            }
+        }
+
+        [Fact]
+        public void AChoiceChangedInAComponentsConfigurationIsSavedIntoIt()
+        {
+            using (var host = new ReportingHost())
+            {
+                host.Start();
+                var template = new Template { Name = "Table" };
+                var tableType = ComponentFactory.Instance.ComponentTypes.Single(type => type.Name == "AudiogramTable");
+                template.AddPage().AddComponent(tableType, template.Configuration, new Point(40, 60));
+                var table = (AudiogramTableComponent)template.Pages[1].TemplateComponents.Single().ReportComponent;
+
+                // The view model the editor's component dialog shows under the component's own settings.
+                var viewModel = (ComponentConfigurationViewModel)table.CreateReportComponentConfigurationViewModel();
+                var layout = viewModel.ConfigurationItems.OfType<EnumerationItemViewModel<Ear>>().Single();
+                var transducer = viewModel.ConfigurationItems.OfType<ListItemViewModel<TransducerTypes>>().Single();
+                Assert.Equal(new[] { Ear.Right, Ear.Left }, layout.Item.ValueChoices);
+                Assert.Equal(Ear.Right, layout.Item.Value);
+                Assert.False(viewModel.IsChanged());
+
+                layout.Item.Value = Ear.Left;
+                transducer.Item.Value = TransducerTypes.Speakers;
+                Assert.True(viewModel.IsChanged());
+                viewModel.SaveChanges();
+
+                Assert.Same(Ear.Left, table.Configuration.Layout);
+                Assert.Same(TransducerTypes.Speakers, table.Configuration.TransducerType);
             }
         }
 

@@ -86,6 +86,13 @@ namespace Ixtador.Wpf.Model
         public static readonly string ItemPropertyName = GetPropertyName(x => x.Item);
         private ValbeLia.IxtadorCore.Framework.Property.ViewModelPropertyFactory<EnumerationItemViewModel<T>> propertyFactory;
 
+        public EnumerationItemViewModel(EnumerationConfigurationItem<T> configurationItem)
+        {
+            this.configurationItem = configurationItem;
+            propertyFactory = new ValbeLia.IxtadorCore.Framework.Property.ViewModelPropertyFactory<EnumerationItemViewModel<T>>(OnPropertyChangedEvent);
+            propertyFactory.CreateProperty(ItemPropertyName, configurationItem.Label, configurationItem.ToolTip, out enumerationProperty, configurationItem.Mapper.Keys, configurationItem.GetValue());
+        }
+
         public ValbeLia.IxtadorCore.Framework.Property.IViewModelProperty<T> Item
         {
             get
@@ -549,6 +556,16 @@ namespace Ixtador.Wpf.Model
         private readonly ValbeLia.IxtadorCore.Framework.Property.Property<int> maxValueProperty;
         private readonly ValbeLia.IxtadorCore.Framework.Property.ViewModelPropertyFactory<IntegerItemViewModel> propertyFactory;
         private bool isChanged;
+
+        public IntegerItemViewModel(IntegerConfigurationItem<T> configurationItem)
+        {
+            this.configurationItem = configurationItem;
+            propertyFactory = new ValbeLia.IxtadorCore.Framework.Property.ViewModelPropertyFactory<IntegerItemViewModel>(OnPropertyChangedEvent);
+            propertyFactory.CreateProperty(ItemPropertyName, configurationItem.Label, configurationItem.ToolTip, out integerConfigurationProperty, configurationItem.GetValue());
+            propertyFactory.CreateProperty(MinValuePropertyName, out minValueProperty, configurationItem.MinValue);
+            propertyFactory.CreateProperty(MaxValuePropertyName, out maxValueProperty, configurationItem.MaxValue);
+        }
+
         public override ValbeLia.IxtadorCore.Framework.Property.IViewModelProperty<IntegerConfigurationItem> Item
         {
             get { return null; }

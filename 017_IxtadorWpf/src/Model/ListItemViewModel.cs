@@ -34,6 +34,13 @@ namespace Ixtador.Wpf.Model
         private readonly ViewModelProperty<T> enumerationProperty;
         private ViewModelPropertyFactory<ListItemViewModel<T>> propertyFactory;
 
+        public ListItemViewModel(ListConfigurationItem<T> configurationItem)
+        {
+            this.configurationItem = configurationItem;
+            propertyFactory = new ViewModelPropertyFactory<ListItemViewModel<T>>(OnPropertyChangedEvent);
+            propertyFactory.CreateProperty(ItemPropertyName, configurationItem.Label, configurationItem.ToolTip, out enumerationProperty, configurationItem.Mapper.Keys, configurationItem.GetValue());
+        }
+
         public IViewModelProperty<T> Item
         {
             get { return enumerationProperty; }
