@@ -2,6 +2,7 @@ extern alias vsport;
 
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using System.Text;
 using System.Xml.Linq;
@@ -9,11 +10,13 @@ using System.Xml.Serialization;
 using ValbeLia.GalvoTor.Facades.TympStar;
 using ValbeLia.Instruments.Common;
 using ValbeLia.Instruments.Legacy.Communication;
+using ValbeLia.Instruments.Tympanometers.TympStarClassic.Messages.Output;
 using ValbeLia.Instruments.Tympanometers.TympStarPro.Xml.One_One;
 using TestSupport;
 using Xunit;
 using RxCharHandler = vsport::VSPortLib._IVSPortAxEvents_OnRxCharEventHandler;
 using VSPortAx = vsport::VSPortLib.VSPortAx;
+using ReflexTestResults = ValbeLia.IxtadorTympanometry.Domain.Model.ReflexTestResults;
 
 namespace GalvoTor.Tests
 {
@@ -45,7 +48,9 @@ namespace GalvoTor.Tests
         /// <summary>
         /// A TympStar Pro 1.1 session with the given tympanograms.
         /// </summary>
-        private static XElement Session(params TympanometryDataGroup[] tympanograms)
+        private static XElement Session(params TympanometryDataGroup[] tympanograms) => Session(null, tympanograms);
+
+        private static XElement Session(ScreenerData screener, params TympanometryDataGroup[] tympanograms)
         {
             var client = new Client
             {
@@ -59,7 +64,8 @@ namespace GalvoTor.Tests
                     ProbeSerialNumber = "PRB1",
                     Created = new DateTime(2020, 5, 4, 13, 30, 0),
                     TestDataSettings = new TestDataSettings { TympanometryDataSettings = new TympanometryDataSettings { Gradient = Gradient.Off } },
-                    TestDataSet = new TestDataSet { TympanometryDataSet = tympanograms }
+                    TestDataSet = new TestDataSet { TympanometryDataSet = tympanograms },
+                    ScreenerTestDataSet = screener == null ? null : new[] { screener }
                 }
             };
 
@@ -98,6 +104,18 @@ namespace GalvoTor.Tests
                 }
             };
 
+        /// <summary>
+        /// An ipsilateral reflex screening of the right ear after its tympanogram.
+        /// </summary>
+        private static ScreenerData Screener(params ReflexResult[] results) =>
+            new ScreenerData
+            {
+                EarSide = EarSide.Right,
+                ProbeToneFrequency = ProbeToneFrequency.Item226Hz,
+                TympanometryDataSet = new[] { Tympanogram() },
+                ReflexDataSets = results.Select(result => new[] { new ReflexDataGroup { StimulusEar = StimulusEar.Ipsi, Stimulus = Stimulus.PureTone1000, ReflexResult = result } }).ToArray()
+            };
+
         private static void AssertRecord(string record, char recordType)
         {
             Assert.Equal('|', record[0]);
@@ -133,6 +151,19 @@ namespace GalvoTor.Tests
             var patient = port.Send("|1020");
             AssertRecord(patient, '9');
             Assert.Contains("Jane Doe", patient);
+        }
+
+        [Fact]
+        public void TheScreenerRecordReadsBackThePresentAndTheAbsentReflex()
+        {
+            source.Session = Session(Screener(ReflexResult.Yes, ReflexResult.NR));
+
+            var record = port.Send("|119001");
+            AssertRecord(record, '8');
+
+            var screener = Assert.IsType<ScreeningTympOutputMessage>(TympStarOutputMessageFactory.Instance.DecodeMessage(record.Substring(1, record.Length - 5)));
+            Assert.Equal(ReflexTestResults.Yes, screener.Reflex1Result);
+            Assert.Equal(ReflexTestResults.NR, screener.Reflex2Result);
         }
 
         [Fact]

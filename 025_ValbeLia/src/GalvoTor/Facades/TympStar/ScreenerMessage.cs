@@ -195,19 +195,19 @@ namespace ValbeLia.GalvoTor.Facades.TympStar
         }
 
         /// <summary>
-        /// Maps a reflex result to its code character: '1' for not present, '2' for present, '3'
-        /// for indeterminate, and '-' for anything else.
+        /// Maps a reflex result to its code character: '2' for no reflex, '3' for present, '4'
+        /// (not tested) for an error, and '-' for anything else.
         /// </summary>
         private char GetReflexResult(ReflexResult reflexResult)
         {
             switch (reflexResult)
             {
                 case ReflexResult.NR:
-                    return '1';
-                case ReflexResult.Yes:
                     return '2';
-                case ReflexResult.Error:
+                case ReflexResult.Yes:
                     return '3';
+                case ReflexResult.Error:
+                    return '4';
             }
 
             return '-';
