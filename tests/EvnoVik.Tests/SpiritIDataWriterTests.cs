@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Xml.Linq;
+using TestSupport;
 using Xunit;
 
 namespace EvnoVik.Tests
@@ -13,7 +14,7 @@ namespace EvnoVik.Tests
         [Fact]
         public void SessionIsWrittenInTheSpiritILayout()
         {
-            ProvideMountainTimeZone();
+            MountainTimeZone.Provide();
             var client = Client.Deserialize(SessionSample.Xml);
 
             var writer = new Spirit_I_DataWriter(client, "2021-03-04T10:20:30-07:00");
@@ -57,25 +58,6 @@ namespace EvnoVik.Tests
             Assert.Equal("15", speech[1].Element(Ns + "SpeechPoint").Element(Ns + "WordsRepeatedCorrect").Value);
             Assert.NotNull(session.Element(Ns + "SpeechData").Descendants(Ns + "PhoneMultiCurve").SingleOrDefault());
             Assert.Equal("25", session.Element("AutomatedAudiometry").Descendants("StimulusLevel").Single().Value);
-        }
-
-        /// <summary>
-        /// The writer converts times to "Mountain Standard Time", a Windows time-zone id; where the
-        /// host knows only tz database names, the zone is given under that id from America/Denver.
-        /// </summary>
-        private static void ProvideMountainTimeZone()
-        {
-            try
-            {
-                TimeZoneInfo.FindSystemTimeZoneById("Mountain Standard Time");
-            }
-            catch (TimeZoneNotFoundException)
-            {
-                var zones = Path.Combine(Path.GetTempPath(), "evnovik-tests-zoneinfo");
-                Directory.CreateDirectory(zones);
-                File.Copy("/usr/share/zoneinfo/America/Denver", Path.Combine(zones, "Mountain Standard Time"), true);
-                Environment.SetEnvironmentVariable("TZDIR", zones);
-            }
         }
     }
 }

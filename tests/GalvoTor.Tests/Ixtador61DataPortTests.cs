@@ -1,6 +1,8 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Runtime.Serialization;
 using System.Text;
 using System.Threading.Tasks;
 using System.Xml.Linq;
@@ -13,6 +15,8 @@ using ValbeLia.Instruments.Common;
 using ValbeLia.Instruments.Legacy.Communication;
 using ValbeLia.IxtadorCore.Domain.Model;
 using ValbeLia.IxtadorCore.Util;
+using ValbeLia.PublicInterface;
+using ValbeLia.SpiritDeviceConnector.Instruments.DeviceConnection;
 using TestSupport;
 using Xunit;
 
@@ -74,11 +78,31 @@ namespace GalvoTor.Tests
                 new XElement(Ns + "IntensityMT", intensityMt),
                 new XElement(Ns + "IntensityMTMasked", masking));
 
+        /// <summary>
+        /// The same results as <see cref="Session"/>, as a second-generation audiometer (Shelby)
+        /// records them.
+        /// </summary>
+        private const string SpiritIISession = @"<Client><FirstName>Jane</FirstName><LastName>Doe</LastName><DateOfBirth>1970-01-01</DateOfBirth><Sessions>
+  <AudSession CreatedDate=""2021-03-04T10:20:30"">
+    <DeviceInfo><Transducers><Transducer GUID=""t-phone""><Name>TDH39</Name><Type>Phone</Type></Transducer><Transducer GUID=""t-bone""><Name>B71</Name><Type>Bone</Type></Transducer></Transducers></DeviceInfo>
+    <AudSettings><SymbolSet>USA</SymbolSet><FrequencyRange>Standard</FrequencyRange><BCSignalOutput>BoneConductor</BCSignalOutput></AudSettings>
+    <AudData><PureToneData><PureToneTest TestType=""HL"">
+      <AudMeasurementConditions GUID=""r-ac""><EarSide>Right</EarSide><StimulusSignalType>PureTone</StimulusSignalType><StimulusSignalPresentationType>Steady</StimulusSignalPresentationType><StimulusSignalOutput>AirConductor</StimulusSignalOutput><HearingCondition>Unaided</HearingCondition></AudMeasurementConditions>
+      <AudMeasurementConditions GUID=""l-bcm""><EarSide>Left</EarSide><StimulusSignalType>PureTone</StimulusSignalType><StimulusSignalPresentationType>Steady</StimulusSignalPresentationType><StimulusSignalOutput>BoneConductor</StimulusSignalOutput><HearingCondition>Unaided</HearingCondition><MaskingSignalType>NarrowBandNoise</MaskingSignalType><MaskingSignalOutput>AirConductor</MaskingSignalOutput></AudMeasurementConditions>
+      <AudTonePoint CreateDate=""2021-03-04T10:21:00""><AudMeasConditionGUID>r-ac</AudMeasConditionGUID><CreationIndex>0</CreationIndex><StimulusFrequency>1000</StimulusFrequency><StimulusLevel>20</StimulusLevel><TonePointStatus>Normal</TonePointStatus><TransducerGuid>t-phone</TransducerGuid></AudTonePoint>
+      <AudTonePoint CreateDate=""2021-03-04T10:22:00""><AudMeasConditionGUID>l-bcm</AudMeasConditionGUID><CreationIndex>1</CreationIndex><StimulusFrequency>500</StimulusFrequency><StimulusLevel>30</StimulusLevel><TonePointStatus>Normal</TonePointStatus><MaskingEarSide>Right</MaskingEarSide><MaskingFrequency>500</MaskingFrequency><MaskingLevel>50</MaskingLevel><TransducerGuid>t-bone</TransducerGuid></AudTonePoint>
+    </PureToneTest></PureToneData></AudData>
+  </AudSession></Sessions></Client>";
+
         private string Ask(string command)
         {
             var bytes = Encoding.ASCII.GetBytes(command + "\n");
             toPort.Write(bytes, 0, bytes.Length);
+            return Answer();
+        }
 
+        private string Answer()
+        {
             var reading = Task.Run(() =>
             {
                 var record = new StringBuilder();
@@ -90,7 +114,7 @@ namespace GalvoTor.Tests
 
                 return record.ToString();
             });
-            Assert.True(reading.Wait(TimeSpan.FromSeconds(10)), "No answer to " + command);
+            Assert.True(reading.Wait(TimeSpan.FromSeconds(10)), "No answer");
             return reading.Result;
         }
 
@@ -119,8 +143,26 @@ namespace GalvoTor.Tests
             Assert.StartsWith(":5", shortData);
             AssertChecksum(shortData);
 
+            AssertTestBattery(Ask(":5473"));
+        }
+
+        [Fact]
+        public void ASecondGenerationSourcesSessionIsAnsweredInTheSpiritILayout()
+        {
+            MountainTimeZone.Provide();
+            var shelby = (SpiritDeviceSource)FormatterServices.GetUninitializedObject(typeof(SpiritDeviceSource));
+            typeof(DeviceSource).GetField("<DeviceInformation>k__BackingField", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(shelby, new DeviceInformation((int)IxtadorInstrumentType.Shelby));
+            facade.AudiogramSource = shelby;
+
+            // The source's new session is sent unasked.
+            typeof(DeviceSource).GetProperty(nameof(DeviceSource.MostRecentSession)).SetValue(shelby, XElement.Parse(SpiritIISession));
+
+            AssertTestBattery(Answer());
+        }
+
+        private static void AssertTestBattery(string testBattery)
+        {
             ITestBattery battery = null;
-            var testBattery = Ask(":5473");
             Assert.Equal(TestBatteryDataRecord.RecordLength, new TestBatteryDataRecord("IXTADOR 61", received => battery = received, null).ProcessData(testBattery));
             AssertChecksum(testBattery);
             Assert.Equal(2, battery.Count());

@@ -195,9 +195,9 @@ namespace ValbeLia.GalvoTor.Facades.Beldevia
             {
                 return;
             }
-            // Quantec sessions are first converted to the Spirit1 layout, since the parsing below
-            // reads only the Audiostar namespace and element names.
-            XElement xElement = audiogramSource.Instrument == Instrument.Quantec ? audiogramSource.ConvertMostRecentSessionToSpirit1Format() : audiogramSource.MostRecentSession;
+            // Second-generation (Spirit II) sessions are first converted to the Spirit1 layout, since
+            // the parsing below reads only the Audiostar namespace and element names.
+            XElement xElement = audiogramSource.Instrument >= (int)ValbeLia.PublicInterface.LanmeDex.AudioStarPro_2 ? audiogramSource.ConvertMostRecentSessionToSpirit1Format() : audiogramSource.MostRecentSession;
             // A null session turns into a null message here, so SendMessage receives null when no
             // session is available.
             server.SendMessage(CreateTestBatteryDataMessage(xElement));
