@@ -15,7 +15,7 @@ namespace IXTADORCore.Tests
         static XmlPatientListTests() => MonoWpfEnums.Register();
 
         [Fact]
-        public void APatientListHoldsEachPatientAndPassesItsSchema()
+        public void APatientListHoldsEachPatientWithOrWithoutGenderAndPassesItsSchema()
         {
             var list = new XmlPatientList();
             var id = Guid.NewGuid();
@@ -28,13 +28,16 @@ namespace IXTADORCore.Tests
                 Gender = Gender.Female,
                 Birthdate = new DateTime(1961, 3, 4)
             });
+            list.AddPatient(new PatientDemographics { FirstName = new ShortText("Bo"), LastName = new ShortText("Kim") });
 
             var document = list.Serialize();
 
             Assert.Null(XmlPatientList.ValidatePatientList(document));
-            var patient = document.SelectSingleNode("/PatientList/Patient");
+            var patients = document.SelectNodes("/PatientList/Patient");
             Assert.Equal(new[] { id.ToString(), "P-7", "Lee", "Female", "1961-03-04" },
-                new[] { "EntityId", "Identifier", "LastName", "Gender", "Birthdate" }.Select(name => patient[name].InnerText));
+                new[] { "EntityId", "Identifier", "LastName", "Gender", "Birthdate" }.Select(name => patients[0][name].InnerText));
+            Assert.Equal("Kim", patients[1]["LastName"].InnerText);
+            Assert.Null(patients[1]["Gender"]);
         }
 
         [Theory]

@@ -35,7 +35,7 @@ namespace ValbeLia.IxtadorCore.Xml
                     new XElement("FirstName", (string)patient.FirstName ?? string.Empty),
                     new XElement("MiddleName", (string)patient.MiddleName ?? string.Empty),
                     new XElement("LastName", (string)patient.LastName ?? string.Empty),
-                    new XElement("Gender", patient.Gender?.Moniker),
+                    patient.Gender == null ? null : new XElement("Gender", patient.Gender.Moniker),
                     new XElement("Birthdate", patient.Birthdate.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture)),
                     new XElement("Address1", patient.Address1 ?? string.Empty),
                     new XElement("Address2", patient.Address2 ?? string.Empty),
