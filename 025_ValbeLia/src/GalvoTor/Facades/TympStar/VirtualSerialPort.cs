@@ -56,6 +56,11 @@ namespace ValbeLia.GalvoTor.Facades.TympStar
 
 		public void WriteMessage(string message)
 		{
+			if (this.virtualSerialPort == null)
+			{
+				return;
+			}
+
 			this.virtualSerialPort.WriteStr(message);
 			Logger.Info("Wrote string to virtual port" + Environment.NewLine + message);
 		}
