@@ -153,7 +153,9 @@ namespace ValbeLia.GalvoTor
                 }
 
                 // The termination wait runs on a pool thread, so Main carries on while that thread
-                // waits for another process to set the named event.
+                // waits for another process to set the named event. The shutdown that follows it
+                // comes back to this thread through the WinForms context, served by Application.Run.
+                SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
                 InitTerminateWaitHandle();
 
                 // Start a session mutex to block disconnect till connect is done.
@@ -256,23 +258,24 @@ namespace ValbeLia.GalvoTor
 
         /// <summary>
         /// This is async void, so an exception from the wait task surfaces on the captured context
-        /// and is not caught by the try in Main.
+        /// and is not caught by the try in Main. The shutdown runs on the captured context (the UI
+        /// thread) once the wait ends.
         /// </summary>
         private static async void InitTerminateWaitHandle()
         {
             terminateProcessTask = Task.Run(() => WaitForTerminationEvent());
             await terminateProcessTask;
+            CloseActions();
         }
 
         private static void WaitForTerminationEvent()
         {
             // Blocks until the named event is signalled, either by another process or by
-            // Close_Click, then runs the shutdown. Only this thread waits on the handle. The field
-            // is closed and set to null here, so any later Set on ewh would need a null check.
+            // Close_Click. Only this thread waits on the handle. The field is closed and set to
+            // null here, so any later Set on ewh would need a null check.
             ewh.WaitOne();
             ewh.Close();
             ewh = null;
-            CloseActions();
         }
 
         #region Events
@@ -1286,7 +1289,7 @@ namespace ValbeLia.GalvoTor
         #endregion
 
         /// <summary>
-        /// Signals the wait handle; the waiting thread then runs the shutdown.
+        /// Signals the wait handle; once the waiter ends, the shutdown runs on the UI thread.
         /// </summary>
         private static void Close_Click(object sender, EventArgs e)
         {
