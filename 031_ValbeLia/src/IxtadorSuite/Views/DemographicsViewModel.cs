@@ -25,6 +25,8 @@ namespace ValbeLia.IxtadorSuite.Views
 
         private Patient patient;
 
+        private bool isEditable;
+
         public virtual Patient Patient
         {
             get => patient;
@@ -132,7 +134,11 @@ namespace ValbeLia.IxtadorSuite.Views
         public IDictionary<string, string> FieldLabels =>
             Enumeration<FieldNames>.Values.ToDictionary(f => f.Key, f => ConfigurableFieldLabels.Instance.GetFieldLabel(f)?.Label ?? f.ToString());
 
-        public bool IsEditable { get; set; }
+        public bool IsEditable
+        {
+            get => isEditable;
+            set => SetProperty(ref isEditable, value);
+        }
 
         public bool IsSummaryView { get; set; }
 

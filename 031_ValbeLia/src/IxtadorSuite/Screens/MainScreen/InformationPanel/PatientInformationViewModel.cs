@@ -64,6 +64,20 @@ namespace ValbeLia.IxtadorSuite.Screens.MainScreen.InformationPanel
       IsInComparedAudiogramMode = false;
     }
 
+    /// <summary>
+    /// The panel's fields are editable while its patient is not saved yet, so a new patient can be
+    /// given its identifier.
+    /// </summary>
+    public override Patient Patient
+    {
+      get => base.Patient;
+      set
+      {
+        IsEditable = value != null && Domain.ModelEntities.MainOffice.Instance.Repository?.IsSaved(value) == false;
+        base.Patient = value;
+      }
+    }
+
     public string HeaderString
     {
       get { return headerStringProperty.Value; }
