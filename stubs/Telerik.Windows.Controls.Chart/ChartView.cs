@@ -5,6 +5,7 @@
 using System;
 using System.Collections;
 using System.Collections.ObjectModel;
+using System.Collections.Specialized;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Markup;
@@ -28,6 +29,7 @@ namespace Telerik.Windows.Controls
         public RadCartesianChart()
         {
             Series = new ObservableCollection<CartesianSeries>();
+            Series.CollectionChanged += OnSeriesChanged;
             Annotations = new ObservableCollection<CartesianChartAnnotation>();
         }
 
@@ -77,6 +79,19 @@ namespace Telerik.Windows.Controls
             }
         }
 
+        /// <summary>The series are logical children of the chart too, so their bindings see its DataContext.</summary>
+        private void OnSeriesChanged(object sender, NotifyCollectionChangedEventArgs e)
+        {
+            foreach (var series in e.OldItems ?? new object[0])
+            {
+                RemoveLogicalChild(series);
+            }
+            foreach (var series in e.NewItems ?? new object[0])
+            {
+                AddLogicalChild(series);
+            }
+        }
+
         private static void OnAnnotationsProviderChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             var chart = (RadCartesianChart)d;
@@ -100,6 +115,9 @@ namespace Telerik.Windows.Controls.ChartView
 
     public abstract class ChartSeries : ChartElementPresenter
     {
+        public static readonly DependencyProperty ItemsSourceProperty =
+            DependencyProperty.Register("ItemsSource", typeof(IEnumerable), typeof(ChartSeries), new PropertyMetadata(null));
+
         protected ChartSeries()
         {
             LabelDefinitions = new ObservableCollection<ChartSeriesLabelDefinition>();
@@ -115,7 +133,11 @@ namespace Telerik.Windows.Controls.ChartView
 
         public DataTemplateSelector PointTemplateSelector { get; set; }
 
-        public IEnumerable ItemsSource { get; set; }
+        public IEnumerable ItemsSource
+        {
+            get { return (IEnumerable)GetValue(ItemsSourceProperty); }
+            set { SetValue(ItemsSourceProperty, value); }
+        }
     }
 
     /// <summary>A series placed on the chart's axes, or on its own axes when they are set.</summary>
