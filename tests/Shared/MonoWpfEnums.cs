@@ -59,7 +59,9 @@ namespace TestSupport
                 alignment.CreateTypeInfo();
                 module.DefineType("System.Windows.Style", TypeAttributes.Public).CreateTypeInfo();
                 // The reporting core's component types hold a factory of FrameworkElement visuals.
-                var frameworkElement = module.DefineType("System.Windows.FrameworkElement", TypeAttributes.Public).CreateTypeInfo();
+                var frameworkElementBuilder = module.DefineType("System.Windows.FrameworkElement", TypeAttributes.Public);
+                frameworkElementBuilder.DefineMethod("set_MinWidth", MethodAttributes.Public, typeof(void), new[] { typeof(double) }).GetILGenerator().Emit(OpCodes.Ret);
+                var frameworkElement = frameworkElementBuilder.CreateTypeInfo();
                 // A report plug-in's view is a UserControl, and MEF loads every type of the plug-in.
                 module.DefineType("System.Windows.Controls.UserControl", TypeAttributes.Public, frameworkElement).CreateTypeInfo();
                 // ... and the types of its views' fields.
@@ -74,7 +76,17 @@ namespace TestSupport
                 }
                 converter.CreateTypeInfo();
                 // The reporting plug-in's windows, views and diagram are listed when MEF reads its types.
-                foreach (var name in new[] { "System.Windows.Window", "System.Windows.SizeChangedEventArgs",
+                // Ixtador.Wpf's message boxes set their window up before they build it (which fails here, so
+                // they fall back on MessageBox.Show).
+                var window = module.DefineType("System.Windows.Window", TypeAttributes.Public, frameworkElement);
+                var resizeMode = DefineEnum(module, "System.Windows.ResizeMode", "NoResize", 0, "CanMinimize", 1, "CanResize", 2, "CanResizeWithGrip", 3);
+                foreach (var (name, parameter) in new[] { ("set_Topmost", typeof(bool)), ("set_ResizeMode", resizeMode) })
+                {
+                    window.DefineMethod(name, MethodAttributes.Public, typeof(void), new[] { parameter }).GetILGenerator().Emit(OpCodes.Ret);
+                }
+                window.DefineMethod("ShowDialog", MethodAttributes.Public, typeof(bool?), Type.EmptyTypes).GetILGenerator().ThrowException(typeof(NotSupportedException));
+                window.CreateTypeInfo();
+                foreach (var name in new[] { "System.Windows.SizeChangedEventArgs",
                     "System.Windows.Controls.ItemsControl", "System.Windows.Controls.ContentControl", "System.Windows.Controls.ListBox",
                     "System.Windows.Controls.SelectionChangedEventHandler", "System.Windows.Controls.SelectionChangedEventArgs",
                     "System.Windows.Controls.Button", "System.Windows.Controls.Slider", "System.Windows.Controls.Border",

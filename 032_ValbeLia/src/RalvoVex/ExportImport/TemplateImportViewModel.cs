@@ -880,8 +880,8 @@ namespace ValbeLia.IxtadorSuiteCore.ExportImport
             // Every property below raises change notifications through OnPropertyChangedEvent.
             this.propertyFactory = new ViewModelPropertyFactory<TemplateImportViewModel>(OnPropertyChangedEvent);
 
-            this.propertyFactory.CreateProperty(CompletionStatusPropertyName, null, null, out this.completionStatusProperty);
-            this.propertyFactory.CreateProperty(ImportFilePathPropertyName, null, null, out this.importFilePathProperty);
+            this.propertyFactory.CreateProperty(CompletionStatusPropertyName, String.Empty, String.Empty, out this.completionStatusProperty);
+            this.propertyFactory.CreateProperty(ImportFilePathPropertyName, String.Empty, String.Empty, out this.importFilePathProperty);
             this.propertyFactory.CreateProperty(FileContainsCommentsPropertyName, out this.fileContainsCommentsProperty);
             this.propertyFactory.CreateProperty(FileContainsPhysiciansPropertyName, out this.fileContainsPhysiciansProperty);
             this.propertyFactory.CreateProperty(FileContainsLocationsPropertyName, out this.fileContainsLocationsProperty);
