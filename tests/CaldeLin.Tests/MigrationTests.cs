@@ -22,12 +22,15 @@ namespace CaldeLin.Tests
 
         private static readonly string[] DatFiles = { "Testers.dat", "Locations.dat", "Reliability.dat" };
 
+        /// <summary>The suite core's own list, which it creates beside the three.</summary>
+        private static readonly string PhysiciansFile = ConfigurationCore.BuildPath("Physicians.dat");
+
         public MigrationTests() => Dispose();
 
         public void Dispose()
         {
             foreach (var file in DatFiles.SelectMany(f => new[] { Repository(f), Repository(f + ".old") })
-                                         .Concat(new[] { ConfigurationUtil.GeneralConfigurationFilePath }).Where(File.Exists))
+                                         .Concat(new[] { ConfigurationUtil.GeneralConfigurationFilePath, PhysiciansFile }).Where(File.Exists))
             {
                 File.Delete(file);
             }
@@ -77,6 +80,31 @@ namespace CaldeLin.Tests
                 Assert.False(File.Exists(Repository(file)));
                 Assert.True(File.Exists(Repository(file + ".old")));
             }
+        }
+
+        /// <summary>The suite core keeps its lists as strings.</summary>
+        [Fact]
+        public void AListOfStringsIsMigrated()
+        {
+            new GeneralConfiguration().Save();
+            new ConfigurationCore().ExaminerName = "A. Brown";
+
+            MigrateExaminers.Migrate();
+
+            Assert.Equal(new[] { "A. Brown" }, MigrateExaminers.CreateGeneralConfiguration().Examiners.Select(e => e.Name));
+        }
+
+        /// <summary>BradaRen and VelraLin create the suite core, which opens the same files.</summary>
+        [Fact]
+        public void AListOfShortTextsSurvivesTheSuiteCoreMadeBeforeTheMigration()
+        {
+            new GeneralConfiguration().Save();
+            WriteNames("Locations.dat", "Room 2");
+
+            Assert.Contains("Room 2", new ConfigurationCore().LocationNames);
+            MigrateLocations.Migrate();
+
+            Assert.Equal(new[] { "Room 2" }, MigrateLocations.CreateGeneralConfiguration().Locations.Select(l => l.Name));
         }
 
         [Fact]

@@ -31,8 +31,8 @@ namespace CaldeLin.Source
             }
 
             List<Examiner> examiners = new List<Examiner>();
-            IEnumerable<ShortText> value = new PersistentCollectionProperty<ShortText>(FilePath, nameof(ExaminerName)).Values;
-            foreach (ShortText tester in value)
+            IEnumerable<string> value = ConfigurationCore.CreateNameCollection(FilePath, nameof(ExaminerName)).Values;
+            foreach (string tester in value)
             {
                 ShortText exr = new ShortText(tester);
                 if (!exr.IsEmpty())

@@ -32,8 +32,8 @@ namespace CaldeLin.Source
 
             List<Location> locations = new List<Location>();
             // Blank entries are dropped, so a file that holds only empty names counts as empty.
-            IEnumerable<ShortText> value = new PersistentCollectionProperty<ShortText>(FilePath, nameof(LocationName)).Values;
-            foreach (ShortText locationName in value)
+            IEnumerable<string> value = ConfigurationCore.CreateNameCollection(FilePath, nameof(LocationName)).Values;
+            foreach (string locationName in value)
             {
                 ShortText locNam = new ShortText(locationName);
                 if (!locNam.IsEmpty())

@@ -33,8 +33,8 @@ namespace CaldeLin.Source
             List<Reliability> reliabilities = new List<Reliability>();
             // Blank names are dropped, so a file of only empty names leads straight to the rename
             // without touching the configuration.
-            PersistentCollectionProperty<ShortText> reliabilityNames = new PersistentCollectionProperty<ShortText>(FilePath, nameof(ReliabilityName));
-            foreach (ShortText reliabilityName in reliabilityNames.Values)
+            PersistentCollectionProperty<string> reliabilityNames = ConfigurationCore.CreateNameCollection(FilePath, nameof(ReliabilityName));
+            foreach (string reliabilityName in reliabilityNames.Values)
             {
                 ShortText relNam = new ShortText(reliabilityName);
                 if (!relNam.IsEmpty())

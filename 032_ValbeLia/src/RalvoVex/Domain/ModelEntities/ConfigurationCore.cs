@@ -4,6 +4,7 @@ using System.ComponentModel;
 using System.Diagnostics.CodeAnalysis;
 using System.IO;
 using System.Linq.Expressions;
+using System.Runtime.Serialization;
 using ValbeLia.GaldaLin.Domain.Model;
 using ValbeLia.IxtadorCore.Configurations;
 using ValbeLia.IxtadorCore.Domain.ModelEntities;
@@ -76,10 +77,10 @@ namespace ValbeLia.IxtadorSuiteCore.Domain.ModelEntities
             Directory.CreateDirectory(ConfigurationUtil.IxtadorSuiteRepositoryPath);
 
 			// The names used before, each list kept in its file in the suite folder.
-			locationNameProperty = new PersistentCollectionProperty<string>(BuildPath(ConfigurationUtil.CompanyLocationsFileName), LocationNamePropertyName);
-			reliabilityNameProperty = new PersistentCollectionProperty<string>(BuildPath(ConfigurationUtil.ReliabilityFileName), ReliabilityPropertyName);
-			examinerNameProperty = new PersistentCollectionProperty<string>(BuildPath(ExaminersFileName), ExaminerNamePropertyName);
-			physicianNameProperty = new PersistentCollectionProperty<string>(BuildPath(PhysiciansFileName), PhysicianNamePropertyName);
+			locationNameProperty = CreateNameCollection(BuildPath(ConfigurationUtil.CompanyLocationsFileName), LocationNamePropertyName);
+			reliabilityNameProperty = CreateNameCollection(BuildPath(ConfigurationUtil.ReliabilityFileName), ReliabilityPropertyName);
+			examinerNameProperty = CreateNameCollection(BuildPath(ExaminersFileName), ExaminerNamePropertyName);
+			physicianNameProperty = CreateNameCollection(BuildPath(PhysiciansFileName), PhysicianNamePropertyName);
 
 			var audiometryConfiguration = IxtadorSuiteCore.Configuration.Suite.AudiometryConfiguration.CreateAudiometryConfiguration();
 			audiometryConfigurationPrincipalHolder = new PrincipalHolder<IAudiometryConfiguration>(audiometryConfiguration);
@@ -338,6 +339,26 @@ namespace ValbeLia.IxtadorSuiteCore.Domain.ModelEntities
 		/// </summary>
 		public static string BuildPath(string fileName) {
 			return Path.Combine(ConfigurationUtil.IxtadorSuiteRepositoryPath, fileName);
+		}
+
+		/// <summary>
+		/// Opens a list of names kept as strings. A list of short texts in the file, as an earlier
+		/// suite kept it (033 migrates it), becomes a list of strings holding the same names.
+		/// </summary>
+		public static PersistentCollectionProperty<string> CreateNameCollection(string path, string propertyName) {
+			HashSet<ShortText> shortTexts = null;
+			try {
+				using (FileStream stream = File.OpenRead(path))
+					shortTexts = (HashSet<ShortText>)new DataContractSerializer(typeof(HashSet<ShortText>)).ReadObject(stream);
+				File.Delete(path);
+			}
+			catch (Exception) {
+				// No file, or a list of strings.
+			}
+			var names = new PersistentCollectionProperty<string>(path, propertyName);
+			foreach (ShortText name in shortTexts ?? new HashSet<ShortText>())
+				names.AddValue(name);
+			return names;
 		}
 
 		/// <summary>
