@@ -65,9 +65,8 @@ namespace IXTADORSuiteRestoreTool.Tests
         [Fact]
         public void ABackupWithAnEntryOutsideTheRepositoryIsRefusedWhole()
         {
-            // The refusal ends in the tool's warning box, a WPF window that Mono cannot build.
-            var warning = Assert.Throws<TargetInvocationException>(() => Restore(Folder + "/GeneralConfiguration.xml", "../" + Folder + ".txt"));
-            Assert.Contains("System.Windows.Window", warning.InnerException.Message);
+            // The refusal ends in the tool's warning box (here its MessageBox fallback, which shows nothing).
+            Assert.False(Restore(Folder + "/GeneralConfiguration.xml", "../" + Folder + ".txt"));
 
             Assert.False(File.Exists(Outside));
             Assert.False(Directory.Exists(Restored));
