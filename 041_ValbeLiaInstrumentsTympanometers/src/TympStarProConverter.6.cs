@@ -362,6 +362,7 @@ namespace ValbeLia.Instruments.Tympanometers.TympStarPro.Xml
                             Volume = etfIntactData.Volume,
                             VolumeGradient = etfIntactData.VolumeGradient,
                             PressureGradient = etfIntactData.PressureGradient,
+                            GradientStatus = tympGradient,
                             AdmittanceStatus = GetAdmittanceStatus(etfIntactDataGroup.Admittance),
                             PressureRange = pressureRange,
                             PressureRate = sweepRate,
