@@ -164,7 +164,7 @@ namespace ValbeLia.IxtadorSuite.Domain.ModelEntities
         {
             var testList = tests.ToList();
             var demographics = new PatientDemographics { Identifier = ShortText.CreateShortText(testList.First().PatientIdentifier1 ?? string.Empty) };
-            return new TestBattery<Test>(testList, null, demographics);
+            return new TestBattery<Test>(testList, new ClinicalSessionInfo(), demographics);
         }
 
         private static string MakeValidFileName(string name)

@@ -555,7 +555,7 @@ namespace ValbeLia.IxtadorSuite.Source.Screens.MainScreen.BatchTests
             // The battery is added as a set of tests, then its session info, a fresh general info
             // and a clinical info. The patient is given the session only if it does not already
             // hold it, so re-using the current session never adds it twice.
-            suiteSession.Add((IEnumerable<Test>)testBattery);
+            suiteSession.Add((IEnumerable<Test>)testBattery, testBattery.Any(t => t is IxtadorOAEScreener.ModelEntity.OAEScreenerTest));
             suiteSession.Add(testBattery.SessionInfo);
             suiteSession.Add(new GeneralSessionInfo());
 
