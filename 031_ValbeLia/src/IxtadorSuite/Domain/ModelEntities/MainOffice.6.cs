@@ -701,6 +701,10 @@ namespace ValbeLia.IxtadorSuite.Domain.ModelEntities
 
         private void OnOaeScreenerWatcherPropertyChanged(object sender, PropertyChangedEventArgs e)
         {
+            if (e.PropertyName == OAEScreenerWatcher.CurrentOaeScreenerPropertyName)
+            {
+                oaeScreenerProperty.Value = OAEScreenerProxy.CreateProxy(oaeScreenerWatcher.CurrentOaeScreener);
+            }
         }
 
         private void SetAudiometer(IAudiometer audiometer)

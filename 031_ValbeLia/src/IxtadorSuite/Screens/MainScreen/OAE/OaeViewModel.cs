@@ -149,6 +149,10 @@ namespace ValbeLia.IxtadorSuite.Screens.MainScreen.OAE
         private void OnMainOfficePropertyChanged(object source, PropertyChangedEventArgs e)
         {
             MainOffice main = MainOffice.Instance;
+            if (e.PropertyName == MainOffice.OaeScreenerPropertyName)
+            {
+                SetCurrentOaeScreener(main.OaeScreener);
+            }
             if (e.PropertyName == MainOffice.CurrentSelectedTestPropertyName && main.CurrentTestFamily.Equals(TestFamily.OAE))
             {
                 // Only react when MainOffice selects a test that differs from the one on the
