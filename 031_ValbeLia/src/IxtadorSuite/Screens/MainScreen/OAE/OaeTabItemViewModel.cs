@@ -15,6 +15,8 @@ namespace ValbeLia.IxtadorSuite.Screens.MainScreen.OAE
     /// </summary>
     public class OaeTabItemViewModel<T> : ViewModel where T : OaeTestViewModel, new()
     {
+        private OAEScreenerTest selectedTest;
+
         public OaeTabItemViewModel(IConfiguration configuration)
         {
             Configuration = configuration;
@@ -23,7 +25,21 @@ namespace ValbeLia.IxtadorSuite.Screens.MainScreen.OAE
 
         public IConfiguration Configuration { get; }
 
-        public OAEScreenerTest SelectedTest { get; private set; }
+        /// <summary>
+        /// The test shown in full; a test chosen in an ear's list is shown (the other ear's list, which
+        /// does not hold it, reports no choice).
+        /// </summary>
+        public OAEScreenerTest SelectedTest
+        {
+            get => selectedTest;
+            set
+            {
+                if (value != null)
+                {
+                    SetSelectedTest(value, false);
+                }
+            }
+        }
 
         /// <summary>
         /// The selected test in full.
@@ -45,7 +61,7 @@ namespace ValbeLia.IxtadorSuite.Screens.MainScreen.OAE
                 Fill(LeftEarTests, Ear.Left);
             }
 
-            SelectedTest = test;
+            selectedTest = test;
             SelectedTestViewModel.Update(test);
             RaisePropertyChangedEvent(nameof(SelectedTest));
         }
