@@ -308,7 +308,9 @@ namespace ValbeLia.IxtadorSuite.Screens.OtoscopyScreen
       {
          if (MainOffice.Instance.Session == null)
          {
-            MainOffice.Instance.SetPatientSession(new SuiteSession());
+            var session = new SuiteSession();
+            MainOffice.Instance.Patient.Add(session);
+            MainOffice.Instance.SetPatientSession(session);
          }
       }
 
