@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Reflection;
 using System.Reflection.Emit;
 
@@ -143,6 +144,32 @@ namespace TestSupport
                 var thickness = module.DefineType("System.Windows.Thickness", TypeAttributes.Public | TypeAttributes.Sealed | TypeAttributes.SequentialLayout, typeof(ValueType));
                 thickness.DefineConstructor(MethodAttributes.Public, CallingConventions.Standard, new[] { typeof(double), typeof(double), typeof(double), typeof(double) }).GetILGenerator().Emit(OpCodes.Ret);
                 thickness.CreateTypeInfo();
+                // The core turns plain comments into RTF over a flow document's text range: here the
+                // range keeps nothing and writes nothing.
+                var textPointer = module.DefineType("System.Windows.Documents.TextPointer", TypeAttributes.Public).CreateTypeInfo().AsType();
+                var flowDocument = module.DefineType("System.Windows.Documents.FlowDocument", TypeAttributes.Public);
+                flowDocument.DefineDefaultConstructor(MethodAttributes.Public);
+                foreach (var name in new[] { "get_ContentStart", "get_ContentEnd" })
+                {
+                    var getter = flowDocument.DefineMethod(name, MethodAttributes.Public | MethodAttributes.SpecialName, textPointer, Type.EmptyTypes).GetILGenerator();
+                    getter.Emit(OpCodes.Ldnull);
+                    getter.Emit(OpCodes.Ret);
+                }
+                flowDocument.CreateTypeInfo();
+                var dependencyProperty = Type.GetType("System.Windows.DependencyProperty, WindowsBase, Version=4.0.0.0, Culture=neutral, PublicKeyToken=31bf3856ad364e35", true);
+                var textElement = module.DefineType("System.Windows.Documents.TextElement", TypeAttributes.Public | TypeAttributes.Sealed | TypeAttributes.Abstract);
+                foreach (var name in new[] { "FontSizeProperty", "FontFamilyProperty", "ForegroundProperty" })
+                {
+                    textElement.DefineField(name, dependencyProperty, FieldAttributes.Public | FieldAttributes.Static | FieldAttributes.InitOnly);
+                }
+                textElement.CreateTypeInfo();
+                var textRange = module.DefineType("System.Windows.Documents.TextRange", TypeAttributes.Public);
+                EmptyConstructor(textRange, typeof(object), textPointer, textPointer);
+                foreach (var (name, first, second) in new[] { ("Load", typeof(Stream), typeof(string)), ("Save", typeof(Stream), typeof(string)), ("ApplyPropertyValue", dependencyProperty, typeof(object)) })
+                {
+                    textRange.DefineMethod(name, MethodAttributes.Public, typeof(void), new[] { first, second }).GetILGenerator().Emit(OpCodes.Ret);
+                }
+                textRange.CreateTypeInfo();
                 presentationFramework = assembly;
             }
             return presentationFramework;
@@ -201,7 +228,10 @@ namespace TestSupport
                 var routedUiCommand = module.DefineType("System.Windows.Input.RoutedUICommand", TypeAttributes.Public, routedCommandType);
                 EmptyConstructor(routedUiCommand, routedCommandType, typeof(string), typeof(string), typeof(Type));
                 routedUiCommand.CreateTypeInfo();
-                var executedArgs = module.DefineType("System.Windows.Input.ExecutedRoutedEventArgs", TypeAttributes.Public).CreateTypeInfo().AsType();
+                // A command's handler marks its event handled.
+                var routedEventArgs = module.DefineType("System.Windows.RoutedEventArgs", TypeAttributes.Public);
+                routedEventArgs.DefineMethod("set_Handled", MethodAttributes.Public | MethodAttributes.SpecialName, typeof(void), new[] { typeof(bool) }).GetILGenerator().Emit(OpCodes.Ret);
+                var executedArgs = module.DefineType("System.Windows.Input.ExecutedRoutedEventArgs", TypeAttributes.Public, routedEventArgs.CreateTypeInfo().AsType()).CreateTypeInfo().AsType();
                 var canExecuteArgs = module.DefineType("System.Windows.Input.CanExecuteRoutedEventArgs", TypeAttributes.Public).CreateTypeInfo().AsType();
                 var executed = DefineDelegate(module, "System.Windows.Input.ExecutedRoutedEventHandler", executedArgs);
                 var canExecute = DefineDelegate(module, "System.Windows.Input.CanExecuteRoutedEventHandler", canExecuteArgs);
@@ -246,9 +276,13 @@ namespace TestSupport
                     getter.Emit(OpCodes.Ret);
                 }
                 fontWeights.CreateTypeInfo();
+                // The core's plain-text-to-RTF helper names the formats it loads and saves.
+                var dataFormats = module.DefineType("System.Windows.DataFormats", TypeAttributes.Public | TypeAttributes.Sealed | TypeAttributes.Abstract);
+                dataFormats.DefineField("Text", typeof(string), FieldAttributes.Public | FieldAttributes.Static | FieldAttributes.InitOnly);
+                dataFormats.DefineField("Rtf", typeof(string), FieldAttributes.Public | FieldAttributes.Static | FieldAttributes.InitOnly);
+                dataFormats.CreateTypeInfo();
                 // A MEF catalog reads every member's signature, event handlers' among them.
-                foreach (var name in new[] { "System.Windows.RoutedEventArgs",
-                    "System.Windows.Input.MouseButtonEventArgs", "System.Windows.DataObject", "System.Windows.Media.Animation.Animatable" })
+                foreach (var name in new[] { "System.Windows.Input.MouseButtonEventArgs", "System.Windows.DataObject", "System.Windows.Media.Animation.Animatable" })
                 {
                     module.DefineType(name, TypeAttributes.Public).CreateTypeInfo();
                 }
