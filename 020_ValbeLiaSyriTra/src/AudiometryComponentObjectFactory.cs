@@ -75,8 +75,10 @@ namespace ValbeLia.SyriTra
             // rather than one derived from the component name.
             Add<AmbientNoiseComponent>("AmbientNoiseComponent", (objectSource) => new AmbientNoiseComponent(objectSource));
             Add<AmbientTableConfiguration>("AmbientTableConfiguration", (objectSource) => new AmbientTableConfiguration(objectSource));
+            Add<AmbientTableOptions>("AmbientTableOptions", (objectSource) => new AmbientTableOptions(objectSource));
             Add<AmtasQualityIndicatorsComponent>("AmtasQualityIndicatorsComponent", (objectSource) => new AmtasQualityIndicatorsComponent(objectSource));
             Add<AmtasQualityIndicatorsConfiguration>("AmtasQualityIndicatorsConfiguration", (objectSource) => new AmtasQualityIndicatorsConfiguration(objectSource));
+            Add<AmtasQualityIndicatorOptions>("AmtasQualityIndicatorOptions", (objectSource) => new AmtasQualityIndicatorOptions(objectSource));
             Add<ScreeningHearingRangeTableComponent>("ScreeningHearingRangeTableComponent", (objectSource) => new ScreeningHearingRangeTableComponent(objectSource));
             Add<ScreeningHearingRangeTableConfiguration>("ScreeningHearingRangeTableConfiguration", (objectSource) => new ScreeningHearingRangeTableConfiguration(objectSource));
             Add<ScreeningTestDetailsTableComponent>("ScreeningTestDetailsTableComponent", (objectSource) => new ScreeningTestDetailsTableComponent(objectSource));

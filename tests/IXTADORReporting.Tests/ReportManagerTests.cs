@@ -76,7 +76,7 @@ namespace IXTADORReporting.Tests
         {
             using (var host = new ReportingHost())
             {
-                host.Start();
+                var service = (TemplateService)host.Start().TemplateService;
                 var template = new Template { Name = "Table" };
                 var tableType = ComponentFactory.Instance.ComponentTypes.Single(type => type.Name == "AudiogramTable");
                 template.AddPage().AddComponent(tableType, template.Configuration, new Point(40, 60));
@@ -97,6 +97,15 @@ namespace IXTADORReporting.Tests
 
                 Assert.Same(Ear.Left, table.Configuration.Layout);
                 Assert.Same(TransducerTypes.Speakers, table.Configuration.TransducerType);
+
+                // An Ambient Noise block's option is read back from the saved template, not defaulted.
+                var ambientType = ComponentFactory.Instance.ComponentTypes.OfType<AmbientComponentType>().Single();
+                template.Pages[1].AddComponent(ambientType, template.Configuration, new Point(40, 300));
+                ((AmbientNoiseComponent)template.Pages[1].TemplateComponents.Last().ReportComponent).Configuration.AmbientTableOptions.ShowLimits.IsSelected = false;
+                Assert.True(service.SaveTemplate(template));
+                var reopened = (Template)service.GetTemplateFromInfo(service.GetTemplateInfoList().Single());
+                var ambient = reopened.Pages[1].TemplateComponents.Select(component => component.ReportComponent).OfType<AmbientNoiseComponent>().Single();
+                Assert.False(ambient.Configuration.AmbientTableOptions.ShowLimits.IsSelected);
             }
         }
 
