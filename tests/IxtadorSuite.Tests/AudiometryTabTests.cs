@@ -12,6 +12,7 @@ using ValbeLia.IxtadorSuite.IxtadorSuiteApplication.Domain.ModelEntities;
 using ValbeLia.IxtadorSuite.Screens.MainScreen;
 using ValbeLia.IxtadorSuite.Screens.MainScreen.Audiometry;
 using ValbeLia.IxtadorSuite.Screens.MainScreen.InformationPanel;
+using ValbeLia.IxtadorSuite.Screens.PatientSelectionScreen;
 using ValbeLia.IxtadorSuiteCore.Domain.ModelEntities;
 using ValbeLia.IxtadorSuiteCore.Repositories;
 using Xunit;
@@ -68,6 +69,7 @@ namespace IxtadorSuite.Tests
             Assert.True(panel.IsEditable);
             panel.Identifier = "N1";
             Assert.True(office.SavePatient());
+            Assert.False(panel.IsEditable);
 
             office.CreateNewPatient();
             office.SetPatient(office.Repository.Find("N1"));
@@ -131,6 +133,20 @@ namespace IxtadorSuite.Tests
             var processorType = typeof(PrimaryViewModel).GetNestedType("InstrumentFileProcessor", BindingFlags.NonPublic);
             var processor = Activator.CreateInstance(processorType, office);
             processorType.GetMethod("ProcessInstrumentFile", new[] { typeof(string) }).Invoke(processor, new object[] { file });
+        }
+
+        [Fact]
+        public void ThePatientListShowsTheStoredPatientsInNameOrder()
+        {
+            foreach (var (id, last) in new[] { ("P1", "Smith"), ("P2", "Adams") })
+            {
+                office.Repository.Save(ValbeLia.IxtadorCore.Domain.PatientUtil.CreatePatient(new PatientDemographics
+                    { Identifier = ShortText.CreateShortText(id), FirstName = ShortText.CreateShortText("Ann"), LastName = ShortText.CreateShortText(last) }));
+            }
+
+            var list = new PatientListSelectorViewModel();
+
+            Assert.Equal(new[] { "P2", "P1" }, list.Patients.Select(p => (string)p.PatientDemographics.Identifier));
         }
     }
 }

@@ -10,7 +10,7 @@ namespace ValbeLia.IxtadorCore.Domain.ModelProperties
     /// A list of names kept in a file (PersistentCollectionProperty) holds it by its text.
     /// </summary>
     [Serializable]
-    public class ShortText : IMoniker, ISerializable
+    public class ShortText : IMoniker, ISerializable, IComparable
     {
         public const string ElementName = "ShortText";
         private const string ValueName = "Value";
@@ -69,6 +69,11 @@ namespace ValbeLia.IxtadorCore.Domain.ModelProperties
         public override string ToString()
         {
             return text;
+        }
+
+        public int CompareTo(object obj)
+        {
+            return string.Compare(text, (obj as ShortText)?.text, StringComparison.CurrentCulture);
         }
 
         public override bool Equals(object obj)

@@ -40,6 +40,8 @@ namespace ValbeLia.IxtadorSuite.Screens.MainScreen.InformationPanel
       // Subscribes to the MainOffice singleton and to application settings; neither subscription
       // is removed here, so both sources keep a reference to this instance.
       mainOffice.PropertyChanged += OnMainOfficePropertyChangedEvent;
+      // Each save of the patient ends with a status phrase; the patient, taken again, is saved then.
+      mainOffice.StatusEvent += phrase => Patient = mainOffice.Patient;
       // Taken once here so the panel shows the patient already loaded before any change notice
       // arrives.
       Patient = mainOffice.Patient;
