@@ -158,6 +158,11 @@ namespace Telerik.Windows.Controls.ChartView
         public DataPointCollection<ScatterDataPoint> DataPoints { get; }
 
         public Size PointSize { get; set; }
+
+        /// <summary>The names of the ItemsSource items' properties that give a point's X and Y values.</summary>
+        public string XValueBinding { get; set; }
+
+        public string YValueBinding { get; set; }
     }
 
     public class ScatterLineSeries : ScatterPointSeries

@@ -96,6 +96,8 @@ namespace ValbeLia.IxtadorSuiteCore.Graphing.Audiometry
                 var suiteDataProvider = viewModel.DataProvider as ISuiteDataProvider;
                 // audSession cannot be null here, because pureToneData was reached through it.
                 var allowMaskedUnmaskedCohabit = audSession.AudSettings.AllowMaskedUnmaskedCohabit;
+                // The queries that make the points read the session's symbol set from SymbolImages.
+                new SymbolSet().UpdateSymbolSet(audSession);
                 var areGraphsFullyConnected = AreGraphsFullyConnected(viewModel, suiteDataProvider);
                 var areBoneSymbolsConnected = AreBoneSymbolsConnected(viewModel, suiteDataProvider);
                 // Only threshold-search tests get connecting lines. Symbols come from
