@@ -146,6 +146,15 @@ namespace IxtadorSuite.Tests
             Assert.Null(office.Session);
         }
 
+        [Fact]
+        public void AFiledInstrumentFileLeavesTheSessionChanged()
+        {
+            NewPatient("P1");
+            ProcessInstrumentFile(InstrumentFile("P1"));
+
+            Assert.True(office.Session.IsChanged());
+        }
+
         private static Patient PatientUtilFor(string patientId) =>
             ValbeLia.IxtadorCore.Domain.PatientUtil.CreatePatient(new PatientDemographics { Identifier = ShortText.CreateShortText(patientId) });
 

@@ -161,6 +161,32 @@ namespace IxtadorSuite.Tests
             Assert.Same(newer, tab.SelectedTestViewModel.OaeScreenerTest);
         }
 
+        [Fact]
+        public void TheAudiometryTabBuiltAtStartShowsTheSessionOpenedAfter()
+        {
+            var tab = new AudiometryViewModel(ValbeLia.IxtadorSuite.IxtadorSuiteApplication.Domain.ModelEntities.Configuration.Instance);
+            var raised = 0;
+            MainOffice.Instance.PropertyChanged += (sender, e) => raised += e.PropertyName == MainOffice.SessionPropertyName ? 1 : 0;
+            var audiogram = new SoundAudiometry(TestType.PureToneLowFrequency) { Ear = Ear.Right, TransmissionMedium = ConductionType.Air, Assist = Assist.Unaided, Purpose = MeasurementType.HearingLevel };
+            Open(audiogram);
+
+            Assert.Equal(1, raised);
+            Assert.Same(audiogram, tab.AudiogramData.Test);
+        }
+
+        /// <summary>
+        /// The main screen builds this tab as the program starts, before any session is open.
+        /// </summary>
+        [Fact]
+        public void TheWideBandTabIsBuiltWithNoSessionOpen()
+        {
+            Assert.Null(MainOffice.Instance.Session);
+
+            var tab = new MainWideBandTympanometryViewModel();
+
+            Assert.Null(tab.PrimaryWbtViewModel);
+        }
+
         private static DiagnosticTympanometry Tympanogram(Ear ear, int peakPressure)
         {
             var test = new DiagnosticTympanometry

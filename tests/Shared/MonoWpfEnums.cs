@@ -206,9 +206,9 @@ namespace TestSupport
                 solidColorBrush.CreateTypeInfo();
                 // A dash pattern is written as a collection initializer: a list of doubles.
                 module.DefineType("System.Windows.Media.DoubleCollection", TypeAttributes.Public, typeof(System.Collections.Generic.List<double>)).CreateTypeInfo();
-                // A screening reflex takes its colour from Brushes: here each brush is null.
+                // A screening reflex and a reflex chart's border take their colours from Brushes: here each brush is null.
                 var brushes = module.DefineType("System.Windows.Media.Brushes", TypeAttributes.Public | TypeAttributes.Sealed | TypeAttributes.Abstract);
-                foreach (var name in new[] { "Black", "Blue", "Red", "Gray" })
+                foreach (var name in new[] { "Black", "Blue", "Red", "Gray", "Transparent", "Orange" })
                 {
                     var getter = brushes.DefineMethod("get_" + name, MethodAttributes.Public | MethodAttributes.Static | MethodAttributes.SpecialName, solidColorBrush, Type.EmptyTypes).GetILGenerator();
                     getter.Emit(OpCodes.Ldnull);

@@ -284,8 +284,8 @@ namespace ValbeLia.IxtadorSuite.Domain.ModelEntities
         }
 
         /// <summary>
-        /// With no argument this works on the current Session. It always ends by clearing the
-        /// changed flag, because rewriting monikers and attaching device data are not user edits.
+        /// With no argument this works on the current Session. A session unchanged before the call
+        /// ends unchanged, because rewriting monikers and attaching device data are not user edits.
         /// </summary>
         private void UpdateSpiritIIAudDataDeviceAudSession(SuiteSession updatedSession = null)
         {
@@ -294,6 +294,7 @@ namespace ValbeLia.IxtadorSuite.Domain.ModelEntities
                 updatedSession = Session;
             }
 
+            var wasChanged = updatedSession.IsChanged();
 
             var speechTests = updatedSession.FindTests<Speech>();
 
@@ -355,7 +356,10 @@ namespace ValbeLia.IxtadorSuite.Domain.ModelEntities
                 PureToneData.CreateAudiogramPointFromTonePoint(acSessionAudOnly2.AudData.PureToneData, acSessionAudOnly2.DeviceInfo);
                 RefreshAudiometryGraphDisplay?.Invoke();
             }
-            updatedSession.ResetIsChanged();
+            if (!wasChanged)
+            {
+                updatedSession.ResetIsChanged();
+            }
         }
 
         public void SetTympanometerTestBattery(ITestBattery testBattery)

@@ -497,6 +497,7 @@ namespace ValbeLia.IxtadorSuite.Domain.ModelEntities
             sessionHolder.Principal = sessionProperty.Value;
             UpdateCurrentSessionInfo();
             UpdateNames();
+            OnPropertyChangedEvent(sender, e);
         }
 
         private void UpdateExaminer(string examinerName)

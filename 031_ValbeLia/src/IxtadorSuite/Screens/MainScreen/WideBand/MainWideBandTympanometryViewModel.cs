@@ -96,8 +96,9 @@ namespace ValbeLia.IxtadorSuite.Screens.MainScreen.WideBand
         }
 
         /// <summary>
-        /// Shows the session's wide-band tests: the WBT and user tabs are built again for them (the
-        /// absorbance and standard tympanogram follow the session themselves).
+        /// Shows the session's wide-band tests: the WBT and user tabs are built again for them, and
+        /// none is held without a session (the absorbance and standard tympanogram follow the
+        /// session themselves).
         /// </summary>
         private void UpdateData()
         {
@@ -107,10 +108,10 @@ namespace ValbeLia.IxtadorSuite.Screens.MainScreen.WideBand
 
             var primaryEar = PrimaryAbsorbanceViewModel.Ear;
             var secondaryEar = SecondaryAbsorbanceViewModel.Ear;
-            PrimaryWbtViewModel = new WideBandWBTViewModel(new WideBandGraphConfiguration(WideBandSubTestType.WBT) { Layout = primaryEar }, dataProvider, WideBandSubTestType.WBT);
-            SecondaryWbtViewModel = new WideBandWBTViewModel(new WideBandGraphConfiguration(WideBandSubTestType.WBT) { Layout = secondaryEar }, dataProvider, WideBandSubTestType.WBT);
-            PrimaryUserViewModels = CreateUserViewModels(primaryEar);
-            SecondaryUserViewModels = CreateUserViewModels(secondaryEar);
+            PrimaryWbtViewModel = session == null ? null : new WideBandWBTViewModel(new WideBandGraphConfiguration(WideBandSubTestType.WBT) { Layout = primaryEar }, dataProvider, WideBandSubTestType.WBT);
+            SecondaryWbtViewModel = session == null ? null : new WideBandWBTViewModel(new WideBandGraphConfiguration(WideBandSubTestType.WBT) { Layout = secondaryEar }, dataProvider, WideBandSubTestType.WBT);
+            PrimaryUserViewModels = session == null ? null : CreateUserViewModels(primaryEar);
+            SecondaryUserViewModels = session == null ? null : CreateUserViewModels(secondaryEar);
             RaisePropertyChangedEvent(nameof(PrimaryWbtViewModel));
             RaisePropertyChangedEvent(nameof(SecondaryWbtViewModel));
             RaisePropertyChangedEvent(nameof(PrimaryUserViewModels));
