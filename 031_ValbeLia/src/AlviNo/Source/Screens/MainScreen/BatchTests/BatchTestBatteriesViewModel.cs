@@ -115,8 +115,8 @@ namespace ValbeLia.IxtadorSuite.Source.Screens.MainScreen.BatchTests
 
             if (TestFamily != null)
             {
-                // Tympanometry batches come from the Allegro manager. Every other family, and a
-                // null family, use the AMTAS manager.
+                // Tympanometry batches come from the Allegro manager and OAE batches from the Corti
+                // manager. Every other family, and a null family, use the AMTAS manager.
                 batchDataManager = TestFamily.Equals(TestFamily.Tympanometry)
                     ? AllegroBatchDataManager.Instance
                     : TestFamily.Equals(TestFamily.OAE)
