@@ -60,6 +60,7 @@ namespace Himsa.Noah.Modules
         /// <summary>The private data room of this host: 1 MiB per action.</summary>
         public const int SmallBlobSize = 1024 * 1024;
 
+        private readonly LaunchInfo launchInfo = new LaunchInfo();
         private Patient currentPatient;
         private ICallbackHandler callbackHandler;
         private int connectedModuleId;
@@ -67,7 +68,6 @@ namespace Himsa.Noah.Modules
         public ModuleAPI()
         {
             EventPublisher = new EventPublisher();
-            LaunchInfo = new LaunchInfo();
         }
 
         /// <summary>The patient open in the host; the caller of the stand-in sets it.</summary>
@@ -88,9 +88,6 @@ namespace Himsa.Noah.Modules
 
         /// <summary>Whether the host lets a module change actions of earlier sessions.</summary>
         public bool EditOldActionsAllowed { get; set; }
-
-        /// <summary>What the module was launched for; a plain start by default.</summary>
-        public LaunchInfo LaunchInfo { get; set; }
 
         private bool IsConnected => callbackHandler != null;
 
@@ -121,9 +118,10 @@ namespace Himsa.Noah.Modules
             connectedModuleId = 0;
         }
 
+        /// <summary>What the module was launched for; a plain start by default.</summary>
         public LaunchInfo GetLaunchInfo()
         {
-            return LaunchInfo;
+            return launchInfo;
         }
 
         /// <summary>

@@ -62,14 +62,6 @@ namespace Himsa.Noah.Modules
                 }
                 return currentSession;
             }
-            set
-            {
-                if (value != null && !Sessions.Contains(value))
-                {
-                    Sessions.Add(value);
-                }
-                currentSession = value;
-            }
         }
 
         /// <summary>The module connected to the host, which new actions are stamped with.</summary>

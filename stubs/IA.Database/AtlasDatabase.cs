@@ -13,14 +13,11 @@ namespace IA.Database.AtlasDatabase
     {
         private readonly List<IPatient> patients = new List<IPatient>();
 
-        private AtlasDatabase(string applicationId)
+        private AtlasDatabase()
         {
-            ApplicationId = applicationId;
         }
 
         public static IDatabase Instance { get; private set; }
-
-        public string ApplicationId { get; }
 
         public event Action PrepareSwitchPatient;
 
@@ -38,7 +35,7 @@ namespace IA.Database.AtlasDatabase
 
         public static void Create(string applicationId)
         {
-            Instance = new AtlasDatabase(applicationId);
+            Instance = new AtlasDatabase();
         }
 
         public void Disconnect()
