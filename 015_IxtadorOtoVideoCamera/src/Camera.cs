@@ -25,10 +25,6 @@ namespace Ixtador.Oto.VideoCamera
 
         public string Name { get; }
 
-        public int Width => width;
-
-        public int Height => height;
-
         internal virtual void StartCapture()
         {
             cameraMethods.StartCamera(nativeInterface, index, ref width, ref height);
@@ -49,11 +45,6 @@ namespace Ixtador.Oto.VideoCamera
                 Marshal.ReleaseComObject(nativeInterface);
             }
             nativeInterface = null;
-        }
-
-        public override string ToString()
-        {
-            return Name;
         }
     }
 }
