@@ -1,5 +1,6 @@
 using ValbeLia.IxtadorCore.Domain;
 using ValbeLia.IxtadorCoreReporting.Interfaces;
+using ValbeLia.IxtadorCore.Logging;
 
 namespace ValbeLia.IxtadorCoreReporting.Domain
 {
