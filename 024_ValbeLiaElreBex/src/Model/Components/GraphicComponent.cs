@@ -10,6 +10,7 @@ using ValbeLia.IxtadorCore.Util;
 using ValbeLia.IxtadorCoreReporting.Domain;
 using ValbeLia.IxtadorCoreReporting.Interfaces;
 using ValbeLia.IxtadorCoreReporting.Model;
+using ValbeLia.IxtadorCoreReporting.Util;
 using ValbeLia.IxtadorCoreReporting.Views;
 using ValbeLia.ElreBex.Properties;
 using ValbeLia.ElreBex.Views;

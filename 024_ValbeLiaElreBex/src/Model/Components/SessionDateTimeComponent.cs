@@ -11,6 +11,7 @@ using ValbeLia.IxtadorCoreReporting.Interfaces;
 using ValbeLia.IxtadorCoreReporting.Domain;
 using ValbeLia.IxtadorCoreReporting.Model;
 using ValbeLia.IxtadorCoreReporting.Views;
+using ValbeLia.IxtadorCoreReporting.Util;
 using ValbeLia.ElreBex.Model.Configuration;
 using ValbeLia.ElreBex.Views;
 

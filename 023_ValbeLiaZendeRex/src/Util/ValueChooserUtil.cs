@@ -1,7 +1,7 @@
 using System;
 using ValbeLia.IxtadorCore.Framework;
 
-namespace ValbeLia.ElreBex.Model.Components
+namespace ValbeLia.IxtadorCoreReporting.Util
 {
     /// <summary>
     /// The short forms the components use to build their value choosers: an initializer's values
