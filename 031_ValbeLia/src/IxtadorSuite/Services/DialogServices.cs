@@ -15,11 +15,6 @@ namespace ValbeLia.IxtadorSuite.Services
     using Configuration = ValbeLia.IxtadorSuite.IxtadorSuiteApplication.Domain.ModelEntities.Configuration;
     using IxtadorResources = ValbeLia.IxtadorSuite.Properties.Resources;
 
-    internal static class DialogServiceUtil
-    {
-        public const string IconPath = "pack://application:,,,/IXTADORCore;component/Resources/IXTADOR_Icon_16x16.png";
-    }
-
     /// <summary>
     /// Opens the configuration window where it was last left, and remembers where it is left.
     /// </summary>
@@ -37,7 +32,7 @@ namespace ValbeLia.IxtadorSuite.Services
             var configuration = Configuration.Instance;
             using (var viewModel = new ConfigurationViewModel(reportManager))
             {
-                var window = WindowBuilder.CreateWindow(IxtadorResources.ConfigurationPhrase, new ConfigurationView(), viewModel, resourcePath: DialogServiceUtil.IconPath);
+                var window = WindowBuilder.CreateWindow(IxtadorResources.ConfigurationPhrase, new ConfigurationView(), viewModel);
                 if (configuration.ConfigurationLastWidth > 0 && configuration.ConfigurationLastHeight > 0)
                 {
                     window.WindowStartupLocation = WindowStartupLocation.Manual;
@@ -68,7 +63,7 @@ namespace ValbeLia.IxtadorSuite.Services
         {
             using (var viewModel = new PatientListSelectorViewModel())
             {
-                var window = WindowBuilder.CreateWindow(IxtadorResources.CreatePatientListPhrase, new PatientListSelectorView(), viewModel, resourcePath: DialogServiceUtil.IconPath);
+                var window = WindowBuilder.CreateWindow(IxtadorResources.CreatePatientListPhrase, new PatientListSelectorView(), viewModel);
                 var result = window.ShowDialog();
                 return result == true || viewModel.CompletionStatus == true;
             }
@@ -84,7 +79,7 @@ namespace ValbeLia.IxtadorSuite.Services
         {
             using (var viewModel = new AboutViewModel())
             {
-                var window = WindowBuilder.CreateWindow(IxtadorResources.AboutPhrase, new AboutView(), viewModel, resourcePath: DialogServiceUtil.IconPath);
+                var window = WindowBuilder.CreateWindow(IxtadorResources.AboutPhrase, new AboutView(), viewModel);
                 window.SizeToContent = SizeToContent.WidthAndHeight;
                 window.ResizeMode = ResizeMode.NoResize;
                 return window.ShowDialog() == true;
@@ -104,7 +99,7 @@ namespace ValbeLia.IxtadorSuite.Services
         public bool ShowDialog()
         {
             var viewModel = new SelectFlexDeviceViewModel(FlexDevices);
-            var window = WindowBuilder.CreateWindow(IxtadorResources.IxtadorAmtasFlex, new SelectFlexDeviceView(), viewModel, resourcePath: DialogServiceUtil.IconPath);
+            var window = WindowBuilder.CreateWindow(IxtadorResources.IxtadorAmtasFlex, new SelectFlexDeviceView(), viewModel);
             window.SizeToContent = SizeToContent.WidthAndHeight;
             window.ShowDialog();
             SelectedDevice = viewModel.IsCancelled ? null : viewModel.SelectedFlex;
@@ -128,7 +123,7 @@ namespace ValbeLia.IxtadorSuite.Services
         {
             using (var viewModel = new ExpandImageViewModel(snapshotsListView))
             {
-                var window = WindowBuilder.CreateWindow(IxtadorResources.ExpandImagePhrase, new ExpandImageView(), viewModel, resourcePath: DialogServiceUtil.IconPath);
+                var window = WindowBuilder.CreateWindow(IxtadorResources.ExpandImagePhrase, new ExpandImageView(), viewModel);
                 return window.ShowDialog() == true;
             }
         }

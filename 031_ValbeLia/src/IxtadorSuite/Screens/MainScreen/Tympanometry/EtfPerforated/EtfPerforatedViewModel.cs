@@ -7,8 +7,8 @@ namespace ValbeLia.IxtadorSuite.Screens.MainScreen.Tympanometry.EtfPerforated
     using ValbeLia.IxtadorSuiteCore.Views.Tympanometry.ETF;
 
     /// <summary>
-    /// View model of the ETF perforated tab: each ear's pressure curve and the opening and closing
-    /// points of its perforated test in the open session.
+    /// View model of the ETF perforated tab: the opening and closing points of each ear's
+    /// perforated test in the open session.
     /// </summary>
     public class EtfPerforatedViewModel : TympanometryBaseViewModel
     {
@@ -18,15 +18,9 @@ namespace ValbeLia.IxtadorSuite.Screens.MainScreen.Tympanometry.EtfPerforated
             var dataProvider = new DataProvider();
             var primaryConfiguration = new EtfPerforatedConfiguration { Layout = primaryEar };
             var secondaryConfiguration = new EtfPerforatedConfiguration { Layout = EarUtil.GetOtherEar(primaryEar) };
-            PrimaryEarChartViewModel = new EtfPerforatedChartViewModel(primaryConfiguration, dataProvider);
-            SecondaryEarChartViewModel = new EtfPerforatedChartViewModel(secondaryConfiguration, dataProvider);
             PrimaryEarDetailViewModel = new EtfPerforatedDetailViewModel(primaryConfiguration, dataProvider);
             SecondaryEarDetailViewModel = new EtfPerforatedDetailViewModel(secondaryConfiguration, dataProvider);
         }
-
-        public EtfPerforatedChartViewModel PrimaryEarChartViewModel { get; }
-
-        public EtfPerforatedChartViewModel SecondaryEarChartViewModel { get; }
 
         public EtfPerforatedDetailViewModel PrimaryEarDetailViewModel { get; }
 

@@ -118,7 +118,7 @@ namespace ValbeLia.IxtadorSuite.Source.Screens.ConfigurationScreen.General
         private void ChildViewModelOnPropertyChanged(object sender, PropertyChangedEventArgs e)
         {
             // A flag becomes true only when this very event is a ManageMode change reporting
-            // EditList or AddItem, and false for any other event. The editing tab ends up enabled
+            // Edit or New, and false for any other event. The editing tab ends up enabled
             // and the others disabled.
             isExaminerTabEnabledProperty.Value = e.PropertyName.Equals(ManageExaminersViewModel.ManageModePropertyName) &&
                                                  ObjectUtil.EqualsOneOf(ManageExaminersViewModel.ManageMode, ManageMode.Edit, ManageMode.New);
@@ -132,7 +132,7 @@ namespace ValbeLia.IxtadorSuite.Source.Screens.ConfigurationScreen.General
             isPhysicianTabEnabledProperty.Value = e.PropertyName.Equals(ManagePhysiciansViewModel.ManageModePropertyName) &&
                                                   ObjectUtil.EqualsOneOf(ManagePhysiciansViewModel.ManageMode, ManageMode.Edit, ManageMode.New);
 
-            // If no child is in EditList or AddItem, all four tabs are enabled again. This also
+            // If no child is in Edit or New, all four tabs are enabled again. This also
             // restores them after an unrelated property change has cleared the flags.
             if (!ObjectUtil.EqualsOneOf(ManageExaminersViewModel.ManageMode, ManageMode.Edit, ManageMode.New) &&
                 !ObjectUtil.EqualsOneOf(ManageLocationsViewModel.ManageMode, ManageMode.Edit, ManageMode.New) &&
