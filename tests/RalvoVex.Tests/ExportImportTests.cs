@@ -46,6 +46,7 @@ namespace RalvoVex.Tests
                 var zip = Path.Combine(Directory.CreateDirectory(folders.TemplateRepositoryDirectoryPath).FullName, "Export.zip");
                 var exported = new GeneralConfiguration();
                 exported.Examiners.Add(new Examiner { Name = "A. Brown", EntityId = Guid.NewGuid() });
+                Directory.CreateDirectory(ConfigurationUtil.IxtadorSuiteRepositoryPath);
                 exported.Save();
                 var chosen = new ChosenFile { FileName = zip };
                 using (var export = new TemplateExportViewModel(manager, null) { OpenFileDialogService = chosen, IsExportExaminersChecked = true })
