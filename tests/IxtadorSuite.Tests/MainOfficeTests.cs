@@ -155,6 +155,31 @@ namespace IxtadorSuite.Tests
             Assert.True(office.Session.IsChanged());
         }
 
+        /// <summary>
+        /// The audiogram redraws when the session's device data is attached (SessionUpdateComplete):
+        /// by then every tone point has its drawing record.
+        /// </summary>
+        [Fact]
+        public void AFiledInstrumentFilesTonePointsAreDrawableWhenItsDeviceDataIsAttached()
+        {
+            NewPatient("P1");
+            var drawable = new List<bool>();
+            office.PropertyChanged += (sender, e) =>
+            {
+                var session = office.Session;
+                if (e.PropertyName == MainOffice.SessionPropertyName && session != null)
+                {
+                    session.SessionUpdateComplete += () => drawable.Add(session.SpiritIIAudData?.DeviceAudSession?.AudData.PureToneData.PureToneTest
+                        .SelectMany(t => t.AudTonePoint).All(p => p.Wrapper != null) ?? true);
+                }
+            };
+
+            ProcessInstrumentFile(InstrumentFile("P1"));
+
+            Assert.NotEmpty(drawable);
+            Assert.All(drawable, Assert.True);
+        }
+
         private static Patient PatientUtilFor(string patientId) =>
             ValbeLia.IxtadorCore.Domain.PatientUtil.CreatePatient(new PatientDemographics { Identifier = ShortText.CreateShortText(patientId) });
 

@@ -159,6 +159,12 @@ namespace IxtadorSuite.Tests
             Assert.Equal(new[] { newer, older }, tab.RightEarTests.Select(t => t.OaeScreenerTest));
             Assert.Empty(tab.LeftEarTests);
             Assert.Same(newer, tab.SelectedTestViewModel.OaeScreenerTest);
+
+            // The patient closed: the OAE screen gives the tab no test, as it does for no session.
+            MainOffice.Instance.SetPatientAndSessionAndTest(null, Guid.Empty, askIfUnsavedWork: false);
+            Assert.PropertyChanged(tab, nameof(tab.SelectedTestViewModel), () => tab.SetSelectedTest(null, true));
+            Assert.Empty(tab.RightEarTests);
+            Assert.Equal(default(DateTime), tab.SelectedTestViewModel.TestDate);
         }
 
         [Fact]

@@ -44,7 +44,7 @@ namespace ValbeLia.IxtadorSuite.Screens.MainScreen.OAE
         /// <summary>
         /// The selected test in full.
         /// </summary>
-        public T SelectedTestViewModel { get; }
+        public T SelectedTestViewModel { get; private set; }
 
         public ObservableCollection<T> RightEarTests { get; } = new ObservableCollection<T>();
 
@@ -62,6 +62,13 @@ namespace ValbeLia.IxtadorSuite.Screens.MainScreen.OAE
             }
 
             selectedTest = test;
+            if (test == null)
+            {
+                // Update keeps the test it shows for none, so the panel is shown empty as at start.
+                SelectedTestViewModel = new T();
+                RaisePropertyChangedEvent(nameof(SelectedTestViewModel));
+            }
+
             SelectedTestViewModel.Update(test);
             RaisePropertyChangedEvent(nameof(SelectedTest));
         }
