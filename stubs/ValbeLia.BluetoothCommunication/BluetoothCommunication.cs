@@ -6,40 +6,25 @@ namespace ValbeLia.BluetoothCommunication
 {
     using System;
     using System.Collections.Generic;
-    using System.ComponentModel;
     using System.Net.Sockets;
     using System.Threading.Tasks;
 
     /// <summary>
     /// A Bluetooth device found by a scan.
     /// </summary>
-    public class BluetoothDevice : INotifyPropertyChanged
+    public class BluetoothDevice
     {
-        private string name;
-
         public BluetoothDevice(string name, string address)
         {
-            this.name = name;
+            Name = name;
             Address = address;
         }
 
-        public event PropertyChangedEventHandler PropertyChanged;
-
         public string Address { get; }
 
-        public DateTime LastUsed { get; set; }
+        public DateTime LastUsed { get; }
 
-        public string Name
-        {
-            get => name;
-            set
-            {
-                name = value;
-                PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(Name)));
-            }
-        }
-
-        public override string ToString() => Name;
+        public string Name { get; }
     }
 
     public static class BluetoothCommunicationUtil
