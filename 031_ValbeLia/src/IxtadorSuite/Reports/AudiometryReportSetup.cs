@@ -8,7 +8,8 @@ namespace ValbeLia.IxtadorSuite.Reports
 
     /// <summary>
     /// How audiometry reports are laid out, read from the configuration whenever asked: paper,
-    /// logo, the facility and whether the audiogram graphs are fully connected.
+    /// logo, the facility, whether the audiogram graphs are fully connected and whether the
+    /// normative curves are drawn.
     /// </summary>
     public class AudiometryReportSetup : IAudiometryReportSetup
     {
@@ -22,7 +23,7 @@ namespace ValbeLia.IxtadorSuite.Reports
 
         public bool DisplayFacilityInformation => true;
 
-        public bool DisplayNormativeCurves => true;
+        public bool DisplayNormativeCurves => Configuration.Instance.TympanometryConfiguration.DisplayNormativeCurves;
 
         public bool IsGraphsFullyConnected => Configuration.Instance.AudiometryConfiguration.AreGraphsFullyConnected;
     }
