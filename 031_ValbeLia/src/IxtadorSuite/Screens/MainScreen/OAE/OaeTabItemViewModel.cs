@@ -19,11 +19,8 @@ namespace ValbeLia.IxtadorSuite.Screens.MainScreen.OAE
 
         public OaeTabItemViewModel(IConfiguration configuration)
         {
-            Configuration = configuration;
             SelectedTestViewModel = new T();
         }
-
-        public IConfiguration Configuration { get; }
 
         /// <summary>
         /// The test shown in full; a test chosen in an ear's list is shown (the other ear's list, which

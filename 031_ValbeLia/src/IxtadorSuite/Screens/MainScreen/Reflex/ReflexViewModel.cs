@@ -39,7 +39,6 @@ namespace ValbeLia.IxtadorSuite.Screens.MainScreen.Reflex
 
         public ReflexViewModel(PrimaryViewModel primaryViewModel)
         {
-            PrimaryViewModel = primaryViewModel;
             Name = Properties.Resources.ReflexPhrase;
             ProbeTone = IxtadorTympanometry.Domain.Model.ProbeTone.Hz226;
 
@@ -66,8 +65,6 @@ namespace ValbeLia.IxtadorSuite.Screens.MainScreen.Reflex
 
             Refresh();
         }
-
-        public PrimaryViewModel PrimaryViewModel { get; }
 
         public TympanometryTabViewData ThresholdData { get; }
 

@@ -11,12 +11,9 @@ namespace ValbeLia.IxtadorSuite.Screens.MainScreen.Audiometry.SpeechViews
     {
         public SpeechMeasureViewModel(IMainOffice mainOffice)
         {
-            MainOffice = mainOffice;
             PrimaryEarViewModel = new SpeechMeasureEarViewModel(mainOffice, mainOffice.PrimaryEar);
             SecondaryEarViewModel = new SpeechMeasureEarViewModel(mainOffice, EarUtil.GetOtherEar(mainOffice.PrimaryEar));
         }
-
-        public IMainOffice MainOffice { get; }
 
         public SpeechMeasureEarViewModel PrimaryEarViewModel { get; }
 

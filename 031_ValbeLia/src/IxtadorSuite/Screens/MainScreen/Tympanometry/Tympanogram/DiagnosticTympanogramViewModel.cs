@@ -23,7 +23,6 @@ namespace ValbeLia.IxtadorSuite.Screens.MainScreen.Tympanometry.Tympanogram
 
         public DiagnosticTympanogramViewModel(bool isWideBand)
         {
-            IsWideBand = isWideBand;
             ProbeTone = ProbeTone.Hz226;
 
             var primaryEar = MainOffice.Instance.PrimaryEar;
@@ -37,11 +36,6 @@ namespace ValbeLia.IxtadorSuite.Screens.MainScreen.Tympanometry.Tympanogram
 
             MyPropertyChanged += OnMyPropertyChanged;
         }
-
-        /// <summary>
-        /// True when the tab stands in the wide-band screen.
-        /// </summary>
-        public bool IsWideBand { get; }
 
         public DiagnosticTympanometryEarViewModel PrimaryEarViewModel { get; }
 
