@@ -57,11 +57,5 @@ namespace ValbeLia.Instruments.Audiometers.Beldevia.Messages.Input
 
         public bool IsCommand(Command command) =>
             Codes.TryGetValue(command, out var code) && code.Item1 == functionCodeField.Value && code.Item2 == subcodeField.Value;
-
-        public override void Encode(TextWriter textWriter)
-        {
-            base.Encode(textWriter);
-            fieldFactory.Encode(textWriter);
-        }
     }
 }
