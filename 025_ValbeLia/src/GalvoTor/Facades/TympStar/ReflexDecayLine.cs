@@ -58,8 +58,7 @@ namespace ValbeLia.GalvoTor.Facades.TympStar
             pressure = firstReflexDecayData.Pressure;
 
             numberOfTraces = "1";
-            // External stimuli A and B report intensity unit '2'; every other stimulus reports
-            // '0'.
+            // An external stimulus reports intensity unit '2'; every other stimulus reports '0'.
             intensityUnit = activatorStimulus.EqualsOneOf(Stimulus.External) ? '2' : '0';
 
             // ToReflexPoint returns null for a malformed peak string, and the next line then
