@@ -69,8 +69,6 @@ namespace ValbeLia.IxtadorSuiteCore.Source.Views.Tympanometry.WideBand
 
         private readonly Property<bool> dummyTriggerProperty;
 
-        private readonly Property<Ear> earProperty;
-
         private readonly Property<DoubleRange> xAxisRangeProperty;
 
         private readonly Property<string> xAxisLabelProperty;
@@ -98,10 +96,8 @@ namespace ValbeLia.IxtadorSuiteCore.Source.Views.Tympanometry.WideBand
         {
             configurationHolder = new PrincipalHolder<WideBandGraphConfiguration>(configuration);
             configurationHolder.Add(p => p.Layout, OnLayoutChanged);
-            configurationHolder.Principal.PropertyChanged += PrincipalOnPropertyChanged;
 
             propertyFactory = new PropertyFactory<WideBandDiffChartViewModel>(OnPropertyChangedEvent);
-            propertyFactory.CreateProperty(EarPropertyName, out earProperty, configuration.Layout);
             propertyFactory.CreateProperty(XAxisRangePropertyName, out xAxisRangeProperty, new DoubleRange(DiffXAxisMinimumValue, DiffXAxisMaximumValue));
             propertyFactory.CreateProperty(XAxisLabelPropertyName, out xAxisLabelProperty, Resources.HzPhrase);
             propertyFactory.CreateProperty(YAxisRangePropertyName, out yAxisRangeProperty, new DoubleRange(DiffYAxisMinimumValue, DiffYAxisMaximumValue));
@@ -214,14 +210,6 @@ namespace ValbeLia.IxtadorSuiteCore.Source.Views.Tympanometry.WideBand
             RaisePropertyChangedEvent(EarPropertyName);
         }
 
-        private void PrincipalOnPropertyChanged(object sender, PropertyChangedEventArgs propertyChangedEventArgs)
-        {
-            if (!Equals(configurationHolder.Principal.Layout, earProperty.Value))
-            {
-                earProperty.Value = configurationHolder.Principal.Layout;
-            }
-        }
-
         private void DisposeChartLines()
         {
             foreach (var chartLine in ChartLines)
@@ -234,7 +222,6 @@ namespace ValbeLia.IxtadorSuiteCore.Source.Views.Tympanometry.WideBand
 
         public override void Dispose()
         {
-            configurationHolder.Principal.PropertyChanged -= PrincipalOnPropertyChanged;
             configurationHolder.Remove(p => p.Layout, OnLayoutChanged);
             base.Dispose();
             propertyFactory.Dispose();
