@@ -81,6 +81,20 @@ namespace IxtadorSuite.Tests
         }
 
         [Fact]
+        public void TheCombinedTympanogramRefusesEarsTakenWithOtherSettingsOnATympStar()
+        {
+            var right = Tympanogram(Ear.Right, -50);
+            var left = Tympanogram(Ear.Left, -150);
+            left.AdmittanceStatus = AdmittanceStatus.B;
+            Open(right, left);
+            var combined = new TympanometryViewModel().DiagnosticTympanogramViewModel.CombinedTympViewModel;
+
+            Assert.True(combined.IsTympDataCanBeDispalyedInCombinedView());
+            right.OriginatingDevice = TympanometerTypes.TympStar;
+            Assert.False(combined.IsTympDataCanBeDispalyedInCombinedView());
+        }
+
+        [Fact]
         public void TheReflexTabShowsTheSessionsReflexesAtTheProbeTone()
         {
             var threshold = new ReflexThresholdTympanometry { Ear = Ear.Right, ProbeTone = ProbeTone.Hz226 };

@@ -266,7 +266,7 @@ namespace ValbeLia.IxtadorSuiteCore.Views.Tympanometry.Diagnostic
         /// TympStarPro nor TympStarPro2, and the admittance or baseline statuses differ. A missing
         /// ear never blocks the display.
         /// </summary>
-        private static bool ShouldNotCombineData(
+        public static bool ShouldNotCombineData(
    DiagnosticTympanometry rightDiagnosticTympanometryTest,
    DiagnosticTympanometry leftDiagnosticTympanometryTest)
         {

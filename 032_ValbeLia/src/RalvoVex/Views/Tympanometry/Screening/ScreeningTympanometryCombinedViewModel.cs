@@ -175,7 +175,7 @@ namespace ValbeLia.IxtadorSuiteCore.Views.Tympanometry.Screening
         /// and the two baseline statuses differ. A missing test on either side gives false, so a
         /// single-ear session is always shown.
         /// </summary>
-        private static bool ShouldNotCombineData(ScreeningTympanometry rightScreeningTympanometryTest, ScreeningTympanometry leftScreeningTympanometryTest)
+        public static bool ShouldNotCombineData(ScreeningTympanometry rightScreeningTympanometryTest, ScreeningTympanometry leftScreeningTympanometryTest)
         {
             if (Equals(rightScreeningTympanometryTest, null) || Equals(leftScreeningTympanometryTest, null))
             {
