@@ -14,8 +14,6 @@ using ValbeLia.IxtadorCore.Repositories;
 using ValbeLia.IxtadorCore.Services;
 using ValbeLia.IxtadorCore.Util;
 using ValbeLia.IxtadorOAEScreener.Model;
-using ValbeLia.IxtadorOAEScreener.ModelEntity;
-using ValbeLia.IxtadorOtoscopy.Domain.ModelEntities;
 using ValbeLia.IxtadorSuite.Domain.ModelEntities.Watchers;
 using ValbeLia.IxtadorSuite.IxtadorSuiteApplication.Automation;
 using ValbeLia.IxtadorSuite.Properties;
@@ -423,23 +421,7 @@ namespace ValbeLia.IxtadorSuite.Domain.ModelEntities
         /// </summary>
         public static TestFamily GetTestFamily(Test test)
         {
-            switch (test)
-            {
-                case WideBandTympanometry _:
-                    return TestFamily.WideBand;
-                case MultiHzTympanometry _:
-                    return TestFamily.MultiHz;
-                case ReflexTympanometry _:
-                    return TestFamily.Reflex;
-                case Tympanometry _:
-                    return TestFamily.Tympanometry;
-                case OAEScreenerTest _:
-                    return TestFamily.OAE;
-                case Otoscopy _:
-                    return TestFamily.Otoscopy;
-                default:
-                    return TestFamily.Audiometry;
-            }
+            return IxtadorSuiteCore.Util.TestUtil.GetTestFamily(test) ?? TestFamily.Audiometry;
         }
 
         private void SetPatientAndSessionAndTestImpl(Patient patient, Guid sessionId, Guid testId, TestFamily testFamily)
