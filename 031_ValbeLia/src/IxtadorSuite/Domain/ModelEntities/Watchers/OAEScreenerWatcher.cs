@@ -246,7 +246,7 @@ namespace ValbeLia.IxtadorSuite.Domain.ModelEntities.Watchers
 
             private void OnCortiShellConnectionStatusChanged(ValbeLia.Instruments.Common.ConnectionStatus connectionStatus)
             {
-                // Every connection status other than Operational, including intermediate states,
+                // Every connection status other than Connected, including intermediate states,
                 // counts as disabled.
                 this.isEnabledProperty.Value = connectionStatus == ValbeLia.Instruments.Common.ConnectionStatus.Connected;
             }
