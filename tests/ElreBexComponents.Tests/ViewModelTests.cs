@@ -1,14 +1,11 @@
 using System;
-using System.ComponentModel;
+using TestSupport;
 using ValbeLia.ElreBex.Model.Configuration;
 using ValbeLia.ElreBex.Views;
 using ValbeLia.GaldaLin.Domain.Model;
 using ValbeLia.GaldaLin.Domain.ModelEntities;
-using ValbeLia.IxtadorCore.Configurations;
 using ValbeLia.IxtadorCore.Domain.Model;
 using ValbeLia.IxtadorCore.Domain.ModelEntities;
-using ValbeLia.IxtadorCore.Framework.Property;
-using ValbeLia.IxtadorCore.Interfaces;
 using Xunit;
 
 namespace ElreBexComponents.Tests
@@ -21,7 +18,7 @@ namespace ElreBexComponents.Tests
         [Fact]
         public void ThePageNumberFollowsThePagesAndItsFormatUntilItIsLocked()
         {
-            var report = new ReportData();
+            var report = new SessionData { ReportDataProvider = new ReportDataProvider() };
             report.ReportDataProvider.Page = "2";
             report.ReportDataProvider.TotalPages = "5";
             var configuration = new PageNumberConfiguration();
@@ -40,7 +37,7 @@ namespace ElreBexComponents.Tests
         public void TheLineDashFollowsItsDashAndGapLengths()
         {
             var configuration = new LineConfiguration { StrokeDashLength = 4, StrokeGapLength = 2 };
-            var viewModel = new LineViewModel(configuration, new ReportData());
+            var viewModel = new LineViewModel(configuration, new SessionData());
 
             Assert.Equal("4,2", viewModel.DashArray);
             configuration.StrokeGapLength = 5;
@@ -51,7 +48,7 @@ namespace ElreBexComponents.Tests
         public void ASessionWithoutCreationDateShowsTheReportTimeInTheChosenFormat()
         {
             var generated = new DateTime(2024, 3, 5, 14, 30, 0);
-            var report = new ReportData { Session = new Session { CreationDate = DateTime.MinValue } };
+            var report = new SessionData(new Session { CreationDate = DateTime.MinValue }) { ReportDataProvider = new ReportDataProvider() };
             report.ReportDataProvider.ReportGenerationTime = generated;
             var configuration = new SessionDateTimeConfiguration();
             var viewModel = new SessionDateTimeComponentViewModel(null, configuration, report);
@@ -71,24 +68,10 @@ namespace ElreBexComponents.Tests
                 new Speech { ExaminerName = "Dr. Lee", ExaminerLicense = "S-2" }
             }, true);
 
-            var viewModel = new ApprovalBlockViewModel(null, new ApprovalBlockConfiguration(), new ReportData { Session = session });
+            var viewModel = new ApprovalBlockViewModel(null, new ApprovalBlockConfiguration(), new SessionData(session));
 
             Assert.Equal("Dr. Lee", viewModel.ExaminerName);
             Assert.Equal("S-2", viewModel.ExaminerLicense);
-        }
-
-        private sealed class ReportData : IDataProvider
-        {
-            public event PropertyChangedEventHandler PropertyChanged;
-            public Patient Patient => null;
-            public Session Session { get; set; } = new Session();
-            public PrincipalHolder<Session> SessionHolder => null;
-            public Facility Facility => null;
-            public ReportDataProvider ReportDataProvider { get; } = new ReportDataProvider();
-            IReportDataProvider IDataProvider.ReportDataProvider => ReportDataProvider;
-            public IReportSetup ReportSetup => null;
-            public bool IsDesignTime { get; set; }
-            public IReportConfiguration ReportConfiguration => null;
         }
     }
 }

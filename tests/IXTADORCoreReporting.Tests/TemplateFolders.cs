@@ -1,7 +1,7 @@
 using System;
-using PropertyChangedEventHandler = System.ComponentModel.PropertyChangedEventHandler;
 using System.IO;
 using System.Windows;
+using TestSupport;
 using ValbeLia.IxtadorCore.Configurations;
 using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorCore.Interfaces;
@@ -14,8 +14,6 @@ using ValbeLia.IxtadorCoreReporting.Interfaces;
 using ValbeLia.IxtadorCoreReporting.Model;
 using ValbeLia.IxtadorCoreReporting.Views;
 using ValbeLia.IxtadorCore.Domain.Model;
-using ValbeLia.IxtadorCore.Domain.ModelEntities;
-using ValbeLia.IxtadorCore.Framework.Property;
 
 namespace IXTADORCoreReporting.Tests
 {
@@ -62,7 +60,7 @@ namespace IXTADORCoreReporting.Tests
         /// <summary>The program's template manager, started on these folders as the report manager starts it.</summary>
         public ITemplateManager StartManager()
         {
-            ReportingFactory.Instance.Initialize(this, null, new NoData(), this, null, Objects, null);
+            ReportingFactory.Instance.Initialize(this, null, new SessionData(), this, null, Objects, null);
             return ReportingFactory.Instance.TemplateManager;
         }
 
@@ -78,20 +76,6 @@ namespace IXTADORCoreReporting.Tests
         {
             Directory.Delete(root, true);
         }
-    }
-
-    /// <summary>A data provider with no patient, session or report configuration.</summary>
-    internal sealed class NoData : IDataProvider
-    {
-        public event PropertyChangedEventHandler PropertyChanged;
-        public Patient Patient => null;
-        public Session Session => null;
-        public PrincipalHolder<Session> SessionHolder => null;
-        public Facility Facility => null;
-        public IReportDataProvider ReportDataProvider => null;
-        public IReportSetup ReportSetup => null;
-        public bool IsDesignTime { get; set; }
-        public IReportConfiguration ReportConfiguration => null;
     }
 
     /// <summary>A report component holding one text, with its component type.</summary>

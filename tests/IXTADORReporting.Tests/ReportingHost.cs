@@ -1,12 +1,9 @@
 using System;
-using System.ComponentModel;
 using System.ComponentModel.Composition;
 using System.ComponentModel.Composition.Hosting;
 using System.IO;
+using TestSupport;
 using ValbeLia.IxtadorCore.Configurations;
-using ValbeLia.IxtadorCore.Domain.Model;
-using ValbeLia.IxtadorCore.Domain.ModelEntities;
-using ValbeLia.IxtadorCore.Framework.Property;
 using ValbeLia.IxtadorCore.Interfaces;
 using ValbeLia.IxtadorCoreReporting.Interfaces;
 
@@ -43,7 +40,7 @@ namespace IXTADORReporting.Tests
         /// <summary>The report manager, initialized as the suite initializes it.</summary>
         public IReportManagerPlugin Start()
         {
-            ReportManager.Initialize(this, TemplateSettings, this, new NoData(), new NoData());
+            ReportManager.Initialize(this, TemplateSettings, this, new SessionData(), new SessionData());
             return ReportManager;
         }
 
@@ -54,19 +51,5 @@ namespace IXTADORReporting.Tests
                 Directory.Delete(root, true);
             }
         }
-    }
-
-    /// <summary>A data provider with no patient, session or report configuration.</summary>
-    internal sealed class NoData : IDataProvider
-    {
-        public event PropertyChangedEventHandler PropertyChanged;
-        public Patient Patient => null;
-        public Session Session => null;
-        public PrincipalHolder<Session> SessionHolder => null;
-        public Facility Facility => null;
-        public IReportDataProvider ReportDataProvider => null;
-        public IReportSetup ReportSetup => null;
-        public bool IsDesignTime { get; set; }
-        public IReportConfiguration ReportConfiguration => null;
     }
 }

@@ -1,11 +1,7 @@
 using System;
-using System.ComponentModel;
 using TestSupport;
 using ValbeLia.IxtadorCore.Domain.Model;
-using ValbeLia.IxtadorCore.Configurations;
 using ValbeLia.IxtadorCore.Domain.ModelEntities;
-using ValbeLia.IxtadorCore.Framework.Property;
-using ValbeLia.IxtadorCore.Interfaces;
 using ValbeLia.IxtadorOtoscopy.Domain.Model;
 using ValbeLia.IxtadorOtoscopy.Domain.ModelEntities;
 using ValbeLia.IxtadorOtoscopy.Properties;
@@ -67,25 +63,6 @@ namespace IxtadorOtoscopyComponents.Tests
             Assert.Equal("Canal2", viewModel.ImageType);
             Assert.Equal(Resource.CommentsPhrase, viewModel.Comments);
             Assert.Equal(DateTime.Today, viewModel.ImageDateTime);
-        }
-
-        /// <summary>The report's data: the session shown, at run time.</summary>
-        private sealed class SessionData : IDataProvider
-        {
-            public SessionData(Session session)
-            {
-                Session = session;
-            }
-
-            public event PropertyChangedEventHandler PropertyChanged;
-            public Patient Patient => null;
-            public Session Session { get; }
-            public PrincipalHolder<Session> SessionHolder => null;
-            public Facility Facility => null;
-            public IReportDataProvider ReportDataProvider => null;
-            public IReportSetup ReportSetup => null;
-            public bool IsDesignTime { get; set; }
-            public IReportConfiguration ReportConfiguration => null;
         }
     }
 }

@@ -1,15 +1,11 @@
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
-using System.ComponentModel;
 using System.Linq;
 using System.Windows;
 using TestSupport;
-using ValbeLia.IxtadorCore.Configurations;
 using ValbeLia.IxtadorCore.Domain.Model;
 using ValbeLia.IxtadorCore.Domain.ModelEntities;
 using ValbeLia.IxtadorCore.Framework;
-using ValbeLia.IxtadorCore.Framework.Property;
-using ValbeLia.IxtadorCore.Interfaces;
 using ValbeLia.IxtadorSuiteCore.Configuration;
 using ValbeLia.IxtadorSuiteCore.Configuration.Reflex;
 using ValbeLia.IxtadorSuiteCore.Configuration.Suite;
@@ -43,7 +39,7 @@ namespace RalvoVex.Tests
             session.Add(Tympanogram(Ear.Left, -150, 1.4, 0.9, 120));
             var configuration = new TympanometryGraphConfiguration { Layout = Ear.Both, ProbeTone = ProbeTone.Hz226 };
 
-            var view = new DiagnosticTympanometryCombinedViewModel(configuration, new DataProvider(session));
+            var view = new DiagnosticTympanometryCombinedViewModel(configuration, new SessionData(session));
 
             var right = view.RightTympanometryDetailViewModel.Lines.First();
             var left = view.LeftTympanometryDetailViewModel.Lines.First();
@@ -67,7 +63,7 @@ namespace RalvoVex.Tests
             var configuration = new ReflexDecayGraphConfiguration { Layout = Ear.Right, ProbeTone = ProbeTone.Hz226, StimulusEarOption = StimulusEarOption.Ipsi };
             configuration.ReflexGraphStimulusOptions.Tone1000Hz.IsSelected = false;
 
-            var list = new VariableGraphListViewModel(configuration, new DataProvider(session), GraphMode.Decay, new Size(1000, 600), false);
+            var list = new VariableGraphListViewModel(configuration, new SessionData(session), GraphMode.Decay, new Size(1000, 600), false);
 
             var graphs = list.ViewModels.Cast<DecayDataViewModel>().ToList();
             Assert.Equal(new[] { Stimulus.Tone500Hz, Stimulus.Tone4000Hz }, graphs.Select(g => g.Stimulus));
@@ -81,7 +77,7 @@ namespace RalvoVex.Tests
         {
             var configuration = new ReflexDecayGraphConfiguration { Layout = Ear.Left, GraphLayout = GraphLayout.OneByOne };
 
-            var list = new VariableGraphListViewModel(configuration, new DataProvider(new SuiteSession()), GraphMode.Decay, new Size(1000, 600), false);
+            var list = new VariableGraphListViewModel(configuration, new SessionData(new SuiteSession()), GraphMode.Decay, new Size(1000, 600), false);
 
             var placeholder = Assert.IsType<DecayDataViewModel>(list.ViewModels.Single());
             Assert.False(placeholder.IsTestFound);
@@ -164,7 +160,7 @@ namespace RalvoVex.Tests
                 WBUserTab1 = new WBUserTab { WideBandSubTestType = WideBandSubTestType.Diff, Item = difference, WBDiffData = difference }
             });
             var configuration = new WideBandGraphConfiguration { Layout = Ear.Right };
-            var provider = new DataProvider(session) { ReportConfiguration = new ReportConfiguration() };
+            var provider = new SessionData(session) { ReportConfiguration = new ReportConfiguration() };
 
             var view = new WideBandUserViewModel(configuration, provider, WideBandSubTestType.Diff, 1);
 
@@ -230,33 +226,6 @@ namespace RalvoVex.Tests
             var line = new WideBandGraphLine { WbAbsGraphLineType = type };
             line.Add(points.Select(p => new XyPair(p.X, p.Y)));
             return line;
-        }
-
-        /// <summary>The session a report or screen hands its views.</summary>
-        private sealed class DataProvider : IDataProvider
-        {
-            public DataProvider(Session session)
-            {
-                Session = session;
-            }
-
-            public event PropertyChangedEventHandler PropertyChanged;
-
-            public Patient Patient => null;
-
-            public Session Session { get; }
-
-            public PrincipalHolder<Session> SessionHolder => null;
-
-            public Facility Facility => null;
-
-            public IReportDataProvider ReportDataProvider => null;
-
-            public IReportSetup ReportSetup => null;
-
-            public bool IsDesignTime { get; set; }
-
-            public IReportConfiguration ReportConfiguration { get; set; }
         }
     }
 }

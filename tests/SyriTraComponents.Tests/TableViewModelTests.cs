@@ -1,12 +1,9 @@
-using System.ComponentModel;
 using System.Linq;
 using EvnoVik.Tests;
+using TestSupport;
 using ValbeLia.GaldaLin.Domain.ModelEntities;
-using ValbeLia.IxtadorCore.Configurations;
 using ValbeLia.IxtadorCore.Domain.Model;
 using ValbeLia.IxtadorCore.Domain.ModelEntities;
-using ValbeLia.IxtadorCore.Framework.Property;
-using ValbeLia.IxtadorCore.Interfaces;
 using ValbeLia.IxtadorSuiteCore.Domain.ModelEntities;
 using ValbeLia.SyriTra.Model.Components;
 using ValbeLia.SyriTra.Views;
@@ -21,12 +18,12 @@ namespace SyriTraComponents.Tests
     /// </summary>
     public class TableViewModelTests
     {
-        private static DataProvider NewDataProvider()
+        private static SessionData NewDataProvider()
         {
             var session = new Session();
             session.Add(new Speech());
             session.SpiritIIAudData = new SpiritIIAudData { DeviceAudSession = SessionSample.LoadSession() };
-            return new DataProvider(session);
+            return new SessionData(session);
         }
 
         [Fact]
@@ -51,33 +48,6 @@ namespace SyriTraComponents.Tests
             var viewModel = (SpeechTableResultsComponentViewModel)component.CreateReportComponentViewModel(false, NewDataProvider());
 
             Assert.Equal(new[] { "25", "70", "50" }, viewModel.SpeechComponentMeasureEarViewModel.SpeechPointViewModels.Select(p => p.IntensityLevel));
-        }
-
-        /// <summary>The session a report hands its components.</summary>
-        private sealed class DataProvider : IDataProvider
-        {
-            public DataProvider(Session session)
-            {
-                Session = session;
-            }
-
-            public event PropertyChangedEventHandler PropertyChanged;
-
-            public Patient Patient => null;
-
-            public Session Session { get; }
-
-            public PrincipalHolder<Session> SessionHolder => null;
-
-            public Facility Facility => null;
-
-            public IReportDataProvider ReportDataProvider => null;
-
-            public IReportSetup ReportSetup => null;
-
-            public bool IsDesignTime { get; set; }
-
-            public IReportConfiguration ReportConfiguration => null;
         }
     }
 }

@@ -1,11 +1,8 @@
-using System.ComponentModel;
 using System.Linq;
-using ValbeLia.IxtadorCore.Configurations;
+using TestSupport;
 using ValbeLia.IxtadorCore.Domain.Model;
 using ValbeLia.IxtadorCore.Domain.ModelEntities;
 using ValbeLia.IxtadorCore.Framework;
-using ValbeLia.IxtadorCore.Framework.Property;
-using ValbeLia.IxtadorCore.Interfaces;
 using ValbeLia.IxtadorSuiteCore.Configuration;
 using ValbeLia.IxtadorSuiteCore.Configuration.Reflex;
 using ValbeLia.IxtadorSuiteCore.Domain.ModelEntities;
@@ -33,7 +30,7 @@ namespace SyteRioComponents.Tests
             var component = Assert.IsType<ReflexTableComponent>(ReflexTableComponentType.Instance.CreateReportComponent());
             component.Configuration.Layout = Ear.Right;
 
-            var table = Assert.IsType<ReflexTableComponentViewModel>(component.CreateReportComponentViewModel(false, new DataProvider(session)));
+            var table = Assert.IsType<ReflexTableComponentViewModel>(component.CreateReportComponentViewModel(false, new SessionData(session)));
 
             // Each table is padded to five rows, the measured stimuli first; the left ear's test
             // stays out.
@@ -54,7 +51,7 @@ namespace SyteRioComponents.Tests
             string stimulusEar, string layout, bool ipsi, bool contra, int contraRow, int contraColumn)
         {
             var configuration = new ReflexTableConfiguration();
-            var table = new ReflexTableComponentViewModel(configuration, new DataProvider(new SuiteSession()));
+            var table = new ReflexTableComponentViewModel(configuration, new SessionData(new SuiteSession()));
 
             configuration.StimulusEarOption = Enumeration<StimulusEarOption>.Convert(stimulusEar);
             configuration.ReflexIpsiContraLayout = Enumeration<ReflexIpsiContraLayout>.Convert(layout);
@@ -77,7 +74,7 @@ namespace SyteRioComponents.Tests
             session.Add(Tympanogram(Ear.Left, leftStatus, leftBaseline), true);
             var configuration = new TympanometryGraphConfiguration { Layout = Enumeration<Ear>.Convert(layout), ProbeTone = ProbeTone.Hz226 };
 
-            var graph = new TympanometryGraphComponentViewModel(configuration, new DataProvider(session));
+            var graph = new TympanometryGraphComponentViewModel(configuration, new SessionData(session));
 
             var status = Enumeration<AdmittanceStatus>.Convert(header.TrimEnd('t', 'm', 'a'));
             Assert.Equal(status + header.Substring(status.Moniker.Length), graph.AdmittanceStatusHeader);
@@ -124,33 +121,6 @@ namespace SyteRioComponents.Tests
             };
             test.Add(line);
             return test;
-        }
-
-        /// <summary>The session a report hands its blocks.</summary>
-        private sealed class DataProvider : IDataProvider
-        {
-            public DataProvider(Session session)
-            {
-                Session = session;
-            }
-
-            public event PropertyChangedEventHandler PropertyChanged;
-
-            public Patient Patient => null;
-
-            public Session Session { get; }
-
-            public PrincipalHolder<Session> SessionHolder => null;
-
-            public Facility Facility => null;
-
-            public IReportDataProvider ReportDataProvider => null;
-
-            public IReportSetup ReportSetup => null;
-
-            public bool IsDesignTime { get; set; }
-
-            public IReportConfiguration ReportConfiguration { get; set; }
         }
     }
 }
