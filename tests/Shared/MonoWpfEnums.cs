@@ -275,6 +275,12 @@ namespace TestSupport
                     bitmapImage.DefineMethod(name, MethodAttributes.Public, typeof(void), parameter == null ? Type.EmptyTypes : new[] { parameter }).GetILGenerator().Emit(OpCodes.Ret);
                 }
                 bitmapImage.CreateTypeInfo();
+                // The instrument service's windows take their icon from BitmapFrame.Create: here none.
+                var bitmapFrame = module.DefineType("System.Windows.Media.Imaging.BitmapFrame", TypeAttributes.Public);
+                var createFrame = bitmapFrame.DefineMethod("Create", MethodAttributes.Public | MethodAttributes.Static, bitmapFrame, new[] { typeof(Stream) }).GetILGenerator();
+                createFrame.Emit(OpCodes.Ldnull);
+                createFrame.Emit(OpCodes.Ret);
+                bitmapFrame.CreateTypeInfo();
                 // The suite's reflex summary tables name a font weight.
                 var fontWeight = module.DefineType("System.Windows.FontWeight", TypeAttributes.Public | TypeAttributes.Sealed | TypeAttributes.SequentialLayout, typeof(ValueType)).CreateTypeInfo().AsType();
                 var fontWeights = module.DefineType("System.Windows.FontWeights", TypeAttributes.Public | TypeAttributes.Sealed | TypeAttributes.Abstract);
