@@ -32,7 +32,7 @@ namespace GalvoTor.Tests
 
         private readonly BlockingStream toPort = new BlockingStream();
         private readonly BlockingStream fromPort = new BlockingStream();
-        private readonly SessionSource source = new SessionSource();
+        private readonly SessionSource source = new SessionSource(ValbeLia.Instruments.Common.Instrument.AudioStarPro);
         private readonly Ixtador61Facade facade;
 
         static Ixtador61DataPortTests() => MonoWpfEnums.Register();
@@ -183,22 +183,6 @@ namespace GalvoTor.Tests
 
             Assert.StartsWith(":410", answer);
             AssertChecksum(answer);
-        }
-
-        /// <summary>
-        /// An audiometer whose latest session is the one the test gives it; a refresh sets it.
-        /// </summary>
-        private sealed class SessionSource : DeviceSource
-        {
-            public SessionSource() : base(ValbeLia.Instruments.Common.Instrument.AudioStarPro)
-            {
-            }
-
-            public XElement Session { get; set; }
-
-            public override void RefreshMostRecentSession() => MostRecentSession = Session;
-
-            public override string GetCurrentXmlSession() => Session?.ToString();
         }
     }
 }

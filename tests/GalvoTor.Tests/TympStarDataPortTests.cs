@@ -28,7 +28,7 @@ namespace GalvoTor.Tests
     public class TympStarDataPortTests : IDisposable
     {
         private readonly TestPort port = new TestPort();
-        private readonly SessionSource source = new SessionSource();
+        private readonly SessionSource source = new SessionSource(ValbeLia.Instruments.Common.Instrument.TympStar);
         private readonly TympStarFacade facade;
 
         static TympStarDataPortTests() => MonoWpfEnums.Register();
@@ -176,22 +176,6 @@ namespace GalvoTor.Tests
 
             AssertRecord(error, '4');
             Assert.Equal(" 11   0", error.Substring(4, 7));
-        }
-
-        /// <summary>
-        /// A tympanometer whose latest session is the one the test gives it; a refresh sets it.
-        /// </summary>
-        private sealed class SessionSource : DeviceSource
-        {
-            public SessionSource() : base(ValbeLia.Instruments.Common.Instrument.TympStar)
-            {
-            }
-
-            public XElement Session { get; set; }
-
-            public override void RefreshMostRecentSession() => MostRecentSession = Session;
-
-            public override string GetCurrentXmlSession() => Session?.ToString();
         }
 
         /// <summary>
