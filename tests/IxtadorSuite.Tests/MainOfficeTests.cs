@@ -2,9 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Windows;
-using System.Xml.Linq;
 using ValbeLia.GaldaLin.Domain.Model;
 using ValbeLia.GaldaLin.Domain.ModelEntities;
 using ValbeLia.IxtadorCore.Domain.ModelEntities;
@@ -13,7 +11,6 @@ using ValbeLia.IxtadorCore.Repositories;
 using ValbeLia.IxtadorCore.Services;
 using ValbeLia.IxtadorSuite.Domain.ModelEntities;
 using ValbeLia.IxtadorSuite.IxtadorSuiteApplication.Domain.ModelEntities;
-using ValbeLia.IxtadorSuite.Screens.MainScreen;
 using ValbeLia.IxtadorSuiteCore.Domain.ModelEntities;
 using ValbeLia.IxtadorSuiteCore.Repositories;
 using ValbeLia.IxtadorSuiteCore.Services;
@@ -27,7 +24,6 @@ namespace IxtadorSuite.Tests
     /// </summary>
     public class MainOfficeTests : IDisposable
     {
-        private static readonly XNamespace Ns = "uuid:ee2fbfd9-47a5-4dc8-a9eb-42d9995802ab";
         private readonly string folder = Path.Combine(Path.GetTempPath(), "SuiteTests" + Guid.NewGuid().ToString("N"));
         private readonly Questions questions = new Questions();
         private readonly MainOffice office;
@@ -51,41 +47,12 @@ namespace IxtadorSuite.Tests
             new FileSystemPatientRepository(Path.Combine(folder, "Patients"), new CryptoTextReaderWriterFactory(), SuiteObjectFactory.Instance);
 
         /// <summary>
-        /// An AudioStar Pro file: patient P1, right ear air conduction heard at 30 dB at 1000 Hz.
+        /// An AudioStar Pro file of the patient Ann Smith: right ear air conduction heard at 30 dB at 1000 Hz.
         /// </summary>
-        private string InstrumentFile(string patientId)
-        {
-            var file = Path.Combine(folder, patientId + ".xml");
-            new XElement(Ns + "Client",
-                new XElement(Ns + "Id", patientId),
-                new XElement(Ns + "FirstName", "Ann"),
-                new XElement(Ns + "LastName", "Smith"),
-                new XElement(Ns + "Session",
-                    new XElement(Ns + "Module", new XAttribute("ModuleName", "AudioStar Pro"), new XAttribute("ModuleVersion", "2.1.0")),
-                    new XElement(Ns + "DeviceInfo", new XElement(Ns + "Serial", "AS1234")),
-                    new XElement(Ns + "PureTone", new XElement(Ns + "Data", new XElement(Ns + "RecordedData", new XElement(Ns + "Measured",
-                        new XElement(Ns + "Tone",
-                            new XElement(Ns + "Earside", "Right"),
-                            new XElement(Ns + "ConductionTypes", "AC"),
-                            new XElement(Ns + "MeasurementType", "HL"),
-                            new XElement(Ns + "THCondidtion", "Unaided"),
-                            new XElement(Ns + "TonePoint",
-                                new XElement(Ns + "Frequency", "1000"),
-                                new XElement(Ns + "StatusUT", "Heard"),
-                                new XElement(Ns + "IntensityUT", "30"),
-                                new XElement(Ns + "Transducer", "Headphones"))))))))).Save(file);
-            return file;
-        }
+        private string InstrumentFile(string patientId) =>
+            InstrumentFiles.InstrumentFile(folder, patientId, "Smith", InstrumentFiles.Tone("Right", "AC", "30"));
 
-        /// <summary>
-        /// The suite's file import (the main screen's private instrument file processor).
-        /// </summary>
-        private void ProcessInstrumentFile(string file)
-        {
-            var processorType = typeof(PrimaryViewModel).GetNestedType("InstrumentFileProcessor", BindingFlags.NonPublic);
-            var processor = Activator.CreateInstance(processorType, office);
-            processorType.GetMethod("ProcessInstrumentFile", new[] { typeof(string) }).Invoke(processor, new object[] { file });
-        }
+        private void ProcessInstrumentFile(string file) => InstrumentFiles.ProcessInstrumentFile(office, file);
 
         /// <summary>
         /// A new patient without a session: the file's tests get a new session of their own (into a

@@ -31,16 +31,6 @@ namespace IxtadorSuite.Tests
     public class ScreenTests : IDisposable
     {
         private readonly NoInstruments noInstruments = new NoInstruments();
-
-        static ScreenTests()
-        {
-            // The audiogram's overlay pictures are named by pack URIs, a scheme WPF registers as it
-            // loads: here the scheme is registered as WPF registers it.
-            if (!UriParser.IsKnownScheme("pack"))
-            {
-                UriParser.Register(new GenericUriParser(GenericUriParserOptions.GenericAuthority), "pack", -1);
-            }
-        }
         private readonly SuiteSession session = new SuiteSession();
 
         public void Dispose()

@@ -13,7 +13,6 @@ using ValbeLia.IxtadorOAEScreener;
 using ValbeLia.IxtadorOAEScreener.ModelEntity;
 using ValbeLia.IxtadorOtoscopy.Domain.ModelEntities;
 using ValbeLia.IxtadorSuite.Domain.ModelEntities;
-using ValbeLia.IxtadorSuite.Screens.MainScreen;
 using ValbeLia.IxtadorSuite.Screens.MainScreen.Tympanometry;
 using ValbeLia.IxtadorSuite.Screens.OtoscopyScreen;
 using ValbeLia.IxtadorSuite.Source.Screens.MainScreen.BatchTests;
@@ -129,8 +128,7 @@ namespace IxtadorSuite.Tests
             MainOffice.Instance.SetPatientAndSessionAndTest(SavedPatient("P-17"), Guid.Empty, askIfUnsavedWork: false);
             var file = Path.Combine(folder, "TympStarPro.xml");
             File.WriteAllText(file, SessionFiles.TwoZero().Replace("ModuleVersion=\"1.0\"", "ModuleVersion=\"2.0\"").Replace("<Guid>s-1</Guid>", "<Guid>" + Guid.NewGuid() + "</Guid>"));
-            var processorType = typeof(PrimaryViewModel).GetNestedType("InstrumentFileProcessor", BindingFlags.NonPublic);
-            processorType.GetMethod("ProcessInstrumentFile", new[] { typeof(string) }).Invoke(Activator.CreateInstance(processorType, MainOffice.Instance), new object[] { file });
+            InstrumentFiles.ProcessInstrumentFile(MainOffice.Instance, file);
             Assert.Single(MainOffice.Instance.Session.FindTests<EtfIntactTympanometry>());
 
             var intact = new TympanometryViewModel().EtfIntactViewModel;
