@@ -3,6 +3,7 @@ using System.Linq;
 using ValbeLia.GaldaLin.Domain.Model;
 using ValbeLia.GaldaLin.Domain.ModelEntities;
 using ValbeLia.IxtadorCore.Domain.Model;
+using ValbeLia.IxtadorCore.Domain.Model.AutomatedAudiometry;
 using ValbeLia.IxtadorCore.Domain.ModelEntities;
 using ValbeLia.IxtadorCore.Domain.ModelProperties;
 using ValbeLia.IxtadorCore.Framework;
@@ -182,6 +183,24 @@ namespace IxtadorSuite.Tests
 
             Assert.Equal(1, raised);
             Assert.Same(audiogram, tab.AudiogramData.Test);
+        }
+
+        [Fact]
+        public void TheScreeningTabShowsNoLevelForAClassificationWithoutAScreeningOpenedAfterOneWithIt()
+        {
+            var tab = new AudiometryViewModel(ValbeLia.IxtadorSuite.IxtadorSuiteApplication.Domain.ModelEntities.Configuration.Instance);
+            Open(new AudiometryClassification { AmtasScreening = new AmtasScreening { ScreeningLevel = 25, PassCriterion = 2 } });
+            var screening = tab.ScreeningViewModel.ScreeningTestViewModel;
+            Assert.Equal((25, 2), (screening.ScreeningIntensity, screening.PassCriterion));
+
+            var withoutScreening = new SuiteSession();
+            withoutScreening.Add(new AudiometryClassification(), true);
+            var patient = ValbeLia.IxtadorCore.Domain.PatientUtil.CreatePatient(new PatientDemographics { Identifier = ShortText.CreateShortText("A2") });
+            patient.Add(withoutScreening);
+            MainOffice.Instance.SetPatientAndSessionAndTest(patient, withoutScreening.EntityId, askIfUnsavedWork: false);
+
+            Assert.Same(tab.ScreeningData, tab.CurrentTest);
+            Assert.Equal((0, 0), (screening.ScreeningIntensity, screening.PassCriterion));
         }
 
         /// <summary>

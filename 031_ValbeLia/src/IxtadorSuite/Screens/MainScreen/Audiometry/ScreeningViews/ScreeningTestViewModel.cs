@@ -116,10 +116,16 @@ namespace ValbeLia.IxtadorSuite.Screens.MainScreen.Audiometry.ScreeningViews
                                                                                                               mainOffice.CurrentSelectedTest
                                                                                                                         .EntityId);
 
-         // A selected test of another kind, or a classification without a screening, keeps the
-         // previous level and criterion.
+         // A selected test of another kind keeps the previous level and criterion; a classification
+         // without a screening shows 0 and 0, as a view model built for its session does.
          if (audiometryClassification?.AmtasScreening == null)
          {
+            if (audiometryClassification != null)
+            {
+               screeningLevelProperty.Value = 0;
+               passCriterionProperty.Value = 0;
+            }
+
             return;
          }
 
