@@ -10,6 +10,8 @@ namespace ZALNERO.Atlas.Adapter.DataService
     public Entities(Uri serviceRoot)
       : base(serviceRoot)
     {
+      // A key the service does not hold comes back as none, not as its 404.
+      IgnoreResourceNotFoundException = true;
     }
 
     public DataServiceQuery<GlobalSetting> GlobalSettings
