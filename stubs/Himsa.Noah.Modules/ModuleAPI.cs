@@ -7,12 +7,9 @@ using System.Diagnostics;
 
 namespace Himsa.Noah.Modules
 {
-    /// <summary>The calls that the host makes back into a connected module.</summary>
+    /// <summary>A module that connects to the host.</summary>
     public interface ICallbackHandler
     {
-        bool CanSwitchPatient();
-
-        bool AcceptToDisconnect();
     }
 
     public enum NotificationType
@@ -23,11 +20,6 @@ namespace Himsa.Noah.Modules
 
     public class NotifyEventArgs : EventArgs
     {
-        public NotifyEventArgs(NotificationType notification)
-        {
-            Notification = notification;
-        }
-
         public NotificationType Notification { get; }
     }
 
@@ -40,9 +32,9 @@ namespace Himsa.Noah.Modules
     /// <summary>What the host launched the module for: to print, or to show an action.</summary>
     public class LaunchInfo
     {
-        public bool Print { get; set; }
+        public bool Print { get; }
 
-        public Action Action { get; set; }
+        public Action Action { get; }
     }
 
     public class NoahProperties
@@ -58,7 +50,7 @@ namespace Himsa.Noah.Modules
     public class ModuleAPI
     {
         /// <summary>The private data room of this host: 1 MiB per action.</summary>
-        public const int SmallBlobSize = 1024 * 1024;
+        private const int SmallBlobSize = 1024 * 1024;
 
         private readonly LaunchInfo launchInfo = new LaunchInfo();
         private Patient currentPatient;
@@ -87,7 +79,7 @@ namespace Himsa.Noah.Modules
         public EventPublisher EventPublisher { get; }
 
         /// <summary>Whether the host lets a module change actions of earlier sessions.</summary>
-        public bool EditOldActionsAllowed { get; set; }
+        public bool EditOldActionsAllowed { get; }
 
         private bool IsConnected => callbackHandler != null;
 
@@ -125,20 +117,13 @@ namespace Himsa.Noah.Modules
         }
 
         /// <summary>
-        /// Opens the patient given; with none, the host would ask its user, and this host has no
-        /// user to ask, so no patient is set.
+        /// With no info the host asks its user to pick a patient; this host has no user to ask, so
+        /// no patient is set.
         /// </summary>
         public bool SetPatientByInfo(object info, out int result)
         {
-            var patient = info as Patient;
-            result = patient == null ? -1 : 0;
-            if (patient == null)
-            {
-                return false;
-            }
-
-            CurrentPatient = patient;
-            return true;
+            result = -1;
+            return false;
         }
 
         /// <summary>The host's versions are those of this assembly.</summary>
