@@ -10,7 +10,7 @@ namespace ValbeLia.IxtadorSuite.Screens.MainScreen.OAE
     {
         public OaeTabItemView()
         {
-            // Loads the XAML, which declares no elements, so this control starts with no content.
+            // Loads the XAML: each ear's test list and the selected test in full.
             InitializeComponent();
         }
     }
