@@ -26,7 +26,7 @@ namespace ValbeLia.IxtadorSuite.Screens.MainScreen.Tympanometry.EtfIntact
 
             MyPropertyChanged += propertyName =>
             {
-                if (propertyName == ProbeTonePropertyName && primaryConfiguration != null)
+                if (propertyName == ProbeTonePropertyName)
                 {
                     primaryConfiguration.ProbeTone = ProbeTone;
                     secondaryConfiguration.ProbeTone = ProbeTone;

@@ -58,7 +58,7 @@ namespace ValbeLia.IxtadorSuite.Screens.MainScreen.Tympanometry.Tympanogram
 
         private void OnMyPropertyChanged(string propertyName)
         {
-            if (propertyName != ProbeTonePropertyName || primaryGraphConfiguration == null)
+            if (propertyName != ProbeTonePropertyName)
             {
                 return;
             }

@@ -29,7 +29,7 @@ namespace ValbeLia.IxtadorSuite.Screens.MainScreen.Tympanometry.Tympanogram
 
             MyPropertyChanged += propertyName =>
             {
-                if (propertyName == ProbeTonePropertyName && primaryConfiguration != null)
+                if (propertyName == ProbeTonePropertyName)
                 {
                     primaryConfiguration.ProbeTone = ProbeTone;
                     secondaryConfiguration.ProbeTone = ProbeTone;
