@@ -160,7 +160,7 @@ namespace ValbeLia.IxtadorSuite.Screens.MainScreen.Reflex
 
         private T FindTest<T>(Session session, System.Func<T, bool> also = null) where T : ReflexTympanometry
         {
-            return session?.FindTests<T>(t => Equals(t.ProbeTone, ProbeTone) && (also == null || also(t))).FirstOrDefault();
+            return session?.FindTest<T>(t => Equals(t.ProbeTone, ProbeTone) && (also == null || also(t)));
         }
 
         /// <summary>

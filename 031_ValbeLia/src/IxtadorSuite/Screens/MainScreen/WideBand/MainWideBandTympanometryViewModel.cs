@@ -103,8 +103,8 @@ namespace ValbeLia.IxtadorSuite.Screens.MainScreen.WideBand
         private void UpdateData()
         {
             var session = dataProvider.Session;
-            WideBandData.Set(session?.FindTests<WideBandTympanometry>(null).FirstOrDefault());
-            DiagnosticData.Set(session?.FindTests<DiagnosticTympanometry>(null).FirstOrDefault());
+            WideBandData.Set(session?.FindTest<WideBandTympanometry>());
+            DiagnosticData.Set(session?.FindTest<DiagnosticTympanometry>());
 
             var primaryEar = PrimaryAbsorbanceViewModel.Ear;
             var secondaryEar = SecondaryAbsorbanceViewModel.Ear;
