@@ -86,12 +86,7 @@ namespace ValbeLia.IxtadorSuite.Screens.OtoscopyScreen
         /// </summary>
         public void DeleteImage(OtoscopyDetail detail)
         {
-            BitmapSource image;
-            using (var stream = new MemoryStream(Convert.FromBase64String(detail.Image)))
-            {
-                image = BitmapFrame.Create(stream, BitmapCreateOptions.None, BitmapCacheOption.OnLoad);
-            }
-
+            var image = OtoscopyDetailViewModel.ToImage(detail.Image);
             detail.Image = string.Empty;
             RaiseDetailsChanged();
             DeleteAssignedImage?.Invoke(this, new AssignedImageDeletedEventArgs(image, GetImageId(detail)));
@@ -157,22 +152,19 @@ namespace ValbeLia.IxtadorSuite.Screens.OtoscopyScreen
 
         public bool HasImage { get; }
 
-        public BitmapSource Image
-        {
-            get
-            {
-                if (!HasImage)
-                {
-                    return null;
-                }
-
-                using (var stream = new MemoryStream(Convert.FromBase64String(Detail.Image)))
-                {
-                    return BitmapFrame.Create(stream, BitmapCreateOptions.None, BitmapCacheOption.OnLoad);
-                }
-            }
-        }
+        public BitmapSource Image => HasImage ? ToImage(Detail.Image) : null;
 
         public string TimeStamp => HasImage ? Detail.TimeStamp.ToShortDateString() + " " + Detail.TimeStamp.ToShortTimeString() : string.Empty;
+
+        /// <summary>
+        /// The picture a detail stores as Base64 text.
+        /// </summary>
+        internal static BitmapSource ToImage(string image)
+        {
+            using (var stream = new MemoryStream(Convert.FromBase64String(image)))
+            {
+                return BitmapFrame.Create(stream, BitmapCreateOptions.None, BitmapCacheOption.OnLoad);
+            }
+        }
     }
 }
