@@ -28,7 +28,6 @@ namespace ValbeLia.IxtadorSuite.Screens.PatientSelectionScreen
 
         private PatientDemographicsViewModel selectedPatient;
         private PatientSelectionSession selectedSession;
-        private bool isPatientSelection;
 
         public PatientSelectionViewModel()
         {
@@ -42,15 +41,7 @@ namespace ValbeLia.IxtadorSuite.Screens.PatientSelectionScreen
         /// <summary>
         /// True while only the patient list shows (the collapsed chooser), false while the sessions show too.
         /// </summary>
-        public bool IsPatientSelection
-        {
-            get => isPatientSelection;
-            set
-            {
-                isPatientSelection = value;
-                RaisePropertyChangedEvent(nameof(IsPatientSelection));
-            }
-        }
+        public bool IsPatientSelection { get; set; }
 
         public PatientDemographicsViewModel SelectedPatient
         {
