@@ -207,25 +207,8 @@ namespace TestSupport
                 // A dash pattern is written as a collection initializer: a list of doubles.
                 module.DefineType("System.Windows.Media.DoubleCollection", TypeAttributes.Public, typeof(System.Collections.Generic.List<double>)).CreateTypeInfo();
                 // A screening reflex and a reflex chart's border take their colours from Brushes: here each brush is null.
-                var brushes = module.DefineType("System.Windows.Media.Brushes", TypeAttributes.Public | TypeAttributes.Sealed | TypeAttributes.Abstract);
-                foreach (var name in new[] { "Black", "Blue", "Red", "Gray", "Transparent", "Orange" })
-                {
-                    var getter = brushes.DefineMethod("get_" + name, MethodAttributes.Public | MethodAttributes.Static | MethodAttributes.SpecialName, solidColorBrush, Type.EmptyTypes).GetILGenerator();
-                    getter.Emit(OpCodes.Ldnull);
-                    getter.Emit(OpCodes.Ret);
-                }
-                brushes.CreateTypeInfo();
-                var colors = module.DefineType("System.Windows.Media.Colors", TypeAttributes.Public | TypeAttributes.Sealed | TypeAttributes.Abstract);
-                foreach (var name in new[] { "Black", "Gray" })
-                {
-                    var getter = colors.DefineMethod("get_" + name, MethodAttributes.Public | MethodAttributes.Static | MethodAttributes.SpecialName, colorType, Type.EmptyTypes).GetILGenerator();
-                    getter.DeclareLocal(colorType);
-                    getter.Emit(OpCodes.Ldloca_S, (byte) 0);
-                    getter.Emit(OpCodes.Initobj, colorType);
-                    getter.Emit(OpCodes.Ldloc_0);
-                    getter.Emit(OpCodes.Ret);
-                }
-                colors.CreateTypeInfo();
+                DefineEmptyValues(module, "System.Windows.Media.Brushes", solidColorBrush, "Black", "Blue", "Red", "Gray", "Transparent", "Orange");
+                DefineEmptyValues(module, "System.Windows.Media.Colors", colorType, "Black", "Gray");
                 var visibility = module.DefineEnum("System.Windows.Visibility", TypeAttributes.Public, typeof(byte));
                 visibility.DefineLiteral("Visible", (byte) 0);
                 visibility.DefineLiteral("Hidden", (byte) 1);
@@ -283,17 +266,7 @@ namespace TestSupport
                 bitmapFrame.CreateTypeInfo();
                 // The suite's reflex summary tables name a font weight.
                 var fontWeight = module.DefineType("System.Windows.FontWeight", TypeAttributes.Public | TypeAttributes.Sealed | TypeAttributes.SequentialLayout, typeof(ValueType)).CreateTypeInfo().AsType();
-                var fontWeights = module.DefineType("System.Windows.FontWeights", TypeAttributes.Public | TypeAttributes.Sealed | TypeAttributes.Abstract);
-                foreach (var name in new[] { "Normal", "Bold" })
-                {
-                    var getter = fontWeights.DefineMethod("get_" + name, MethodAttributes.Public | MethodAttributes.Static | MethodAttributes.SpecialName, fontWeight, Type.EmptyTypes).GetILGenerator();
-                    getter.DeclareLocal(fontWeight);
-                    getter.Emit(OpCodes.Ldloca_S, (byte) 0);
-                    getter.Emit(OpCodes.Initobj, fontWeight);
-                    getter.Emit(OpCodes.Ldloc_0);
-                    getter.Emit(OpCodes.Ret);
-                }
-                fontWeights.CreateTypeInfo();
+                DefineEmptyValues(module, "System.Windows.FontWeights", fontWeight, "Normal", "Bold");
                 // The core's plain-text-to-RTF helper names the formats it loads and saves.
                 var dataFormats = module.DefineType("System.Windows.DataFormats", TypeAttributes.Public | TypeAttributes.Sealed | TypeAttributes.Abstract);
                 dataFormats.DefineField("Text", typeof(string), FieldAttributes.Public | FieldAttributes.Static | FieldAttributes.InitOnly);
@@ -327,6 +300,24 @@ namespace TestSupport
                 type.DefineLiteral((string)members[i], members[i + 1]);
             }
             return type.CreateTypeInfo().AsType();
+        }
+
+        /// <summary>
+        /// A static class whose named getters each give the empty value of their type (null for a class).
+        /// </summary>
+        private static void DefineEmptyValues(ModuleBuilder module, string name, Type valueType, params string[] members)
+        {
+            var type = module.DefineType(name, TypeAttributes.Public | TypeAttributes.Sealed | TypeAttributes.Abstract);
+            foreach (var member in members)
+            {
+                var getter = type.DefineMethod("get_" + member, MethodAttributes.Public | MethodAttributes.Static | MethodAttributes.SpecialName, valueType, Type.EmptyTypes).GetILGenerator();
+                getter.DeclareLocal(valueType);
+                getter.Emit(OpCodes.Ldloca_S, (byte) 0);
+                getter.Emit(OpCodes.Initobj, valueType);
+                getter.Emit(OpCodes.Ldloc_0);
+                getter.Emit(OpCodes.Ret);
+            }
+            type.CreateTypeInfo();
         }
 
         private static void EmptyConstructor(TypeBuilder type, Type baseType, params Type[] parameters)
