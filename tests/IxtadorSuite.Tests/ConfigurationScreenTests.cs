@@ -1,10 +1,7 @@
 using System;
 using System.Linq;
-using System.Reflection;
-using System.Runtime.Serialization;
 using ValbeLia.IxtadorCore.Domain.Model;
 using ValbeLia.IxtadorCoreReporting.Interfaces;
-using ValbeLia.IxtadorSuite;
 using ValbeLia.IxtadorSuite.IxtadorSuiteApplication.Domain.ModelEntities;
 using ValbeLia.IxtadorSuite.Screens.ConfigurationScreen.General;
 using ValbeLia.IxtadorSuite.Source.Screens.ConfigurationScreen.General;
@@ -31,7 +28,7 @@ namespace IxtadorSuite.Tests
             var examiners = new ManageExaminersViewModel();
             var name = "Dr Example " + Guid.NewGuid().ToString("N");
             using (new NoInstruments())
-            using (var page = new GeneralViewModel(LoadReportManager()))
+            using (var page = new GeneralViewModel((IReportManagerPlugin)ProgramTests.LoadReportManager()))
             {
                 page.PrimaryEar.Value = page.PrimaryEar.ValueChoices.First(choice => choice != page.PrimaryEar.Value);
                 examiners.New();
@@ -67,16 +64,6 @@ namespace IxtadorSuite.Tests
             Assert.False(locations.Save());
             Assert.Equal(ManageMode.New, locations.ManageMode);
             Assert.Equal(count, locations.Items.Count);
-        }
-
-        /// <summary>
-        /// The report manager as the program loads it, by MEF from its folder.
-        /// </summary>
-        private static IReportManagerPlugin LoadReportManager()
-        {
-            var app = (IxtadorSuiteApp)FormatterServices.GetUninitializedObject(typeof(IxtadorSuiteApp));
-            typeof(IxtadorSuiteApp).GetMethod("LoadReportPlugin", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(app, null);
-            return (IReportManagerPlugin)typeof(IxtadorSuiteApp).GetField("reportManager", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(app);
         }
     }
 }

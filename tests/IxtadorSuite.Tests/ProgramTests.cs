@@ -65,14 +65,23 @@ namespace IxtadorSuite.Tests
         {
             // The program looks in its base folder: here the test's, which holds IxtadorSuite.exe with
             // all that the program's references bring beside it.
-            var app = (IxtadorSuiteApp)FormatterServices.GetUninitializedObject(typeof(IxtadorSuiteApp));
+            object reportManager;
             using (new NoInstruments())
             {
-                typeof(IxtadorSuiteApp).GetMethod("LoadReportPlugin", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(app, null);
+                reportManager = LoadReportManager();
             }
 
-            var reportManager = typeof(IxtadorSuiteApp).GetField("reportManager", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(app);
             Assert.IsAssignableFrom<IReportManagerPlugin>(reportManager);
+        }
+
+        /// <summary>
+        /// The report manager as the program loads it, by MEF from its folder.
+        /// </summary>
+        internal static object LoadReportManager()
+        {
+            var app = (IxtadorSuiteApp)FormatterServices.GetUninitializedObject(typeof(IxtadorSuiteApp));
+            typeof(IxtadorSuiteApp).GetMethod("LoadReportPlugin", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(app, null);
+            return typeof(IxtadorSuiteApp).GetField("reportManager", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(app);
         }
     }
 }
