@@ -77,6 +77,7 @@ namespace IxtadorSuite.Tests
             var transferred = office.Session.FindTests<SoundAudiometry>();
             Assert.Single(transferred);
             Assert.Same(transferred[0], office.CurrentSelectedTest);
+            Assert.True(office.Session.IsChanged());
             Assert.True(office.SavePatient());
 
             var found = NewRepository().Find("P1");
@@ -111,15 +112,6 @@ namespace IxtadorSuite.Tests
             Assert.Equal(3, questions.Asked.Count);
             Assert.Same(other, office.Patient);
             Assert.Null(office.Session);
-        }
-
-        [Fact]
-        public void AFiledInstrumentFileLeavesTheSessionChanged()
-        {
-            NewPatient("P1");
-            ProcessInstrumentFile(InstrumentFile("P1"));
-
-            Assert.True(office.Session.IsChanged());
         }
 
         /// <summary>
