@@ -1,6 +1,5 @@
 namespace ValbeLia.IxtadorSuite.Source.Screens.ConfigurationScreen.General
 {
-    using System;
     using System.Collections.ObjectModel;
     using ValbeLia.IxtadorSuiteCore.Domain.ModelEntities;
 
@@ -11,10 +10,16 @@ namespace ValbeLia.IxtadorSuite.Source.Screens.ConfigurationScreen.General
     {
         protected override ObservableCollection<Reliability> GetItems(IGeneralConfiguration configuration) => configuration.Reliabilities;
 
-        protected override Reliability CreateItem(string name) => new Reliability { EntityId = Guid.NewGuid(), Name = name };
+        protected override Reliability CreateItem(string name) => new Reliability { Name = name };
 
         protected override string GetName(Reliability item) => item.Name;
 
         protected override void SetName(Reliability item, string name) => item.Name = name;
+
+        protected override void Add(IGeneralConfiguration configuration, Reliability item) => configuration.AddReliability(item);
+
+        protected override void Update(IGeneralConfiguration configuration, Reliability item) => configuration.UpdateReliability(item);
+
+        protected override void Delete(IGeneralConfiguration configuration, Reliability item) => configuration.DeleteReliability(item);
     }
 }

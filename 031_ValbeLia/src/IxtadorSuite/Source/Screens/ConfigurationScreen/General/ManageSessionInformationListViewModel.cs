@@ -45,9 +45,9 @@ namespace ValbeLia.IxtadorSuite.Source.Screens.ConfigurationScreen.General
     }
 
     /// <summary>
-    /// One session-information list page. The entries are the general configuration's own list:
-    /// New and Edit change it once Save is given a name, and the configuration dialog's OK stores
-    /// it. An entry without a name is refused.
+    /// One session-information list page. The entries are the general configuration's own list,
+    /// changed through its add, update and delete, which store it at once: New and Edit change it
+    /// once Save is given a name. An entry without a name is refused.
     /// </summary>
     public abstract class ManageSessionInformationListViewModel<T> : ManageSessionInformationListViewModel where T : class
     {
@@ -109,7 +109,7 @@ namespace ValbeLia.IxtadorSuite.Source.Screens.ConfigurationScreen.General
 
         public void Delete()
         {
-            Items.Remove(SelectedItem);
+            Delete(Configuration.Instance.GeneralConfiguration, SelectedItem);
             SelectedItem = Items.FirstOrDefault();
         }
 
@@ -128,13 +128,14 @@ namespace ValbeLia.IxtadorSuite.Source.Screens.ConfigurationScreen.General
             if (Equals(ManageMode, ManageMode.New))
             {
                 var item = CreateItem(name);
-                Items.Add(item);
+                Add(Configuration.Instance.GeneralConfiguration, item);
                 ManageMode = ManageMode.View;
                 SelectedItem = item;
             }
             else
             {
                 SetName(SelectedItem, name);
+                Update(Configuration.Instance.GeneralConfiguration, SelectedItem);
                 ManageMode = ManageMode.View;
             }
 
@@ -154,5 +155,11 @@ namespace ValbeLia.IxtadorSuite.Source.Screens.ConfigurationScreen.General
         protected abstract string GetName(T item);
 
         protected abstract void SetName(T item, string name);
+
+        protected abstract void Add(IGeneralConfiguration configuration, T item);
+
+        protected abstract void Update(IGeneralConfiguration configuration, T item);
+
+        protected abstract void Delete(IGeneralConfiguration configuration, T item);
     }
 }
