@@ -846,7 +846,7 @@ namespace ValbeLia.IxtadorSuite.Source.Screens.MainScreen.BatchTests
 
             if (result.Count >= 2)
             {
-                result.Sort(CompareByLastNameFirstName);
+                result.Sort((x, y) => CompareByLastNameFirstName(x.Patient, y.Patient));
             }
 
             SearchedPatients = result;
@@ -859,7 +859,7 @@ namespace ValbeLia.IxtadorSuite.Source.Screens.MainScreen.BatchTests
         /// Null entries sort first. Ties on last name are broken by first name, both compared
         /// case-insensitively in the current culture.
         /// </summary>
-        private static int CompareByLastNameFirstName(PatientBatchTestBatteriesViewModel x, PatientBatchTestBatteriesViewModel y)
+        internal static int CompareByLastNameFirstName(IPatientDemographics x, IPatientDemographics y)
         {
             if (x == null)
             {
@@ -872,12 +872,12 @@ namespace ValbeLia.IxtadorSuite.Source.Screens.MainScreen.BatchTests
             }
 
             // sort by LastName (ignoring case)
-            var lastNameCompareTo = string.Compare(x.Patient.LastName, y.Patient.LastName, StringComparison.CurrentCultureIgnoreCase);
+            var lastNameCompareTo = string.Compare(x.LastName, y.LastName, StringComparison.CurrentCultureIgnoreCase);
 
             // on equal last names compare the first names, ignoring case
             if (lastNameCompareTo == 0)
             {
-                lastNameCompareTo = string.Compare(x.Patient.FirstName, y.Patient.FirstName,
+                lastNameCompareTo = string.Compare(x.FirstName, y.FirstName,
                     StringComparison.CurrentCultureIgnoreCase);
             }
 
