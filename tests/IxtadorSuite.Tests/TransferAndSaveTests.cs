@@ -26,8 +26,9 @@ using Xunit;
 namespace IxtadorSuite.Tests
 {
     /// <summary>
-    /// Tests that reach a patient's session: a Corti battery assigned in the dialog, the otoscopy
-    /// screen's Save, a TympStar Pro file read in; each over a file repository made by the test.
+    /// Tests that reach a patient's session: a Corti battery assigned in the dialog (or dropped on the
+    /// older batch screen), the otoscopy screen's Save, a TympStar Pro file read in; each over a file
+    /// repository made by the test.
     /// </summary>
     public class TransferAndSaveTests : IDisposable
     {
@@ -94,6 +95,26 @@ namespace IxtadorSuite.Tests
             var saved = NewRepository().Find("O39").Sessions.Single().FindTests<DpTest>();
             Assert.Equal(new[] { Ear.Left, Ear.Right }, saved.Select(t => t.Ear).OrderBy(e => e == Ear.Right));
             Assert.DoesNotContain(CortiBattery, CortiBatchDataManager.Instance.BatchTestBatteries.Keys);
+        }
+
+        [Fact]
+        public void TheOlderBatchScreenMovesTheDroppedTestsToTheSearchedPatient()
+        {
+            SavedPatient("O39");
+            CortiBatchDataManager.Instance.MergeBatchData(new ITest[] { Dp(Ear.Right), Dp(Ear.Left) });
+
+            using (var screen = new BatchTestsViewModel(CortiBatchDataManager.Instance))
+            {
+                screen.SearchTerm = "O39";
+                var patient = screen.CurrentDraggedOverPatient = screen.SearchedPatients.Single();
+                var dropped = screen.UnassignedTests.Where(t => t.OaeScreenerTest.PatientIdentifier1 == "O39").ToList();
+                screen.SelectedUnassignedTests = dropped;
+                screen.DropTestsToPatient();
+
+                Assert.Equal(dropped, patient.AssignedTests);
+                Assert.Empty(screen.UnassignedTests.Intersect(dropped));
+                Assert.All(dropped, t => Assert.Equal("O39", t.PatientId));
+            }
         }
 
         /// <summary>
