@@ -29,6 +29,7 @@ namespace ZALNERO.Atlas.Adapter.Listener
         count.Decrement();
         if (count.Counter == 0)
         {
+          registeredConnectionStrings.TryRemove(key, out count);
           onZero(key);
         }
       }
