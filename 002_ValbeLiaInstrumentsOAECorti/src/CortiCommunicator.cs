@@ -981,7 +981,7 @@ namespace ValbeLia.Instruments.OAE.Corti
             }
             else
             {
-                ((ITeTest)cortiTestMessage).TargetP = (20 * Math.Log((sectorBuffer[137] * Math.Pow(2, 23)), 10)) + 92;
+                ((ITeTest)cortiTestMessage).TargetP = (20 * Math.Log((sectorBuffer[137] * Math.Pow(2, -23)), 10)) + 92;
                 cortiTestMessage.Blocks = sectorBuffer[139];
             }
 
@@ -1037,13 +1037,13 @@ namespace ValbeLia.Instruments.OAE.Corti
         }
 
         /// <summary>
-        /// Returns null unless word 149 is zero. Otherwise each of words 149 to 151 gives three
+        /// Returns null when word 149 is zero. Otherwise each of words 149 to 151 gives three
         /// characters, low byte first, and the result is trimmed.
         /// </summary>
         private string ExtractProbeSerial(IReadOnlyList<uint> sectorBuffer)
         {
 
-            if (sectorBuffer[149] != 0)
+            if (sectorBuffer[149] == 0)
             {
 
                 return null;
@@ -1084,8 +1084,8 @@ namespace ValbeLia.Instruments.OAE.Corti
 
             var dspCentury = sectorBuffer[90];
             var dspYear = (dspCentury & 0x000F) + (((dspCentury & 0x0F00) / 256) * 10) + 2000;
-            // Word 91 holds 'P' for afternoon times. The code adds 12 to the hour and wraps 24 to
-            // 0, so 11 P becomes 23.
+            // Word 91 holds 'P' for afternoon times. The code adds 12 to the hour except for 12 P,
+            // so 11 P becomes 23, and 12 without 'P' becomes 0.
             var timeIsPm = ((sectorBuffer[91] & 0x00FF00) / 256) == Convert.ToChar("P");
             if (timeIsPm)
             {
@@ -1093,8 +1093,12 @@ namespace ValbeLia.Instruments.OAE.Corti
 
                 if (dspHours == 24)
                 {
-                    dspHours = 0;
+                    dspHours = 12;
                 }
+            }
+            else if (dspHours == 12)
+            {
+                dspHours = 0;
             }
 
             // An out-of-range field, such as month 0, makes the DateTime constructor throw
@@ -1418,11 +1422,17 @@ namespace ValbeLia.Instruments.OAE.Corti
 
         private static byte ReadNextByte(SerialPort port)
         {
-            // Waits without limit until a byte arrives, so ReadTimeout only applies once data is
-            // present.
+            // Waits up to ReadTimeout for a byte to arrive, then throws a TimeoutException.
+            var waited = 0;
             while (port.BytesToRead < 1)
             {
+                if (port.ReadTimeout != SerialPort.InfiniteTimeout && waited >= port.ReadTimeout)
+                {
+                    throw new TimeoutException("No data received from device");
+                }
+
                 Thread.Sleep(10);
+                waited += 10;
             }
 
             try
