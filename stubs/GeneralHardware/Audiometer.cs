@@ -76,6 +76,7 @@ namespace ZALNERO.Common.GeneralHardware.Audiometer
         HpRight,
         HpLeft,
         BcForheadRight,
+        BcForheadLeft,
         BcForHeadMask,
         Speaker1,
         Speaker2,

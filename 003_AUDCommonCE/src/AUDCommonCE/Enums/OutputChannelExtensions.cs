@@ -281,7 +281,7 @@ namespace AUDCommonCE.Enums
                 case OutputChannel.Bone_Right:
                     return OutputTransducer.BcForheadRight;
                 case OutputChannel.Bone_Left:
-                    return OutputTransducer.BcForheadRight;
+                    return OutputTransducer.BcForheadLeft;
                 case OutputChannel.FF1:
                     return OutputTransducer.Speaker1;
                 case OutputChannel.FF2:
