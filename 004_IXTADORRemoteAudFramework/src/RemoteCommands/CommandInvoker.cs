@@ -389,7 +389,7 @@ namespace IXTADOR.RemoteAudFramework.RemoteCommands
                 {
                     channel2.Signal = new Signal
                     {
-                        SignalType = EnumConverter.InputChannel2SignalType(remoteLogic.InputChannel2, remoteLogic.Channel1Routing)
+                        SignalType = EnumConverter.InputChannel2SignalType(remoteLogic.InputChannel2, remoteLogic.Channel2Routing)
                     };
                 }
                 ReturnQueryCommands.Add(channel2);
@@ -737,7 +737,7 @@ namespace IXTADOR.RemoteAudFramework.RemoteCommands
                                 break;
 
                             case EarSide.LeftRightTogether:
-                                channelLeft = channel.Transducer.DeviceTransducer == Transducer.MAAdaptorBoard1 ? remoteLogic.Channel1MultiSpeakerRouting.RoutingCount : 2;
+                                channelLeft = channel.Transducer.DeviceTransducer == Transducer.MAAdaptorBoard1 ? remoteLogic.Channel2MultiSpeakerRouting.RoutingCount : 2;
                                 break;
                         }
 
