@@ -16,11 +16,10 @@ namespace IXTADOR.RemoteAudFramework.RemoteCommands
     public class CommandQueue : IDisposable
     {
         /// <summary>
-        /// Static, so these flags are shared by every instance; constructing a new queue sets
-        /// continueProcessing back to true for all of them.
+        /// Per instance, so each queue controls only its own worker.
         /// </summary>
-        private static bool continueProcessing = true;
-        private static bool commandExecuting = false;
+        private bool continueProcessing = true;
+        private bool commandExecuting = false;
 
         /// <summary>
         /// Set when a command is queued or the queue is disposed; the worker's wait resets it, so
@@ -79,10 +78,15 @@ namespace IXTADOR.RemoteAudFramework.RemoteCommands
 
                 try
                 {
-                    commandExecuting = true;
-                    cmdExecutingHandle.Reset();
                     lock (locker)
                     {
+                        if (!continueProcessing)
+                        {
+                            break;
+                        }
+
+                        commandExecuting = true;
+                        cmdExecutingHandle.Reset();
                         doc = commandQueue.Dequeue();
                     }
 
