@@ -712,8 +712,8 @@ namespace ValbeLia.SpiritDeviceConnector.Instruments.DeviceConnection
 
         private string SaveRemotePdfFile(string remotePath, string name)
         {
-            // The path stays null on the early exits. After a failure inside try, the computed
-            // path is returned even though the file may not have been written.
+            // The path stays null on the early exits. After a failure inside try, null is
+            // returned as well.
             string path = null;
 
             try
@@ -773,6 +773,7 @@ namespace ValbeLia.SpiritDeviceConnector.Instruments.DeviceConnection
             catch (Exception e)
             {
                 log.Error(e);
+                return null;
             }
 
             return path;
@@ -1387,7 +1388,7 @@ namespace ValbeLia.SpiritDeviceConnector.Instruments.DeviceConnection
             IPatient patient = this.spiritHardware.GetInterface<IPatient>();
             log.Info(@"Method Exit: GetCurrentXmlSession(...)");
             // This returns the first session, or null when the patient has none.
-            return patient.XmlSessions.FirstOrDefault();
+            return patient?.XmlSessions.FirstOrDefault();
         }
 
         public void ClearSession()
