@@ -211,7 +211,7 @@ namespace AudLogic
 
                 int otherOutputChannel1Index = OutputToXducerGroup(outputChannel1, otheEarSide, true);
 
-                if (Ch2RouteActionArrayNormalMode[outputChannel1Index, otherOutputChannel1Index] == RouteAction.Valid)
+                if (Ch2RouteActionArrayNormalMode[otherOutputChannel1Index, outputChannel2Index] == RouteAction.Valid)
                 {
                     action = RouteAction.Def;
                 }
