@@ -724,7 +724,7 @@ namespace AudLogic
 
                 presentationStateChannel2 = value;
                 if (audiometer != null)
-                    audiometer.VirtualChannel2.ToneSwitchMode = value == PresentationState.ToneOff
+                    audiometer.VirtualChannel2.ToneSwitchMode = value == PresentationState.ToneOff || value == PresentationState.PulsedToneOff
                         ? ToneSwitchMode.PUSH
                         : ToneSwitchMode.CONSTANT;
             }
@@ -1038,6 +1038,8 @@ namespace AudLogic
             audiometer.VirtualChannel2.Mute = false;
             ToneSwitchChannel1 = false;
             ToneSwitchChannel2 = false;
+            audiometer.VirtualChannel1.ToneSwitch = false;
+            audiometer.VirtualChannel2.ToneSwitch = false;
 
         }
 
