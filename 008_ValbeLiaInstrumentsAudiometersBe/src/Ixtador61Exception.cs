@@ -7,7 +7,7 @@ using System;
 namespace ValbeLia.Instruments.Audiometers.Beldevia
 {
     /// <summary>
-    /// Keeps the message in a private field only; the base Exception message is not set from it.
+    /// Keeps the message in a private field and also passes it to the base Exception message.
     /// </summary>
     internal class Ixtador61Exception : Exception
     {
@@ -17,7 +17,7 @@ namespace ValbeLia.Instruments.Audiometers.Beldevia
 
         #region Constructors and Destructors
 
-        public Ixtador61Exception(string message)
+        public Ixtador61Exception(string message) : base(message)
         {
             this.message = message;
         }
