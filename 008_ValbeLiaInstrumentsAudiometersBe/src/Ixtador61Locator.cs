@@ -536,12 +536,18 @@ namespace ValbeLia.Instruments.Audiometers.Beldevia
                 {
                     serialPort.DataReceived -= OnDataReceived;
                 }
+                if (offeredSerialPort != null)
+                {
+                    offeredSerialPortAnswer = false;
+                    offeredSerialPort = null;
+                }
                 serialPort = null;
                 Monitor.PulseAll(serialPortMonitor);
             }
 
             ixtador61Thread.Join(200);
 
+            comPortManager?.Unregister(ComPortManagerMoniker);
             comPortManager = null;
         }
 
