@@ -19,9 +19,9 @@ public static class StreamUtil
             throw new Exception();
 
         var buffer = new char[numberOfCharacters];
-        // A single Read call may legally return fewer characters than asked for, and this is
-        // treated as failure.
-        var numberOfCharactersRead = textReader.Read(buffer,0,buffer.Length);
+        // ReadBlock keeps reading until the requested count is reached or the reader ends; a
+        // shorter result is treated as failure.
+        var numberOfCharactersRead = textReader.ReadBlock(buffer,0,buffer.Length);
 
         if (numberOfCharactersRead != buffer.Length)
         {
