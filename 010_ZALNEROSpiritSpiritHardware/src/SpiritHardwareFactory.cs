@@ -350,7 +350,7 @@ namespace ZALNERO.Spirit.SpiritHardware
                 switch (ProductName)
                 {
                     case "AC640":
-                        return (T)(object)HardwareId.AC741;
+                        return (T)(object)HardwareId.AC640;
                     case "AT235":
                         return (T)(object)HardwareId.AT235;
                 }
