@@ -45,6 +45,10 @@ namespace ZALNERO.Spirit.SpiritHardware.WidebandCalibration
 
         private static Complex BesselJLarge(int nu, Complex z, int iterations = DefaultIterationsLargeValues)
         {
+            if (z.Real < 0)
+            {
+                return Math.Pow(-1, nu) * BesselJLarge(nu, -z, iterations);
+            }
             var phi = z - new Complex(nu * Math.PI / 2 + Math.PI / 4, 0);
             var ProductTerm = (new Complex(2 / Math.PI, 0) / z).Power(0.5);
             var Sum1 = new Complex(0, 0);
