@@ -81,11 +81,12 @@ namespace ZALNERO.Spirit.SpiritHardware.WidebandCalibration
             sumAbsRiSquared = riFlatSquared.Sum(numberOfTubes);
 
             var freqList = Frequencies.ToList();
-            // Bin indices from the last one at or below the lower bound to the first one at or
+            // Bin indices from the last one at or below the lower bound (or the first bin if none
+            // is) to the first one at or
             // above the upper bound. The bounds are the quarter-wave resonance of the longest and
             // shortest tube, widened by 1000 Hz. If no bin reaches the upper bound, FindIndex
             // gives -1 and the range is built from the absolute difference.
-            var errorMin = GetIntArray(freqList.FindLastIndex(x => x <= freqRegLowerbound), freqList.FindIndex(x => x >= freqRegUpperbound));
+            var errorMin = GetIntArray(Math.Max(0, freqList.FindLastIndex(x => x <= freqRegLowerbound)), freqList.FindIndex(x => x >= freqRegUpperbound));
 
             var errorMinLocal = new int[numberOfTubes];
             var errorMinLocalRange = new int[numberOfTubes][];
