@@ -193,9 +193,12 @@ namespace ValbeLia.Instruments.Common
       {
         // The Contains check keeps one queued copy, however many times the refresh fails before
         // the restart runs.
-        if (!commandsToProcess.Contains(RefreshMostRecentSession))
+        lock (commandsToProcess)
         {
-          commandsToProcess.Add(RefreshMostRecentSession);
+          if (!commandsToProcess.Contains(RefreshMostRecentSession))
+          {
+            commandsToProcess.Add(RefreshMostRecentSession);
+          }
         }
 
         RestartServer();
@@ -220,9 +223,12 @@ namespace ValbeLia.Instruments.Common
       }
       catch (EndpointNotFoundException)
       {
-        if (!commandsToProcess.Contains(ClearSession))
+        lock (commandsToProcess)
         {
-          commandsToProcess.Add(ClearSession);
+          if (!commandsToProcess.Contains(ClearSession))
+          {
+            commandsToProcess.Add(ClearSession);
+          }
         }
         RestartServer();
       }
@@ -506,15 +512,19 @@ namespace ValbeLia.Instruments.Common
       {
         // Earlier copies of the start and register steps are removed so each runs exactly once,
         // first and second, ahead of the queued commands.
-        commandsToProcess.RemoveAll(x => x == StartGalvoTor);
-        commandsToProcess.RemoveAll(x => x == Register);
+        List<Action> commandsToProcessCopy;
+        lock (commandsToProcess)
+        {
+          commandsToProcess.RemoveAll(x => x == StartGalvoTor);
+          commandsToProcess.RemoveAll(x => x == Register);
 
-        commandsToProcess.Insert(0, StartGalvoTor);
-        commandsToProcess.Insert(1, Register);
+          commandsToProcess.Insert(0, StartGalvoTor);
+          commandsToProcess.Insert(1, Register);
 
-        // Commands are run from a copy because a command that fails again may add itself to
-        // commandsToProcess while the loop runs.
-        var commandsToProcessCopy = new List<Action>(commandsToProcess);
+          // Commands are run from a copy because a command that fails again may add itself to
+          // commandsToProcess while the loop runs.
+          commandsToProcessCopy = new List<Action>(commandsToProcess);
+        }
         var handles = new[] { new ManualResetEvent(false) };
         foreach (var action in commandsToProcessCopy)
         {
@@ -547,9 +557,12 @@ namespace ValbeLia.Instruments.Common
 
         // Only the commands that were copied are removed; anything queued during the run stays for
         // the next restart.
-        foreach (var commandToProcess in commandsToProcessCopy)
+        lock (commandsToProcess)
         {
-          commandsToProcess.Remove(commandToProcess);
+          foreach (var commandToProcess in commandsToProcessCopy)
+          {
+            commandsToProcess.Remove(commandToProcess);
+          }
         }
       }
       catch (Exception e)
