@@ -58,7 +58,7 @@ namespace ZALNERO.Common.UsbCommunication
 						throw new DeviceNotFoundException("No DFU device found or device is not working properly (error on end of data).");
 					}
 					var resetCommand = new byte[6];
-					if (SendDfuData(usbDeviceHandle, 0xA1, 3, 0, resetCommand))
+					if (!SendDfuData(usbDeviceHandle, 0xA1, 3, 0, resetCommand))
 					{
 						throw new DeviceNotFoundException("No DFU device found or device is not working properly (error on trigger reset).");
 					}
