@@ -187,12 +187,14 @@ namespace ZALNERO.Common.UsbCommunication
 			{
 				if (!SetupApi.SetupDiEnumDeviceInfo(hdevClassInfo, index, ref devInfoData))
 				{
+					SetupApi.SetupDiDestroyDeviceInfoList(hdevClassInfo);
 					return null;
 				}
 
 				var hardwareId = GetProperty(hdevClassInfo, devInfoData, SetupApi.SPDRP.HARDWAREID);
 				if (hardwareId == null)
 				{
+					SetupApi.SetupDiDestroyDeviceInfoList(hdevClassInfo);
 					return null;
 				}
 
@@ -207,6 +209,7 @@ namespace ZALNERO.Common.UsbCommunication
 			}
 
 			var name = GetProperty(hdevClassInfo, devInfoData, SetupApi.SPDRP.FRIENDLYNAME);
+			SetupApi.SetupDiDestroyDeviceInfoList(hdevClassInfo);
 
 			if (name == null)
 			{
