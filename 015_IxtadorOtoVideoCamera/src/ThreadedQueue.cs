@@ -63,7 +63,7 @@ namespace Ixtador.Oto.VideoCamera
 
         #region properties
 
-        public bool InvokeRequired => Thread.CurrentThread == thread;
+        public bool InvokeRequired => Thread.CurrentThread != thread;
 
         public Queue<T> BaseQueue => baseQueue;
 
