@@ -9,12 +9,12 @@ namespace Ixtador.Wpf.Controls
         public static readonly DependencyProperty MaximumLenghtProperty;
 
         /// <summary>
-        /// The property is registered as int with default 20 but exposed here as bool; this name is
+        /// The property is registered and exposed as int with default 20; this name is
         /// not TextBox.MaxLength and does not limit typed text on its own.
         /// </summary>
-        public bool MaximumLenght
+        public int MaximumLenght
         {
-            get { return (bool)GetValue(MaximumLenghtProperty); }
+            get { return (int)GetValue(MaximumLenghtProperty); }
             set { SetValue(MaximumLenghtProperty, value); }
         }
 
