@@ -18,7 +18,7 @@ namespace Ixtador.Wpf
         {
             // Only an exact type match is looked up; a value of a derived type yields
             // default(TValue).
-            if (value.GetType() != typeof(TKey))
+            if (value == null || value.GetType() != typeof(TKey))
             {
                 return default(TValue);
             }
@@ -45,7 +45,7 @@ namespace Ixtador.Wpf
 
         public virtual object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            if (value.GetType() != typeof(TValue))
+            if (value == null || value.GetType() != typeof(TValue))
             {
                 return default(TKey);
             }
