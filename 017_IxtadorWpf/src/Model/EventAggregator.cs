@@ -41,11 +41,15 @@ namespace Ixtador.Wpf.Model
             var subscriberType = openSubscriberType.MakeGenericType(typeof (TEvent));
 
             var subscribers = GetSubscribers(subscriberType);
+            List<WeakReference> snapshot;
+            lock (locker) {
+                snapshot = subscribers.ToList();
+            }
 
             var expiredReferences = new List<WeakReference>();
 
-            // This enumeration is not under the lock.
-            foreach (var w in subscribers) {
+            // This enumerates a copy taken under the lock, so a Subscribe meanwhile cannot break it.
+            foreach (var w in snapshot) {
                 if (w.IsAlive) {
                     var subscriber = (ISubscriber<TEvent>) w.Target;
                     // Handlers run on the publisher's synchronization context when there is one,
