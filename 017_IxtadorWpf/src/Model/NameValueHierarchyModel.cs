@@ -230,12 +230,11 @@ namespace Ixtador.Wpf.Model
                     // Removing inside the index loop shifts the later siblings down by one.
                     if (nvhItem == nvh)
                     {
-                        nvhParent.Items.Remove(nvh);
-
-                        // With no earlier sibling, nvhNewParent is still null and nothing receives
-                        // the node.
+                        // With no earlier sibling, nvhNewParent is still null and the node stays
+                        // where it is.
                         if (nvhNewParent != null)
                         {
+                            nvhParent.Items.Remove(nvh);
                             nvhNewParent.Items.Add(nvh);
                         }
                     }
@@ -253,6 +252,7 @@ namespace Ixtador.Wpf.Model
         private void OnHierarchyMoveOut()
         {
             NameValueHierarchy nvh = SelectedHierarchy;
+            if (nvh == null || nvh == Hierarchy) { return; }
             NameValueHierarchy nvhParent = GetParent(Hierarchy, nvh) as NameValueHierarchy;
             NameValueHierarchy nvhNewParent = GetParent(Hierarchy, nvhParent) as NameValueHierarchy;
 
@@ -265,6 +265,7 @@ namespace Ixtador.Wpf.Model
         private void OnHierarchyMoveUp()
         {
             NameValueHierarchy nvh = SelectedHierarchy;
+            if (nvh == null) { return; }
             NameValueHierarchy nvhParent = GetParent(Hierarchy, nvh) as NameValueHierarchy;
             NameValueHierarchy nvhNext = null;
 
@@ -307,6 +308,7 @@ namespace Ixtador.Wpf.Model
         private void OnHierarchyMoveDown()
         {
             NameValueHierarchy nvh = SelectedHierarchy;
+            if (nvh == null) { return; }
             NameValueHierarchy nvhParent = GetParent(Hierarchy, nvh) as NameValueHierarchy;
             NameValueHierarchy nvhNext = null;
 
@@ -326,8 +328,8 @@ namespace Ixtador.Wpf.Model
                         nvhNext.Order -= 1;
                     }
 
-                    // The selection's Order is raised only when it is already above zero.
-                    if (nvh.Order > 0)
+                    // The selection's Order is raised when it is not below zero.
+                    if (nvh.Order >= 0)
                     {
                         nvh.Order += 1;
                     }
