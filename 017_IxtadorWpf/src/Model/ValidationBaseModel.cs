@@ -230,7 +230,7 @@ namespace Ixtador.Wpf.Model
                 {
                     // The property value itself must be a bool; it decides whether the target
                     // property is required. A non-bool value throws on the cast.
-                    attr.IsRequire = (bool)propInfo.GetValue(this);
+                    attr.IsRequire = (bool)propInfo.GetValue(target);
                     // Keys are target property names, so two attributes pointing at the same
                     // target throw on Add.
                     dic.Add(attr.TargetProperty, attr);
