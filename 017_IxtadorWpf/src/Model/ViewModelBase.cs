@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Input;
 using System.Windows.Threading;
@@ -16,6 +17,8 @@ namespace Ixtador.Wpf.Model
         /// </summary>
         private readonly CommandBindingCollection commandBindings;
         private readonly Dispatcher currentDispatcher;
+        private static readonly Dictionary<Tuple<Type, ICommand>, Tuple<ExecutedRoutedEventHandler, CanExecuteRoutedEventHandler>> classHandlers =
+            new Dictionary<Tuple<Type, ICommand>, Tuple<ExecutedRoutedEventHandler, CanExecuteRoutedEventHandler>>();
         public static readonly string NamePropertyName = PropertyName.GetPropertyName<ViewModelBase>(x => x.Name);
 
         private string nameProperty;
@@ -72,11 +75,42 @@ namespace Ixtador.Wpf.Model
                                     new CommandBinding(command, executedRoutedEventHandler)
                                         : new CommandBinding(command, executedRoutedEventHandler, canExecuteRoutedEventHandler);
 
-            // Class bindings are global for the type and are never removed, so every call for the
-            // same command adds one more binding.
-            CommandManager.RegisterClassCommandBinding(type, commandBinding);
+            // Class bindings are global for the type and are never removed, so one binding per type
+            // and command is registered and forwards to the most recently registered handlers.
+            var key = Tuple.Create(type, command);
+            lock (classHandlers)
+            {
+                bool registered = classHandlers.ContainsKey(key);
+                classHandlers[key] = Tuple.Create(executedRoutedEventHandler, canExecuteRoutedEventHandler);
+                if (!registered)
+                {
+                    CommandManager.RegisterClassCommandBinding(type, new CommandBinding(command, (s, e) => GetClassHandlers(key).Item1?.Invoke(s, e), (s, e) => OnClassCanExecute(key, s, e)));
+                }
+            }
 
             this.commandBindings.Add(commandBinding);
+        }
+
+        private static Tuple<ExecutedRoutedEventHandler, CanExecuteRoutedEventHandler> GetClassHandlers(Tuple<Type, ICommand> key)
+        {
+            lock (classHandlers)
+            {
+                return classHandlers[key];
+            }
+        }
+
+        private static void OnClassCanExecute(Tuple<Type, ICommand> key, object sender, CanExecuteRoutedEventArgs e)
+        {
+            var handlers = GetClassHandlers(key);
+            if (handlers.Item2 != null)
+            {
+                handlers.Item2(sender, e);
+            }
+            else if (handlers.Item1 != null)
+            {
+                e.CanExecute = true;
+                e.Handled = true;
+            }
         }
 
         #region Attached Property
