@@ -47,6 +47,10 @@ namespace Ixtador.Wpf
         /// </summary>
         private void Update()
         {
+            if (Target is INotifyPropertyChanged)
+            {
+                (Target as INotifyPropertyChanged).PropertyChanged -= InpcOnPropertyChanged;
+            }
             if (PropertyName == null || Target == null)
             {
                 return;
@@ -77,7 +81,14 @@ namespace Ixtador.Wpf
         private static void PropertyChangedCallback([NotNull] DependencyObject dependencyObject,
             [NotNull] DependencyPropertyChangedEventArgs dependencyPropertyChangedEventArgs)
         {
-            ((dependencyObject as SelectAllBehavior)).Update();
+            var behavior = dependencyObject as SelectAllBehavior;
+            if (dependencyPropertyChangedEventArgs.Property == TargetProperty &&
+                dependencyPropertyChangedEventArgs.OldValue is INotifyPropertyChanged)
+            {
+                (dependencyPropertyChangedEventArgs.OldValue as INotifyPropertyChanged).PropertyChanged -=
+                    behavior.InpcOnPropertyChanged;
+            }
+            behavior.Update();
         }
     }
 }
