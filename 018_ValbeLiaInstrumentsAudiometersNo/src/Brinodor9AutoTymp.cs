@@ -54,6 +54,8 @@ namespace ValbeLia.Instruments.Audiometers.Norrinix
 
     private Timer transferTimer;
 
+    private readonly object bufferLock = new object();
+
     /// <summary>
     /// The quiet period after the last finished test before the tests are published.
     /// </summary>
@@ -148,7 +150,7 @@ namespace ValbeLia.Instruments.Audiometers.Norrinix
       var outputMessage = iMessage as IOutputMessage;
       // The builder fields are swapped under the lock, but the old builders are completed after it
       // is released. Their completion handlers then touch the shared buffers and the transfer
-      // timer without holding this lock.
+      // timer under bufferLock, not this lock.
       lock (this)
       {
         // A new SequenceNumber marks a new session. All three builders are replaced together, so
@@ -226,15 +228,18 @@ namespace ValbeLia.Instruments.Audiometers.Norrinix
     /// </summary>
     private void OnScreeningTympanometryBuilderComplete(ScreeningTympanometry screeningTympanometry)
     {
-      if (!new List<Tympanometry>(tympanometries).Any(t =>
-          Equals(t.Ear, screeningTympanometry.Ear) &&
-          Equals(t.ProbeTone, screeningTympanometry.ProbeTone)))
+      lock (bufferLock)
       {
-        // Stopping and restarting the timer pushes the publish back by a full interval, so results
-        // keep accumulating while the device is still sending.
-        transferTimer.Stop();
-        tympanometries.Add(screeningTympanometry);
-        transferTimer.Start();
+        if (!new List<Tympanometry>(tympanometries).Any(t =>
+            Equals(t.Ear, screeningTympanometry.Ear) &&
+            Equals(t.ProbeTone, screeningTympanometry.ProbeTone)))
+        {
+          // Stopping and restarting the timer pushes the publish back by a full interval, so results
+          // keep accumulating while the device is still sending.
+          transferTimer.Stop();
+          tympanometries.Add(screeningTympanometry);
+          transferTimer.Start();
+        }
       }
     }
 
@@ -242,16 +247,19 @@ namespace ValbeLia.Instruments.Audiometers.Norrinix
     {
       // The timer is restarted around the add here too, so audiometry and tympanometry share one
       // quiet period before publishing.
-      transferTimer.Stop();
-      foreach (var test in iTestBattery)
+      lock (bufferLock)
       {
-        var audiometry = test as Audiometry;
-        if (audiometry != null)
+        transferTimer.Stop();
+        foreach (var test in iTestBattery)
         {
-          audiometries.Add(audiometry);
+          var audiometry = test as Audiometry;
+          if (audiometry != null)
+          {
+            audiometries.Add(audiometry);
+          }
         }
+        transferTimer.Start();
       }
-      transferTimer.Start();
     }
 
     private void OnMessageReceived(TympanometryAndReflexTestResults1000HzMessage message)
@@ -656,17 +664,20 @@ namespace ValbeLia.Instruments.Audiometers.Norrinix
     /// </summary>
     private void TransferTimerOnElapsed(object sender, ElapsedEventArgs elapsedEventArgs)
     {
-      transferTimer.Stop();
-      if (tympanometries.Any())
+      lock (bufferLock)
       {
-        tympanometryTestBatteryProperty.Value = new TestBattery<Tympanometry>(ObjectUtil.Clone(tympanometries));
+        transferTimer.Stop();
+        if (tympanometries.Any())
+        {
+          tympanometryTestBatteryProperty.Value = new TestBattery<Tympanometry>(ObjectUtil.Clone(tympanometries));
+        }
+        if (audiometries.Any())
+        {
+          audiometryTestBatteryProperty.Value = new TestBattery<Audiometry>(ObjectUtil.Clone(audiometries));
+        }
+        ClearTympanometryBuffer();
+        ClearAudiometryBuffer();
       }
-      if (audiometries.Any())
-      {
-        audiometryTestBatteryProperty.Value = new TestBattery<Audiometry>(ObjectUtil.Clone(audiometries));
-      }
-      ClearTympanometryBuffer();
-      ClearAudiometryBuffer();
     }
 
     /// <summary>
