@@ -26,6 +26,7 @@ namespace ValbeLia.Instruments.Audiometers.Norrinix.Messages.Output
 			: base(RecordType.TympanometryReflex1000Hz)
 		{
 			CtorHelper();
+			measurementPoints = new List<MeasurementPoint>();
 		}
 
 		/// <summary>
@@ -265,9 +266,9 @@ namespace ValbeLia.Instruments.Audiometers.Norrinix.Messages.Output
 
 					int value = Encoder.Decode(textReader);
 					int reflexResultId = (value & 12) >> 2;
-					// The intensity index is clamped to 2, so raw values 2 and 3 both map to index
-					// 2.
-					int intensityLevelId = Math.Min(2, value & 3);
+					// The intensity index is clamped to 1, so raw values 1, 2 and 3 all map to index
+					// 1.
+					int intensityLevelId = Math.Min(1, value & 3);
 					int frequencyId = (value & 48) >> 4;
 					int isIpsiId = (value & 64) >> 6;
 
