@@ -134,11 +134,11 @@ namespace ValbeLia.Instruments.Audiometers.Norrinix.Messages.Output
             // the peak
             Pressure tempPressure = this.peakPressureField.Value ?? new Pressure(0);
             // A -400 peak pressure with the peak at the first sample is rewritten to 200 on the
-            // message. The curve is then built from 0 at the peak.
+            // message. The curve is then built from 200 at the peak.
             if (tempPressure.Value == -400 && peakComplianceIndex == 0)
             {
                 this.peakPressureField.Value = new Pressure(200);
-                tempPressure = new Pressure(0);
+                tempPressure = new Pressure(200);
             }
 
             // The peak sample anchors the pressure axis, and every other point is stepped outward
@@ -163,7 +163,7 @@ namespace ValbeLia.Instruments.Audiometers.Norrinix.Messages.Output
             }
 
             // The right-hand walk restarts from the peak field, which may hold the 200 written
-            // above; the left-hand walk used 0 in that case.
+            // above; the peak point used the same value in that case.
             tempPressure = this.peakPressureField.Value ?? new Pressure(0);
             int fastIndexValue = this.fastIndexField.Value;
             // A value of 255 means no fast index was given; using the peak index makes every point
