@@ -24,11 +24,11 @@ namespace ValbeLia.GaldaLin.Domain.Model
 
         static Routing()
         {
-            // The first three monikers come from the localized resources, while BothLeftAndRight
-            // uses a fixed string, so stored values for the first three depend on the language.
-            None = new Routing(Resources.None, Resources.None);
-            Left = new Routing(Resources.Left, Resources.Left);
-            Right = new Routing(Resources.Right, Resources.Right);
+            // Monikers are fixed strings, so stored values do not depend on the language;
+            // only the display text comes from the localized resources.
+            None = new Routing("None", Resources.None);
+            Left = new Routing("Left", Resources.Left);
+            Right = new Routing("Right", Resources.Right);
             BothLeftAndRight = new Routing("BothLeftAndRight", Resources.BothLeftAndRight);
 
             DefaultValue = None;
