@@ -24,11 +24,10 @@ namespace ValbeLia.GaldaLin.Domain.Model
 
         static SpeechMaterial()
         {
-            // Both moniker and label start as the localized text; the constructor then replaces
-            // the moniker.
-            Words = new SpeechMaterial(Resources.Words, Resources.Words);
-            Numbers = new SpeechMaterial(Resources.Numbers, Resources.Numbers);
-            Sentences = new SpeechMaterial(Resources.Sentences, Resources.Sentences);
+            // The moniker is the English name and the label is the localized text.
+            Words = new SpeechMaterial(nameof(Words), Resources.Words);
+            Numbers = new SpeechMaterial(nameof(Numbers), Resources.Numbers);
+            Sentences = new SpeechMaterial(nameof(Sentences), Resources.Sentences);
 
             // A separate instance that already carries the English moniker, built after the three
             // named values so the lookup can match them.
@@ -39,7 +38,7 @@ namespace ValbeLia.GaldaLin.Domain.Model
             : base(moniker, linguaFranca)
         {
             // While the static fields are still being assigned, this instance is not yet one of
-            // them, so the lookup falls through and keeps the localized moniker.
+            // them, so the lookup falls through and keeps the given moniker.
             Moniker = GetEnglishMoniker(this);
         }
 
