@@ -92,10 +92,10 @@ namespace ValbeLia.GaldaLin.Domain.ModelEntities
             {
                 return new DeserializerValueChooser<ISpeechAudiometry>(objectSource);
             }
-            if (version == null)
+            if (version == null || version == "1.0")
             {
-                // No version string means data written before versioning, treated as 1.0 and
-                // upgraded through the converter rather than read directly.
+                // An explicit "1.0", or no version string (data written before versioning, treated
+                // as 1.0), is upgraded through the converter rather than read directly.
                 return new Version10ToVersion11(objectSource);
             }
             // Any version other than the current one or none is rejected, so data written by a
