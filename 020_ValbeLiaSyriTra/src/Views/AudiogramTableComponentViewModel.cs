@@ -24,6 +24,10 @@ namespace ValbeLia.SyriTra.Views
         private bool showTransducer;
         private bool showMeasurementType;
         private bool showFrequencyRange;
+        private FineResolutionTableViewModel fineResolutionTableViewModel;
+        private string transducerName;
+        private string measurementType;
+        private string frequencyRangeName;
 
 
         public AudiogramTableComponentViewModel(
@@ -70,13 +74,29 @@ namespace ValbeLia.SyriTra.Views
             this.ShowFrequencyRange = configuration.AudiogramTableOptions.ShowFrequencyRange.IsSelected;
         }
 
-        public FineResolutionTableViewModel FineResolutionTableViewModel { get; private set; }
+        public FineResolutionTableViewModel FineResolutionTableViewModel
+        {
+            get { return this.fineResolutionTableViewModel; }
+            private set { this.SetProperty(ref this.fineResolutionTableViewModel, value); }
+        }
         
-        public string TransducerName { get; private set; }
+        public string TransducerName
+        {
+            get { return this.transducerName; }
+            private set { this.SetProperty(ref this.transducerName, value); }
+        }
         
-        public string MeasurementType { get; private set; }
+        public string MeasurementType
+        {
+            get { return this.measurementType; }
+            private set { this.SetProperty(ref this.measurementType, value); }
+        }
         
-        public string FrequencyRangeName { get; private set; }
+        public string FrequencyRangeName
+        {
+            get { return this.frequencyRangeName; }
+            private set { this.SetProperty(ref this.frequencyRangeName, value); }
+        }
 
         public bool ShowTransducer
         {
@@ -206,11 +226,14 @@ namespace ValbeLia.SyriTra.Views
         /// </summary>
         private void TransducerTypeChangedEventHandler(object sender, PropertyChangedEventArgs propertyChangedEventArgs)
         {
+            this.FineResolutionTableViewModel = this.CreateFineResolutionViewModel();
             this.TransducerName = this.configurationHolder.Principal.TransducerType.LinguaFranca;
         }
 
         private void MeasurementTypeChangedEventHandler(object sender, PropertyChangedEventArgs propertyChangedEventArgs)
         {
+            this.FineResolutionTableViewModel = this.CreateFineResolutionViewModel();
+            this.TransducerName = GetTransducerName();
             this.MeasurementType = this.configurationHolder.Principal.MeasurementType.LinguaFranca;
         }
 
