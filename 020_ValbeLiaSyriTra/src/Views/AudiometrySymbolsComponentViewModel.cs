@@ -70,6 +70,11 @@ namespace ValbeLia.SyriTra.Views
             // cannot trigger a rebuild.
             configurationHolder.Remove(p => p.SymbolSet, OnSymbolSetChanged);
 
+            if (configurationHolder.Principal != null)
+            {
+                configurationHolder.Principal.AudiometryLegendOptions.PropertyChanged -= OnSymbolSetChanged;
+            }
+
             // The configuration is disposed only outside design time and only when the holder
             // still has one.
             if (configurationHolder.Principal != null && !designMode)
