@@ -150,10 +150,8 @@ namespace ValbeLia.IxtadorCore.Configurations
 
         public override int GetHashCode()
         {
-            // Mixes in base.GetHashCode(). Unless the base overrides it with a value-based hash,
-            // two instances that are equal by moniker can hash differently. A null PropertyMoniker
-            // throws here.
-            return ObjectUtil.CalculateHashCode(base.GetHashCode(), PropertyMoniker.GetHashCode());
+            // Uses only PropertyMoniker, matching Equals. A null PropertyMoniker hashes to 0.
+            return PropertyMoniker == null ? 0 : PropertyMoniker.GetHashCode();
         }
 
         private static string GetPropertyName(Expression<System.Func<ConfigurationProperty, object>> propertyExpression)
