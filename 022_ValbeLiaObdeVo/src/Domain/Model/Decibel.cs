@@ -46,10 +46,13 @@ namespace ValbeLia.IxtadorCore.Domain.Model
                 return null;
             }
 
-            // If parsing fails, the result is still passed to the constructor. A value outside -20
+            // If parsing fails, the input is rejected here. A value outside -20
             // to 120 is rejected by the constraint check there.
             double doubleValue;
-            ParseUtil.TryParseDouble(value, out doubleValue);
+            if (!ParseUtil.TryParseDouble(value, out doubleValue))
+            {
+                throw new System.FormatException("The value is not a valid number.");
+            }
             return new Decibel(doubleValue);
         }
 
