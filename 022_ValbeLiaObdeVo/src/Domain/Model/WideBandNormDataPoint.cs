@@ -48,12 +48,16 @@ namespace ValbeLia.IxtadorCore.Domain.Model
 
         public WideBandNormDataPoint(int frequency, double value1, double value2, double value3, double value4)
         {
-            // Only Frequency and Values are set here. CtorHelper reads P1 to P4 instead of Values,
-            // so value1 to value4 do not reach P1 to P4 from this constructor.
+            // Frequency, P1 to P4 and Values are set here. CtorHelper reads P1 to P4 instead of
+            // Values, so value1 to value4 reach it through P1 to P4.
             var valueChooser =
                 new Initializer
                 {
                     Frequency = frequency,
+                    P1 = value1,
+                    P2 = value2,
+                    P3 = value3,
+                    P4 = value4,
                     Values = new ObservableCollection<double>
                     {
                         value1,
