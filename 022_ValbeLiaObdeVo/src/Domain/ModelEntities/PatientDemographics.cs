@@ -19,7 +19,7 @@ namespace ValbeLia.IxtadorCore.Domain.ModelEntities
         }
 
         /// <summary>
-        /// Middle name is not copied here, so a copy has a null middle name.
+        /// The middle name is copied along with the other details.
         /// </summary>
         public PatientDemographics(IPatientDemographics patientDemographics)
         {
@@ -27,6 +27,7 @@ namespace ValbeLia.IxtadorCore.Domain.ModelEntities
 
             Birthdate = patientDemographics.Birthdate;
             FirstName = patientDemographics.FirstName;
+            MiddleName = patientDemographics.MiddleName;
             Gender = patientDemographics.Gender;
             Identifier = patientDemographics.Identifier;
             LastName = patientDemographics.LastName;
