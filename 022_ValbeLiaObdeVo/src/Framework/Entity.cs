@@ -71,7 +71,7 @@ namespace ValbeLia.IxtadorCore.Framework
             return entityId.Equals(entity.entityId);
         }
 
-        public override int GetHashCode() { return ObjectUtil.CalculateHashCode(base.GetHashCode(), entityId.GetHashCode()); }
+        public override int GetHashCode() { return entityId.GetHashCode(); }
 
         #endregion
 
