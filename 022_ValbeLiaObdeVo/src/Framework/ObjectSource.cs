@@ -110,13 +110,11 @@ namespace ValbeLia.IxtadorCore.Framework
         /// <returns><c>true</c> if the request succeeded</returns>
         public bool Choose(string name, out DateTime value)
         {
-            // DateTime is read by the deserializer itself rather than through the string path, so
-            // the deserializer's own Read return value is ignored and any completed read counts as
-            // success.
+            // DateTime is read by the deserializer itself rather than through the string path, and
+            // the deserializer's own Read return value is passed through as the result.
             try
             {
-                this.deserializer.Read(name, out value);
-                return true;
+                return this.deserializer.Read(name, out value);
             }
             catch (Exception exception)
             {
@@ -137,7 +135,7 @@ namespace ValbeLia.IxtadorCore.Framework
         {
             try
             {
-                // Unlike the DateTime overload, this passes through the deserializer's own success
+                // Like the DateTime overload, this passes through the deserializer's own success
                 // flag.
                 return this.deserializer.Read(name, out value);
             }
@@ -293,12 +291,22 @@ namespace ValbeLia.IxtadorCore.Framework
         /// <returns><c>true</c> if the request succeeded</returns>
         public bool Choose(string name, out CultureInfo value)
         {
-            // There is no try/catch here: a missing or unknown culture name makes the CultureInfo
-            // constructor throw to the caller, and the method never returns false.
-            string raw;
-            this.deserializer.Read(name, out raw);
-            value = new CultureInfo(raw);
-            return true;
+            // A missing or unknown culture name makes the CultureInfo constructor throw; that is
+            // logged and reported as a false return.
+            try
+            {
+                string raw;
+                this.deserializer.Read(name, out raw);
+                value = new CultureInfo(raw);
+                return true;
+            }
+            catch (Exception exception)
+            {
+                LogException<CultureInfo>(name, exception);
+            }
+
+            value = null;
+            return false;
         }
 
         /// <summary>
