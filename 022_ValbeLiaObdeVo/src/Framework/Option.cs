@@ -136,7 +136,7 @@ namespace ValbeLia.IxtadorCore.Framework
 
 		public override int GetHashCode()
 		{
-			return ObjectUtil.CalculateHashCode(base.GetHashCode(), Name.GetHashCode());
+			return Name == null ? 0 : Name.GetHashCode();
 		}
 
 		private static string GetPropertyName(Expression<Func<Option, object>> propertyExpression)
