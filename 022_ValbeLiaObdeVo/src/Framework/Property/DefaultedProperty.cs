@@ -106,7 +106,11 @@ namespace ValbeLia.IxtadorCore.Framework.Property
 
         public void SetValueProvider(IValueProvider valueProvider)
         {
+            if (this.valueProvider is INotifyPropertyChanged)
+                (this.valueProvider as INotifyPropertyChanged).PropertyChanged -= OnValueProviderPropertyChanged;
             this.valueProvider = valueProvider;
+            if (valueProvider is INotifyPropertyChanged)
+                (valueProvider as INotifyPropertyChanged).PropertyChanged += OnValueProviderPropertyChanged;
             RaisePropertyChangedEvent(ValuePropertyName);
             RaisePropertyChangedEvent(name);
         }
