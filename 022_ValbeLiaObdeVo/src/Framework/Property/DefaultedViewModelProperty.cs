@@ -25,19 +25,28 @@ namespace ValbeLia.IxtadorCore.Framework.Property
         private PropertyFactory<DefaultedViewModelProperty<T>> propertyFactory;
 
         /// <summary>
-        /// These constructors create no local or use-default property, so LocalValue, UseDefault,
-        /// IsChanged and Dispose need the provider constructors.
+        /// These constructors take no value provider, so Value always shows the local value.
         /// </summary>
         public DefaultedViewModelProperty(string propertyName, DefaultedProperty<T> defaultedProperty, string label, string toolTip) :
             base(propertyName, label, toolTip, default(T), true)
         {
             this.defaultedProperty = defaultedProperty;
+
+            propertyFactory = new PropertyFactory<DefaultedViewModelProperty<T>>(OnPropertyChangedEvent);
+            propertyFactory.CreateProperty(LocalValuePropertyName, out localValueProperty, defaultedProperty.LocalValue);
+            propertyFactory.CreateProperty(UseDefaultPropertyName, out useDefaultProperty, defaultedProperty.UseDefault);
+            useDefaultProperty.PropertyChanged += OnUseDefaultPropertyChanged;
         }
 
         public DefaultedViewModelProperty(string propertyName, DefaultedProperty<T> defaultedProperty, string label, string toolTip, IEnumerable<T> valueChoices) :
             base(propertyName, label, toolTip, valueChoices, default(T))
         {
             this.defaultedProperty = defaultedProperty;
+
+            propertyFactory = new PropertyFactory<DefaultedViewModelProperty<T>>(OnPropertyChangedEvent);
+            propertyFactory.CreateProperty(LocalValuePropertyName, out localValueProperty, defaultedProperty.LocalValue);
+            propertyFactory.CreateProperty(UseDefaultPropertyName, out useDefaultProperty, defaultedProperty.UseDefault);
+            useDefaultProperty.PropertyChanged += OnUseDefaultPropertyChanged;
         }
 
         public DefaultedViewModelProperty(string propertyName, DefaultedProperty<T> defaultedProperty,
