@@ -70,8 +70,6 @@ namespace ValbeLia.IxtadorCore.Framework.Property
         {
             value.OnDelete -= OnValueDeleted;
             Value.Remove(value);
-            if (onItemAddedHandler != null)
-                onItemAddedHandler(value);
         }
 
         /// <summary>
