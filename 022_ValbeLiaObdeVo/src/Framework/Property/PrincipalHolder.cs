@@ -113,7 +113,7 @@ namespace ValbeLia.IxtadorCore.Framework.Property
 			// raise the specific changed event if it exists
 			var propertyName = propertyChangedEventArgs.PropertyName;
 			// An empty or unregistered property name only reaches the catch-all event.
-			if (!eventHandlerDictionary.ContainsKey(propertyName))
+			if (propertyName == null || !eventHandlerDictionary.ContainsKey(propertyName))
 			{
 				return;
 			}
