@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Runtime.CompilerServices;
 
 namespace ValbeLia.IxtadorCore.Framework
 {
@@ -11,8 +12,8 @@ namespace ValbeLia.IxtadorCore.Framework
 
         public int GetHashCode(T obj)
         {
-            // Null hashes to 0; otherwise the object's own hash is used.
-            return ReferenceEquals(obj, default(T)) ? 0 : obj.GetHashCode();
+            // Null hashes to 0; otherwise the object's identity hash is used.
+            return ReferenceEquals(obj, default(T)) ? 0 : RuntimeHelpers.GetHashCode(obj);
         }
     }
 }
