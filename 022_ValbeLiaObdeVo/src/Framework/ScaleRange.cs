@@ -140,16 +140,19 @@ namespace ValbeLia.IxtadorCore.Framework
             double minimum = 0, maximum = 0;
 
             // Expects text like "Minimum = 5 Maximum = 10", as produced by ToString. The minimum's
-            // length is the Maximum index minus the label length, e.g. 21 - 10 = 11 characters
-            // from index 10. A missing label makes IndexOf return -1, and the Substring offsets
-            // can then throw.
+            // length is the Maximum index minus the start of the minimum value, e.g. 21 - 10 = 11
+            // characters from index 10. A missing or misplaced label makes TryParse return false.
             int indexOfMinimum = s.IndexOf ( minimumStr, StringComparison.OrdinalIgnoreCase ) +
                                  minimumStr.Length;
             int indexOfMaximum = s.IndexOf ( maximumStr, StringComparison.OrdinalIgnoreCase ) +
                                  maximumStr.Length;
+            if ( indexOfMinimum < minimumStr.Length || indexOfMaximum - maximumStr.Length < indexOfMinimum )
+            {
+                return false;
+            }
             string strMinimum = s.Substring ( indexOfMinimum,
                                               s.IndexOf ( maximumStr, StringComparison.OrdinalIgnoreCase ) -
-                                              minimumStr.Length );
+                                              indexOfMinimum );
 
             string strMaximum = s.Substring ( indexOfMaximum,
                                               s.Length - (indexOfMaximum) );
