@@ -67,12 +67,17 @@ namespace ValbeLia.IxtadorCore.Framework
             // Materialized first because Move changes the collection that OrderBy reads from.
             List<T> sortedItemsList = sortedItems.ToList();
 
-            foreach (T item in sortedItemsList)
+            for (int i = 0; i < sortedItemsList.Count; i++)
             {
                 // Each Move raises a collection-changed notification, so bound views update item
-                // by item rather than being reset. IndexOf finds the first equal item, so
-                // duplicate or equal items can land out of place.
-                Move(IndexOf(item), sortedItemsList.IndexOf(item));
+                // by item rather than being reset. Positions before i are already final, so the
+                // search for the item starts at i.
+                int oldIndex = i;
+                while (!EqualityComparer<T>.Default.Equals(Items[oldIndex], sortedItemsList[i]))
+                {
+                    oldIndex++;
+                }
+                Move(oldIndex, i);
             }
         }
     }
