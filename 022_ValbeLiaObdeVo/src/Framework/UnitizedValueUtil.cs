@@ -17,11 +17,11 @@ namespace ValbeLia.IxtadorCore.Framework
             var newUnit = unitizedValue == null ? null : unitizedValue.Unit;
 
             // Clears the property only when the text is empty and there is no unit; empty text
-            // with a unit still reaches double.Parse, which throws, as does any non-numeric text.
+            // with a unit keeps the unit with NaN, and non-numeric text makes double.Parse throw.
             principalProperty.Value =
                 (string.IsNullOrEmpty(newValue) && newUnit == null)
                     ? null :
-                    new UnitizedValue<double>(double.Parse(newValue), newUnit);
+                    new UnitizedValue<double>(string.IsNullOrEmpty(newValue) ? double.NaN : double.Parse(newValue), newUnit);
         }
 
         public static void ChangeUnit<T>(this PrincipalProperty<T, UnitizedValue<double>> principalProperty, string newUnit) where T : class, INotifyPropertyChanged
