@@ -55,7 +55,7 @@ namespace ValbeLia.IxtadorCore.Framework
             Window window = CreateWindowImpl(title, iconPath);
 
             window.Content = view;
-            window.DataContext = new Binding {RelativeSource = RelativeSource.Self};
+            window.SetBinding(FrameworkElement.DataContextProperty, new Binding {RelativeSource = RelativeSource.Self});
 
             return window;
         }
