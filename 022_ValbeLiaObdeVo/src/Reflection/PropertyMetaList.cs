@@ -92,7 +92,8 @@ namespace ValbeLia.IxtadorCore.Reflection
                     if (value != value2)
                         if (value != null && value2 != null)
                         {
-                            if (value.ToString() != value2.ToString())
+                            if (value.ToString() != value2.ToString()
+                                || (value.ToString() == value.GetType().ToString() && !SameContents(value, value2)))
                                 dict.Add(p.PropertyInfo.Name, "Value Change");
                         }
                         else
@@ -101,6 +102,13 @@ namespace ValbeLia.IxtadorCore.Reflection
             }
 
             return dict;
+        }
+
+        private static bool SameContents(object a, object b)
+        {
+            if (a is System.Collections.IEnumerable ea && b is System.Collections.IEnumerable eb)
+                return ea.Cast<object>().SequenceEqual(eb.Cast<object>());
+            return a.Equals(b);
         }
     }
 }
