@@ -86,6 +86,7 @@ namespace ValbeLia.IxtadorCore.Repositories
 		private class CryptoStreamWriter : StreamWriter
 		{
 			private readonly CryptoStream cryptoStream;
+			private bool closed;
 
 			public CryptoStreamWriter(CryptoStream cryptoStream) : base(cryptoStream)
 			{
@@ -94,6 +95,10 @@ namespace ValbeLia.IxtadorCore.Repositories
 
 			public override void Close()
 			{
+				if (closed)
+					return;
+				closed = true;
+				Flush();
 				cryptoStream.FlushFinalBlock();                 // needed to write final block out so the last writes are not lost
 				cryptoStream.Close();
 				cryptoStream.Dispose();
