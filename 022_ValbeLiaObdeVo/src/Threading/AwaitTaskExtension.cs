@@ -39,7 +39,7 @@ namespace ValbeLia.IxtadorCore.Threading
 		{
 			try
 			{
-				task.Wait(timeout);
+				if (!task.Wait(timeout)) throw new TimeoutException();
 			}
 			catch (AggregateException ae)
 			{
@@ -52,7 +52,7 @@ namespace ValbeLia.IxtadorCore.Threading
 		{
 			try
 			{
-				task.Wait(millisecondsTimeout);
+				if (!task.Wait(millisecondsTimeout)) throw new TimeoutException();
 			}
 			catch (AggregateException ae)
 			{
@@ -65,7 +65,7 @@ namespace ValbeLia.IxtadorCore.Threading
 		{
 			try
 			{
-				task.Wait(millisecondsTimeout, cancellationToken);
+				if (!task.Wait(millisecondsTimeout, cancellationToken)) throw new TimeoutException();
 			}
 			catch (AggregateException ae)
 			{
