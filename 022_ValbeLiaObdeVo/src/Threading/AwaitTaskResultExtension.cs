@@ -41,7 +41,10 @@ namespace ValbeLia.IxtadorCore.Threading
 		{
 			try
 			{
-				task.Wait(timeout);
+				if (!task.Wait(timeout))
+				{
+					throw new TimeoutException();
+				}
 				return task.Result;
 			}
 			catch (AggregateException ae)
@@ -55,7 +58,10 @@ namespace ValbeLia.IxtadorCore.Threading
 		{
 			try
 			{
-				task.Wait(millisecondsTimeout);
+				if (!task.Wait(millisecondsTimeout))
+				{
+					throw new TimeoutException();
+				}
 				return task.Result;
 			}
 			catch (AggregateException ae)
@@ -69,7 +75,10 @@ namespace ValbeLia.IxtadorCore.Threading
 		{
 			try
 			{
-				task.Wait(millisecondsTimeout, cancellationToken);
+				if (!task.Wait(millisecondsTimeout, cancellationToken))
+				{
+					throw new TimeoutException();
+				}
 				return task.Result;
 			}
 			catch (AggregateException ae)
