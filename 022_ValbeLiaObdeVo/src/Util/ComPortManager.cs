@@ -580,7 +580,14 @@ public class ComPortManager : IComPortManager, IDisposable
                             // An action offer is never accepted or rejected, so the port stays
                             // allocated until Unregister. For that reason RegisterImpl demands a
                             // reserved port for actions.
-                            capturedRegistrant.OfferAction.Invoke(capturedRegistrant.SerialPort.BaseStream);
+                            try
+                            {
+                                capturedRegistrant.OfferAction.Invoke(capturedRegistrant.SerialPort.BaseStream);
+                            }
+                            catch (Exception ex)
+                            {
+                                Logger.Error(ex, "Registrant " + capturedRegistrant.RegistrationMoniker + " offer action failed.");
+                            }
                         });
                 }
                 else
@@ -617,13 +624,17 @@ public class ComPortManager : IComPortManager, IDisposable
                                 // get another offer.
                                 if (!accepted)
                                 {
-                                    if (currentOperatingSystemPortNames.Contains(portName))
+                                    lock (registrants)
                                     {
-                                        availablePortNames.Add(portName);
-                                        Logger.Debug($"There are now these ports to choose from {availablePortNames.ToDelimitedString()}.");
-                                    }
+                                        if (capturedRegistrant.SerialPort != null &&
+                                            currentOperatingSystemPortNames.Contains(portName))
+                                        {
+                                            availablePortNames.Add(portName);
+                                            Logger.Debug($"There are now these ports to choose from {availablePortNames.ToDelimitedString()}.");
+                                        }
 
-                                    DeallocateSerialPort(capturedRegistrant);
+                                        DeallocateSerialPort(capturedRegistrant);
+                                    }
                                 }
                                 else
                                 {
@@ -634,9 +645,22 @@ public class ComPortManager : IComPortManager, IDisposable
                                                 " " + capturedRegistrant.SerialPort.PortName + ".");
                                 }
                             }
-                            catch (Exception)
+                            catch (Exception ex)
                             {
-                                //ignore
+                                Logger.Error(ex, "Registrant " + capturedRegistrant.RegistrationMoniker + " offer failed.");
+                                lock (registrants)
+                                {
+                                    var failedPort = capturedRegistrant.SerialPort;
+                                    if (failedPort != null && capturedRegistrant.AcceptedTime == DateTime.MinValue)
+                                    {
+                                        if (currentOperatingSystemPortNames.Contains(failedPort.PortName))
+                                        {
+                                            availablePortNames.Add(failedPort.PortName);
+                                        }
+
+                                        DeallocateSerialPort(capturedRegistrant);
+                                    }
+                                }
                             }
                         });
                 }
@@ -659,6 +683,10 @@ public class ComPortManager : IComPortManager, IDisposable
 
         //Let's remove all the items we do not want to be picked up.
         var excludeList = excludedSpecificPorts.ToList();
+        foreach (var query in queriesToExcludeSpecificPorts)
+        {
+            excludeList.AddRange(GetSerialPortNames(query));
+        }
         excludeList.ForEach(port =>
         {
             portNames.Remove(port);
