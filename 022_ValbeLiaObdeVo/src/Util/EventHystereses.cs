@@ -43,7 +43,7 @@ namespace ValbeLia.IxtadorCore.Util
       // Every event restarts the quiet period with the constructor duration.
       hysteresesDuration = orginalDuration;
 
-      // The lock guards only timer creation. Actions run outside it, so they may raise events
+      // The lock guards timer creation and rescheduling. Actions run outside it, so they may raise events
       // again without deadlocking.
       lock (this)
       {
@@ -52,6 +52,11 @@ namespace ValbeLia.IxtadorCore.Util
           eventTimer = new Timer(this.OnTimerExpiration, null, hysteresesDuration, Timeout.Infinite);
           doActiveAction = true;
         }
+        else
+        {
+          // Pushes the quiet deadline out by a full duration from now.
+          eventTimer.Change(hysteresesDuration, Timeout.Infinite);
+        }
 
         safeEventTimer = eventTimer;
       }
@@ -59,11 +64,6 @@ namespace ValbeLia.IxtadorCore.Util
       if (doActiveAction)
       {
         this.activeAction.Invoke();
-      }
-      else
-      {
-        // Pushes the quiet deadline out by a full duration from now.
-        safeEventTimer.Change(hysteresesDuration, Timeout.Infinite);
       }
     }
     
@@ -74,12 +74,12 @@ namespace ValbeLia.IxtadorCore.Util
       lock (this)
       {
         safeEventTimer = eventTimer;
-      }
 
-      if (safeEventTimer != null)
-      {
-        // Ends the quiet period now, so quiesentAction runs on a timer thread.
-        safeEventTimer.Change(0, Timeout.Infinite);
+        if (safeEventTimer != null)
+        {
+          // Ends the quiet period now, so quiesentAction runs on a timer thread.
+          safeEventTimer.Change(0, Timeout.Infinite);
+        }
       }
     }
 
