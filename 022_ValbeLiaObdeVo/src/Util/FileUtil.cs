@@ -47,7 +47,7 @@ namespace ValbeLia.IxtadorCore.Util
 
     public static void CleanupTemporaryFiles()
     {
-      if (tempDirectoryPath == null)
+      if (tempDirectoryPath == null || tempDirectoryPath == Path.GetTempPath())
         return;
 
       var path = tempDirectoryPath;
