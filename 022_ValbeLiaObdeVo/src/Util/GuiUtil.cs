@@ -38,7 +38,8 @@ namespace ValbeLia.IxtadorCore.Util
       using (var outStream = new MemoryStream())
       {
         encoder.Save(outStream);
-        return Image.FromStream(outStream); // Danger - expects memory stream before close...
+        using (var streamImage = Image.FromStream(outStream))
+          return new System.Drawing.Bitmap(streamImage); // Copy so the result outlives the memory stream.
       }
     }
   }
