@@ -140,6 +140,7 @@ namespace ValbeLia.IxtadorCore.Util
 			if (isRtf)
 			{
 				workingText = RtfToPlainText(text);
+				if (null == workingText) { return (null); }
 			}
 
 			workingText = workingText.Trim(workingText.Length);
