@@ -76,7 +76,7 @@ namespace ValbeLia.IxtadorCore.Util
 			string assemblyQualifiedName = type.AssemblyQualifiedName;
 			if (assemblyQualifiedName != null)
 			{
-				int i = assemblyQualifiedName.IndexOf("Version", StringComparison.Ordinal);
+				int i = assemblyQualifiedName.IndexOf(", Version=", StringComparison.Ordinal) + 2;
 				int j = assemblyQualifiedName.IndexOf(',', i) - i + 1;
 				return (assemblyQualifiedName.Remove(i, j));
 			}
