@@ -262,7 +262,7 @@ namespace ValbeLia.IxtadorCoreReporting.Domain.Model {
          // 10 (no Reliability), and isFromOtoscopy gives 8 (no InstrumentSN,
          // InstrumentLastCalibration or Reliability). The order of each list, not the sortOrder
          // values, is what Options and OrderedOptions yield.
-         if (defaultReliability && defaultInstrumentLastCalibration & !isFromOtoscopy) {
+         if (defaultReliability && !isFromOtoscopy) {
             options = new List<OrderedOption> {
                TestDate, TestTime, Instrument, InstrumentSN, InstrumentLastCalibration, Location, Examiner, Reliability, PhysicianName, AgeAtTimeOfTest, Empty
             };
