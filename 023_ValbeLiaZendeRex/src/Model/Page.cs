@@ -586,9 +586,9 @@ namespace ValbeLia.IxtadorCoreReporting.Model
             foreach (var templateComponent in TemplateComponents)
             {
                 // A component removed and then re-added would sit in both collections, so it is
-                // skipped here.
+                // taken out of the deletion queue here.
                 if (deletedComponents.Contains(templateComponent))
-                    continue;
+                    deletedComponents.Remove(templateComponent);
 
                 templateComponent.Save();
                 templateComponent.Configuration.ResetIsChanged();
@@ -598,8 +598,8 @@ namespace ValbeLia.IxtadorCoreReporting.Model
             {
                 // A queued component now held by the header or footer has moved and is still in
                 // use, so it is neither deleted nor disposed.
-                if (!header.TemplateComponents.Contains(deletedComponent) &&
-                    !footer.TemplateComponents.Contains(deletedComponent))
+                if ((header == null || !header.TemplateComponents.Contains(deletedComponent)) &&
+                    (footer == null || !footer.TemplateComponents.Contains(deletedComponent)))
                 {
                     deletedComponent.Delete();
                     deletedComponent.Dispose();
