@@ -264,8 +264,8 @@ namespace ValbeLia.IxtadorCoreReporting.Model
             this.useHeaderTextDefaultsProperty.PropertyChanged -= this.OnUseHeaderTextDefaultsPropertyChanged;
             this.useTextDefaultsProperty.PropertyChanged -= this.OnUseTextDefaultsPropertyChanged;
 
-            this.HeaderTextSettings?.Dispose();
-            this.TextSettings?.Dispose();
+            this.headerTextSettingsProperty?.Value?.Dispose();
+            this.textSettingsProperty?.Value?.Dispose();
         }
 
         /// <summary>
