@@ -58,12 +58,12 @@ namespace ValbeLia.IxtadorCoreReporting.Model
         public TemplateConfiguration(TemplateConfiguration other)
         {
             // Copies the flags and clones the text and margin settings so the copy and the source
-            // never share a settings object. Both cloned text settings take the body text defaults
-            // as their second argument.
+            // never share a settings object. Each cloned text settings takes the matching header or
+            // body text defaults as its second argument.
             var initializer = new Initializer
                               {
                                   UseHeaderTextDefaults = other.UseHeaderTextDefaults,
-                                  HeaderTextSettings = new TextSettings(other.HeaderTextSettings, ReportingFactory.Instance.TemplateConfigurationDefaults.TextSettings),
+                                  HeaderTextSettings = new TextSettings(other.HeaderTextSettings, ReportingFactory.Instance.TemplateConfigurationDefaults.HeaderTextSettings),
                                   UseTextDefaults = other.UseTextDefaults,
                                   TextSettings = new TextSettings(other.TextSettings, ReportingFactory.Instance.TemplateConfigurationDefaults.TextSettings),
                                   TemplateConfigurationDefaults = ReportingFactory.Instance.TemplateConfigurationDefaults,
