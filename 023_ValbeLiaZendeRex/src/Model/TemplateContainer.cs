@@ -282,6 +282,11 @@ namespace ValbeLia.IxtadorCoreReporting.Model
         public void ResetIsChanged()
         {
             propertyFactory.ResetIsChanged();
+            origHeight = this.Height;
+            origWidth = this.Width;
+            origXPosition = this.Position.X;
+            origYPosition = this.Position.Y;
+            origZIndex = this.ZIndex;
         }
 
         /// <summary>
