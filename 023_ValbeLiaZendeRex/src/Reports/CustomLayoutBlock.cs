@@ -53,6 +53,8 @@ namespace ValbeLia.IxtadorCoreReporting.Reports
 			catch (Exception exception)
 			{
 				Logger.Error(exception);
+
+				Application.Current.Dispatcher.BeginInvoke(new Action<List<CustomDocumentPage>, Action<List<CustomDocumentPage>>>(GetPagesAsyncComplete), DispatcherPriority.ApplicationIdle, new object[] { new List<CustomDocumentPage>(), callback });
 			}
 		}
 
