@@ -171,8 +171,8 @@ namespace ValbeLia.IxtadorCoreReporting.Reports
         Directory.CreateDirectory(directoryName);
       }
 
-      // OpenOrCreate reuses an existing file at this path rather than truncating it first.
-      using (Package package = Package.Open(path, FileMode.OpenOrCreate))
+      // Create truncates any existing file at this path before writing.
+      using (Package package = Package.Open(path, FileMode.Create))
       {
         using (XpsDocument xpsDocument = new XpsDocument(package, CompressionOption.Maximum))
         {
