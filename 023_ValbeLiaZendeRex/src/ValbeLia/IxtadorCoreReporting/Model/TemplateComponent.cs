@@ -395,9 +395,8 @@ namespace ValbeLia.IxtadorCoreReporting.Model
 
         public void Dispose()
         {
-            // This runs before the null checks below and needs the holder to exist; on an instance
-            // built from a null string it throws here.
-            templateComponentConfigurationHolder.Remove(p => p.UseDynamicLayout, OnUseDynamicLayoutChanged);
+            // This runs before the null checks below and is skipped when the holder does not exist.
+            templateComponentConfigurationHolder?.Remove(p => p.UseDynamicLayout, OnUseDynamicLayoutChanged);
             if (templateComponentConfigurationHolder != null)
                 templateComponentConfigurationHolder.Dispose();
             if (templateComponentConfigurationHolder?.Principal != null)
@@ -405,11 +404,12 @@ namespace ValbeLia.IxtadorCoreReporting.Model
             if (reportComponentHolder != null)
                 reportComponentHolder.Dispose();
             // This reads ReportComponent after its holder has been disposed.
-            ReportComponent.Dispose();
+            if (reportComponentHolder != null)
+                ReportComponent.Dispose();
             if (pageHolder != null)
                 pageHolder.Dispose();
             container = null;
-            propertyFactory.Dispose();
+            propertyFactory?.Dispose();
         }
 
         // Event Handlers
