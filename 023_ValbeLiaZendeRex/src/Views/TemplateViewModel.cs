@@ -281,6 +281,7 @@ namespace ValbeLia.IxtadorCoreReporting.Views
                     var newPage = templateHolder.Principal.AddPage();
                     this.ignoreUpdates = false;
                     var epvm = new PageViewModel(newPage, this.header, this.footer, configuration, designMode, dataProvider);
+                    epvm.RequestSelection += this.PageViewModelOnRequestSelection;
                     epvm.AddComponent(componentType, Configuration, componentLocation);
 
                     this.pages.Add(epvm);
@@ -311,6 +312,7 @@ namespace ValbeLia.IxtadorCoreReporting.Views
                     var newPage = templateHolder.Principal.AddPage();
                     this.ignoreUpdates = false;
                     var epvm = new PageViewModel(newPage, this.header, this.footer, configuration, designMode, dataProvider);
+                    epvm.RequestSelection += this.PageViewModelOnRequestSelection;
                     epvm.AddComponent(templateComponentViewModel);
 
                     this.pages.Add(epvm);
@@ -412,7 +414,9 @@ namespace ValbeLia.IxtadorCoreReporting.Views
                 // Propogate additions in the underlying pages collection (in Model.Template) to the pages collection (in TemplateViewModel)
                 foreach (var newItem in notifyCollectionChangedEventArgs.NewItems)
                 {
-                    this.pages.Add(new PageViewModel(newItem as Page, this.Header, this.Footer, this.configuration, this.designMode, this.dataProvider));
+                    var newPageViewModel = new PageViewModel(newItem as Page, this.Header, this.Footer, this.configuration, this.designMode, this.dataProvider);
+                    newPageViewModel.RequestSelection += this.PageViewModelOnRequestSelection;
+                    this.pages.Add(newPageViewModel);
                     this.TotalPages++;
                 }
             }
@@ -489,9 +493,7 @@ namespace ValbeLia.IxtadorCoreReporting.Views
             this.header.Dispose();
             this.footer.Dispose();
 
-            // RequestSelection is removed from every page view model; pages added by AddComponent
-            // or by model events were never subscribed, and removing a handler that is not
-            // attached does nothing.
+            // RequestSelection is removed from every page view model.
             foreach (var epvm in pages)
             {
                 epvm.RequestSelection -= this.PageViewModelOnRequestSelection;
