@@ -182,8 +182,8 @@ namespace ValbeLia.ElreBex.Model.Components
 
                     while (!endOfDoc)
                     {
-                        // Advances to the last inline whose line still ends above the page height.
-                        while ((position.Location.Y + position.GetCurrentSpanBox().DesiredTextSize.Height) < mnmHeight)
+                        // Advances to the first inline whose line no longer ends above the page height.
+                        while ((position.Location.Y + (position.GetCurrentSpanBox()?.DesiredTextSize.Height ?? 0)) < mnmHeight)
                         {
                             if (!position.MoveToNextInline())
                             {
@@ -212,7 +212,6 @@ namespace ValbeLia.ElreBex.Model.Components
 
                             // Deletes from the first inline that does not fit to the end, so only
                             // this page's text is exported.
-                            position.MoveToPreviousInline();
                             richTextBox.Document.Selection.SetSelectionStart(position);
                             richTextBox.Document.Selection.AddSelectionEnd(documentEnd);
                             richTextBox.Delete(false);
