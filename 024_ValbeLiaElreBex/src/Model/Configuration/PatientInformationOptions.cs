@@ -638,6 +638,7 @@ namespace ValbeLia.ElreBex.Model.Configuration
         Address2,
         City,
         State,
+        ZipCode,
         CityStateZipCode,
         Country,
         PhoneNumber,
