@@ -123,35 +123,35 @@ namespace ValbeLia.ElreBex.Views
             //get examiner
             Test examinerTest = null;
             var soundAudiometry = dataProvider.Session.FindTest<SoundAudiometry>();
-            // The null-conditional covers only a missing test; a test found with a null
-            // ExaminerName throws on Trim, so every test must carry a non-null name.
-            var soundAudiometryName = soundAudiometry?.ExaminerName.Trim();
+            // The null-conditionals cover both a missing test and a test with a null
+            // ExaminerName; either yields a null name here.
+            var soundAudiometryName = soundAudiometry?.ExaminerName?.Trim();
             var speech = dataProvider.Session.FindTest<Speech>();
-            var speechName = speech?.ExaminerName.Trim();
+            var speechName = speech?.ExaminerName?.Trim();
             var audiometryClassification = dataProvider.Session.FindTest<AudiometryClassification>();
-            var audClassificationName = audiometryClassification?.ExaminerName.Trim();
+            var audClassificationName = audiometryClassification?.ExaminerName?.Trim();
             var diagnosticTymp = dataProvider.Session.FindTest<DiagnosticTympanometry>();
-            var diagTympName = diagnosticTymp?.ExaminerName.Trim();
+            var diagTympName = diagnosticTymp?.ExaminerName?.Trim();
             var screeningTymp = dataProvider.Session.FindTest<ScreeningTympanometry>();
-            var screenTympName = screeningTymp?.ExaminerName.Trim();
+            var screenTympName = screeningTymp?.ExaminerName?.Trim();
             var etfIntactTymp = dataProvider.Session.FindTest<EtfIntactTympanometry>();
-            var etfIntactName = etfIntactTymp?.ExaminerName.Trim();
+            var etfIntactName = etfIntactTymp?.ExaminerName?.Trim();
             var etfPerforatedTymp = dataProvider.Session.FindTest<EtfPerforatedTympanometry>();
-            var etfPerforatedName =  etfPerforatedTymp?.ExaminerName.Trim();
+            var etfPerforatedName =  etfPerforatedTymp?.ExaminerName?.Trim();
             var etfPatulousTymp = dataProvider.Session.FindTest<EtfPatulousTympanometry>();
-            var etfPatulousName = etfPatulousTymp?.ExaminerName.Trim();
+            var etfPatulousName = etfPatulousTymp?.ExaminerName?.Trim();
             var reflexTymp = dataProvider.Session.FindTest<ReflexTympanometry>();
-            var reflexName = reflexTymp?.ExaminerName.Trim();
+            var reflexName = reflexTymp?.ExaminerName?.Trim();
             var decayTymp = dataProvider.Session.FindTest<DecayTympanometry>();
-            var decayName = decayTymp?.ExaminerName.Trim();
+            var decayName = decayTymp?.ExaminerName?.Trim();
             var arltTymp = dataProvider.Session.FindTest<ArltTympanometry>();
-            var arltName = arltTymp?.ExaminerName.Trim();
+            var arltName = arltTymp?.ExaminerName?.Trim();
             var wideBandTymp = dataProvider.Session.FindTest<WideBandTympanometry>();
-            var wideBandName = wideBandTymp?.ExaminerName.Trim();
+            var wideBandName = wideBandTymp?.ExaminerName?.Trim();
             var multiHzTymp = dataProvider.Session.FindTest<MultiHzTympanometry>();
-            var multiHzName = multiHzTymp?.ExaminerName.Trim();
+            var multiHzName = multiHzTymp?.ExaminerName?.Trim();
             var oaeScreenerTest = dataProvider.Session.FindTest<OAEScreenerTest>();
-            var oaeScreenerName = oaeScreenerTest?.ExaminerName.Trim();
+            var oaeScreenerName = oaeScreenerTest?.ExaminerName?.Trim();
 
             // Order sets priority: sound audiometry, speech, classification, then the tympanometry
             // kinds, then the OAE screener; whitespace-only names are skipped.
