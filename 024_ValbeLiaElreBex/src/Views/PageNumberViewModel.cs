@@ -60,7 +60,7 @@ namespace ValbeLia.ElreBex.Views
         /// </summary>
         public string PageNumber => formattedPageNumber;
 
-        public PageNumberFormat PageNumberFormat => pageNumberFormatProperty.Value;
+        public PageNumberFormat PageNumberFormat => configurationHolder.Principal.PageNumberFormat;
 
         /// <summary>
         /// One-way: nothing resets locked, so the text stays as last formatted.
