@@ -84,14 +84,16 @@ namespace ValbeLia.GalvoTor.Facades
                         // Data read while the port is closed is dropped rather than queued.
                         if (vsPort.IsOpened)
                             vsPort.WriteArray(writeBuffer);
+
+                        consecutiveErrors = 0;
                     }
                 }
                 catch(Exception ex)
                 {
                     logger.Error("The thread reading from the stream and writing to the serial port failed with the message: " + ex.Message);
 
-                    // The counter is never reset after a good read, so the fourth error in total,
-                    // not just four in a row, stops the thread.
+                    // The counter is reset after each good transfer, so only four errors in a row
+                    // stop the thread.
                     consecutiveErrors += 1;
 
                     if (consecutiveErrors > 3)
