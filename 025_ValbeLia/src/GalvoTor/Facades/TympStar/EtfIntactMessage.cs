@@ -28,8 +28,7 @@ namespace ValbeLia.GalvoTor.Facades.TympStar
 	        : base(client, 8, 4, etfIntactDataGroup.EarSide)
 		{
 		    probeTone = etfIntactDataGroup.ProbeToneFrequency;
-			// First() throws on an empty Items collection, before the empty check further down is
-			// reached.
+			// CreateMessages skips groups without items, so First() finds one here.
 			startPressure = etfIntactDataGroup.Items.First().StartPressure;
 
 			var baseline = etfIntactDataGroup.Compensated;
@@ -133,7 +132,7 @@ namespace ValbeLia.GalvoTor.Facades.TympStar
             var messages = new List<TympStarMessageCommon>();
 			foreach (var etfIntactDataGroup in etfIntactDataSet)
 			{
-				if (etfIntactDataGroup.Items == null)
+				if (etfIntactDataGroup.Items == null || !etfIntactDataGroup.Items.Any())
 					continue;
 
 				var imp = new EtfIntactMessage(client, etfIntactDataGroup);
