@@ -17,13 +17,12 @@ namespace ValbeLia.GalvoTor.Facades.TympStar
 
 		/// <summary>
 		/// Splits a ';'-separated list into point strings; one trailing ';' is dropped first so no
-		/// empty last entry is produced. An empty input string throws, because Last() needs at
-		/// least one character.
+		/// empty last entry is produced. An empty input string gives a single empty entry.
 		/// </summary>
 		public static System.Collections.Generic.IEnumerable<string> ConvertPoitsToList(string data)
 		{
 			var fixedData = data;
-			if (fixedData.Last() == ';')
+			if (fixedData.LastOrDefault() == ';')
 			{
 				fixedData = fixedData.Remove(data.Count() - 1);
 			}
