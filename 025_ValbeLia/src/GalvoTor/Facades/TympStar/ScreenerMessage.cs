@@ -54,7 +54,7 @@ namespace ValbeLia.GalvoTor.Facades.TympStar
             // The volume is scaled by 1000 and truncated into a 6-character field. For example,
             // 1.25 becomes 1250.
             ecvCi = FormatToLength((int)(ecv * 1000), 6, ' ');
-            numberOfLines = screenerData.TympanometryDataSet.Any() ? 1 : 0;
+            numberOfLines = Math.Min(firstDataGroup.Items.Count(), 3);
             var YAxisScaling = firstDataGroup.DataScaling.YAxisScaling;
             yAxisScale = YAxisScale.GetScaleIndex(YAxisScaling.Max);
             lineData = new List<TympDiagnosticLine>();
