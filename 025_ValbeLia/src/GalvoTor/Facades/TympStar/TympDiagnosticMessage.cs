@@ -40,9 +40,9 @@ namespace ValbeLia.GalvoTor.Facades.TympStar
         {
             this.autoSequence = group.AutoSequence;
             this.probeTone = group.ProbeToneFrequency;
-            // First() throws on an empty item list; CreateMessages only skips groups whose Items
-            // is null, so an empty group fails here, before the empty check further down.
-            this.startPressure = group.Items.First().StartPressure;
+            // CreateMessages only skips groups whose Items is null, so an empty group gets the
+            // default start pressure here and returns at the empty check further down.
+            this.startPressure = group.Items.Select(i => i.StartPressure).FirstOrDefault();
             var compensated = group.Compensated;
             this.baselineStatus = group.Compensated;
             var gradient = client.Session.TestDataSettings.TympanometryDataSettings.Gradient;
@@ -151,9 +151,9 @@ namespace ValbeLia.GalvoTor.Facades.TympStar
                     // earlier one.
                     this.ecvCi = FormatToLength((int)(ecvImmittance * 1000), 6);
                     this.lineData.Add(
-                        new TympDiagnosticLine(line, index + 1, admittanceStatus, admittanceStatus, ecvImmittance, gradientValue, peakPressure, ambientCalibration, sweepRateCode, compensated));
+                        new TympDiagnosticLine(line, this.lineData.Count + 1, admittanceStatus, admittanceStatus, ecvImmittance, gradientValue, peakPressure, ambientCalibration, sweepRateCode, compensated));
                     this.XyGraphicalMessges.AddRange(
-                        XyGraphicalMessage.BuildXyGraphicalMessages(group.Items.Where(w => w.Guid.Equals(line.Guid)), index, TestNumber, admittanceStatus));
+                        XyGraphicalMessage.BuildXyGraphicalMessages(group.Items.Where(w => w.Guid.Equals(line.Guid)), this.lineData.Count - 1, TestNumber, admittanceStatus));
                     continue;
                 }
 
@@ -163,10 +163,10 @@ namespace ValbeLia.GalvoTor.Facades.TympStar
                     this.ecvCi = FormatToLength((int)(ecvImmittance * 1000), 6);
                 }
 
-                // The B and G lines take sequence numbers index + 1 and index + 2, so a second
-                // split curve reuses the number its predecessor's G line already took.
+                // The B and G lines take the next two sequence numbers after the lines already
+                // added.
                 this.lineData.Add(
-                    new TympDiagnosticLine(line, index + 1, AdmittanceStatus.Bg, AdmittanceStatus.B, ecvImmittance, gradientValue, peakPressure, ambientCalibration, sweepRateCode, compensated));
+                    new TympDiagnosticLine(line, this.lineData.Count + 1, AdmittanceStatus.Bg, AdmittanceStatus.B, ecvImmittance, gradientValue, peakPressure, ambientCalibration, sweepRateCode, compensated));
 
                 if(peak != null)
                 {
@@ -174,17 +174,17 @@ namespace ValbeLia.GalvoTor.Facades.TympStar
                 }
 
                 this.lineData.Add(
-                    new TympDiagnosticLine(line, index + 2, AdmittanceStatus.Bg, AdmittanceStatus.G, ecvImmittance, gradientValue, peakPressure, ambientCalibration, sweepRateCode, compensated));
+                    new TympDiagnosticLine(line, this.lineData.Count + 1, AdmittanceStatus.Bg, AdmittanceStatus.G, ecvImmittance, gradientValue, peakPressure, ambientCalibration, sweepRateCode, compensated));
 
                 this.XyGraphicalMessges.AddRange(
-                    XyGraphicalMessage.BuildXyGraphicalMessages(group.Items.Where(w => w.Guid.Equals(line.Guid)), 0, '1', AdmittanceStatus.B));
+                    XyGraphicalMessage.BuildXyGraphicalMessages(group.Items.Where(w => w.Guid.Equals(line.Guid)), this.lineData.Count - 2, '1', AdmittanceStatus.B));
                 this.XyGraphicalMessges.AddRange(
-                    XyGraphicalMessage.BuildXyGraphicalMessages(group.Items.Where(w => w.Guid.Equals(line.Guid)), 1, '2', AdmittanceStatus.G));
-
-                // After any split curve the header line count is two, whatever it was set to
-                // above.
-                this.numberOfLines = 2;
+                    XyGraphicalMessage.BuildXyGraphicalMessages(group.Items.Where(w => w.Guid.Equals(line.Guid)), this.lineData.Count - 1, '2', AdmittanceStatus.G));
             }
+
+            // The header line count matches the line records actually added, up to the three
+            // that its one-character field allows.
+            this.numberOfLines = Math.Min(this.lineData.Count, 3);
 
             // The end-of-summary marker is added even when the group produced no lines, including
             // on the early return path's skip.
