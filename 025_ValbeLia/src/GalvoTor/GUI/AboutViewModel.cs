@@ -45,6 +45,7 @@ namespace ValbeLia.GalvoTor.GUI
             var icon = CultureResources.IXTADOR_Icon_Satellite;
             var iconStream = new MemoryStream();
             icon.Save(iconStream);
+            iconStream.Position = 0;
             WindowIcon = BitmapFrame.Create(iconStream);
         }
         
