@@ -26,6 +26,7 @@ namespace ValbeLia.GalvoTor.GUI
             var icon = CultureResources.IXTADOR_Icon_Satellite;
             var iconStream = new MemoryStream();
             icon.Save(iconStream);
+            iconStream.Position = 0;
             WindowIcon = BitmapFrame.Create(iconStream);
 
             RegisterClassCommandBinding(typeof(ErrorViewModel), OkCommand, OkExecuted);
