@@ -37,6 +37,7 @@ namespace ValbeLia.GalvoTor.GUI
 
             MemoryStream imageStream = new MemoryStream();
             resource.Save(imageStream);
+            imageStream.Position = 0;
 
             WindowIcon = BitmapFrame.Create(imageStream);
 
