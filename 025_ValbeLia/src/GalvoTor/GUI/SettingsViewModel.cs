@@ -64,6 +64,7 @@ namespace ValbeLia.GalvoTor.GUI
             var icon = CultureResources.IXTADOR_Icon_Satellite;
             var iconStream = new MemoryStream();
             icon.Save(iconStream);
+            iconStream.Position = 0;
             WindowIcon = BitmapFrame.Create(iconStream);
         }
 
@@ -107,8 +108,9 @@ namespace ValbeLia.GalvoTor.GUI
 
             this.config = Configuration.Load(ConfigurationPath);
 
-            // Cultures are added to the existing collection, so a second Init call lists each
-            // culture twice.
+            // The collection is emptied first, so a second Init call lists each
+            // culture once.
+            this.supportedCultures.Clear();
             foreach (var culture in this.config.SupportedCultures)
             {
                 this.supportedCultures.Add(new CultureInfo(culture, false));
