@@ -17,6 +17,7 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using System.Security.Cryptography;
 using System.ServiceModel;
 using System.Text;
@@ -795,8 +796,9 @@ namespace ValbeLia.GalvoTor.PublicInterface
                 if (node != null)
                 {
                     node.ParentNode?.RemoveChild(node);
-                    val = xmlElement.OuterXml;
                 }
+
+                val = xmlElement.OuterXml;
             }
 
             if (spiritDeviceSource.IsEnabled)
@@ -913,7 +915,7 @@ namespace ValbeLia.GalvoTor.PublicInterface
         private void Connect(int instrument)
         {
             var deviceSource = spiritDeviceSources.Find(x => x.Instrument == instrument);
-            deviceSource.Connect();
+            deviceSource?.Connect();
         }
 
         private void Disconnect(int timeout, int instrument)
@@ -1190,6 +1192,7 @@ namespace ValbeLia.GalvoTor.PublicInterface
         /// and AesDecrypt read it, only under LockObj.
         /// </summary>
         private static readonly Dictionary<int, RijndaelManaged> DeviceAes = new Dictionary<int, RijndaelManaged>();
+        private static readonly ConditionalWeakTable<IIxtadorSecureCommunication, object> SecureCommSubscriptions = new ConditionalWeakTable<IIxtadorSecureCommunication, object>();
         /// <summary>
         /// UTF-8 is used for the test strings and the AES payloads, so the device has to use the
         /// same encoding for the comparisons to match.
@@ -1370,7 +1373,13 @@ namespace ValbeLia.GalvoTor.PublicInterface
                 lock (LockObj)
                 {
                     // Subscribe to state changes
-                    _ixtadorSecureCommunication.SecureCommStateChange += b => { _ixtadorSecureCommunication.IsSecureCommEnabled = b; };
+                    var secureCommunication = _ixtadorSecureCommunication;
+                    object subscribed;
+                    if (!SecureCommSubscriptions.TryGetValue(secureCommunication, out subscribed))
+                    {
+                        SecureCommSubscriptions.Add(secureCommunication, new object());
+                        secureCommunication.SecureCommStateChange += b => { secureCommunication.IsSecureCommEnabled = b; };
+                    }
 
                     // initialize secure communications in the device by passing in the public key
                     var rsaParams = Rsa.ExportParameters(false);
@@ -1810,7 +1819,7 @@ namespace ValbeLia.GalvoTor.PublicInterface
                 {
                     if (!string.IsNullOrEmpty(xml))
                     {
-                        deviceId = (int)LanmeDex.AudioStarPro;
+                        deviceId = device.Instrument == (int)LanmeDex.MobileAudioStarPro_2 ? (int)LanmeDex.MobileAudioStarPro : (int)LanmeDex.AudioStarPro;
                         var createdDate = xml.GetSessionCreatedDateFromXmlString();
                         // Gender "Unspecified" is rewritten to "Unknown" before conversion.
                         xml = Regex.Replace(xml, "<Gender>Unspecified</Gender>", "<Gender>Unknown</Gender>");
@@ -1852,8 +1861,9 @@ namespace ValbeLia.GalvoTor.PublicInterface
                         if (nodeToRemore != null)
                         {
                             XmlHelper.Remove(nodeToRemore);
-                            xml = xmlDocument.DocumentElement?.OuterXml;
                         }
+
+                        xml = xmlDocument.DocumentElement?.OuterXml;
                     }
                 }
                 catch (Exception exception)
@@ -2004,7 +2014,7 @@ namespace ValbeLia.GalvoTor.PublicInterface
         {
             var binding = new NetNamedPipeBinding();
             using (var factory2 = new ChannelFactory<IInstrumentPublicInterfaceCallbacks>(
-                                binding, new EndpointAddress("net.pipe://localhost/InstrumentInterfaceService/Client_" + client))
+                                binding, new EndpointAddress("net.pipe://localhost/InstrumentInterfaceService/Client_" + client.ClientData.ClientId))
             )
             {
                 try
