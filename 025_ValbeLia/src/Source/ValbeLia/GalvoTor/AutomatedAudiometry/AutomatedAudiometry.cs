@@ -103,8 +103,8 @@ namespace ValbeLia.Source.ValbeLia.GalvoTor.AutomatedAudiometry
         private readonly IEventAggregator eventAggregator;
 
         /// <summary>
-        /// Cached data schema, filled on first read of RemoteAudDataSchemaSet and kept from then
-        /// on.
+        /// Cached data schema, filled on first read of RemoteAudDataSchemaSet and kept until the
+        /// next connection.
         /// </summary>
         private XmlSchemaSet remoteAudDataSchemaSet;
 
@@ -119,9 +119,8 @@ namespace ValbeLia.Source.ValbeLia.GalvoTor.AutomatedAudiometry
                     return null;
                 }
 
-                // Once built, the cached set is returned even after deviceManager is replaced by a
-                // new connection, so a later device with a different data schema is still
-                // validated against the first one.
+                // Once built, the cached set is returned until a new connection clears it, so each
+                // device is validated against its own data schema.
                 if (remoteAudDataSchemaSet != null)
                 {
                     return remoteAudDataSchemaSet;
@@ -418,13 +417,15 @@ namespace ValbeLia.Source.ValbeLia.GalvoTor.AutomatedAudiometry
                 {
                     if (prepareErrorCode == PrepareConnectErrors.HighFreqPhonesNotCalibrated)
                     {
-                        // Returns before the facade is created and keys are hooked, so in this
-                        // case remoteFacade stays null and ExecuteCommand answers
-                        // UnableToAddCommand.
-                        return HighFreqPhonesNotCalibrated;
-                    }     
-                    logger.Info($"Error preparing device: {prepareErrorCode}");
-                    return ErrorCreatingRemoteAud;
+                        // The code is kept and returned at the end, after the facade is created
+                        // and keys are hooked.
+                        errorCode = HighFreqPhonesNotCalibrated;
+                    }
+                    else
+                    {
+                        logger.Info($"Error preparing device: {prepareErrorCode}");
+                        return ErrorCreatingRemoteAud;
+                    }
                 }
 
                 try
@@ -731,6 +732,7 @@ namespace ValbeLia.Source.ValbeLia.GalvoTor.AutomatedAudiometry
             logger.Info("AA.RequestConnect client -- {0}", clientStr);
 
             deviceManager = new DeviceManager(chosenDevice, registeredClient.GetClientData());
+            remoteAudDataSchemaSet = null;
 
             // AMTAS clients need the "IXTADOR-AMTAS" licence on the device; other clients skip this
             // check.
