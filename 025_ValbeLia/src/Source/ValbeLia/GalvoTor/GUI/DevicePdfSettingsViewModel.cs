@@ -61,9 +61,9 @@ namespace ValbeLia.Source.ValbeLia.GalvoTor.GUI
             // instances.
             WindowIcon = BitmapFrame.Create(iconStream);
 
-            RegisterClassCommandBinding(typeof(SerialSettingsViewModel), OkCommand, OkExecuted, null);
-            RegisterClassCommandBinding(typeof(SerialSettingsViewModel), CancelCommand, CancelExecuted, null);
-            RegisterClassCommandBinding(typeof(SerialSettingsViewModel), BrowseCommand, BrowseExecuted, null);
+            RegisterClassCommandBinding(typeof(DevicePdfSettingsViewModel), OkCommand, OkExecuted, null);
+            RegisterClassCommandBinding(typeof(DevicePdfSettingsViewModel), CancelCommand, CancelExecuted, null);
+            RegisterClassCommandBinding(typeof(DevicePdfSettingsViewModel), BrowseCommand, BrowseExecuted, null);
         }
 
         #endregion
@@ -108,6 +108,7 @@ namespace ValbeLia.Source.ValbeLia.GalvoTor.GUI
             else
             {
                 DevicePdfSettingsFolder = string.Empty;
+                RaisePropertyChangedEvent(nameof(DevicePdfSettingsFolder));
             }
         }
         #endregion
