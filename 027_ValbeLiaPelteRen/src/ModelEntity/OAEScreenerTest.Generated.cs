@@ -789,6 +789,7 @@ namespace ValbeLia.IxtadorOAEScreener.ModelEntity
             // This goes through the setter, which copies the value into a List. That list must
             // exist, because AddTestData and Dispose use it directly.
             this.TestDataList = this.TestDataList ?? new List<ITestData>();
+            this.FrequencyLabels = this.FrequencyLabels ?? new List<FrequencyLabel>();
 
             // The display serial is converted once here. A later change to InstrumentSerialNo does
             // not update it.
