@@ -85,7 +85,13 @@ namespace ValbeLia.BrisaLor.Commands
             // The Any() test always passes here, because an empty list has already returned above.
             int maxBodyIndex = allBodyShapes.Any() ? allBodyShapes.Max(s => s.ZIndex) : minBodyIndex;
 
-            foreach (object item in RadDiagram.SelectedItems)
+            // Bring forward handles the topmost selected shape first, so adjacent selected shapes
+            // don't swap back with each other.
+            IEnumerable<object> selectedItems = Equals(parameter, ZOrderOptions.BringForward)
+                ? RadDiagram.SelectedItems.OrderByDescending(i => RadDiagram.ContainerGenerator.ContainerFromItem(i)?.ZIndex ?? int.MinValue).ToList()
+                : RadDiagram.SelectedItems;
+
+            foreach (object item in selectedItems)
             {
                 RadDiagramItem container = RadDiagram.ContainerGenerator.ContainerFromItem(item);
                 if (container == null) continue;
