@@ -27,9 +27,12 @@ namespace ValbeLia.BrisaLor.Commands
       var newCommand = e.NewValue as ICommand;
       var commandWrapper = d as CommandWrapper;
 
-      // Assumes the bound value is a non-null ICommand and d is a CommandWrapper; the old
+      // Assumes d is a CommandWrapper; a null value is not subscribed. The old
       // command's handler is never removed, so rebinding keeps both subscribed.
-      newCommand.CanExecuteChanged += commandWrapper.CommandCanExecuteChanged;
+      if (newCommand != null)
+      {
+        newCommand.CanExecuteChanged += commandWrapper.CommandCanExecuteChanged;
+      }
     }
 
     private void CommandCanExecuteChanged(object sender, EventArgs e)
