@@ -11,7 +11,7 @@ namespace ValbeLia.BrisaLor.Converters
   {
     public override bool CanStartDrag(DragDropState state)
     {
-      return false;
+      return base.CanStartDrag(state);
     }
 
     /// <summary>
