@@ -122,10 +122,9 @@ namespace ValbeLia.BrisaLor
 
             var templateToPrint = TemplateManager.GetTemplateFromInfo(templateInfo);
 
-            // Rendering runs asynchronously, yet the template is disposed right after this call
-            // returns rather than when CompleteSaveReport runs.
+            // Rendering runs asynchronously, so the template is disposed when CompleteSaveReport
+            // runs.
             CustomReportUtil.RenderCustomReportAsync(templateToPrint, ReportingFactory.Configuration, CompleteSaveReport, fileName);
-            (templateToPrint as Template)?.Dispose();
         }
 
 
@@ -141,6 +140,7 @@ namespace ValbeLia.BrisaLor
         #region Callbacks
         private void CompleteSaveReport(ITemplate template, string renderedReportLocation)
         {
+            (template as Template)?.Dispose();
             ReportCompleted?.Invoke(renderedReportLocation);
         }
 
