@@ -95,8 +95,15 @@ namespace ValbeLia.BrisaLor.Services
       /// <param name="errorMessage">Error message to display.</param>
       public void ShowTemplateError(string errorMessage)
       {
+         Window owner = GetTemplateEditorWindow();
+         if (owner == null)
+         {
+            MessageBox.Show(errorMessage, "", MessageBoxButton.OK, MessageBoxImage.Hand);
+            return;
+         }
+
          MessageBox.Show(
-            GetTemplateEditorWindow(),
+            owner,
             errorMessage,
             "",
             MessageBoxButton.OK,
