@@ -69,6 +69,8 @@ namespace ValbeLia.BrisaLor.Services
 
         private bool isViewingReportInProgress;
 
+        private readonly List<Template> renderedTemplates = new List<Template>();
+
         public TemplateService(ITemplateManager manager, ITemplateDialogService dialogService,
             ITemplateSettings settings, IViewService viewService)
         {
@@ -622,7 +624,8 @@ namespace ValbeLia.BrisaLor.Services
                     if (templateToView is null)
                         return;
 
-                    (templateToView as Template)?.Dispose();
+                    if (templateToView is Template renderedTemplate)
+                        this.renderedTemplates.Add(renderedTemplate);
                 }
             }
         }
@@ -864,6 +867,16 @@ namespace ValbeLia.BrisaLor.Services
         {
             isViewingReportInProgress = false;
             Mouse.SetCursor(Cursors.None);
+            DisposeRenderedTemplates();
+        }
+
+        private void DisposeRenderedTemplates()
+        {
+            foreach (var rendered in this.renderedTemplates)
+            {
+                rendered.Dispose();
+            }
+            this.renderedTemplates.Clear();
         }
 
         public void PrintTemplate(ITemplate template)
@@ -951,6 +964,7 @@ namespace ValbeLia.BrisaLor.Services
             //        Do not dispose of the Instance's CustomConfiguration instance.
 
             CustomReportUtil.ReportRenderingCompleted -= ReportRenderingCompleted;
+            DisposeRenderedTemplates();
         } 
         #endregion IDisposable Members
     }
