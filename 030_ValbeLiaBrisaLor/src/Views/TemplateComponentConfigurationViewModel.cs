@@ -351,7 +351,7 @@ namespace ValbeLia.BrisaLor.Views
                 // open with the edits intact.
                 MessageBoxService.Message = Resources.CancelChangesPrompt;
                 MessageBoxService.Yes = () => { completionStatusProperty.Value = true; };
-                MessageBoxService.No = () => { };
+                MessageBoxService.No = () => { closeHandled = false; };
                 MessageBoxService.ShowDialog();
                 return;
             }
@@ -407,6 +407,7 @@ namespace ValbeLia.BrisaLor.Views
             if (errors.Any())
             {
                 ReportingFactory.Instance.TemplateDialogService.ShowTemplateError(errors.First().Error);
+                closeHandled = false;
                 return;
             }
             
