@@ -125,7 +125,7 @@ namespace ValbeLia.BrisaLor.Views
         /// </summary>
         private void CancelExecuted(object sender, ExecutedRoutedEventArgs e)
         {
-            completionStatusProperty.Value = true;
+            completionStatusProperty.Value = false;
         }
 
         private void CanOkExecute(object sender, CanExecuteRoutedEventArgs e)
