@@ -82,7 +82,8 @@ namespace ValbeLia.BrisaLor.Views
     private void TemplateEditorView_OnUnloaded(object sender, RoutedEventArgs e)
     {
       // Undoes every subscription made in the constructor and in the change handlers, so the
-      // diagram and view models do not keep this view alive.
+      // diagram and view models do not keep this view alive. Loaded is attached again at the end so
+      // the subscriptions are restored when the view is loaded again.
       Loaded -= OnLoaded;
       if (editorViewModel != null)
         editorViewModel.PropertyChanged -= ViewModelOnPropertyChanged;
@@ -98,6 +99,8 @@ namespace ValbeLia.BrisaLor.Views
       {
         item.PropertyChanged -= OnTemplateEditorContainerNodeViewModelPropertyChanged;
       }
+
+      Loaded += OnLoaded;
     }
 
     private void OnDataContextChanged(object sender, DependencyPropertyChangedEventArgs dependencyPropertyChangedEventArgs)
@@ -485,7 +488,7 @@ namespace ValbeLia.BrisaLor.Views
         {
           // A container may be at most as tall as one half of the margin area, for example 350
           // when the margin height is 700.
-          if (containerVm.Height > (editorViewModel.MarginIndicatorHeight / 2))
+          if (editorViewModel != null && containerVm.Height > (editorViewModel.MarginIndicatorHeight / 2))
             containerVm.Height = editorViewModel.MarginIndicatorHeight / 2;
         }
 
@@ -537,6 +540,35 @@ namespace ValbeLia.BrisaLor.Views
 
     private void OnLoaded(object sender, RoutedEventArgs routedEventArgs)
     {
+      DataContextChanged -= OnDataContextChanged;
+      DataContextChanged += OnDataContextChanged;
+      if (!ReferenceEquals(editorViewModel, DataContext as TemplateEditorViewModel))
+        OnDataContextChanged(this, default(DependencyPropertyChangedEventArgs));
+      else if (editorViewModel != null)
+      {
+        editorViewModel.PropertyChanged -= ViewModelOnPropertyChanged;
+        editorViewModel.PropertyChanged += ViewModelOnPropertyChanged;
+      }
+
+      TemplateEditorDiagram.ItemsChanged -= TemplateEditorDiagramOnItemsChanged;
+      TemplateEditorDiagram.ItemsChanged += TemplateEditorDiagramOnItemsChanged;
+      TemplateEditorDiagram.SelectionChanged -= TemplateEditorDiagramOnSelectionChanged;
+      TemplateEditorDiagram.SelectionChanged += TemplateEditorDiagramOnSelectionChanged;
+      TemplateEditorDiagram.MouseRightButtonUp -= TemplateEditorDiagramOnMouseRightButtonUp;
+      TemplateEditorDiagram.MouseRightButtonUp += TemplateEditorDiagramOnMouseRightButtonUp;
+      TemplateEditorDiagram.MouseLeftButtonUp -= TemplateEditorDiagram_OnMouseLeftButtonUp;
+      TemplateEditorDiagram.MouseLeftButtonUp += TemplateEditorDiagram_OnMouseLeftButtonUp;
+      TemplateEditorDiagram.ShapeClicked -= TemplateEditorDiagram_OnShapeClicked;
+      TemplateEditorDiagram.ShapeClicked += TemplateEditorDiagram_OnShapeClicked;
+      TemplateEditorDiagram.Resize -= TemplateEditorDiagram_OnSizeEvent;
+      TemplateEditorDiagram.Resize += TemplateEditorDiagram_OnSizeEvent;
+
+      foreach (var item in templateEditorContainerNodeViewModelList)
+      {
+        item.PropertyChanged -= OnTemplateEditorContainerNodeViewModelPropertyChanged;
+        item.PropertyChanged += OnTemplateEditorContainerNodeViewModelPropertyChanged;
+      }
+
       SetFitToPageScalingFactory();
     }
 
