@@ -1186,6 +1186,8 @@ namespace ValbeLia.BrisaLor.Views
         /// </summary>
         public void NewTemplate()
         {
+            bool wasNewTemplate = IsNewTemplate;
+            TemplateInfo previousInfo = templateInfoHolder.Principal;
             IsNewTemplate = true;
             TemplateService.BlankTemplate = new Template();
             IsNewTemplate = true;
@@ -1196,6 +1198,8 @@ namespace ValbeLia.BrisaLor.Views
                 LoadTemplateAsync(TemplateService.BlankTemplate);
             }, () =>
             {
+                IsNewTemplate = wasNewTemplate;
+                templateInfoHolder.Principal = previousInfo;
             });
         }
 
@@ -1277,7 +1281,17 @@ namespace ValbeLia.BrisaLor.Views
         private void SaveTemplateAsExecuted(object sender, ExecutedRoutedEventArgs e)
         {
             isBusyHystereses.OnEvent();
-            Dispatcher.CurrentDispatcher.BeginInvoke(new Action( () => SaveTemplateAs(templateViewModelHolder.Principal.Template)));
+            Dispatcher.CurrentDispatcher.BeginInvoke(new Action( () =>
+            {
+                try
+                {
+                    SaveTemplateAs(templateViewModelHolder.Principal.Template);
+                }
+                finally
+                {
+                    isBusyHystereses.Expire();
+                }
+            }));
         }
 
         /// <summary>
