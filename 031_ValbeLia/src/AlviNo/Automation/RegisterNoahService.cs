@@ -45,6 +45,12 @@ namespace ValbeLia.IxtadorSuite.Automation
             // and listeners belong to the dispatcher.
             Action action = () =>
             {
+                // A hub that unregistered before this ran is not taken.
+                if(noah != iNoah)
+                {
+                    return;
+                }
+
                 var model = MainOfficeModel.Instance;
                 noahRepository = new AutomationRepository(noah);
                 // The current repository is kept so UnRegister can put it back once the hub
@@ -73,12 +79,23 @@ namespace ValbeLia.IxtadorSuite.Automation
                 return;
             }
 
-            MainOfficeModel.Instance.Repository = previousRepository;
-            previousRepository = null;
-            noahRepository = null;
+            // Queued on the UI thread after any pending register action, so the swap is undone in order.
+            Action action = () =>
+            {
+                // Nothing to undo when the register action did not take the hub.
+                if(noahRepository == null)
+                {
+                    return;
+                }
 
-            noah.RemoveCurrentPatientListener(this);
+                MainOfficeModel.Instance.Repository = previousRepository;
+                previousRepository = null;
+                noahRepository = null;
+
+                iNoah.RemoveCurrentPatientListener(this);
+            };
             noah = null;
+            Application.Current.Dispatcher?.BeginInvoke(DispatcherPriority.Normal, action);
         }
 
         public bool PreChange()
