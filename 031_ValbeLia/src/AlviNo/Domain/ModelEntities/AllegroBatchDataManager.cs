@@ -222,9 +222,8 @@ namespace ValbeLia.IxtadorSuite.Domain.ModelEntities
     private void RemoveTestFromStoredBatchTests(string testName)
     {
       var deviceSerialNumber = string.Empty;
-      // The key is the name's first segment, so a bare file name only matches a folder key equal
-      // to that name.
-      var subPath = testName.Split(Path.DirectorySeparatorChar).First();
+      // The key is the folder entry whose batteries include the given file name.
+      var subPath = this.storedBatchTests.FirstOrDefault(kvp => kvp.Value != null && kvp.Value.ContainsKey(testName)).Key ?? string.Empty;
       Dictionary<string, TestBattery<Test>> batchTestDic;
       if (this.storedBatchTests.TryGetValue(subPath, out batchTestDic))
       {
