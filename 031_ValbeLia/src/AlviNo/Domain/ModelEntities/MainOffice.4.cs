@@ -365,7 +365,7 @@ namespace ValbeLia.IxtadorSuite.Domain.ModelEntities
 						session.ResetIsChanged();
 					}
 				}
-				else if (mainOffice.Patient.IsSameButDifferent(patientToSaveOrUpdate))
+				else if (mainOffice.Patient != null && mainOffice.Patient.IsSameButDifferent(patientToSaveOrUpdate))
 				{
 					mainOffice.Patient.IsEditable = false;
 					mainOffice.Patient.ResetIsChanged();
