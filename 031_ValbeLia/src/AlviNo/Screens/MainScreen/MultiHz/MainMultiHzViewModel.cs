@@ -597,7 +597,9 @@ namespace ValbeLia.IxtadorSuite.Screens.MainScreen.MultiHz
             else if (propertyName == MainOffice.PatientPropertyName)
             {
                 // A new patient always starts on the Standard tab.
+                sessionTestChanged = true;
                 SelectedTabIndex = StandardTabIndex;
+                sessionTestChanged = false;
                 UpdateSideTabTexts();
                 EnableDisableSideTabs();
             }
@@ -676,6 +678,14 @@ namespace ValbeLia.IxtadorSuite.Screens.MainScreen.MultiHz
                         }
                     }
                 }
+                int savedCount = currentMultiHzTymp.SavedTympanometries?.Count ?? 0;
+                if (savedCount < 1) SavedTymp1Data.Set(null);
+                if (savedCount < 2) SavedTymp2Data.Set(null);
+                if (savedCount < 3) SavedTymp3Data.Set(null);
+            }
+            else
+            {
+                tabDatas.ForEach(td => td.Set(null));
             }
             UpdateSideTabTexts();
             EnableDisableSideTabs();
