@@ -79,7 +79,11 @@ namespace ValbeLia.IxtadorSuite.Screens.MainScreen.Otoscopy
         public Ear Ear
         {
             get { return this.earProperty.Value; }
-            set { this.earProperty.Value = value; }
+            set
+            {
+                this.earProperty.Value = value;
+                UpdateProperties();
+            }
         }
 
         /// <summary>
@@ -205,8 +209,7 @@ namespace ValbeLia.IxtadorSuite.Screens.MainScreen.Otoscopy
         /// </summary>
         public void UpdateProperties()
         {
-            // With no session, every displayed value is left as it was, not cleared; clearing
-            // happens only in the session-changed handler.
+            // With no session, every displayed value is left as it was, not cleared.
             if (this.dataProvider.Session == null)
             {
                 return;
@@ -222,10 +225,14 @@ namespace ValbeLia.IxtadorSuite.Screens.MainScreen.Otoscopy
                 .OrderBy(t => t.ImageType)
                 .FirstOrDefault();
 
-            // A missing test or a missing detail leaves the old values in place, so a detail for
-            // another ear can stay visible until the session event clears it.
+            // A missing test or a missing detail resets the displayed values to the defaults for
+            // this image type.
             if (tuple == null)
             {
+                ImageTypeLabel = this.GetImageTypeLabel(this.imageType);
+                Image = TransparentImageUtil.CreateTransparentImage(ImageWidth, ImageHeight);
+                TimeStamp = string.Empty;
+                Comments = string.Empty;
                 return;
             }
 
