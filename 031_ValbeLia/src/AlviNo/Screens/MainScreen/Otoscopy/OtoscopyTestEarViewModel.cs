@@ -97,8 +97,10 @@ namespace ValbeLia.IxtadorSuite.Screens.MainScreen.Otoscopy
         public override void Dispose()
         {
             base.Dispose();
-            // The two image details are not disposed here, so their session handlers stay
-            // subscribed.
+            // The two image details are disposed here, so their session handlers are
+            // unsubscribed.
+            this.ImageTypeDetail1?.Dispose();
+            this.ImageTypeDetail2?.Dispose();
             this.propertyFactory.Dispose();
         }
     }
