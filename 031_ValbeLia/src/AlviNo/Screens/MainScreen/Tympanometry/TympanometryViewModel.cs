@@ -90,6 +90,7 @@ namespace ValbeLia.IxtadorSuite.Screens.MainScreen.Tympanometry
 			pf.CreateProperty(ProbeTonePropertyName, out probeToneProperty, ProbeTone.Hz226);
 			pf.CreateProperty(AdmittancePropertyName, out admittanceProperty);
 			pf.CreateProperty(SelectedTabIndexPropertyName, out selectedTabIndexProperty);
+			pf.CreateProperty(TympToolTipViewModelPropertyName, out tympToolTipViewModelProperty);
 
 			// The second argument is the tab index and must equal the matching *TabIndex constant,
 			// because GetTabData and the SelectedTabIndex setter rely on it.
