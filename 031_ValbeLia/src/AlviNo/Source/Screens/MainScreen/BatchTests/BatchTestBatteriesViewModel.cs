@@ -605,7 +605,7 @@ namespace ValbeLia.IxtadorSuite.Source.Screens.MainScreen.BatchTests
         private void RemoveAssignedTests(Patient patient, SuiteSession suiteSession, List<TestBattery<Test>> testBatteries)
         {
             // remove tests in sessions that aren't the current session - because those tests would be saved again
-            foreach (var session in patient.Sessions)
+            foreach (var session in patient.Sessions.ToList())
             {
                 foreach (var testBattery in testBatteries)
                 {
