@@ -304,17 +304,17 @@ namespace ValbeLia.IxtadorSuite.Domain.ModelEntities
 
             var currentSession = sessionProperty.Value;
 
-            // PTAs are recalculated only for a IXTADOR 61 audiometer. This dereferences the proxy
-            // value before the null check further down.
+            // PTAs are recalculated only for a IXTADOR 61 audiometer. A missing proxy skips the
+            // recalculation.
             if (Suite.AudiometryConfiguration.AirConductionPureToneAverageFrequenciesPropertyName == propertyName &&
-                Equals(audiometerProxyProperty.Value.AudiometerType, AudiometerType.Beldevia))
+                Equals(audiometerProxyProperty.Value?.AudiometerType, AudiometerType.Beldevia))
             {
                 currentSession.CalculateAirConductionPta(
                     configuration.AudiometryConfiguration.AirConductionPureToneAverageFrequencies);
             }
 
             if (Suite.AudiometryConfiguration.BoneConductionPureToneAverageFrequenciesPropertyName == propertyName &&
-                Equals(audiometerProxyProperty.Value.AudiometerType, AudiometerType.Beldevia))
+                Equals(audiometerProxyProperty.Value?.AudiometerType, AudiometerType.Beldevia))
             {
                 currentSession.CalculateBoneConductionPta(
                     configuration.AudiometryConfiguration.BoneConductionPureToneAverageFrequencies);
