@@ -179,10 +179,10 @@ namespace ValbeLia.IxtadorSuite.Domain.ModelEntities
         // Comment observers are pushed the latest texts directly instead.
         UpdateClinicalComment?.Invoke(sessionProperty.Value.FindSessionInfo<ClinicalSessionInfo>(null)?.Comments);
         UpdateGeneralComment?.Invoke(sessionProperty.Value.FindSessionInfo<GeneralSessionInfo>(null)?.Comments);
-        // Unlike the two invokes above, these lines dereference FindSessionInfo without a null
-        // check, so a missing session info throws here.
-        Logger.Debug("UpdateSessionAction method: update clinical session comment within same session: new value: " + sessionProperty.Value.FindSessionInfo<ClinicalSessionInfo>(null).Comments.RtfToPlainText());
-        Logger.Debug("UpdateSessionAction method: update general session comment within same session: new value: " + sessionProperty.Value.FindSessionInfo<GeneralSessionInfo>(null).Comments.RtfToPlainText());
+        // Like the two invokes above, these lines check FindSessionInfo for null, so a missing
+        // session info is logged as an empty value.
+        Logger.Debug("UpdateSessionAction method: update clinical session comment within same session: new value: " + sessionProperty.Value.FindSessionInfo<ClinicalSessionInfo>(null)?.Comments.RtfToPlainText());
+        Logger.Debug("UpdateSessionAction method: update general session comment within same session: new value: " + sessionProperty.Value.FindSessionInfo<GeneralSessionInfo>(null)?.Comments.RtfToPlainText());
       }
       else
       {
