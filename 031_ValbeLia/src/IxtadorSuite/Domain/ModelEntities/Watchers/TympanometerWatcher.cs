@@ -517,7 +517,7 @@ namespace ValbeLia.IxtadorSuite.Domain.ModelEntities.Watchers
 
         private void OnTympStarPro2IsEnabled()
         {
-            if (!tympStarPro2Tympanometer.IsEnabled)
+            if (tympStarPro2Tympanometer == null || !tympStarPro2Tympanometer.IsEnabled)
             {
                 return;
             }
@@ -580,7 +580,7 @@ namespace ValbeLia.IxtadorSuite.Domain.ModelEntities.Watchers
 
         /// <summary>
         /// Handlers are detached according to the connection that is configured now. Only one
-        /// instrument instance is disposed, picked in this order: Classic, Pro, Pro2, Allegro,
+        /// instrument is disposed, picked in this order: Classic, Pro (together with its Pro2), Pro2, Allegro,
         /// NORRINIX.
         /// </summary>
         public void Dispose()
@@ -620,6 +620,7 @@ namespace ValbeLia.IxtadorSuite.Domain.ModelEntities.Watchers
             else if (tympStarProTympanometer != null)
             {
                 tympStarProTympanometer.Dispose();
+                tympStarPro2Tympanometer?.Dispose();
             }
             else if (tympStarPro2Tympanometer != null)
             {
@@ -1023,7 +1024,8 @@ namespace ValbeLia.IxtadorSuite.Domain.ModelEntities.Watchers
                 catch (Exception ex)
                 {
                     Logger.Error (ex);
-                    MessageBoxUtil.ShowWarning(Properties.Resources.DataFormatError, Application.Current.MainWindow, Properties.Resources.TransferErrorTitle);
+                    Application.Current.Dispatcher.BeginInvoke(DispatcherPriority.Normal,
+                            (Action)(() => MessageBoxUtil.ShowWarning(Properties.Resources.DataFormatError, Application.Current.MainWindow, Properties.Resources.TransferErrorTitle)));
                     return;
                 }
                 finally
@@ -1390,8 +1392,9 @@ namespace ValbeLia.IxtadorSuite.Domain.ModelEntities.Watchers
                 var firmwareSchema = XmlSchema.Read(new StringReader(Resources.TympStarPro_11), ValidationCallBack);
                 var xmlSchemaSet = new XmlSchemaSet();
                 xmlSchemaSet.Add(firmwareSchema);
-                // The schema set built above is not passed in, so the document is checked against
-                // whatever schemas it already has, and any errors are ignored.
+                // The document is checked against the schema set built above, and any errors are
+                // ignored.
+                xmlDocument.Schemas = xmlSchemaSet;
                 xmlDocument.Validate(OnValidationErrors);
                 var mostRecentSession = XElement.Load(new XmlNodeReader(xmlDocument));
                 var two = new XmlSerializer(typeof(Instruments.Tympanometers.TympStarPro.Xml.Two_Zero.Client));
