@@ -3,6 +3,7 @@ using System.Collections;
 using System.Runtime.Remoting.Channels;
 using System.Runtime.Remoting.Channels.Ipc;
 using System.Runtime.Serialization.Formatters;
+using System.Security.Principal;
 
 namespace ValbeLia.IxtadorSuite.IxtadorSuiteApplication.Automation
 {
@@ -19,6 +20,7 @@ namespace ValbeLia.IxtadorSuite.IxtadorSuiteApplication.Automation
             IDictionary ipcChannelParameters = new Hashtable();
             ipcChannelParameters["name"] = string.Empty;
             ipcChannelParameters["portName"] = IpcServer.ServerMoniker;
+            ipcChannelParameters["authorizedGroup"] = WindowsIdentity.GetCurrent().Name;
 
             var clientFormatterSinkProvider = new BinaryClientFormatterSinkProvider();
             var serverFormatterSinkProvider = new BinaryServerFormatterSinkProvider { TypeFilterLevel = TypeFilterLevel.Full };
