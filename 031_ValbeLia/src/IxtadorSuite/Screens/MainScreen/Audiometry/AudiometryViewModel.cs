@@ -914,15 +914,20 @@ namespace ValbeLia.IxtadorSuite.Screens.MainScreen.Audiometry
 
         private static bool NoFlexDataFound()
         {
-            // Returns true when the local program is missing or its data folder exists but is
-            // empty; the listings below still read the folder, so a missing folder throws here.
+            // Returns true when the local program is missing or its data folder is missing or
+            // empty; the listings below treat a missing folder as holding no files. A blank
+            // location of an installed program is left to the transfer, which reports it.
+            var folderExists = System.IO.Directory.Exists(BluetoothCommunicationUtil.AmtasDataLocation);
             var result = !BluetoothCommunicationUtil.IsIxtadorAmtasInstalledLocally ||
-                         System.IO.Directory.Exists(BluetoothCommunicationUtil.AmtasDataLocation)
-                         && !System.IO.Directory.GetFiles(BluetoothCommunicationUtil.AmtasDataLocation).Any();
-            var allFiles = System.IO.Directory.GetFiles(BluetoothCommunicationUtil.AmtasDataLocation).ToList();
+                         (folderExists
+                             ? !System.IO.Directory.GetFiles(BluetoothCommunicationUtil.AmtasDataLocation).Any()
+                             : !string.IsNullOrWhiteSpace(BluetoothCommunicationUtil.AmtasDataLocation));
+            var allFiles = folderExists
+                ? System.IO.Directory.GetFiles(BluetoothCommunicationUtil.AmtasDataLocation).ToList()
+                : new List<string>();
             Logger.Info($"Is IXTADOR AMTAS Installed Locally: {BluetoothCommunicationUtil.IsIxtadorAmtasInstalledLocally}");
             Logger.Info("Amtas Data Location: " + BluetoothCommunicationUtil.AmtasDataLocation);
-            Logger.Info($"Any file exist in Flex data location: {System.IO.Directory.GetFiles(BluetoothCommunicationUtil.AmtasDataLocation).Any()}");
+            Logger.Info($"Any file exist in Flex data location: {allFiles.Any()}");
             Logger.Info($"AudiometryViewModel: NoFlexDataFound return value: {result}");
             Logger.Info($"File(s) count in Amtas Data Location: {allFiles.Count}");
             if (allFiles.Count > 0)
