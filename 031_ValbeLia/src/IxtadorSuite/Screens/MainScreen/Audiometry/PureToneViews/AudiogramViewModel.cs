@@ -140,8 +140,13 @@ namespace ValbeLia.IxtadorSuite.Screens.MainScreen.Audiometry.PureToneViews
                 if (this.IsPrimaryEarFirst != mainOffice.IsPrimaryEarFirst)
                 {
                     this.IsPrimaryEarFirst = mainOffice.IsPrimaryEarFirst;
-                    this.PrimaryEar = mainOffice.PrimaryEar;
-                    this.SecondaryEar = EarUtil.GetOtherEar(mainOffice.PrimaryEar);
+                    if (!Equals(this.PrimaryEar, mainOffice.PrimaryEar))
+                    {
+                        this.PrimaryEar = mainOffice.PrimaryEar;
+                        this.SecondaryEar = EarUtil.GetOtherEar(mainOffice.PrimaryEar);
+                        SwitchPrimarySecondaryViewModelEars();
+                        UpdateOverlays();
+                    }
                 }
             }
             else if (Equals(MainOffice.PrimaryEarPropertyName, propertyChangedEventArgs.PropertyName))
