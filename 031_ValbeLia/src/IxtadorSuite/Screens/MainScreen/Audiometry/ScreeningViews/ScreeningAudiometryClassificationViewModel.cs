@@ -200,6 +200,7 @@ namespace ValbeLia.IxtadorSuite.Screens.MainScreen.Audiometry.ScreeningViews
          base.Dispose();
 
          propertyFactory.Dispose();
+         mainOffice.PropertyChanged -= OnMainOfficePropertyChanged;
          sessionHolder.PropertyChanged -= OnSessionHolderChanged;
 
          // Ownership decides cleanup. A shared holder only loses this handler, while a holder
