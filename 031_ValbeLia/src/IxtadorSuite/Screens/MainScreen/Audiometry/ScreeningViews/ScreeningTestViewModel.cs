@@ -140,6 +140,7 @@ namespace ValbeLia.IxtadorSuite.Screens.MainScreen.Audiometry.ScreeningViews
 
          propertyFactory.Dispose();
          sessionHolder.PropertyChanged -= OnSessionHolderChanged;
+         mainOffice.PropertyChanged -= OnMainOfficePropertyChanged;
 
          // Only a holder created in the constructor is disposed; the provider's shared holder just
          // drops this handler.
