@@ -88,7 +88,7 @@ namespace ValbeLia.IxtadorSuite.Screens.MainScreen
             }
 			// The action type is set after the browse call returns, so a completion raised during
 			// that call still sees the previous action.
-			reportManager?.TemplateService.BrowseTemplatesFromTemplateManagementViewModel(false, true, Application.Current.MainWindow, false, false);
+			reportManager?.TemplateService?.BrowseTemplatesFromTemplateManagementViewModel(false, true, Application.Current.MainWindow, false, false);
             reportActionType = ReportActionTypes.View;
             Mouse.SetCursor(Cursors.None);
         }
@@ -97,7 +97,7 @@ namespace ValbeLia.IxtadorSuite.Screens.MainScreen
 		{
            // Saving goes through the template browser; the actual save happens later in
            // TemplateService_TemplateSelectedForMainScreenFileBrowse, which sets the Save action.
-           reportManager?.TemplateService.BrowseTemplatesFromTemplateManagementViewModel(false, true, Application.Current.MainWindow, false, true);
+           reportManager?.TemplateService?.BrowseTemplatesFromTemplateManagementViewModel(false, true, Application.Current.MainWindow, false, true);
         }
 
         private void TemplateService_TemplateSelectedForMainScreenFileBrowse()
@@ -146,7 +146,7 @@ namespace ValbeLia.IxtadorSuite.Screens.MainScreen
 				ReportingFactory.Instance.DataProvider.IsDesignTime = false;
 			}
 
-			reportManager?.TemplateService.BrowseTemplatesFromTemplateManagementViewModel(false, true, Application.Current.MainWindow, true, false);
+			reportManager?.TemplateService?.BrowseTemplatesFromTemplateManagementViewModel(false, true, Application.Current.MainWindow, true, false);
             reportActionType = ReportActionTypes.Print;
             Mouse.SetCursor(Cursors.None);
 
