@@ -52,7 +52,7 @@ namespace ValbeLia.IxtadorSuite.Screens.MainScreen.InformationPanel
             this.CompareAudiogramViewModel.IncludeItemChanged += OnCompareAudiogramSelectionChanged;
 
             // MainOffice.Instance may be null, e.g. in a designer, and then no patient change is
-            // followed, though OnPatientChanged below still reads Instance.
+            // followed, and OnPatientChanged below then finds no patient.
             if (MainOffice.Instance != null)
             {
                 MainOffice.Instance.PropertyChanged += this.MainOfficeOnPropertyChanged;
@@ -376,7 +376,7 @@ namespace ValbeLia.IxtadorSuite.Screens.MainScreen.InformationPanel
             // The earlier patient is kept so that raising the event again for the same patient
             // does not rebuild the data or subscribe to its sessions a second time.
             Patient recentPatient = this.patientHolder.Principal;
-            this.patientHolder.Principal = MainOffice.Instance.Patient;
+            this.patientHolder.Principal = MainOffice.Instance?.Patient;
 
             if (this.patientHolder.Principal != null
                 && !Object.Equals(recentPatient, this.patientHolder.Principal))
