@@ -44,6 +44,7 @@ namespace ValbeLia.IxtadorSuite.Screens.MainScreen.MultiHz
             graphConfigurationHolder = new PrincipalHolder<MultiHzTympanometryGraphConfiguration>(tympanometryGraphConfiguration);
             graphConfigurationHolder.Add(c => c.Layout, (a, c) =>
             {
+                Ear = graphConfigurationHolder.Principal.Layout;
                 RaisePropertyChangedEvent(EarPropertyName);
                 UpdateData();
             });
@@ -59,8 +60,8 @@ namespace ValbeLia.IxtadorSuite.Screens.MainScreen.MultiHz
                 UpdateData();
             });
 
-            // Ear is captured once from the layout; later layout changes raise the Ear
-            // notification but do not reassign this value.
+            // Ear is taken from the layout here; later layout changes reassign it and raise the
+            // Ear notification.
             Ear = graphConfigurationHolder.Principal.Layout;
             earDetailViewModel = new MultiHzDeltaDetailViewModel(tympanometryGraphConfiguration, dataProvider) { FontSize = 9 };
             deltaChartViewModel = new MultiHzDeltaChartViewModel(tympanometryGraphConfiguration) { FontSize = 9 };
