@@ -61,7 +61,7 @@ namespace ValbeLia.IxtadorSuite.Screens.MainScreen.MultiHz
             graphConfigurationHolder = new PrincipalHolder<MultiHzTympanometryGraphConfiguration>(tympanometryGraphConfiguration);
             // A change of ear, probe tone or gradient in the shared configuration re-reads the
             // test and redraws.
-            graphConfigurationHolder.Add(p => p.Layout, delegate { RaisePropertyChangedEvent(EarPropertyName); UpdateData(); });
+            graphConfigurationHolder.Add(p => p.Layout, delegate { Ear = graphConfigurationHolder.Principal.Layout; RaisePropertyChangedEvent(EarPropertyName); UpdateData(); });
             graphConfigurationHolder.Add(p => p.ProbeTone, delegate { RaisePropertyChangedEvent(ProbeTonePropertyName); UpdateData(); });
             graphConfigurationHolder.Add(p => p.GradientStatus, delegate { UpdateData(); });
             Ear = graphConfigurationHolder.Principal.Layout;
