@@ -56,18 +56,20 @@ namespace ValbeLia.IxtadorSuite.Screens.MainScreen
             }
             else
             {
-                // A diagnostic tone is enabled if any diagnostic, screening or ETF intact or
-                // patulous test was recorded at it; ETF perforated tests do not count here.
+                // A diagnostic tone is enabled if any diagnostic, screening or ETF intact,
+                // patulous or perforated test was recorded at it.
                 foreach (var probeTone in ProbeTone.DiagnosticTympProbeTones)
                 {
                     var diagnosticTympanometryForProbeTone = TestUtil.Find(tests, (DiagnosticTympanometry x) => Equals(x.ProbeTone, probeTone));
                     var etfIntactTympanometryForProbeTone = TestUtil.Find(tests, (EtfIntactTympanometry x) => Equals(x.ProbeTone, probeTone));
                     var screeningTympanometryForProbeTone = TestUtil.Find(tests, (ScreeningTympanometry x) => Equals(x.ProbeTone, probeTone));
                     var etfPatulousTympanometryForProbeTone = TestUtil.Find(tests, (EtfPatulousTympanometry t) => Equals(t.ProbeTone, probeTone));
+                    var etfPerforatedTympanometryForProbeTone = TestUtil.Find(tests, (EtfPerforatedTympanometry t) => Equals(t.ProbeTone, probeTone));
                     var shouldSelectorItemBeEnabled = diagnosticTympanometryForProbeTone != null ||
                                                       etfIntactTympanometryForProbeTone != null ||
                                                       screeningTympanometryForProbeTone != null ||
-                                                      etfPatulousTympanometryForProbeTone != null;
+                                                      etfPatulousTympanometryForProbeTone != null ||
+                                                      etfPerforatedTympanometryForProbeTone != null;
                     selector.EnableItem(probeTone, shouldSelectorItemBeEnabled);
                 }
 
