@@ -357,11 +357,11 @@ namespace ValbeLia.IxtadorSuite.Screens.MainScreen
 
 			// The method waits here until no process with this name is listed, and only then reads
 			// the batch output. Until that happens the calling thread is blocked.
-			Process[] prs = Process.GetProcessesByName("loadit.exe");
+			Process[] prs = Process.GetProcessesByName("loadit");
 
 			while (prs.Length != 0)
 			{
-				prs = Process.GetProcessesByName("loadit.exe");
+				prs = Process.GetProcessesByName("loadit");
 			}
 
 			var batchDataPath = IxtadorSuiteCore.Configuration.Suite.ConfigurationUtil.AllegroBatchDataPath;
