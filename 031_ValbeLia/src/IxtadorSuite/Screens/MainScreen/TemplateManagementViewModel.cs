@@ -68,8 +68,8 @@ namespace ValbeLia.IxtadorSuite.Screens.MainScreen {
                 PrintReportExecuted, PrintReportCanExecute);
 
             this.reportManager = reportManager;
-            // Without a report manager, no templates are loaded and the list stays null; members
-            // that read it, such as Dispose, then fail.
+            // Without a report manager, no templates are loaded and the list stays null; Dispose
+            // allows for this.
             if (reportManager != null) {
                 reportManager.TemplateService.SubscribeForTemplateManagementEvent(this);
                 reportManager.ReportCompleted += OnReportCompleted;
@@ -443,7 +443,7 @@ namespace ValbeLia.IxtadorSuite.Screens.MainScreen {
                 reportManager.ReportCompleted -= OnReportCompleted;
             }
             // unsubscribe to events on Template property change
-            foreach (var template in templateViews.ToList()) {
+            foreach (var template in templateViews?.ToList() ?? new List<IReportTemplateViewModel>()) {
                 var viewModel = template as ReportTemplateViewModel;
                 if (viewModel != null) {
                     viewModel.PropertyChanged -= ReportTemplateViewModelOnPropertyChanged;
@@ -453,7 +453,7 @@ namespace ValbeLia.IxtadorSuite.Screens.MainScreen {
                     browseViewModel?.Dispose();
                 }
             }
-            templateViews.Clear();
+            templateViews?.Clear();
         }
 
         #endregion
