@@ -237,6 +237,7 @@ namespace ValbeLia.IxtadorSuite.Screens.MainScreen.WideBand
             // Reselects the first item ("None") before looking at the session, so an ear with no
             // absorbance data ends up with "None" selected.
             this.pressureProperty.Value.SelectItem(this.pressureSelector.SelectableItems[0].ToString());
+            this.pressureLegendLabelProperty.Value = string.Empty;
            
             Session session = this.dataProvider.SessionHolder.Principal;
 
@@ -343,6 +344,13 @@ namespace ValbeLia.IxtadorSuite.Screens.MainScreen.WideBand
                 this.PeakLegendVisibility = theWbTest.WBAbsData?.Peak ?? false ? Visibility.Visible : Visibility.Collapsed;
                 this.AmbientLegendVisibility = theWbTest.WBAbsData?.Ambient ?? false ? Visibility.Visible : Visibility.Collapsed;
                 this.NormLegendVisibility = theWbTest.WBAbsData?.ShowNorm ?? false ? Visibility.Visible : Visibility.Collapsed;
+            }
+            else
+            {
+                this.PeakLegendVisibility = Visibility.Collapsed;
+                this.AmbientLegendVisibility = Visibility.Collapsed;
+                this.NormLegendVisibility = Visibility.Collapsed;
+                this.NormLegendLabel = Resources.NormPhrase;
             }
 
             // Called even when theWbTest is null, so the chart and detail always receive the
