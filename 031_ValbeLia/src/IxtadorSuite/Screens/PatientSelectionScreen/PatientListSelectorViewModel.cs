@@ -427,7 +427,8 @@ namespace ValbeLia.IxtadorSuite.Screens.PatientSelectionScreen
             {
                 // Removed patients go back to Patients even when they do not match the current
                 // search term. They stay there until the term changes.
-                Patients.Add(removePatient);             
+                if (!Patients.Contains(removePatient))
+                    Patients.Add(removePatient);             
                 SelectedPatients.Remove(removePatient);                
             }
             SortPatientList(Patients);
@@ -697,10 +698,10 @@ namespace ValbeLia.IxtadorSuite.Screens.PatientSelectionScreen
             allPatients = new List<PatientDemographicsViewModel>();
 
             foreach (var patientDemographics in patientRepository.PatientDemographics
+                .Where(patientDemographics => patientDemographics != null)
                 .OrderBy(p => p.LastName)
                 .ThenBy(p => p.FirstName)
-                .ThenBy(p => p.Identifier)
-                .Where(patientDemographics => patientDemographics != null))            
+                .ThenBy(p => p.Identifier))            
             {
                 // The item type follows CortiPatientList at the time of the call. The list must be
                 // rebuilt if that flag changes.
@@ -734,6 +735,9 @@ namespace ValbeLia.IxtadorSuite.Screens.PatientSelectionScreen
             // Detaches the search-term handler so disposed instances no longer react to property
             // changes.
             MyPropertyChanged -= OnMyPropertyChanged;
+            var screener = selectedDeviceHolder.Principal as INotifyPropertyChanged;
+            if (screener != null)
+                screener.PropertyChanged -= OnOaeScreenerPropertyChanged;
             selectedDeviceHolder.Dispose();
             isSelectedDeviceEnabled.Dispose();
             isSelectedDeviceEnabled.PropertyChanged -= OnPropertyChangedEvent;
