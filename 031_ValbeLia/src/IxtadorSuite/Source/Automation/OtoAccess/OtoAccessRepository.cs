@@ -705,7 +705,7 @@ namespace ValbeLia.IxtadorSuite.Source.Automation.OtoAccess
         {
             // Find always returns the selected patient whatever id is passed; the id here only
             // mirrors that call.
-            var patient = Find(commonDb.SelectedPatient.UniqueId.ToString());
+            var patient = Find(commonDb.SelectedPatient?.UniqueId.ToString());
             Session session = null;
             // The last session is opened, and its last test is preselected when it has tests.
             if (patient != null && patient.Sessions.Count() != 0)
