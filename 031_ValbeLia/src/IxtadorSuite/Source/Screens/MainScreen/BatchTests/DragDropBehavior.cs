@@ -121,8 +121,7 @@ namespace ValbeLia.IxtadorSuite.Source.Screens.MainScreen.BatchTests
     public class DragDropBehavior
     {
         /// <summary>
-        /// The presenter carries this name, and AttachDropPositionFeedback looks it up by this name
-        /// before adding the presenter to the host.
+        /// The presenter carries this name.
         /// </summary>
         private const string DropPositionFeedbackElementName = "DragInSideRowFeedback";
         private Grid dropPositionFeedbackPresenterHost;
@@ -184,7 +183,7 @@ namespace ValbeLia.IxtadorSuite.Source.Screens.MainScreen.BatchTests
         /// </returns>
         private bool IsDropPositionFeedbackAvailable()
         {
-            // The host is set only by AttachDropPositionFeedback and the presenter is cleared by
+            // The host is set only by AttachDropPositionFeedback and cleared by
             // DetachDropPositionFeedback, so feedback works only between those two calls.
             return dropPositionFeedbackPresenterHost != null &&
                     DropOffFeedbackPrenter != null;
@@ -226,8 +225,8 @@ namespace ValbeLia.IxtadorSuite.Source.Screens.MainScreen.BatchTests
         /// </summary>
         public void HideDropPositionFeedbackPresenter()
         {
-            // Uses the presenter without a check, so this must not run after
-            // DetachDropPositionFeedback, which sets it to null.
+            // Uses the presenter without a check; DetachDropPositionFeedback keeps the presenter,
+            // so this may also run after detaching.
             DropOffFeedbackPrenter.RenderTransform = new TranslateTransform
             {
                 X = 0,
@@ -269,10 +268,9 @@ namespace ValbeLia.IxtadorSuite.Source.Screens.MainScreen.BatchTests
         {
             if (this.IsDropPositionFeedbackAvailable())
             {
-                // After this, Show becomes a no-op, while Hide and Attach would dereference the
-                // null presenter.
+                // After this, Show becomes a no-op until Attach finds a host again.
                 this.dropPositionFeedbackPresenterHost.Children.Remove(this.DropOffFeedbackPrenter);
-                this.DropOffFeedbackPrenter = null;
+                this.dropPositionFeedbackPresenterHost = null;
             }
         }
 
@@ -290,7 +288,7 @@ namespace ValbeLia.IxtadorSuite.Source.Screens.MainScreen.BatchTests
                 // Rebuilt on every call, which also replaces feedbackRect with a new rectangle.
                 DropOffFeedbackPrenter.Content = this.CreateDefaultDropPositionFeedback();
 
-                if (dropPositionFeedbackPresenterHost != null && dropPositionFeedbackPresenterHost.FindName(this.DropOffFeedbackPrenter.Name) == null)
+                if (dropPositionFeedbackPresenterHost != null && !dropPositionFeedbackPresenterHost.Children.Contains(this.DropOffFeedbackPrenter))
                 {
                     this.dropPositionFeedbackPresenterHost.Children.Add(this.DropOffFeedbackPrenter);
                 }
