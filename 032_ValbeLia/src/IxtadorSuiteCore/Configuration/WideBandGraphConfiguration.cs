@@ -254,6 +254,17 @@ namespace ValbeLia.IxtadorSuiteCore.Configuration
                         Resources.WideBandTympGraphOptionsToolTip)
                 };
             }
+            else
+            {
+                // Any other report type offers the same items as a WBT report.
+                ConfigurationItems = new List<IConfigurationItem>
+                {
+                    new EnumerationConfigurationItem<WideBandGraphConfiguration, Ear>(this, p => p.Layout, Resources.EarPhrase, Resources.LayoutToolTip,layoutTypeMapper),
+                    new OptionsConfigurationItem<WideBandGraphConfiguration, WideBandGraphOptions>(this,
+                        WideBandGraphOptions, Resources.GraphOptionsPhrase,
+                        Resources.WideBandTympGraphOptionsToolTip)
+                };
+            }
         }
 
         public List<IConfigurationItem> ConfigurationItems { get; set; }
