@@ -77,6 +77,7 @@ namespace ValbeLia.IxtadorSuiteCore.Domain.Audiometry.Audiometers
             // keeps it alive.
             audiometer.PropertyChanged += OnAudiometerPropertyChanged;
             audiometer.IoActivityEvent += OnAudiometerIoActivityEvent;
+            audiometer.InstrumentErrorMessage += OnAudiometerInstrumentErrorMessage;
         }
         #region Implementation of IDevice
 
@@ -180,6 +181,18 @@ namespace ValbeLia.IxtadorSuiteCore.Domain.Audiometry.Audiometers
                 // underlying audiometer rather than the proxy.
                 Application.Current.Dispatcher.BeginInvoke(IoActivityEvent, new[] { sender, e });
 
+            }
+        }
+        /// <summary>
+        /// Handles the instrument error message of the underlying audiometer.
+        /// </summary>
+        /// <param name="errorCode"></param>
+        /// <param name="e"></param>
+        private void OnAudiometerInstrumentErrorMessage(int errorCode, EventArgs e)
+        {
+            if (InstrumentErrorMessage != null)
+            {
+                Application.Current.Dispatcher.BeginInvoke(InstrumentErrorMessage, new object[] { errorCode, e });
             }
         }
         /// <summary>
