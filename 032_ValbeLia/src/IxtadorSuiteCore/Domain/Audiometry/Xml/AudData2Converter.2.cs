@@ -311,7 +311,7 @@ namespace ValbeLia.IxtadorSuiteCore.Domain.Audiometry.Xml
             {
                 foreach (var testDataTypeRecordedData in dataTypeSessionTest.Data)
                 {
-                    tests.AddRange(ToSoundAudiometries(testDataTypeRecordedData.Measured));
+                    tests.AddRange(ToSoundAudiometries(testDataTypeRecordedData.Measured) ?? Enumerable.Empty<SoundAudiometry>());
                 }
             }
 
@@ -351,7 +351,7 @@ namespace ValbeLia.IxtadorSuiteCore.Domain.Audiometry.Xml
             var conductionType = ToConductionType( measuredDataTypeTone.ConductionTypes);
             // The details are materialised first because the constructor below needs the test type
             // derived from them.
-            var soundAudiometryDetails = ToSoundAudiometryDetails( measuredDataTypeTone.TonePoint, ear, conductionType).ToArray();
+            var soundAudiometryDetails = (ToSoundAudiometryDetails( measuredDataTypeTone.TonePoint, ear, conductionType) ?? Enumerable.Empty<SoundAudiometryDetail>()).ToArray();
             var soundAudiometry = new SuiteSoundAudiometry(GetTestType(soundAudiometryDetails))
                                       {
                                           Ear = ear,
@@ -368,7 +368,7 @@ namespace ValbeLia.IxtadorSuiteCore.Domain.Audiometry.Xml
         {
             // Every detail from ToSoundAudiometryDetails shares one test type, so the first detail
             // stands for all of them.
-            var testDetail = testDetails.First();
+            var testDetail = testDetails.FirstOrDefault();
             return testDetail?.TestType ?? TestType.PureToneHighFrequency;
         }
 
