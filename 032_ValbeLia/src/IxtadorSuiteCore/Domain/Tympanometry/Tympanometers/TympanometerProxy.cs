@@ -34,6 +34,7 @@ public class TympanometerProxy : ITympanometer<TympanometerEntity>
         // thread are re-raised through the application dispatcher below.
         tympanometer.PropertyChanged += this.OnTympanometerPropertyChanged;
         tympanometer.IoActivityEvent += this.OnTympanometerIoActivityEvent;
+        tympanometer.InstrumentErrorMessage += this.OnTympanometerInstrumentErrorMessage;
     }
 
     /// <inheritdoc/>
@@ -90,6 +91,14 @@ public class TympanometerProxy : ITympanometer<TympanometerEntity>
             // Unlike property changes, the original sender is forwarded here rather than the
             // proxy.
             System.Windows.Application.Current.Dispatcher.BeginInvoke(this.IoActivityEvent, sender, e);
+        }
+    }
+
+    private void OnTympanometerInstrumentErrorMessage(int code, EventArgs e)
+    {
+        if (this.InstrumentErrorMessage != null)
+        {
+            System.Windows.Application.Current.Dispatcher.BeginInvoke(this.InstrumentErrorMessage, code, e);
         }
     }
 
