@@ -267,7 +267,7 @@ namespace ValbeLia.IxtadorSuiteCore.Repositories
 
             try
             {
-                using (TextWriter writer = textReaderWriterFactory.CreateTextWriter(entry.FullPath, false))
+                // The patient file is opened only after the record has been checked.
                 {
                     var xmlSerializer = new XmlSerializer("Patient");
                     patient.Serialize(xmlSerializer);
@@ -286,7 +286,6 @@ namespace ValbeLia.IxtadorSuiteCore.Repositories
                         // with false.
                         if (!hasElements || isEmpty || string.IsNullOrEmpty(patientIdentifier) || string.IsNullOrEmpty(entityId))
                         {
-                            writer.Close();
                             return false;
                         }
                         var patientXml = new XDocument(xmlSerializer.XElement);
@@ -301,7 +300,10 @@ namespace ValbeLia.IxtadorSuiteCore.Repositories
                         Logger.Warn(errMessage);
                     }
 
-                    xmlSerializer.Save(writer);
+                    using (TextWriter writer = textReaderWriterFactory.CreateTextWriter(entry.FullPath, false))
+                    {
+                        xmlSerializer.Save(writer);
+                    }
                     Logger.Info(string.Format("Patient saved ({0})", patient.EntityId));
                     
                 }
@@ -411,8 +413,9 @@ namespace ValbeLia.IxtadorSuiteCore.Repositories
 
         /// <summary>
         /// The index is loaded once and then cached for the life of this repository. Changes made
-        /// to Directory.xml from outside are not seen after that. A missing or unreadable file
-        /// gives an empty PatientRepository document, which stays in memory until the next write.
+        /// to Directory.xml from outside are not seen after that. A missing file gives an empty
+        /// PatientRepository document, which stays in memory until the next write. An unreadable
+        /// file gives an empty document that is not kept, so Directory.xml is read again later.
         /// </summary>
         private XDocument GetRepositoryDirectory()
         {
@@ -431,6 +434,7 @@ namespace ValbeLia.IxtadorSuiteCore.Repositories
                 catch (Exception)
                 {
                     Logger.Warn("Failed to open filesystem patient repository '" + repositoryDirectoryFullPath + "'; creating a new one.");
+                    return CreateRepositoryDirectory();
                 }
             }
 
