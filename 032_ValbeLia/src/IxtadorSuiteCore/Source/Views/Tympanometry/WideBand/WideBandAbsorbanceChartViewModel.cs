@@ -577,8 +577,8 @@ namespace ValbeLia.IxtadorSuiteCore.Source.Views.Tympanometry.WideBand
                 // lists empty, so no lines are drawn.
                 if (wbAbsData != null)
                 {
-                    wideBandGraphLines = wbAbsData.WideBandGraphLines.ToList();
-                    wideBandNormLines = wbAbsData.NormLines.ToList();
+                    wideBandGraphLines = wbAbsData.WideBandGraphLines?.ToList();
+                    wideBandNormLines = wbAbsData.NormLines?.ToList();
                 }
             }
 
