@@ -363,6 +363,7 @@ namespace ValbeLia.IxtadorSuiteCore.Views.Audiometry.FineResolution
 
             // Also called directly, because assigning an unchanged range runs no change handler.
             UpdateTestTypes();
+            UpdatePointLists();
         }
 
         private void AddFrequencyRanges(PureToneDataPureToneTest audiometryTest)
