@@ -113,11 +113,16 @@ namespace ValbeLia.IxtadorSuiteCore.Views.Audiometry.ScreeningViews
 
         /// <summary>
         /// Only an exact match of the within phrase counts as a pass. Any other report text,
-        /// including a different case, gives the fail phrase.
+        /// including a different case, gives the fail phrase. An ear with no result or no report
+        /// text gives an empty text, as in the other screening tables.
         /// </summary>
         private static string GetEarResult(IEnumerable<AmtasScreeningResult> screeningResults, Ear earSide)
         {
             AmtasScreeningResult earResult = GetScreeningResultByEar(screeningResults, earSide);
+            if (earResult?.ScreeningReport == null)
+            {
+                return string.Empty;
+            }
             if (!earResult.ScreeningReport.Equals(Resources.WithinPhrase))
             {
                 return Resources.FailPhrase;
@@ -128,6 +133,10 @@ namespace ValbeLia.IxtadorSuiteCore.Views.Audiometry.ScreeningViews
         private static IEnumerable<AmtasScreeningData> GetSortedScreeningDataByEar(IEnumerable<AmtasScreeningResult> screeningResults, Ear earSide)
         {
             var screeningResult = GetScreeningResultByEar(screeningResults, earSide);
+            if (screeningResult == null)
+            {
+                return Enumerable.Empty<AmtasScreeningData>();
+            }
             // Deferred query; it is sorted when enumerated. OrderBy is stable, so equal
             // frequencies keep their stored order.
             IEnumerable<AmtasScreeningData> ret = screeningResult.ScreeningDataList.Select(sdl => sdl).OrderBy(f => f.Frequency);
