@@ -657,7 +657,7 @@ namespace ValbeLia.IxtadorSuiteCore.Views.Tympanometry.Screening
         /// </summary>
         private void UpdateAxesTickInterval()
         {
-            var xTickInterval = StandardYAxisTickInterval;
+            var xTickInterval = StandardXAxisTickInterval;
             var yTickInterval = StandardYAxisTickInterval;
 
             // The test's stored intervals are used unless they are NaN. The span rule of
@@ -945,10 +945,10 @@ namespace ValbeLia.IxtadorSuiteCore.Views.Tympanometry.Screening
             {
                 this.isNormativeEnabledProperty.Value =
                     this.configurationHolder.Principal.ScreeningGraphOptions.NormativeCurve.IsSelected &&
-                    Equals(screeningTympanometry.ProbeTone, ProbeTone.Hz226) &&
-                    Equals(screeningTympanometry.BaselineStatus, IxtadorCore.Domain.Model.OnOff.On) ||
-                    Equals(screeningTympanometry.ProbeTone, ProbeTone.Hz1000) &&
-                    Equals(screeningTympanometry.BaselineStatus, IxtadorCore.Domain.Model.OnOff.Off);
+                    ((Equals(screeningTympanometry.ProbeTone, ProbeTone.Hz226) &&
+                    Equals(screeningTympanometry.BaselineStatus, IxtadorCore.Domain.Model.OnOff.On)) ||
+                    (Equals(screeningTympanometry.ProbeTone, ProbeTone.Hz1000) &&
+                    Equals(screeningTympanometry.BaselineStatus, IxtadorCore.Domain.Model.OnOff.Off)));
             }
         }
 
