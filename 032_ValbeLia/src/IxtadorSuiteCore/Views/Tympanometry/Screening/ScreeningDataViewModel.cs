@@ -51,6 +51,7 @@ namespace ValbeLia.IxtadorSuiteCore.Views.Tympanometry.Screening
             this.configurationHolder = new PrincipalHolder<ScreeningConfiguration>(configuration);
             this.configurationHolder.Add(p => p.Layout, (c, d) =>
             {
+                this.Ear = this.configurationHolder.Principal.Layout;
                 RaisePropertyChangedEvent(GetPropertyName(x => x.Ear));
                 this.UpdateData();
             });
@@ -208,9 +209,13 @@ namespace ValbeLia.IxtadorSuiteCore.Views.Tympanometry.Screening
         public void UpdateData(bool forceBaselineChanges = false)
         {
             bool isPositiveTail = false;
-            // Disabled on every update. Only a forced baseline update re-enables it, so a plain
-            // refresh or probe-tone change always leaves the controls off.
-            this.viewControlsEnabledProperty.Value = false;
+            // Disabled on every update outside OnProviderChanged, which sets it itself. Otherwise
+            // only a forced baseline update re-enables it, so a plain refresh or probe-tone change
+            // always leaves the controls off.
+            if (!this.inProviderChanged)
+            {
+                this.viewControlsEnabledProperty.Value = false;
+            }
             var session = this.dataProvider.SessionHolder.Principal;
             var test = session == null ? null : session.FindTest<ScreeningTympanometry>(x => Equals(x.Ear, this.Ear) && Equals(x.ProbeTone, this.ProbeTone));
             var otherEarTest = session == null ? null : session.FindTest<ScreeningTympanometry>(x => Equals(x.Ear, EarUtil.GetOtherEar(this.Ear)) && Equals(x.ProbeTone, this.ProbeTone));
