@@ -42,6 +42,11 @@ namespace ValbeLia.IxtadorSuiteCore.Configuration
 
 		private Property<FrequencyCategory> frequencyCategoryProperty;
 
+		/// <summary>
+		/// True when the source gave no transducer type and CtorHelper put in the AC default.
+		/// </summary>
+		private bool transducerTypeDefaulted;
+
 		#endregion Fields
 
 		#region Constructors
@@ -110,6 +115,7 @@ namespace ValbeLia.IxtadorSuiteCore.Configuration
 			if ( transducerTypeProperty.Value == null )
 			{
 				transducerTypeProperty.Value = TransducerTypes.AC;
+				transducerTypeDefaulted = true;
 			}
 			
 			if ( measurementTypeProperty.Value == null )
@@ -322,7 +328,7 @@ namespace ValbeLia.IxtadorSuiteCore.Configuration
             /// </summary>
             public override void OnCompletion(AudiogramTableConfiguration configuration)
             {
-                if (null == configuration.TransducerType)
+                if ((null == configuration.TransducerType || configuration.transducerTypeDefaulted) && transducerString != null)
                 {
                     if (transducerString.Equals(OldSpeakerTransducerString) || transducerString.Equals(OldTransducerTypes.Speaker.Moniker))
                     {
@@ -369,7 +375,7 @@ namespace ValbeLia.IxtadorSuiteCore.Configuration
             /// </summary>
             public override void OnCompletion(AudiogramTableConfiguration configuration)
             {
-                if (null == configuration.TransducerType)
+                if ((null == configuration.TransducerType || configuration.transducerTypeDefaulted) && transducerString != null)
                 {
                     if (transducerString.Equals(OldTransducerTypes.Speaker.Moniker))
                     {
