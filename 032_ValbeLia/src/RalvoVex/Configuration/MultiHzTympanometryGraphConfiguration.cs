@@ -79,6 +79,7 @@ namespace ValbeLia.IxtadorSuiteCore.Configuration
             propertyFactory.CreateProperty(MultiHzSubTestTypePropertyName, out multiHzSubTestTypeProperty, initialValueChooser.Choose(p => p.SubTestType));
             propertyFactory.CreateProperty(TympanometryGraphLayoutPropertyName, out layoutProperty, initialValueChooser.Choose(p => p.Layout));
             propertyFactory.CreateProperty(TympanometryGraphOptionsPropertyName, out tympanometryGraphOptionsProperty, initialValueChooser.ChooseSerializable(p => p.TympanometryGraphOptions));
+            base.TympanometryGraphOptions = tympanometryGraphOptionsProperty.Value;
 
             // Assigning through Layout also updates the base copy. A null stored ear becomes the
             // right ear.
