@@ -169,9 +169,6 @@ namespace ValbeLia.IxtadorSuiteCore.Configuration.Reflex
         public void ResetIsChanged()
         {
             this.propertyFactory.ResetIsChanged();
-
-            // After this the items list stays empty, because only CtorHelper fills it.
-            this.ConfigurationItems.Clear();
         }
 
         public void Dispose()
