@@ -39,8 +39,7 @@ namespace ValbeLia.IxtadorSuiteCore.Configuration
 
         public ScreeningHearingRangeTableConfiguration(ScreeningHearingRangeTableConfiguration other)
         {
-            var initializer = new Initializer {AudiometryClassification = new AudiometryClassification()};
-            CtorHelper(new DelegateValueChooser<IScreeningHearingRangeTableConfiguration>(initializer));
+            CtorHelper(new DelegateValueChooser<IScreeningHearingRangeTableConfiguration>(other));
         }
 
         public ScreeningHearingRangeTableConfiguration(IObjectSource objectSource)
