@@ -500,7 +500,6 @@ namespace ValbeLia.IxtadorSuiteCore.Configuration.Suite
                 newName = examiner.Name + CopySeparator + copyMoniker + "(" + i + ")";
                 i++;
             }
-            examiner.Name = newName;
 
             // The copy gets a fresh EntityId, so later updates and deletes by id never reach the
             // original entry.
@@ -613,7 +612,6 @@ namespace ValbeLia.IxtadorSuiteCore.Configuration.Suite
                 newName = reliability.Name + CopySeparator + copyMoniker + "(" + i + ")";
                 i++;
             }
-            reliability.Name = newName;
 
             AddReliability(new Reliability() {
                 EntityId = Guid.NewGuid(),
@@ -709,7 +707,6 @@ namespace ValbeLia.IxtadorSuiteCore.Configuration.Suite
                 newName = location.Name + CopySeparator + copyMoniker + "(" + i + ")";
                 i++;
             }
-            location.Name = newName;
 
             AddLocation(new Location() {
                 EntityId = Guid.NewGuid(),
@@ -857,7 +854,6 @@ namespace ValbeLia.IxtadorSuiteCore.Configuration.Suite
                 newName = physician.Name + CopySeparator + copyMoniker + "(" + i + ")";
                 i++;
             }
-            physician.Name = newName;
 
             AddPhysician(new Physician()
             {
