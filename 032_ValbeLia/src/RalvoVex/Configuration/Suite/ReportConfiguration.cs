@@ -227,8 +227,8 @@ namespace ValbeLia.IxtadorSuiteCore.Configuration.Suite
                 return new DeserializerValueChooser<IReportConfiguration>(objectSource);
             }
 
-            // Data carrying no version is routed through Version10ToVersion11.
-            if (version == null || VersionValue == version)
+            // Data carrying version 1.0 or no version is routed through Version10ToVersion11.
+            if (version == null || Version10ToVersion11.OldVersionValue == version)
             {
                 return new Version10ToVersion11(objectSource);
             }
@@ -699,12 +699,12 @@ namespace ValbeLia.IxtadorSuiteCore.Configuration.Suite
         
 
         /// <summary>
-        /// Value chooser for data stored without a version. It reads values like the base chooser,
-        /// then sets the view/print file format separately in OnCompletion.
+        /// Value chooser for data stored as version 1.0 or without a version. It reads values like
+        /// the base chooser, then sets the view/print file format separately in OnCompletion.
         /// </summary>
         private class Version10ToVersion11 : DeserializerValueChooser<IReportConfiguration>
         {
-            public const string OldVersionValue = "1.1";
+            public const string OldVersionValue = "1.0";
 
             public Version10ToVersion11(IObjectSource objectSource)
                 : base(objectSource)
@@ -712,9 +712,10 @@ namespace ValbeLia.IxtadorSuiteCore.Configuration.Suite
                 // Stores the source in the inherited field so OnCompletion can read from it later.
                 this.objectSource = ArgumentUtil.VerifyMandatoryArgument(objectSource, nameof(objectSource));
 
-                // The constructor throws FrameworkException unless the stored version equals
-                // OldVersionValue.
-                if (SerializableUtil.ReadVersion(objectSource) != OldVersionValue)
+                // The constructor throws FrameworkException unless the stored version is missing or
+                // equals OldVersionValue.
+                string storedVersion = SerializableUtil.ReadVersion(objectSource);
+                if (storedVersion != null && storedVersion != OldVersionValue)
                 {
                     throw new FrameworkException(SerializableUtil.NewerDataPhrase, Moniker);
                 }
