@@ -56,6 +56,12 @@ namespace AUDCommonCE.Tests
         }
 
         [Fact]
+        public void TheLeftBoneChannelMapsToTheLeftBoneTransducer()
+        {
+            Assert.Equal(OutputTransducer.BcForheadLeft, OutputChannel.Bone_Left.GetAsOutputTransducer());
+        }
+
+        [Fact]
         public void OutputChannelsMapToTransducerFamilyFreeFieldAndConduction()
         {
             Assert.Equal(Transducer.Insert, OutputChannel.InsertBoth.GetAsTransducer());
