@@ -163,6 +163,25 @@ namespace AudLogic.Tests
         }
 
         [Fact]
+        public void TheToneStaysOffUntilPushedInPulsedToneOffAndAfterARestart()
+        {
+            var logic = new Logic(hardware, aud);
+            logic.PresentationStateChannel2 = PresentationState.PulsedToneOn;
+            Assert.Equal(ToneSwitchMode.CONSTANT, aud.Ch2.ToneSwitchMode);
+            logic.PresentationStateChannel2 = PresentationState.PulsedToneOff;
+            Assert.Equal(ToneSwitchMode.PUSH, aud.Ch2.ToneSwitchMode);
+
+            // A tone presented when the test stops is not presented when it starts again.
+            logic.Activate();
+            logic.ToneSwitchChannel1 = true;
+            logic.ToneSwitchChannel2 = true;
+            logic.RequestDeactivate();
+            logic.Activate();
+            Assert.False(aud.Ch1.ToneSwitch);
+            Assert.False(aud.Ch2.ToneSwitch);
+        }
+
+        [Fact]
         public void TheEquivalentFreeFieldFilterIsOnOnlyWhereTheAudiometerSupportsIt()
         {
             aud.EquivalentFreeField.Add(OutputTransducer.TDH);
