@@ -1,6 +1,7 @@
 using System.Linq;
 using EvnoVik.Tests;
 using TestSupport;
+using ValbeLia.GaldaLin.Domain.Model;
 using ValbeLia.GaldaLin.Domain.ModelEntities;
 using ValbeLia.IxtadorCore.Domain.Model;
 using ValbeLia.IxtadorCore.Domain.ModelEntities;
@@ -39,6 +40,18 @@ namespace SyriTraComponents.Tests
             // Another ear rebuilds the table; the left ear's bone points stay out of an air table.
             component.Configuration.Layout = Ear.Left;
             Assert.Equal(new[] { 250, 500, 1000, 4000, 8000 }, viewModel.FineResolutionTableViewModel.FineResolutionList.Select(p => (int)(double)p.Frequency));
+        }
+
+        [Fact]
+        public void AnotherTransducerRebuildsTheAudiogramTable()
+        {
+            var component = new AudiogramTableComponent();
+            component.Configuration.Layout = Ear.Left;
+            var viewModel = (AudiogramTableComponentViewModel)component.CreateReportComponentViewModel(false, NewDataProvider());
+
+            component.Configuration.TransducerType = TransducerTypes.BC;
+
+            Assert.Equal(new[] { 500, 1000, 2000 }, viewModel.FineResolutionTableViewModel.FineResolutionList.Select(p => (int)(double)p.Frequency));
         }
 
         [Fact]
