@@ -76,6 +76,7 @@ namespace ValbeLia.Instruments.Audiometers.Norrinix.Messages.Output
             // The same helper serves both constructors so that the field list, and therefore the
             // decode order, is identical in each.
             this.CtorHelper();
+            this.measurementPoints = new List<MeasurementPoint>();
         }
 
         /// <summary>
