@@ -146,6 +146,21 @@ namespace GaldaLin.Tests
         }
 
         [Fact]
+        public void SpeechAudiometryRecordOfVersionOnePointZeroBecomesSpeech()
+        {
+            var stored = XElement.Parse(
+                "<SpeechAudiometry Presentation='Live'>" +
+                "<SpeechAudiometryDetail Ear='Left' srt='30' />" +
+                "</SpeechAudiometry>");
+            stored.SetAttributeValue(SerializableUtil.VersionMoniker, "1.0");
+
+            var measure = Read<Speech>(stored).SpeechMeasures.Single();
+
+            Assert.Equal(SpeechMeasurement.SpeechReceptionThreshold, measure.SpeechMeasurement);
+            Assert.Equal(new Decibel(30), measure.SpeechPoints.Single().IntensityLevel);
+        }
+
+        [Fact]
         public void BkbTestReadsBackItsMeasuredListAndGroups()
         {
             var bkb = new BkbTest
