@@ -8,6 +8,7 @@ using ValbeLia.GaldaLin.Domain.Model;
 using ValbeLia.GaldaLin.Domain.ModelEntities;
 using ValbeLia.Instruments.Audiometers.Norrinix;
 using ValbeLia.Instruments.Audiometers.Norrinix.Communication;
+using ValbeLia.Instruments.Audiometers.Norrinix.Messages.Output;
 using ValbeLia.Instruments.Legacy.Communication;
 using ValbeLia.Instruments.Legacy.Messages;
 using ValbeLia.IxtadorCore.Domain.Communication;
@@ -102,6 +103,21 @@ namespace Norrinix.Tests
             {
                 autoTymp.Dispose();
             }
+        }
+
+        [Fact]
+        public void A226HzCurvePeakingAtItsFirstSampleWithPeakPressureMinus400StartsAt200()
+        {
+            // As Tympanometry226HzRecord, but the peak pressure is -400 daPa ("FE70"), the end index 2
+            // and the first of the samples 1.0, 0.5, 0.25 ml the highest; no reflex test.
+            var record = "x122-----01" + "0040" + "0020" + "FE70" + "0050" + "02" + "FF" + "FF" +
+                "402010" + string.Concat(Enumerable.Repeat("00", 85)) + "0F" + "00" + "--" +
+                string.Concat(Enumerable.Repeat("00" + string.Concat(Enumerable.Repeat("0000", 12)), 4));
+
+            var message = (TympanometryAndReflexTestResults226HzMessage) OutputMessageFactory.Instance.DecodeMessage(record);
+
+            Assert.Equal(new Pressure(200), message.PeakPressure);
+            Assert.Equal(new[] { 200, 188, 176 }, message.MeasurementPoints.Select(point => point.Pressure.Value));
         }
 
         [Fact]
