@@ -296,7 +296,9 @@ namespace ValbeLia.IxtadorCoreReporting.Model
         {
             foreach (TemplateComponent templateComponent in deletedComponents)
             {
-                templateComponent.Delete();
+                // A component removed and then added back is still in use, so it is not deleted.
+                if (!TemplateComponents.Contains(templateComponent))
+                    templateComponent.Delete();
             }
             deletedComponents.Clear();
 
