@@ -92,6 +92,26 @@ namespace Ixtador.Wpf.Tests
         }
 
         [Fact]
+        public void MoveCommandsAtTheEdgesOfTheTreeKeepEveryNodeOnce()
+        {
+            var root = Node("Root", 0, null, Node("A", 1, null, Node("A1", 1)), Node("B", 2));
+            var model = new NameValueHierarchyModel { Hierarchy = root };
+
+            model.HierarchyMoveOutCommand.Execute(null);
+            model.HierarchyMoveUpCommand.Execute(null);
+            model.HierarchyMoveDownCommand.Execute(null);
+
+            model.SelectedHierarchy = root.Items[0];
+            model.HierarchyMoveInCommand.Execute(null);
+            Assert.Equal(new[] { "A", "B" }, root.Items.Select(i => i.Name));
+            Assert.Equal("A1", root.Items[0].Items.Single().Name);
+
+            model.SelectedHierarchy = root;
+            model.HierarchyMoveOutCommand.Execute(null);
+            Assert.Equal(new[] { "A", "B" }, root.Items.Select(i => i.Name));
+        }
+
+        [Fact]
         public void TrackedPropertiesRecordTheirChanges()
         {
             var node = new NameValueHierarchy();
