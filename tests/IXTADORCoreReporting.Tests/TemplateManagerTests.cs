@@ -48,6 +48,27 @@ namespace IXTADORCoreReporting.Tests
         }
 
         [Fact]
+        public void AComponentRemovedAndAddedBackBeforeSavingStaysOnThePage()
+        {
+            using (var folders = new TemplateFolders())
+            {
+                var manager = folders.StartManager();
+                var template = NewTemplate("Audio", "Hello");
+                var page = template.Pages[1];
+                var component = page.TemplateComponents.Single();
+                page.RemoveComponent(component);
+                page.AddComponent(component);
+
+                Assert.True(manager.Save(template));
+
+                var loaded = (Template)manager.GetTemplateFromInfo(folders.StartManager().GetTemplateInfoList().Single());
+                var saved = loaded.Pages[1].TemplateComponents.Single();
+                Assert.Equal(new Point(40, 60), saved.Position);
+                Assert.Equal("Hello", ((NoteComponent)saved.ReportComponent).Text);
+            }
+        }
+
+        [Fact]
         public void UserTemplatesAreCopiedRenamedAndDeletedInTheUserFolder()
         {
             using (var folders = new TemplateFolders())
