@@ -73,5 +73,20 @@ namespace ElreBexComponents.Tests
             Assert.Equal("Dr. Lee", viewModel.ExaminerName);
             Assert.Equal("S-2", viewModel.ExaminerLicense);
         }
+
+        [Fact]
+        public void TheApprovalBlockPassesOverATestWithoutExaminerName()
+        {
+            var session = new Session();
+            session.Add(new Test[]
+            {
+                new SoundAudiometry(TestType.PureToneLowFrequency) { ExaminerName = null },
+                new Speech { ExaminerName = "Dr. Lee", ExaminerLicense = "S-2" }
+            }, true);
+
+            var viewModel = new ApprovalBlockViewModel(null, new ApprovalBlockConfiguration(), new SessionData(session));
+
+            Assert.Equal("Dr. Lee", viewModel.ExaminerName);
+        }
     }
 }
