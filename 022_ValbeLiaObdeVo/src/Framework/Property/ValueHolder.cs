@@ -69,8 +69,8 @@ namespace ValbeLia.IxtadorCore.Framework.Property
 
 		public override int GetHashCode()
 		{
-			// A null value falls back to the identity hash.
-			return value != null ? value.GetHashCode() : base.GetHashCode();
+			// A null value hashes to 0, so holders that are equal by Equals hash alike.
+			return value != null ? value.GetHashCode() : 0;
 		}
 
 		public override bool Equals(object obj)
