@@ -41,6 +41,30 @@ namespace IXTADORCore.Tests
         }
 
         [Fact]
+        public void EncryptedWriterClosedByItsClientKeepsAllItsText()
+        {
+            var path = Path.GetTempFileName();
+            try
+            {
+                const string text = "<Patient FirstName=\"Ann\" />";
+                var factory = new CryptoTextReaderWriterFactory();
+                var writer = factory.CreateTextWriter(path);
+                writer.Write(text);
+                writer.Close();
+                factory.Dispose();
+
+                using (var reader = new CryptoTextReaderWriterFactory().CreateTextReader(path))
+                {
+                    Assert.Equal(text, reader.ReadToEnd());
+                }
+            }
+            finally
+            {
+                File.Delete(path);
+            }
+        }
+
+        [Fact]
         public void EnumerationsConvertByMonikerAndCompareInDeclarationOrder()
         {
             Assert.Same(AudiogramFormat.HighFrequency, Enumeration<AudiogramFormat>.Convert("HighFrequency"));
