@@ -65,6 +65,16 @@ namespace IXTADORCore.Tests
         }
 
         [Fact]
+        public void SortingPutsEqualItemsAndAllOthersInOrder()
+        {
+            var collection = new SortedObservableCollection<int> { 3, 4, 1, 1 };
+
+            collection.Sort(x => x);
+
+            Assert.Equal(new[] { 1, 1, 3, 4 }, collection);
+        }
+
+        [Fact]
         public void EnumerationsConvertByMonikerAndCompareInDeclarationOrder()
         {
             Assert.Same(AudiogramFormat.HighFrequency, Enumeration<AudiogramFormat>.Convert("HighFrequency"));
