@@ -75,6 +75,15 @@ namespace IXTADORCore.Tests
         }
 
         [Fact]
+        public void ANormPointKeepsTheFourValuesItIsBuiltWith()
+        {
+            var point = new WideBandNormDataPoint(1000, 1, 2, 3, 4);
+
+            Assert.Equal(new[] { 1.0, 2, 3, 4 }, new[] { point.P1, point.P2, point.P3, point.P4 });
+            Assert.Equal(new[] { 1.0, 2, 3, 4 }, point.Values);
+        }
+
+        [Fact]
         public void EnumerationsConvertByMonikerAndCompareInDeclarationOrder()
         {
             Assert.Same(AudiogramFormat.HighFrequency, Enumeration<AudiogramFormat>.Convert("HighFrequency"));
