@@ -5,6 +5,7 @@ using System.Linq;
 using ValbeLia.IxtadorCore.Domain.Model;
 using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorCore.Framework.Constraints;
+using ValbeLia.IxtadorCore.Framework.Property;
 using ValbeLia.IxtadorCore.Repositories;
 using ValbeLia.IxtadorCore.Util;
 using Xunit;
@@ -81,6 +82,17 @@ namespace IXTADORCore.Tests
 
             Assert.Equal(new[] { 1.0, 2, 3, 4 }, new[] { point.P1, point.P2, point.P3, point.P4 });
             Assert.Equal(new[] { 1.0, 2, 3, 4 }, point.Values);
+        }
+
+        [Fact]
+        public void ADefaultedViewModelPropertyWithoutAProviderShowsItsLocalValue()
+        {
+            var defaulted = new DefaultedProperty<int>("Size", null, null, false, 5);
+            var property = new DefaultedViewModelProperty<int>("Size", defaulted, "Size", "Size");
+
+            Assert.Equal(5, property.Value);
+            property.Value = 7;
+            Assert.Equal(7, property.Value);
         }
 
         [Fact]
