@@ -1,7 +1,9 @@
 using TestSupport;
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using ValbeLia.IxtadorCore.Configurations;
 using ValbeLia.IxtadorCore.Domain.Model;
 using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorCore.Framework.Constraints;
@@ -93,6 +95,13 @@ namespace IXTADORCore.Tests
             Assert.Equal(5, property.Value);
             property.Value = 7;
             Assert.Equal(7, property.Value);
+        }
+
+        [Fact]
+        public void OptionsAndConfigurationPropertiesEqualByNameAreFoundInAHashSet()
+        {
+            Assert.Contains(new Option("Right"), new HashSet<Option> { new Option("Right") });
+            Assert.Contains(new ConfigurationProperty { PropertyMoniker = "Title" }, new HashSet<ConfigurationProperty> { new ConfigurationProperty { PropertyMoniker = "Title" } });
         }
 
         [Fact]
