@@ -1,5 +1,6 @@
 using TestSupport;
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Linq;
 using ValbeLia.IxtadorCore;
@@ -27,6 +28,8 @@ namespace IXTADORCore.Tests
             public NoteTest() { }
 
             public NoteTest(IObjectSource objectSource) : base(objectSource) { }
+
+            public NoteTest(NoteTest other) : base(other) { }
 
             public override string TestDescription => Moniker;
 
@@ -68,6 +71,14 @@ namespace IXTADORCore.Tests
             var readSession = read.Sessions.Single();
             Assert.Equal("SN-1", readSession.Tests.OfType<NoteTest>().Single().InstrumentSerialNumber.ToString());
             Assert.Equal("Wax removed", readSession.FindSessionInfo<ClinicalSessionInfo>().Comments);
+        }
+
+        [Fact]
+        public void ACopiedTestIsFoundInAHashSetHoldingItsOriginal()
+        {
+            var test = new NoteTest { InstrumentSerialNumber = new ShortText("SN-1") };
+
+            Assert.Contains(new NoteTest(test), new HashSet<NoteTest> { test });
         }
 
         [Fact]
