@@ -36,17 +36,17 @@ namespace ValbeLia.GalvoTor.Facades.TympStar
             if (openPoints.Any())
             {
                 var openPoint = PointConverters.ToEtfPerforatedPoint(openPoints[0]);
-                openPressure1 = openPoint.Pressure;
+                openPressure1 = openPoint?.Pressure;
             }
             if (openPoints.Count > 1)
             {
                 var openPoint = PointConverters.ToEtfPerforatedPoint(openPoints[1]);
-                openPressure2 = openPoint.Pressure;
+                openPressure2 = openPoint?.Pressure;
             }
             if (openPoints.Count > 2)
             {
                 var openPoint = PointConverters.ToEtfPerforatedPoint(openPoints[2]);
-                openPressure3 = openPoint.Pressure;
+                openPressure3 = openPoint?.Pressure;
             }
 
             // Closed points follow the same rule as open points: at most three, and a missing one
@@ -55,17 +55,17 @@ namespace ValbeLia.GalvoTor.Facades.TympStar
             if (closedPoints.Any())
             {
                 var closedPoint = PointConverters.ToEtfPerforatedPoint(closedPoints[0]);
-                closePressure1 = closedPoint.Pressure;
+                closePressure1 = closedPoint?.Pressure;
             }
             if (closedPoints.Count > 1)
             {
                 var closedPoint = PointConverters.ToEtfPerforatedPoint(closedPoints[1]);
-                closePressure2 = closedPoint.Pressure;
+                closePressure2 = closedPoint?.Pressure;
             }
             if (closedPoints.Count > 2)
             {
                 var closedPoint = PointConverters.ToEtfPerforatedPoint(closedPoints[2]);
-                closePressure3 = closedPoint.Pressure;
+                closePressure3 = closedPoint?.Pressure;
             }
 
             // The Y-axis scale flag depends only on the sign of the maximum pressure: '1' for zero
