@@ -47,9 +47,10 @@ namespace ValbeLia.GalvoTor.GUI
         {
             var icon = CultureResources.IXTADOR_Icon_Satellite;
             var iconStream = new MemoryStream();
-            // The stream is left open and unrewound here; BitmapFrame reads from it, so it is not
+            // The stream is left open and rewound here; BitmapFrame reads from it, so it is not
             // disposed.
             icon.Save(iconStream);
+            iconStream.Position = 0;
             WindowIcon = BitmapFrame.Create(iconStream);
         }
 
