@@ -56,6 +56,7 @@ namespace ValbeLia.Source.ValbeLia.GalvoTor.GUI
             // The icon is written into the stream so BitmapFrame can decode it as an image source
             // for WPF.
             iconBitmap.Save(iconStream);
+            iconStream.Position = 0;
 
             // WindowIcon is static, so each new instance replaces the icon shared by all
             // instances.
