@@ -16,6 +16,7 @@ using TestSupport;
 using Xunit;
 using RxCharHandler = vsport::VSPortLib._IVSPortAxEvents_OnRxCharEventHandler;
 using VSPortAx = vsport::VSPortLib.VSPortAx;
+using Ear = ValbeLia.IxtadorCore.Domain.Model.Ear;
 using ReflexTestResults = ValbeLia.IxtadorTympanometry.Domain.Model.ReflexTestResults;
 
 namespace GalvoTor.Tests
@@ -50,7 +51,10 @@ namespace GalvoTor.Tests
         /// </summary>
         private static XElement Session(params TympanometryDataGroup[] tympanograms) => Session(null, tympanograms);
 
-        private static XElement Session(ScreenerData screener, params TympanometryDataGroup[] tympanograms)
+        private static XElement Session(ScreenerData screener, params TympanometryDataGroup[] tympanograms) =>
+            Session(new TestDataSet { TympanometryDataSet = tympanograms }, screener);
+
+        private static XElement Session(TestDataSet tests, ScreenerData screener = null)
         {
             var client = new Client
             {
@@ -64,7 +68,7 @@ namespace GalvoTor.Tests
                     ProbeSerialNumber = "PRB1",
                     Created = new DateTime(2020, 5, 4, 13, 30, 0),
                     TestDataSettings = new TestDataSettings { TympanometryDataSettings = new TympanometryDataSettings { Gradient = Gradient.Off } },
-                    TestDataSet = new TestDataSet { TympanometryDataSet = tympanograms },
+                    TestDataSet = tests,
                     ScreenerTestDataSet = screener == null ? null : new[] { screener }
                 }
             };
@@ -107,12 +111,14 @@ namespace GalvoTor.Tests
         /// <summary>
         /// An ipsilateral reflex screening of the right ear after its tympanogram.
         /// </summary>
-        private static ScreenerData Screener(params ReflexResult[] results) =>
+        private static ScreenerData Screener(params ReflexResult[] results) => Screener(Tympanogram(), results);
+
+        private static ScreenerData Screener(TympanometryDataGroup tympanogram, params ReflexResult[] results) =>
             new ScreenerData
             {
                 EarSide = EarSide.Right,
                 ProbeToneFrequency = ProbeToneFrequency.Item226Hz,
-                TympanometryDataSet = new[] { Tympanogram() },
+                TympanometryDataSet = new[] { tympanogram },
                 ReflexDataSets = results.Select(result => new[] { new ReflexDataGroup { StimulusEar = StimulusEar.Ipsi, Stimulus = Stimulus.PureTone1000, ReflexResult = result } }).ToArray()
             };
 
@@ -165,6 +171,22 @@ namespace GalvoTor.Tests
             Assert.Equal(ReflexTestResults.Yes, screener.Reflex1Result);
             Assert.Equal(ReflexTestResults.NR, screener.Reflex2Result);
         }
+
+        [Fact]
+        public void AScreenerWithTwoTympanogramsReadsBackBothLinesAndItsReflexes()
+        {
+            var tympanograms = Tympanogram();
+            tympanograms.Items = new[] { tympanograms.Items[0], Tympanogram().Items[0] };
+            source.Session = Session(Screener(tympanograms, ReflexResult.Yes, ReflexResult.NR));
+
+            var screener = Assert.IsType<ScreeningTympOutputMessage>(Decode(port.Send("|119001")));
+
+            Assert.Equal(2, screener.Lines.Count);
+            Assert.Equal(ReflexTestResults.Yes, screener.Reflex1Result);
+            Assert.Equal(ReflexTestResults.NR, screener.Reflex2Result);
+        }
+
+        private static object Decode(string record) => TympStarOutputMessageFactory.Instance.DecodeMessage(record.Substring(1, record.Length - 5));
 
         [Fact]
         public void AnUnknownCommandIsRefusedAndATestTheSessionLacksIsReported()
