@@ -186,6 +186,44 @@ namespace GalvoTor.Tests
             Assert.Equal(ReflexTestResults.NR, screener.Reflex2Result);
         }
 
+        [Fact]
+        public void TestsWithoutCurvesOrPointsAreStillSent()
+        {
+            var noCurves = Tympanogram();
+            noCurves.Items = new TympanometryData[0];
+            var noIntactCurves = new EtfIntactDataGroup
+            {
+                EarSide = EarSide.Right,
+                ProbeToneFrequency = ProbeToneFrequency.Item226Hz,
+                SweepRate = 200,
+                Admittance = Admittance.Y,
+                DataScaling = new DataScaling { YAxisScaling = new AxisScaling { Max = 1.5 } },
+                Items = new EtfIntactData[0]
+            };
+            var perforated = new EtfPerforatedData
+            {
+                EarSide = EarSide.Left,
+                ProbeToneFrequency = ProbeToneFrequency.Item226Hz,
+                Marked = true,
+                TestType = TestType.EtfPerforated,
+                MaxPressure = 400,
+                Duration = 30,
+                Points = "0,0;2,100;4,200;",
+                OpenPoints = string.Empty,
+                ClosedPoints = string.Empty
+            };
+            source.Session = Session(new TestDataSet { TympanometryDataSet = new[] { noCurves }, EtfIntactDataSet = new[] { noIntactCurves }, EtfPerforatedDataSet = new[] { perforated } });
+
+            // The empty tympanogram is test 1 and the tube test follows it; the empty intact tube
+            // test has nothing to send.
+            AssertRecord(port.Send("|119001"), '8');
+
+            var tubeTest = port.Send("|1200");
+            Assert.NotNull(tubeTest);
+            AssertRecord(tubeTest, '8');
+            Assert.Equal(Ear.Left, Assert.IsAssignableFrom<SummaryOutputMessage>(Decode(tubeTest)).Ear);
+        }
+
         private static object Decode(string record) => TympStarOutputMessageFactory.Instance.DecodeMessage(record.Substring(1, record.Length - 5));
 
         [Fact]
