@@ -125,6 +125,21 @@ namespace GalvoTor.Tests
             Assert.Equal(string.Empty, service.GetDataEx((int)LanmeDex.AudioStarPro));
         }
 
+        [Fact]
+        public void AnOldTympStarClientGetsADateOfBirthAlsoWhenTheSessionHasNoWidebandData()
+        {
+            roadRunnerDevice.Session = new XElement(Ns + "Client",
+                new XElement(Ns + "FirstName", "Jane"),
+                new XElement(Ns + "DateOfBirth", ""),
+                new XElement(Ns + "Session",
+                    new XElement(Ns + "TestDataSet",
+                        new XElement(Ns + "TympanometryDataSet", new XElement(Ns + "TympanometryDataGroup")))));
+
+            var session = XElement.Parse(service.GetDataEx((int)LanmeDex.TympStarPro));
+
+            Assert.Equal("0001-01-01", session.Element(Ns + "DateOfBirth")?.Value);
+        }
+
         /// <summary>
         /// The instrument's side of a session transfer: it holds one session file and records the
         /// answer to its offers.
