@@ -11,6 +11,7 @@ using ValbeLia.IxtadorSuiteCore.Domain.Audiometry.ModelEntities;
 using ValbeLia.IxtadorSuiteCore.Domain.ModelEntities;
 using ValbeLia.IxtadorSuiteCore.Views.Audiometry;
 using ValbeLia.IxtadorSuiteCore.Views.Audiometry.Configuration;
+using ValbeLia.IxtadorSuiteCore.Views.Audiometry.FineResolution;
 using Xunit;
 using Session = ValbeLia.IxtadorCore.Domain.ModelEntities.Session;
 
@@ -61,6 +62,18 @@ namespace RalvoVex.Tests
             Assert.Equal("22 dB", right.AirTestPureToneAverage);
             Assert.Equal(string.Empty, right.BoneTestPureToneAverage ?? string.Empty);
             Assert.Equal("34 dB", left.BoneTestPureToneAverage);
+        }
+
+        [Fact]
+        public void TheFineResolutionTablesKeepTheirPointsWhenTheSessionIsShownAgain()
+        {
+            var view = new FineResolutionEarViewModel(new PrincipalHolder<Session>(NewSession()), Ear.Right);
+            var points = view.Table1ViewModel.FineResolutionList.Count;
+
+            view.Refresh();
+
+            Assert.NotEqual(0, points);
+            Assert.Equal(new[] { points, points }, new[] { view.Table1ViewModel.FineResolutionList.Count, view.Table2ViewModel.FineResolutionList.Count });
         }
     }
 }
