@@ -1,5 +1,6 @@
 using System.IO;
 using System.Linq;
+using System.Xml.Linq;
 using TestSupport;
 using ValbeLia.IxtadorCore.Domain.Model;
 using ValbeLia.IxtadorCore.Domain.ModelProperties;
@@ -82,6 +83,22 @@ namespace RalvoVex.Tests
             Assert.Equal(primaryEar, GeneralConfiguration.CreateGeneralConfiguration().PrimaryEar);
             Assert.Equal(string.Empty, VideoOtoscopeConfiguration.CreateVideoOtoscopeConfiguration().PrimaryCamera);
             Assert.Equal(FieldNames.PatientId.Key, CortiConfiguration.CreateCortiConfiguration().Identifier1FieldKey);
+        }
+
+        [Fact]
+        public void AReportConfigurationStoredAsVersion10OrWithoutAVersionKeepsItsSettings()
+        {
+            Directory.CreateDirectory(ConfigurationUtil.IxtadorSuiteRepositoryPath);
+            new ReportConfiguration { ReportFont = "Courier New", ReportBold = true }.Save();
+            var stored = XElement.Load(ConfigurationUtil.ReportConfigurationFilePath);
+
+            foreach (var version in new[] { "1.0", null })
+            {
+                stored.SetAttributeValue("Version", version);
+                stored.Save(ConfigurationUtil.ReportConfigurationFilePath);
+                var loaded = ReportConfiguration.CreateReportConfiguration();
+                Assert.Equal(("Courier New", true), (loaded.ReportFont, loaded.ReportBold));
+            }
         }
     }
 }
