@@ -109,6 +109,7 @@ namespace ValbeLia.IxtadorSuite.Screens.MainScreen.MultiHz
             graphConfigurationHolder = new PrincipalHolder<TympanometryGraphConfiguration>(tympanometryGraphConfiguration);
             graphConfigurationHolder.Add(p => p.Layout, (a, c) =>
             {
+                Ear = graphConfigurationHolder.Principal.Layout;
                 RaisePropertyChangedEvent(EarPropertyName);
                 UpdateData();
             });
