@@ -109,6 +109,7 @@ namespace ValbeLia.IxtadorSuite.Screens.MainScreen.Tympanometry.Tympanogram
 			
 			graphConfigurationHolder.Add(p => p.Layout, (a, c) =>
 			{
+				Ear = graphConfigurationHolder.Principal.Layout;
 				RaisePropertyChangedEvent(EarPropertyName);
 				UpdateData();
 			});
