@@ -59,6 +59,7 @@ namespace ValbeLia.IxtadorSuite.Screens.MainScreen.WideBand
             // for the ear.
             this.graphConfigurationHolder.Add(p => p.Layout, (a, c) =>
             {
+                this.Ear = this.graphConfigurationHolder.Principal.Layout;
                 this.RaisePropertyChangedEvent(EarPropertyName);
                 UpdateData();
             });
