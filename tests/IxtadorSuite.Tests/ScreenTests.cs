@@ -135,6 +135,20 @@ namespace IxtadorSuite.Tests
         }
 
         [Fact]
+        public void TheMultiHzTabKeepsNoTympanogramOfTheSessionOpenedBefore()
+        {
+            Open(MultiHz(savedCount: 1));
+            var tab = new MainMultiHzViewModel(null);
+            Assert.NotNull(tab.SavedTymp1Data.Test);
+
+            // A session with fewer saved tympanograms, then one with no MultiHz test at all.
+            OpenOther(MultiHz(savedCount: 0));
+            Assert.Null(tab.SavedTymp1Data.Test);
+            OpenOther(Tympanogram(Ear.Right, -50));
+            Assert.Null(tab.StandardData.Test);
+        }
+
+        [Fact]
         public void TheAudiometryTabShowsTheSessionsAudiogram()
         {
             var audiogram = new SoundAudiometry(TestType.PureToneLowFrequency) { Ear = Ear.Right, TransmissionMedium = ConductionType.Air, Assist = Assist.Unaided, Purpose = MeasurementType.HearingLevel };
@@ -214,6 +228,35 @@ namespace IxtadorSuite.Tests
             var tab = new MainWideBandTympanometryViewModel();
 
             Assert.Null(tab.PrimaryWbtViewModel);
+        }
+
+        /// <summary>
+        /// Opens another patient with a session of its own holding the test.
+        /// </summary>
+        private static void OpenOther(Test test)
+        {
+            var other = new SuiteSession();
+            other.Add(test, true);
+            var patient = ValbeLia.IxtadorCore.Domain.PatientUtil.CreatePatient(new PatientDemographics { Identifier = ShortText.CreateShortText("S2") });
+            patient.Add(other);
+            MainOffice.Instance.SetPatientAndSessionAndTest(patient, other.EntityId, askIfUnsavedWork: false);
+        }
+
+        private static MultiHzTympanometry MultiHz(int savedCount)
+        {
+            MultiHzStandardTympanometry Standard(int peakPressure)
+            {
+                var standard = new MultiHzStandardTympanometry { Ear = Ear.Right, MultiHzProbeTone = MultiHzProbeTone.Hz226, AdmittanceStatus = AdmittanceStatus.Y, BaselineStatus = OnOff.On, OriginatingDevice = TympanometerTypes.TympStarPro };
+                standard.Add(Line(peakPressure));
+                return standard;
+            }
+
+            return new MultiHzTympanometry
+            {
+                Ear = Ear.Right,
+                StandardTympanometry = Standard(-50),
+                SavedTympanometries = new System.Collections.ObjectModel.ObservableCollection<MultiHzStandardTympanometry>(Enumerable.Range(0, savedCount).Select(i => Standard(-100)))
+            };
         }
 
         private static DiagnosticTympanometry Tympanogram(Ear ear, int peakPressure)
