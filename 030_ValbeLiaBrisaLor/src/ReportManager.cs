@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.ComponentModel.Composition;
 using System.Windows;
 using ValbeLia.IxtadorCore.Configurations;
@@ -37,6 +38,7 @@ namespace ValbeLia.BrisaLor
         private TemplateDialogService templateDialogService;
 
         private readonly PrintService printService = new PrintService();
+        private readonly List<Template> templatesToDisposeAfterPrint = new List<Template>();
 
         #endregion Private Fields
 
@@ -96,17 +98,17 @@ namespace ValbeLia.BrisaLor
         }
 
         /// <summary>
-        /// When deleteTemplateAfterPrint is set, the template is disposed right after PrintTemplate
-        /// returns, and only if it is a Template.
+        /// When deleteTemplateAfterPrint is set, the template is disposed once it is rendered, and
+        /// only if it is a Template.
         /// </summary>
         public void PrintReport(ITemplateInfo templateInfo, bool deleteTemplateAfterPrint = false)
         {
             var template = TemplateManager.GetTemplateFromInfo(templateInfo);
-            TemplateService.PrintTemplate(template);
-            if(deleteTemplateAfterPrint)
+            if(deleteTemplateAfterPrint && template is Template printedTemplate)
             {
-                (template as Template)?.Dispose();
+                templatesToDisposeAfterPrint.Add(printedTemplate);
             }
+            TemplateService.PrintTemplate(template);
         }
 
         /// <summary>
@@ -152,6 +154,10 @@ namespace ValbeLia.BrisaLor
 
         private void CompletePrintReport(ITemplate template, string renderedReportLocation)
         {
+            if (template is Template printedTemplate && templatesToDisposeAfterPrint.Remove(printedTemplate))
+            {
+                printedTemplate.Dispose();
+            }
             this.printService.Print(renderedReportLocation);
             ReportCompleted?.Invoke(renderedReportLocation);
         }
