@@ -77,10 +77,10 @@ namespace ValbeLia.GaldaLin.Domain.ModelEntities
             {
                 return new DeserializerValueChooser<ISpeechAudiometryDetail>(objectSource);
             }
-            // A missing version marks data in the older format, which stored the three decibel
-            // levels under different names. That data is read through the converter below instead
-            // of being rejected.
-            if (version == null)
+            // An explicit "1.0", or a missing version, marks data in the older format, which stored
+            // the three decibel levels under different names. That data is read through the
+            // converter below instead of being rejected.
+            if (version == null || version == "1.0")
             {
                 return new Version10ToVersion11(objectSource);
             }
