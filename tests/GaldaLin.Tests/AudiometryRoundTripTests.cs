@@ -158,6 +158,10 @@ namespace GaldaLin.Tests
 
             Assert.Equal(SpeechMeasurement.SpeechReceptionThreshold, measure.SpeechMeasurement);
             Assert.Equal(new Decibel(30), measure.SpeechPoints.Single().IntensityLevel);
+
+            // A detail that also says 1.0 is read as one without a version.
+            stored.Element("SpeechAudiometryDetail").SetAttributeValue(SerializableUtil.VersionMoniker, "1.0");
+            Assert.Equal(new Decibel(30), Read<Speech>(stored).SpeechMeasures.Single().SpeechPoints.Single().IntensityLevel);
         }
 
         [Fact]
