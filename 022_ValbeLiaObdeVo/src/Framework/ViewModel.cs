@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq.Expressions;
 using System.Windows;
 using System.Windows.Input;
@@ -31,6 +32,9 @@ namespace ValbeLia.IxtadorCore.Framework
 
         private Dispatcher
             currentDispatcher;
+
+        private static readonly Dictionary<Tuple<Type, ICommand>, Tuple<ExecutedRoutedEventHandler, CanExecuteRoutedEventHandler>>
+            classHandlers = new Dictionary<Tuple<Type, ICommand>, Tuple<ExecutedRoutedEventHandler, CanExecuteRoutedEventHandler>> ();
 
         /// <summary>
         ///     Initializes a new instance of the <see cref="ViewModel" /> class.
@@ -146,10 +150,51 @@ namespace ValbeLia.IxtadorCore.Framework
                                                 : new CommandBinding ( command,
                                                                        executedRoutedEventHandler,
                                                                        canExecuteRoutedEventHandler );
-            // A class binding applies to every instance of the given type and stays registered
-            // after Dispose; only the local list is cleared.
-            CommandManager.RegisterClassCommandBinding ( type, commandBinding );
+            RegisterForwardingClassCommandBinding ( type, command, executedRoutedEventHandler, canExecuteRoutedEventHandler );
             commandBindings.Add ( commandBinding );
+        }
+
+        /// <summary>
+        ///     Class bindings are global for the type and are never removed, so one binding per type
+        ///     and command is registered and forwards to the most recently registered handlers.
+        /// </summary>
+        public static void RegisterForwardingClassCommandBinding ( Type type,
+                                                                   ICommand command,
+                                                                   ExecutedRoutedEventHandler executedRoutedEventHandler,
+                                                                   CanExecuteRoutedEventHandler canExecuteRoutedEventHandler )
+        {
+            var key = Tuple.Create ( type, command );
+            lock ( classHandlers )
+            {
+                bool registered = classHandlers.ContainsKey ( key );
+                classHandlers[key] = Tuple.Create ( executedRoutedEventHandler, canExecuteRoutedEventHandler );
+                if ( !registered )
+                {
+                    CommandManager.RegisterClassCommandBinding ( type, new CommandBinding ( command, ( s, e ) => GetClassHandlers ( key ).Item1?.Invoke ( s, e ), ( s, e ) => OnClassCanExecute ( key, s, e ) ) );
+                }
+            }
+        }
+
+        private static Tuple<ExecutedRoutedEventHandler, CanExecuteRoutedEventHandler> GetClassHandlers ( Tuple<Type, ICommand> key )
+        {
+            lock ( classHandlers )
+            {
+                return classHandlers[key];
+            }
+        }
+
+        private static void OnClassCanExecute ( Tuple<Type, ICommand> key, object sender, CanExecuteRoutedEventArgs e )
+        {
+            var handlers = GetClassHandlers ( key );
+            if ( handlers.Item2 != null )
+            {
+                handlers.Item2 ( sender, e );
+            }
+            else if ( handlers.Item1 != null )
+            {
+                e.CanExecute = true;
+                e.Handled = true;
+            }
         }
 
         /// <summary>
