@@ -19,13 +19,14 @@ namespace ValbeLia.GalvoTor.Framework
 
         /// <summary>
         /// Class-level registration applies to every element of the given type process-wide and
-        /// cannot be removed; the same binding is also kept for instance binding.
+        /// cannot be removed, so one binding per type and command is registered and forwards to the
+        /// most recently registered handlers; the binding is also kept for instance binding.
         /// </summary>
         protected void RegisterClassCommandBinding(Type type, ICommand command, ExecutedRoutedEventHandler executedRoutedEventHandler, CanExecuteRoutedEventHandler canExecuteRoutedEventHandler = null)
         {
             // Without a CanExecute handler the command is always executable.
             var commandBinding = canExecuteRoutedEventHandler == null ? new CommandBinding(command, executedRoutedEventHandler) : new CommandBinding(command, executedRoutedEventHandler, canExecuteRoutedEventHandler);
-            CommandManager.RegisterClassCommandBinding(type, commandBinding);
+            IxtadorCore.Framework.ViewModel.RegisterForwardingClassCommandBinding(type, command, executedRoutedEventHandler, canExecuteRoutedEventHandler);
             commandBindings.Add(commandBinding);
         }
 
