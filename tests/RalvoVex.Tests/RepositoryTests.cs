@@ -85,6 +85,23 @@ namespace RalvoVex.Tests
         }
 
         [Fact]
+        public void AnIndexLockedAtFirstLookKeepsItsPatientsWhenTheNextPatientIsSaved()
+        {
+            new FileSystemPatientRepository(folder, new CryptoTextReaderWriterFactory(), SuiteObjectFactory.Instance).Save(NewPatient("ID-17", "Smith"));
+            var repository = new FileSystemPatientRepository(folder, new CryptoTextReaderWriterFactory(), SuiteObjectFactory.Instance);
+
+            // Another program holds the index while the repository first looks at it.
+            using (File.Open(Path.Combine(folder, "Repository", "Directory.xml"), FileMode.Open, FileAccess.ReadWrite, FileShare.None))
+            {
+                Assert.Empty(repository.PatientDemographics);
+            }
+
+            Assert.True(repository.Save(NewPatient("ID-18", "Jones")));
+            Assert.Equal(new[] { "ID-17", "ID-18" }, new FileSystemPatientRepository(folder, new CryptoTextReaderWriterFactory(), SuiteObjectFactory.Instance)
+                .PatientDemographics.Select(p => p.Identifier.ToString()).OrderBy(i => i));
+        }
+
+        [Fact]
         public void PredefinedCommentsAreKeptEncryptedAndNamesStayUnique()
         {
             var file = Path.Combine(folder, "PredefinedCommentRepository.xml");
