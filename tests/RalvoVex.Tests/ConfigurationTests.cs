@@ -2,8 +2,13 @@ using System.IO;
 using System.Linq;
 using System.Xml.Linq;
 using TestSupport;
+using ValbeLia.GaldaLin.Domain.Model;
 using ValbeLia.IxtadorCore.Domain.Model;
 using ValbeLia.IxtadorCore.Domain.ModelProperties;
+using ValbeLia.IxtadorCore.Framework;
+using ValbeLia.IxtadorCore.Util;
+using ValbeLia.IxtadorCore.Xml;
+using ValbeLia.IxtadorSuiteCore.Configuration;
 using ValbeLia.IxtadorSuiteCore.Configuration.Suite;
 using ValbeLia.IxtadorSuiteCore.Domain.ModelEntities;
 using Xunit;
@@ -98,6 +103,23 @@ namespace RalvoVex.Tests
                 stored.Save(ConfigurationUtil.ReportConfigurationFilePath);
                 var loaded = ReportConfiguration.CreateReportConfiguration();
                 Assert.Equal(("Courier New", true), (loaded.ReportFont, loaded.ReportBold));
+            }
+        }
+
+        [Fact]
+        public void AnAudiogramTableStoredAsVersion10Or11KeepsItsTransducer()
+        {
+            foreach (var (version, transducer, expected) in new[] { ("1.0", "B71HighImpedance", TransducerTypes.BC), ("1.1", "FreeFieldLine", TransducerTypes.Speakers) })
+            {
+                var stored = XElement.Parse(SerializableUtil.Serialize(new AudiogramTableConfiguration()));
+                stored.SetAttributeValue("Version", version);
+                stored.SetAttributeValue("TransducerType", null);
+                stored.SetAttributeValue("Transducer", transducer);
+
+                using (var source = new ObjectSource(new XmlDeserializer(stored), SuiteObjectFactory.Instance))
+                {
+                    Assert.Same(expected, new AudiogramTableConfiguration(source).TransducerType);
+                }
             }
         }
     }
