@@ -7,6 +7,7 @@ using System.Runtime.Remoting;
 using System.Runtime.Remoting.Channels;
 using System.Runtime.Remoting.Channels.Ipc;
 using System.Runtime.Serialization.Formatters;
+using System.Security.Principal;
 using System.Threading;
 using ValbeLia.IxtadorCore.Util;
 using ValbeLia.IxtadorSuite.Automation;
@@ -171,6 +172,7 @@ namespace ValbeLia.IxtadorSuite.Noah
             IDictionary channelParameters = new Hashtable();
             channelParameters["name"] = string.Empty;
             channelParameters["portName"] = IpcServer.ServerMoniker + ".Noah." + Process.GetCurrentProcess().Id;
+            channelParameters["authorizedGroup"] = WindowsIdentity.GetCurrent().Name;
             var serverFormatterSinkProvider = new BinaryServerFormatterSinkProvider { TypeFilterLevel = TypeFilterLevel.Full };
             ChannelServices.RegisterChannel(
                 new IpcChannel(channelParameters, new BinaryClientFormatterSinkProvider(), serverFormatterSinkProvider), false);
