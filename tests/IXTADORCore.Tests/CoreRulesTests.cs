@@ -1,10 +1,13 @@
 using TestSupport;
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using ValbeLia.IxtadorCore.Configurations;
 using ValbeLia.IxtadorCore.Domain.Model;
 using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorCore.Framework.Constraints;
+using ValbeLia.IxtadorCore.Framework.Property;
 using ValbeLia.IxtadorCore.Repositories;
 using ValbeLia.IxtadorCore.Util;
 using Xunit;
@@ -38,6 +41,67 @@ namespace IXTADORCore.Tests
             {
                 File.Delete(path);
             }
+        }
+
+        [Fact]
+        public void EncryptedWriterClosedByItsClientKeepsAllItsText()
+        {
+            var path = Path.GetTempFileName();
+            try
+            {
+                const string text = "<Patient FirstName=\"Ann\" />";
+                var factory = new CryptoTextReaderWriterFactory();
+                var writer = factory.CreateTextWriter(path);
+                writer.Write(text);
+                writer.Close();
+                factory.Dispose();
+
+                using (var reader = new CryptoTextReaderWriterFactory().CreateTextReader(path))
+                {
+                    Assert.Equal(text, reader.ReadToEnd());
+                }
+            }
+            finally
+            {
+                File.Delete(path);
+            }
+        }
+
+        [Fact]
+        public void SortingPutsEqualItemsAndAllOthersInOrder()
+        {
+            var collection = new SortedObservableCollection<int> { 3, 4, 1, 1 };
+
+            collection.Sort(x => x);
+
+            Assert.Equal(new[] { 1, 1, 3, 4 }, collection);
+        }
+
+        [Fact]
+        public void ANormPointKeepsTheFourValuesItIsBuiltWith()
+        {
+            var point = new WideBandNormDataPoint(1000, 1, 2, 3, 4);
+
+            Assert.Equal(new[] { 1.0, 2, 3, 4 }, new[] { point.P1, point.P2, point.P3, point.P4 });
+            Assert.Equal(new[] { 1.0, 2, 3, 4 }, point.Values);
+        }
+
+        [Fact]
+        public void ADefaultedViewModelPropertyWithoutAProviderShowsItsLocalValue()
+        {
+            var defaulted = new DefaultedProperty<int>("Size", null, null, false, 5);
+            var property = new DefaultedViewModelProperty<int>("Size", defaulted, "Size", "Size");
+
+            Assert.Equal(5, property.Value);
+            property.Value = 7;
+            Assert.Equal(7, property.Value);
+        }
+
+        [Fact]
+        public void OptionsAndConfigurationPropertiesEqualByNameAreFoundInAHashSet()
+        {
+            Assert.Contains(new Option("Right"), new HashSet<Option> { new Option("Right") });
+            Assert.Contains(new ConfigurationProperty { PropertyMoniker = "Title" }, new HashSet<ConfigurationProperty> { new ConfigurationProperty { PropertyMoniker = "Title" } });
         }
 
         [Fact]

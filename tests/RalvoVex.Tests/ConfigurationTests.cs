@@ -1,8 +1,14 @@
 using System.IO;
 using System.Linq;
+using System.Xml.Linq;
 using TestSupport;
+using ValbeLia.GaldaLin.Domain.Model;
 using ValbeLia.IxtadorCore.Domain.Model;
 using ValbeLia.IxtadorCore.Domain.ModelProperties;
+using ValbeLia.IxtadorCore.Framework;
+using ValbeLia.IxtadorCore.Util;
+using ValbeLia.IxtadorCore.Xml;
+using ValbeLia.IxtadorSuiteCore.Configuration;
 using ValbeLia.IxtadorSuiteCore.Configuration.Suite;
 using ValbeLia.IxtadorSuiteCore.Domain.ModelEntities;
 using Xunit;
@@ -82,6 +88,39 @@ namespace RalvoVex.Tests
             Assert.Equal(primaryEar, GeneralConfiguration.CreateGeneralConfiguration().PrimaryEar);
             Assert.Equal(string.Empty, VideoOtoscopeConfiguration.CreateVideoOtoscopeConfiguration().PrimaryCamera);
             Assert.Equal(FieldNames.PatientId.Key, CortiConfiguration.CreateCortiConfiguration().Identifier1FieldKey);
+        }
+
+        [Fact]
+        public void AReportConfigurationStoredAsVersion10OrWithoutAVersionKeepsItsSettings()
+        {
+            Directory.CreateDirectory(ConfigurationUtil.IxtadorSuiteRepositoryPath);
+            new ReportConfiguration { ReportFont = "Courier New", ReportBold = true }.Save();
+            var stored = XElement.Load(ConfigurationUtil.ReportConfigurationFilePath);
+
+            foreach (var version in new[] { "1.0", null })
+            {
+                stored.SetAttributeValue("Version", version);
+                stored.Save(ConfigurationUtil.ReportConfigurationFilePath);
+                var loaded = ReportConfiguration.CreateReportConfiguration();
+                Assert.Equal(("Courier New", true), (loaded.ReportFont, loaded.ReportBold));
+            }
+        }
+
+        [Fact]
+        public void AnAudiogramTableStoredAsVersion10Or11KeepsItsTransducer()
+        {
+            foreach (var (version, transducer, expected) in new[] { ("1.0", "B71HighImpedance", TransducerTypes.BC), ("1.1", "FreeFieldLine", TransducerTypes.Speakers) })
+            {
+                var stored = XElement.Parse(SerializableUtil.Serialize(new AudiogramTableConfiguration()));
+                stored.SetAttributeValue("Version", version);
+                stored.SetAttributeValue("TransducerType", null);
+                stored.SetAttributeValue("Transducer", transducer);
+
+                using (var source = new ObjectSource(new XmlDeserializer(stored), SuiteObjectFactory.Instance))
+                {
+                    Assert.Same(expected, new AudiogramTableConfiguration(source).TransducerType);
+                }
+            }
         }
     }
 }

@@ -282,6 +282,11 @@ namespace ValbeLia.IxtadorCoreReporting.Model
         public void ResetIsChanged()
         {
             propertyFactory.ResetIsChanged();
+            origHeight = this.Height;
+            origWidth = this.Width;
+            origXPosition = this.Position.X;
+            origYPosition = this.Position.Y;
+            origZIndex = this.ZIndex;
         }
 
         /// <summary>
@@ -291,7 +296,9 @@ namespace ValbeLia.IxtadorCoreReporting.Model
         {
             foreach (TemplateComponent templateComponent in deletedComponents)
             {
-                templateComponent.Delete();
+                // A component removed and then added back is still in use, so it is not deleted.
+                if (!TemplateComponents.Contains(templateComponent))
+                    templateComponent.Delete();
             }
             deletedComponents.Clear();
 

@@ -56,14 +56,15 @@ namespace ValbeLia.Source.ValbeLia.GalvoTor.GUI
             // The icon is written into the stream so BitmapFrame can decode it as an image source
             // for WPF.
             iconBitmap.Save(iconStream);
+            iconStream.Position = 0;
 
             // WindowIcon is static, so each new instance replaces the icon shared by all
             // instances.
             WindowIcon = BitmapFrame.Create(iconStream);
 
-            RegisterClassCommandBinding(typeof(SerialSettingsViewModel), OkCommand, OkExecuted, null);
-            RegisterClassCommandBinding(typeof(SerialSettingsViewModel), CancelCommand, CancelExecuted, null);
-            RegisterClassCommandBinding(typeof(SerialSettingsViewModel), BrowseCommand, BrowseExecuted, null);
+            RegisterClassCommandBinding(typeof(DevicePdfSettingsViewModel), OkCommand, OkExecuted, null);
+            RegisterClassCommandBinding(typeof(DevicePdfSettingsViewModel), CancelCommand, CancelExecuted, null);
+            RegisterClassCommandBinding(typeof(DevicePdfSettingsViewModel), BrowseCommand, BrowseExecuted, null);
         }
 
         #endregion
@@ -108,6 +109,7 @@ namespace ValbeLia.Source.ValbeLia.GalvoTor.GUI
             else
             {
                 DevicePdfSettingsFolder = string.Empty;
+                RaisePropertyChangedEvent(nameof(DevicePdfSettingsFolder));
             }
         }
         #endregion
