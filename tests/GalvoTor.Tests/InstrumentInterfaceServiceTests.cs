@@ -123,20 +123,11 @@ namespace GalvoTor.Tests
             Assert.NotNull(testDataSet?.Element(Ns + "TympanometryDataSet"));
             Assert.Null(testDataSet.Element(Ns + "WbTympDataSet"));
             Assert.Equal(string.Empty, service.GetDataEx((int)LanmeDex.AudioStarPro));
-        }
 
-        [Fact]
-        public void AnOldTympStarClientGetsADateOfBirthAlsoWhenTheSessionHasNoWidebandData()
-        {
-            roadRunnerDevice.Session = new XElement(Ns + "Client",
-                new XElement(Ns + "FirstName", "Jane"),
-                new XElement(Ns + "DateOfBirth", ""),
-                new XElement(Ns + "Session",
-                    new XElement(Ns + "TestDataSet",
-                        new XElement(Ns + "TympanometryDataSet", new XElement(Ns + "TympanometryDataGroup")))));
-
-            var session = XElement.Parse(service.GetDataEx((int)LanmeDex.TympStarPro));
-
+            // A session without wideband data gets its date of birth too.
+            roadRunnerDevice.Session.Descendants(Ns + "WbTympDataSet").Remove();
+            roadRunnerDevice.Session.Element(Ns + "DateOfBirth").Value = "";
+            session = XElement.Parse(service.GetDataEx((int)LanmeDex.TympStarPro));
             Assert.Equal("0001-01-01", session.Element(Ns + "DateOfBirth")?.Value);
         }
 
