@@ -249,9 +249,9 @@ namespace ValbeLia.IxtadorSuiteCore.Domain.Audiometry.Xml
 
                     if (recordedData == null)
                     {
-                        // This returns at once, so the remaining test type and the Stenger
-                        // fallback below are not processed for this session.
-                        return audiometries;
+                        // This skips only the current test type, so the remaining test type and
+                        // the Stenger fallback below are still processed for this session.
+                        continue;
                     }
 
                     bool allowMaskedUnmaskedCohabit;
