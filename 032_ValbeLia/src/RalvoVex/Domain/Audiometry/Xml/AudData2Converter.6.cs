@@ -129,7 +129,7 @@ namespace ValbeLia.IxtadorSuiteCore.Domain.Audiometry.Xml
                         // This reads Limits as they stand now, so NoiseLimits must come before
                         // NoiseLevelAverages in the document.
                         var limits = noiseMonitoring.Limits.ToList();
-                        for (var i = 0; i < limits.Count; i++)
+                        for (var i = 0; i < limits.Count && i < averageLevels.Count; i++)
                         {
                             if (Equals(averageLevels[i].Frequency, limits[i].Frequency))
                             {
@@ -158,13 +158,13 @@ namespace ValbeLia.IxtadorSuiteCore.Domain.Audiometry.Xml
                             switch (key)
                             {
                                 case "MaxLimit":
-                                    noiseMonitoring.MaxLimit = Convert.ToDouble(noiseLimitMaxValue[1]);
+                                    noiseMonitoring.MaxLimit = Convert.ToDouble(noiseLimitMaxValue[1], CultureInfo.InvariantCulture);
                                     break;
                                 case "ExceededMaxCount":
                                     noiseMonitoring.MaxCount = Convert.ToInt32(noiseLimitMaxValue[1]);
                                     break;
                                 case "ExceededMaxPercent":
-                                    noiseMonitoring.MaxPercent = Convert.ToDouble(noiseLimitMaxValue[1]);
+                                    noiseMonitoring.MaxPercent = Convert.ToDouble(noiseLimitMaxValue[1], CultureInfo.InvariantCulture);
                                     break;
                                 case "TotalTestTime":
                                     // A time such as "TotalTestTime:1:05:30" splits into four
@@ -221,7 +221,7 @@ namespace ValbeLia.IxtadorSuiteCore.Domain.Audiometry.Xml
                             {
                                 exceededAlert.Frequency = Convert.ToInt32(alert[0]);
                                 exceededAlert.AlertCount = Convert.ToInt32(alert[1]);
-                                exceededAlert.AlertPercent = Convert.ToDouble(alert[2]);
+                                exceededAlert.AlertPercent = Convert.ToDouble(alert[2], CultureInfo.InvariantCulture);
                             }
                             exceededAlerts.Add(exceededAlert);
                         }
@@ -313,7 +313,7 @@ namespace ValbeLia.IxtadorSuiteCore.Domain.Audiometry.Xml
                 }
                 if (limitValue.Count == 2)
                 {
-                    limit.Limit = Convert.ToDouble(limitValue[1]);
+                    limit.Limit = Convert.ToDouble(limitValue[1], CultureInfo.InvariantCulture);
                 }
                 limits.Add(limit);
             }
@@ -399,7 +399,7 @@ namespace ValbeLia.IxtadorSuiteCore.Domain.Audiometry.Xml
                     }
                     if (Equals(key, "NoiseLevel"))
                     {
-                        alert.NoiseLevel = Convert.ToDouble(alertValue[1]);
+                        alert.NoiseLevel = Convert.ToDouble(alertValue[1], CultureInfo.InvariantCulture);
                     }
                 }
             }
