@@ -303,7 +303,7 @@ namespace ValbeLia.IxtadorSuiteCore.Domain.ModelEntities
 			if(e.PropertyName == PrincipalHolder<IFlexConfiguration>.PrincipalPropertyName)
 				RaisePropertyChangedEvent(FlexConfigurationPropertyName);
 
-			reportConfigurationPrincipalHolder.Principal.Save();
+			flexConfigurationPrincipalHolder.Principal.Save();
 		}
 
 	    /// <summary>
