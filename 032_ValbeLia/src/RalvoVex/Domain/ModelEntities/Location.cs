@@ -94,7 +94,7 @@ namespace ValbeLia.IxtadorSuiteCore.Domain.ModelEntities
             propertyFactory.ResetIsChanged();
         }
 
-        public string ToString() {
+        public override string ToString() {
             return nameProperty.Value;
         }
 
