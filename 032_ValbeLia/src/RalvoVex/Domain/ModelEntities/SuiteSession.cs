@@ -99,9 +99,9 @@ namespace ValbeLia.IxtadorSuiteCore.Domain.ModelEntities
             transientPropertyFactory = new PropertyFactory<SuiteSession>(OnPropertyChangedEvent);
 
             transientPropertyFactory.CreateProperty(AlternativeIdPropertyName, out alternativeIdProperty, initialValueChooser.Choose(x => x.AlternativeId));
-            transientPropertyFactory.CreateProperty(AlternativeIdPropertyName, out audiometrySessionIdProperty, initialValueChooser.Choose(x => x.AudiometrySessionId));
-            transientPropertyFactory.CreateProperty(AlternativeIdPropertyName, out tympanometrySessionIdProperty, initialValueChooser.Choose(x => x.TympanometrySessionId));
-            transientPropertyFactory.CreateProperty(AlternativeIdPropertyName, out oaeScreenerSessionIdProperty, initialValueChooser.Choose(x => x.OaeScreenerSessionId));
+            transientPropertyFactory.CreateProperty(GetPropertyName(x => x.AudiometrySessionId), out audiometrySessionIdProperty, initialValueChooser.Choose(x => x.AudiometrySessionId));
+            transientPropertyFactory.CreateProperty(GetPropertyName(x => x.TympanometrySessionId), out tympanometrySessionIdProperty, initialValueChooser.Choose(x => x.TympanometrySessionId));
+            transientPropertyFactory.CreateProperty(GetPropertyName(x => x.OaeScreenerSessionId), out oaeScreenerSessionIdProperty, initialValueChooser.Choose(x => x.OaeScreenerSessionId));
 
             MyPropertyChanged += OnMyPropertyChanged;
         }
