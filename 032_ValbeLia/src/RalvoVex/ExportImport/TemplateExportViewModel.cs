@@ -209,7 +209,7 @@ namespace ValbeLia.IxtadorSuiteCore.ExportImport
         /// </summary>
         public bool? CompletionStatus
         {
-            // This is false after Cancel and true once Export has run.
+            // This is false after Cancel or a failed Export and true once Export has succeeded.
             get { return completionStatusProperty.Value; }
         }
 
@@ -490,13 +490,19 @@ namespace ValbeLia.IxtadorSuiteCore.ExportImport
             // RunSynchronously runs the export on the calling thread, so the work whisper stays up
             // until the export ends. ExportTasks catches every exception, so the task never ends
             // faulted.
-            Task task = new Task(() => ExportTasks());
+            bool exported = false;
+            Task task = new Task(() => exported = ExportTasks());
             task.RunSynchronously();
 
             WhisperUtil.CloseWorkWhisper();
 
+            if (!exported)
+            {
+                MessageBoxUtil.ShowWarning(Resources.UnexpectedErrorPhrase ?? "");
+            }
+
             // set completion status
-            completionStatusProperty.Value = true;
+            completionStatusProperty.Value = exported;
         }
 
         /// <summary>
