@@ -140,10 +140,15 @@ namespace ValbeLia.IxtadorSuiteCore.ExportImport
             WhisperUtil.ShowWorkWhisper(ValbeLia.IxtadorSuiteCore.Properties.Resources.ImportingPhrase + "  " + ValbeLia.IxtadorSuiteCore.Properties.Resources.PleaseWaitPhrase, 2.5, 2);
             // RunSynchronously executes the merge on the calling thread, so it has finished before
             // the work whisper is closed.
-            Task work = new Task(() => { MergeTasks(); });
+            Task work = new Task(() => { totalMerged = MergeTasks(); });
             work.RunSynchronously();
 
             WhisperUtil.CloseWorkWhisper();
+            if (!totalMerged)
+            {
+                MessageBoxUtil.ShowWarning(ValbeLia.IxtadorSuiteCore.Properties.Resources.UnexpectedErrorPhrase ?? "");
+                return;
+            }
             WhisperUtil.ShowWhisper(ValbeLia.IxtadorSuiteCore.Properties.Resources.CompletePhrase, 2.5, 2);
             // True marks completion, as opposed to the false set by Cancel.
             completionStatusProperty.Value = true;
@@ -200,6 +205,12 @@ namespace ValbeLia.IxtadorSuiteCore.ExportImport
             exportedTemplates.ForEach(t => t.Template.Dispose());
             exportedTemplates.Clear();
             exportedComments.Clear();
+            exportedPhysicians.Clear();
+            exportedExaminers.Clear();
+            exportedLocations.Clear();
+            exportedReliabilities.Clear();
+            exportedFacilityCount = 0;
+            this.fileContainsFacilityProperty.Value = false;
             templateInfoList.Clear();
             this.fileContainsCommentsProperty.Value = false;
             this.fileContainsLocationsProperty.Value = false;
@@ -389,7 +400,8 @@ namespace ValbeLia.IxtadorSuiteCore.ExportImport
             }
 
             // Unlike templates, any conversion error in the extractions below is rethrown. This
-            // aborts the rest of the load and leaves the remaining lists and flags as they were.
+            // aborts the rest of the load and leaves the remaining lists and flags empty, as
+            // ClearValues left them.
             exportedComments = ExtractComments(doc);
             fileContainsCommentsProperty.Value = exportedComments.Count > 0;
 
