@@ -21,8 +21,8 @@ namespace ValbeLia.IxtadorSuiteCore.Framework
 
 
         /// <summary>
-        /// Both the list and the MustEqualOneOf constraint take the given sequence, so the sequence
-        /// is read twice.
+        /// The given sequence is copied into the list once, and the MustEqualOneOf constraint
+        /// takes that list.
         /// </summary>
         public ItemSelector(IEnumerable<TType> selectableItems, TType initialSelectedItem)
         {
@@ -34,7 +34,7 @@ namespace ValbeLia.IxtadorSuiteCore.Framework
             // The constraint limits SelectedItem to the items passed here, and the initial
             // selection goes through the same property.
             factory.CreateProperty(SelectedItemPropertyName, out selectedItemPoperty,
-                                   new MustEqualOneOf<TType>(selectableItems), initialSelectedItem);
+                                   new MustEqualOneOf<TType>(this.selectableItems), initialSelectedItem);
         }
 
         public TType SelectedItem
