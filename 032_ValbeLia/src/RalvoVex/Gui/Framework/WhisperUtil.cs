@@ -51,8 +51,9 @@ namespace ValbeLia.IxtadorSuiteCore.Gui.Framework
             {
                 var d = duration <= 0 ? 2.5 : duration;
                 var s = start <= 0 || start > d ? d - 0.5 : start;
-                // Each call replaces the stored window, so CloseWorkWhisper closes only the most
-                // recently shown one.
+                // Each call closes the stored window before replacing it, so at most one work
+                // whisper is open and CloseWorkWhisper closes it.
+                workWindow.Close();
                 workWindow = CreateWorkWindow(viewmodel, d, s);
                 workWindow.Show();
             }
@@ -136,7 +137,7 @@ namespace ValbeLia.IxtadorSuiteCore.Gui.Framework
         }
         /// <summary>
         /// No Completed or dismiss handlers are attached, so this window closes only through
-        /// CloseWorkWhisper.
+        /// CloseWorkWhisper or the next ShowWorkWhisper.
         /// </summary>
         private static Window CreateWorkWindow(WhisperViewModel viewModel, double duration, double start)
         {
