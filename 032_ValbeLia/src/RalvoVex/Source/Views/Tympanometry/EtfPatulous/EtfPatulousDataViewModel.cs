@@ -81,6 +81,13 @@ namespace ValbeLia.IxtadorSuiteCore.Source.Views.Tympanometry.EtfPatulous
             }
             
             earProperty.Value = tympanometry.Ear;
+            if (!tympanometry.EtfPatulousData.Any())
+            {
+                UpdateNoMatchingData();
+                etfPatulousChartViewModel.UpdateData(tympanometry);
+                return;
+            }
+
             // The status ends with the ear's first letter. For example, moniker M with Ear.Right
             // gives "M - R". All labels read only the first data entry.
             immittanceStatusProperty.Value = $"{tympanometry.EtfPatulousData.First().Immittance.Moniker} - {tympanometry.Ear.ToString().Substring(0, 1)}";
