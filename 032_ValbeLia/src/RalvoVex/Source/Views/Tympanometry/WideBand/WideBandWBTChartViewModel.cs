@@ -699,6 +699,21 @@ namespace ValbeLia.IxtadorSuiteCore.Source.Views.Tympanometry.WideBand
         }
 
         /// <summary>
+        /// Creates an empty chart line with the same style as the given one.
+        /// </summary>
+        /// <param name="template">The chart line whose style is copied.</param>
+        private static TympanometryChartLine NewChartLineLike(TympanometryChartLine template)
+        {
+            return new TympanometryChartLine
+            {
+                LineStroke = template.LineStroke,
+                LineStrokeThickness = template.LineStrokeThickness,
+                LineDashArray = template.LineDashArray,
+                DataPointCollection = new ObservableCollection<ScatterDataPoint>(),
+            };
+        }
+
+        /// <summary>
         /// Builds the chart lines.
         /// </summary>
         private void BuildChartLines()
@@ -763,8 +778,8 @@ namespace ValbeLia.IxtadorSuiteCore.Source.Views.Tympanometry.WideBand
                     new ObservableCollection<ScatterDataPoint>();
             }
 
-            // The three chart lines above are created once per build and shared by every source
-            // line. Points from all source lines of the same type are appended to one chart line.
+            // Each of the three chart lines above collects the points of one source line. Once a
+            // chart line is added to ChartLines, a fresh line with the same style takes its place.
             WbtAveragePeak wbtAveragePeakToUse = null;
             WideBandGraphLine wideBandGraphLineScreener;
             bool containsWbtAvgLine;
@@ -843,6 +858,7 @@ namespace ValbeLia.IxtadorSuiteCore.Source.Views.Tympanometry.WideBand
                                         if (wideBandAverageChartLine.DataPointCollection.ToList().Count > 0)
                                         {
                                             this.ChartLines.Add(wideBandAverageChartLine);
+                                            wideBandAverageChartLine = NewChartLineLike(wideBandAverageChartLine);
                                         }
                                     }
                                     else if (containsWbtFreqLine)
@@ -850,6 +866,7 @@ namespace ValbeLia.IxtadorSuiteCore.Source.Views.Tympanometry.WideBand
                                         if (wideBandFreqAvgChartLine.DataPointCollection.ToList().Count > 0)
                                         {
                                             this.ChartLines.Add(wideBandFreqAvgChartLine);
+                                            wideBandFreqAvgChartLine = NewChartLineLike(wideBandFreqAvgChartLine);
                                         }
                                     }
                                     else if (containsWbtCustomAvgLine)
@@ -857,6 +874,7 @@ namespace ValbeLia.IxtadorSuiteCore.Source.Views.Tympanometry.WideBand
                                         if (wideBandCustomFreqAvgChartLine.DataPointCollection.ToList().Count > 0)
                                         {
                                             this.ChartLines.Add(wideBandCustomFreqAvgChartLine);
+                                            wideBandCustomFreqAvgChartLine = NewChartLineLike(wideBandCustomFreqAvgChartLine);
                                         }
                                     }
                                 }
@@ -960,6 +978,7 @@ namespace ValbeLia.IxtadorSuiteCore.Source.Views.Tympanometry.WideBand
                                         if (wideBandAverageChartLine.DataPointCollection.ToList().Count > 0)
                                         {
                                             this.ChartLines.Add(wideBandAverageChartLine);
+                                            wideBandAverageChartLine = NewChartLineLike(wideBandAverageChartLine);
                                         }
                                     }
                                     else if (containsWbtFreqLine)
@@ -967,12 +986,14 @@ namespace ValbeLia.IxtadorSuiteCore.Source.Views.Tympanometry.WideBand
                                         if (wideBandFreqAvgChartLine.DataPointCollection.ToList().Count > 0)
                                         {
                                             this.ChartLines.Add(wideBandFreqAvgChartLine);
+                                            wideBandFreqAvgChartLine = NewChartLineLike(wideBandFreqAvgChartLine);
                                         }
                                     }
                                     else if (containsWbtCustomAvgLine
                                              && wideBandCustomFreqAvgChartLine.DataPointCollection.ToList().Count > 0)
                                     {
                                         this.ChartLines.Add(wideBandCustomFreqAvgChartLine);
+                                        wideBandCustomFreqAvgChartLine = NewChartLineLike(wideBandCustomFreqAvgChartLine);
                                     }
                                 }
                             }
