@@ -58,6 +58,7 @@ namespace ValbeLia.IxtadorSuiteCore.Util
             // setup reused event handlers
             Loaded += MainWindow_Loaded;
             Unloaded += MainWindow_Unloaded;
+            _radRichTextBox.PreviewKeyUp += RadRichTextBox_OnPreviewKeyUp;
 
             _fontSize.ItemsSource = FontSizes;
 
@@ -440,6 +441,11 @@ namespace ValbeLia.IxtadorSuiteCore.Util
                     // The caret is moved to the end so that typing after a load appends to the
                     // existing comment.
                     editControl._radRichTextBox.Document.CaretPosition.MoveToLastPositionInDocument();
+
+                    if (editControl.currentEditControl != null)
+                    {
+                        editControl.AssociateDocumentEvents();
+                    }
                 }
                 catch (Exception ex)
                 {
@@ -448,6 +454,11 @@ namespace ValbeLia.IxtadorSuiteCore.Util
                     Logger.Error(ex.Message);
                     Logger.Error("Invalid rich text used during RtfFormatProvider.Import; using empty comment");
                     editControl._radRichTextBox.Document = new RadDocument();
+
+                    if (editControl.currentEditControl != null)
+                    {
+                        editControl.AssociateDocumentEvents();
+                    }
                 }
             }
         }
@@ -967,7 +978,8 @@ namespace ValbeLia.IxtadorSuiteCore.Util
 
         private void _radRichTextBox_OnPreviewKeyDown(object sender, KeyEventArgs e)
         {
-            // A key already recorded is ignored. The list is emptied only when Ctrl+N is seen.
+            // A key already recorded, as while it is held down, is ignored. A key leaves the list
+            // on release, and the whole list is emptied when Ctrl+N is seen.
             if (pressedKeys.Contains(e.Key))
             {
                 return;
@@ -982,6 +994,18 @@ namespace ValbeLia.IxtadorSuiteCore.Util
                 // Marking Ctrl+N handled stops the rich text box from acting on it.
                 e.Handled = true;
             }
+        }
+
+        private void RadRichTextBox_OnPreviewKeyUp(object sender, KeyEventArgs e)
+        {
+            pressedKeys.Remove(e.Key);
+        }
+
+        private void AssociateDocumentEvents()
+        {
+            _radRichTextBox.Document.DocumentContentChanged += DocumentOnDocumentContentChanged;
+            _radRichTextBox.Document.Selection.SelectionChanged += OnDocumentSelectionChanged;
+            _radRichTextBox.Document.CaretPosition.PositionChanged += CaretPositionOnPositionChanged;
         }
     }
 }
