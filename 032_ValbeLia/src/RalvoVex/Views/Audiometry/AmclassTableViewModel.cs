@@ -155,7 +155,7 @@ namespace ValbeLia.IxtadorSuiteCore.Views.Audiometry
 
             // Only the first entry for each ear is shown. Later entries for the same ear are
             // ignored.
-            var classification = amclassClassifications.FirstOrDefault(x => x.EarSide.Equals(ear));
+            var classification = amclassClassifications.FirstOrDefault(x => Equals(x.EarSide, ear));
             if (classification == null) return null;
             return new AmclassTableViewData(classification);
         }
