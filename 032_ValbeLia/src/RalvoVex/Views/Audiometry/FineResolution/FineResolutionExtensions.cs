@@ -164,7 +164,7 @@ namespace ValbeLia.IxtadorSuiteCore.Views.Audiometry.FineResolution
         /// </summary>
         public static string ToAdditionalDetails(this AudTonePointRecord pointRecord, ConductionType type)
         {
-            if (pointRecord.VibroTactile || pointRecord.VibroTactileSpecified)
+            if (pointRecord.VibroTactileSpecified && pointRecord.VibroTactile)
             {
                 return "Vibrotactile";
             }
