@@ -86,7 +86,10 @@ namespace ValbeLia.IxtadorSuiteCore.Views.Audiometry.FineResolution
                 viewModel.PropertyChanged -= OnOriginalViewModelPropertyChanged;
             }
 
-            FineResolutionList?.Clear();
+            if (viewModel == null || !ReferenceEquals(FineResolutionList, viewModel.FineResolutionList))
+            {
+                FineResolutionList?.Clear();
+            }
         }
 
         private void OnOriginalViewModelPropertyChanged(object sender, PropertyChangedEventArgs e)
