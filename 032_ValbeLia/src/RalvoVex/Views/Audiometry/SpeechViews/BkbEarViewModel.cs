@@ -124,7 +124,7 @@ public class BkbEarViewModel : ViewModel
             return;
         }
 
-        BkbSinData bkbSinData = audSession.AudData.BkbSinData;
+        BkbSinData bkbSinData = audSession.AudData?.BkbSinData;
         if (bkbSinData == null)
         {
             this.Group1SnrLossAverage = null;
