@@ -302,21 +302,22 @@ namespace ValbeLia.IxtadorSuiteCore.Views.Audiometry
         {
             if (Equals(propertyName, "Ear"))
             {
-                MaskingGridViewModel.Ear = Ear;
+                var primaryEar = Equals(Ear, Ear.Both) ? Ear.Right : Ear;
+                MaskingGridViewModel.Ear = primaryEar;
                 MaskingGridViewModel.UpdateData();
-                PtaSiiViewModel.Ear = Ear;
+                PtaSiiViewModel.Ear = primaryEar;
                 PtaSiiViewModel.UpdateData();
 
-                // The secondary panels take the opposite ear of whatever Ear now holds. Here the
-                // primary panels receive Ear unchanged, not mapped to Right as in the constructor.
+                // The secondary panels take the opposite ear of the primary panels. As in the
+                // constructor, the primary panels receive Right when Ear is Both.
                 if (MaskingGridSecondaryViewModel != null)
                 {
-                    MaskingGridSecondaryViewModel.Ear = EarUtil.GetOtherEar(Ear);
+                    MaskingGridSecondaryViewModel.Ear = EarUtil.GetOtherEar(primaryEar);
                     MaskingGridSecondaryViewModel.UpdateData();
                 }
                 if (PtaSiiSecondaryViewModel != null)
                 {
-                    PtaSiiSecondaryViewModel.Ear = EarUtil.GetOtherEar(Ear);
+                    PtaSiiSecondaryViewModel.Ear = EarUtil.GetOtherEar(primaryEar);
                     PtaSiiSecondaryViewModel.UpdateData();
                 }
             }
