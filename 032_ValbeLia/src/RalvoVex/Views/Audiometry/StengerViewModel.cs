@@ -49,6 +49,7 @@ namespace ValbeLia.IxtadorSuiteCore.Views.Audiometry
 
             sessionHolder.Add(x => x.Tests, OnSessionTestsChangeEvent);
             sessionHolder.Add(x => x.IsEditable, OnSessionIsEditableChangedEvent);
+            stengerHolder.Add(x => x.Stenger, OnStengerChangedEvent);
 
             UpdateData();
         }
@@ -190,6 +191,17 @@ namespace ValbeLia.IxtadorSuiteCore.Views.Audiometry
         private void OnSessionIsEditableChangedEvent(object sender, PropertyChangedEventArgs e)
         {
             DetermineIsEditable();
+        }
+
+        private void OnStengerChangedEvent(object sender, PropertyChangedEventArgs e)
+        {
+            var session = sessionHolder?.Principal;
+            var stengerTest = stengerHolder.Principal;
+            if (stengerTest == null || session == null || session.SessionContainsEvnoVik || !object.Equals(testType, TestType.Speech))
+                return;
+            var speech = session.FindTest<Speech>();
+            if (speech != null && !object.Equals(speech.Stenger, stengerTest.Stenger))
+                speech.Stenger = stengerTest.Stenger;
         }
         
         private void DetermineIsEditable()
