@@ -403,11 +403,14 @@ namespace ValbeLia.IxtadorSuiteCore.Views.MultiHz
                         // deltas.
                         XyPair deltaZeroPairForDeltaCompliance = xyPoints.First();
 
-                        // First throws InvalidOperationException when no point lies within 0.1 of
-                        // PeakPressure.Value, so every raw tympanometry with points must contain
-                        // one near the standard peak. For a peak of -50, only X between -50.1 and
+                        // A raw tympanometry with no point within 0.1 of PeakPressure.Value adds
+                        // no chart point. For a peak of -50, only X between -50.1 and
                         // -49.9 matches. The same peak is used for every probe tone.
-                        XyPair xy1 = xyPoints.ToList().First(x => Math.Abs(x.X - PeakPressure.Value) < 0.1);
+                        XyPair xy1 = xyPoints.ToList().FirstOrDefault(x => Math.Abs(x.X - PeakPressure.Value) < 0.1);
+                        if (xy1 == null)
+                        {
+                            continue;
+                        }
                         // The compliance delta is the immittance at the peak point minus the
                         // immittance at the first point of the sweep, both under the delta
                         // admittance status. 1.2 at the peak and 0.4 at the start give 0.8.
@@ -462,12 +465,16 @@ namespace ValbeLia.IxtadorSuiteCore.Views.MultiHz
                 int frequencyIn = MultiHzProbeTone.ProbeToneIntTuples.Where(tuple => Equals(tuple.Item1,
                     multiHzTympanometry.ResonanceTympanometry.MultiHzProbeTone)).Select(tuple => tuple.Item2).FirstOrDefault();
 
-                foreach (var chartValue in doubleTympanometryChartLeftEarLineCompliance.DataPointCollection)
+                DeltaValueInCompliance = double.NaN;
+                DeltaValueInPhase = double.NaN;
+                DeltaComplianceString = string.Empty;
+                DeltaPhaseString = string.Empty;
+
+                foreach (var chartValue in doubleTympanometryChartLeftEarLineCompliance.DataPointCollection ?? Enumerable.Empty<ScatterDataPoint>())
                 {
                     // Both sides come from an int converted to double, so exact equality holds for
                     // a matching tone. Only the first point at the resonance frequency is used.
-                    // When none matches, the delta value keeps its previous value and the string
-                    // set at the top of the method stays.
+                    // When none matches, the delta value stays NaN and the string stays empty.
                     if (chartValue.XValue.Equals(Convert.ToDouble(frequencyIn)))
                     {
                         // A null YValue becomes NaN, which the string helper shows as empty.
@@ -476,7 +483,7 @@ namespace ValbeLia.IxtadorSuiteCore.Views.MultiHz
                         break;
                     }
                 }
-                foreach (var chartValue in doubleTympanometryChartLeftEarLinePhase.DataPointCollection)
+                foreach (var chartValue in doubleTympanometryChartLeftEarLinePhase.DataPointCollection ?? Enumerable.Empty<ScatterDataPoint>())
                 {
                     if (chartValue.XValue.Equals(Convert.ToDouble(frequencyIn)))
                     {
