@@ -136,6 +136,7 @@ namespace ValbeLia.IxtadorSuiteCore.Views.OAE
 			// into 0, but this table does not.
 			Emission = data.Emission;
 			NF = data.NF;
+			NumberOfBlockAcceptedPercent = data.NumberOfBlockAcceptedPercent;
 			SNR = data.SNR;
 			// An Error result is shown as NoResult in the table. Every other result passes through
 			// unchanged.
