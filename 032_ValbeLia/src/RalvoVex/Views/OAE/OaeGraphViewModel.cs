@@ -160,7 +160,7 @@ namespace ValbeLia.IxtadorSuiteCore.Views.OAE
             // frequency label. This changes the test object that was passed in.
             if (this.IsDesignMode && !oaeTest.TestDataList.Any())
             {
-                oaeTest.TestDataList = CreateDefaultDataList();
+                oaeTest.TestDataList = CreateDefaultDataList(oaeTest.Protocol);
             }
 
             OaeTestViewModel vm;
@@ -191,9 +191,9 @@ namespace ValbeLia.IxtadorSuiteCore.Views.OAE
             return vm;
         }
 
-        private IEnumerable<TestData> CreateDefaultDataList()
+        private IEnumerable<TestData> CreateDefaultDataList(string protocol)
         {
-            return ProtocolFrequencyLabelsMapper.Lookup(this.testViewModel.OaeScreenerTest.Protocol)
+            return ProtocolFrequencyLabelsMapper.Lookup(protocol)
                 .Select(f => new TestData
                 {
                     FrequencyLabel = f,
