@@ -365,7 +365,7 @@ namespace ValbeLia.IxtadorSuiteCore.Views.OAE
             var showBarChart = graphOptions.BarChart.IsSelected;
             var showDataTable = graphOptions.DataTable.IsSelected;
 
-            var test = dataProvider?.Session.FindTest<OAEScreenerTest>();
+            var test = dataProvider?.Session?.FindTest<OAEScreenerTest>();
             // Every graph uses the first test found in the session; it counts as verbose when it
             // has more than MidLabelsCount frequency labels.
             var isVerboseOaeGraph = test != null && test.FrequencyLabels.Count() > FrequencyLabel.MidLabelsCount;
