@@ -215,8 +215,12 @@ namespace ValbeLia.IxtadorSuiteCore.Views.Reflex.ARLT
             if (peakPoint != null)
             {
                 // X is half of XAxisMaximum, not the peak's own X; for example, 1000 gives 500. If
-                // the record has no peak, PeakPoint keeps its value from the previous call.
+                // the record has no peak, PeakPoint is cleared.
                 PeakPoint = new XyPair(tympanometry.XAxisMaximum / 2, IsTympStarPro ? ImmittanceCalculator.GetImmittance(peakPoint.Y, peakPoint.Phase, tympanometry.AdmittanceStatus) : peakPoint.Y);
+            }
+            else
+            {
+                PeakPoint = null;
             }
 
             foreach (var latencyResult in tympanometry.LatencyResults)
