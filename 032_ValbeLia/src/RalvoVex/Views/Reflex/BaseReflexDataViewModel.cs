@@ -93,6 +93,7 @@ namespace ValbeLia.IxtadorSuiteCore.Views.Reflex
         {
             earProperty.Value = copy.Ear;
             probeToneProperty.Value = copy.ProbeTone;
+            stimulusProperty.Value = copy.Stimulus;
             stimulusEarProperty.Value = copy.StimulusEar;
             immittanceProperty.Value = copy.Immittance;
             intensityProperty.Value = copy.intensityProperty.Value;
@@ -100,7 +101,7 @@ namespace ValbeLia.IxtadorSuiteCore.Views.Reflex
             stimulusLabelProperty.Value = copy.stimulusLabelProperty.Value;
             originalDeviceProperty.Value = copy.originalDeviceProperty.Value;
 
-            if (immittanceProperty != null)
+            if (immittanceProperty.Value != null)
             {
                 // Seeds the plain immittance text without the ear letter. The getter builds the
                 // full form on its next read.
