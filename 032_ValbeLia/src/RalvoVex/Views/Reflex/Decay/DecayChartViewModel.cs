@@ -63,8 +63,8 @@ namespace ValbeLia.IxtadorSuiteCore.Views.Reflex.Decay
                 out this.contralateralEarSideProperty);
             this.propertyFactory.CreateProperty(StimulusEarPropertyName, out this.stimulusEarProperty);
 
-            // This list must exist from the start because UpdateData adds to it rather than
-            // assigning a new list.
+            // This list exists from the start so FiftyPercentLine is never null before the first
+            // update.
             this.propertyFactory.CreateProperty(
                 FiftyPercentPropertyName,
                 out this.fiftyPercentLineProperty,
@@ -199,16 +199,19 @@ namespace ValbeLia.IxtadorSuiteCore.Views.Reflex.Decay
             this.reflexPointsProperty.Value = this.GetReflexPoints(tympanometry.XyPairs, tympanometry.AdmittanceStatus);
 
             // Without a selected trace no 50% line is added.
+            var fiftyPercentLine = new List<XyPair>();
             if (tympanometry.SelectedTrace != null)
             {
                 // A horizontal line at half the selected trace amplitude across the full time
-                // range, e.g. amplitude 0.4 draws y = 0.2 from 0 to Timebase. The points are added
-                // to the existing list and the property value itself is not replaced.
-                this.fiftyPercentLineProperty.Value.Add(
+                // range, e.g. amplitude 0.4 draws y = 0.2 from 0 to Timebase. The points go into
+                // a new list that replaces the property value on each update.
+                fiftyPercentLine.Add(
                     new XyPair(0, tympanometry.SelectedTrace.Amplitude / 2));
-                this.fiftyPercentLineProperty.Value.Add(
+                fiftyPercentLine.Add(
                     new XyPair(this.xAxisRangeProperty.Value.Maximum, tympanometry.SelectedTrace.Amplitude / 2));
             }
+
+            this.fiftyPercentLineProperty.Value = fiftyPercentLine;
 
             // Intensity comes from the first trace, not the selected one. With no traces the
             // previous intensity is kept.
