@@ -161,13 +161,19 @@ namespace ValbeLia.IxtadorSuiteCore.Views.Reflex.Decay
             originalDeviceProperty.Value = tympanometry.OriginatingDevice;
 
             intensityUnitProperty.Value = tympanometry.IntensityUnit;
-            // Intensity, amplitude and the amplitude string are assigned only when a trace is
-            // selected. Otherwise they keep whatever they held before this call.
+            // Intensity, amplitude and the amplitude string are taken from the selected trace.
+            // Without a selected trace they are cleared to their no data values.
             if (tympanometry.SelectedTrace != null)
             {
                 intensityProperty.Value = tympanometry.SelectedTrace.Intensity;
                 amplitudeProperty.Value = tympanometry.SelectedTrace.Amplitude;
                 amplitudeStringProperty.Value = AmplitudeUtil.GetAmplitudeString(tympanometry.SelectedTrace.Amplitude);
+            }
+            else
+            {
+                intensityProperty.Value = null;
+                amplitudeProperty.Value = 0;
+                amplitudeStringProperty.Value = Resources.NoDataPhrase;
             }
             decayTimeProperty.Value = tympanometry.FiftyPercentDecayTime;
             // The decay phrase and the formatted fifty percent decay time are joined with a single
