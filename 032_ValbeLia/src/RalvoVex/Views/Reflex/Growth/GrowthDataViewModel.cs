@@ -285,6 +285,12 @@ namespace ValbeLia.IxtadorSuiteCore.Views.Reflex.Growth
 				list2 = list;
 			}
 			DisplayReflexes = list2;
+			foreach (ReflexChartViewModel viewModel in ViewModels)
+			{
+				viewModel?.Dispose();
+			}
+			ViewModels.Clear();
+			SelectedChart = null;
 			foreach (ReflexThresholdTympanometry item in list2)
 			{
 				// The ear is written onto the test's own reflex before it is copied, so each chart
@@ -306,8 +312,8 @@ namespace ValbeLia.IxtadorSuiteCore.Views.Reflex.Growth
 					reflexChartViewModel.UpdateData(reflex, yAxisRange, invertReflexGraph: false);
 				}
 				ViewModels.Add(reflexChartViewModel);
-				yAxisRange.Dispose();
 			}
+			yAxisRange.Dispose();
 			ShowScrollButtons = ViewModels.Count > 3 && !IsDesignMode;
 			// Selects the chart after the marked one, or the marked one itself when it is last.
 			// With five charts, marked index 1 selects index 2, and marked index 4 selects index
@@ -337,9 +343,9 @@ namespace ValbeLia.IxtadorSuiteCore.Views.Reflex.Growth
 					// Appends the ear's first letter, so Left gives " - L".
 					reflexDeflectionStringProperty.Value = reflexDeflectionStringProperty.Value + " - " + Ear.ToString().Substring(0, 1);
 				}
-				// When nothing is selected, this needs at least one chart, since Last() throws on
-				// an empty collection.
-				SelectedChart = SelectedChart ?? ViewModels.Last();
+				// When nothing is selected, the last chart is taken, or none when there are no
+				// charts.
+				SelectedChart = SelectedChart ?? ViewModels.LastOrDefault();
 			}
 		}
 
