@@ -368,9 +368,9 @@ namespace ValbeLia.IxtadorSuiteCore.Views.Reflex
                 var first = ReflexPoints.First();
                 var last = ReflexPoints.Last();
 
-                // The x range is rounded up at both ends from the first and last points. This
-                // assumes the points come in x order. Points 0.02..1.98 give 1..2.
-                xAxisRangeProperty.Value = new DoubleRange(Math.Ceiling(first.X), Math.Ceiling(last.X));
+                // The x range is rounded down at the start and up at the end from the first and
+                // last points. This assumes the points come in x order. Points 0.02..1.98 give 0..2.
+                xAxisRangeProperty.Value = new DoubleRange(Math.Floor(first.X), Math.Ceiling(last.X));
 
                 // A null OriginatingDevice is scaled like Allegro.
                 if (Equals(reflexTympanometry.OriginatingDevice, TympanometerTypes.Allegro) ||
