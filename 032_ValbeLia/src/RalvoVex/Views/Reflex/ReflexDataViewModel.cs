@@ -41,6 +41,8 @@ namespace ValbeLia.IxtadorSuiteCore.Views.Reflex
             reflexDeflectionStringProperty.Value = copy.ReflexDeflectionString;
             showThresholdSeekProperty.Value = copy.ShowThresholdSeek;
             showAsteriskProperty.Value = copy.ShowAsterisk;
+            isTestedProperty.Value = copy.IsTested;
+            ReflexResult = copy.ReflexResult;
         }
 
         private void CtorHelper()
