@@ -221,7 +221,10 @@ namespace ValbeLia.IxtadorSuiteCore.Views.Reflex
 		{
 			// Layout is written only when the requested ear differs.
 			if (!ear.Equals(Ear))
+			{
 				configurationHolder.Principal.Layout = ear;
+				Ear = ear;
+			}
 
 			UpdateData(session, probe);
 		}
@@ -257,7 +260,7 @@ namespace ValbeLia.IxtadorSuiteCore.Views.Reflex
 						isAllegro = Equals(test.OriginatingDevice, TympanometerTypes.Allegro);
 						var reflex = test.Reflexes.FirstOrDefault(x => x.Marked && x as TReflexTympanometry != null) as TReflexTympanometry;
 						if (reflex == null)
-							reflex = test.Reflexes.OrderByDescending(g => g.Traces.Any()).OrderByDescending(y=>y.Traces.First().Intensity).FirstOrDefault() as TReflexTympanometry;
+							reflex = test.Reflexes.OrderByDescending(g => g.Traces.Any()).ThenByDescending(y=>y.Traces.Select(t => t.Intensity).FirstOrDefault()).FirstOrDefault() as TReflexTympanometry;
 						// For devices other than TympStar Pro, a reflex is skipped when a
 						// collected one has the same activator and stimulus ear status, or when
 						// both activators are null. TympStar Pro reflexes are always added.
