@@ -231,6 +231,7 @@ namespace ValbeLia.IxtadorSuiteCore.Views.Tympanometry.ETF {
             });
         }
         private void OnLayoutChanged(object sender, PropertyChangedEventArgs e) {
+            etfPerfHolder.Principal = dataProviderHolder.Principal?.Session?.FindTest<EtfPerforatedTympanometry>(x => Equals(x.Ear, configurationHolder.Principal.Layout));
             UpdateData();
             RaisePropertyChangedEvent(nameof(Ear));
         }
