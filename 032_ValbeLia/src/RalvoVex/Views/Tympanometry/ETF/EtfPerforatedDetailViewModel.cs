@@ -168,6 +168,10 @@ namespace ValbeLia.IxtadorSuiteCore.Views.Tympanometry.ETF
                     linesProperty.Add(new EtfPerforatedSummaryData());
                 }
 
+                line1Property.Value = linesProperty[0];
+                line2Property.Value = linesProperty[1];
+                line3Property.Value = linesProperty[2];
+
                 // Without a test the not-detected messages stay off, so an empty screen does not
                 // report a missed point.
                 openPointNotDetectedProperty.Value = false;
