@@ -132,6 +132,9 @@ namespace ValbeLia.IxtadorSuiteCore.Views.Tympanometry.MultiHz
             deltaChartViewModelProperty2.Value.YAxisLabel = Resources.DegreesPhrase;
             // This runs last because it reads every property created above.
             UpdateData(dataProvider.Session);
+            // Subscribed after the charts and the detail panel, so they take a new Layout as their
+            // ear before they are refilled for it.
+            configurationHolder.Principal.PropertyChanged += OnLayoutChanged;
         }
 
         public MultiHzSubTestType SubTestType
@@ -203,6 +206,12 @@ namespace ValbeLia.IxtadorSuiteCore.Views.Tympanometry.MultiHz
             return session.FindTest<MultiHzTympanometry>(t => Equals(t.Ear, configurationHolder.Principal.Layout));
         }
 
+        private void OnLayoutChanged(object sender, PropertyChangedEventArgs e)
+        {
+            if (Equals(e.PropertyName, MultiHzDeltaGraphConfiguration.DeltaGraphLayoutPropertyName))
+                UpdateData(dataProvider.Session);
+        }
+
         public void OnPrincipalsPropertiesChanged(object sender, PropertyChangedEventArgs e)
         {
             var config = sender as MultiHzTympanometryGraphConfiguration;
@@ -226,6 +235,7 @@ namespace ValbeLia.IxtadorSuiteCore.Views.Tympanometry.MultiHz
             if (configurationHolder?.Principal != null)
             {
                 configurationHolder.Principal.PropertyChanged -= OnPrincipalsPropertiesChanged;
+                configurationHolder.Principal.PropertyChanged -= OnLayoutChanged;
             }
 
             configurationHolder?.Dispose();
