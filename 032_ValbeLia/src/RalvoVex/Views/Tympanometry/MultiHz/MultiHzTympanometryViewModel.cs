@@ -261,11 +261,10 @@ namespace ValbeLia.IxtadorSuiteCore.Views.Tympanometry.MultiHz
         public void OnPrincipalsPropertiesChanged(object sender, PropertyChangedEventArgs e)
         {
             var config = sender as MultiHzTympanometryGraphConfiguration;
-            if (config == null || !Equals(e.PropertyName, nameof(config.Layout)))
+            if (config == null || (!Equals(e.PropertyName, nameof(config.Layout)) && !Equals(e.PropertyName, nameof(config.SubTestType))))
                 return;
             // IsDisplay is true only when the configuration's sub test type matches this view
-            // model's type. It is recomputed only when Layout changes, not when SubTestType
-            // changes.
+            // model's type. It is recomputed when Layout or SubTestType changes.
             IsDisplay = Equals(config.SubTestType, SubTestType);
             RaisePropertyChangedEvent(IsDisplayPropertyName);
         }
