@@ -478,9 +478,14 @@ namespace ValbeLia.IxtadorSuiteCore.Views.Tympanometry
                     // succeed.
                     var firstPoint = xyPoints.First();
                     // Requires a point whose X lies within 0.1 of the standard test's peak
-                    // pressure; First throws InvalidOperationException if none does. Each delta is
+                    // pressure; a tone with no such point is skipped. Each delta is
                     // the value at peak pressure minus the value at the first point.
-                    var lastPoint = xyPoints.ToList().First(x => Math.Abs(x.X - peakPressure.Value) < 0.1);
+                    var lastPoint = xyPoints.ToList().FirstOrDefault(x => Math.Abs(x.X - peakPressure.Value) < 0.1);
+
+                    if (lastPoint == null)
+                    {
+                        continue;
+                    }
 
                     double immittanceDelta;
 
@@ -592,7 +597,7 @@ namespace ValbeLia.IxtadorSuiteCore.Views.Tympanometry
             var resFreqCollection = new ObservableCollection<ScatterDataPoint>();
             var resFreqCollection2 = new ObservableCollection<ScatterDataPoint>();
 
-            foreach (var dataPoint in deltaAdmittanceChartLine.DataPointCollection)
+            foreach (var dataPoint in deltaAdmittanceChartLine.DataPointCollection ?? Enumerable.Empty<ScatterDataPoint>())
             {
                 // This is an exact double comparison. It matches only because both X values come
                 // from the same probe-tone table converted the same way. The marker is built only
@@ -627,7 +632,7 @@ namespace ValbeLia.IxtadorSuiteCore.Views.Tympanometry
             var deltaPhaseResFreqCollection = new ObservableCollection<ScatterDataPoint>();
             var resFreqPhaseResFreqCollection2 = new ObservableCollection<ScatterDataPoint>();
 
-            foreach (var dataPoint in deltaPhaseChartLine.DataPointCollection)
+            foreach (var dataPoint in deltaPhaseChartLine.DataPointCollection ?? Enumerable.Empty<ScatterDataPoint>())
             {
                 if (dataPoint.XValue.Equals(Convert.ToDouble(resonanceFrequency)))
                 {
