@@ -50,8 +50,8 @@ namespace ValbeLia.IxtadorSuiteCore.Views.Tympanometry.Screening
         private const double StandardXAxisStep = 100;
         private const double StandardYAxisStep = 0.5;
         private const double ArtifactOffset = 0.0038;
-        private static readonly ScaleRange StandardXAxisRange = new ScaleRange(-400, 200);
-        private static readonly ScaleRange WideXAxisRange = new ScaleRange(-600, 200);
+        private readonly ScaleRange StandardXAxisRange = new ScaleRange(-400, 200);
+        private readonly ScaleRange WideXAxisRange = new ScaleRange(-600, 200);
         private static readonly PressureRange DefaultPressureRange = PressureRange.Normal;
         /// <summary>
         /// Shared by every instance. GetConfiguredTympanometryChartLine stores the two ends of the
@@ -326,7 +326,7 @@ namespace ValbeLia.IxtadorSuiteCore.Views.Tympanometry.Screening
                 // Every test in the list is drawn with the baseline status, baseline configuration
                 // and probe tone of screeningTympanometry, not its own. A missing status counts as
                 // On and a missing configuration as PositiveTail.
-                var baselineStatus = screeningTympanometry.BaselineStatus ?? OnOff.On;
+                var baselineStatus = screeningTympanometry?.BaselineStatus ?? OnOff.On;
 
                 foreach (var diagnosticLine in test.Lines)
                 {
@@ -343,7 +343,7 @@ namespace ValbeLia.IxtadorSuiteCore.Views.Tympanometry.Screening
                     // picks the first point, false the last. The plotted line is built from
                     // diagnosticLine.XyPairs.
                     var isOffsetCalculateFromFirstPoint = ImmittanceCalculator.IsC1CalculateFromFirstPoint(copiedList,
-                        screeningTympanometry.BaselineConfiguration ?? BaselineConfiguration.PositiveTail,screeningTympanometry.ProbeTone);
+                        screeningTympanometry?.BaselineConfiguration ?? BaselineConfiguration.PositiveTail,screeningTympanometry?.ProbeTone ?? ProbeTone);
 
                     var lineChartAdmittance = GetConfiguredLineAdmittance(diagnosticLine.XyPairs.ToList(), AdmittanceStatus.Y, 
                         baselineStatus, test.Ear, isOffsetCalculateFromFirstPoint);
