@@ -44,8 +44,12 @@ namespace ValbeLia.IxtadorSuiteCore.Views.Tympanometry.Screening
         public ScreeningReflexSummaryViewModel(ScreeningConfiguration configuration)
         {
             configurationHolder = new PrincipalHolder<ScreeningConfiguration>(configuration);
-            configurationHolder.Add(p => p.Layout, (c, d) => RaisePropertyChangedEvent(GetPropertyName(x => x.Ear)));
-            // Ear is taken from the layout only here, at construction.
+            configurationHolder.Add(p => p.Layout, (c, d) =>
+            {
+                Ear = configurationHolder.Principal.Layout;
+                RaisePropertyChangedEvent(GetPropertyName(x => x.Ear));
+            });
+            // Ear is taken from the layout here, at construction, and again whenever the layout changes.
             Ear = configurationHolder.Principal.Layout;
             
             propertyFactory = new PropertyFactory<TympanometryDetailViewModel>();
