@@ -1232,21 +1232,21 @@ namespace ValbeLia.IxtadorSuiteCore.Views.Tympanometry
                 }
                 if (widebandUserSelecttympConfiguration != null)
                 {
-                    // && binds tighter than ||, so multiHzProbetoneIs1000 alone turns the curves
-                    // on, whatever the admittance status or the DisplayNormativeCurves setting.
+                    // multiHzProbetoneIs1000 is one more probe-tone case; admittance Y and the
+                    // DisplayNormativeCurves setting are still required.
                     normativeEnabledProperty.Value = Equals(line.AdmittanceStatus, AdmittanceStatus.Y)
                                                  && widebandUserSelecttympConfiguration.DisplayNormativeCurves
                                                  && ((Equals(line.ProbeTone, ProbeTone.Hz226) && Equals(line.BaselineStatus, OnOff.On))
-                                                     || (Equals(line.ProbeTone, ProbeTone.Hz1000) && Equals(line.BaselineStatus, OnOff.Off))) || multiHzProbetoneIs1000;
+                                                     || (Equals(line.ProbeTone, ProbeTone.Hz1000) && Equals(line.BaselineStatus, OnOff.Off)) || multiHzProbetoneIs1000);
                 }
                 else
                 {
                     // This reads the flag's own current value, so here it can only stay true or
-                    // turn false, unless multiHzProbetoneIs1000 holds.
+                    // turn false.
                     var showNormCurves = Equals(line.AdmittanceStatus, AdmittanceStatus.Y)
                                          && normativeEnabledProperty.Value
                                          && ((Equals(line.ProbeTone, ProbeTone.Hz226) && Equals(line.BaselineStatus, OnOff.On))
-                                             || (Equals(line.ProbeTone, ProbeTone.Hz1000) && Equals(line.BaselineStatus, OnOff.Off))) || multiHzProbetoneIs1000;
+                                             || (Equals(line.ProbeTone, ProbeTone.Hz1000) && Equals(line.BaselineStatus, OnOff.Off)) || multiHzProbetoneIs1000);
 
                     normativeEnabledProperty.Value = showNormCurves;
                 }
@@ -1548,7 +1548,7 @@ namespace ValbeLia.IxtadorSuiteCore.Views.Tympanometry
                         {
                             double lineOffSetValue = 0;
 
-                            if (Equals(line.BaselineStatus, OnOff.On))
+                            if (Equals(line.BaselineStatus, OnOff.On) && xyPairs.Count > 0)
                             {
                                 lineOffSetValue = xyPairs.First().Y;
                             }
@@ -1744,12 +1744,12 @@ namespace ValbeLia.IxtadorSuiteCore.Views.Tympanometry
                                 multiHzProbetoneIs1000 = !isFromNoah_Extras;
                             }
                         }
-                        // As above, multiHzProbetoneIs1000 alone turns the curves on through the
-                        // trailing ||.
+                        // multiHzProbetoneIs1000 is one more probe-tone case; admittance Y and the
+                        // selected option are still required.
                         normativeEnabledProperty.Value = Equals(line.AdmittanceStatus, AdmittanceStatus.Y)
                                                          && configurationHolder.Principal.TympanometryGraphOptions.NormativeCurve.IsSelected
                                                          && ((Equals(line.ProbeTone, ProbeTone.Hz226) && Equals(line.BaselineStatus, OnOff.On))
-                                                             || (Equals(line.ProbeTone, ProbeTone.Hz1000) && Equals(line.BaselineStatus, OnOff.Off))) || multiHzProbetoneIs1000;
+                                                             || (Equals(line.ProbeTone, ProbeTone.Hz1000) && Equals(line.BaselineStatus, OnOff.Off)) || multiHzProbetoneIs1000);
                     }
                 }
                 else
