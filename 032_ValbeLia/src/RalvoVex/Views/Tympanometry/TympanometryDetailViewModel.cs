@@ -760,7 +760,7 @@ namespace ValbeLia.IxtadorSuiteCore.Views.Tympanometry
             if (test != null)
             {
                 // Screening takes the sweep rate from the first line only.
-                this.sweepRateProperty.Value = test.Lines?.ToList()?[0]?.PressureRate;
+                this.sweepRateProperty.Value = test.Lines?.FirstOrDefault()?.PressureRate;
             }
         }
 
@@ -789,6 +789,12 @@ namespace ValbeLia.IxtadorSuiteCore.Views.Tympanometry
                 // afterwards.
                 this.configurationHolder.PrincipalsPropertiesChanged -= this.ConfigurationHolderOnPrincipalsPropertiesChanged;
                 this.configurationHolder.Dispose();
+            }
+
+            if (this.widebandConfigurationHolder != null)
+            {
+                this.widebandConfigurationHolder.PrincipalsPropertiesChanged -= this.WideBandConfigurationHolderOnPrincipalsPropertiesChanged;
+                this.widebandConfigurationHolder.Dispose();
             }
 
             if (this.linesProperty != null && this.linesProperty.Count > 0)
@@ -1074,7 +1080,7 @@ namespace ValbeLia.IxtadorSuiteCore.Views.Tympanometry
             // no-lines block below replaces with an empty string.
             if (object.Equals(test?.OriginatingDevice, TympanometerTypes.Allegro) || test?.OriginatingDevice == null)
             {
-                this.SweepRateString = test?.Lines?.ToList()?[0]?.PressureRateValue.ToString();
+                this.SweepRateString = test?.Lines?.FirstOrDefault()?.PressureRateValue.ToString();
             }
             else
             {
