@@ -373,6 +373,9 @@ namespace ValbeLia.IxtadorSuiteCore.Views.Tympanometry.WideBand
             // instance was built for.
             this.IsDisplay = Equals(config.SubTestType, this.SubTestType);
             this.RaisePropertyChangedEvent(IsDisplayPropertyName);
+
+            this.UpdateData(this.dataProvider.Session);
+            this.RaisePropertyChangedEvent(GetPropertyName(x => x.EarBrush));
         }
 
         #region IDisposable Members
