@@ -331,8 +331,8 @@ namespace ValbeLia.IxtadorSuiteCore.Views.WideBand
       if (widebandTympanometry.WBCustomFreqAvg != null && widebandTympanometry.WBCustomFreqAvg.Enabled)
       {
         customPeakPressureProperty.Value = new Pressure(widebandTympanometry.WBCustomFreqAvg.PeakPressure);
-        // Same percent conversion as the main peak, with no NaN substitution here.
-        customPeakAbsorbanceInPercentageProperty.Value = Convert.ToInt32((widebandTympanometry.WBCustomFreqAvg.PeakAbsorbance * 100)).ToString();
+        // Same percent conversion as the main peak, including the NP phrase for NaN.
+        customPeakAbsorbanceInPercentageProperty.Value = Equals(widebandTympanometry.WBCustomFreqAvg.PeakAbsorbance, double.NaN) ? Resources.NPPhrase : Convert.ToInt32((widebandTympanometry.WBCustomFreqAvg.PeakAbsorbance * 100)).ToString();
         customMinFrequencyProperty.Value = widebandTympanometry.WBCustomFreqAvg.MinFrequency;
         customMaxFrequencyProperty.Value = widebandTympanometry.WBCustomFreqAvg.MaxFrequency;
       }
