@@ -290,7 +290,7 @@ namespace ValbeLia.IxtadorSuite.Noah.Audiometric
             // transducer with masked points". A null purpose skips only the first half.
             var isBinaural = purpose != null &&
                 ObjectUtil.EqualsOneOf(purpose, GaldaLin.GaldaLin.Domain.Model.MeasurementType.HearingLevelBilateral, GaldaLin.GaldaLin.Domain.Model.MeasurementType.MostComfortableLevelBilateral, GaldaLin.GaldaLin.Domain.Model.MeasurementType.UncomfortableLevelBilateral) ||
-                transducer.ToLower().Contains(TransducerForeheadString.ToLower()) && hasMaskedPoints;
+                transducer != null && transducer.ToLower().Contains(TransducerForeheadString.ToLower()) && hasMaskedPoints;
             return ToSignalOutputType(ear, transducer, transmissionMedium, isBinaural);
         }
 
@@ -376,10 +376,9 @@ namespace ValbeLia.IxtadorSuite.Noah.Audiometric
 
                 if (!string.IsNullOrEmpty(transducer))
                 {
-                    // Only the FreeFieldLine name is recognised as free field here. FreeFieldPower
-                    // falls through to the other checks and, matching none of them, stays
-                    // AirConductorBinaural.
-                    if (Equals(transducer, TransducerFreeFieldLineString))
+                    // Both the FreeFieldLine and FreeFieldPower names are recognised as free
+                    // field here, as for the single-ear cases.
+                    if (IsFreeFieldTransducer(transducer))
                         outputType = SignalOutput_Type.FreeFieldBinaural;
                     else if (IsInsertPhoneTransducer(transducer))
                         outputType = SignalOutput_Type.InsertPhoneBinaural;
@@ -677,9 +676,9 @@ namespace ValbeLia.IxtadorSuite.Noah.Audiometric
         public static byte [] GetBlob(HIMSAAudiometricStandard session)
         {
             var text = Serialize(session).OuterXml;
-            // Encoding.Default is the machine's ANSI code page, so the bytes for non-ASCII
-            // characters depend on the machine that writes them.
-            return Encoding.Default.GetBytes(text);
+            // UTF-8 without a byte order mark, which is what the reader in Deserialize assumes
+            // when the bytes carry no other encoding information.
+            return Encoding.UTF8.GetBytes(text);
         }
 
         #endregion
