@@ -561,6 +561,10 @@ namespace ValbeLia.IxtadorSuite.Noah.Audiometric
 				Object.Equals(soundAudiometry.Ear, Ear.Left)
 					? currentNoahSession.FrequenciesUsedForToneAverage.LeftEar1
 					: currentNoahSession.FrequenciesUsedForToneAverage.RightEar1;
+			if (averageFrequencies == null)
+			{
+				return;
+			}
 			var enumFrequencies = new List<FrequenciesUsedForToneAverage_TypeLeftEar1>();
 			enumFrequencies.AddRange(averageFrequencies);
 
