@@ -7,6 +7,7 @@ using ValbeLia.IxtadorCore.Util;
 using NLog;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using System.Xml;
@@ -66,7 +67,7 @@ namespace ValbeLia.IxtadorSuite.Noah.Audiometric
             double ncl = double.NaN;
             bool isNCLpresent = false;
 
-            // The first NCL element wins. Its text is parsed with the current culture, and
+            // The first NCL element wins. Its text is parsed with the invariant culture, and
             // non-numeric text throws out of this method, because nothing here catches it.
             foreach (var e in any as XmlNode)
             {
@@ -75,7 +76,7 @@ namespace ValbeLia.IxtadorSuite.Noah.Audiometric
                 if (element != null && Equals(element.Name, "NCL"))
                 {
                     isNCLpresent = true;
-                    ncl = Convert.ToDouble(element.InnerText);
+                    ncl = Convert.ToDouble(element.InnerText, CultureInfo.InvariantCulture);
                     break;
                 }
             }
