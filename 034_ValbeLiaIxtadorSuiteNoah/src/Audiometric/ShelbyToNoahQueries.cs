@@ -482,9 +482,9 @@ namespace ValbeLia.IxtadorSuite.Noah.Audiometric
                     test.AudMeasurementConditions.Remove(i);
                 }
 
-                // A point already on the left target GUID is skipped by this filter, so it keeps a
-                // GUID whose condition was just removed.
-                foreach (var p in oneSideAudPoints.Where(p => measCondsGuidList.Contains(p.AudMeasConditionGUID) && string.Compare(p.AudMeasConditionGUID, targetConditon.GUID, true, CultureInfo.InvariantCulture) != 0))
+                // Every point of the removed left conditions, including those on the left target,
+                // is moved to the right target.
+                foreach (var p in oneSideAudPoints.Where(p => measCondsGuidList.Contains(p.AudMeasConditionGUID)))
                 {
                     p.AudMeasConditionGUID = rightTargetConditon.GUID;
                 }
