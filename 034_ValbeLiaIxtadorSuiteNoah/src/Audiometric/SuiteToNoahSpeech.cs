@@ -115,7 +115,6 @@ namespace ValbeLia.IxtadorSuite.Noah.Audiometric
                 // The first measure always starts a new condition, so the loop below begins at
                 // index 1.
                 result.Add(measures[0].Clone());
-                speechPoints = result[0].SpeechPoints.ToList();
             }
 
             var maxConditionOver = false;
@@ -144,8 +143,8 @@ namespace ValbeLia.IxtadorSuite.Noah.Audiometric
                             for (var k = points.Count - 1; k >= 0; k--)
                             {
                                 // The limit is checked against the points already held by the
-                                // target measure, not against the points collected in this pass.
-                                if (result[j].SpeechPoints.Count() < MaxSpeechPointLength)
+                                // target measure plus the points collected in this pass.
+                                if (result[j].SpeechPoints.Count() + speechPoints.Count < MaxSpeechPointLength)
                                     speechPoints.Add(points[k].Clone());
                                 else
                                     maxSpeechPointOver = true;
@@ -214,11 +213,10 @@ namespace ValbeLia.IxtadorSuite.Noah.Audiometric
             var result = suiteSession.FindTests<Speech>().SelectMany(x => x.SpeechMeasures)
                 .Where(m => Equals(m.SpeechMeasurement, SpeechMeasurement.MostComfortableListening))
                 .ToList()
-                .Select(measure => new {measure, measureCondition = ExtractMeasurementConditions(measure)})
-                .SelectMany(a => ExtractSpeechPoints(a.measure), (a, point) =>
+                .SelectMany(measure => ExtractSpeechPoints(measure), (measure, point) =>
                     new HIMSAAudiometricStandardSpeechMostComfortableLevel
                     {
-                        AudMeasurementConditions = a.measureCondition,
+                        AudMeasurementConditions = ExtractMeasurementConditions(measure),
                         SpeechMostComfortablePoint = point
                     }).ToList();
 
@@ -249,11 +247,10 @@ namespace ValbeLia.IxtadorSuite.Noah.Audiometric
             var result = suiteSession.FindTests<Speech>().SelectMany(x => x.SpeechMeasures)
                 .Where(m => Equals(m.SpeechMeasurement, SpeechMeasurement.UncomfortableListening))
                 .ToList()
-                .Select(measure => new {measure, measureCondition = ExtractMeasurementConditions(measure)})
-                .SelectMany(a => ExtractSpeechPoints(a.measure), (a, point) =>
+                .SelectMany(measure => ExtractSpeechPoints(measure), (measure, point) =>
                     new HIMSAAudiometricStandardSpeechUncomfortableLevel
                     {
-                        AudMeasurementConditions = a.measureCondition,
+                        AudMeasurementConditions = ExtractMeasurementConditions(measure),
                         SpeechUncomfortablePoint = point
                     }).ToList();
 
