@@ -347,7 +347,7 @@ namespace ValbeLia.IxtadorSuite.Noah.Impedance
                 return null;
             }
             var doc = Serialize(session);
-            return Encoding.Default.GetBytes(doc.OuterXml);
+            return Encoding.UTF8.GetBytes(doc.OuterXml);
         }
 
         private static bool HasTests(AcousticImpedanceCompleteMeasurement session)
