@@ -413,7 +413,7 @@ namespace ValbeLia.IxtadorSuite.Noah.Impedance
                 // Fixed-level tests are filtered by probe frequency, but the short-curve tests of
                 // the other types are added regardless of probe frequency.
                 reflexTestList.AddRange(noahSession.ReflexTest.Where(
-                    x => x.ImpedanceMeasurementCondition.TestType.Equals(ReflexTestType_Type.FixedLevel) && x.ImpedanceMeasurementCondition.ProbeFrequency.Equals(probeToneString)));
+                    x => x.ImpedanceMeasurementCondition.TestType.Equals(ReflexTestType_Type.FixedLevel) && Equals(x.ImpedanceMeasurementCondition.ProbeFrequency, probeToneString)));
                 reflexTestList.AddRange(noahSession.ReflexTest.Where(x => x.ImpedanceMeasurementCondition.TestType.EqualsOneOf(
                     ReflexTestType_Type.AutoThresholdSearch, ReflexTestType_Type.Multiplexed, ReflexTestType_Type.Reflex, ReflexTestType_Type.Sequence) && (x.ReflexCurve?.ReflexPoint == null || x.ReflexCurve.ReflexPoint.Length < 2)));
 
@@ -725,7 +725,7 @@ namespace ValbeLia.IxtadorSuite.Noah.Impedance
 
                 // The canal volume and curve points go through the helper's own compliance parser
                 // rather than the unit-aware conversion used elsewhere.
-                var f = SuiteToNoahImpedanceHelper.GetCompliance(noahTest.CanalVolume.ComplianceValue);
+                var f = noahTest.CanalVolume != null ? SuiteToNoahImpedanceHelper.GetCompliance(noahTest.CanalVolume.ComplianceValue) : null;
                 if (f != null)
                     etf.EarCanalVolumeOrC1 = (double)f;
 
@@ -1060,7 +1060,7 @@ namespace ValbeLia.IxtadorSuite.Noah.Impedance
 
             foreach (var reflexTest in reflexTestTypes)
             {
-                if (reflexTest.ImpedanceMeasurementCondition.ProbeFrequency.Equals(probeTone))
+                if (Equals(reflexTest.ImpedanceMeasurementCondition.ProbeFrequency, probeTone))
                 {
                     if (reflexTest.ReflexCurve?.ReflexPoint == null || reflexTest.ReflexCurve.ReflexPoint.Length < 2)
                     {
