@@ -803,13 +803,13 @@ namespace ValbeLia.IxtadorSuite.Noah
                     = noahActionGroupList.Count(t => t.DataType.Code == AudiogramDataTypeCode
                                                      && t.ActionGroup == action.ActionGroup);
                 // When an action group holds more than one audiogram, only the one created latest
-                // is kept. The maximum is taken across every action in the list, not just this
-                // group, so when no audiogram in the group carries that date, all of them are
-                // skipped.
+                // is kept. The maximum is taken across the audiograms of this group only.
                 if (noahActionCountForActionGroup > 1)
                 {
                     DateTime maxDateCreated
-                        = noahActionGroupList.Max(t => t.CreateDate);
+                        = noahActionGroupList.Where(t => t.DataType.Code == AudiogramDataTypeCode
+                                                         && t.ActionGroup == action.ActionGroup)
+                                             .Max(t => t.CreateDate);
                     if (!action.CreateDate.Equals(maxDateCreated))
                     {
                         continue; // skipping old entries for this session
@@ -1173,10 +1173,11 @@ namespace ValbeLia.IxtadorSuite.Noah
                     var sessionComments = ExtractComments(noahSession, actionGroup, SessionJournalFmt100DataType) ?? string.Empty;
                     ixtadorSession.Add(new GeneralSessionInfo {Comments = sessionComments});
 
+                    tests = null;
                     if (IsDataTypeForTests(noahAction))
                     {
-                        // Each test action replaces the list, and the previous action's tests stay
-                        // in the list for any action that is not a test action.
+                        // Each test action replaces the list, and an action that is not a test
+                        // action leaves it empty.
                         tests = ExtractTests(noahAction)?.ToList();
                     }
 
