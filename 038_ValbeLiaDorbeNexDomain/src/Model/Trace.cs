@@ -99,10 +99,9 @@ namespace ValbeLia.IxtadorTympanometry.Domain.Model
       if (this == obj) { return true; }
 
       Trace other = obj as Trace;
-      // Relies on base.Equals as well, so two traces with equal properties are unequal unless the
-      // base agrees too.
+      // Compares the property values, so two traces with equal properties are equal.
       return (other != null) &&
-        base.Equals(obj) && propertyFactory.Equals(other.propertyFactory);
+        propertyFactory.Equals(other.propertyFactory);
     }
 
     public override string ToString()
@@ -113,7 +112,7 @@ namespace ValbeLia.IxtadorTympanometry.Domain.Model
     public override int GetHashCode()
     {
       // Built from the same parts as Equals so equal traces hash alike.
-      return ObjectUtil.CalculateHashCode(base.GetHashCode(), propertyFactory.GetHashCode());
+      return propertyFactory.GetHashCode();
     }
     #endregion
 
