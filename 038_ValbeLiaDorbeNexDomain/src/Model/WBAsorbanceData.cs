@@ -280,17 +280,16 @@ namespace ValbeLia.IxtadorTympanometry.Domain.Model
                 return false;
             }
 
-            // The three series are compared with Equals, which for List<double> is reference
-            // equality, so two separately built instances differ there even with matching numbers.
+            // The three series are compared element by element.
             // CustomAvg is not part of this comparison.
             return
                 Equals(otherObj.Pressure, this.pressureProperty.Value) &&
                 Equals(otherObj.AdultAvg, this.adultAvgProperty.Value) &&
                 Equals(otherObj.ChildAvg, this.childAvgProperty.Value) &&
                 Equals(otherObj.AsorbanceData, this.asorbanceDataProperty.Value) &&
-                Equals(this.AsorbanceDatasP1, otherObj.AsorbanceDatasP1) &&
-                Equals(this.AsorbanceDatasP2, otherObj.AsorbanceDatasP2) &&
-                Equals(this.AsorbanceDatasP3, otherObj.AsorbanceDatasP3);
+                SeriesEqual(this.AsorbanceDatasP1, otherObj.AsorbanceDatasP1) &&
+                SeriesEqual(this.AsorbanceDatasP2, otherObj.AsorbanceDatasP2) &&
+                SeriesEqual(this.AsorbanceDatasP3, otherObj.AsorbanceDatasP3);
         }
 
         #endregion
@@ -360,6 +359,16 @@ namespace ValbeLia.IxtadorTympanometry.Domain.Model
         private static string GetPropertyName(Expression<Func<WBAsorbanceData, object>> propertyExpression)
         {
             return TypeUtil.GetPropertyName(propertyExpression);
+        }
+
+        private static bool SeriesEqual(List<double> first, List<double> second)
+        {
+            if (ReferenceEquals(first, second))
+            {
+                return true;
+            }
+
+            return first != null && second != null && first.SequenceEqual(second);
         }
 
         /// <summary>
