@@ -155,17 +155,17 @@ namespace ValbeLia.IxtadorTympanometry.Domain.Model
          }
 
          var other = obj as WBNorm;
-         // Equality needs the same runtime type, base equality and equal property values held by
+         // Equality needs the same runtime type and equal property values held by
          // both factories.
-         return other != null && base.Equals(obj) && propertyFactory.Equals(other.propertyFactory);
+         return other != null && propertyFactory.Equals(other.propertyFactory);
       }
 
       /// <returns>Computed hash code</returns>
       public override int GetHashCode()
       {
-         // The hash combines the base hash with the factory hash, matching the two parts that
+         // The hash is the factory hash, matching the part that
          // Equals compares.
-         return ObjectUtil.CalculateHashCode(base.GetHashCode(), propertyFactory.GetHashCode());
+         return propertyFactory.GetHashCode();
       }
 
       public void Serialize(ISerializer serializer)
