@@ -122,23 +122,23 @@ namespace ValbeLia.IxtadorTympanometry.Domain.Model
 			{
 				// The payload is cloned so that Item and WbtAveragePeak hold separate objects;
 				// Dispose releases both, so sharing one instance would dispose it twice.
-				itemProperty.Value = wbtAveragePeakProperty.Value.Clone();
+				itemProperty.Value = wbtAveragePeakProperty.Value?.Clone();
 			}
 
 			if (Equals(this.WideBandSubTestType, WideBandSubTestType.Absorbance) && itemProperty.Value == null)
 			{
-				itemProperty.Value = absTabDataProperty.Value.Clone();
+				itemProperty.Value = absTabDataProperty.Value?.Clone();
 			}
 
 			if (Equals(this.WideBandSubTestType, WideBandSubTestType.Diff) && itemProperty.Value == null)
 			{
-				itemProperty.Value = wbDiffDataProperty.Value.Clone();
+				itemProperty.Value = wbDiffDataProperty.Value?.Clone();
 			}
 
 			// The four standard sub-types share one payload property and differ only in sub-test
 			// type. The null check on the standard payload keeps SetupWideBandStandardTymp from
-			// being reached with nothing to copy, unlike the three branches above, which call
-			// Clone without a null check.
+			// being reached with nothing to copy, unlike the three branches above, which leave
+			// Item null when their payload is null.
 			if ((Equals(this.WideBandSubTestType, WideBandSubTestType.WBStandard226) ||
 				Equals(this.WideBandSubTestType, WideBandSubTestType.WBStandard678) ||
 				Equals(this.WideBandSubTestType, WideBandSubTestType.WBStandard800) ||
@@ -216,9 +216,11 @@ namespace ValbeLia.IxtadorTympanometry.Domain.Model
 			set
 			{
 				wbstandardTympanometryProperty.Value = value;
-				// The flag is written on the value just stored, so assigning null here throws a
-				// NullReferenceException after the property has already changed.
-				wbstandardTympanometryProperty.Value.IsWideBandTympanometry = true;
+				// The flag is written on the value just stored, when that value is not null.
+				if (wbstandardTympanometryProperty.Value != null)
+				{
+					wbstandardTympanometryProperty.Value.IsWideBandTympanometry = true;
+				}
 			}
 		}
 
@@ -346,10 +348,10 @@ namespace ValbeLia.IxtadorTympanometry.Domain.Model
 
 			// can compare any 2 items
 			if (Equals(otherWbtest.WideBandSubTestType, WideBandSubTestType) &&
-				WbtAveragePeak.IsSameKind(otherWbtest.WbtAveragePeak) &&
-				WBAbsData.IsSameKind(otherWbtest.WBAbsData) &&
-			WBDiffData.IsSameKind(otherWbtest.WBDiffData) &&
-				WideBandStandardTympanometry.IsSameKind(otherWbtest.WideBandStandardTympanometry))
+				(WbtAveragePeak?.IsSameKind(otherWbtest.WbtAveragePeak) ?? otherWbtest.WbtAveragePeak == null) &&
+				(WBAbsData?.IsSameKind(otherWbtest.WBAbsData) ?? otherWbtest.WBAbsData == null) &&
+			(WBDiffData?.IsSameKind(otherWbtest.WBDiffData) ?? otherWbtest.WBDiffData == null) &&
+				(WideBandStandardTympanometry?.IsSameKind(otherWbtest.WideBandStandardTympanometry) ?? otherWbtest.WideBandStandardTympanometry == null))
 			{
 				return true;
 			}
