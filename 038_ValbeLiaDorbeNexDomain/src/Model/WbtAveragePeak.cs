@@ -225,8 +225,8 @@ namespace ValbeLia.IxtadorTympanometry.Domain.Model
                         for (int i = 0; i < WideBandGraphLines.Count; i++)
                         {
                             // These counts are null when a line or its XyPairs is null, so a null
-                            // line and a line with no pairs are both caught here before the pair
-                            // lists are read.
+                            // line and a line without a pair list give the same count here, and the pair
+                            // lists below are read null-safely.
                             int? thatCount = wideBandGraphLinesThat[i]?.XyPairs?.ToList().Count;
                             int? thisCount = WideBandGraphLines[i]?.XyPairs?.ToList().Count;
                             if (thatCount != thisCount)
@@ -234,8 +234,8 @@ namespace ValbeLia.IxtadorTympanometry.Domain.Model
                                 return false;
                             }
 
-                            var thatXyPair = w.WideBandGraphLines.ToList()[i].XyPairs?.ToList();
-                            var thisXyPair = WideBandGraphLines.ToList()[i].XyPairs?.ToList();
+                            var thatXyPair = w.WideBandGraphLines.ToList()[i]?.XyPairs?.ToList();
+                            var thisXyPair = WideBandGraphLines.ToList()[i]?.XyPairs?.ToList();
                             if (thatXyPair == null && thisXyPair != null)
                             {
                                 return false;
