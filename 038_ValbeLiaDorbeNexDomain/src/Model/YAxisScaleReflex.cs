@@ -172,9 +172,9 @@ namespace ValbeLia.IxtadorTympanometry.Domain.Model
             double maxScaled = YAxisScaleReflex.DefaultValue.MaximumValue;
 
             // All reflex maxima are at most 0.8, so the 0.5 tolerance is wider than most gaps
-            // between them. The first declared scale is therefore taken. For example, a max of 0.3
-            // matches Scale0 at 0.04, not Scale6 at 0.32.
-            foreach (YAxisScaleReflex scale in YAxisScaleReflex.Values.Where(scale => System.Math.Abs(scale.MaximumValue - max) < 0.5))
+            // between them. The closest scale within it is therefore taken. For example, a max of 0.3
+            // matches Scale6 at 0.32, not Scale0 at 0.04.
+            foreach (YAxisScaleReflex scale in YAxisScaleReflex.Values.Where(scale => System.Math.Abs(scale.MaximumValue - max) < 0.5).OrderBy(scale => System.Math.Abs(scale.MaximumValue - max)))
             {
                 maxScaled = scale.MaximumValue;
                 break;
