@@ -267,6 +267,8 @@ namespace ValbeLia.IxtadorTympanometry.Domain.ModelEntities
                 linesProperty.Value = lines.Clone();
                 admittanceStatusProperty.Value = FindAdmittanceStatus(lines);
                 pressureRangeProperty.Value = FindPressureRange(lines);
+                pressureRateProperty.Value = FindPressureRate(lines);
+                sweepDirectionProperty.Value = FindSweepDirection(lines);
             }
 
             return retVal;
