@@ -49,7 +49,7 @@ namespace ValbeLia.IxtadorTympanometry.Domain.ModelEntities
         public MultiHzDelta(IObjectSource objectSource)
             : base(objectSource)
         {
-            CtorHelper(new DeserializerValueChooser<MultiHzDelta>(ArgumentUtil.VerifyMandatoryArgument(objectSource, "objectSource")));
+            CtorHelper(CreateValueChooser(ArgumentUtil.VerifyMandatoryArgument(objectSource, "objectSource")));
         }
 
         protected void CtorHelper(IValueChooser<MultiHzDelta> initialValueChooser)
