@@ -279,7 +279,11 @@ namespace ValbeLia.IxtadorTympanometry.Domain.ModelEntities
 
     /// <inheritdoc/>
     [XmlIgnore]
-    public OnOff AutoSequence { get; set; }
+    public OnOff AutoSequence
+    {
+      get { return autoSequenceProperty.Value; }
+      set { autoSequenceProperty.Value = value; }
+    }
 
 
     /// <inheritdoc/>
@@ -344,10 +348,15 @@ namespace ValbeLia.IxtadorTympanometry.Domain.ModelEntities
     /// </summary>
     public void RemoveLines()
     {
-      // Derived values are left as they were after the lines are cleared.
+      // Derived values are recomputed after the lines are cleared.
       lines.Clear();
 
       linesProperty.Value = ObjectUtil.Clone(lines);
+
+      admittanceStatusProperty.Value = FindAdmittanceStatus(lines);
+      pressureRangeProperty.Value = FindPressureRange(lines);
+      pressureRateProperty.Value = FindPressureRate(lines);
+      sweepDirectionProperty.Value = FindSweepDirection(lines);
     }
 
 
@@ -358,12 +367,14 @@ namespace ValbeLia.IxtadorTympanometry.Domain.ModelEntities
 
       if (remove)
       {
-        // Only admittance status and pressure range are recomputed here; pressure rate and sweep
-        // direction keep the values from the last Add, even if the removed line supplied them.
+        // Admittance status, pressure range, pressure rate and sweep direction are recomputed
+        // from the remaining lines.
         linesProperty.Value = ObjectUtil.Clone(lines);
 
         admittanceStatusProperty.Value = FindAdmittanceStatus(lines);
         pressureRangeProperty.Value = FindPressureRange(lines);
+        pressureRateProperty.Value = FindPressureRate(lines);
+        sweepDirectionProperty.Value = FindSweepDirection(lines);
       }
 
       return remove;
