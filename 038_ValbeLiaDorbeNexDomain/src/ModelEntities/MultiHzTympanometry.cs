@@ -504,11 +504,11 @@ namespace ValbeLia.IxtadorTympanometry.Domain.ModelEntities
                     isResonanceTympanometrySame = this.ResonanceTympanometry.IsSameKind(otherObject.ResonanceTympanometry);
                 }
 
-                // Saved runs are compared only when both lists have the same count. All three slot
+                // Saved runs are compared only when both lists have the same non-zero count. All three slot
                 // checks must pass, so two equal lists of one or two runs still give false,
                 // because the slots that are not filled stay false. A null entry at a slot in this
                 // list also leaves that slot false.
-                if (this.SavedTympanometries != null && otherObject.SavedTympanometries != null && this.SavedTympanometries.Count == otherObject.SavedTympanometries.Count)
+                if (this.SavedTympanometries != null && otherObject.SavedTympanometries != null && this.SavedTympanometries.Count > 0 && this.SavedTympanometries.Count == otherObject.SavedTympanometries.Count)
                 {
                     if (SavedTympanometries.Count > 0 && otherObject.SavedTympanometries.Count > 0 && this.SavedTympanometries[0] != null)
                     {
