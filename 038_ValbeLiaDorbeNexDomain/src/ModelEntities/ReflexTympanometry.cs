@@ -512,9 +512,9 @@ namespace ValbeLia.IxtadorTympanometry.Domain.ModelEntities
         /// </summary>
         public void ClearXyPairs()
         {
-            // Only the working list is emptied; the property keeps its last published copy, so
-            // XyPairs still returns the old pairs until the next Add or Remove publishes.
+            // The working list is emptied and a fresh empty copy is published.
             xyPairs.Clear();
+            xyPairsProperty.Value = xyPairs.Clone();
         }
 
         /// <summary>
@@ -577,9 +577,9 @@ namespace ValbeLia.IxtadorTympanometry.Domain.ModelEntities
         /// </summary>
         public void ClearTraces()
         {
-            // Only the working list is emptied; Traces still returns the last published copy until
-            // a later Add or Remove publishes.
+            // The working list is emptied and a fresh empty copy is published.
             traces.Clear();
+            tracesProperty.Value = traces.Clone();
         }
 
         /// <summary>
