@@ -467,12 +467,14 @@ namespace ValbeLia.IxtadorTympanometry.Domain.ModelEntities
       }
 
       /// <summary>
-      /// Adds straight into the list held by the property, so no new value is assigned and the
-      /// property is not notified of the change. The list can be null when the source gave none.
+      /// Adds to a copy of the list held by the property and assigns the copy, so the property
+      /// is notified of the change.
       /// </summary>
       public bool Add(ScreenerReflexData reflex)
       {
-         reflexsProperty.Value.Add(reflex);
+         var reflexs = new List<ScreenerReflexData>(reflexsProperty.Value);
+         reflexs.Add(reflex);
+         reflexsProperty.Value = reflexs;
          return true;
       }
 
