@@ -126,13 +126,12 @@ namespace ValbeLia.IxtadorTympanometry.Domain.ModelEntities
         {
             var otherTympMultiHz = other as TympanometryMultiHzProperties;
 
-            // The probe tone null check comes first so the Equals call on it cannot throw; the
-            // final Equals(other) means only fully equal settings count as the same kind.
+            // The probe tone null check comes first so the Equals call on it cannot throw; tests
+            // with the same ear and probe tone count as the same kind.
             return otherTympMultiHz != null &&
                    otherTympMultiHz.MultiHzProbeTone != null &&
                    Ear.Equals(otherTympMultiHz.Ear) &&
-                   otherTympMultiHz.MultiHzProbeTone.Equals(MultiHzProbeTone) &&
-                   Equals(other);
+                   otherTympMultiHz.MultiHzProbeTone.Equals(MultiHzProbeTone);
         }
 
         public override void Dispose()
