@@ -311,11 +311,13 @@ namespace ValbeLia.IxtadorTympanometry.Domain.ModelEntities
             var removed = lines.Remove(diagnosticLine);
             if (removed)
             {
-                // Removal refreshes admittance status and pressure range but not pressure rate or
-                // sweep direction, so those can still reflect a removed line.
+                // Removal refreshes admittance status, pressure range, pressure rate and sweep
+                // direction from the remaining lines.
                 linesProperty.Value = ObjectUtil.Clone(lines);
                 admittanceStatusProperty.Value = FindAdmittanceStatus(lines);
                 pressureRangeProperty.Value = FindPressureRange(lines);
+                pressureRateProperty.Value = FindPressureRate(lines);
+                sweepDirectionProperty.Value = FindSweepDirection(lines);
             }
             return removed;
         }
