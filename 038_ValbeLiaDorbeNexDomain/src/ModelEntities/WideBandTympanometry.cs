@@ -827,26 +827,25 @@ namespace ValbeLia.IxtadorTympanometry.Domain.ModelEntities
                 return false;
             }
 
-            // The single-tone trace comparison is called on this instance's value. It requires
-            // this value to be non-null, which holds whenever CtorHelper derived it or a setter
-            // assigned it. Comparison with a null on the other side is left to
-            // DiagnosticTympanometry.
-            if (!this.StandardTympanometry226.IsSameKind(otherWb.StandardTympanometry226))
+            // The single-tone trace comparison is called on this instance's value. When this
+            // value is null, the other side must be null too. Comparison with a null on the other
+            // side is left to DiagnosticTympanometry.
+            if (this.StandardTympanometry226 == null ? otherWb.StandardTympanometry226 != null : !this.StandardTympanometry226.IsSameKind(otherWb.StandardTympanometry226))
             {
                 return false;
             }
 
-            if (!this.StandardTympanometry678.IsSameKind(otherWb.StandardTympanometry678))
+            if (this.StandardTympanometry678 == null ? otherWb.StandardTympanometry678 != null : !this.StandardTympanometry678.IsSameKind(otherWb.StandardTympanometry678))
             {
                 return false;
             }
 
-            if (!this.StandardTympanometry800.IsSameKind(otherWb.StandardTympanometry800))
+            if (this.StandardTympanometry800 == null ? otherWb.StandardTympanometry800 != null : !this.StandardTympanometry800.IsSameKind(otherWb.StandardTympanometry800))
             {
                 return false;
             }
 
-            if (!this.StandardTympanometry1000.IsSameKind(otherWb.StandardTympanometry1000))
+            if (this.StandardTympanometry1000 == null ? otherWb.StandardTympanometry1000 != null : !this.StandardTympanometry1000.IsSameKind(otherWb.StandardTympanometry1000))
             {
                 return false;
             }
@@ -885,13 +884,13 @@ namespace ValbeLia.IxtadorTympanometry.Domain.ModelEntities
             }
 
             // These members are compared through their own IsSameKind, called on this instance's
-            // value, so they must be non-null here.
-            if (!this.WbtAveragePeak.IsSameKind(otherWb.WbtAveragePeak))
+            // value. When this value is null, the other side must be null too.
+            if (this.WbtAveragePeak == null ? otherWb.WbtAveragePeak != null : !this.WbtAveragePeak.IsSameKind(otherWb.WbtAveragePeak))
             {
                 return false;
             }
 
-            if (!this.WBCustomFreqAvg.IsSameKind(otherWb.WBCustomFreqAvg))
+            if (this.WBCustomFreqAvg == null ? otherWb.WBCustomFreqAvg != null : !this.WBCustomFreqAvg.IsSameKind(otherWb.WBCustomFreqAvg))
             {
                 return false;
             }
@@ -918,7 +917,7 @@ namespace ValbeLia.IxtadorTympanometry.Domain.ModelEntities
                 return false;
             }
 
-            if (!this.WBAbsData.IsSameKind(otherWb.WBAbsData))
+            if (this.WBAbsData == null ? otherWb.WBAbsData != null : !this.WBAbsData.IsSameKind(otherWb.WBAbsData))
             {
                 return false;
             }
