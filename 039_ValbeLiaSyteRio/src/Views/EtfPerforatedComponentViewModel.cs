@@ -61,9 +61,13 @@ namespace ValbeLia.SyteRio.Views
 
             configurationHolder = new PrincipalHolder<EtfPerforatedConfiguration>(configuration);
 
-            // A Layout change only raises EarHeader. Timebase, maximum pressure and the child view
-            // models are not looked up again for the new ear here.
+            // A Layout change looks up timebase, maximum pressure and the table's test again for
+            // the new ear (the chart looks up its own on a Layout change), then raises EarHeader.
             configurationHolder.Add((p => p.Layout), (sender, args) => {
+                UpdateData();
+                var layoutTest = dataProvider.Session?.FindTest((IxtadorTympanometry.Domain.ModelEntities.EtfPerforatedTympanometry x)
+                    => Equals(x.Ear, configurationHolder.Principal.Layout));
+                EarDetailViewModel?.UpdateData(layoutTest);
                 RaisePropertyChangedEvent(GetPropertyName((EtfPerforatedComponentViewModel p) => p.EarHeader)); });
 
             displayGraphHolder = new PrincipalHolder<Option>(configurationHolder.Principal.PerforatedOptions.EtfGraph);
