@@ -225,13 +225,13 @@ namespace ValbeLia.SyteRio.Views
                 // The three saved sub-tests map to the saved list by position: SavedTymp1 is index
                 // 0, SavedTymp2 is index 1 and SavedTymp3 is index 2.
                 if (configurationHolder.Principal.SubTestType.Equals(MultiHzSubTestType.SavedTymp1))
-                    return session.First()?.SavedTympanometries?[0]?.MultiHzProbeTone?.LinguaFranca;
+                    return session.First()?.SavedTympanometries?.ElementAtOrDefault(0)?.MultiHzProbeTone?.LinguaFranca;
 
                 if (configurationHolder.Principal.SubTestType.Equals(MultiHzSubTestType.SavedTymp2))
-                    return session.First()?.SavedTympanometries?[1]?.MultiHzProbeTone?.LinguaFranca;
+                    return session.First()?.SavedTympanometries?.ElementAtOrDefault(1)?.MultiHzProbeTone?.LinguaFranca;
 
                 if (configurationHolder.Principal.SubTestType.Equals(MultiHzSubTestType.SavedTymp3))
-                    return session.First()?.SavedTympanometries?[2]?.MultiHzProbeTone?.LinguaFranca;
+                    return session.First()?.SavedTympanometries?.ElementAtOrDefault(2)?.MultiHzProbeTone?.LinguaFranca;
 
                 return string.Empty;
             }
