@@ -54,16 +54,17 @@ namespace ValbeLia.SyteRio.Views
             reflexChartConfiguration = new ReflexChartConfiguration { Layout = configuration.Layout};
             propertyFactory.CreateProperty(GrowthDataViewModelRptPropertyName, out growthDataViewModelRptProperty, new GrowthDataViewModelRpt(configuration, reflexChartConfiguration, dataProvider, 0, designMode));
             propertyFactory.CreateProperty(ReflexGraphLayoutPropertyName, out reflexGraphLayoutProperty, configuration.GraphLayout);
+
+            // Created after the layout property because SetGraphLayoutValue writes to it; calling
+            // it earlier would find no property.
+            propertyFactory.CreateProperty(ReflexGraphLayoutValuePropertyName, out reflexGraphLayoutValueProperty);
+
             // A configuration with no graph layout falls back to OneByOne; going through the
             // setter also fills in the code string.
             if (reflexGraphLayoutProperty.Value == null)
             {
                 ReflexGraphLayout = GraphLayout.OneByOne;
             }
-
-            // Created after the layout property because SetGraphLayoutValue writes to it; calling
-            // it earlier would find no property.
-            propertyFactory.CreateProperty(ReflexGraphLayoutValuePropertyName, out reflexGraphLayoutValueProperty);
 
             // The null check above reaches the setter only for a null layout, so this call sets
             // the code string for a non-null configured layout.
@@ -74,8 +75,8 @@ namespace ValbeLia.SyteRio.Views
         {
             ReflexGraphConfiguration reflexGraphConfiguration = sender as ReflexGraphConfiguration;
             // The change is applied only if the sender is a ReflexGraphConfiguration and the event
-            // name matches this exact string.
-            if (Equals(e.PropertyName, "GraphLayoutPropertyName") && reflexGraphConfiguration != null)
+            // name matches the GraphLayout property name.
+            if (Equals(e.PropertyName, nameof(ReflexGraphConfiguration.GraphLayout)) && reflexGraphConfiguration != null)
             {
                 ReflexGraphLayout = reflexGraphConfiguration.GraphLayout;
             }
