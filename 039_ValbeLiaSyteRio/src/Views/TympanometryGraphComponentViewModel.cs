@@ -65,12 +65,12 @@ namespace ValbeLia.SyteRio.Views
         /// <summary>
         /// Holds a list of the tests view models
         /// </summary>
-        private static System.Collections.Generic.List<DiagnosticTympanometryViewModel> diagTympViewModelList;
+        private System.Collections.Generic.List<DiagnosticTympanometryViewModel> diagTympViewModelList;
 
         /// <summary>
         /// Holds a list of the combined tests view models
         /// </summary>
-        private static System.Collections.Generic.List<DiagnosticTympanometryCombinedViewModel> diagTympCombinedViewModelList;
+        private System.Collections.Generic.List<DiagnosticTympanometryCombinedViewModel> diagTympCombinedViewModelList;
 
         /// <summary>
         /// Initializes a new instance of the <see cref="TympanometryGraphComponentViewModel" /> class.
@@ -96,9 +96,8 @@ namespace ValbeLia.SyteRio.Views
             this.displayReferenceHolder = new PrincipalHolder<Option>(this.configurationHolder.Principal.TympanometryGraphOptions.TympReference);
             this.displayReferenceHolder.Add(p => p.IsSelected, (sender, args) => this.RaisePropertyChangedEvent(GetPropertyName(p => p.DisplayReference)));
 
-            // These lists are static. Building a new component replaces them for every instance.
-            // When any instance is disposed, it disposes and clears whatever the lists hold at
-            // that moment, which may be view models that belong to another component.
+            // These lists belong to this instance. When the instance is disposed, it disposes and
+            // clears the view models that it created itself.
             diagTympViewModelList = new System.Collections.Generic.List<DiagnosticTympanometryViewModel>();
             diagTympCombinedViewModelList = new System.Collections.Generic.List<DiagnosticTympanometryCombinedViewModel>();
 
@@ -192,9 +191,9 @@ namespace ValbeLia.SyteRio.Views
         /// <param name="configuration">report configuration</param>
         /// <param name="dataProvider">data provider</param>
         /// <returns>DiagnosticTympanometryViewModel instance</returns>
-        private static DiagnosticTympanometryViewModel CreateDiagnosticTympanometryViewModel(TympanometryGraphConfiguration configuration, ValbeLia.IxtadorCore.Domain.Model.IDataProvider dataProvider)
+        private DiagnosticTympanometryViewModel CreateDiagnosticTympanometryViewModel(TympanometryGraphConfiguration configuration, ValbeLia.IxtadorCore.Domain.Model.IDataProvider dataProvider)
         {
-            // Each view model is also recorded in the static list, so that Dispose can release it.
+            // Each view model is also recorded in the instance list, so that Dispose can release it.
             DiagnosticTympanometryViewModel moduleViewModel = new DiagnosticTympanometryViewModel(configuration, dataProvider);
             diagTympViewModelList.Add(moduleViewModel);
 
@@ -207,7 +206,7 @@ namespace ValbeLia.SyteRio.Views
         /// <param name="configuration">report configuration</param>
         /// <param name="dataProvider">data provider</param>
         /// <returns>DiagnosticTympanometryCombinedViewModel instance</returns>
-        private static DiagnosticTympanometryCombinedViewModel CreateDiagnosticTympanometryCombinedViewModel(TympanometryGraphConfiguration configuration, ValbeLia.IxtadorCore.Domain.Model.IDataProvider dataProvider)
+        private DiagnosticTympanometryCombinedViewModel CreateDiagnosticTympanometryCombinedViewModel(TympanometryGraphConfiguration configuration, ValbeLia.IxtadorCore.Domain.Model.IDataProvider dataProvider)
         {
             DiagnosticTympanometryCombinedViewModel moduleViewModel = new DiagnosticTympanometryCombinedViewModel(configuration, dataProvider);
             diagTympCombinedViewModelList.Add(moduleViewModel);
