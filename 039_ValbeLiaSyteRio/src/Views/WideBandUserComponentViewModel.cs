@@ -207,38 +207,38 @@ namespace ValbeLia.SyteRio.Views
 
                 if (configurationHolder.Principal.SubTestType.Equals(WideBandSubTestType.UserTab1))
                 {
-                    if (Equals(test.First()?.WBUserTab1.WideBandSubTestType, WideBandSubTestType.WBStandard226))
+                    if (Equals(test.First()?.WBUserTab1?.WideBandSubTestType, WideBandSubTestType.WBStandard226))
                     {
                         return ProbeTone.Hz226.LinguaFranca;
                     }
-                    if (Equals(test.First()?.WBUserTab1.WideBandSubTestType, WideBandSubTestType.WBStandard678))
+                    if (Equals(test.First()?.WBUserTab1?.WideBandSubTestType, WideBandSubTestType.WBStandard678))
                     {
                         return ProbeTone.Hz678.LinguaFranca;
                     }
-                    if (Equals(test.First()?.WBUserTab1.WideBandSubTestType, WideBandSubTestType.WBStandard800))
+                    if (Equals(test.First()?.WBUserTab1?.WideBandSubTestType, WideBandSubTestType.WBStandard800))
                     {
                         return ProbeTone.Hz800.LinguaFranca;
                     }
-                    if (Equals(test.First()?.WBUserTab1.WideBandSubTestType, WideBandSubTestType.WBStandard1000))
+                    if (Equals(test.First()?.WBUserTab1?.WideBandSubTestType, WideBandSubTestType.WBStandard1000))
                     {
                         return ProbeTone.Hz1000.LinguaFranca;
                     }
                 }
                 else if (configurationHolder.Principal.SubTestType.Equals(WideBandSubTestType.UserTab2))
                 {
-                    if (Equals(test.First()?.WBUserTab2.WideBandSubTestType, WideBandSubTestType.WBStandard226))
+                    if (Equals(test.First()?.WBUserTab2?.WideBandSubTestType, WideBandSubTestType.WBStandard226))
                     {
                         return ProbeTone.Hz226.LinguaFranca;
                     }
-                    if (Equals(test.First()?.WBUserTab2.WideBandSubTestType, WideBandSubTestType.WBStandard678))
+                    if (Equals(test.First()?.WBUserTab2?.WideBandSubTestType, WideBandSubTestType.WBStandard678))
                     {
                         return ProbeTone.Hz678.LinguaFranca;
                     }
-                    if (Equals(test.First()?.WBUserTab2.WideBandSubTestType, WideBandSubTestType.WBStandard800))
+                    if (Equals(test.First()?.WBUserTab2?.WideBandSubTestType, WideBandSubTestType.WBStandard800))
                     {
                         return ProbeTone.Hz800.LinguaFranca;
                     }
-                    if (Equals(test.First()?.WBUserTab2.WideBandSubTestType, WideBandSubTestType.WBStandard1000))
+                    if (Equals(test.First()?.WBUserTab2?.WideBandSubTestType, WideBandSubTestType.WBStandard1000))
                     {
                         return ProbeTone.Hz1000.LinguaFranca;
                     }
@@ -246,19 +246,19 @@ namespace ValbeLia.SyteRio.Views
                 }
                 else if (configurationHolder.Principal.SubTestType.Equals(WideBandSubTestType.UserTab3))
                 {
-                    if (Equals(test.First()?.WBUserTab3.WideBandSubTestType, WideBandSubTestType.WBStandard226))
+                    if (Equals(test.First()?.WBUserTab3?.WideBandSubTestType, WideBandSubTestType.WBStandard226))
                     {
                         return ProbeTone.Hz226.LinguaFranca;
                     }
-                    if (Equals(test.First()?.WBUserTab3.WideBandSubTestType, WideBandSubTestType.WBStandard678))
+                    if (Equals(test.First()?.WBUserTab3?.WideBandSubTestType, WideBandSubTestType.WBStandard678))
                     {
                         return ProbeTone.Hz678.LinguaFranca;
                     }
-                    if (Equals(test.First()?.WBUserTab3.WideBandSubTestType, WideBandSubTestType.WBStandard800))
+                    if (Equals(test.First()?.WBUserTab3?.WideBandSubTestType, WideBandSubTestType.WBStandard800))
                     {
                         return ProbeTone.Hz800.LinguaFranca;
                     }
-                    if (Equals(test.First()?.WBUserTab3.WideBandSubTestType, WideBandSubTestType.WBStandard1000))
+                    if (Equals(test.First()?.WBUserTab3?.WideBandSubTestType, WideBandSubTestType.WBStandard1000))
                     {
                         return ProbeTone.Hz1000.LinguaFranca;
                     }
