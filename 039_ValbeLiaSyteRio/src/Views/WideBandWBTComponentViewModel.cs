@@ -126,7 +126,7 @@ namespace ValbeLia.SyteRio.Views
             this.displayReferenceHolder.Add(p => p.IsSelected, (sender, args) => this.RaisePropertyChangedEvent(GetPropertyName(x => x.DisplayReference)));
 
             //list to prevent garbage collection of wb view models until disposed
-            widebandWBTViewModelList = new List<WideBandWBTViewModel>();
+            widebandWBTViewModelList = widebandWBTViewModelList ?? new List<WideBandWBTViewModel>();
 
             //create properties
             this.propertyFactory = new PropertyFactory<WideBandWBTComponentViewModel>(this.OnPropertyChangedEvent);
@@ -272,7 +272,8 @@ namespace ValbeLia.SyteRio.Views
         private static WideBandWBTViewModel CreateWideBandWBTViewModel(WideBandGraphConfiguration configuration, IDataProvider dataProvider)
         {
             WideBandWBTViewModel widebandWBTViewModel = new WideBandWBTViewModel(configuration, dataProvider, WideBandSubTestType.WBT);
-            // The list keeps a reference to every created model until Dispose walks the list.
+            // The list keeps a reference to every created model until its component's Dispose
+            // takes it out.
             widebandWBTViewModelList.Add(widebandWBTViewModel);
             return widebandWBTViewModel;
         }
@@ -290,12 +291,9 @@ namespace ValbeLia.SyteRio.Views
             this.configurationHolder?.Remove(p => p.SubTestType, (sender, args) => this.RaisePropertyChangedEvent(GetPropertyName(p => p.SubTestType)));
             this.displayReferenceHolder?.Remove(p => p.IsSelected, (sender, args) => this.RaisePropertyChangedEvent(GetPropertyName(x => x.DisplayReference)));
             #endregion
-            // This disposes every model in the shared static list, not only the one this instance
-            // created.
-            foreach (WideBandWBTViewModel wbtViewModel in widebandWBTViewModelList)
-            {
-                wbtViewModel?.Dispose();
-            }
+            // Only the model this instance created is taken out of the shared static list; it is
+            // disposed below together with the property value.
+            widebandWBTViewModelList.Remove(this.widebandWBTViewModelProperty.Value);
 
             // Outside design time the configuration passed to the constructor is disposed together
             // with this component. In design mode it is left undisposed.
