@@ -50,6 +50,7 @@ namespace ValbeLia.Instruments.Tympanometers.TympStarClassic.Messages.Input
                 throw new IncompatibleStreamContentException();
             }
             CtorHelper();
+            fieldFactory.Decode(streamReader);
         }
 
         private void CtorHelper()
