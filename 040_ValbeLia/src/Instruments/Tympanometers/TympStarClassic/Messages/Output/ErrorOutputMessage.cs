@@ -11,10 +11,9 @@ namespace ValbeLia.Instruments.Tympanometers.TympStarClassic.Messages.Output
     public class ErrorOutputMessage : OutputMessage
     {
         /// <summary>
-        /// This constructor passes Query as the record type, while the reading constructor requires
-        /// Error.
+        /// This constructor passes Error as the record type, as the reading constructor requires.
         /// </summary>
-        protected ErrorOutputMessage() : base(RecordType.Query)
+        protected ErrorOutputMessage() : base(RecordType.Error)
         {
             CtorHelper();
         }
