@@ -100,11 +100,11 @@ namespace ValbeLia.Instruments.Tympanometers.TympStarClassic.Messages.Output
         }
 
         /// <summary>
-        /// Reference hash, so equal messages may not share a hash code.
+        /// Hash of the header values, so equal messages share a hash code.
         /// </summary>
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return fieldFactory.GetHashCode();
         }
     }
 }
