@@ -242,8 +242,7 @@ namespace ValbeLia.Instruments.Tympanometers.Tests
             {
                 instrument.Tympanometer.RequestTests();
                 instrument.Port.WaitForWritten(text => text.Length > 0);
-                // The instrument answers after a moment; by then the run's worker is waiting for it
-                // (a pulse sent before it waits is lost, and the run ends after 15 s).
+                // The instrument answers after a moment.
                 Thread.Sleep(1000);
                 instrument.Send(Summary('1', " 0", 'R') + Diagnostic);
                 instrument.Next<DiagnosticTympanometry>();

@@ -89,10 +89,11 @@ namespace ValbeLia.Instruments.Tympanometers.TympStarClassic
                         break;
                     }
 
-                    // Wait releases the lock until a handler pulses or 15000 ms pass. Handlers
-                    // pulse only while a request is pending, and a timeout ends the run with the
-                    // state cleared.
-                    if (Monitor.Wait(updateTestBatteryObject, 15000))
+                    // A reply that came before this point is taken at once; otherwise Wait
+                    // releases the lock until a handler pulses or 15000 ms pass. Handlers pulse
+                    // only while a request is pending, and a timeout ends the run with the state
+                    // cleared.
+                    if (updateTestBatteryLastTestNumberArrived.HasValue || Monitor.Wait(updateTestBatteryObject, 15000))
                     {
                         // Stop fetching when the wakeup carried no confirmed arrival (null or
                         // false) or when the next number would pass 26. Numbers therefore run from
