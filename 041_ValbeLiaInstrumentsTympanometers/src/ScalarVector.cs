@@ -44,9 +44,8 @@ namespace ValbeLia.Instruments.Tympanometers.TympStarPro.Xml
     {
       get
       {
-        // Atan of y/x keeps the angle within ±π/2, so (-1, 0) and (1, 0) both give 0; x of 0 gives
-        // ±π/2 or NaN.
-        return Math.Atan(this.y / this.x);
+        // Atan2 of y and x gives the angle over the full circle, within ±π, for every quadrant.
+        return Math.Atan2(this.y, this.x);
       }
     }
   }
