@@ -150,12 +150,12 @@ namespace ValbeLia.Instruments.Tympanometers.TympStarPro.Xml
             var multiHzDeltaXyPair1 = new XyPair(osProbeFrequency, immittance);
             multiHzDeltaLine1.Add(multiHzDeltaXyPair1);
 
-            // Line 2 uses the resonance frequency as X for every point, so all its points share
-            // one X value and differ only in phase.
+            // Line 2 plots phase delta against the probe frequency of each raw tympanogram, and is
+            // only filled when a resonance result is present.
             if (dataGroup.MultiHzResonanceTympData != null)
             {
               var multiHzDeltaXyPair2 = new XyPair(
-                dataGroup.MultiHzResonanceTympData.Frequency,
+                osProbeFrequency,
                 phase
               );
 
