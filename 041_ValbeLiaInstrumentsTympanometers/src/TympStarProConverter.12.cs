@@ -188,7 +188,7 @@ namespace ValbeLia.Instruments.Tympanometers.TympStarPro.Xml
             string[] points = pointCsv.Trim(';').Split(',');
             var reflexPoint = new ReflexPoint();
 
-            if (points.Count() <= 2)
+            if (points.Count() <= 3)
                 return null;
 
             double value;
@@ -327,7 +327,7 @@ namespace ValbeLia.Instruments.Tympanometers.TympStarPro.Xml
             if (lastX < 60000)
                 return new Millisecond(60000);
 
-            return new Millisecond(15000);
+            return new Millisecond(((int)(lastX / 15000) + 1) * 15000);
         }
         #endregion
     }
