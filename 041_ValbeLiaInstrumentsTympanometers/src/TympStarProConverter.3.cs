@@ -147,10 +147,12 @@ namespace ValbeLia.Instruments.Tympanometers.TympStarPro.Xml
 
                             line.AdmittanceStatus = GetAdmittanceStatus(dataGroup.Admittance);
                             // The first peak, in file order, gives the line's summary compliance
-                            // and pressure. An item with no peaks throws here, which aborts the
-                            // whole import through the catch.
-                            line.PeakCompliance = peaks[0].Impedance;
-                            line.PeakPressure = peaks[0].Pressure;
+                            // and pressure. An item with no peaks leaves them unset.
+                            if (peaks.Count > 0)
+                            {
+                                line.PeakCompliance = peaks[0].Impedance;
+                                line.PeakPressure = peaks[0].Pressure;
+                            }
                             line.PressureRange = pressureRange;
                             line.PressureRate = sweepRate;
                             line.SweepDirection = diagItem.TestDirection == Xml.Two_Zero.TestDirection.NegativeToPositive ? IxtadorTympanometry.Domain.Model.SweepDirection.NegativeToPositive : IxtadorTympanometry.Domain.Model.SweepDirection.PositiveToNegative;
@@ -301,10 +303,12 @@ namespace ValbeLia.Instruments.Tympanometers.TympStarPro.Xml
                 }
 
                 // The first peak, in the order the file gives them, becomes the line's summary
-                // peak. An item with no peaks throws here, and since this method has no catch, the
-                // exception reaches its caller.
-                line.PeakCompliance = peaks[0].Impedance;
-                line.PeakPressure = peaks[0].Pressure;
+                // peak. An item with no peaks leaves the summary peak unset.
+                if (peaks.Count > 0)
+                {
+                    line.PeakCompliance = peaks[0].Impedance;
+                    line.PeakPressure = peaks[0].Pressure;
+                }
 
                 foreach (IxtadorTympanometry.Domain.ModelEntities.TympanometryPeak peak in peaks)
                 {
