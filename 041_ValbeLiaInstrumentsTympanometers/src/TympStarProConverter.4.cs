@@ -41,9 +41,8 @@ namespace ValbeLia.Instruments.Tympanometers.TympStarPro.Xml
                 return null;
             }
 
-            // This reads WbNorms.WbNorm without a null check on WbNorms. A data set with no
-            // WbNorms element throws here, not later.
-            var wbNormData = wbTympDataSet.WbNorms.WbNorm;
+            // A data set with no WbNorms element gives a null norm list here.
+            var wbNormData = wbTympDataSet.WbNorms?.WbNorm;
             var displayPeaks = wbTympDataSet.DisplayPeaks;
 
             // Gradient defaults to Off when the file has no Gradient element. The status read here
@@ -247,9 +246,8 @@ namespace ValbeLia.Instruments.Tympanometers.TympStarPro.Xml
                     }
 
                     var wbTympData = wbTympDataGroup.TympData;
-                    // Admittance defaults to Y when the group has no TympData. Note that
-                    // wbTympData is dereferenced unconditionally for Compensated further down, so
-                    // a group with WbTympDatas but no TympData throws there.
+                    // Admittance defaults to Y when the group has no TympData. Baseline status
+                    // further down defaults to Off in that case.
                     var admittanceStatus = AdmittanceStatus.Y;
                     if (wbTympData != null)
                     {
@@ -307,8 +305,8 @@ namespace ValbeLia.Instruments.Tympanometers.TympStarPro.Xml
                             System.Globalization.CultureInfo.InvariantCulture);
                         diagTymp.GradientStatus = gradStatus;
                         diagTymp.AdmittanceStatus = admittanceStatus;
-                        diagTymp.BaselineStatus = wbTympData.Compensated ? OnOff.On : OnOff.Off;
-                        diagTymp.OrigBaselineStatus = wbTympData.Compensated ? OnOff.On : OnOff.Off;
+                        diagTymp.BaselineStatus = wbTympData?.Compensated == true ? OnOff.On : OnOff.Off;
+                        diagTymp.OrigBaselineStatus = wbTympData?.Compensated == true ? OnOff.On : OnOff.Off;
                         // The Y axis is fixed at -0.5 to 1.5 for every imported tympanogram,
                         // whatever the measured range.
                         diagTymp.YAxisMinimum = -0.5;
@@ -335,8 +333,8 @@ namespace ValbeLia.Instruments.Tympanometers.TympStarPro.Xml
                             System.Globalization.CultureInfo.InvariantCulture);
                         wbstd.GradientStatus = gradStatus;
                         wbstd.AdmittanceStatus = admittanceStatus;
-                        wbstd.BaselineStatus = wbTympData.Compensated ? OnOff.On : OnOff.Off;
-                        wbstd.OrigBaselineStatus = wbTympData.Compensated ? OnOff.On : OnOff.Off;
+                        wbstd.BaselineStatus = wbTympData?.Compensated == true ? OnOff.On : OnOff.Off;
+                        wbstd.OrigBaselineStatus = wbTympData?.Compensated == true ? OnOff.On : OnOff.Off;
                         wbstd.YAxisMinimum = -0.5;
                         wbstd.YAxisMaximum = 1.5;
                         wbstd.BaselineConfiguration = httBaselineConfiguration;
@@ -366,8 +364,8 @@ namespace ValbeLia.Instruments.Tympanometers.TympStarPro.Xml
                                 break;
                         }
 
-                        // Peaks keep file order. The first peak supplies PeakCompliance and
-                        // PeakPressure, so an item with no peaks throws at peaks[0].
+                        // Peaks keep file order. The first peak, if any, supplies PeakCompliance
+                        // and PeakPressure; an item with no peaks leaves them unset.
                         List<TympanometryPeak> peaks = new List<TympanometryPeak>();
                         foreach (var aPeak in multiHzTympanometryData.Peaks)
                         {
@@ -375,8 +373,11 @@ namespace ValbeLia.Instruments.Tympanometers.TympStarPro.Xml
                         }
 
                         tempDiagLine.AdmittanceStatus = admittanceStatus;
-                        tempDiagLine.PeakCompliance = peaks[0].Impedance;
-                        tempDiagLine.PeakPressure = peaks[0].Pressure;
+                        if (peaks.Count > 0)
+                        {
+                            tempDiagLine.PeakCompliance = peaks[0].Impedance;
+                            tempDiagLine.PeakPressure = peaks[0].Pressure;
+                        }
                         tempDiagLine.PressureRange = GetPressureRange(wbTympDataGroup.PressureRange);
                         tempDiagLine.PressureRate = GetSweepRate(wbTympDataGroup.SweepRate);
                         // Any direction other than NegativeToPositive, including an unset value,
@@ -511,7 +512,7 @@ namespace ValbeLia.Instruments.Tympanometers.TympStarPro.Xml
                         ShowFrequencyCurve = wbTympDataGroup.WbtData.ShowFrequencyCurve,
                         ShowCustAvgCurve = wbTympDataGroup.WbtData.ShowCustAvgCurve,
                         ClientAge = GetClientAge(wbTympDataGroup.ClientAge),
-                        EarCanalVolumeOrC1 = wideBandTympanometry.StandardTympanometry226.EarCanalVolumeOrC1,
+                        EarCanalVolumeOrC1 = wideBandTympanometry.StandardTympanometry226?.EarCanalVolumeOrC1 ?? 0,
                         WideBandSubTestType = WideBandSubTestType.WBT,
                         OriginatingDevice = TympanometerTypes.TympStarPro2
                     };
@@ -983,8 +984,8 @@ namespace ValbeLia.Instruments.Tympanometers.TympStarPro.Xml
                                 WideBandSubTestType = WideBandSubTestType.WBT
                             };
                             // A WBT user tab reuses the group's peak pressure and absorbance but
-                            // takes its own frequency and curve flags. It also reads
-                            // StandardTympanometry226 without a null check.
+                            // takes its own frequency and curve flags. It also takes the volume
+                            // from StandardTympanometry226, or 0 when there is none.
                             var tabAveragePeak = new WbtAveragePeak()
                             {
                                 Pressure = wideBandTympanometry.WbtAveragePeak.Pressure,
@@ -994,7 +995,7 @@ namespace ValbeLia.Instruments.Tympanometers.TympStarPro.Xml
                                 ShowFrequencyCurve = wbtTabData.ShowFrequencyCurve,
                                 ShowCustAvgCurve = wbtTabData.ShowCustAvgCurve,
                                 ClientAge = GetClientAge(wbTympDataGroup.ClientAge),
-                                EarCanalVolumeOrC1 = wideBandTympanometry.StandardTympanometry226.EarCanalVolumeOrC1,
+                                EarCanalVolumeOrC1 = wideBandTympanometry.StandardTympanometry226?.EarCanalVolumeOrC1 ?? 0,
                                 WideBandSubTestType = WideBandSubTestType.WBT,
                                 OriginatingDevice = TympanometerTypes.TympStarPro2
                             };
