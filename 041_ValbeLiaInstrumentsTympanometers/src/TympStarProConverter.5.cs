@@ -366,16 +366,18 @@ namespace ValbeLia.Instruments.Tympanometers.TympStarPro.Xml
                     mainPeaks.Add(peak);
                 }
 
-                // The recording must have at least one peak. Otherwise indexing [0] throws, and
-                // the method logs the error and returns null.
-                var peakPressure = mainPeaks[0].Pressure;
+                // Peak compliance and peak pressure are set only when the recording has at least
+                // one peak. A flat recording keeps its curve data without them.
 
 
                 tempTympanometry.AdmittanceStatus =
                     GetAdmittanceStatus(tympData.Admittance);
 
-                tempTympanometry.PeakCompliance = mainPeaks[0].Impedance;
-                tempTympanometry.PeakPressure = peakPressure;
+                if (mainPeaks.Count > 0)
+                {
+                    tempTympanometry.PeakCompliance = mainPeaks[0].Impedance;
+                    tempTympanometry.PeakPressure = mainPeaks[0].Pressure;
+                }
                 tempTympanometry.PressureRange = pressureRange;
                 tempTympanometry.PressureRate = pressureRate;
                 // Any direction other than negative-to-positive, including unrecognised values,
