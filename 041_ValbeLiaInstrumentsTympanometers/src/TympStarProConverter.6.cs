@@ -381,12 +381,12 @@ namespace ValbeLia.Instruments.Tympanometers.TympStarPro.Xml
                                 break;
                             case Two_Zero.Gradient.Ratio:
                                 // The cast truncates toward zero, so a gradient of 0.8 is stored
-                                // as 0 and -1.7 as -1. Ratio and TympWidth both take their value
-                                // from VolumeGradient.
+                                // as 0 and -1.7 as -1. Ratio takes its value from VolumeGradient
+                                // and TympWidth from PressureGradient.
                                 diagnosticLine.Gradient = (int)etfIntactData.VolumeGradient;
                                 break;
                             case Two_Zero.Gradient.TympWidth:
-                                diagnosticLine.Gradient = (int)etfIntactData.VolumeGradient;
+                                diagnosticLine.Gradient = (int)etfIntactData.PressureGradient;
                                 break;
                         }
 
