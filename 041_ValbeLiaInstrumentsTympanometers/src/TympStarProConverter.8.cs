@@ -151,10 +151,10 @@ namespace ValbeLia.Instruments.Tympanometers.TympStarPro.Xml
                 };
 
                 var intensity = ToReflexPoint(item.Peak);
-                // A NaN intensity, as on the error placeholder, adds no trace; otherwise the
-                // trace's immittance comes from the parsed peak, under the chart's admittance
-                // status.
-                if (!Double.IsNaN(item.IntensityLevel))
+                // A NaN intensity, as on the error placeholder, or an unreadable peak adds no
+                // trace; otherwise the trace's immittance comes from the parsed peak, under the
+                // chart's admittance status.
+                if (!Double.IsNaN(item.IntensityLevel) && intensity != null)
                     reflex.Add(new Trace(new Decibel(item.IntensityLevel), ImmittanceCalculator.GetImmittance(intensity.Impedance, intensity.Phase, reflex.AdmittanceStatus)) { ReflexResult = reflex.ReflexResult });
 
                 foreach (var trace in points)
