@@ -460,11 +460,13 @@ namespace ValbeLia.Source.Instruments.Tympanometers.TympStarPro.Xml
         private static NewPath.MultiHzLiveTympData ConvertMultiHzLiveTympData(OneTwoOne.MultiHzLiveTympData multiHzLiveTympData)
         {
             var liveTymp = new TwoZero.MultiHzLiveTympData();
-            // Guid, TestTime and PressureGradient are not copied here, although the raw-data
-            // converter below copies all three from the same source type; they keep the TwoZero
-            // defaults.
+            // Guid, TestTime and PressureGradient are copied here, as in the raw-data converter
+            // below.
             var tympanometryData = new TwoZero.MultiHzTympanometryData
             {
+                Guid = multiHzLiveTympData.MultiHzTympanometryData.Guid,
+                TestTime = multiHzLiveTympData.MultiHzTympanometryData.TestTime,
+                PressureGradient = multiHzLiveTympData.MultiHzTympanometryData.PressureGradient,
                 EarSide = ConvertEarSideTwoZero(multiHzLiveTympData.MultiHzTympanometryData.EarSide),
                 ProbeToneFrequency = multiHzLiveTympData.MultiHzTympanometryData.ProbeToneFrequency,
                 TestType = TwoZero.TestType.MultiHz,
