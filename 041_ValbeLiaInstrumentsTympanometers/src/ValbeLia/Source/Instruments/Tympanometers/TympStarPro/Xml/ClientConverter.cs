@@ -103,6 +103,7 @@ namespace ValbeLia.Source.Instruments.Tympanometers.TympStarPro.Xml
                 Module = new One_Two_One.Module
                 {
                     ModuleName = One_Two_One.ModuleModuleName.TympStarPro,
+                    ModuleVersion = clientOneOne.Session.Module?.ModuleVersion
                 },
                 DeviceInfo = new One_Two_One.DeviceInfo
                 {
