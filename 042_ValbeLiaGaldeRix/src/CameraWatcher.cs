@@ -133,14 +133,14 @@ namespace ValbeLia.GaldeRix
 				{
 					var currentActiveCamera = new CameraProperties
 					{
-						Caption = managementBaseObject["Caption"].ToString(), ClassGuid = managementBaseObject["ClassGuid"].ToString(),
-						ConfigManagerErrorCode = managementBaseObject["ConfigManagerErrorCode"].ToString(),
-						ConfigManagerUserConfig = managementBaseObject["ConfigManagerUserConfig"].ToString(),
-						CreationClassName = managementBaseObject["CreationClassName"].ToString(), Description = managementBaseObject["Description"].ToString(),
-						DeviceID = GetFormattedVidPidPattern(managementBaseObject["DeviceID"].ToString()), Manufacturer = managementBaseObject["Manufacturer"].ToString(),
-						Name = managementBaseObject["Name"].ToString(), PNPDeviceID = managementBaseObject["PNPDeviceID"].ToString(),
-						Service = managementBaseObject["Service"].ToString(), Status = managementBaseObject["Status"].ToString(),
-						SystemCreationClassName = managementBaseObject["SystemCreationClassName"].ToString(), SystemName = managementBaseObject["SystemName"].ToString()
+						Caption = managementBaseObject["Caption"]?.ToString(), ClassGuid = managementBaseObject["ClassGuid"]?.ToString(),
+						ConfigManagerErrorCode = managementBaseObject["ConfigManagerErrorCode"]?.ToString(),
+						ConfigManagerUserConfig = managementBaseObject["ConfigManagerUserConfig"]?.ToString(),
+						CreationClassName = managementBaseObject["CreationClassName"]?.ToString(), Description = managementBaseObject["Description"]?.ToString(),
+						DeviceID = GetFormattedVidPidPattern(managementBaseObject["DeviceID"].ToString()), Manufacturer = managementBaseObject["Manufacturer"]?.ToString(),
+						Name = managementBaseObject["Name"]?.ToString(), PNPDeviceID = managementBaseObject["PNPDeviceID"]?.ToString(),
+						Service = managementBaseObject["Service"]?.ToString(), Status = managementBaseObject["Status"]?.ToString(),
+						SystemCreationClassName = managementBaseObject["SystemCreationClassName"]?.ToString(), SystemName = managementBaseObject["SystemName"]?.ToString()
 					};
 
 					iteratorCameraProperties.Add(currentActiveCamera);
@@ -165,21 +165,24 @@ namespace ValbeLia.GaldeRix
 					{
 						var currentActiveCamera = new CameraProperties
 						{
-							Caption = managementBaseObject["Caption"].ToString(), ClassGuid = managementBaseObject["ClassGuid"].ToString(),
-							ConfigManagerErrorCode = managementBaseObject["ConfigManagerErrorCode"].ToString(),
-							ConfigManagerUserConfig = managementBaseObject["ConfigManagerUserConfig"].ToString(),
-							CreationClassName = managementBaseObject["CreationClassName"].ToString(), Description = managementBaseObject["Description"].ToString(),
-							DeviceID = GetFormattedVidPidPattern(managementBaseObject["DeviceID"].ToString()), Manufacturer = managementBaseObject["Manufacturer"].ToString(),
-							Name = managementBaseObject["Name"].ToString(), PNPDeviceID = managementBaseObject["PNPDeviceID"].ToString(),
-							Service = managementBaseObject["Service"].ToString(), Status = managementBaseObject["Status"].ToString(),
-							SystemCreationClassName = managementBaseObject["SystemCreationClassName"].ToString(), SystemName = managementBaseObject["SystemName"].ToString()
+							Caption = managementBaseObject["Caption"]?.ToString(), ClassGuid = managementBaseObject["ClassGuid"]?.ToString(),
+							ConfigManagerErrorCode = managementBaseObject["ConfigManagerErrorCode"]?.ToString(),
+							ConfigManagerUserConfig = managementBaseObject["ConfigManagerUserConfig"]?.ToString(),
+							CreationClassName = managementBaseObject["CreationClassName"]?.ToString(), Description = managementBaseObject["Description"]?.ToString(),
+							DeviceID = GetFormattedVidPidPattern(managementBaseObject["DeviceID"].ToString()), Manufacturer = managementBaseObject["Manufacturer"]?.ToString(),
+							Name = managementBaseObject["Name"]?.ToString(), PNPDeviceID = managementBaseObject["PNPDeviceID"]?.ToString(),
+							Service = managementBaseObject["Service"]?.ToString(), Status = managementBaseObject["Status"]?.ToString(),
+							SystemCreationClassName = managementBaseObject["SystemCreationClassName"]?.ToString(), SystemName = managementBaseObject["SystemName"]?.ToString()
 						};
 
 						// Contains uses value equality, so a camera that is already known is not
 						// added twice.
-						if (!cameraPropertiesList.Contains(currentActiveCamera))
+						lock (cameraPropertiesList)
 						{
-							cameraPropertiesList.Add(currentActiveCamera);
+							if (!cameraPropertiesList.Contains(currentActiveCamera))
+							{
+								cameraPropertiesList.Add(currentActiveCamera);
+							}
 						}
 					}
 				}
@@ -204,20 +207,23 @@ namespace ValbeLia.GaldeRix
 				{
 					var currentActiveCamera = new CameraProperties
 					{
-						Caption = managementBaseObject["Caption"].ToString(), ClassGuid = managementBaseObject["ClassGuid"].ToString(),
-						ConfigManagerErrorCode = managementBaseObject["ConfigManagerErrorCode"].ToString(),
-						ConfigManagerUserConfig = managementBaseObject["ConfigManagerUserConfig"].ToString(),
-						CreationClassName = managementBaseObject["CreationClassName"].ToString(), Description = managementBaseObject["Description"].ToString(),
-						DeviceID = GetFormattedVidPidPattern(managementBaseObject["DeviceID"].ToString()), Manufacturer = managementBaseObject["Manufacturer"].ToString(),
-						Name = managementBaseObject["Name"].ToString(), PNPDeviceID = managementBaseObject["PNPDeviceID"].ToString(),
-						Service = managementBaseObject["Service"].ToString(), Status = managementBaseObject["Status"].ToString(),
-						SystemCreationClassName = managementBaseObject["SystemCreationClassName"].ToString(), SystemName = managementBaseObject["SystemName"].ToString()
+						Caption = managementBaseObject["Caption"]?.ToString(), ClassGuid = managementBaseObject["ClassGuid"]?.ToString(),
+						ConfigManagerErrorCode = managementBaseObject["ConfigManagerErrorCode"]?.ToString(),
+						ConfigManagerUserConfig = managementBaseObject["ConfigManagerUserConfig"]?.ToString(),
+						CreationClassName = managementBaseObject["CreationClassName"]?.ToString(), Description = managementBaseObject["Description"]?.ToString(),
+						DeviceID = GetFormattedVidPidPattern(managementBaseObject["DeviceID"].ToString()), Manufacturer = managementBaseObject["Manufacturer"]?.ToString(),
+						Name = managementBaseObject["Name"]?.ToString(), PNPDeviceID = managementBaseObject["PNPDeviceID"]?.ToString(),
+						Service = managementBaseObject["Service"]?.ToString(), Status = managementBaseObject["Status"]?.ToString(),
+						SystemCreationClassName = managementBaseObject["SystemCreationClassName"]?.ToString(), SystemName = managementBaseObject["SystemName"]?.ToString()
 					};
 
-					if (!cameraPropertiesList.Contains(currentActiveCamera))
+					lock (cameraPropertiesList)
 					{
-						cameraPropertiesList.Add(currentActiveCamera);
-						UsbCameraInserted?.Invoke(this, new CameraEventArgs { CameraProperties = currentActiveCamera });
+						if (!cameraPropertiesList.Contains(currentActiveCamera))
+						{
+							cameraPropertiesList.Add(currentActiveCamera);
+							UsbCameraInserted?.Invoke(this, new CameraEventArgs { CameraProperties = currentActiveCamera });
+						}
 					}
 				}
 			}
@@ -237,10 +243,15 @@ namespace ValbeLia.GaldeRix
 			{
 				// A known camera with any changed field also counts as removed here, because
 				// Except matches whole records.
-				List<CameraProperties> mismatchCameraPropertiesList = cameraPropertiesList.Except(ActiveCameras()).ToList();
-				// Dropping the camera from the list means its next appearance is reported as an
-				// insert again.
-				cameraPropertiesList.RemoveAll(mismatchCameraPropertiesList.Contains);
+				List<CameraProperties> activeCameras = ActiveCameras();
+				List<CameraProperties> mismatchCameraPropertiesList;
+				lock (cameraPropertiesList)
+				{
+					mismatchCameraPropertiesList = cameraPropertiesList.Except(activeCameras).ToList();
+					// Dropping the camera from the list means its next appearance is reported as an
+					// insert again.
+					cameraPropertiesList.RemoveAll(mismatchCameraPropertiesList.Contains);
+				}
 
 				foreach (CameraProperties cameraProperties in mismatchCameraPropertiesList)
 				{
