@@ -24,7 +24,7 @@ namespace EvnoVik.ModelData.PureTone
             // Air-conduction points are preferred; only when none remain usable does the fallback
             // pick unaided sound-field points.
             IEnumerable<AudTonePointRecord> oneSidePoints = QueryComponent.GetOneSideStardardHzPointsFromPureToneTest(HLTest, earSide, true);
-            IEnumerable<AudTonePointRecord> points = oneSidePoints != null ? oneSidePoints.Where(p => p != null && p.IsACConduction).ToList() : null;
+            IEnumerable<AudTonePointRecord> points = oneSidePoints != null ? oneSidePoints.Where(p => p != null && p.IsACConduction && p.TonePointStatus == PointStatus.Normal && !p.VibroTactile).ToList() : null;
             //filter vibro tractile. will not use in calculation
             if (points != null && points.Any())
                 points = points.Where(i => i.TonePointStatus == PointStatus.Normal && !i.VibroTactile);
