@@ -65,8 +65,9 @@ namespace EvnoVik
         {
             Bitmap bm;
             using (var ms = new MemoryStream(Convert.FromBase64String(encodedImage)))
+            using (var src = new Bitmap(ms))
             {
-                bm = new Bitmap(ms);
+                bm = new Bitmap(src);
             }
             return bm;
         }
