@@ -200,12 +200,12 @@ namespace EvnoVik.Queries
                                     // With cohabiting enabled, monaural AC points of every AC type
                                     // are appended to the same pooled list that already holds the
                                     // bilateral AC points.
-                                    ACMaskedPoints = ACMaskedPoints.Concat(monauralPointList).ToList();
+                                    ACMaskedPoints = ACMaskedPoints.Concat(monauralPointList ?? new List<AudTonePointRecord>()).ToList();
                                     dics[ACKey] = ACMaskedPoints;
                                 }
                                 else
                                 {
-                                    dics[designatedKey] = monauralPointList; 
+                                    if (monauralPointList != null) dics[designatedKey] = monauralPointList; 
                                 }
                             }
                             else
@@ -242,7 +242,7 @@ namespace EvnoVik.Queries
                                 }
                                 else
                                 {
-                                    favorMaskedPoints = GetFavorMaskedCurve(masedPoints, unmasedPoints);
+                                    favorMaskedPoints = GetFavorMaskedCurve(masedPoints ?? new List<AudTonePointRecord>(), unmasedPoints ?? new List<AudTonePointRecord>());
 
                                     dics[maskedKey] = favorMaskedPoints.ToList();
                                 }
