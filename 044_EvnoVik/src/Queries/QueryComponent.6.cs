@@ -560,6 +560,8 @@ namespace EvnoVik.Queries
                 test, dataPoint, addPoint, true, allowMaskedUnmaskedCohabit, out removed);
             var otherSideAudTonePointRdsOrderedByImageIndex = GetOneSidePointsFromPureToneTest(test, dataPoint.Wrapper.Condition.OtherSide, true)
                 ?.Where(i => i != null && i.StimulusFrequency == dataPoint.StimulusFrequency);
+            if (oneSideAudTonePointRd != null && otherSideAudTonePointRdsOrderedByImageIndex != null)
+                oneSideAudTonePointRd = oneSideAudTonePointRd.Except(otherSideAudTonePointRdsOrderedByImageIndex).ToList();
 
             IEnumerable<AudTonePointRecord> leftSideRds = null;
             IEnumerable<AudTonePointRecord> rightSideRds = null;
@@ -598,6 +600,8 @@ namespace EvnoVik.Queries
                 toneData, test, dataPoint, addPoint, true, allowMaskedUnmaskedCohabit, out removed);
             var otherSideAudTonePointRdsOrderedByImageIndex = GetOneSidePointsFromPureToneData(toneData, dataPoint.Wrapper.Condition.OtherSide, true)
                 ?.Where(i => i != null && i.StimulusFrequency == dataPoint.StimulusFrequency);
+            if (oneSideAudTonePointRd != null && otherSideAudTonePointRdsOrderedByImageIndex != null)
+                oneSideAudTonePointRd = oneSideAudTonePointRd.Except(otherSideAudTonePointRdsOrderedByImageIndex).ToList();
 
             IEnumerable<AudTonePointRecord> leftSideRds = null;
             IEnumerable<AudTonePointRecord> rightSideRds = null;
