@@ -135,7 +135,7 @@ namespace EvnoVik.Queries
         {
             // Null tests are skipped. Points of all test types are merged into one sequence.
             var pureTones = toneData?.PureToneTest?.Where(t => t != null);
-            var points = pureTones?.SelectMany(t => t.AudTonePoint);
+            var points = pureTones?.SelectMany(t => t.AudTonePoint ?? Enumerable.Empty<AudTonePointRecord>()).Where(p => p != null);
             // Newest first, by creation index, whether or not only visible points are kept.
             return visibleOnly ? points?.Where(p => p.Wrapper.IsVisible == true).OrderByDescending(f => f.CreationIndex) : points?.OrderByDescending(f => f.CreationIndex);
         }
@@ -268,7 +268,7 @@ namespace EvnoVik.Queries
                     // When air and free-field points share a frequency, the first air-conduction
                     // point in the group is taken, so air conduction wins over free field at that
                     // frequency.
-                    var pointFreq = groupFreq.FirstOrDefault(i => i.IsACConduction);
+                    var pointFreq = groupFreq.FirstOrDefault(i => i.IsACConduction) ?? groupFreq.First();
                     list.Add(pointFreq);
                 }
             }
