@@ -2,6 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using EvnoVik.Utilities;
 using System.Xml;
+using System.Globalization;
 
 namespace EvnoVik.Speech
 {
@@ -38,10 +39,10 @@ namespace EvnoVik.Speech
             XmlElement pointElement = XmlHelper.AddElement(parent, "SpeechPoint");
             XmlHelper.AddElement(pointElement, "Score", Score.ToString());
             XmlHelper.AddElement(pointElement, "WordsRepeatedCorrect", CorrectCount.ToString());
-            // Doubles go through ToString with the current culture, so the decimal separator in
-            // the XML follows the machine's locale.
-            XmlHelper.AddElement(pointElement, "Intensity1", Intensity.ToString());
-            XmlHelper.AddElement(pointElement, "Intensity1Masked", IntensityMasked.ToString());
+            // Doubles go through ToString with the invariant culture, so the decimal separator in
+            // the XML does not depend on the machine's locale.
+            XmlHelper.AddElement(pointElement, "Intensity1", Intensity.ToString(CultureInfo.InvariantCulture));
+            XmlHelper.AddElement(pointElement, "Intensity1Masked", IntensityMasked.ToString(CultureInfo.InvariantCulture));
             XmlHelper.AddElement(pointElement, "Status1", Status.ToString());
             XmlHelper.AddElement(pointElement, "Comment", Comment);
             XmlHelper.AddElement(pointElement, "ISF440ListName", ISF440ListName);
