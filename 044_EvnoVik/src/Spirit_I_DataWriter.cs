@@ -468,14 +468,14 @@ namespace EvnoVik
             , SpeechCurveRecord crec
             , Action<List<SpiritISpeechPoint>, EvnoVik.Speech.SpiritISpeechData> UpdateMeasurementType)
         {
-            // Collects the distinct transducers in point order, stopping at the first repeat. With
-            // points on transducers A, B, A, C the result is A, B, so C never gets its own entry.
+            // Collects the distinct transducers in point order, skipping repeats. With
+            // points on transducers A, B, A, C the result is A, B, C.
             var transGuids = new List<string>();
 
             foreach (var speechPointsRecord in points)
             {
                 if (transGuids.Contains(speechPointsRecord.TransducerGuid))
-                    break;
+                    continue;
                 transGuids.Add(speechPointsRecord.TransducerGuid);
             }
 
