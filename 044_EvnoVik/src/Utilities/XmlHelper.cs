@@ -202,12 +202,12 @@ namespace EvnoVik.Utilities
 
             var names = xpath.Split('/');
 
-            // A leading "/" leaves an empty first entry after the split, so the walk starts at
-            // index 1 from the document root.
+            // A leading "/" leaves an empty first entry after the split, and the second entry names
+            // the root itself, so the walk starts at index 2 from the document root.
             if (!xpath.StartsWith("/"))
                 return AutoGetElementHelper(parent, names, 0);
             else
-                return AutoGetElementHelper(parent.OwnerDocument.DocumentElement, names, 1);
+                return AutoGetElementHelper(parent.OwnerDocument.DocumentElement, names, Math.Min(2, names.Length));
         }
 
         public static XmlElement SelectSingleNode(XmlElement element, string xpath)
