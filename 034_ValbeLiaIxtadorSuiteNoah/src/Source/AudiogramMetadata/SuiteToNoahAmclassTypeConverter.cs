@@ -15,7 +15,7 @@ namespace ValbeLia.IxtadorSuite.Noah.Source.AudiogramMetadata {
             // First throws when no classification exists for the requested ear, so the test must
             // hold an entry for each ear converted.
             var ampltManualFormatAudiogramClassification = test.AmclassAudiogramClassifications.First(
-                x => x.EarSide.Equals(ear));
+                x => Equals(x.EarSide, ear));
 
             var noahAmclassType = new AMCLASS_Type();
             // SiteOfLesion is only assigned when convertible; otherwise it keeps the value that
