@@ -138,10 +138,8 @@ namespace ValbeLia.IxtadorCore.Domain.ModelEntities
         /// <returns>
         /// A <see cref="System.String"/> that represents this instance.
         /// </returns>
-        public new string ToString()
+        public override string ToString()
         {
-            // This hides object.ToString rather than overriding it. Calls made through an object
-            // or interface reference never reach this method.
             return nameProperty.Value;
         }
 
