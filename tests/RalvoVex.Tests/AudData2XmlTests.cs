@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Xml.Linq;
 using TestSupport;
 using ValbeLia.GaldaLin.Domain;
 using ValbeLia.GaldaLin.Domain.Model;
@@ -36,6 +37,23 @@ namespace RalvoVex.Tests
             Assert.Equal(new[] { (1000.0, 20.0, double.NaN), (2000.0, 45.0, 60.0) },
                 readAudiogram.TestDetails.Select(d => ((double)d.Frequency, (double)d.TestEarThreshold, (double)d.MaskingEarThreshold)));
             Assert.All(readAudiogram.TestDetails, d => Assert.Equal(CompletionStatus.Successful, d.CompletionStatus));
+        }
+
+        [Fact]
+        public void HighFrequencyThresholdsAreReadWhenThePureToneDataHoldsNoRecordings()
+        {
+            XNamespace ns = "uuid:ee2fbfd9-47a5-4dc8-a9eb-42d9995802ab";
+            var tone = new XElement(ns + "Tone", new XElement(ns + "Earside", "Left"), new XElement(ns + "ConductionTypes", "AC"),
+                new XElement(ns + "TonePoint", new XElement(ns + "Frequency", "10000"), new XElement(ns + "StatusUT", "Heard"),
+                    new XElement(ns + "IntensityUT", "35"), new XElement(ns + "Transducer", "HDA300")));
+            var root = new XElement(ns + "AudData", new XElement(ns + "Session",
+                new XElement(ns + "PureTone", new XElement(ns + "Data")),
+                new XElement(ns + "HighFrequency", new XElement(ns + "Data", new XElement(ns + "RecordedData", new XElement(ns + "Measured", tone))))));
+
+            var audiogram = Assert.IsAssignableFrom<SoundAudiometry>(AudData2Converter.FindAudiometries(root).Single());
+
+            Assert.Equal((TestType.PureToneHighFrequency, Ear.Left), (audiogram.TestType, audiogram.Ear));
+            Assert.Equal((10000.0, 35.0), audiogram.TestDetails.Select(d => ((double)d.Frequency, (double)d.TestEarThreshold)).Single());
         }
     }
 }
