@@ -1,4 +1,6 @@
+using System.Globalization;
 using System.Linq;
+using System.Threading;
 using System.Xml.Linq;
 using TestSupport;
 using ValbeLia.GaldaLin.Domain;
@@ -54,6 +56,29 @@ namespace RalvoVex.Tests
 
             Assert.Equal((TestType.PureToneHighFrequency, Ear.Left), (audiogram.TestType, audiogram.Ear));
             Assert.Equal((10000.0, 35.0), audiogram.TestDetails.Select(d => ((double)d.Frequency, (double)d.TestEarThreshold)).Single());
+        }
+
+        [Fact]
+        public void NoiseMonitoringReadsDotDecimalsOnACommaLocaleAndAveragesShorterThanTheLimits()
+        {
+            var automated = new XElement("AutomatedAudiometry",
+                new XElement("CustomData", new XAttribute("Name", "NoiseLimits"), new XAttribute("Value", "500:40.5|1000:42")),
+                new XElement("CustomData", new XAttribute("Name", "NoiseLevelAverages"), new XAttribute("Value", "500:30.5")),
+                new XElement("CustomData", new XAttribute("Name", "NoiseLevelMax"), new XAttribute("Value", "MaxLimit:85.5|ExceededMaxPercent:12.5")));
+            var culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                var noise = AudData2Converter.FindAmtasNoiseMonitoring(automated);
+
+                Assert.Equal(new[] { 40.5, 42 }, noise.Limits.Select(l => l.Limit));
+                Assert.Equal((30.5, 40.5), noise.AverageNoiseLevels.Select(a => (a.Measured, a.Limit)).Single());
+                Assert.Equal((85.5, 12.5), (noise.MaxLimit, noise.MaxPercent));
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
         }
     }
 }
