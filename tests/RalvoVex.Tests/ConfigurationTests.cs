@@ -60,6 +60,7 @@ namespace RalvoVex.Tests
             core.AudiometryConfiguration.AudiometerSerialNumber = new ShortText("A1");
             core.AudiometryConfiguration.AudiometerSerialNumber = new ShortText("B2");
             core.VideoOtoscopeConfiguration.PrimaryCamera = "Otoscope camera";
+            core.FlexConfiguration.PairedDeviceAddresses = new[] { new ShortText("00:1A:7D:DA:71:13") };
 
             var reloaded = new ConfigurationCore();
             Assert.Equal(core.AudiometryConfiguration.ShowPhonemesOverlay, reloaded.AudiometryConfiguration.ShowPhonemesOverlay);
@@ -69,6 +70,7 @@ namespace RalvoVex.Tests
             Assert.Equal("COM7", reloaded.Brinodor9Configuration.Brinodor9PortName);
             Assert.Equal(new[] { "A1", "B2" }, reloaded.AudiometryConfiguration.AudiometerSerialNumbers.Select(n => n.ToString()));
             Assert.Equal("Otoscope camera", reloaded.VideoOtoscopeConfiguration.PrimaryCamera);
+            Assert.Equal(new[] { "00:1A:7D:DA:71:13" }, reloaded.FlexConfiguration.PairedDeviceAddresses.Select(a => a.ToString()));
             // The report takes the audiometry settings it draws by.
             Assert.Equal(reloaded.AudiometryConfiguration.AreGraphsFullyConnected, reloaded.ReportConfiguration.AreGraphsFullyConnected);
         }
