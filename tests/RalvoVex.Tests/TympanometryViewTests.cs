@@ -149,6 +149,23 @@ namespace RalvoVex.Tests
         }
 
         [Fact]
+        public void EachWideBandFrequencyLineIsDrawnAsACurveOfItsOwn()
+        {
+            var peak = new WbtAveragePeak
+            {
+                WideBandGraphLines = new ObservableCollection<WideBandGraphLine>
+                {
+                    GraphLine(WbAbsGraphLineType.WBTFreqLine, (-200, 20), (0, 60)), GraphLine(WbAbsGraphLineType.WBTFreqLine, (-200, 30), (0, 70))
+                }
+            };
+            var chart = new WideBandWBTChartViewModel(new WideBandGraphConfiguration { Layout = Ear.Left });
+
+            chart.UpdateData(new WideBandTympanometry { Ear = Ear.Left, WbtAveragePeak = peak });
+
+            Assert.Equal(new[] { new[] { 20.0, 60 }, new[] { 30.0, 70 } }, chart.ChartLines.Select(l => l.DataPointCollection.Select(p => p.YValue.Value)));
+        }
+
+        [Fact]
         public void AUserTabHoldingADifferenceShowsTheDifferenceChartOfItsOperands()
         {
             var difference = new WBDiffData { WbAbsGraphType = WbAbsGraphType.Reflectance, OperandLeft = "Norm", OperandRight = "R", NormSettingName = "Adult" };
