@@ -98,9 +98,12 @@ namespace ValbeLia.IxtadorSuiteCore.Views.Tympanometry.MultiHz
             propertyFactory.CreateProperty(TympanometryDetailViewModelPropertyName, out tympanometryDetailViewModelProperty,
                 new TympanometryDetailViewModel(configuration, dataProvider, false, configurationHolder.Principal.Layout));
 
-            // Data is loaded once here from the session's current contents, using the ear and sub
-            // test type that are current at this point.
+            // Data is loaded here from the session's current contents, using the ear and sub test
+            // type that are current at this point, and again for each new Layout.
             UpdateData(dataProvider.Session);
+            // Subscribed after the chart and the detail panel, so they take a new Layout as their
+            // ear before they are refilled for it.
+            configurationHolder.Principal.PropertyChanged += OnLayoutChanged;
         }
 
         public MultiHzSubTestType SubTestType
@@ -258,6 +261,12 @@ namespace ValbeLia.IxtadorSuiteCore.Views.Tympanometry.MultiHz
             return session.FindTest<MultiHzTympanometry>(t => Equals(t.Ear, configurationHolder.Principal.Layout));
         }
 
+        private void OnLayoutChanged(object sender, PropertyChangedEventArgs e)
+        {
+            if (Equals(e.PropertyName, MultiHzTympanometryGraphConfiguration.TympanometryGraphLayoutPropertyName))
+                UpdateData(dataProvider.Session);
+        }
+
         public void OnPrincipalsPropertiesChanged(object sender, PropertyChangedEventArgs e)
         {
             var config = sender as MultiHzTympanometryGraphConfiguration;
@@ -277,6 +286,7 @@ namespace ValbeLia.IxtadorSuiteCore.Views.Tympanometry.MultiHz
                 // The handler is detached before the holder is disposed, so no Layout change
                 // reaches this disposed instance.
                 configurationHolder.PrincipalsPropertiesChanged -= OnPrincipalsPropertiesChanged;
+                configurationHolder.Principal.PropertyChanged -= OnLayoutChanged;
                 configurationHolder.Dispose();
             }
             optionHolders.ForEach(o =>
