@@ -346,11 +346,11 @@ namespace ValbeLia.IxtadorSuiteCore.Views.Reflex
             {
                 // A marked reflex of the table's type wins. Otherwise the reflex whose first trace
                 // has the highest intensity is taken, which is dropped if it is of another type.
-                // Each reflex needs at least one trace, since First throws on an empty list.
+                // A reflex with no traces ranks below every reflex with one.
                 TReflexTympanometry reflexTest =
                     reflexGrowth.Reflexes.FirstOrDefault(x => x.Marked && x as TReflexTympanometry != null) as
                         TReflexTympanometry ??
-                    reflexGrowth.Reflexes.OrderByDescending(x => x.Traces.First().Intensity).FirstOrDefault() as TReflexTympanometry;
+                    reflexGrowth.Reflexes.OrderByDescending(x => x.Traces.Select(t => t.Intensity).FirstOrDefault()).FirstOrDefault() as TReflexTympanometry;
 
                 if (reflexTest != null)
                 {
