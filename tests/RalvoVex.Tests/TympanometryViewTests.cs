@@ -83,6 +83,30 @@ namespace RalvoVex.Tests
             Assert.False(placeholder.IsTestFound);
         }
 
+        [Fact]
+        public void TheReflexSummaryShowsTheRequestedEarsThresholdWhenAnotherReflexHasNoTraces()
+        {
+            ReflexThresholdTympanometry Reflex(Stimulus stimulus) => new ReflexThresholdTympanometry
+            {
+                Ear = Ear.Left, ProbeTone = ProbeTone.Hz226, OriginatingDevice = TympanometerTypes.TympStar, Activator = stimulus, StimulusEarStatus = StimulusEarStatus.Ipsilateral
+            };
+            var growth = new ReflexGrowthTympanometry();
+            growth.AddReflex(Reflex(Stimulus.Tone2000Hz));
+            var measured = Reflex(Stimulus.Tone1000Hz);
+            measured.Add(new Trace(new Decibel(95), -0.2));
+            growth.AddReflex(measured);
+            var session = new SuiteSession();
+            session.Add(Tympanogram(Ear.Left, -50, 1.8, 1.1, 95));
+            session.Add(growth, true);
+            var summary = new ReflexTympanometrySummaryViewModel<ReflexThresholdTympanometry>(new ReflexTableConfiguration { Layout = Ear.Right, ProbeTone = ProbeTone.Hz226 }, new SessionData(session));
+
+            summary.UpdateData(session, ProbeTone.Hz226, Ear.Left);
+
+            var row = summary.IpsilateralData.First();
+            Assert.Equal(Stimulus.Tone1000Hz, row.Stimulus);
+            Assert.NotEqual(string.Empty, row.Intensity);
+        }
+
         [Theory]
         [InlineData("TympStar", null, -1, "NAOnlyPhrase")]
         [InlineData("TympStar", null, FiftyPercentDecayTimeUtil.ClassicDecayFiftyPercentPointNotFound, "NonePhrase")]
