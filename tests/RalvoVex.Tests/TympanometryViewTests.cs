@@ -107,6 +107,18 @@ namespace RalvoVex.Tests
             Assert.NotEqual(string.Empty, row.Intensity);
         }
 
+        [Fact]
+        public void AReflexGraphStartsAtTheWholeSecondBeforeItsFirstPoint()
+        {
+            var reflex = new ReflexThresholdTympanometry { OriginatingDevice = TympanometerTypes.TympStar, AdmittanceStatus = AdmittanceStatus.Y };
+            reflex.Add(new[] { new XyPair(0.02, 0), new XyPair(0.5, -0.1), new XyPair(1.98, -0.05) });
+            var chart = new ReflexChartViewModel(new ReflexGraphConfiguration(), false);
+
+            chart.UpdateData(reflex);
+
+            Assert.Equal(new[] { 0.0, 2 }, new[] { chart.XAxisRange.Minimum, chart.XAxisRange.Maximum });
+        }
+
         [Theory]
         [InlineData("TympStar", null, -1, "NAOnlyPhrase")]
         [InlineData("TympStar", null, FiftyPercentDecayTimeUtil.ClassicDecayFiftyPercentPointNotFound, "NonePhrase")]
