@@ -16,6 +16,7 @@ using ValbeLia.IxtadorSuiteCore.Views.Reflex;
 using ValbeLia.IxtadorSuiteCore.Views.Reflex.Decay;
 using ValbeLia.IxtadorSuiteCore.Views.Tympanometry;
 using ValbeLia.IxtadorSuiteCore.Views.Tympanometry.Diagnostic;
+using ValbeLia.IxtadorSuiteCore.Views.Tympanometry.MultiHz;
 using ValbeLia.IxtadorSuiteCore.Views.Tympanometry.WideBand;
 using ValbeLia.IxtadorTympanometry.Domain.Model;
 using ValbeLia.IxtadorTympanometry.Domain.ModelEntities;
@@ -160,6 +161,29 @@ namespace RalvoVex.Tests
             Assert.Equal(new[] { 0.8, -0.3 }, delta.Select(p => System.Math.Round(p.YValue.Value, 6)));
             // The resonance marker stands at the resonance tone over the whole delta axis.
             Assert.True(chart.ChartLines[1].DataPointCollection.All(p => p.XValue == 500));
+        }
+
+        [Fact]
+        public void TheMultiHzDeltaReportFollowsALayoutChangeAndLeavesOutAToneWithoutAPointAtThePeak()
+        {
+            var test = new MultiHzTympanometry
+            {
+                Ear = Ear.Left,
+                StandardTympanometry = new MultiHzStandardTympanometry(),
+                ResonanceTympanometry = new MultiHzResonanceTympanometry { MultiHzProbeTone = MultiHzProbeTone.Hz500 },
+                Delta = new MultiHzDelta { AdmittanceStatus = AdmittanceStatus.Y }
+            };
+            test.StandardTympanometry.Add(new DiagnosticLine { PeakPressure = new Pressure(-50) });
+            var missesThePeak = new MultiHzRawTympanometry { MultiHzProbeTone = MultiHzProbeTone.Hz1000, XyPoints = new ObservableCollection<XyPair> { new XyPair(200, 0.6, 0), new XyPair(0, 0.9, 0) } };
+            test.MultiHzRawTympanometries = new ObservableCollection<MultiHzRawTympanometry> { Raw(MultiHzProbeTone.Hz226, 0.5, 1.3), missesThePeak, Raw(MultiHzProbeTone.Hz500, 0.4, 0.1) };
+            var session = new SuiteSession();
+            session.Add(test, true);
+            var configuration = new MultiHzDeltaGraphConfiguration { Layout = Ear.Right };
+            var report = new MultiHzReportDeltaViewModel(configuration, new SessionData(session));
+
+            configuration.Layout = Ear.Left;
+
+            Assert.Equal(new[] { 226.0, 500.0 }, report.DeltaChartViewModel.ChartLines.First().DataPointCollection.Select(p => p.XValue));
         }
 
         [Fact]
