@@ -18,6 +18,7 @@ using ValbeLia.IxtadorSuiteCore.Views.Tympanometry;
 using ValbeLia.IxtadorSuiteCore.Views.Tympanometry.Diagnostic;
 using ValbeLia.IxtadorSuiteCore.Views.Tympanometry.MultiHz;
 using ValbeLia.IxtadorSuiteCore.Views.Tympanometry.WideBand;
+using ValbeLia.IxtadorSuiteCore.Views.WideBand;
 using ValbeLia.IxtadorTympanometry.Domain.Model;
 using ValbeLia.IxtadorTympanometry.Domain.ModelEntities;
 using Xunit;
@@ -223,6 +224,22 @@ namespace RalvoVex.Tests
             chart.UpdateData(new WideBandTympanometry { Ear = Ear.Left, WbtAveragePeak = peak });
 
             Assert.Equal(new[] { new[] { 20.0, 60 }, new[] { 30.0, 70 } }, chart.ChartLines.Select(l => l.DataPointCollection.Select(p => p.YValue.Value)));
+        }
+
+        [Fact]
+        public void AWideBandCustomAverageWithoutAPeakReadsNotPresent()
+        {
+            var test = new WideBandTympanometry
+            {
+                Ear = Ear.Right,
+                WbtAveragePeak = new WbtAveragePeak { Absorbance = 0.734 },
+                WBCustomFreqAvg = new WBCustomFreqAvg { Enabled = true, PeakAbsorbance = double.NaN }
+            };
+            var detail = new WideBandDetailViewModel(new WideBandGraphConfiguration { Layout = Ear.Right }, new SessionData(), Ear.Right);
+
+            detail.UpdateData(test);
+
+            Assert.Equal(new[] { "73", ValbeLia.IxtadorSuiteCore.Properties.Resources.NPPhrase }, new[] { detail.PeakAbsorbanceInPercentage, detail.CustomPeakAbsorbanceInPercentage });
         }
 
         [Fact]
