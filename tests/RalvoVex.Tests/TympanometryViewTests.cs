@@ -16,6 +16,7 @@ using ValbeLia.IxtadorSuiteCore.Views.Reflex;
 using ValbeLia.IxtadorSuiteCore.Views.Reflex.Decay;
 using ValbeLia.IxtadorSuiteCore.Views.Tympanometry;
 using ValbeLia.IxtadorSuiteCore.Views.Tympanometry.Diagnostic;
+using ValbeLia.IxtadorSuiteCore.Views.Tympanometry.ETF;
 using ValbeLia.IxtadorSuiteCore.Views.Tympanometry.MultiHz;
 using ValbeLia.IxtadorSuiteCore.Views.Tympanometry.WideBand;
 using ValbeLia.IxtadorSuiteCore.Views.WideBand;
@@ -240,6 +241,25 @@ namespace RalvoVex.Tests
             detail.UpdateData(test);
 
             Assert.Equal(new[] { "73", ValbeLia.IxtadorSuiteCore.Properties.Resources.NPPhrase }, new[] { detail.PeakAbsorbanceInPercentage, detail.CustomPeakAbsorbanceInPercentage });
+        }
+
+        [Fact]
+        public void ThePerforatedEtfChartFollowsALayoutChangeToTheOtherEarsTest()
+        {
+            var right = new EtfPerforatedTympanometry { Ear = Ear.Right, OriginatingDevice = TympanometerTypes.TympStarPro, Timebase = new Millisecond(30000), YAxisMinimum = 0, YAxisMaximum = 400 };
+            right.Add(new[] { new XyPair(0, 120), new XyPair(2, 250) });
+            var left = new EtfPerforatedTympanometry { Ear = Ear.Left, OriginatingDevice = TympanometerTypes.TympStarPro, Timebase = new Millisecond(30000), YAxisMinimum = -600, YAxisMaximum = 0 };
+            left.Add(new[] { new XyPair(0, -100), new XyPair(3, -300), new XyPair(6, -50) });
+            var session = new SuiteSession();
+            session.Add(right, true);
+            session.Add(left, true);
+            var configuration = new EtfPerforatedConfiguration { Layout = Ear.Right };
+            var chart = new EtfPerforatedChartViewModel(configuration, new SessionData(session));
+
+            configuration.Layout = Ear.Left;
+
+            Assert.Equal(new[] { -600.0, 0 }, new[] { chart.YAxisRange.Minimum, chart.YAxisRange.Maximum });
+            Assert.Equal(new[] { 0.0, 3, 6 }, chart.ChartLines.Single().DataPointCollection.Select(p => p.XValue));
         }
 
         [Fact]
