@@ -147,9 +147,13 @@ namespace ValbeLia.IxtadorSuiteCore.Views.Tympanometry.Screening
         {
             this.tympanometryList = new List<IScreeningTympanometry<DiagnosticLine>>();
             this.configurationHolder = new PrincipalHolder<ScreeningConfiguration>(configuration);
-            // A layout change only raises a change notification for Ear. Ear itself is assigned
-            // from Layout once, in the constructor.
-            this.configurationHolder.Add(p => p.Layout, (c, d) => this.RaisePropertyChangedEvent(GetPropertyName(p => p.Ear)));
+            // A layout change assigns Ear from Layout, as the constructor does, and raises its
+            // change notification.
+            this.configurationHolder.Add(p => p.Layout, (c, d) =>
+            {
+                this.Ear = this.configurationHolder.Principal.Layout;
+                this.RaisePropertyChangedEvent(GetPropertyName(p => p.Ear));
+            });
             // A probe tone change from setup refreshes ProbeTone and the axes; the chart lines are
             // not rebuilt here.
             this.configurationHolder.Add(p => p.ProbeTone, (c, d) =>
