@@ -97,8 +97,7 @@ namespace ValbeLia.IxtadorSuiteCore.Views.Tympanometry.WideBand
                 Resources.NormPhrase);
             propertyFactory.CreateProperty(PressureLegendLabelPropertyName, out pressureLegendLabelProperty,
                 string.Empty);
-            // UpdateData is private and called only here, so the shown data reflects the session
-            // at construction. Later Layout changes raise notifications but do not reload data.
+            // UpdateData is private; it runs here and again on each Layout change.
             UpdateData(dataProvider.Session);
         }
 
@@ -300,6 +299,9 @@ namespace ValbeLia.IxtadorSuiteCore.Views.Tympanometry.WideBand
             // model's.
             IsDisplay = Equals(configuration.SubTestType, SubTestType);
             RaisePropertyChangedEvent(IsDisplayPropertyName);
+
+            UpdateData(dataProvider.Session);
+            RaisePropertyChangedEvent(GetPropertyName(x => x.EarBrush));
         }
 
         /// <summary>
