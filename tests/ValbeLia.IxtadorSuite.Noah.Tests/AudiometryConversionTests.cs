@@ -68,6 +68,23 @@ namespace ValbeLia.IxtadorSuite.Noah.Tests
             Assert.Equal(Points(session.Tests), Points(read));
             Assert.All(read, t => Assert.Equal(Created, t.CreationDate));
         }
+
+        [Fact]
+        public void ToneAverageFrequenciesListedForOneEarLeaveTheOtherEarsAudiogram()
+        {
+            var session = new Session();
+            session.Add(Audiogram(Ear.Right, ConductionType.Air, Point(Ear.Right, ConductionType.Air, FrequencyUtil.F1000, 20)));
+            var standard = AudiometryDataConverter.CreateHimsaAudiometricStandard(session);
+            // Another module lists its tone-average frequencies for the left ear only.
+            standard.FrequenciesUsedForToneAverage = new FrequenciesUsedForToneAverage_Type
+            {
+                LeftEar1 = new[] { FrequenciesUsedForToneAverage_TypeLeftEar1.Item500, FrequenciesUsedForToneAverage_TypeLeftEar1.Item1000, FrequenciesUsedForToneAverage_TypeLeftEar1.Item2000 }
+            };
+
+            var read = AudiometryDataConverter.GetTests(AudiometryDataConverter.Deserialize(AudiometryDataConverter.GetBlob(standard)), Created);
+
+            Assert.Equal(Points(session.Tests), Points(read));
+        }
     
         [Fact]
         public void SpeechMeasuresComeBackWithTheirPoints()
