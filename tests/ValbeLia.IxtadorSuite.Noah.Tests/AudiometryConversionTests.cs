@@ -106,6 +106,22 @@ namespace ValbeLia.IxtadorSuite.Noah.Tests
             Assert.Equal(Measures(speech), Measures(read));
         }
 
+        [Fact]
+        public void EachComfortableLevelKeepsItsOwnMasking()
+        {
+            var comfortable = new SpeechMeasure { Ear = Ear.Left, SpeechMeasurement = SpeechMeasurement.MostComfortableListening, Signal = Stimulus.Mic, MaskingSignal = Stimulus.SpeechNoise };
+            comfortable.Add(new[] { new SpeechPoint { IntensityLevel = new Decibel(55), IntensityMaskingLevel = new Decibel(35) }, new SpeechPoint { IntensityLevel = new Decibel(65), IntensityMaskingLevel = null } });
+            var speech = new Speech();
+            speech.Add(comfortable);
+            var session = new Session();
+            session.Add(speech);
+
+            var read = WriteAndRead(session).OfType<Speech>().Single();
+
+            Assert.Equal(new[] { $"55 35 {Stimulus.SpeechNoise}", $"65  {Stimulus.NoSignalApplied}" },
+                read.SpeechMeasures.SelectMany(m => m.SpeechPoints.Select(p => $"{p.IntensityLevel} {p.IntensityMaskingLevel} {m.MaskingSignal}")).OrderBy(x => x));
+        }
+
         private static IEnumerable<string> Measures(Speech speech)
         {
             return speech.SpeechMeasures.SelectMany(m => m.SpeechPoints.Select(p =>
