@@ -117,5 +117,22 @@ namespace ValbeLia.IxtadorSuite.Noah.Tests
             Assert.Equal(Points(perforated.XyPairs), Points(readPerforated.XyPairs));
             Assert.Equal(new[] { 250, 120 }, new[] { readPerforated.OpenPressure1.Value, readPerforated.ClosePressure1.Value });
         }
+
+        [Fact]
+        public void TubeFunctionWithoutCanalVolumeAndReflexWithoutProbeToneLoseNoTests()
+        {
+            var session = new Session();
+            var intact = EtfIntact();
+            session.Add(new Test[] { Tympanogram(Ear.Right), ReflexGrowth(), intact });
+            var measurement = ImpedanceDataConverter.CreateFormat500(session, Ear.Right);
+            // Another module leaves out the tube-function test's canal volume and a reflex's probe frequency.
+            measurement.EustachianTubeFunctionIntactEarDrumTest.CanalVolume = null;
+            measurement.ReflexTest.Single().ImpedanceMeasurementCondition.ProbeFrequency = null;
+
+            var read = ImpedanceDataConverter.GetTests(ImpedanceDataConverter.Deserialize(ImpedanceDataConverter.GetBlob(measurement)), Created, Ear.Right, true);
+
+            Assert.Single(read.OfType<DiagnosticTympanometry>());
+            Assert.Equal(intact.Lines.Select(l => Points(l.XyPairs)), read.OfType<EtfIntactTympanometry>().Single().Lines.Select(l => Points(l.XyPairs)));
+        }
     }
 }
