@@ -32,17 +32,22 @@ namespace ValbeLia.IxtadorSuite.Noah.Tests
             patient.Sessions.Add(earlierSession);
 
             // An audiogram another module saved at an earlier visit.
+            earlierSession.Actions.Add(AudiogramAction(Earlier, Earlier, 35));
+            return patient;
+        }
+
+        private static Host.Action AudiogramAction(DateTime actionGroup, DateTime created, double level)
+        {
             var suiteSession = new Session();
             suiteSession.Add(AudiometryConversionTests.Audiogram(Ear.Left, ConductionType.Air,
-                AudiometryConversionTests.Point(Ear.Left, ConductionType.Air, FrequencyUtil.F1000, 35)));
+                AudiometryConversionTests.Point(Ear.Left, ConductionType.Air, FrequencyUtil.F1000, level)));
             var audiogram = new Host.Action
             {
-                ActionGroup = Earlier, CreateDate = Earlier, Description = "Audiogram", ModuleId = 1,
+                ActionGroup = actionGroup, CreateDate = created, Description = "Audiogram", ModuleId = 1,
                 DataType = new Host.DataType { Code = 1, Format = 502, FormatExt = 4 }
             };
             audiogram.SetPublicData(AudiometryDataConverter.GetBlob(AudiometryDataConverter.CreateHimsaAudiometricStandard(suiteSession)));
-            earlierSession.Actions.Add(audiogram);
-            return patient;
+            return audiogram;
         }
 
         [Fact]
@@ -77,6 +82,22 @@ namespace ValbeLia.IxtadorSuite.Noah.Tests
             var reread = bridge.GetCurrentPatient().Sessions.Single(s => s.FindTests<SoundAudiometry>().Any(t => Equals(t.Ear, Ear.Right)));
             Assert.False(reread.IsLocked);
             Assert.Equal(new Decibel(50), reread.FindTests<SoundAudiometry>().Single().TestDetails.Single().TestEarThreshold);
+        }
+
+        [Fact]
+        public void BridgeReadsTheLatestAudiogramOfEachVisit()
+        {
+            var noahPatient = NoahPatient();
+            // The earlier visit's audiogram saved again a little later, and a later visit's audiogram.
+            var later = Earlier.AddDays(30);
+            noahPatient.Sessions.Single().Actions.Add(AudiogramAction(Earlier, Earlier.AddMinutes(5), 40));
+            noahPatient.Sessions.Single().Actions.Add(AudiogramAction(later, later, 45));
+            var bridge = new NoahBridge(new Host.ModuleAPI { CurrentPatient = noahPatient });
+
+            Assert.True(bridge.Activate());
+
+            var sessions = PatientUtil.Deserialize(bridge.CurrentPatient).Sessions.OrderBy(s => s.CreationDate);
+            Assert.Equal(new[] { new Decibel(40), new Decibel(45) }, sessions.Select(s => s.FindTests<SoundAudiometry>().Single().TestDetails.Single().TestEarThreshold));
         }
 
         [Fact]
