@@ -101,6 +101,24 @@ namespace ValbeLia.IxtadorSuite.Noah.Tests
         }
 
         [Fact]
+        public void AVisitWithOnlyTheModulesDeviceDataTakesNoTestsOfAnotherVisit()
+        {
+            var noahPatient = NoahPatient();
+            var bridge = new NoahBridge(new Host.ModuleAPI { CurrentPatient = noahPatient });
+            Assert.True(bridge.Activate());
+            var patient = PatientUtil.Deserialize(bridge.CurrentPatient);
+            var today = new Session { CreationDate = DateTime.Now };
+            today.Add(AudiometryConversionTests.Audiogram(Ear.Right, ConductionType.Air,
+                AudiometryConversionTests.Point(Ear.Right, ConductionType.Air, FrequencyUtil.F2000, 50)));
+            patient.Add(today);
+            bridge.UpdateCurrentPatient(SerializableUtil.Serialize(patient), today.EntityId);
+            // The module's device-data action stands in a visit of its own, after the audiogram's.
+            noahPatient.CurrentSession.Actions.Single(a => a.DataType.Code != 1).ActionGroup = DateTime.Now.AddDays(1);
+
+            Assert.Single(bridge.GetCurrentPatient().Sessions.Where(s => s.FindTests<SoundAudiometry>().Any(t => Equals(t.Ear, Ear.Right))));
+        }
+
+        [Fact]
         public void ModuleStartRegistersTheModuleWithNoahAndUnregistersIt()
         {
             const int manufacturerId = 32, moduleId = 2;
