@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using TestSupport;
 using ValbeLia.GaldaLin.Domain;
@@ -120,6 +121,23 @@ namespace ValbeLia.IxtadorSuite.Noah.Tests
 
             Assert.Equal(new[] { $"55 35 {Stimulus.SpeechNoise}", $"65  {Stimulus.NoSignalApplied}" },
                 read.SpeechMeasures.SelectMany(m => m.SpeechPoints.Select(p => $"{p.IntensityLevel} {p.IntensityMaskingLevel} {m.MaskingSignal}")).OrderBy(x => x));
+        }
+
+        [Fact]
+        public void AnActThresholdReadsTheSameUnderACommaDecimalCulture()
+        {
+            var standard = new HIMSAAudiometricStandard { SupplementaryData = ShelbyToNoahConverter.ExtractACT(new EvnoVik.ACTData { ACTThreshold = 12.5 }, "Bench", "1.0", "7") };
+            var blob = AudiometryDataConverter.GetBlob(standard);
+            var culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                Assert.Equal(12.5, AudiometryDataConverter.GetTests(AudiometryDataConverter.Deserialize(blob), Created).OfType<AcousticContrastThresholdTest>().Single().ACTThreshold);
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
 
         private static IEnumerable<string> Measures(Speech speech)
