@@ -385,11 +385,9 @@ namespace ValbeLia.IxtadorTympanometry.Domain.ModelEntities
     /// <inheritdoc/>
     public override bool IsSameKind(IKind other)
     {
-      // Same kind means equal in full, including every serialized property, not only the same test
-      // type.
+      // Same kind means the same test type with the same ear and probe tone.
       return other is MultiHzStandardTympanometry &&
-        base.IsSameKind(other) &&
-        Equals(other);
+        base.IsSameKind(other);
     }
 
 
