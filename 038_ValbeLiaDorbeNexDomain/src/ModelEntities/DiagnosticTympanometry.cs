@@ -257,6 +257,10 @@ namespace ValbeLia.IxtadorTympanometry.Domain.ModelEntities
         {
             lines.Clear();
             linesProperty.Value = lines.Clone();
+            admittanceStatusProperty.Value = FindAdmittanceStatus(lines);
+            pressureRangeProperty.Value = FindPressureRange(lines);
+            pressureRateProperty.Value = FindPressureRate(lines);
+            sweepDirectionProperty.Value = FindSweepDirection(lines);
         }
 
         public bool Remove(DiagnosticLine diagnosticLine)
