@@ -355,9 +355,12 @@ namespace ValbeLia.IxtadorTympanometry.Domain.ModelEntities
       public void RemoveLines()
       {
          lines.Clear();
-         // RemoveLines empties the collection but leaves every derived value, including admittance
-         // status and pressure range, as it was before.
+         // RemoveLines empties the collection and recomputes every derived value from it.
          linesProperty.Value = lines.Clone();
+         admittanceStatusProperty.Value = FindAdmittanceStatus(lines);
+         pressureRangeProperty.Value = FindPressureRange(lines);
+         pressureRateProperty.Value = FindPressureRate(lines);
+         sweepDirectionProperty.Value = FindSweepDirection(lines);
       }
 
       public bool Remove(DiagnosticLine diagnosticLine)
@@ -365,11 +368,12 @@ namespace ValbeLia.IxtadorTympanometry.Domain.ModelEntities
          var result = lines.Remove(diagnosticLine);
          if (result)
          {
-            // Unlike Add, removal recomputes only admittance status and pressure range; pressure
-            // rate and sweep direction keep their previous values.
+            // Like Add, removal recomputes the derived values from the remaining lines.
             linesProperty.Value = lines.Clone();
             admittanceStatusProperty.Value = FindAdmittanceStatus(lines);
             pressureRangeProperty.Value = FindPressureRange(lines);
+            pressureRateProperty.Value = FindPressureRate(lines);
+            sweepDirectionProperty.Value = FindSweepDirection(lines);
          }
          return result;
       }
