@@ -301,9 +301,13 @@ namespace ValbeLia.IxtadorTympanometry.Domain.ModelEntities
         public void RemoveLines()
         {
             lines.Clear();
-            // Only the lines property is cleared here; admittance status, range, rate and sweep
-            // direction keep their last values.
+            // Admittance status, range, rate and sweep direction are recomputed from the empty
+            // lines.
             linesProperty.Value = ObjectUtil.Clone(lines);
+            admittanceStatusProperty.Value = FindAdmittanceStatus(lines);
+            pressureRangeProperty.Value = FindPressureRange(lines);
+            pressureRateProperty.Value = FindPressureRate(lines);
+            sweepDirectionProperty.Value = FindSweepDirection(lines);
         }
 
         public bool Remove(DiagnosticLine diagnosticLine)
