@@ -479,17 +479,19 @@ namespace ValbeLia.IxtadorTympanometry.Domain.ModelEntities
       }
 
       /// <summary>
-      /// PressureRange and PressureRate keep their last values after the lines are cleared.
+      /// PressureRange and PressureRate are recomputed after the lines are cleared.
       /// </summary>
       public void RemoveLines()
       {
          lines.Clear();
          linesProperty.Value = lines.Clone();
+         pressureRangeProperty.Value = FindPressureRange(lines);
+         pressureRateProperty.Value = FindPressureRate(lines);
       }
 
       /// <summary>
       /// Removes by equality, unlike Add, which matches by reference. PressureRange and
-      /// PressureRate are not recomputed here.
+      /// PressureRate are recomputed from the remaining lines.
       /// </summary>
       public bool Remove(DiagnosticLine diagnosticLine)
       {
@@ -497,6 +499,8 @@ namespace ValbeLia.IxtadorTympanometry.Domain.ModelEntities
          if (result)
          {
             linesProperty.Value = lines.Clone();
+            pressureRangeProperty.Value = FindPressureRange(lines);
+            pressureRateProperty.Value = FindPressureRate(lines);
          }
 
          return result;
