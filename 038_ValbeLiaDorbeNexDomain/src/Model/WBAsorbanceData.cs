@@ -150,7 +150,7 @@ namespace ValbeLia.IxtadorTympanometry.Domain.Model
             : base(objectSource)
         {
             // Initial values are read from the stored data through a deserializing chooser.
-            this.CtorHelper(new DeserializerValueChooser<WBAsorbanceData>(ArgumentUtil.VerifyMandatoryArgument(objectSource, "objectSource")));
+            this.CtorHelper(CreateValueChooser(ArgumentUtil.VerifyMandatoryArgument(objectSource, "objectSource")));
         }
 
         #endregion
