@@ -67,7 +67,7 @@ namespace ValbeLia.IxtadorTympanometry.Domain.Model
         public WbtAveragePeak(IObjectSource objectSource)
             : base(objectSource)
         {
-            CtorHelper(new DeserializerValueChooser<WbtAveragePeak>(ArgumentUtil.VerifyMandatoryArgument(objectSource, nameof(objectSource))));
+            CtorHelper(CreateValueChooser(ArgumentUtil.VerifyMandatoryArgument(objectSource, nameof(objectSource))));
         }
 
         /// <summary>
