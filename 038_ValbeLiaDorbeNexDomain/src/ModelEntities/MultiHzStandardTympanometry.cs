@@ -166,7 +166,7 @@ namespace ValbeLia.IxtadorTympanometry.Domain.ModelEntities
       base(objectSource)
     {
       CtorHelper(
-        new DeserializerValueChooser<IDiagnosticTympanometryMultiHz<DiagnosticLine>>(
+        CreateValueChooser(
           ArgumentUtil.VerifyMandatoryArgument(objectSource, nameof(objectSource))));
     }
 
