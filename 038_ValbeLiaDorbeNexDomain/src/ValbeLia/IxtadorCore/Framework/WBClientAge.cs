@@ -57,7 +57,7 @@ namespace ValbeLia.IxtadorCore.Framework
         public WBClientAge(IObjectSource objectSource)
             : base(objectSource)
         {
-            this.CtorHelper(new DeserializerValueChooser<WBClientAge>(objectSource.VerifyMandatoryArgument(nameof(objectSource))));
+            this.CtorHelper(CreateValueChooser(objectSource.VerifyMandatoryArgument(nameof(objectSource))));
         }
 
         #endregion
