@@ -62,7 +62,7 @@ namespace ValbeLia.IxtadorTympanometry.Domain.ModelEntities
         /// <param name="objectSource">deserialization source for object</param>
         public MultiHzResonanceTympanometry(IObjectSource objectSource) : base(objectSource)
         {
-            CtorHelper(new DeserializerValueChooser<MultiHzResonanceTympanometry>
+            CtorHelper(CreateValueChooser
                 (ArgumentUtil.VerifyMandatoryArgument(objectSource, nameof(objectSource))));
             MultiHzSubTestType = MultiHzSubTestType.Resonance;
         }
@@ -147,7 +147,6 @@ namespace ValbeLia.IxtadorTympanometry.Domain.ModelEntities
         /// </summary>     
         /// <param name="objectSource">serializer for the object</param>
         /// <returns>The appropriate value chooser to be used to create state</returns>        
-        // ReSharper disable once UnusedMember.Local
         private static DeserializerValueChooser<MultiHzResonanceTympanometry> CreateValueChooser(
             IObjectSource objectSource)
         {
