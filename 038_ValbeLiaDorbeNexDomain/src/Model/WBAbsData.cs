@@ -1,5 +1,6 @@
 using System;
 using System.Collections.ObjectModel;
+using System.Linq;
 using System.Linq.Expressions;
 using ValbeLia.IxtadorCore.Domain.Model;
 using ValbeLia.IxtadorCore.Framework;
@@ -263,16 +264,25 @@ namespace ValbeLia.IxtadorTympanometry.Domain.Model
             // Cast Reference.
             var castOther = (WBAbsData)other;
 
-            // The line collections are compared through object.Equals, so the result depends on
-            // how ObservableCollection and WideBandGraphLine define equality.
+            // The line collections are compared line by line.
             return Equals(castOther.Pressure, pressureProperty.Value) &&
                    Equals(castOther.Peak, peakProperty.Value) &&
                    Equals(castOther.Ambient, ambientProperty.Value) &&
                    Equals(castOther.ShowNorm, showNormProperty.Value) &&
                    Equals(castOther.WbNormId, wbNormIdProperty.Value) &&
                    Equals(castOther.WideBandSubTestType, subTestTypeProperty.Value) &&
-                   Equals(castOther.linesProperty.Value, linesProperty.Value) &&
-                   Equals(castOther.normLinesProperty.Value, normLinesProperty.Value);
+                   LinesEqual(castOther.linesProperty.Value, linesProperty.Value) &&
+                   LinesEqual(castOther.normLinesProperty.Value, normLinesProperty.Value);
+        }
+
+        private static bool LinesEqual(ObservableCollection<WideBandGraphLine> first, ObservableCollection<WideBandGraphLine> second)
+        {
+            if (ReferenceEquals(first, second))
+            {
+                return true;
+            }
+
+            return first != null && second != null && first.SequenceEqual(second);
         }
 
         /// <summary>
