@@ -1,4 +1,5 @@
 using System;
+using System.Collections.ObjectModel;
 using TestSupport;
 using ValbeLia.IxtadorCore.Domain.Model;
 using ValbeLia.IxtadorTympanometry.Domain.Model;
@@ -27,6 +28,15 @@ namespace IXTADORTympanometry.Tests
             Assert.False(first.IsSameKind(test(Ear.Left, ProbeTone.Hz678, device)));
             Assert.False(first.IsSameKind(test(Ear.Right, ProbeTone.Hz1000, device)));
             Assert.False(first.IsSameKind(new DiagnosticTympanometry { Ear = Ear.Right, ProbeTone = ProbeTone.Hz678 }));
+        }
+
+        [Fact]
+        public void TwoReadsOfAStoredWideBandTestWithoutStandardTracesAreTheSameKind()
+        {
+            var userTab = new WBUserTab { WideBandSubTestType = WideBandSubTestType.Absorbance, WBAbsData = new WBAbsData { Pressure = -20 } };
+            var stored = Stored.Write(new WideBandTympanometry { WBUserTabs = new ObservableCollection<WBUserTab> { userTab } });
+
+            Assert.True(Stored.Read<WideBandTympanometry>(stored).IsSameKind(Stored.Read<WideBandTympanometry>(stored)));
         }
     }
 }
