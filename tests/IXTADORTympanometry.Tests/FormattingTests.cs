@@ -1,5 +1,6 @@
 using System;
 using System.Globalization;
+using System.Linq;
 using System.Threading;
 using TestSupport;
 using ValbeLia.IxtadorCore.Domain.Model;
@@ -65,6 +66,12 @@ namespace IXTADORTympanometry.Tests
             Assert.Equal("0.13", ((double?)0.126).FormatReflexThresholdAmplitude());
             Assert.Equal("NR", ((double?)double.NaN).FormatReflexThresholdAmplitude());
             Assert.Null(((double?)null).FormatReflexThresholdAmplitude());
+        }
+
+        [Fact]
+        public void AReflexMaximumTakesTheNearestScale()
+        {
+            Assert.Same(YAxisScaleReflex.Scale6, YAxisScaleReflex.Values.ElementAt(YAxisScaleReflex.GetScaleIndex(0.32)));
         }
 
         [Fact]
