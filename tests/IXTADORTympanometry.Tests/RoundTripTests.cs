@@ -57,7 +57,7 @@ namespace IXTADORTympanometry.Tests
 
         private static MultiHzStandardTympanometry MultiHzStandard()
         {
-            var standard = new MultiHzStandardTympanometry { MultiHzProbeTone = MultiHzProbeTone.Hz250 };
+            var standard = new MultiHzStandardTympanometry { MultiHzProbeTone = MultiHzProbeTone.Hz250, AutoSequence = OnOff.On };
             standard.Add(SampleLine());
             return standard;
         }
@@ -168,6 +168,7 @@ namespace IXTADORTympanometry.Tests
                 ["MultiHzStandard"] = Kind(MultiHzStandard, (MultiHzStandardTympanometry read) =>
                 {
                     Assert.Same(MultiHzProbeTone.Hz250, read.MultiHzProbeTone);
+                    Assert.Same(OnOff.On, read.AutoSequence);
                     AssertLine(read.Lines.Single());
                 }),
                 ["MultiHzResonance"] = Kind(() => new MultiHzResonanceTympanometry { MultiHzProbeTone = MultiHzProbeTone.Hz300 },
