@@ -256,6 +256,20 @@ namespace IXTADORTympanometry.Tests
         }
 
         [Fact]
+        public void ClearedTracesAndPointsOfAReflexAreNotStored()
+        {
+            var reflex = Reflex(95);
+            reflex.Add(new XyPair(0, 0.04));
+            reflex.ClearTraces();
+            reflex.ClearXyPairs();
+
+            var read = Stored.ReadBack<ReflexThresholdTympanometry>(reflex);
+
+            Assert.Empty(read.Traces);
+            Assert.Empty(read.XyPairs);
+        }
+
+        [Fact]
         public void MultiHzPartsAreReadBackUnderTheNamesTheSuiteRegisters()
         {
             var line = new MultiHzDeltaLine { AdmittanceStatus = AdmittanceStatus.B };
