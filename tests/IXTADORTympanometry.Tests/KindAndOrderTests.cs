@@ -38,5 +38,13 @@ namespace IXTADORTympanometry.Tests
 
             Assert.True(Stored.Read<WideBandTympanometry>(stored).IsSameKind(Stored.Read<WideBandTympanometry>(stored)));
         }
+
+        [Fact]
+        public void TwoReadsOfAStoredMultiHzTestWithoutSavedRunsAreTheSameKind()
+        {
+            var stored = Stored.Write(new MultiHzTympanometry { SavedTympanometries = new ObservableCollection<MultiHzStandardTympanometry>() });
+
+            Assert.True(Stored.Read<MultiHzTympanometry>(stored, Stored.SuiteFactory).IsSameKind(Stored.Read<MultiHzTympanometry>(stored, Stored.SuiteFactory)));
+        }
     }
 }
