@@ -126,7 +126,7 @@ namespace ValbeLia.Instruments.Tympanometers.TympStarClassic.Messages.Input
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return fieldFactory.GetHashCode();
         }
 
         public override string ToString()
