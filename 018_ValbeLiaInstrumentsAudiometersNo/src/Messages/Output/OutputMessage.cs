@@ -169,12 +169,11 @@ namespace ValbeLia.Instruments.Audiometers.Norrinix.Messages.Output
     }
 
     /// <summary>
-    /// Equals compares the field contents, but this hash is per instance. Equal messages can hash
-    /// differently, so dictionary and set lookups by value do not match them.
+    /// Hash of the header values, so equal messages share a hash code.
     /// </summary>
     public override int GetHashCode()
     {
-      return base.GetHashCode();
+      return this.fieldFactory.GetHashCode();
     }
   }
 }
