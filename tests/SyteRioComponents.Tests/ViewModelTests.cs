@@ -1,10 +1,13 @@
+using System.Collections.ObjectModel;
 using System.Linq;
+using System.Windows;
 using TestSupport;
 using ValbeLia.IxtadorCore.Domain.Model;
 using ValbeLia.IxtadorCore.Domain.ModelEntities;
 using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorSuiteCore.Configuration;
 using ValbeLia.IxtadorSuiteCore.Configuration.Reflex;
+using ValbeLia.IxtadorSuiteCore.Configuration.Suite;
 using ValbeLia.IxtadorSuiteCore.Domain.ModelEntities;
 using ValbeLia.IxtadorTympanometry.Domain.Model;
 using ValbeLia.IxtadorTympanometry.Domain.ModelEntities;
@@ -78,6 +81,21 @@ namespace SyteRioComponents.Tests
 
             var status = Enumeration<AdmittanceStatus>.Convert(header.TrimEnd('t', 'm', 'a'));
             Assert.Equal(status + header.Substring(status.Moniker.Length), graph.AdmittanceStatusHeader);
+        }
+
+        [Fact]
+        public void TheEtfPerforatedBlockShowsTheNewEarsTestWhenItsLayoutChanges()
+        {
+            var session = new SuiteSession();
+            session.Add(new EtfPerforatedTympanometry { Ear = Ear.Right, Timebase = new Millisecond(20000), MaximumPressure = new Pressure(400), OpenTime1 = new Millisecond(3000) }, true);
+            session.Add(new EtfPerforatedTympanometry { Ear = Ear.Left, Timebase = new Millisecond(30000), MaximumPressure = new Pressure(-600), OpenTime1 = new Millisecond(5000) }, true);
+            var configuration = new EtfPerforatedConfiguration { Layout = Ear.Right };
+            var block = new EtfPerforatedComponentViewModel(configuration, new SessionData(session));
+
+            configuration.Layout = Ear.Left;
+
+            Assert.Equal(new object[] { "30", -600.0, 5000.0 },
+                new object[] { block.Timebase, (double) block.MaximumPressure.Value, (double) block.EarDetailViewModel.Line1.OpenTime.Value });
         }
 
         private static DecayTympanometry Decay(Ear ear, Stimulus stimulus, StimulusEarStatus stimulusEar)
