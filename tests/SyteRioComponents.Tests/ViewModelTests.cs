@@ -98,6 +98,17 @@ namespace SyteRioComponents.Tests
                 new object[] { block.Timebase, (double) block.MaximumPressure.Value, (double) block.EarDetailViewModel.Line1.OpenTime.Value });
         }
 
+        [Fact]
+        public void TheReflexGraphFollowsALayoutChangeOfItsConfiguration()
+        {
+            var configuration = new ReflexGraphConfiguration { Layout = Ear.Right };
+            var graph = new ReflexGraphComponentViewModel(configuration, new SessionData(new SuiteSession()) { ReportConfiguration = new ReportConfiguration() }, Size.Empty, false);
+
+            configuration.GraphLayout = GraphLayout.TwoByTwo;
+
+            Assert.Equal("4", graph.ReflexGraphLayoutValue);
+        }
+
         private static DecayTympanometry Decay(Ear ear, Stimulus stimulus, StimulusEarStatus stimulusEar)
         {
             return new DecayTympanometry
