@@ -109,6 +109,21 @@ namespace SyteRioComponents.Tests
             Assert.Equal("4", graph.ReflexGraphLayoutValue);
         }
 
+        [Fact]
+        public void ASubTestHeaderReadsEmptyForASlotTheEarsTestDoesNotHold()
+        {
+            var session = new SuiteSession();
+            var saved = new ObservableCollection<MultiHzStandardTympanometry> { new MultiHzStandardTympanometry { MultiHzProbeTone = MultiHzProbeTone.Hz226 } };
+            session.Add(new MultiHzTympanometry { Ear = Ear.Right, SavedTympanometries = saved }, true);
+            session.Add(new WideBandTympanometry { Ear = Ear.Right }, true);
+
+            var multiHz = new MultiHzComponentViewModel(new MultiHzTympanometryGraphConfiguration { Layout = Ear.Right, SubTestType = MultiHzSubTestType.SavedTymp2 }, new SessionData(session), Size.Empty);
+            var user = new WideBandUserComponentViewModel(new WideBandGraphConfiguration { Layout = Ear.Right, SubTestType = WideBandSubTestType.UserTab2 },
+                new SessionData(session) { ReportConfiguration = new ReportConfiguration() });
+
+            Assert.All(new[] { multiHz.ProbeToneHeader, user.ProbeToneHeader }, header => Assert.True(string.IsNullOrEmpty(header)));
+        }
+
         private static DecayTympanometry Decay(Ear ear, Stimulus stimulus, StimulusEarStatus stimulusEar)
         {
             return new DecayTympanometry
