@@ -124,6 +124,20 @@ namespace SyteRioComponents.Tests
             Assert.All(new[] { multiHz.ProbeToneHeader, user.ProbeToneHeader }, header => Assert.True(string.IsNullOrEmpty(header)));
         }
 
+        [Fact]
+        public void DisposingOneTympanogramBlockLeavesAnotherBlocksGraphAtWork()
+        {
+            var session = new SessionData(new SuiteSession());
+            var first = new TympanometryGraphComponentViewModel(new TympanometryGraphConfiguration { Layout = Ear.Right, ProbeTone = ProbeTone.Hz226 }, session);
+            var configuration = new TympanometryGraphConfiguration { Layout = Ear.Right, ProbeTone = ProbeTone.Hz226 };
+            var second = new TympanometryGraphComponentViewModel(configuration, session);
+
+            first.Dispose();
+            configuration.Layout = Ear.Both;
+
+            Assert.True(second.DiagnosticTympanometryViewModel.IsCombined);
+        }
+
         private static DecayTympanometry Decay(Ear ear, Stimulus stimulus, StimulusEarStatus stimulusEar)
         {
             return new DecayTympanometry
