@@ -125,17 +125,26 @@ namespace SyteRioComponents.Tests
         }
 
         [Fact]
-        public void DisposingOneTympanogramBlockLeavesAnotherBlocksGraphAtWork()
+        public void DisposingOneTympanogramOrWbtBlockLeavesAnotherBlocksGraphAtWork()
         {
             var session = new SessionData(new SuiteSession());
             var first = new TympanometryGraphComponentViewModel(new TympanometryGraphConfiguration { Layout = Ear.Right, ProbeTone = ProbeTone.Hz226 }, session);
             var configuration = new TympanometryGraphConfiguration { Layout = Ear.Right, ProbeTone = ProbeTone.Hz226 };
             var second = new TympanometryGraphComponentViewModel(configuration, session);
+            var firstWbt = new WideBandWBTComponentViewModel(new WideBandGraphConfiguration(), session);
+            var wbtGraph = new WideBandGraphConfiguration();
+            var secondWbt = new WideBandWBTComponentViewModel(wbtGraph, session);
+
+            var wbtHeard = new System.Collections.Generic.List<string>();
+            secondWbt.WideBandWBTViewModel.PropertyChanged += (sender, args) => wbtHeard.Add(args.PropertyName);
 
             first.Dispose();
+            firstWbt.Dispose();
             configuration.Layout = Ear.Both;
+            wbtGraph.Layout = Ear.Left;
 
             Assert.True(second.DiagnosticTympanometryViewModel.IsCombined);
+            Assert.Contains("EarBrush", wbtHeard);
         }
 
         private static DecayTympanometry Decay(Ear ear, Stimulus stimulus, StimulusEarStatus stimulusEar)
