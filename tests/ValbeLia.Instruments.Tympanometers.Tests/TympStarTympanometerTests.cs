@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Concurrent;
+using System.IO;
 using System.Linq;
 using System.Text;
 using System.Threading;
@@ -7,6 +8,9 @@ using TestSupport;
 using ValbeLia.Instruments.Legacy.Communication;
 using ValbeLia.Instruments.Tympanometers.TympStarClassic;
 using ValbeLia.Instruments.Tympanometers.TympStarClassic.Communication;
+using ValbeLia.Instruments.Tympanometers.TympStarClassic.Messages.Input;
+using ValbeLia.Instruments.Tympanometers.TympStarClassic.Messages.Output;
+using ValbeLia.IxtadorSuiteCore.Domain.Tympanometry.Tympanometers.TympStar.Messages.Input.Types;
 using ValbeLia.IxtadorCore.Domain.Model;
 using ValbeLia.IxtadorTympanometry.Domain.Model;
 using ValbeLia.IxtadorTympanometry.Domain.ModelEntities;
@@ -215,6 +219,20 @@ namespace ValbeLia.Instruments.Tympanometers.Tests
                 instrument.Port.Deliver(record);
                 Assert.Equal(Ear.Right, instrument.Next<DiagnosticTympanometry>().Ear);
             }
+        }
+
+        [Fact]
+        public void APatientNameRecordReadsBackWithItsNameAndEqualRecordsHashAlike()
+        {
+            var written = new StringWriter();
+            new PatientNameInputMessage(Request.Send) { PatientName = "Jane Doe" }.Encode(written);
+
+            var names = new[] { written.ToString(), written.ToString() }.Select(TympStarInputMessageFactory.Instance.DecodeMessage).ToList();
+            var errors = new[] { "401  2   0", "401  2   0" }.Select(TympStarOutputMessageFactory.Instance.DecodeMessage).ToList();
+
+            Assert.Equal("Jane Doe", Assert.IsType<PatientNameInputMessage>(names[0]).PatientName);
+            Assert.Single(names.Distinct());
+            Assert.Single(errors.Distinct());
         }
 
         [Fact]
