@@ -66,8 +66,18 @@ public class EtfIntactComponentViewModel : ReportComponentViewModel
         this.designMode = dataProvider.IsDesignTime | designMode;
 
         configurationHolder = new PrincipalHolder<EtfIntactConfiguration>(configuration);
+        // A Layout change looks up the new ear's test again for the graph, the table and the
+        // admittance header, then raises EarHeader.
         configurationHolder.Add(p => p.Layout, (sender, args) =>
-            RaisePropertyChangedEvent(GetPropertyName(x => x.EarHeader)));
+        {
+            tympanometryConfiguration.Layout = configurationHolder.Principal.Layout;
+            etfTympanometryHolder.Principal = dataProvider.Session?.FindTest<EtfIntactTympanometry>(x =>
+                Equals(x.Ear, configurationHolder.Principal.Layout) && Equals(x.ProbeTone, configurationHolder.Principal.ProbeTone));
+            TympanogramViewModel.UpdateData(etfTympanometryHolder.Principal, false);
+            EarDetailViewModel.Dispose();
+            earDetailViewModel.Value = CreateDetailViewModel(tympanometryConfiguration, dataProvider.Session);
+            RaisePropertyChangedEvent(GetPropertyName(x => x.EarHeader));
+        });
         configurationHolder.Add(p => p.ProbeTone, (sender, args) =>
             RaisePropertyChangedEvent(GetPropertyName(x => x.ProbeToneHeader)));
 
@@ -102,9 +112,9 @@ public class EtfIntactComponentViewModel : ReportComponentViewModel
                 tympanometryConfiguration,
                 session));
 
-        // The test is looked up once, using the configuration as given. Later Layout or ProbeTone
-        // changes raise the header events only; they do not re-select this test, the chart or the
-        // detail table.
+        // The test is looked up here using the configuration as given. A later ProbeTone change
+        // raises the header event only; it does not re-select this test, the chart or the detail
+        // table.
         var tympanometry = dataProvider.Session?.FindTest<EtfIntactTympanometry>(x =>
             Equals(x.Ear, configuration.Layout) && Equals(x.ProbeTone, configuration.ProbeTone));
         etfTympanometryHolder = new PrincipalHolder<EtfIntactTympanometry>(
@@ -205,7 +215,7 @@ public class EtfIntactComponentViewModel : ReportComponentViewModel
     public string EarHeader => configurationHolder.Principal.Layout.LinguaFranca;
 
     /// <summary>
-    /// Empty when no test matched at construction time.
+    /// Empty when no test matched at construction or at the last Layout change.
     /// </summary>
     public string AdmittanceStatusHeader
     {
@@ -222,7 +232,7 @@ public class EtfIntactComponentViewModel : ReportComponentViewModel
     public string ProbeToneHeader => configurationHolder.Principal.ProbeTone.LinguaFranca;
 
     /// <summary>
-    /// Null when no test matched at construction time.
+    /// Null when no test matched at construction or at the last Layout change.
     /// </summary>
     public PressureRate SweepRate
     {
