@@ -134,8 +134,10 @@ namespace ValbeLia.Instruments.Tympanometers.TympStarPro.Xml
                                     line.Gradient = null;
                                     break;
                                 case Xml.Two_Zero.Gradient.Ratio:
-                                case Xml.Two_Zero.Gradient.TympWidth:
                                     line.Gradient = (double)diagItem.VolumeGradient;
+                                    break;
+                                case Xml.Two_Zero.Gradient.TympWidth:
+                                    line.Gradient = (double)diagItem.PressureGradient;
                                     break;
                             }
 
@@ -291,8 +293,10 @@ namespace ValbeLia.Instruments.Tympanometers.TympStarPro.Xml
                         line.Gradient = null;
                         break;
                     case Xml.Two_Zero.Gradient.Ratio:
-                    case Xml.Two_Zero.Gradient.TympWidth:
                         line.Gradient = (double)diagItem.VolumeGradient;
+                        break;
+                    case Xml.Two_Zero.Gradient.TympWidth:
+                        line.Gradient = (double)diagItem.PressureGradient;
                         break;
                 }
 
