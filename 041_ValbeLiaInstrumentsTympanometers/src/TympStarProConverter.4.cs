@@ -348,9 +348,9 @@ namespace ValbeLia.Instruments.Tympanometers.TympStarPro.Xml
                             GradientStatus = gradStatus
                         };
 
-                        // Only Off clears the gradient. Ratio and TympWidth both store VolumeGradient
-                        // truncated toward zero by the int cast, for example 87.9 becomes 87 and
-                        // -3.6 becomes -3.
+                        // Only Off clears the gradient. Ratio stores VolumeGradient and TympWidth
+                        // PressureGradient, truncated toward zero by the int cast, for example 87.9
+                        // becomes 87 and -3.6 becomes -3.
                         switch (gradient)
                         {
                             case Gradient.Off:
@@ -360,7 +360,7 @@ namespace ValbeLia.Instruments.Tympanometers.TympStarPro.Xml
                                 tempDiagLine.Gradient = (int)multiHzTympanometryData.VolumeGradient;
                                 break;
                             case Gradient.TympWidth:
-                                tempDiagLine.Gradient = (int)multiHzTympanometryData.VolumeGradient;
+                                tempDiagLine.Gradient = (int)multiHzTympanometryData.PressureGradient;
                                 break;
                         }
 
