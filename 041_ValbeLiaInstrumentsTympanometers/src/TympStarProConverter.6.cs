@@ -91,10 +91,12 @@ namespace ValbeLia.Instruments.Tympanometers.TympStarPro.Xml
                 }
                 diagnosticLine.AdmittanceStatus = GetAdmittanceStatus(savedTympData.Admittance);
                 // Peak compliance and pressure come from the first peak only. An empty peak list
-                // throws here, and the catch below then returns the invalid fallback record
-                // instead of null.
-                diagnosticLine.PeakCompliance = peaks[0].Impedance;
-                diagnosticLine.PeakPressure = peaks[0].Pressure;
+                // leaves them unset.
+                if (peaks.Count > 0)
+                {
+                    diagnosticLine.PeakCompliance = peaks[0].Impedance;
+                    diagnosticLine.PeakPressure = peaks[0].Pressure;
+                }
                 diagnosticLine.PressureRange = pressureRange;
                 diagnosticLine.PressureRate = sweepRate;
                 diagnosticLine.SweepDirection = GetTestDirection(rawTympData.TestDirection) ==
@@ -393,11 +395,13 @@ namespace ValbeLia.Instruments.Tympanometers.TympStarPro.Xml
                         // Acquire other tympanogram values and add to the tympanogram
                         List<TympanometryPeak> peaks = new List<TympanometryPeak>();
                         foreach (Two_Zero.TympanometryPeak peakPoint in etfIntactData.Peaks) peaks.Add(ToPeakPoint(peakPoint));
-                        // If the first item in any group has no peaks, this throws. The catch at
-                        // the end of the method then discards every group and the whole call
-                        // returns null.
-                        diagnosticLine.PeakCompliance = peaks[0].Impedance;
-                        diagnosticLine.PeakPressure = peaks[0].Pressure;
+                        // The first peak gives the line's summary; an item with no peaks leaves
+                        // it unset.
+                        if (peaks.Count > 0)
+                        {
+                            diagnosticLine.PeakCompliance = peaks[0].Impedance;
+                            diagnosticLine.PeakPressure = peaks[0].Pressure;
+                        }
                         // Each peak is added as a new TympanometryPeak built from its parts, not
                         // as the instance already held in the list.
                         foreach (TympanometryPeak peakPoint in peaks) diagnosticLine.Add(new TympanometryPeak(peakPoint.Admittance, peakPoint.Pressure, peakPoint.Impedance, peakPoint.Phase));
