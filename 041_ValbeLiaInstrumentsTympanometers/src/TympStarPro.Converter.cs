@@ -315,10 +315,12 @@ namespace ValbeLia.Instruments.Tympanometers.TympStarPro.Xml
           multiHzResonanceTympData.Admittance
         );
 
-        // Peak compliance and pressure come from the first peak; with no peaks the indexer throws
-        // and the test is null.
-        diagnosticLine.PeakCompliance = tempPeaks[0].Impedance;
-        diagnosticLine.PeakPressure = tempPeaks[0].Pressure;
+        // Peak compliance and pressure come from the first peak; with no peaks they stay unset.
+        if (tempPeaks.Count > 0)
+        {
+          diagnosticLine.PeakCompliance = tempPeaks[0].Impedance;
+          diagnosticLine.PeakPressure = tempPeaks[0].Pressure;
+        }
         diagnosticLine.PressureRange = pressureRange;
         diagnosticLine.PressureRate = sweepRate;
 
