@@ -32,12 +32,11 @@ namespace ValbeLia.GalvoTor.Facades.TympStar
 
 		public static ReflexTracePoint ToReflexPoint(string pointCsv)
 		{
-			// Needs four fields: fewer than three gives null, but exactly three passes the check
-			// and then throws when parts[3] is read.
+			// Needs four fields: fewer gives null.
 			var parts = pointCsv.Trim(';').Split(',');
 			var reflexPoint = new ReflexTracePoint();
 
-			if (parts.Count() <= 2)
+			if (parts.Count() <= 3)
 				return null;
 
 			double d;
