@@ -210,6 +210,8 @@ namespace IxtadorTympStarPro.Tests
             Assert.Equal(MultiHzProbeTone.Hz700, multiHz.SavedTympanometries.Single().MultiHzProbeTone);
             // The delta line holds the peak minus the first point per probe tone: 0.5 and 1.1.
             Assert.Equal(new[] { 0.5, 1.1 }, multiHz.Delta.Lines.First().XyPairs.Select(p => Math.Round(p.Y, 6)));
+            // The phase delta line plots each tone at its own frequency too.
+            Assert.Equal(new[] { 226.0, 700.0 }, multiHz.Delta.Lines.ElementAt(1).XyPairs.Select(p => p.X));
         }
     }
 }
