@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Text.RegularExpressions;
 using TestSupport;
 using ValbeLia.IxtadorCore.Domain.Model;
 using ValbeLia.IxtadorTympanometry.Domain.Model;
@@ -152,6 +153,24 @@ namespace IxtadorTympStarPro.Tests
             Assert.Equal(ReflexTestResults.ERROR, threshold.ReflexResult);
             Assert.Empty(threshold.Traces);
             Assert.Equal(0, growth.Pressure.Value);
+        }
+
+        [Fact]
+        public void FlatTympanogramsWithoutPeaksKeepTheirTests()
+        {
+            var client = SessionFiles.Read<Two_Zero.Client>(Regex.Replace(SessionFiles.TwoZero(), "<Peaks>.*?</Peaks>", "<Peaks />"));
+
+            // Each test keeps its curve, with no summary peak.
+            var line = Assert.Single(TympStarProConverter.FindDiagnosticTympanometries(client)).Lines.Single();
+            Assert.Null(line.PeakPressure);
+            Assert.Equal(6, line.XyPairs.Count());
+            Assert.Null(Assert.Single(TympStarProConverter.FindScreenings(client)).Lines.Single().PeakPressure);
+            Assert.Null(Assert.Single(TympStarProConverter.FindEtfIntact(client)).Lines.Single().PeakPressure);
+            Assert.Null(Assert.Single(TympStarProConverter.FindWideBandTympanometries(client)).StandardTympanometry226.Lines.Single().PeakPressure);
+            var multiHz = Assert.Single(TympStarProConverter.FindMultiHzTympanometries(client));
+            Assert.Null(multiHz.StandardTympanometry.Lines.Single().PeakPressure);
+            Assert.Equal(MultiHzProbeTone.Hz700, multiHz.ResonanceTympanometry.MultiHzProbeTone);
+            Assert.Equal(MultiHzProbeTone.Hz700, multiHz.SavedTympanometries.Single().MultiHzProbeTone);
         }
 
         private static void AssertDiagnostic(Two_Zero.Client client)
