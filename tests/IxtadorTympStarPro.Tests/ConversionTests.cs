@@ -156,6 +156,19 @@ namespace IxtadorTympStarPro.Tests
         }
 
         [Fact]
+        public void ReflexWithAThreeFieldPeakKeepsItsRecord()
+        {
+            var xml = SessionFiles.TwoZero().Replace("<Peak>500,0.05,3,95</Peak>", "<Peak>500,0.05,3</Peak>");
+
+            var growth = Assert.Single(TympStarProConverter.FindGrowthReflex(SessionFiles.Read<Two_Zero.Client>(xml)));
+
+            // The unreadable peak adds no trace; the curve stays.
+            var threshold = growth.Reflexes.Single(r => r.Marked);
+            Assert.Empty(threshold.Traces);
+            Assert.Equal(3, threshold.XyPairs.Count());
+        }
+
+        [Fact]
         public void FlatTympanogramsWithoutPeaksKeepTheirTests()
         {
             var client = SessionFiles.Read<Two_Zero.Client>(Regex.Replace(SessionFiles.TwoZero(), "<Peaks>.*?</Peaks>", "<Peaks />"));
