@@ -186,6 +186,18 @@ namespace IxtadorTympStarPro.Tests
             Assert.Equal(MultiHzProbeTone.Hz700, multiHz.SavedTympanometries.Single().MultiHzProbeTone);
         }
 
+        [Fact]
+        public void WideBandGroupWithOnlyAnInfantProbeToneAndNoNormsConverts()
+        {
+            var xml = SessionFiles.TwoZero().Replace("226Hz</ProbeToneFrequency><TestType>WideBand", "1000Hz</ProbeToneFrequency><TestType>WideBand");
+            xml = Regex.Replace(Regex.Replace(xml, "<TympData>.*?</TympData>", ""), "<WbNorms>.*?</WbNorms>", "");
+
+            var wideBand = Assert.Single(TympStarProConverter.FindWideBandTympanometries(SessionFiles.Read<Two_Zero.Client>(xml)));
+            Assert.Null(wideBand.StandardTympanometry226);
+            Assert.Equal(0, wideBand.WbtAveragePeak.EarCanalVolumeOrC1);
+            Assert.Empty(wideBand.NormDatas);
+        }
+
         private static void AssertDiagnostic(Two_Zero.Client client)
         {
             // Of two groups only the marked one is imported.
