@@ -198,6 +198,18 @@ namespace IxtadorTympStarPro.Tests
             Assert.Empty(wideBand.NormDatas);
         }
 
+        [Fact]
+        public void TympanogramWidthGradientTakesThePressureGradient()
+        {
+            var xml = SessionFiles.TwoZero().Replace("<Gradient>Ratio</Gradient>", "<Gradient>TympWidth</Gradient>").Replace("<Gradient>Off</Gradient>", "<Gradient>TympWidth</Gradient>");
+            var client = SessionFiles.Read<Two_Zero.Client>(xml);
+
+            Assert.Equal(85, Assert.Single(TympStarProConverter.FindDiagnosticTympanometries(client)).Lines.Single().Gradient);
+            Assert.Equal(85, Assert.Single(TympStarProConverter.FindScreenings(client)).Lines.Single().Gradient);
+            Assert.Equal(90, Assert.Single(TympStarProConverter.FindEtfIntact(client)).Lines.Single().Gradient);
+            Assert.Equal(80, Assert.Single(TympStarProConverter.FindWideBandTympanometries(client)).StandardTympanometry226.Lines.Single().Gradient);
+        }
+
         private static void AssertDiagnostic(Two_Zero.Client client)
         {
             // Of two groups only the marked one is imported.
