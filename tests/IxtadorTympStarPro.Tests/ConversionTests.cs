@@ -169,6 +169,14 @@ namespace IxtadorTympStarPro.Tests
         }
 
         [Fact]
+        public void DecayRecordingPastSixtySecondsGetsATimeBaseThatCoversIt()
+        {
+            var xml = SessionFiles.TwoZero().Replace("10000,0.05,1,100</Points>", "61000,0.05,1,100</Points>");
+
+            Assert.Equal(75000, Assert.Single(TympStarProConverter.FindDecayReflex(SessionFiles.Read<Two_Zero.Client>(xml))).Timebase.Value);
+        }
+
+        [Fact]
         public void FlatTympanogramsWithoutPeaksKeepTheirTests()
         {
             var client = SessionFiles.Read<Two_Zero.Client>(Regex.Replace(SessionFiles.TwoZero(), "<Peaks>.*?</Peaks>", "<Peaks />"));
