@@ -59,5 +59,22 @@ namespace EvnoVik.Tests
             Assert.NotNull(session.Element(Ns + "SpeechData").Descendants(Ns + "PhoneMultiCurve").SingleOrDefault());
             Assert.Equal("25", session.Element("AutomatedAudiometry").Descendants("StimulusLevel").Single().Value);
         }
+
+        [Fact]
+        public void EverySpeechTransducerGetsItsOwnEntry()
+        {
+            MountainTimeZone.Provide();
+            var client = Client.Deserialize(SessionSample.Xml);
+            var wrs = client.Sessions.AudSession[0].AudData.SpeechData.SpeechTest[1].SpeechResultPoint;
+            // Transducers in point order: phone, bone, phone, speaker.
+            wrs[1].TransducerGuid = "t-bone";
+            wrs.Add(new SpeechPointsRecord { SpeechMeasConditionGUID = "s-wrs", StimulusLevel = 60, ScorePercent = 70, TransducerGuid = "t-phone" });
+            wrs.Add(new SpeechPointsRecord { SpeechMeasConditionGUID = "s-wrs", StimulusLevel = 40, ScorePercent = 50, TransducerGuid = "t-speaker" });
+
+            var root = XDocument.Parse(new Spirit_I_DataWriter(client, "2021-03-04T10:20:30-07:00").XmlDoc.OuterXml).Root;
+
+            var wrsEntries = root.Descendants(Ns + "Speech").Where(s => s.Element(Ns + "MeasurementType").Value == "WRS");
+            Assert.Equal(new[] { "TDH39", "B71", "Speaker" }, wrsEntries.Select(s => s.Element(Ns + "TransducerType").Value));
+        }
     }
 }
