@@ -54,6 +54,22 @@ namespace EvnoVik.Tests
         }
 
         [Fact]
+        public void CurvesOfAnMclTestWithOnlyBilateralPointsOfAType()
+        {
+            var session = Client.Deserialize(SessionSample.Xml).Sessions.AudSession[0];
+            var test = session.AudData.PureToneData.PureToneTest[0];
+            test.TestType = AudTestType.MCL;
+            foreach (var condition in test.AudMeasurementConditions.Where(c => c.GUID != "c-r-ff" && c.GUID != "c-l-ac"))
+                condition.DualChannelBilateralStimulus = true;
+            PureToneData.CreateAudiogramPointFromTonePoint(session.AudData.PureToneData, session.DeviceInfo);
+
+            // Right air and left bone are presented bilaterally, so those ears hold no monaural points of those types.
+            Assert.Equal(7, QueryComponent.GetStdHzNameCurveDictionaryForTest(test, EarSide.Right, 125, 8000, true)["ACCoexist"].Count);
+            Assert.Equal(3, QueryComponent.GetStdHzNameCurveDictionaryForTest(test, EarSide.Left, 125, 8000, true)["BCBilateral"].Count);
+            Assert.Equal(3, QueryComponent.GetStdHzNameCurveDictionaryForTest(test, EarSide.Left, 125, 8000, false)["BCBilateral"].Count);
+        }
+
+        [Fact]
         public void ProcessSFPointDropsBlackSoundFieldPointsAndResetsNonTestEarStatus()
         {
             var session = SessionSample.LoadSession();
