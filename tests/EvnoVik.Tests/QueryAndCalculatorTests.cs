@@ -40,6 +40,17 @@ namespace EvnoVik.Tests
         }
 
         [Fact]
+        public void PtaFallsBackToSoundFieldWhenNoAirPointIsUsable()
+        {
+            var test = SessionSample.LoadSession().AudData.PureToneData.PureToneTest[0];
+            foreach (var point in test.AudTonePoint.Where(p => p.Wrapper.Condition.EarSide == EarSide.Right && p.IsACConduction))
+                point.TonePointStatus = PointStatus.NoResponse;
+
+            // The sound-field point heard with the non-test ear occluded: 40 dB at 1000 Hz.
+            Assert.Equal(40, new PTACalculator(test, new[] { 1000 }, new[] { 1.0 }.ToList(), new[] { 1000 }, new[] { 1.0 }.ToList(), true).CalculateACPTA(EarSide.Right));
+        }
+
+        [Fact]
         public void NamedCurvesFollowTheCohabitRule()
         {
             var test = SessionSample.LoadSession().AudData.PureToneData.PureToneTest[0];
