@@ -65,8 +65,9 @@ namespace EvnoVik
         {
             Bitmap bm;
             using (var ms = new MemoryStream(Convert.FromBase64String(encodedImage)))
+            using (var src = new Bitmap(ms))
             {
-                bm = new Bitmap(ms);
+                bm = new Bitmap(src);
             }
             return bm;
         }
@@ -365,7 +366,7 @@ namespace EvnoVik
             try
             {
                 string xmlString = Serialize(encoding);
-                streamWriter = new System.IO.StreamWriter(fileName, false, System.Text.Encoding.UTF8);
+                streamWriter = new System.IO.StreamWriter(fileName, false, encoding);
                 streamWriter.WriteLine(xmlString);
                 streamWriter.Close();
             }

@@ -40,6 +40,17 @@ namespace EvnoVik.Tests
         }
 
         [Fact]
+        public void PtaFallsBackToSoundFieldWhenNoAirPointIsUsable()
+        {
+            var test = SessionSample.LoadSession().AudData.PureToneData.PureToneTest[0];
+            foreach (var point in test.AudTonePoint.Where(p => p.Wrapper.Condition.EarSide == EarSide.Right && p.IsACConduction))
+                point.TonePointStatus = PointStatus.NoResponse;
+
+            // The sound-field point heard with the non-test ear occluded: 40 dB at 1000 Hz.
+            Assert.Equal(40, new PTACalculator(test, new[] { 1000 }, new[] { 1.0 }.ToList(), new[] { 1000 }, new[] { 1.0 }.ToList(), true).CalculateACPTA(EarSide.Right));
+        }
+
+        [Fact]
         public void NamedCurvesFollowTheCohabitRule()
         {
             var test = SessionSample.LoadSession().AudData.PureToneData.PureToneTest[0];
@@ -51,6 +62,22 @@ namespace EvnoVik.Tests
             var apart = test.GetNamedCurveDictionaryForTestForConverter(EarSide.Right, 125, 8000, false, false);
             Assert.Equal(6, apart["ACUnmasked"].Count);
             Assert.Equal(2000, apart["ACFMasked"].Single().StimulusFrequency);
+        }
+
+        [Fact]
+        public void CurvesOfAnMclTestWithOnlyBilateralPointsOfAType()
+        {
+            var session = Client.Deserialize(SessionSample.Xml).Sessions.AudSession[0];
+            var test = session.AudData.PureToneData.PureToneTest[0];
+            test.TestType = AudTestType.MCL;
+            foreach (var condition in test.AudMeasurementConditions.Where(c => c.GUID != "c-r-ff" && c.GUID != "c-l-ac"))
+                condition.DualChannelBilateralStimulus = true;
+            PureToneData.CreateAudiogramPointFromTonePoint(session.AudData.PureToneData, session.DeviceInfo);
+
+            // Right air and left bone are presented bilaterally, so those ears hold no monaural points of those types.
+            Assert.Equal(7, QueryComponent.GetStdHzNameCurveDictionaryForTest(test, EarSide.Right, 125, 8000, true)["ACCoexist"].Count);
+            Assert.Equal(3, QueryComponent.GetStdHzNameCurveDictionaryForTest(test, EarSide.Left, 125, 8000, true)["BCBilateral"].Count);
+            Assert.Equal(3, QueryComponent.GetStdHzNameCurveDictionaryForTest(test, EarSide.Left, 125, 8000, false)["BCBilateral"].Count);
         }
 
         [Fact]

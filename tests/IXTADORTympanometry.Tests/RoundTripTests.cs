@@ -57,7 +57,7 @@ namespace IXTADORTympanometry.Tests
 
         private static MultiHzStandardTympanometry MultiHzStandard()
         {
-            var standard = new MultiHzStandardTympanometry { MultiHzProbeTone = MultiHzProbeTone.Hz250 };
+            var standard = new MultiHzStandardTympanometry { MultiHzProbeTone = MultiHzProbeTone.Hz250, AutoSequence = OnOff.On };
             standard.Add(SampleLine());
             return standard;
         }
@@ -168,6 +168,7 @@ namespace IXTADORTympanometry.Tests
                 ["MultiHzStandard"] = Kind(MultiHzStandard, (MultiHzStandardTympanometry read) =>
                 {
                     Assert.Same(MultiHzProbeTone.Hz250, read.MultiHzProbeTone);
+                    Assert.Same(OnOff.On, read.AutoSequence);
                     AssertLine(read.Lines.Single());
                 }),
                 ["MultiHzResonance"] = Kind(() => new MultiHzResonanceTympanometry { MultiHzProbeTone = MultiHzProbeTone.Hz300 },
@@ -252,6 +253,20 @@ namespace IXTADORTympanometry.Tests
             Assert.Same(Ear.Left, ((Tympanometry)read).Ear);
             Assert.Equal("Ann Smith", read.ExaminerName);
             Kinds[kind].Item2((Tympanometry)read);
+        }
+
+        [Fact]
+        public void ClearedTracesAndPointsOfAReflexAreNotStored()
+        {
+            var reflex = Reflex(95);
+            reflex.Add(new XyPair(0, 0.04));
+            reflex.ClearTraces();
+            reflex.ClearXyPairs();
+
+            var read = Stored.ReadBack<ReflexThresholdTympanometry>(reflex);
+
+            Assert.Empty(read.Traces);
+            Assert.Empty(read.XyPairs);
         }
 
         [Fact]

@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Text.RegularExpressions;
 using TestSupport;
 using ValbeLia.IxtadorCore.Domain.Model;
 using ValbeLia.IxtadorTympanometry.Domain.Model;
@@ -154,6 +155,69 @@ namespace IxtadorTympStarPro.Tests
             Assert.Equal(0, growth.Pressure.Value);
         }
 
+        [Fact]
+        public void ReflexWithAThreeFieldPeakKeepsItsRecord()
+        {
+            var xml = SessionFiles.TwoZero().Replace("<Peak>500,0.05,3,95</Peak>", "<Peak>500,0.05,3</Peak>");
+
+            var growth = Assert.Single(TympStarProConverter.FindGrowthReflex(SessionFiles.Read<Two_Zero.Client>(xml)));
+
+            // The unreadable peak adds no trace; the curve stays.
+            var threshold = growth.Reflexes.Single(r => r.Marked);
+            Assert.Empty(threshold.Traces);
+            Assert.Equal(3, threshold.XyPairs.Count());
+        }
+
+        [Fact]
+        public void DecayRecordingPastSixtySecondsGetsATimeBaseThatCoversIt()
+        {
+            var xml = SessionFiles.TwoZero().Replace("10000,0.05,1,100</Points>", "61000,0.05,1,100</Points>");
+
+            Assert.Equal(75000, Assert.Single(TympStarProConverter.FindDecayReflex(SessionFiles.Read<Two_Zero.Client>(xml))).Timebase.Value);
+        }
+
+        [Fact]
+        public void FlatTympanogramsWithoutPeaksKeepTheirTests()
+        {
+            var client = SessionFiles.Read<Two_Zero.Client>(Regex.Replace(SessionFiles.TwoZero(), "<Peaks>.*?</Peaks>", "<Peaks />"));
+
+            // Each test keeps its curve, with no summary peak.
+            var line = Assert.Single(TympStarProConverter.FindDiagnosticTympanometries(client)).Lines.Single();
+            Assert.Null(line.PeakPressure);
+            Assert.Equal(6, line.XyPairs.Count());
+            Assert.Null(Assert.Single(TympStarProConverter.FindScreenings(client)).Lines.Single().PeakPressure);
+            Assert.Null(Assert.Single(TympStarProConverter.FindEtfIntact(client)).Lines.Single().PeakPressure);
+            Assert.Null(Assert.Single(TympStarProConverter.FindWideBandTympanometries(client)).StandardTympanometry226.Lines.Single().PeakPressure);
+            var multiHz = Assert.Single(TympStarProConverter.FindMultiHzTympanometries(client));
+            Assert.Null(multiHz.StandardTympanometry.Lines.Single().PeakPressure);
+            Assert.Equal(MultiHzProbeTone.Hz700, multiHz.ResonanceTympanometry.MultiHzProbeTone);
+            Assert.Equal(MultiHzProbeTone.Hz700, multiHz.SavedTympanometries.Single().MultiHzProbeTone);
+        }
+
+        [Fact]
+        public void WideBandGroupWithOnlyAnInfantProbeToneAndNoNormsConverts()
+        {
+            var xml = SessionFiles.TwoZero().Replace("226Hz</ProbeToneFrequency><TestType>WideBand", "1000Hz</ProbeToneFrequency><TestType>WideBand");
+            xml = Regex.Replace(Regex.Replace(xml, "<TympData>.*?</TympData>", ""), "<WbNorms>.*?</WbNorms>", "");
+
+            var wideBand = Assert.Single(TympStarProConverter.FindWideBandTympanometries(SessionFiles.Read<Two_Zero.Client>(xml)));
+            Assert.Null(wideBand.StandardTympanometry226);
+            Assert.Equal(0, wideBand.WbtAveragePeak.EarCanalVolumeOrC1);
+            Assert.Empty(wideBand.NormDatas);
+        }
+
+        [Fact]
+        public void TympanogramWidthGradientTakesThePressureGradient()
+        {
+            var xml = SessionFiles.TwoZero().Replace("<Gradient>Ratio</Gradient>", "<Gradient>TympWidth</Gradient>").Replace("<Gradient>Off</Gradient>", "<Gradient>TympWidth</Gradient>");
+            var client = SessionFiles.Read<Two_Zero.Client>(xml);
+
+            Assert.Equal(85, Assert.Single(TympStarProConverter.FindDiagnosticTympanometries(client)).Lines.Single().Gradient);
+            Assert.Equal(85, Assert.Single(TympStarProConverter.FindScreenings(client)).Lines.Single().Gradient);
+            Assert.Equal(90, Assert.Single(TympStarProConverter.FindEtfIntact(client)).Lines.Single().Gradient);
+            Assert.Equal(80, Assert.Single(TympStarProConverter.FindWideBandTympanometries(client)).StandardTympanometry226.Lines.Single().Gradient);
+        }
+
         private static void AssertDiagnostic(Two_Zero.Client client)
         {
             // Of two groups only the marked one is imported.
@@ -210,6 +274,8 @@ namespace IxtadorTympStarPro.Tests
             Assert.Equal(MultiHzProbeTone.Hz700, multiHz.SavedTympanometries.Single().MultiHzProbeTone);
             // The delta line holds the peak minus the first point per probe tone: 0.5 and 1.1.
             Assert.Equal(new[] { 0.5, 1.1 }, multiHz.Delta.Lines.First().XyPairs.Select(p => Math.Round(p.Y, 6)));
+            // The phase delta line plots each tone at its own frequency too.
+            Assert.Equal(new[] { 226.0, 700.0 }, multiHz.Delta.Lines.ElementAt(1).XyPairs.Select(p => p.X));
         }
     }
 }

@@ -16,7 +16,10 @@ using ValbeLia.IxtadorSuiteCore.Views.Reflex;
 using ValbeLia.IxtadorSuiteCore.Views.Reflex.Decay;
 using ValbeLia.IxtadorSuiteCore.Views.Tympanometry;
 using ValbeLia.IxtadorSuiteCore.Views.Tympanometry.Diagnostic;
+using ValbeLia.IxtadorSuiteCore.Views.Tympanometry.ETF;
+using ValbeLia.IxtadorSuiteCore.Views.Tympanometry.MultiHz;
 using ValbeLia.IxtadorSuiteCore.Views.Tympanometry.WideBand;
+using ValbeLia.IxtadorSuiteCore.Views.WideBand;
 using ValbeLia.IxtadorTympanometry.Domain.Model;
 using ValbeLia.IxtadorTympanometry.Domain.ModelEntities;
 using Xunit;
@@ -83,6 +86,42 @@ namespace RalvoVex.Tests
             Assert.False(placeholder.IsTestFound);
         }
 
+        [Fact]
+        public void TheReflexSummaryShowsTheRequestedEarsThresholdWhenAnotherReflexHasNoTraces()
+        {
+            ReflexThresholdTympanometry Reflex(Stimulus stimulus) => new ReflexThresholdTympanometry
+            {
+                Ear = Ear.Left, ProbeTone = ProbeTone.Hz226, OriginatingDevice = TympanometerTypes.TympStar, Activator = stimulus, StimulusEarStatus = StimulusEarStatus.Ipsilateral
+            };
+            var growth = new ReflexGrowthTympanometry();
+            growth.AddReflex(Reflex(Stimulus.Tone2000Hz));
+            var measured = Reflex(Stimulus.Tone1000Hz);
+            measured.Add(new Trace(new Decibel(95), -0.2));
+            growth.AddReflex(measured);
+            var session = new SuiteSession();
+            session.Add(Tympanogram(Ear.Left, -50, 1.8, 1.1, 95));
+            session.Add(growth, true);
+            var summary = new ReflexTympanometrySummaryViewModel<ReflexThresholdTympanometry>(new ReflexTableConfiguration { Layout = Ear.Right, ProbeTone = ProbeTone.Hz226 }, new SessionData(session));
+
+            summary.UpdateData(session, ProbeTone.Hz226, Ear.Left);
+
+            var row = summary.IpsilateralData.First();
+            Assert.Equal(Stimulus.Tone1000Hz, row.Stimulus);
+            Assert.NotEqual(string.Empty, row.Intensity);
+        }
+
+        [Fact]
+        public void AReflexGraphStartsAtTheWholeSecondBeforeItsFirstPoint()
+        {
+            var reflex = new ReflexThresholdTympanometry { OriginatingDevice = TympanometerTypes.TympStar, AdmittanceStatus = AdmittanceStatus.Y };
+            reflex.Add(new[] { new XyPair(0.02, 0), new XyPair(0.5, -0.1), new XyPair(1.98, -0.05) });
+            var chart = new ReflexChartViewModel(new ReflexGraphConfiguration(), false);
+
+            chart.UpdateData(reflex);
+
+            Assert.Equal(new[] { 0.0, 2 }, new[] { chart.XAxisRange.Minimum, chart.XAxisRange.Maximum });
+        }
+
         [Theory]
         [InlineData("TympStar", null, -1, "NAOnlyPhrase")]
         [InlineData("TympStar", null, FiftyPercentDecayTimeUtil.ClassicDecayFiftyPercentPointNotFound, "NonePhrase")]
@@ -127,6 +166,29 @@ namespace RalvoVex.Tests
         }
 
         [Fact]
+        public void TheMultiHzDeltaReportFollowsALayoutChangeAndLeavesOutAToneWithoutAPointAtThePeak()
+        {
+            var test = new MultiHzTympanometry
+            {
+                Ear = Ear.Left,
+                StandardTympanometry = new MultiHzStandardTympanometry(),
+                ResonanceTympanometry = new MultiHzResonanceTympanometry { MultiHzProbeTone = MultiHzProbeTone.Hz500 },
+                Delta = new MultiHzDelta { AdmittanceStatus = AdmittanceStatus.Y }
+            };
+            test.StandardTympanometry.Add(new DiagnosticLine { PeakPressure = new Pressure(-50) });
+            var missesThePeak = new MultiHzRawTympanometry { MultiHzProbeTone = MultiHzProbeTone.Hz1000, XyPoints = new ObservableCollection<XyPair> { new XyPair(200, 0.6, 0), new XyPair(0, 0.9, 0) } };
+            test.MultiHzRawTympanometries = new ObservableCollection<MultiHzRawTympanometry> { Raw(MultiHzProbeTone.Hz226, 0.5, 1.3), missesThePeak, Raw(MultiHzProbeTone.Hz500, 0.4, 0.1) };
+            var session = new SuiteSession();
+            session.Add(test, true);
+            var configuration = new MultiHzDeltaGraphConfiguration { Layout = Ear.Right };
+            var report = new MultiHzReportDeltaViewModel(configuration, new SessionData(session));
+
+            configuration.Layout = Ear.Left;
+
+            Assert.Equal(new[] { 226.0, 500.0 }, report.DeltaChartViewModel.ChartLines.First().DataPointCollection.Select(p => p.XValue));
+        }
+
+        [Fact]
         public void TheAbsorbanceChartDrawsTheMeasuredAndPeakCurvesAndTheNormBandFrom250Hz()
         {
             var absorbance = new WBAbsData { ShowNorm = true };
@@ -146,6 +208,58 @@ namespace RalvoVex.Tests
             Assert.Equal(new[] { (1000.0, 40.0), (4000, 60), (4000, 90), (1000, 70) },
                 chart.NormChartLines.Single().DataPointCollection.Select(p => (p.XValue, p.YValue.Value)));
             Assert.Equal(new[] { 0.0, 100 }, new[] { chart.YAxisRange.Minimum, chart.YAxisRange.Maximum });
+        }
+
+        [Fact]
+        public void EachWideBandFrequencyLineIsDrawnAsACurveOfItsOwn()
+        {
+            var peak = new WbtAveragePeak
+            {
+                WideBandGraphLines = new ObservableCollection<WideBandGraphLine>
+                {
+                    GraphLine(WbAbsGraphLineType.WBTFreqLine, (-200, 20), (0, 60)), GraphLine(WbAbsGraphLineType.WBTFreqLine, (-200, 30), (0, 70))
+                }
+            };
+            var chart = new WideBandWBTChartViewModel(new WideBandGraphConfiguration { Layout = Ear.Left });
+
+            chart.UpdateData(new WideBandTympanometry { Ear = Ear.Left, WbtAveragePeak = peak });
+
+            Assert.Equal(new[] { new[] { 20.0, 60 }, new[] { 30.0, 70 } }, chart.ChartLines.Select(l => l.DataPointCollection.Select(p => p.YValue.Value)));
+        }
+
+        [Fact]
+        public void AWideBandCustomAverageWithoutAPeakReadsNotPresent()
+        {
+            var test = new WideBandTympanometry
+            {
+                Ear = Ear.Right,
+                WbtAveragePeak = new WbtAveragePeak { Absorbance = 0.734 },
+                WBCustomFreqAvg = new WBCustomFreqAvg { Enabled = true, PeakAbsorbance = double.NaN }
+            };
+            var detail = new WideBandDetailViewModel(new WideBandGraphConfiguration { Layout = Ear.Right }, new SessionData(), Ear.Right);
+
+            detail.UpdateData(test);
+
+            Assert.Equal(new[] { "73", ValbeLia.IxtadorSuiteCore.Properties.Resources.NPPhrase }, new[] { detail.PeakAbsorbanceInPercentage, detail.CustomPeakAbsorbanceInPercentage });
+        }
+
+        [Fact]
+        public void ThePerforatedEtfChartFollowsALayoutChangeToTheOtherEarsTest()
+        {
+            var right = new EtfPerforatedTympanometry { Ear = Ear.Right, OriginatingDevice = TympanometerTypes.TympStarPro, Timebase = new Millisecond(30000), YAxisMinimum = 0, YAxisMaximum = 400 };
+            right.Add(new[] { new XyPair(0, 120), new XyPair(2, 250) });
+            var left = new EtfPerforatedTympanometry { Ear = Ear.Left, OriginatingDevice = TympanometerTypes.TympStarPro, Timebase = new Millisecond(30000), YAxisMinimum = -600, YAxisMaximum = 0 };
+            left.Add(new[] { new XyPair(0, -100), new XyPair(3, -300), new XyPair(6, -50) });
+            var session = new SuiteSession();
+            session.Add(right, true);
+            session.Add(left, true);
+            var configuration = new EtfPerforatedConfiguration { Layout = Ear.Right };
+            var chart = new EtfPerforatedChartViewModel(configuration, new SessionData(session));
+
+            configuration.Layout = Ear.Left;
+
+            Assert.Equal(new[] { -600.0, 0 }, new[] { chart.YAxisRange.Minimum, chart.YAxisRange.Maximum });
+            Assert.Equal(new[] { 0.0, 3, 6 }, chart.ChartLines.Single().DataPointCollection.Select(p => p.XValue));
         }
 
         [Fact]

@@ -1,10 +1,13 @@
+using System.Collections.ObjectModel;
 using System.Linq;
+using System.Windows;
 using TestSupport;
 using ValbeLia.IxtadorCore.Domain.Model;
 using ValbeLia.IxtadorCore.Domain.ModelEntities;
 using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorSuiteCore.Configuration;
 using ValbeLia.IxtadorSuiteCore.Configuration.Reflex;
+using ValbeLia.IxtadorSuiteCore.Configuration.Suite;
 using ValbeLia.IxtadorSuiteCore.Domain.ModelEntities;
 using ValbeLia.IxtadorTympanometry.Domain.Model;
 using ValbeLia.IxtadorTympanometry.Domain.ModelEntities;
@@ -78,6 +81,70 @@ namespace SyteRioComponents.Tests
 
             var status = Enumeration<AdmittanceStatus>.Convert(header.TrimEnd('t', 'm', 'a'));
             Assert.Equal(status + header.Substring(status.Moniker.Length), graph.AdmittanceStatusHeader);
+        }
+
+        [Fact]
+        public void TheEtfPerforatedBlockShowsTheNewEarsTestWhenItsLayoutChanges()
+        {
+            var session = new SuiteSession();
+            session.Add(new EtfPerforatedTympanometry { Ear = Ear.Right, Timebase = new Millisecond(20000), MaximumPressure = new Pressure(400), OpenTime1 = new Millisecond(3000) }, true);
+            session.Add(new EtfPerforatedTympanometry { Ear = Ear.Left, Timebase = new Millisecond(30000), MaximumPressure = new Pressure(-600), OpenTime1 = new Millisecond(5000) }, true);
+            var configuration = new EtfPerforatedConfiguration { Layout = Ear.Right };
+            var block = new EtfPerforatedComponentViewModel(configuration, new SessionData(session));
+
+            configuration.Layout = Ear.Left;
+
+            Assert.Equal(new object[] { "30", -600.0, 5000.0 },
+                new object[] { block.Timebase, (double) block.MaximumPressure.Value, (double) block.EarDetailViewModel.Line1.OpenTime.Value });
+        }
+
+        [Fact]
+        public void TheReflexGraphFollowsALayoutChangeOfItsConfiguration()
+        {
+            var configuration = new ReflexGraphConfiguration { Layout = Ear.Right };
+            var graph = new ReflexGraphComponentViewModel(configuration, new SessionData(new SuiteSession()) { ReportConfiguration = new ReportConfiguration() }, Size.Empty, false);
+
+            configuration.GraphLayout = GraphLayout.TwoByTwo;
+
+            Assert.Equal("4", graph.ReflexGraphLayoutValue);
+        }
+
+        [Fact]
+        public void ASubTestHeaderReadsEmptyForASlotTheEarsTestDoesNotHold()
+        {
+            var session = new SuiteSession();
+            var saved = new ObservableCollection<MultiHzStandardTympanometry> { new MultiHzStandardTympanometry { MultiHzProbeTone = MultiHzProbeTone.Hz226 } };
+            session.Add(new MultiHzTympanometry { Ear = Ear.Right, SavedTympanometries = saved }, true);
+            session.Add(new WideBandTympanometry { Ear = Ear.Right }, true);
+
+            var multiHz = new MultiHzComponentViewModel(new MultiHzTympanometryGraphConfiguration { Layout = Ear.Right, SubTestType = MultiHzSubTestType.SavedTymp2 }, new SessionData(session), Size.Empty);
+            var user = new WideBandUserComponentViewModel(new WideBandGraphConfiguration { Layout = Ear.Right, SubTestType = WideBandSubTestType.UserTab2 },
+                new SessionData(session) { ReportConfiguration = new ReportConfiguration() });
+
+            Assert.All(new[] { multiHz.ProbeToneHeader, user.ProbeToneHeader }, header => Assert.True(string.IsNullOrEmpty(header)));
+        }
+
+        [Fact]
+        public void DisposingOneTympanogramOrWbtBlockLeavesAnotherBlocksGraphAtWork()
+        {
+            var session = new SessionData(new SuiteSession());
+            var first = new TympanometryGraphComponentViewModel(new TympanometryGraphConfiguration { Layout = Ear.Right, ProbeTone = ProbeTone.Hz226 }, session);
+            var configuration = new TympanometryGraphConfiguration { Layout = Ear.Right, ProbeTone = ProbeTone.Hz226 };
+            var second = new TympanometryGraphComponentViewModel(configuration, session);
+            var firstWbt = new WideBandWBTComponentViewModel(new WideBandGraphConfiguration(), session);
+            var wbtGraph = new WideBandGraphConfiguration();
+            var secondWbt = new WideBandWBTComponentViewModel(wbtGraph, session);
+
+            var wbtHeard = new System.Collections.Generic.List<string>();
+            secondWbt.WideBandWBTViewModel.PropertyChanged += (sender, args) => wbtHeard.Add(args.PropertyName);
+
+            first.Dispose();
+            firstWbt.Dispose();
+            configuration.Layout = Ear.Both;
+            wbtGraph.Layout = Ear.Left;
+
+            Assert.True(second.DiagnosticTympanometryViewModel.IsCombined);
+            Assert.Contains("EarBrush", wbtHeard);
         }
 
         private static DecayTympanometry Decay(Ear ear, Stimulus stimulus, StimulusEarStatus stimulusEar)

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Concurrent;
+using System.IO;
 using System.Linq;
 using System.Text;
 using System.Threading;
@@ -7,6 +8,9 @@ using TestSupport;
 using ValbeLia.Instruments.Legacy.Communication;
 using ValbeLia.Instruments.Tympanometers.TympStarClassic;
 using ValbeLia.Instruments.Tympanometers.TympStarClassic.Communication;
+using ValbeLia.Instruments.Tympanometers.TympStarClassic.Messages.Input;
+using ValbeLia.Instruments.Tympanometers.TympStarClassic.Messages.Output;
+using ValbeLia.IxtadorSuiteCore.Domain.Tympanometry.Tympanometers.TympStar.Messages.Input.Types;
 using ValbeLia.IxtadorCore.Domain.Model;
 using ValbeLia.IxtadorTympanometry.Domain.Model;
 using ValbeLia.IxtadorTympanometry.Domain.ModelEntities;
@@ -218,6 +222,20 @@ namespace ValbeLia.Instruments.Tympanometers.Tests
         }
 
         [Fact]
+        public void APatientNameRecordReadsBackWithItsNameAndEqualRecordsHashAlike()
+        {
+            var written = new StringWriter();
+            new PatientNameInputMessage(Request.Send) { PatientName = "Jane Doe" }.Encode(written);
+
+            var names = new[] { written.ToString(), written.ToString() }.Select(TympStarInputMessageFactory.Instance.DecodeMessage).ToList();
+            var errors = new[] { "401  2   0", "401  2   0" }.Select(TympStarOutputMessageFactory.Instance.DecodeMessage).ToList();
+
+            Assert.Equal("Jane Doe", Assert.IsType<PatientNameInputMessage>(names[0]).PatientName);
+            Assert.Single(names.Distinct());
+            Assert.Single(errors.Distinct());
+        }
+
+        [Fact]
         public void InstrumentErrorsAndUnsupportedTestsAreReportedByName()
         {
             using (var instrument = new Instrument())
@@ -242,8 +260,7 @@ namespace ValbeLia.Instruments.Tympanometers.Tests
             {
                 instrument.Tympanometer.RequestTests();
                 instrument.Port.WaitForWritten(text => text.Length > 0);
-                // The instrument answers after a moment; by then the run's worker is waiting for it
-                // (a pulse sent before it waits is lost, and the run ends after 15 s).
+                // The instrument answers after a moment.
                 Thread.Sleep(1000);
                 instrument.Send(Summary('1', " 0", 'R') + Diagnostic);
                 instrument.Next<DiagnosticTympanometry>();

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using TestSupport;
 using ValbeLia.GaldaLin.Domain;
@@ -68,6 +69,23 @@ namespace ValbeLia.IxtadorSuite.Noah.Tests
             Assert.Equal(Points(session.Tests), Points(read));
             Assert.All(read, t => Assert.Equal(Created, t.CreationDate));
         }
+
+        [Fact]
+        public void ToneAverageFrequenciesListedForOneEarLeaveTheOtherEarsAudiogram()
+        {
+            var session = new Session();
+            session.Add(Audiogram(Ear.Right, ConductionType.Air, Point(Ear.Right, ConductionType.Air, FrequencyUtil.F1000, 20)));
+            var standard = AudiometryDataConverter.CreateHimsaAudiometricStandard(session);
+            // Another module lists its tone-average frequencies for the left ear only.
+            standard.FrequenciesUsedForToneAverage = new FrequenciesUsedForToneAverage_Type
+            {
+                LeftEar1 = new[] { FrequenciesUsedForToneAverage_TypeLeftEar1.Item500, FrequenciesUsedForToneAverage_TypeLeftEar1.Item1000, FrequenciesUsedForToneAverage_TypeLeftEar1.Item2000 }
+            };
+
+            var read = AudiometryDataConverter.GetTests(AudiometryDataConverter.Deserialize(AudiometryDataConverter.GetBlob(standard)), Created);
+
+            Assert.Equal(Points(session.Tests), Points(read));
+        }
     
         [Fact]
         public void SpeechMeasuresComeBackWithTheirPoints()
@@ -87,6 +105,39 @@ namespace ValbeLia.IxtadorSuite.Noah.Tests
             var read = WriteAndRead(session).OfType<Speech>().Single();
 
             Assert.Equal(Measures(speech), Measures(read));
+        }
+
+        [Fact]
+        public void EachComfortableLevelKeepsItsOwnMasking()
+        {
+            var comfortable = new SpeechMeasure { Ear = Ear.Left, SpeechMeasurement = SpeechMeasurement.MostComfortableListening, Signal = Stimulus.Mic, MaskingSignal = Stimulus.SpeechNoise };
+            comfortable.Add(new[] { new SpeechPoint { IntensityLevel = new Decibel(55), IntensityMaskingLevel = new Decibel(35) }, new SpeechPoint { IntensityLevel = new Decibel(65), IntensityMaskingLevel = null } });
+            var speech = new Speech();
+            speech.Add(comfortable);
+            var session = new Session();
+            session.Add(speech);
+
+            var read = WriteAndRead(session).OfType<Speech>().Single();
+
+            Assert.Equal(new[] { $"55 35 {Stimulus.SpeechNoise}", $"65  {Stimulus.NoSignalApplied}" },
+                read.SpeechMeasures.SelectMany(m => m.SpeechPoints.Select(p => $"{p.IntensityLevel} {p.IntensityMaskingLevel} {m.MaskingSignal}")).OrderBy(x => x));
+        }
+
+        [Fact]
+        public void AnActThresholdReadsTheSameUnderACommaDecimalCulture()
+        {
+            var standard = new HIMSAAudiometricStandard { SupplementaryData = ShelbyToNoahConverter.ExtractACT(new EvnoVik.ACTData { ACTThreshold = 12.5 }, "Bench", "1.0", "7") };
+            var blob = AudiometryDataConverter.GetBlob(standard);
+            var culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                Assert.Equal(12.5, AudiometryDataConverter.GetTests(AudiometryDataConverter.Deserialize(blob), Created).OfType<AcousticContrastThresholdTest>().Single().ACTThreshold);
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
 
         private static IEnumerable<string> Measures(Speech speech)

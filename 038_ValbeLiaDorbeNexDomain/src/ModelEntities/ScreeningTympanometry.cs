@@ -467,27 +467,31 @@ namespace ValbeLia.IxtadorTympanometry.Domain.ModelEntities
       }
 
       /// <summary>
-      /// Adds straight into the list held by the property, so no new value is assigned and the
-      /// property is not notified of the change. The list can be null when the source gave none.
+      /// Adds to a copy of the list held by the property and assigns the copy, so the property
+      /// is notified of the change.
       /// </summary>
       public bool Add(ScreenerReflexData reflex)
       {
-         reflexsProperty.Value.Add(reflex);
+         var reflexs = new List<ScreenerReflexData>(reflexsProperty.Value);
+         reflexs.Add(reflex);
+         reflexsProperty.Value = reflexs;
          return true;
       }
 
       /// <summary>
-      /// PressureRange and PressureRate keep their last values after the lines are cleared.
+      /// PressureRange and PressureRate are recomputed after the lines are cleared.
       /// </summary>
       public void RemoveLines()
       {
          lines.Clear();
          linesProperty.Value = lines.Clone();
+         pressureRangeProperty.Value = FindPressureRange(lines);
+         pressureRateProperty.Value = FindPressureRate(lines);
       }
 
       /// <summary>
       /// Removes by equality, unlike Add, which matches by reference. PressureRange and
-      /// PressureRate are not recomputed here.
+      /// PressureRate are recomputed from the remaining lines.
       /// </summary>
       public bool Remove(DiagnosticLine diagnosticLine)
       {
@@ -495,6 +499,8 @@ namespace ValbeLia.IxtadorTympanometry.Domain.ModelEntities
          if (result)
          {
             linesProperty.Value = lines.Clone();
+            pressureRangeProperty.Value = FindPressureRange(lines);
+            pressureRateProperty.Value = FindPressureRate(lines);
          }
 
          return result;
