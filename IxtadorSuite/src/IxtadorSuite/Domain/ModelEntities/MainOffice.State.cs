@@ -103,8 +103,8 @@ namespace ValbeLia.IxtadorSuite.Domain.ModelEntities
             propertyFactory.CreateProperty(CurrentGeneralSessionInfoPropertyName, out currentGeneralSessionInfoProperty);
             propertyFactory.CreateProperty(CurrentSelectedTestPropertyName, out currentSelectedTestProperty);
             propertyFactory.CreateProperty(CurrentTestFamilyPropertyName, out currentTestFamilyProperty, TestFamily.Audiometry);
-            propertyFactory.CreateProperty(ExaminerNamePropertyName, out examinerNameProperty, (string)configuration.ExaminerName ?? string.Empty);
-            propertyFactory.CreateProperty(LocationNamePropertyName, out locationNameProperty, (string)configuration.LocationName ?? string.Empty);
+            propertyFactory.CreateProperty(ExaminerNamePropertyName, out examinerNameProperty, configuration.ExaminerName ?? string.Empty);
+            propertyFactory.CreateProperty(LocationNamePropertyName, out locationNameProperty, configuration.LocationName ?? string.Empty);
             propertyFactory.CreateProperty(ReliabilityPropertyName, out reliabilityProperty, string.Empty);
             propertyFactory.CreateProperty(PhysicianNamePropertyName, out physicianNameProperty, string.Empty);
             propertyFactory.CreateProperty(PrimaryEarPropertyName, out primaryEarProperty, configuration.GeneralConfiguration.PrimaryEar);
