@@ -187,9 +187,7 @@ namespace ValbeLia.IxtadorSuite.Source.Domain.ModelEntities
 
                 // A value of any type other than DWORD (Int32) yields null, the same result as a
                 // missing value.
-                Int32? value = registryRoot.GetValue(valueName) as Int32?;
-
-                return value;
+                return registryRoot.GetValue(valueName) as Int32?;
             }
             catch (Exception e)
             {
