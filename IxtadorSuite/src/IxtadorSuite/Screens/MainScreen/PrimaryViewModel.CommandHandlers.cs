@@ -46,7 +46,7 @@ namespace ValbeLia.IxtadorSuite.Screens.MainScreen
     /// </summary>
     private void OnCheckCurrentActiveTympanometryView()
     {
-      if (SelectedTabItemIndex == 1)
+      if (SelectedTabItemIndex == TympanometryTabIndex)
       {
         if (!tympanometryViewModelProperty.Value.DiagnosticTympanogramViewModel.CombinedTympViewModel.IsTympStarProData() &&
           !tympanometryViewModelProperty.Value.DiagnosticTympanogramViewModel.CombinedTympViewModel.IsTympDataCanBeDispalyedInCombinedView())
@@ -61,7 +61,7 @@ namespace ValbeLia.IxtadorSuite.Screens.MainScreen
           }
         }
       }
-      if (SelectedTabItemIndex == 4)
+      if (SelectedTabItemIndex == MultiHzTabIndex)
       {
         if (mainOffice.IsTympanogramDualGraphView == false)
         {
@@ -78,7 +78,7 @@ namespace ValbeLia.IxtadorSuite.Screens.MainScreen
       {
         // Combined-view limits apply only on tab 1 and only when the data is neither TympStar Pro
         // data nor combinable; everything else uses the normal cycle.
-        if (SelectedTabItemIndex == 1 && !tympanometryViewModelProperty.Value.DiagnosticTympanogramViewModel.CombinedTympViewModel.IsTympStarProData() &&
+        if (SelectedTabItemIndex == TympanometryTabIndex && !tympanometryViewModelProperty.Value.DiagnosticTympanogramViewModel.CombinedTympViewModel.IsTympStarProData() &&
           !tympanometryViewModelProperty.Value.DiagnosticTympanogramViewModel.CombinedTympViewModel.IsTympDataCanBeDispalyedInCombinedView())
         {          
           HandleTympDataGraphViewNotEnabledInCombinedView(Tympanometries.Diagnostic);          
@@ -88,7 +88,7 @@ namespace ValbeLia.IxtadorSuite.Screens.MainScreen
       }
       else if(MainOffice.Instance.CurrentSelectedTest is ScreeningTympanometry)
       {
-        if (SelectedTabItemIndex == 1 && !tympanometryViewModelProperty.Value.ScreeningTympanogramViewModel.CombinedTympViewModel.IsTympStarProData() &&
+        if (SelectedTabItemIndex == TympanometryTabIndex && !tympanometryViewModelProperty.Value.ScreeningTympanogramViewModel.CombinedTympViewModel.IsTympStarProData() &&
             !tympanometryViewModelProperty.Value.ScreeningTympanogramViewModel.CombinedTympViewModel.IsTympDataCanBeDispalyedInCombinedView())
         {          
           HandleTympDataGraphViewNotEnabledInCombinedView(Tympanometries.Screening);          

@@ -206,7 +206,7 @@ namespace ValbeLia.IxtadorSuite.Screens.MainScreen
 
 		private void LocalCommandCanExecute(object sender, CanExecuteRoutedEventArgs e)
 		{
-			bool isAudiometryTab = Object.Equals(SelectedTabItemIndex, 0);
+			bool isAudiometryTab = Object.Equals(SelectedTabItemIndex, AudiometryTabIndex);
 			// A local Flex transfer needs a locally installed AMTAS, the audiometry tab and a
 			// session that is not blocked.
 			e.CanExecute = BluetoothCommunicationUtil.IsIxtadorAmtasInstalledLocally && (mainOffice.Session == null || !this.IsSessionBlocked()) && isAudiometryTab;			
@@ -215,10 +215,10 @@ namespace ValbeLia.IxtadorSuite.Screens.MainScreen
 		//IMPORT WIRELESS AND/OR OAE DATA
 		private void ImportCommandExecuted(object sender, System.Windows.Input.ExecutedRoutedEventArgs e)
 		{
-			bool isAudiometryTab = Object.Equals(SelectedTabItemIndex, 0);
+			bool isAudiometryTab = Object.Equals(SelectedTabItemIndex, AudiometryTabIndex);
 			// Tabs 1 and 2 both map to the Allegro tympanometry import. Tab 6 maps to OAE.
-			bool isTympanometryTab = Object.Equals(SelectedTabItemIndex, 1) || Object.Equals(SelectedTabItemIndex, 2);
-			bool isOaeTab = Object.Equals(SelectedTabItemIndex, 6);
+			bool isTympanometryTab = Object.Equals(SelectedTabItemIndex, TympanometryTabIndex) || Object.Equals(SelectedTabItemIndex, ReflexTabIndex);
+			bool isOaeTab = Object.Equals(SelectedTabItemIndex, OaeTabIndex);
 
 			// FLEX
 			if (isAudiometryTab)
@@ -320,7 +320,7 @@ namespace ValbeLia.IxtadorSuite.Screens.MainScreen
 
 		private void WirelessCommandCanExecute(object sender, System.Windows.Input.CanExecuteRoutedEventArgs e)
 		{
-			bool isAudiometryTab = Object.Equals(SelectedTabItemIndex, 0);
+			bool isAudiometryTab = Object.Equals(SelectedTabItemIndex, AudiometryTabIndex);
 			var generalConfiguration = IxtadorSuiteApplication.Domain.ModelEntities.Configuration.Instance;
 			// A wireless transfer also needs at least one known Flex device.
 			e.CanExecute = generalConfiguration.WirelessConnectionSupported && generalConfiguration.GeneralConfiguration.FlexConnectionSelected && this.mainOffice.FlexViewModel.FlexDevices.Any() && isAudiometryTab; 

@@ -65,15 +65,15 @@ namespace ValbeLia.IxtadorSuite.Screens.MainScreen
                 // Tab index picks which child view model's assign-tests service applies: 0
                 // audiometry, 6 OAE, 1 or 2 tympanometry. Any other tab gets null, so callers must
                 // check before using it.
-                if (SelectedTabItemIndex == 0)
+                if (SelectedTabItemIndex == AudiometryTabIndex)
                 {
                     return AudiometryViewModel.AssignTestsService;
                 }
-                else if (SelectedTabItemIndex == 6)
+                else if (SelectedTabItemIndex == OaeTabIndex)
                 {
                     return OaeViewModel.AssignTestsService;
                 }
-                else if (SelectedTabItemIndex == 1 || SelectedTabItemIndex == 2)
+                else if (SelectedTabItemIndex == TympanometryTabIndex || SelectedTabItemIndex == ReflexTabIndex)
                 {
                     return TympanometryViewModel.AssignTestsService;
                 }
@@ -149,7 +149,7 @@ namespace ValbeLia.IxtadorSuite.Screens.MainScreen
                 selectedTabItemIndexProperty.Value = value;
                 // Returning to the audiometry tab (index 0) re-evaluates whether the
                 // compare-audiogram panel should show.
-                if (Equals(selectedTabItemIndexProperty.Value, 0))
+                if (Equals(selectedTabItemIndexProperty.Value, AudiometryTabIndex))
                 {
                     UpdateCompareAudiogramVisibility();
                 }
@@ -157,7 +157,7 @@ namespace ValbeLia.IxtadorSuite.Screens.MainScreen
                 // Tab 3 shows the wide-band view. Its view model and diagnostic tympanogram are
                 // given the probe tone currently chosen in the wide-band selector. This throws if
                 // that selector has no selected item.
-                if (Equals(SelectedTabItemIndex, 3))
+                if (Equals(SelectedTabItemIndex, WideBandTabIndex))
                 {
                     MainWideBandTympViewModel.ProbeTone = wbTympanometryProbeToneSelectorProperty.Value.SelectedItem.Value;
                     MainWideBandTympViewModel.ProbeTone = wbTympanometryProbeToneSelectorProperty.Value.SelectedItem.Value;
