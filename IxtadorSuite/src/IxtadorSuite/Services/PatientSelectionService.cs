@@ -47,15 +47,13 @@ namespace ValbeLia.IxtadorSuite.Services
         public static void Collapse()
         {
             viewModel.IsPatientSelection = true;
-            // Same value as CollapsedWidth.
-            window.Width = 390;
+            window.Width = CollapsedWidth;
         }
 
         public static void Expand()
         {
             viewModel.IsPatientSelection = false;
-            // Same value as ExpandedWidth.
-            window.Width = 1088;
+            window.Width = ExpandedWidth;
         }
 
     }
