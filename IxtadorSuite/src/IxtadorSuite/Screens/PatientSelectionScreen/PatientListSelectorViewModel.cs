@@ -522,7 +522,7 @@ namespace ValbeLia.IxtadorSuite.Screens.PatientSelectionScreen
             // Long lists are cut to 49 names so that, with the unnamed entry appended next, 50 go
             // to the device. For example, 60 selected patients become the first 49 in sorted order
             // plus the unnamed entry.
-            if (patientList.Count > 50) patientList.RemoveRange(49, patientList.Count - 49);
+            if (patientList.Count > MaxCortiPatients) patientList.RemoveRange(49, patientList.Count - 49);
             // An entry with only Identifier1 set to the unnamed phrase is always the last item
             // sent to the device.
             patientList.Add(new DisplayName { Identifier1 = Resources.UnnamedPhrase }); 
