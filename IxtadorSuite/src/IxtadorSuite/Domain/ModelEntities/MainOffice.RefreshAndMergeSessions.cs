@@ -276,8 +276,8 @@ namespace ValbeLia.IxtadorSuite.Domain.ModelEntities
                     if (s.SelectedSession.SpiritIIAudData?.DeviceAudSession == null)
                     {
                         //this indicates an old SUV1 session that didn't save possible spiritIIAudData, so we lazy generate it.
-                        var vk = ((SuiteSession)s.SelectedSession).GetSerializedValue();
-                        var convertedSession = new SuiteDataConverter.SuiteXmlConverter().ConvertSuiteSession(vk);
+                        var serializedSession = ((SuiteSession)s.SelectedSession).GetSerializedValue();
+                        var convertedSession = new SuiteDataConverter.SuiteXmlConverter().ConvertSuiteSession(serializedSession);
                         if (s.SelectedSession.SpiritIIAudData == null)
                             s.SelectedSession.SpiritIIAudData = new SpiritIIAudData();
                         // The converted result is stored only if it has data and AudData;
