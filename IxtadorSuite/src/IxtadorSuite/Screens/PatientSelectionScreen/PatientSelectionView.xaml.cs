@@ -21,9 +21,9 @@ namespace ValbeLia.IxtadorSuite.Screens.PatientSelectionScreen
         private void SessionsListOnSizeChanged(object sender, SizeChangedEventArgs sizeChangedEventArgs)
         {
             var listView = sender as ListView;
-            var girdview = listView?.View as GridView;
+            var gridView = listView?.View as GridView;
 
-            if (girdview == null)
+            if (gridView == null)
             {
                 return;
             }
@@ -34,14 +34,14 @@ namespace ValbeLia.IxtadorSuite.Screens.PatientSelectionScreen
 
             // Starts at 1 because column 0 is the one being sized; e.g. 600 wide, 17 scrollbar, 10
             // margin, others 300 gives 273.
-            for (int i = 1; i < girdview.Columns.Count; i++)
+            for (int i = 1; i < gridView.Columns.Count; i++)
             {
-                remainingWidth -= girdview.Columns[i].ActualWidth;
+                remainingWidth -= gridView.Columns[i].ActualWidth;
             }
 
             // Column 0 is never narrower than 50, so it stays visible when the other columns use
             // up the width.
-            girdview.Columns[0].Width = remainingWidth < 50 ? 50 : remainingWidth;
+            gridView.Columns[0].Width = remainingWidth < 50 ? 50 : remainingWidth;
         }
 
         private void PatientSelectionView_OnUnloaded(object sender, RoutedEventArgs e)
