@@ -570,19 +570,19 @@ namespace ValbeLia.IxtadorSuite.Screens.MainScreen
 
         private static void OnInstrumentErrorEvent(Instruments.Common.SpiritInstrumentErrorTypes errorType)
         {
-            string p;
+            string phrase;
             // Only the Busy error type produces a warning. All other instrument error types are
             // ignored here.
             if (errorType == Instruments.Common.SpiritInstrumentErrorTypes.Busy)
             {
-                p = Properties.Resources.InstrumentBusyPhrase;
+                phrase = Properties.Resources.InstrumentBusyPhrase;
             }
             else
             {
                 return;
             }
 
-            MessageBoxUtil.ShowWarning(p.AddNewLine(), null, "");
+            MessageBoxUtil.ShowWarning(phrase.AddNewLine(), null, "");
         }
 
         private void DefaultTemplateInfoOnPropertyChanged(object sender, PropertyChangedEventArgs propertyChangedEventArgs)
