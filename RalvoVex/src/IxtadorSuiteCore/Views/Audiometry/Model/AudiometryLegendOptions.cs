@@ -981,7 +981,7 @@ namespace ValbeLia.IxtadorSuiteCore.Views.Audiometry.Model
             this.weberNoResponseProperty.Value.Label = Resources.WeberNoResponsePhrase;
         }
 
-        #region fix missing issue
+        #region Missing options
 
         protected override void CheckMissingOptions()
         {
