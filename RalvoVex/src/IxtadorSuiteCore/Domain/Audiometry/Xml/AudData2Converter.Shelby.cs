@@ -35,7 +35,6 @@ namespace ValbeLia.IxtadorSuiteCore.Domain.Audiometry.Xml
         /// <returns>A list of Ixtador Suite audiometries.</returns>
         public static IEnumerable<GaldaLin.Domain.ModelEntities.Audiometry> FindShelbyAudiometriesFromFile(string instrumentFileName, XElement automatedAudiometryElement, AudiometerType audiometerType, out string errorMsg, out PatientDemographics patientDemographics, out AudiometrySessionInfo audiometrySessionInfo, out Guid sessionGuid, out AudSession audSession)
         {
-            //GS-110 & GS-112.
             if (string.IsNullOrEmpty(instrumentFileName) || string.IsNullOrWhiteSpace(instrumentFileName))
             {
                 // Every failure path sets all out values and returns null, so callers must check
@@ -49,7 +48,7 @@ namespace ValbeLia.IxtadorSuiteCore.Domain.Audiometry.Xml
                 return null;
             }
 
-            //GS-110. Client object might be null due to tympanometer asr still in progress.
+            //Client object might be null due to tympanometer asr still in progress.
             var shelbyClient = Client.LoadFromFile(instrumentFileName);
             if (shelbyClient == null)
             {
@@ -89,12 +88,11 @@ namespace ValbeLia.IxtadorSuiteCore.Domain.Audiometry.Xml
             // A type supplied by the caller wins. The device name is consulted only when none is
             // given or it is Unknown.
             if(audiometerType == null || Equals(audiometerType, AudiometerType.Unknown))
-            {//SW-4485, SW-4489
+            {
                 audiometerType = ConvertShelbyFamilyToSuiteAudiometerType(audSession);
                 
             }
 
-            //GS-185
             if (!string.IsNullOrEmpty(shelbyClient.DateOfBirth) && !string.IsNullOrWhiteSpace(shelbyClient.DateOfBirth))
                 patientDemographics.Birthdate = Convert.ToDateTime(shelbyClient.DateOfBirth);
 
@@ -447,7 +445,7 @@ namespace ValbeLia.IxtadorSuiteCore.Domain.Audiometry.Xml
                     var sessionReliability = audData?.Reliability;
                     // A missing session reliability becomes an empty string, matching the value
                     // given to the other results.
-                    automatedResult.Reliability = sessionReliability ?? string.Empty; //next line like SW-4798 and SW-4631
+                    automatedResult.Reliability = sessionReliability ?? string.Empty;
                     automatedResult.ExaminerName = audSession?.AudSettings?.Tester ?? string.Empty;
                     automatedResult.SymbolSet = ConvertToSuiteSymbolSet(audSession.AudSettings.SymbolSet);
                                         
