@@ -330,8 +330,8 @@ namespace ValbeLia.IxtadorSuiteCore.Source.Views
                 var r = t as ReflexGrowthTympanometry;
                 if (r != null)
                 {
-                    if (Equals(((ReflexGrowthTympanometry)r).Ear, Ear.Left)) { fLeftReflex = true; }
-                    if (Equals(((ReflexGrowthTympanometry)r).Ear, Ear.Right)) { fRightReflex = true; }
+                    if (Equals(r.Ear, Ear.Left)) { fLeftReflex = true; }
+                    if (Equals(r.Ear, Ear.Right)) { fRightReflex = true; }
                 }
             }
 

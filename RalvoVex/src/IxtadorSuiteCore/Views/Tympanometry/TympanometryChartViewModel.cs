@@ -617,7 +617,7 @@ namespace ValbeLia.IxtadorSuiteCore.Views.Tympanometry
         {
             if (tympanometryList.Any())
             {
-                var tymp = (IDiagnosticTympanometry<DiagnosticLine>)tympanometryList[0];
+                var tymp = tympanometryList[0];
                 // configurationHolder is null in wideband mode, which yields false here.
                 var session = configurationHolder != null && configurationHolder.Principal != null && configurationHolder.Principal.IsWideBand; //to hack the IsSessionFromViewer call in a wideband HFe context
                 if ((Equals(tympanometryList?.FirstOrDefault()?.OriginatingDevice, TympanometerTypes.Allegro) || session) || tymp is EtfIntactTympanometry)
