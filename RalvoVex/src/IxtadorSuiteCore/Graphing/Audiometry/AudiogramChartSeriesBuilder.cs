@@ -521,9 +521,7 @@ namespace ValbeLia.IxtadorSuiteCore.Graphing.Audiometry
             var renderPointDestination = AudiogramCurvePointTranslation.GetRenderPoint(destinationPoint, yAxisRange, xAxisRange, audiogramGridHeight, audiogramGridWidth);
 
             var closerPoint = AudiogramCurvePointTranslation.GetCloserPoint(renderPointSource, renderPointDestination);
-            var result = AudiogramCurvePointTranslation.GetRealPoint(closerPoint, yAxisRange, xAxisRange, audiogramGridHeight, audiogramGridWidth);
-
-            return result;
+            return AudiogramCurvePointTranslation.GetRealPoint(closerPoint, yAxisRange, xAxisRange, audiogramGridHeight, audiogramGridWidth);
         }
 
         /// <summary>

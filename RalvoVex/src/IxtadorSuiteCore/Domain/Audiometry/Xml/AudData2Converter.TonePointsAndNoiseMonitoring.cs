@@ -41,10 +41,9 @@ namespace ValbeLia.IxtadorSuiteCore.Domain.Audiometry.Xml
         {
             // A single point above FrequencyUtil.F8000 makes the whole test high-frequency. A
             // point exactly at it, or an empty sequence, gives low-frequency.
-            var audaudTonePointTestFrequencies = audTonePoints.Any(p => p.StimulusFrequency > FrequencyUtil.F8000)
+            return audTonePoints.Any(p => p.StimulusFrequency > FrequencyUtil.F8000)
                                           ? TestType.PureToneHighFrequency
                                           : TestType.PureToneLowFrequency;
-            return audaudTonePointTestFrequencies;
         }
 
         /// <summary>

@@ -139,8 +139,7 @@ namespace ValbeLia.IxtadorSuiteCore.Views.Audiometry.ScreeningViews
             }
             // Deferred query; it is sorted when enumerated. OrderBy is stable, so equal
             // frequencies keep their stored order.
-            IEnumerable<AmtasScreeningData> ret = screeningResult.ScreeningDataList.Select(sdl => sdl).OrderBy(f => f.Frequency);
-            return ret;
+            return screeningResult.ScreeningDataList.Select(sdl => sdl).OrderBy(f => f.Frequency);
         }
 
         private static AmtasScreeningResult GetScreeningResultByEar(IEnumerable<AmtasScreeningResult> screeningResults, Ear earSide)

@@ -158,9 +158,8 @@ public class SpeechRolloverTableViewModel : ViewModel
         SpeechAudiogramDataPointManager dataPointManager = new SpeechAudiogramDataPointManager();
         dataPointManager.LoadSpeechAudiogramData(data);
 
-        var entriesViewModels = dataPointManager.CurveManager.RolloverTableData
+        return dataPointManager.CurveManager.RolloverTableData
             .Select(x => new SpeechRolloverTableEntryViewModel(x)).ToList();
-        return entriesViewModels;
     }
 
     /// <summary>
