@@ -67,7 +67,7 @@ namespace RalvoVex.Tests
                     Assert.True(import.MergeTasks());
                 }
 
-                Assert.Equal(new[] { "A. Brown" }, GeneralConfiguration.CreateGeneralConfiguration().Examiners.Select(e => (string)e.Name));
+                Assert.Equal(new[] { "A. Brown" }, GeneralConfiguration.CreateGeneralConfiguration().Examiners.Select(e => e.Name));
             }
         }
     }
