@@ -65,11 +65,11 @@ namespace ValbeLia.IxtadorSuiteCore.Views.Reflex.ARLT
 			double yAxisMajorTickInterval = chartViewModel.YAxisMajorTickInterval;
 			// The stimulus bar and onset label sit one third of a major tick above the Y-axis
 			// minimum.
-			double num = minimum + yAxisMajorTickInterval / 3.0;
+			double stimulusBarY = minimum + yAxisMajorTickInterval / 3.0;
 			double stimulusOnTime = chartViewModel.StimulusOnTime;
-			double x = chartViewModel.StimulusOnPoint.X;
-			double num2 = x + stimulusOnTime;
-			ScatterSplineSeries scatterSplineSeries2 = new ScatterSplineSeries
+			double stimulusOnX = chartViewModel.StimulusOnPoint.X;
+			double stimulusOffX = stimulusOnX + stimulusOnTime;
+			ScatterSplineSeries stimulusBarSeries = new ScatterSplineSeries
 			{
 				Stroke = Brushes.Black,
 				StrokeThickness = 5.0
@@ -77,38 +77,38 @@ namespace ValbeLia.IxtadorSuiteCore.Views.Reflex.ARLT
 			// Steps must be positive or this loop never ends. Points go from onset up to, but not
 			// including, the stimulus end; the end point is added after it. For example, onset 0,
 			// on time 25, step 10 gives 0, 10, 20, then 25.
-			for (double num3 = x; num3 < num2; num3 += xAxisMinorTickInterval)
+			for (double barX = stimulusOnX; barX < stimulusOffX; barX += xAxisMinorTickInterval)
 			{
-				scatterSplineSeries2.DataPoints.Add(new ScatterDataPoint
+				stimulusBarSeries.DataPoints.Add(new ScatterDataPoint
 				{
-					XValue = num3,
-					YValue = num
+					XValue = barX,
+					YValue = stimulusBarY
 				});
 			}
 			// Closes the bar exactly at the stimulus end even when the on time is not a whole
 			// number of steps.
-			scatterSplineSeries2.DataPoints.Add(new ScatterDataPoint
+			stimulusBarSeries.DataPoints.Add(new ScatterDataPoint
 			{
-				XValue = num2,
-				YValue = num
+				XValue = stimulusOffX,
+				YValue = stimulusBarY
 			});
-			chart.Series.Add(scatterSplineSeries2);
-			List<TextPoint> list = new List<TextPoint>();
+			chart.Series.Add(stimulusBarSeries);
+			List<TextPoint> textPoints = new List<TextPoint>();
 			XyPair peakPoint = chartViewModel.PeakPoint;
 			if (peakPoint != null && !double.IsNaN(peakPoint.Y))
 			{
-				double num4 = chartViewModel.PeakPoint.Y * 1000.0;
+				double peakThousandths = chartViewModel.PeakPoint.Y * 1000.0;
 				// Truncates toward zero rather than rounding, and drops the sign; the format
 				// leaves no leading zero. For example, Y = -0.01278 gives -12.78, then 12, then
 				// ".012".
-				string text = string.Format("{0:.000}", Math.Abs((int)num4) / 1000.0);
-				list.Add(new TextPoint(chartViewModel.XAxisRange.Maximum / 2.0 - xAxisMinorTickInterval, num + chartViewModel.YAxisMajorTickInterval, text));
+				string text = string.Format("{0:.000}", Math.Abs((int)peakThousandths) / 1000.0);
+				textPoints.Add(new TextPoint(chartViewModel.XAxisRange.Maximum / 2.0 - xAxisMinorTickInterval, stimulusBarY + chartViewModel.YAxisMajorTickInterval, text));
 			}
-			TextPoint stimOnLabelPoint = new TextPoint(chartViewModel.StimulusOnPoint.X, num, Resources.StimulusPhase);
+			TextPoint stimOnLabelPoint = new TextPoint(chartViewModel.StimulusOnPoint.X, stimulusBarY, Resources.StimulusPhase);
 			// Must run before the label series is built, because it appends the latency labels to
 			// this list.
-			AddTickSeries(chart, chartViewModel, list);
-			AddCustomLabelSeries(chart, stimOnLabelPoint, list);
+			AddTickSeries(chart, chartViewModel, textPoints);
+			AddCustomLabelSeries(chart, stimOnLabelPoint, textPoints);
 		}
 
 		private void AddCustomLabelSeries(RadCartesianChart chart, TextPoint stimOnLabelPoint, IEnumerable<TextPoint> textPoints)
@@ -134,50 +134,50 @@ namespace ValbeLia.IxtadorSuiteCore.Views.Reflex.ARLT
 				scatterDataPoint.Label = textPoint.Text;
 				dataPoints.Add(scatterDataPoint);
 			}
-			Style style2 = new Style();
-			style2.Setters.Add(new Setter(System.Windows.Controls.TextBlock.FontSizeProperty, 9.0));
-			style2.Setters.Add(new Setter(FrameworkElement.MarginProperty, new Thickness(0.0, -5.0, 0.0, 5.0)));
+			Style textLabelStyle = new Style();
+			textLabelStyle.Setters.Add(new Setter(System.Windows.Controls.TextBlock.FontSizeProperty, 9.0));
+			textLabelStyle.Setters.Add(new Setter(FrameworkElement.MarginProperty, new Thickness(0.0, -5.0, 0.0, 5.0)));
 			scatterPointSeries.LabelDefinitions.Add(new ChartSeriesLabelDefinition
 			{
 				HorizontalAlignment = System.Windows.HorizontalAlignment.Center,
 				VerticalAlignment = System.Windows.VerticalAlignment.Top,
-				DefaultVisualStyle = style2
+				DefaultVisualStyle = textLabelStyle
 			});
 			chart.Series.Add(scatterPointSeries);
-			ScatterPointSeries scatterPointSeries2 = new ScatterPointSeries
+			ScatterPointSeries stimulusLabelSeries = new ScatterPointSeries
 			{
 				ShowLabels = true,
 				DefaultVisualStyle = style
 			};
-			DataPointCollection<ScatterDataPoint> dataPoints2 = scatterPointSeries2.DataPoints;
-			ScatterDataPoint scatterDataPoint2 = new ScatterDataPoint
+			DataPointCollection<ScatterDataPoint> stimulusLabelDataPoints = stimulusLabelSeries.DataPoints;
+			ScatterDataPoint stimulusLabelDataPoint = new ScatterDataPoint
 			{
 				XValue = stimOnLabelPoint.Xposition - 10.0,
 				YValue = stimOnLabelPoint.Yposition
 			};
-			scatterDataPoint2.Label = stimOnLabelPoint.Text;
-			dataPoints2.Add(scatterDataPoint2);
-			Style style3 = new Style();
-			style3.Setters.Add(new Setter(System.Windows.Controls.TextBlock.FontSizeProperty, 9.0));
-			style3.Setters.Add(new Setter(FrameworkElement.MarginProperty, new Thickness(0.0, -5.0, 0.0, 2.0)));
-			scatterPointSeries2.LabelDefinitions.Add(new ChartSeriesLabelDefinition
+			stimulusLabelDataPoint.Label = stimOnLabelPoint.Text;
+			stimulusLabelDataPoints.Add(stimulusLabelDataPoint);
+			Style stimulusLabelStyle = new Style();
+			stimulusLabelStyle.Setters.Add(new Setter(System.Windows.Controls.TextBlock.FontSizeProperty, 9.0));
+			stimulusLabelStyle.Setters.Add(new Setter(FrameworkElement.MarginProperty, new Thickness(0.0, -5.0, 0.0, 2.0)));
+			stimulusLabelSeries.LabelDefinitions.Add(new ChartSeriesLabelDefinition
 			{
 				HorizontalAlignment = System.Windows.HorizontalAlignment.Left,
 				VerticalAlignment = System.Windows.VerticalAlignment.Top,
-				DefaultVisualStyle = style3
+				DefaultVisualStyle = stimulusLabelStyle
 			});
-			chart.Series.Add(scatterPointSeries2);
+			chart.Series.Add(stimulusLabelSeries);
 		}
 
 		private void AddTickSeries(RadCartesianChart chart, ArltChartViewModel chartViewModel, List<TextPoint> textPoints)
 		{
-			double num = chartViewModel.YAxisMajorTickInterval / 3.0;
-			List<TextPoint> list = new List<TextPoint>
+			double tickHalfLength = chartViewModel.YAxisMajorTickInterval / 3.0;
+			List<TextPoint> tickPoints = new List<TextPoint>
 			{
 				new TextPoint(chartViewModel.StimulusOnPoint.X, chartViewModel.StimulusOnPoint.Y)
 			};
-			list.AddRange(chartViewModel.LatencyPoints);
-			foreach (TextPoint item in list)
+			tickPoints.AddRange(chartViewModel.LatencyPoints);
+			foreach (TextPoint item in tickPoints)
 			{
 				double xposition = item.Xposition;
 				double yposition = item.Yposition;
@@ -185,7 +185,7 @@ namespace ValbeLia.IxtadorSuiteCore.Views.Reflex.ARLT
 				{
 					// Puts the label one major tick nearer zero: above a tick at negative Y, below
 					// one at positive Y.
-					textPoints.Add(new TextPoint(xposition, (yposition < 0.0) ? (yposition + num * 3.0) : (yposition - num * 3.0), item.Text));
+					textPoints.Add(new TextPoint(xposition, (yposition < 0.0) ? (yposition + tickHalfLength * 3.0) : (yposition - tickHalfLength * 3.0), item.Text));
 				}
 				ScatterSplineSeries scatterSplineSeries = new ScatterSplineSeries
 				{
@@ -195,7 +195,7 @@ namespace ValbeLia.IxtadorSuiteCore.Views.Reflex.ARLT
 				scatterSplineSeries.DataPoints.Add(new ScatterDataPoint
 				{
 					XValue = xposition,
-					YValue = yposition - num
+					YValue = yposition - tickHalfLength
 				});
 				scatterSplineSeries.DataPoints.Add(new ScatterDataPoint
 				{
@@ -205,7 +205,7 @@ namespace ValbeLia.IxtadorSuiteCore.Views.Reflex.ARLT
 				scatterSplineSeries.DataPoints.Add(new ScatterDataPoint
 				{
 					XValue = xposition,
-					YValue = yposition + num
+					YValue = yposition + tickHalfLength
 				});
 				chart.Series.Add(scatterSplineSeries);
 			}
