@@ -220,27 +220,27 @@ namespace ValbeLia.IxtadorSuiteCore.Views.Reflex.Growth
 			originalDeviceProperty.Value = growth.OriginatingDevice;
 			// The marked reflex, if any, supplies the shared threshold fields. Otherwise the whole
 			// test does.
-			ReflexThresholdTympanometry reflexThresholdTympanometry = growth.Reflexes.FirstOrDefault((ReflexThresholdTympanometry x) => x.Marked);
-			base.UpdateData(reflexThresholdTympanometry ?? growth);
+			ReflexThresholdTympanometry markedReflex = growth.Reflexes.FirstOrDefault((ReflexThresholdTympanometry x) => x.Marked);
+			base.UpdateData(markedReflex ?? growth);
 			// The axis range comes from the enumeration's default scale, unless the test has both
 			// bounds set. Failing that, it comes from the first reflex when that reflex has both
 			// bounds set. A NaN in either bound skips that source.
 			ScaleRange scaleRange = new ScaleRange(Enumeration<YAxisScaleReflex>.DefaultValue.MinimumValue, Enumeration<YAxisScaleReflex>.DefaultValue.MaximumValue);
-			ReflexThresholdTympanometry reflexThresholdTympanometry2 = growth.Reflexes.FirstOrDefault();
+			ReflexThresholdTympanometry firstReflex = growth.Reflexes.FirstOrDefault();
 			if (!double.IsNaN(growth.YAxisMinimum) && !double.IsNaN(growth.YAxisMaximum))
 			{
 				scaleRange = new ScaleRange(growth.YAxisMinimum, growth.YAxisMaximum);
 			}
-			else if (reflexThresholdTympanometry2 != null && !double.IsNaN(reflexThresholdTympanometry2.YAxisMinimum) && !double.IsNaN(reflexThresholdTympanometry2.YAxisMaximum))
+			else if (firstReflex != null && !double.IsNaN(firstReflex.YAxisMinimum) && !double.IsNaN(firstReflex.YAxisMaximum))
 			{
-				scaleRange = new ScaleRange(reflexThresholdTympanometry2.YAxisMinimum, reflexThresholdTympanometry2.YAxisMaximum);
+				scaleRange = new ScaleRange(firstReflex.YAxisMinimum, firstReflex.YAxisMaximum);
 			}
 			// The bounds are ordered because stored minimum and maximum may be reversed, so
 			// 2.0..-0.5 becomes -0.5..2.0.
 			DoubleRange yAxisRange = new DoubleRange(Math.Min(scaleRange.Minimum, scaleRange.Maximum), Math.Max(scaleRange.Minimum, scaleRange.Maximum));
 			ReflexGraphConfiguration reflexGraphConfiguration = configuration as ReflexGraphConfiguration;
-			List<ReflexThresholdTympanometry> list = growth.Reflexes.ToList();
-			List<ReflexThresholdTympanometry> list2 = new List<ReflexThresholdTympanometry>();
+			List<ReflexThresholdTympanometry> reflexes = growth.Reflexes.ToList();
+			List<ReflexThresholdTympanometry> shownReflexes = new List<ReflexThresholdTympanometry>();
 			if (IsDesignMode)
 			{
 				// In design mode at most three charts are shown: all of them when there are fewer
@@ -248,50 +248,50 @@ namespace ValbeLia.IxtadorSuiteCore.Views.Reflex.Growth
 				// none is marked). With six reflexes, marked index 0 gives 0..2, index 5 gives
 				// 3..5, and index 2 gives 1..3. An empty list gives the range 0..-1, so the loop
 				// adds nothing.
-				int num5;
-				int num6;
-				if (list.Count < 4)
+				int firstShownIndex;
+				int lastShownIndex;
+				if (reflexes.Count < 4)
 				{
-					num5 = 0;
-					num6 = list.Count - 1;
+					firstShownIndex = 0;
+					lastShownIndex = reflexes.Count - 1;
 				}
 				else
 				{
-					ReflexThresholdTympanometry reflexThresholdTympanometry3 = list.FirstOrDefault((ReflexThresholdTympanometry x) => x.Marked);
-					int num7 = ((reflexThresholdTympanometry3 != null) ? list.IndexOf(reflexThresholdTympanometry3) : (list.Count - 1));
-					if (num7 == 0)
+					ReflexThresholdTympanometry markedInList = reflexes.FirstOrDefault((ReflexThresholdTympanometry x) => x.Marked);
+					int markedIndex = ((markedInList != null) ? reflexes.IndexOf(markedInList) : (reflexes.Count - 1));
+					if (markedIndex == 0)
 					{
-						num5 = 0;
-						num6 = 2;
+						firstShownIndex = 0;
+						lastShownIndex = 2;
 					}
-					else if (num7 == list.Count - 1)
+					else if (markedIndex == reflexes.Count - 1)
 					{
-						num5 = num7 - 2;
-						num6 = num7;
+						firstShownIndex = markedIndex - 2;
+						lastShownIndex = markedIndex;
 					}
 					else
 					{
-						num5 = num7 - 1;
-						num6 = num7 + 1;
+						firstShownIndex = markedIndex - 1;
+						lastShownIndex = markedIndex + 1;
 					}
 				}
-				for (int i = num5; i <= num6; i++)
+				for (int i = firstShownIndex; i <= lastShownIndex; i++)
 				{
-					list2.Add(list.ElementAt(i));
+					shownReflexes.Add(reflexes.ElementAt(i));
 				}
 			}
 			else
 			{
-				list2 = list;
+				shownReflexes = reflexes;
 			}
-			DisplayReflexes = list2;
+			DisplayReflexes = shownReflexes;
 			foreach (ReflexChartViewModel viewModel in ViewModels)
 			{
 				viewModel?.Dispose();
 			}
 			ViewModels.Clear();
 			SelectedChart = null;
-			foreach (ReflexThresholdTympanometry item in list2)
+			foreach (ReflexThresholdTympanometry item in shownReflexes)
 			{
 				// The ear is written onto the test's own reflex before it is copied, so each chart
 				// carries the test's ear.
@@ -303,9 +303,9 @@ namespace ValbeLia.IxtadorSuiteCore.Views.Reflex.Growth
 				if (Equals(growth.OriginatingDevice, TympanometerTypes.Allegro) && Equals(ReflexPolarityDisplayOption, ReflexPolarityOption.Downward))
 				{
 					double minimum = yAxisRange.Minimum;
-					DoubleRange yAxisRange2 = new DoubleRange(yAxisRange.Maximum * -1.0, minimum * -1.0);
-					reflexChartViewModel.UpdateData(reflex, yAxisRange2, invertReflexGraph: true);
-					yAxisRange2.Dispose();
+					DoubleRange invertedYAxisRange = new DoubleRange(yAxisRange.Maximum * -1.0, minimum * -1.0);
+					reflexChartViewModel.UpdateData(reflex, invertedYAxisRange, invertReflexGraph: true);
+					invertedYAxisRange.Dispose();
 				}
 				else
 				{
@@ -355,10 +355,10 @@ namespace ValbeLia.IxtadorSuiteCore.Views.Reflex.Growth
 			IsTestFound = true;
 			// Chart indexes follow DisplayReflexes order because the charts were built from that
 			// list. The bounds check skips thresholds with no chart.
-			int num = DisplayReflexes.IndexOf(threshold);
-			if (num >= 0 && num <= ViewModels.Count - 1)
+			int chartIndex = DisplayReflexes.IndexOf(threshold);
+			if (chartIndex >= 0 && chartIndex <= ViewModels.Count - 1)
 			{
-				ViewModels[num].UpdateData(threshold, null, invertReflexGraph: false);
+				ViewModels[chartIndex].UpdateData(threshold, null, invertReflexGraph: false);
 			}
 		}
 
