@@ -26,7 +26,7 @@ namespace ValbeLia.IxtadorSuiteCore.Configuration.Reflex
         {
             // The defaults go through the same value-chooser path as loaded data, so CtorHelper
             // handles both cases the same way.
-            var tempInterface = new Initializer
+            var initializer = new Initializer
             {
                 Layout = Ear.Right,
                 ProbeTone = Enumeration<ProbeTone>.DefaultValue,
@@ -35,7 +35,7 @@ namespace ValbeLia.IxtadorSuiteCore.Configuration.Reflex
                 ReflexGraphStimulusOptions = new ReflexGraphStimulusOptions(),
                 GraphLayout = GraphLayout.OneByOne
             };
-            CtorHelper(new DelegateValueChooser<IReflexArltGraphConfiguration>(tempInterface));
+            CtorHelper(new DelegateValueChooser<IReflexArltGraphConfiguration>(initializer));
         }
 
         /// <summary>
@@ -44,7 +44,7 @@ namespace ValbeLia.IxtadorSuiteCore.Configuration.Reflex
         /// </summary>
         public ReflexArltGraphConfiguration(ReflexArltGraphConfiguration other)
         {
-            var tempInterface = new Initializer
+            var initializer = new Initializer
             {
                 Layout = other.Layout,
                 ProbeTone = other.ProbeTone,
@@ -53,7 +53,7 @@ namespace ValbeLia.IxtadorSuiteCore.Configuration.Reflex
                 ReflexGraphStimulusOptions = new ReflexGraphStimulusOptions(),
                 GraphLayout = other.GraphLayout
             };
-            CtorHelper(new DelegateValueChooser<IReflexArltGraphConfiguration>(tempInterface));
+            CtorHelper(new DelegateValueChooser<IReflexArltGraphConfiguration>(initializer));
         }
 
         public ReflexArltGraphConfiguration(IObjectSource objectSource)
@@ -95,16 +95,16 @@ namespace ValbeLia.IxtadorSuiteCore.Configuration.Reflex
 
             Header = Resources.ReflexArltGraphPropertiesPhrase;
 
-            var tempMapper1 = new Mapper<Ear,string>(Ear.EarTuples);
-            var tempMapper2 = new Mapper<StimulusEarOption, string>(StimulusEarOption.StimulusEarOptionTuples);
+            var earMapper = new Mapper<Ear,string>(Ear.EarTuples);
+            var stimulusEarOptionMapper = new Mapper<StimulusEarOption, string>(StimulusEarOption.StimulusEarOptionTuples);
             // Built last, so each item is created over values that already have defaults and
             // cleaned-up stimulus options.
             ConfigurationItems = new List<IConfigurationItem>
                 {
                     new EnumerationConfigurationItem<ReflexArltGraphConfiguration, Ear>(this, p => p.Layout,
-                        Resources.EarPhrase, Resources.LayoutToolTip, tempMapper1),
+                        Resources.EarPhrase, Resources.LayoutToolTip, earMapper),
                     new EnumerationConfigurationItem<ReflexArltGraphConfiguration, StimulusEarOption>(this, p => p.StimulusEarOption,
-                        Resources.StimulusEarPhrase, Resources.StimulusEarTooltip, tempMapper2),
+                        Resources.StimulusEarPhrase, Resources.StimulusEarTooltip, stimulusEarOptionMapper),
                     new OptionsConfigurationItem<ReflexArltGraphConfiguration, ReflexGraphStimulusOptions>(this, ReflexGraphStimulusOptions,
                         Resources.StimulusOptionsPhrase, Resources.StimulusOptionsTooltip),
                     new ListConfigurationItem<ReflexArltGraphConfiguration, GraphLayout>(this, p => p.GraphLayout,
