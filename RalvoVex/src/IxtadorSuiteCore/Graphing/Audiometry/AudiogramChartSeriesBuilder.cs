@@ -418,11 +418,11 @@ namespace ValbeLia.IxtadorSuiteCore.Graphing.Audiometry
                 // Both ends go to render space, GetCloserPoint adjusts one against the other, and
                 // the result comes back to data values. The second call swaps the arguments so
                 // that each end is adjusted toward the opposite one.
-                var x1 = GetCloserPoint(frequencyRange, audiogramseriesPointFirst, audiogramseriesPointSecond);
-                var x2 = GetCloserPoint(frequencyRange, audiogramseriesPointSecond, audiogramseriesPointFirst);
+                var closerStartPoint = GetCloserPoint(frequencyRange, audiogramseriesPointFirst, audiogramseriesPointSecond);
+                var closerEndPoint = GetCloserPoint(frequencyRange, audiogramseriesPointSecond, audiogramseriesPointFirst);
 
-                var scatterPoint1 = GetAudiometryScatterPoint(x1);
-                var scatterPoint2 = GetAudiometryScatterPoint(x2);
+                var scatterPoint1 = GetAudiometryScatterPoint(closerStartPoint);
+                var scatterPoint2 = GetAudiometryScatterPoint(closerEndPoint);
 
                 chartLineSeriesItem.DataPoints.Add(scatterPoint1);
                 chartLineSeriesItem.DataPoints.Add(scatterPoint2);
