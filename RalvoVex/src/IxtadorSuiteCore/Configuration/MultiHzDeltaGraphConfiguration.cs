@@ -279,9 +279,9 @@ namespace ValbeLia.IxtadorSuiteCore.Configuration
 			public override void OnCompletion(MultiHzDeltaGraphConfiguration configuration)
 			{
 				if (configuration.DeltaGraphOptions.DeltaGraphDegrees.IsSelected) return;
-				var temp = new DeltaGraphOptions(configuration.DeltaGraphOptions);
-				temp.DeltaGraphDegrees.IsSelected = temp.DeltaGraph.IsSelected;
-				configuration.DeltaGraphOptions = temp;
+				var deltaGraphOptions = new DeltaGraphOptions(configuration.DeltaGraphOptions);
+				deltaGraphOptions.DeltaGraphDegrees.IsSelected = deltaGraphOptions.DeltaGraph.IsSelected;
+				configuration.DeltaGraphOptions = deltaGraphOptions;
 			}
 		}
 		#endregion
