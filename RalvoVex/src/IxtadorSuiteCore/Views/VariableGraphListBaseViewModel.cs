@@ -170,39 +170,39 @@ namespace ValbeLia.IxtadorSuiteCore.Views
             ViewWidth = width;
 
             var size = GetGraphSize();
-            int tmpCount;
-            T tmp;
+            int cellCount;
+            T graph;
             if (IsDesignMode)
             {
-                tmpCount = rowCount * columnCount;
-                tmp = ViewModels.FirstOrDefault();
-                if (tmp == null) return;
-                tmp.GraphHeight = size.Height;
-                tmp.GraphWidth = size.Width;
-                if (tmpCount == SizedItems.Count) return;
-                if (tmpCount > SizedItems.Count)
-                    // Add tmp to the list of items while the number of graphs is less than the height*width viewing area  (i.e. while we still need to fill in items...)
-                    while (tmpCount - SizedItems.Count > 0)
-                        SizedItems.Add(tmp);
+                cellCount = rowCount * columnCount;
+                graph = ViewModels.FirstOrDefault();
+                if (graph == null) return;
+                graph.GraphHeight = size.Height;
+                graph.GraphWidth = size.Width;
+                if (cellCount == SizedItems.Count) return;
+                if (cellCount > SizedItems.Count)
+                    // Add graph to the list of items while the number of graphs is less than the height*width viewing area  (i.e. while we still need to fill in items...)
+                    while (cellCount - SizedItems.Count > 0)
+                        SizedItems.Add(graph);
                 else
                     // Remove items from the list of items while there are more graphs than the height*width viewing area
-                    while (SizedItems.Count - tmpCount > 0)
-                        SizedItems.RemoveAt(tmpCount);
+                    while (SizedItems.Count - cellCount > 0)
+                        SizedItems.RemoveAt(cellCount);
                 return;
             }
 
-            tmpCount = rowCount * columnCount;  // Total number of graphs in the view (Row Amount x Column Amount)
+            cellCount = rowCount * columnCount;  // Total number of graphs in the view (Row Amount x Column Amount)
             // Hidden graphs are sized too, so they are ready when more cells open up. Only the
             // first RowCount*ColumnCount graphs are shown.
             for (var i = 0; i < ViewModels.Count; i++)
             {
-                tmp = ViewModels[i];
-                tmp.GraphHeight = size.Height;
-                tmp.GraphWidth = size.Width;
-                if (i >= tmpCount && SizedItems.Contains(tmp))  // If the number of total cells we're going to show is less than the total number of graphs in the list AND the list of graphs to display already contains that particular graph
-                    SizedItems.Remove(tmp);  // Remove the graph from the list of sized items (this is due to container size becoming too small to display lots of graphs)  
-                else if (i < tmpCount && !SizedItems.Contains(tmp))  // If we're NOT exceeding the total amount of graphs available (i.e, rowcount * columncount <= total number of graphs)   AND   list of view models does not already contain the graph
-                    SizedItems.Add(tmp);  // Add the graph to the list of sized items
+                graph = ViewModels[i];
+                graph.GraphHeight = size.Height;
+                graph.GraphWidth = size.Width;
+                if (i >= cellCount && SizedItems.Contains(graph))  // If the number of total cells we're going to show is less than the total number of graphs in the list AND the list of graphs to display already contains that particular graph
+                    SizedItems.Remove(graph);  // Remove the graph from the list of sized items (this is due to container size becoming too small to display lots of graphs)  
+                else if (i < cellCount && !SizedItems.Contains(graph))  // If we're NOT exceeding the total amount of graphs available (i.e, rowcount * columncount <= total number of graphs)   AND   list of view models does not already contain the graph
+                    SizedItems.Add(graph);  // Add the graph to the list of sized items
             }
         }
     }
