@@ -17,7 +17,7 @@ namespace ValbeLia.IxtadorSuiteCore.Domain.Audiometry.Xml {
     /// This is the sentinel for a missing numeric value. It equals Int32.MinValue (-2147483648)
     /// held as a double.
     /// </summary>
-    public static double UndefinedValue = Double.Parse(@"-2147483648");
+    public static double UndefinedValue = Double.Parse(UndefinedValueAsString);
     /// <summary>
     /// This equals DateTime.MinValue and stands for a missing date.
     /// </summary>
