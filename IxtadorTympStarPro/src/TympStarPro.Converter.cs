@@ -508,14 +508,12 @@ namespace ValbeLia.Instruments.Tympanometers.TympStarPro.Xml
 
       // When building fails, a minimal placeholder with admittance B, baseline off and the invalid
       // tone is returned instead of null, so the list keeps one entry per saved test.
-      var emptyMultiHzStandardTymp = new MultiHzStandardTympanometry
+      return new MultiHzStandardTympanometry
       {
         AdmittanceStatus = AdmittanceStatus.B,
         BaselineStatus = OnOff.Off,
         MultiHzProbeTone = MultiHzProbeTone.InvalidMultiHzProbeTone
       };
-
-      return emptyMultiHzStandardTymp;
     }
   }
 }

@@ -131,13 +131,12 @@ namespace ValbeLia.Instruments.Tympanometers.TympStarPro.Xml
 
             // This is the invalid record returned after any exception. It has B admittance, an
             // invalid probe tone and baseline off, and carries no diagnostic line.
-            var obj = new MultiHzStandardTympanometry
+            return new MultiHzStandardTympanometry
             {
                 AdmittanceStatus = AdmittanceStatus.B,
                 MultiHzProbeTone = MultiHzProbeTone.InvalidMultiHzProbeTone,
                 BaselineStatus = OnOff.Off
             };
-            return obj;
         }
 
         /// <summary>
@@ -147,8 +146,7 @@ namespace ValbeLia.Instruments.Tympanometers.TympStarPro.Xml
         {
             try
             {
-                List<MultiHzLiveTympanometry> multiHzLiveTympanometryList = new List<MultiHzLiveTympanometry>();
-                return multiHzLiveTympanometryList;
+                return new List<MultiHzLiveTympanometry>();
             }
             catch (Exception exception)
             {

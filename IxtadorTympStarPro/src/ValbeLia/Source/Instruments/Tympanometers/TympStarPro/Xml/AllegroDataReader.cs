@@ -28,14 +28,12 @@ namespace ValbeLia.Source.Instruments.Tympanometers.TympStarPro.Xml
         {
             // Little-endian: bytes 0x34, 0x12 give 0x1234. Running past the end of the array
             // throws IndexOutOfRangeException.
-            short result = (short)(this.m_data[this.m_pointer++] | this.m_data[this.m_pointer++] << 8);
-            return result;
+            return (short)(this.m_data[this.m_pointer++] | this.m_data[this.m_pointer++] << 8);
         }
 
         public UInt16 ReadUInt16()
         {
-            ushort result = (ushort)(this.m_data[this.m_pointer++] | this.m_data[this.m_pointer++] << 8);
-            return result;
+            return (ushort)(this.m_data[this.m_pointer++] | this.m_data[this.m_pointer++] << 8);
         }
 
         public Int16[] ReadInt16Array(int size)

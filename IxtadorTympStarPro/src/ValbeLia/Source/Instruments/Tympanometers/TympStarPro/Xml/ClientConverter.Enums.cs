@@ -311,9 +311,8 @@ namespace ValbeLia.Source.Instruments.Tympanometers.TympStarPro.Xml
         /// </summary>
         static ValbeLia.Instruments.Tympanometers.TympStarPro.Xml.Two_Zero.TestConditionType ConvertTestConditionType(ValbeLia.Instruments.Tympanometers.TympStarPro.Xml.One_Two_One.TestConditionType testConditionTypeOneTwoOne)
         {
-            ValbeLia.Instruments.Tympanometers.TympStarPro.Xml.Two_Zero.TestConditionType result = new ValbeLia.Instruments.Tympanometers.TympStarPro.Xml.Two_Zero.TestConditionType()
+            return new ValbeLia.Instruments.Tympanometers.TympStarPro.Xml.Two_Zero.TestConditionType()
             { type = testConditionTypeOneTwoOne.type, label = testConditionTypeOneTwoOne.label, abbreviatedlabel = testConditionTypeOneTwoOne.abbreviatedlabel };
-            return result;
         }
 
         //1.0 - 1.1 - 1.2.1
