@@ -179,8 +179,7 @@ namespace ValbeLia.Instruments.Tympanometers.TympStarClassic.Messages.Output
         {
             get
             {
-                var lines = new List<Line>(linesField.Value);
-                return lines;
+                return new List<Line>(linesField.Value);
             }
         }
 
@@ -281,8 +280,7 @@ namespace ValbeLia.Instruments.Tympanometers.TympStarClassic.Messages.Output
             {
                 get
                 {
-                    var value = admittanceStatusField.Value;
-                    return value;
+                    return admittanceStatusField.Value;
                 }
                 set
                 {
