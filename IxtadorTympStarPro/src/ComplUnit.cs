@@ -10,9 +10,9 @@ namespace ValbeLia.Instruments.Tympanometers.TympStarPro.Xml
     /// <summary>
     /// The ul instance uses code 2, so it prints as "ml".
     /// </summary>
-    public static ComplUnit ul = new ComplUnit((short) 2);
-    public static ComplUnit daPa = new ComplUnit((short) 5);
-    public static ComplUnit mmho = new ComplUnit((short) 3);
+    public static ComplUnit ul = new ComplUnit(MilliLitre_100);
+    public static ComplUnit daPa = new ComplUnit(Deka_Pascal);
+    public static ComplUnit mmho = new ComplUnit(Milli_mho);
     public const short CubicCentiMetre_100 = 1;
     public const short MilliLitre_100 = 2;
     public const short Milli_mho = 3;
@@ -42,15 +42,15 @@ namespace ValbeLia.Instruments.Tympanometers.TympStarPro.Xml
     {
       switch (item)
       {
-        case 1:
+        case CubicCentiMetre_100:
           return "cc";
-        case 2:
+        case MilliLitre_100:
           return "ml";
-        case 3:
+        case Milli_mho:
           return "mƱ";
-        case 4:
+        case Degree_3600:
           return "deg";
-        case 5:
+        case Deka_Pascal:
           return "dPa";
         default:
           return "";
@@ -67,11 +67,11 @@ namespace ValbeLia.Instruments.Tympanometers.TympStarPro.Xml
       {
         switch (this.argUnit1)
         {
-          case 1:
+          case CubicCentiMetre_100:
             return 1000f;
-          case 2:
+          case MilliLitre_100:
             return 1000f;
-          case 3:
+          case Milli_mho:
             return 1000f;
           default:
             return 1f;

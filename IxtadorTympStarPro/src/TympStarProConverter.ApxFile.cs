@@ -319,11 +319,11 @@ namespace ValbeLia.Instruments.Tympanometers.TympStarPro.Xml
                 diagTymRightEar.EarCanalVolumeOrC1 = Math.Round( volume, 1 );
 
                 //Assign pressure gradient status       
-                if (object.Equals(gradientUnit.ArgUnit1, (Int16)5))
+                if (object.Equals(gradientUnit.ArgUnit1, ComplUnit.Deka_Pascal))
                 { diagTymRightEar.GradientStatus = Model.GradientStatus.TympWithDaPa; }
-                else if (object.Equals(gradientUnit.ArgUnit1, (Int16)1) ||
-                        object.Equals(gradientUnit.ArgUnit1, (Int16)2) ||
-                        object.Equals(gradientUnit.ArgUnit1, (Int16)3))
+                else if (object.Equals(gradientUnit.ArgUnit1, ComplUnit.CubicCentiMetre_100) ||
+                        object.Equals(gradientUnit.ArgUnit1, ComplUnit.MilliLitre_100) ||
+                        object.Equals(gradientUnit.ArgUnit1, ComplUnit.Milli_mho))
                 { diagTymRightEar.GradientStatus = Model.GradientStatus.RatioMl; }
                 else
                     diagTymRightEar.GradientStatus = Model.GradientStatus.Off;
@@ -694,11 +694,11 @@ namespace ValbeLia.Instruments.Tympanometers.TympStarPro.Xml
                 diagTymLeftEar.EarCanalVolumeOrC1 = Math.Round(volume, 1);
                 
                 //Assign pressure gradient status       
-                if (object.Equals(gradientUnit.ArgUnit1, (Int16)5))
+                if (object.Equals(gradientUnit.ArgUnit1, ComplUnit.Deka_Pascal))
                 { diagTymLeftEar.GradientStatus = Model.GradientStatus.TympWithDaPa; }
-                else if(object.Equals(gradientUnit.ArgUnit1, (Int16)1) ||
-                        object.Equals(gradientUnit.ArgUnit1, (Int16)2) ||
-                        object.Equals(gradientUnit.ArgUnit1, (Int16)3))
+                else if(object.Equals(gradientUnit.ArgUnit1, ComplUnit.CubicCentiMetre_100) ||
+                        object.Equals(gradientUnit.ArgUnit1, ComplUnit.MilliLitre_100) ||
+                        object.Equals(gradientUnit.ArgUnit1, ComplUnit.Milli_mho))
                 { diagTymLeftEar.GradientStatus = Model.GradientStatus.RatioMl; }
                 else
                     diagTymLeftEar.GradientStatus = Model.GradientStatus.Off; 
