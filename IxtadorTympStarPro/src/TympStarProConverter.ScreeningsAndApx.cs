@@ -320,7 +320,7 @@ namespace ValbeLia.Instruments.Tympanometers.TympStarPro.Xml
             // The x axis is rebuilt from the nominal sweep range, not from measured pressures.
             // Example: start -400, end 200 gives steps of 6 daPa per index, so index 0 is -400 and
             // index 50 is -100; each value is truncated to short as the running float grows.
-            var pressureIncrementShort = ((NominalSweepEndPressure - NominalSweepStartPressure) / 100f); //create the x-axis, which goes from the start to the end pressure in 100 even increments
+            var pressureIncrementShort = ((NominalSweepEndPressure - NominalSweepStartPressure) / (float)NO_OF_MEASUREMENT_STEPS); //create the x-axis, which goes from the start to the end pressure in 100 even increments
             float numberForArray = NominalSweepStartPressure;
             for (int i = 0; i < NO_OF_MEASUREMENT_STEPS; i++)
             {
