@@ -288,27 +288,27 @@ namespace ValbeLia.IxtadorTympanometry.Domain.Model
 				// This is a temporary list of fresh XyPair copies. Each copy is disposed and the
 				// list cleared once tline has been given it, so tline must take what it needs from
 				// the list during Add.
-				var foo = new System.Collections.Generic.List<XyPair>();
+				var pairCopies = new System.Collections.Generic.List<XyPair>();
 
 				foreach (XyPair pair in line.XyPairs)
 				{
-					var d1 = pair.X;
-					var d2 = pair.Y;
+					var x = pair.X;
+					var y = pair.Y;
 					var phase = pair.Phase;
-					var objPair = new XyPair(d1, d2, phase);
-					foo.Add(objPair);
+					var objPair = new XyPair(x, y, phase);
+					pairCopies.Add(objPair);
 				}
 
-				tline.Add(foo);
+				tline.Add(pairCopies);
 
 				tempStandardTympanometry.Add(tline);
 
-				foreach (var item in foo)
+				foreach (var item in pairCopies)
 				{
 					item.Dispose();
 				}
 
-				foo.Clear();
+				pairCopies.Clear();
 			}
 
 			itemProperty.Value = tempStandardTympanometry;
