@@ -52,7 +52,7 @@ namespace ValbeLia.Instruments.Tympanometers.TympStarPro.Xml
 
                 // The contralateral ear side is read once per session and shared by every
                 // screening and reflex built below.
-                var contralateralEarSize = GetContralateralEarSide(client.Session.TestDataSettings.TestDataContralateralEarSide);
+                var contralateralEarSide = GetContralateralEarSide(client.Session.TestDataSettings.TestDataContralateralEarSide);
 
                 var screeningsList = new List<ScreeningTympanometry>();
 
@@ -105,7 +105,7 @@ namespace ValbeLia.Instruments.Tympanometers.TympStarPro.Xml
                         ProbeSerialNumber = client.Session.ProbeSerialNumber,
                         ExaminerName = (string)new ShortText(client.Session.Examiner),
                         Reliability = (string)new ShortText(client.Session.Reliability),
-                        ContralateralEarSide = contralateralEarSize
+                        ContralateralEarSide = contralateralEarSide
                     };
 
                     // Gradient status stays at its default when the settings carry no tympanometry
@@ -151,7 +151,7 @@ namespace ValbeLia.Instruments.Tympanometers.TympStarPro.Xml
                                 Intensity = logReflex.Items.Any() && !double.IsNaN(logReflex.Items[0].IntensityLevel)
                                     ? logReflex.Items[0].IntensityLevel.ToString(CultureInfo.InvariantCulture)
                                     : string.Empty,
-                                ContralateralEarSide = contralateralEarSize
+                                ContralateralEarSide = contralateralEarSide
                             });
                         }
                     }
@@ -320,12 +320,12 @@ namespace ValbeLia.Instruments.Tympanometers.TympStarPro.Xml
             // The x axis is rebuilt from the nominal sweep range, not from measured pressures.
             // Example: start -400, end 200 gives steps of 6 daPa per index, so index 0 is -400 and
             // index 50 is -100; each value is truncated to short as the running float grows.
-            var pressureIncrementShort = ((NominalSweepEndPressure - NominalSweepStartPressure) / (float)NO_OF_MEASUREMENT_STEPS); //create the x-axis, which goes from the start to the end pressure in 100 even increments
+            var pressureIncrement = ((NominalSweepEndPressure - NominalSweepStartPressure) / (float)NO_OF_MEASUREMENT_STEPS); //create the x-axis, which goes from the start to the end pressure in 100 even increments
             float numberForArray = NominalSweepStartPressure;
             for (int i = 0; i < NO_OF_MEASUREMENT_STEPS; i++)
             {
                 PressureArrayTemp[i] = (short)numberForArray;
-                numberForArray = numberForArray + pressureIncrementShort;
+                numberForArray = numberForArray + pressureIncrement;
             }
             var Admit = new short[TympNumberOfSamplesStored];
             var Ymit = new short[TympNumberOfSamplesStored];

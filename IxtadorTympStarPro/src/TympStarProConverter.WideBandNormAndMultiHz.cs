@@ -343,7 +343,7 @@ namespace ValbeLia.Instruments.Tympanometers.TympStarPro.Xml
                 var pressureRate =
                     GetSweepRate(dataGroup.SweepRate);
 
-                var tempTympanometry = new DiagnosticLine
+                var diagnosticLine = new DiagnosticLine
                 {
                     TestDateTime = mtr.TestTime,
                     Volume = mtr.Volume,
@@ -354,9 +354,9 @@ namespace ValbeLia.Instruments.Tympanometers.TympStarPro.Xml
 
                 // The status was just set to Off, so this branch always runs and always clears
                 // Gradient.
-                if (Equals(tempTympanometry.GradientStatus, GradientStatus.Off))
+                if (Equals(diagnosticLine.GradientStatus, GradientStatus.Off))
                 {
-                    tempTympanometry.Gradient = null;
+                    diagnosticLine.Gradient = null;
                 }
 
                 var mainPeaks = new List<TympanometryPeak>();
@@ -370,32 +370,32 @@ namespace ValbeLia.Instruments.Tympanometers.TympStarPro.Xml
                 // one peak. A flat recording keeps its curve data without them.
 
 
-                tempTympanometry.AdmittanceStatus =
+                diagnosticLine.AdmittanceStatus =
                     GetAdmittanceStatus(tympData.Admittance);
 
                 if (mainPeaks.Count > 0)
                 {
-                    tempTympanometry.PeakCompliance = mainPeaks[0].Impedance;
-                    tempTympanometry.PeakPressure = mainPeaks[0].Pressure;
+                    diagnosticLine.PeakCompliance = mainPeaks[0].Impedance;
+                    diagnosticLine.PeakPressure = mainPeaks[0].Pressure;
                 }
-                tempTympanometry.PressureRange = pressureRange;
-                tempTympanometry.PressureRate = pressureRate;
+                diagnosticLine.PressureRange = pressureRange;
+                diagnosticLine.PressureRate = pressureRate;
                 // Any direction other than negative-to-positive, including unrecognised values,
                 // maps to positive-to-negative.
-                tempTympanometry.SweepDirection = GetTestDirection(mtr.TestDirection) ==
+                diagnosticLine.SweepDirection = GetTestDirection(mtr.TestDirection) ==
                                                   TestDirection.NegativeToPositive
                     ? SweepDirection.NegativeToPositive
                     : SweepDirection.PositiveToNegative;
-                tempTympanometry.TympanogramSubTypeY = string.Empty;
-                tempTympanometry.TympanogramSubTypeY = string.Empty;
-                tempTympanometry.TympanogramTypeBg = string.Empty;
+                diagnosticLine.TympanogramSubTypeY = string.Empty;
+                diagnosticLine.TympanogramSubTypeY = string.Empty;
+                diagnosticLine.TympanogramTypeBg = string.Empty;
 
                 // Peaks are added to the line as well as being used for the peak values above.
                 // Order follows mtr.Peaks, so the first peak there sets PeakCompliance and
                 // PeakPressure.
                 foreach (var tympanometryPeak in mtr.Peaks)
                 {
-                    tempTympanometry.Add(tympanometryPeak);
+                    diagnosticLine.Add(tympanometryPeak);
                 }
 
                 // Null points in the raw data are skipped, so the line can hold fewer points than
@@ -404,11 +404,11 @@ namespace ValbeLia.Instruments.Tympanometers.TympStarPro.Xml
                 {
                     if (point != null)
                     {
-                        tempTympanometry.Add(point);
+                        diagnosticLine.Add(point);
                     }
                 }
 
-                standardMultiHzTym.Add(tempTympanometry);
+                standardMultiHzTym.Add(diagnosticLine);
                 return standardMultiHzTym;
             }
             catch (Exception x)
