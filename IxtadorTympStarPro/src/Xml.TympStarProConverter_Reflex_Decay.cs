@@ -65,9 +65,9 @@ namespace ValbeLia.Instruments.Tympanometers.TympStarPro.Xml
 					// shorter than the exported points, or empty.
 					foreach (var point in ConvertPointsToList(decayData.Points))
 					{
-						var ti = ToReflexPoint(point);
-						if (ti != null)
-							graphList.Add(ti);
+						var reflexPoint = ToReflexPoint(point);
+						if (reflexPoint != null)
+							graphList.Add(reflexPoint);
 					}
 
 					// The timebase is taken from the last kept point's time. With no points it
@@ -88,7 +88,7 @@ namespace ValbeLia.Instruments.Tympanometers.TympStarPro.Xml
 						Logger.Warn("ToReflexPoint returned null for decayData.Decay");
 						continue;
 					}
-					var ti2 = new ValbeLia.IxtadorTympanometry.Domain.ModelEntities.DecayTympanometry
+					var decayTympanometry = new ValbeLia.IxtadorTympanometry.Domain.ModelEntities.DecayTympanometry
 					{
 						CreationDate = decayData.TestTime,
 						Ear = GetEar(dataGroup.EarSide),
@@ -117,14 +117,14 @@ namespace ValbeLia.Instruments.Tympanometers.TympStarPro.Xml
 
 					// A NaN intensity means no trace is added. The curve points are still added.
 					if (!double.IsNaN(decayData.IntensityLevel))
-						ti2.Add(new ValbeLia.IxtadorTympanometry.Domain.Model.Trace(new ValbeLia.IxtadorCore.Domain.Model.Decibel(decayData.IntensityLevel), ValbeLia.IxtadorTympanometry.Domain.ImmittanceCalculator.GetImmittance(peak.Impedance, peak.Phase, ti2.AdmittanceStatus)));
+						decayTympanometry.Add(new ValbeLia.IxtadorTympanometry.Domain.Model.Trace(new ValbeLia.IxtadorCore.Domain.Model.Decibel(decayData.IntensityLevel), ValbeLia.IxtadorTympanometry.Domain.ImmittanceCalculator.GetImmittance(peak.Impedance, peak.Phase, decayTympanometry.AdmittanceStatus)));
 
 					foreach (var item in graphList)
 					{
-						ti2.Add(new ValbeLia.IxtadorCore.Domain.Model.XyPair(item.Time.Value, item.Impedance, item.Phase));
+						decayTympanometry.Add(new ValbeLia.IxtadorCore.Domain.Model.XyPair(item.Time.Value, item.Impedance, item.Phase));
 					}
 
-					list.Add(ti2);
+					list.Add(decayTympanometry);
 				}
 			}
 			return list;
