@@ -90,7 +90,7 @@ namespace ValbeLia.Instruments.Tympanometers.TympStarPro.Xml
         {
             get
             {
-                return SingleReflexToneSelected != 0 ? GetReflexTestsSingleTone2(true) : GetReflexTestsSingleTone2(false);
+                return SingleReflexToneSelected != 0 ? GetReflexTests(true) : GetReflexTests(false);
             }
         }
 
@@ -98,7 +98,7 @@ namespace ValbeLia.Instruments.Tympanometers.TympStarPro.Xml
         /// Builds one growth test per stimulus frequency, with one threshold test per stored level.
         /// A test is added only if at least one of its threshold tests survives.
         /// </summary>
-        private List<ReflexGrowthTympanometry> GetReflexTestsSingleTone2(bool isSingleTone)
+        private List<ReflexGrowthTympanometry> GetReflexTests(bool isSingleTone)
         {
             var tests = new List<ReflexGrowthTympanometry>();
 
