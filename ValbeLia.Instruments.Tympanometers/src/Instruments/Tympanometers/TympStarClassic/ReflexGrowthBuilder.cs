@@ -126,9 +126,9 @@ namespace ValbeLia.Instruments.Tympanometers.TympStarClassic
 	{
 	    // Each raw value is divided by 1000, e.g. 450 becomes 0.450. The end marker test in
 	    // MessageCompletion depends on this scale.
-	    var points2 = points.Select (
+	    var scaledPoints = points.Select (
 		xyPair => new XyPair(xyPair.X / 1000.0, xyPair.Y / 1000.0)).ToList();
-	    reflexThresholdTympanometry.Add(points2);
+	    reflexThresholdTympanometry.Add(scaledPoints);
 	}
 
         private void OnMessageReceived(XyGraphical xyGraphical)
