@@ -101,12 +101,12 @@ namespace ValbeLia.Instruments.Tympanometers.TympStarPro.Xml
 							ValbeLia.IxtadorTympanometry.Domain.ModelEntities.LatencyResult result;
 							// yValue stays NaN when TotalTime does not parse or is -1.
 							double yValue = double.NaN;
-							int yval;
-							if (ValbeLia.IxtadorCore.Util.ParseUtil.TryParseInt(mdataMeasuredPoint.TotalTime, out yval))
+							int totalTime;
+							if (ValbeLia.IxtadorCore.Util.ParseUtil.TryParseInt(mdataMeasuredPoint.TotalTime, out totalTime))
 							{
-								if (yval != -1)
+								if (totalTime != -1)
 								{
-									yValue = ValbeLia.IxtadorTympanometry.Domain.ImmittanceCalculator.GetYValueForTSPro(points, yval);
+									yValue = ValbeLia.IxtadorTympanometry.Domain.ImmittanceCalculator.GetYValueForTSPro(points, totalTime);
 								}
 							}
 
@@ -116,8 +116,8 @@ namespace ValbeLia.Instruments.Tympanometers.TympStarPro.Xml
 								// carries no time, total time or Y value.
 								if (time != -1)
 								{
-									var luz = new ValbeLia.IxtadorCore.Framework.Millisecond(yval);
-									result = new ValbeLia.IxtadorTympanometry.Domain.ModelEntities.LatencyResult(label, time, stimulusEvent, mdataMeasuredPoint.EventArg, null, luz, yValue);
+									var totalTimeMilliseconds = new ValbeLia.IxtadorCore.Framework.Millisecond(totalTime);
+									result = new ValbeLia.IxtadorTympanometry.Domain.ModelEntities.LatencyResult(label, time, stimulusEvent, mdataMeasuredPoint.EventArg, null, totalTimeMilliseconds, yValue);
 								}
 								else
 								{
