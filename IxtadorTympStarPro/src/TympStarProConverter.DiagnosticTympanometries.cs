@@ -63,7 +63,7 @@ namespace ValbeLia.Instruments.Tympanometers.TympStarPro.Xml
                         // catch, ends the whole import.
                         var lastCalDate = DateTime.Parse(client.Session.DeviceInfo.LastCalDate, System.Globalization.CultureInfo.InvariantCulture);
 
-                        IxtadorTympanometry.Domain.ModelEntities.DiagnosticTympanometry tTmp = new IxtadorTympanometry.Domain.ModelEntities.DiagnosticTympanometry
+                        IxtadorTympanometry.Domain.ModelEntities.DiagnosticTympanometry diagnosticTympanometry = new IxtadorTympanometry.Domain.ModelEntities.DiagnosticTympanometry
                         {
                             Ear = GetEar(dataGroup.EarSide),
                             ProbeTone = GetProbeTone(dataGroup.ProbeToneFrequency),
@@ -97,15 +97,15 @@ namespace ValbeLia.Instruments.Tympanometers.TympStarPro.Xml
                         // whatever default the entity has.
                         if (object.Equals(dataGroup.BaselineConfiguration, Xml.Two_Zero.BaselineConfiguration.PositiveTail))
                         {
-                            tTmp.BaselineConfiguration = IxtadorTympanometry.Domain.Model.BaselineConfiguration.PositiveTail;
+                            diagnosticTympanometry.BaselineConfiguration = IxtadorTympanometry.Domain.Model.BaselineConfiguration.PositiveTail;
                         }
                         else if (object.Equals(dataGroup.BaselineConfiguration, Xml.Two_Zero.BaselineConfiguration.NegativeTail))
                         {
-                            tTmp.BaselineConfiguration = IxtadorTympanometry.Domain.Model.BaselineConfiguration.NegativeTail;
+                            diagnosticTympanometry.BaselineConfiguration = IxtadorTympanometry.Domain.Model.BaselineConfiguration.NegativeTail;
                         }
                         else if (object.Equals(dataGroup.BaselineConfiguration, Xml.Two_Zero.BaselineConfiguration.Auto))
                         {
-                            tTmp.BaselineConfiguration = IxtadorTympanometry.Domain.Model.BaselineConfiguration.Auto;
+                            diagnosticTympanometry.BaselineConfiguration = IxtadorTympanometry.Domain.Model.BaselineConfiguration.Auto;
                         }
 
                         var pressureRange = GetPressureRange(dataGroup.PressureRange);
@@ -115,7 +115,7 @@ namespace ValbeLia.Instruments.Tympanometers.TympStarPro.Xml
                         {
                             // Each item overwrites this value, so the record keeps the last item's
                             // volume rounded to one decimal, for example 0.84 becomes 0.8.
-                            tTmp.EarCanalVolumeOrC1 = Math.Round(diagItem.Volume, 1);
+                            diagnosticTympanometry.EarCanalVolumeOrC1 = Math.Round(diagItem.Volume, 1);
 
                             IxtadorTympanometry.Domain.ModelEntities.DiagnosticLine line = new IxtadorTympanometry.Domain.ModelEntities.DiagnosticLine()
                             {
@@ -181,10 +181,10 @@ namespace ValbeLia.Instruments.Tympanometers.TympStarPro.Xml
                                 }
                             }
 
-                            tTmp.Add(line);
+                            diagnosticTympanometry.Add(line);
                         }
 
-                        results.Add(tTmp);
+                        results.Add(diagnosticTympanometry);
                     }
                 }
 
@@ -224,7 +224,7 @@ namespace ValbeLia.Instruments.Tympanometers.TympStarPro.Xml
             // Unlike the diagnostic path, tick intervals come from the Ticks positions rather than
             // the Labels positions, and no first tick, original scale range, probe serial number
             // or calibration date is set.
-            IxtadorTympanometry.Domain.ModelEntities.DiagnosticTympanometry tTmp = new IxtadorTympanometry.Domain.ModelEntities.DiagnosticTympanometry
+            IxtadorTympanometry.Domain.ModelEntities.DiagnosticTympanometry diagnosticTympanometry = new IxtadorTympanometry.Domain.ModelEntities.DiagnosticTympanometry
             {
                 Ear = GetEar(dataGroup.EarSide),
                 ProbeTone = GetProbeTone(dataGroup.ProbeToneFrequency),
@@ -250,15 +250,15 @@ namespace ValbeLia.Instruments.Tympanometers.TympStarPro.Xml
 
             if (object.Equals(dataGroup.BaselineConfiguration, Xml.Two_Zero.BaselineConfiguration.PositiveTail))
             {
-                tTmp.BaselineConfiguration = IxtadorTympanometry.Domain.Model.BaselineConfiguration.PositiveTail;
+                diagnosticTympanometry.BaselineConfiguration = IxtadorTympanometry.Domain.Model.BaselineConfiguration.PositiveTail;
             }
             else if (object.Equals(dataGroup.BaselineConfiguration, Xml.Two_Zero.BaselineConfiguration.NegativeTail))
             {
-                tTmp.BaselineConfiguration = IxtadorTympanometry.Domain.Model.BaselineConfiguration.NegativeTail;
+                diagnosticTympanometry.BaselineConfiguration = IxtadorTympanometry.Domain.Model.BaselineConfiguration.NegativeTail;
             }
             else if (object.Equals(dataGroup.BaselineConfiguration, Xml.Two_Zero.BaselineConfiguration.Auto))
             {
-                tTmp.BaselineConfiguration = IxtadorTympanometry.Domain.Model.BaselineConfiguration.Auto;
+                diagnosticTympanometry.BaselineConfiguration = IxtadorTympanometry.Domain.Model.BaselineConfiguration.Auto;
             }
 
             var pressureRange = GetPressureRange(dataGroup.PressureRange);
@@ -269,7 +269,7 @@ namespace ValbeLia.Instruments.Tympanometers.TympStarPro.Xml
                 // Each item overwrites this value, so the record ends up with the last item's
                 // volume rounded to one decimal, for example 1.26 becomes 1.3. The unrounded value
                 // set earlier is kept only when the group has no items.
-                tTmp.EarCanalVolumeOrC1 = Math.Round(diagItem.Volume, 1);
+                diagnosticTympanometry.EarCanalVolumeOrC1 = Math.Round(diagItem.Volume, 1);
 
                 IxtadorTympanometry.Domain.ModelEntities.DiagnosticLine line = new IxtadorTympanometry.Domain.ModelEntities.DiagnosticLine()
                 {
@@ -331,10 +331,10 @@ namespace ValbeLia.Instruments.Tympanometers.TympStarPro.Xml
                     }
                 }
 
-                tTmp.Add(line);
+                diagnosticTympanometry.Add(line);
             }
 
-            return tTmp;
+            return diagnosticTympanometry;
         }
 
         #endregion
