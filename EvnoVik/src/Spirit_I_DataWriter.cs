@@ -62,7 +62,7 @@ namespace EvnoVik
             var xml = new XmlDocument();
             xml.LoadXml(strAudioSession);
 
-            // Fix the DateTime issue
+            // The created date is put in MST, or set to the device's date where the two differ
 
             //Notice: at the time of creation one has to have the Date of Birth!!!
             currAudioSession.CreatedDate = ToSpirit_I_ConverterHelper.CheckDateTimeValue(currAudioSession.CreatedDate, strDeviceCreatedDate);

@@ -86,7 +86,7 @@ namespace EvnoVik.Queries
 
             Dictionary<string, List<AudTonePointRecord>> dics = new Dictionary<string, List<AudTonePointRecord>>();
 
-            //2.8 masked unmasked cohabit;2.9 AC Favor masked, unmasked white
+            //masked unmasked cohabit; AC Favor masked, unmasked white
             var ACKey = maskUnmaskCohabit ? "ACCoexist" : "ACFavor_Masked";
             string blateralKey = "Bilateral";
 
@@ -191,7 +191,7 @@ namespace EvnoVik.Queries
                         }
                         else
                         {
-                            //Task.2.8 masked unmasked cohabit;task 2.9 AC Favor masked unmaskedwhite
+                            //masked unmasked cohabit; AC Favor masked unmaskedwhite
                             if (maskUnmaskCohabit)
                             {
                                 var designatedKey = item + "Coexist";

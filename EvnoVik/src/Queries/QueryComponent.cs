@@ -177,7 +177,7 @@ namespace EvnoVik.Queries
         public static DataPosition GetDataPositionsFromAPoint(this AudTonePointRecord dataPoint, bool overlaidGraph)
         {
             // starting position offset
-            // XP-569 Israel issues
+            // the Israel symbol set puts bone symbols further out
             var xOffsetBoneLeft = SymbolImages.SymbolSet.IsIsraelSet ? 13 : 8;
             var xOffsetBoneRight = SymbolImages.SymbolSet.IsIsraelSet ? -14 : -8;
             const int xOffsetAirRight = -3;
@@ -554,7 +554,7 @@ namespace EvnoVik.Queries
         /// </summary>
         public static string FormatPtaDisplayValue(int ptaValue)
         {
-            ////XP-1959 PTA Default Value ###### 
+            // int.MinValue is the PTA default value
             if (ptaValue == int.MinValue)
             {
                 return string.Empty;
@@ -764,7 +764,7 @@ namespace EvnoVik.Queries
 
         public static string FormatSiiDisplayValue(double value)
         {
-            ////XP-1959 PTA Default Value ###### 
+            // double.MinValue is the SII default value
             if (value == double.MinValue)
             {
                 return string.Empty;
