@@ -107,8 +107,8 @@ namespace ValbeLia.IxtadorSuite.Noah
         /// Data type codes that are not audiogram or impedance codes are registered with no format,
         /// so they are matched by code alone.
         /// </summary>
-        private const short SpiritIIAudDataTypeCode = 26; // IANTUD-319
-        private const short ACTTestDataTypeCode = 27; // IANTUD-319
+        private const short SpiritIIAudDataTypeCode = 26;
+        private const short ACTTestDataTypeCode = 27;
         
         private const short CurrentImpedanceDataStandard = 500;
         private const short ImpedanceDataStandard501 = 501;
@@ -219,8 +219,8 @@ namespace ValbeLia.IxtadorSuite.Noah
                                      ClinicalJournalFmt100DataType,
                                      AudiogramJournalFmt100DataType,
                                      TympanogramJournalFmt100DataType,
-                                     SpiritIIAudDataDataType, // IANTUD-319
-                                     ACTTestDataType // IANTUD-319
+                                     SpiritIIAudDataDataType,
+                                     ACTTestDataType
                                  };
         }
 
@@ -956,7 +956,7 @@ namespace ValbeLia.IxtadorSuite.Noah
                 ixtadorSession.Add(tests);
                 sessionsToLock.Add(ixtadorSession);
 
-                // IOSTUD-634 - Ensure that if there are both a Screening and Diagnostic Tympanogram, they'll use the same YAxisMinimum/YAxisMaximum values.
+                // Ensure that if there are both a Screening and Diagnostic Tympanogram, they'll use the same YAxisMinimum/YAxisMaximum values.
                 List<ScreeningTympanometry> screenTests =
                     new List<ScreeningTympanometry>(ixtadorSession.Tests
                         .Where(tymp => tymp is ScreeningTympanometry)
@@ -1152,7 +1152,7 @@ namespace ValbeLia.IxtadorSuite.Noah
                     // are used instead, merged if both exist. A session that has none of them gets
                     // an empty string, never null.
                     if (string.IsNullOrEmpty(clinicComments))
-                    { // IOSTUD-718 Fallback to Audiometry + Tympanometry comments
+                    { // Fallback to Audiometry + Tympanometry comments
                         if (!string.IsNullOrEmpty(audiologistComments) && !string.IsNullOrEmpty(tympanometryComments))
                         {
                             clinicComments = RtfUtil.MergeRtfStrings(audiologistComments, tympanometryComments);
@@ -1693,7 +1693,6 @@ namespace ValbeLia.IxtadorSuite.Noah
             }
         }
 
-        // IANTUD-319 SaveSpiritIIAudData
         private void SaveSpiritIIAudData(ISession<Test> suiteSession, DataType spiritIIAudDataType, string description, Action spiritIIAudDataAction, DateTime actionGroup, DateTime currentNoahActionGroup)
         {
             SpiritIIAudData spiritIIAudData = suiteSession.SpiritIIAudData;
@@ -1723,7 +1722,6 @@ namespace ValbeLia.IxtadorSuite.Noah
             }
         }
 
-        // IANTUD-319 StoreSpiritIIAudDataInActionsPrivateData
         private void StoreSpiritIIAudDataInActionsPrivateData(Action action, SpiritIIAudData spiritIIAudDataObj)
         {
             if (action == null)
