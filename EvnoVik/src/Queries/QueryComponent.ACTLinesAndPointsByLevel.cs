@@ -192,9 +192,7 @@ namespace EvnoVik.Queries
 
             // Keys are intensity levels in ascending order, and each list holds every point drawn
             // at that frequency and level.
-            var dict = groupResults.OrderBy(g => g.Key).ToDictionary(g => g.Key, g => g.ToList());
-
-            return dict;
+            return groupResults.OrderBy(g => g.Key).ToDictionary(g => g.Key, g => g.ToList());
             
         }
         
@@ -207,9 +205,7 @@ namespace EvnoVik.Queries
                                                where p.Key == intensityLevel
                                                select p.Value).FirstOrDefault();
 
-            var orderbyResults = OrderPointsByImageIndex(earSide, results);
-
-            return orderbyResults;
+            return OrderPointsByImageIndex(earSide, results);
         }
         #endregion
 
@@ -262,9 +258,7 @@ namespace EvnoVik.Queries
 
             if (groupResults == null) return null;
 
-            var dict = groupResults.OrderBy(g => g.Key).ToDictionary(g => g.Key, g => g.ToList());
-
-            return dict;
+            return groupResults.OrderBy(g => g.Key).ToDictionary(g => g.Key, g => g.ToList());
 
         }
 
@@ -315,9 +309,7 @@ namespace EvnoVik.Queries
 
             if (groupResults == null) return null;
 
-            var dict = groupResults.OrderBy(g => g.Key).ToDictionary(g => g.Key, g => g.ToList());
-
-            return dict;
+            return groupResults.OrderBy(g => g.Key).ToDictionary(g => g.Key, g => g.ToList());
         }
         public static IEnumerable<AudTonePointRecord> GetACBCPointsInTheSameLocation(PureToneDataPureToneTest test, EarSide earSide, int intensityLevel, int frequency, bool bothSide, out bool hasBoth)
         {
@@ -364,9 +356,7 @@ namespace EvnoVik.Queries
 
             if (groupResults == null) return null;
 
-            var dict = groupResults.OrderBy(g => g.Key).ToDictionary(g => g.Key, g => g.ToList());
-
-            return dict;
+            return groupResults.OrderBy(g => g.Key).ToDictionary(g => g.Key, g => g.ToList());
         }
 
         public static IEnumerable<AudTonePointRecord> GetFFAidedAndFFPointsInTheSameLocation(PureToneDataPureToneTest test, EarSide earSide, int intensityLevel, int frequency, bool bothSide, out bool hasBoth)
@@ -410,9 +400,7 @@ namespace EvnoVik.Queries
 
             if (groupResults == null) return null;
 
-            var dict = groupResults.OrderBy(g => g.Key).ToDictionary(g => g.Key, g => g.ToList());
-
-            return dict;
+            return groupResults.OrderBy(g => g.Key).ToDictionary(g => g.Key, g => g.ToList());
         }
         #endregion
 

@@ -352,9 +352,7 @@ namespace EvnoVik.Queries
             // and merged.
             var leftPointRds = GetAudTonePointRdsOneTestForCharting(test, EarSide.Left, true);
             var rightPointRds = GetAudTonePointRdsOneTestForCharting(test, EarSide.Right, true);
-            var result = AudTonePointRdsOrderedByImagedIndexOverlaidChart(leftPointRds, rightPointRds);
-
-            return result;
+            return AudTonePointRdsOrderedByImagedIndexOverlaidChart(leftPointRds, rightPointRds);
         }
 
         /// <summary>
@@ -371,9 +369,7 @@ namespace EvnoVik.Queries
         {
             var leftPointRds = GetAudTonePointRdsAllTestForCharting(data, EarSide.Left, true);
             var rightPointRds = GetAudTonePointRdsAllTestForCharting(data, EarSide.Right, true);
-            var result = AudTonePointRdsOrderedByImagedIndexOverlaidChart(leftPointRds, rightPointRds);
-
-            return result;
+            return AudTonePointRdsOrderedByImagedIndexOverlaidChart(leftPointRds, rightPointRds);
         }
 
 

@@ -438,8 +438,7 @@ namespace EvnoVik.Queries
             // Entries are re-inserted sorted by X, then by Y. Callers that walk this dictionary
             // expecting left-to-right, then top-to-bottom order rely on it keeping that insertion
             // order.
-            var d = data.OrderBy(i => i.Key.X).ThenBy(j => j.Key.Y).ToDictionary(p => p.Key, p => p.Value);
-            return d;
+            return data.OrderBy(i => i.Key.X).ThenBy(j => j.Key.Y).ToDictionary(p => p.Key, p => p.Value);
         }
 
         #region PTA
