@@ -1364,8 +1364,7 @@ namespace ValbeLia.IxtadorSuite.Noah
             var deserializer
                 = new XmlDeserializer(XDocument.Load(new StringReader(xmlString)).Root);
 
-            var result = new SpiritIIAudData(new ObjectSource(deserializer, SuiteObjectFactory.Instance));
-            return result;
+            return new SpiritIIAudData(new ObjectSource(deserializer, SuiteObjectFactory.Instance));
         }
 
         /// <summary>

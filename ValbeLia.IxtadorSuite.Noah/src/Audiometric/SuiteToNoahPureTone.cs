@@ -381,9 +381,7 @@ namespace ValbeLia.IxtadorSuite.Noah.Audiometric
             if (test != null)
                 return test;
 
-            var test2 = audiograms.LastOrDefault()?.TonePoints.FirstOrDefault(tp => tp.StimulusFrequency.Equals(frequency) && tp.MaskingFrequency == null);
-
-            return test2;
+            return audiograms.LastOrDefault()?.TonePoints.FirstOrDefault(tp => tp.StimulusFrequency.Equals(frequency) && tp.MaskingFrequency == null);
         }
 
         private static TonePoints_Type FindMaskedtonePointAtFrequency(HIMSAAudiometricStandardToneThresholdAudiogram[] audiograms, string frequency)
@@ -392,9 +390,7 @@ namespace ValbeLia.IxtadorSuite.Noah.Audiometric
             if (test != null)
                 return test;
 
-            var test2 = audiograms.LastOrDefault()?.TonePoints.FirstOrDefault(tp => tp.StimulusFrequency.Equals(frequency) && tp.MaskingFrequency != null);
-
-            return test2;
+            return audiograms.LastOrDefault()?.TonePoints.FirstOrDefault(tp => tp.StimulusFrequency.Equals(frequency) && tp.MaskingFrequency != null);
         }
 
         public static bool IsMaskingUsed(IEnumerable<HIMSAAudiometricStandardToneThresholdAudiogram> tests)
