@@ -60,7 +60,7 @@ namespace ValbeLia.IxtadorSuite.Noah.Tests
             var patient = PatientUtil.Deserialize(bridge.CurrentPatient);
 
             Assert.Equal(new object[] { "Ada", "Byron", "P-7", Gender.Female, new DateTime(1970, 5, 1), "Leeds" },
-                new object[] { (string)patient.FirstName, (string)patient.LastName, (string)patient.Identifier, patient.Gender, patient.Birthdate, (string)patient.City });
+                new object[] { (string)patient.FirstName, (string)patient.LastName, (string)patient.Identifier, patient.Gender, patient.Birthdate, patient.City });
             var earlier = patient.Sessions.Single();
             Assert.True(earlier.IsLocked);
             Assert.Equal(new Decibel(35), earlier.FindTests<SoundAudiometry>().Single().TestDetails.Single().TestEarThreshold);
