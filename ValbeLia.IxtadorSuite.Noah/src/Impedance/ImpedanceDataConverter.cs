@@ -213,7 +213,7 @@ namespace ValbeLia.IxtadorSuite.Noah.Impedance
             // frequencies not already present. For example, diagnostic 226 and 1000 plus wideband
             // 226 and 678 gives 226, 1000, 678; the wideband 226 is dropped and screening adds
             // nothing.
-            if (tympTests.Count < 3)
+            if (tympTests.Count < SuiteToNoahImpedanceHelper.MaxTympanogramTests)
             {
 
                 // The cap is checked only after an Add, so this loop stops as soon as the third
@@ -221,7 +221,7 @@ namespace ValbeLia.IxtadorSuite.Noah.Impedance
                 foreach (var x in wbTympTests.Where(x => !tympTests.Any(y => y.MeasurementCondition.ProbeFrequency == x.MeasurementCondition.ProbeFrequency)))
                 {
                     tympTests.Add(x);
-                    if (tympTests.Count == 3)
+                    if (tympTests.Count == SuiteToNoahImpedanceHelper.MaxTympanogramTests)
                     {
                         break;
                     }
@@ -233,7 +233,7 @@ namespace ValbeLia.IxtadorSuite.Noah.Impedance
                 foreach (var x in diagTympTestsFinal.Where(x => !tympTests.Any(y => y.MeasurementCondition.ProbeFrequency == x.MeasurementCondition.ProbeFrequency)))
                 {
                     tympTests.Add(x);
-                    if (tympTests.Count == 3)
+                    if (tympTests.Count == SuiteToNoahImpedanceHelper.MaxTympanogramTests)
                     {
                         break;
                     }
@@ -253,12 +253,12 @@ namespace ValbeLia.IxtadorSuite.Noah.Impedance
             {
                 // The predicate is re-evaluated for each element while reflexTests grows, so at
                 // most 16 growth tests are taken.
-                foreach (var test in rtests.TakeWhile(r => reflexTests.Count() < 16))
+                foreach (var test in rtests.TakeWhile(r => reflexTests.Count() < SuiteToNoahImpedanceHelper.MaxReflexTests))
                 {
                     reflexTests.Add(test);
                 }
             }
-            if (sc500Tests.Any() && reflexTests.Count() < 16)
+            if (sc500Tests.Any() && reflexTests.Count() < SuiteToNoahImpedanceHelper.MaxReflexTests)
             {
                 var sTst = SuiteToNoahImpedance.ReflexTests(sc500Tests);
                 // A screening reflex is skipped when any reflex already held has the same probe
@@ -267,21 +267,21 @@ namespace ValbeLia.IxtadorSuite.Noah.Impedance
                 foreach (var x in sTst.Where(x => !reflexTests.Any(r => r.ImpedanceMeasurementCondition.ProbeFrequency == x.ImpedanceMeasurementCondition.ProbeFrequency && r.ImpedanceMeasurementCondition.Frequency == x.ImpedanceMeasurementCondition.Frequency && r.ImpedanceMeasurementCondition.SignalOutput == x.ImpedanceMeasurementCondition.SignalOutput)))
                 {
                     reflexTests.Add(x);
-                    if (reflexTests.Count() == 16)
+                    if (reflexTests.Count() == SuiteToNoahImpedanceHelper.MaxReflexTests)
                     {
                         break;
                     }
                 }
             }
 
-            if (reflexTests.Count() < 16)
+            if (reflexTests.Count() < SuiteToNoahImpedanceHelper.MaxReflexTests)
             {
                 // Decay reflexes only fill whatever slots remain below 16 and are not checked for
                 // duplicates against the tests already held.
                 var dtest = SuiteToNoahImpedance.ReflexDecayTests(suiteSession.FindTests<DecayTympanometry>(x => Equals(x.Ear, ear)));
                 if (dtest != null)
                 {
-                    foreach (var d in dtest.TakeWhile(d => reflexTests.Count() < 16))
+                    foreach (var d in dtest.TakeWhile(d => reflexTests.Count() < SuiteToNoahImpedanceHelper.MaxReflexTests))
                     {
                         reflexTests.Add(d);
                     }

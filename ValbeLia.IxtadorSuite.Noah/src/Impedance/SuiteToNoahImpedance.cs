@@ -31,7 +31,7 @@ namespace ValbeLia.IxtadorSuite.Noah.Impedance
             foreach (DiagnosticTympanometry suiteTest in suiteTests)
             {
                 // Noah support max 3 TymPhases
-                if (cnt++ >= 3)
+                if (cnt++ >= SuiteToNoahImpedanceHelper.MaxTympanogramTests)
                     break;
                 // These checks use break, not continue. The first TympStar, Norrinix or Allegro
                 // test not recorded as admittance (Y) ends the loop, and no later tests are
@@ -197,7 +197,7 @@ namespace ValbeLia.IxtadorSuite.Noah.Impedance
             foreach (ScreeningTympanometry suiteTest in suiteTests)
             {
                 // Noah support max 3 TymPhases
-                if (cnt++ >= 3)
+                if (cnt++ >= SuiteToNoahImpedanceHelper.MaxTympanogramTests)
                     break;
 
                 var noahTest = new TympanogramTest_Type();
@@ -348,7 +348,7 @@ namespace ValbeLia.IxtadorSuite.Noah.Impedance
             var noahTests = new List<ReflexTest_Type>();
             // Where is evaluated lazily, once per item, against the list as it grows. Tests stop
             // being taken once more than 16 entries exist, so at most 17 are produced.
-            foreach (var test in suiteTests.Where(test => noahTests.Count <= 16))
+            foreach (var test in suiteTests.Where(test => noahTests.Count <= SuiteToNoahImpedanceHelper.MaxReflexTests))
             {
                 ReflexThresholdTympanometry selected = null;
                 ReflexThresholdTympanometry algorithmSelected = null;
@@ -408,7 +408,7 @@ namespace ValbeLia.IxtadorSuite.Noah.Impedance
             var noahTests = new List<ReflexTest_Type>();
             // The 16-entry check runs only once per screening test. All reflexes of an accepted
             // test are added, so the list can pass 17 entries.
-            foreach (var test in suiteTests.Where(test => noahTests.Count <= 16))
+            foreach (var test in suiteTests.Where(test => noahTests.Count <= SuiteToNoahImpedanceHelper.MaxReflexTests))
             {
                 foreach (var reflex in test.ScreeningReflexs)
                 {
@@ -561,7 +561,7 @@ namespace ValbeLia.IxtadorSuite.Noah.Impedance
             if (suiteTests.Count < 1) return null;
 
             var noahTests = new List<ReflexTest_Type>();
-            foreach (var test in suiteTests.Where(test => noahTests.Count <= 16))
+            foreach (var test in suiteTests.Where(test => noahTests.Count <= SuiteToNoahImpedanceHelper.MaxReflexTests))
             {
                 var noahTest = new ReflexTest_Type
                 {
@@ -790,7 +790,7 @@ namespace ValbeLia.IxtadorSuite.Noah.Impedance
             var pressures = new List<PressurePoint_Type>();
 
             // Always send 200 points or less
-            int step = SuiteToNoahImpedanceHelper.GetPointStepValue(test.XyPairs.Count(), 200);
+            int step = SuiteToNoahImpedanceHelper.GetPointStepValue(test.XyPairs.Count(), SuiteToNoahImpedanceHelper.MaxPressurePoints);
             List<XyPair> updatedPairs = new List<XyPair>();
             List<XyPair> pairs = new List<XyPair>(test.XyPairs);
             // The curve is thinned to every step-th point. For example, 600 points with a step of
@@ -816,7 +816,7 @@ namespace ValbeLia.IxtadorSuite.Noah.Impedance
             {
                 // Any points past 200 are dropped from the end. Markers inserted late in time are
                 // therefore the first to be lost.
-                if (pressures.Count >= 200)
+                if (pressures.Count >= SuiteToNoahImpedanceHelper.MaxPressurePoints)
                 {
                     // Safety net because I really really really want ECM to be able to deserialize this later.
                     break;
