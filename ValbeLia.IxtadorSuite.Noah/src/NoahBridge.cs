@@ -167,12 +167,12 @@ namespace ValbeLia.IxtadorSuite.Noah
             AudiogramFmt100DataType = new DataType {Code = AudiogramDataTypeCode, Format = 100, FormatExt = 0};
             AudiogramFmt200DataType = new DataType {Code = AudiogramDataTypeCode, Format = 200, FormatExt = 1};
             AudiogramFmt500DataType = new DataType {Code = AudiogramDataTypeCode, Format = 500, FormatExt = 3};
-            AudiogramFmt502DataType = new DataType {Code = AudiogramDataTypeCode, Format = 502, FormatExt = 4};
-            AudiogramMetadataFormat500DataType = new DataType {Code = AudiogramMetadataDataTypeCode, Format = 500, FormatExt = 0};
-            AudiogramJournalFmt100DataType = new DataType {Code = JournalDataTypeCode, Format = 100, FormatExt = 0};
-            TympanogramJournalFmt100DataType = new DataType {Code = JournalDataTypeCode, Format = 100, FormatExt = 1};
-            SessionJournalFmt100DataType = new DataType {Code = JournalDataTypeCode, Format = 100, FormatExt = 2};
-            ClinicalJournalFmt100DataType = new DataType {Code = JournalDataTypeCode, Format = 100, FormatExt = 3};
+            AudiogramFmt502DataType = new DataType {Code = AudiogramDataTypeCode, Format = CurrentAudiogramDataStandard, FormatExt = 4};
+            AudiogramMetadataFormat500DataType = new DataType {Code = AudiogramMetadataDataTypeCode, Format = CurrentAudiogramMetadataDataStandard, FormatExt = 0};
+            AudiogramJournalFmt100DataType = new DataType {Code = JournalDataTypeCode, Format = CurrentJournalDataStandard, FormatExt = 0};
+            TympanogramJournalFmt100DataType = new DataType {Code = JournalDataTypeCode, Format = CurrentJournalDataStandard, FormatExt = 1};
+            SessionJournalFmt100DataType = new DataType {Code = JournalDataTypeCode, Format = CurrentJournalDataStandard, FormatExt = 2};
+            ClinicalJournalFmt100DataType = new DataType {Code = JournalDataTypeCode, Format = CurrentJournalDataStandard, FormatExt = 3};
             // The older impedance formats only appear in the filter, so such actions are still
             // read and then converted to format 500.
             var impedanceLeftFmt100 = new DataType {Code = ImpedanceLeftDataTypeCode, Format = 100, FormatExt = 0};
