@@ -483,26 +483,26 @@ namespace ValbeLia.IxtadorSuite.Noah.Impedance
 
                         var list = new List<ReflexThresholdTympanometry>(diagnosticReflexes.Where(r => Equals(r.ProbeTone, growth.ProbeTone) && Equals(r.StimulusEarStatus, growth.StimulusEarStatus) && Equals(r.Activator, reflex.Activator)));
 
-                        ReflexThresholdTympanometry temp;
+                        ReflexThresholdTympanometry representativeReflex;
                         // The representative trace is the quietest intensity that produced a
                         // reflex. If there is none, the loudest tested intensity is used instead.
                         if (list.Any(r => Equals(r.ReflexResult, ReflexTestResults.Yes)))
                         {
-                            temp = list.Where(r => Equals(r.ReflexResult, ReflexTestResults.Yes)).OrderBy(r => r.SelectedTrace.Intensity).First();
+                            representativeReflex = list.Where(r => Equals(r.ReflexResult, ReflexTestResults.Yes)).OrderBy(r => r.SelectedTrace.Intensity).First();
                         }
                         else
                         {
-                            temp = list.OrderByDescending(r => r.SelectedTrace.Intensity).First();
+                            representativeReflex = list.OrderByDescending(r => r.SelectedTrace.Intensity).First();
                         }
 
-                        growth.ReflexResult = temp.ReflexResult;
-                        growth.Pressure = temp.Pressure;
-                        growth.ThresholdSeek = temp.ThresholdSeek;
+                        growth.ReflexResult = representativeReflex.ReflexResult;
+                        growth.Pressure = representativeReflex.Pressure;
+                        growth.ThresholdSeek = representativeReflex.ThresholdSeek;
 
                         growth.YAxisMinimum = Enumeration<YAxisScaleReflex>.DefaultValue.MinimumValue;
                         growth.YAxisMaximum = Enumeration<YAxisScaleReflex>.DefaultValue.MaximumValue;
 
-                        growth.AddReflex(temp);
+                        growth.AddReflex(representativeReflex);
                         reflexGrowths.Add(growth);
                     }
                 }
@@ -725,9 +725,9 @@ namespace ValbeLia.IxtadorSuite.Noah.Impedance
 
                 // The canal volume and curve points go through the helper's own compliance parser
                 // rather than the unit-aware conversion used elsewhere.
-                var f = noahTest.CanalVolume != null ? SuiteToNoahImpedanceHelper.GetCompliance(noahTest.CanalVolume.ComplianceValue) : null;
-                if (f != null)
-                    etf.EarCanalVolumeOrC1 = (double)f;
+                var canalVolume = noahTest.CanalVolume != null ? SuiteToNoahImpedanceHelper.GetCompliance(noahTest.CanalVolume.ComplianceValue) : null;
+                if (canalVolume != null)
+                    etf.EarCanalVolumeOrC1 = (double)canalVolume;
 
                 foreach (var compliance in noahTest.ComplianceCurve)
                 {
@@ -949,37 +949,37 @@ namespace ValbeLia.IxtadorSuite.Noah.Impedance
             // A component that fails to parse counts as 0 rather than rejecting the value, so only
             // its partner contributes to the magnitude.
             double val1 = 0;
-            if (value.ArgumentCompliance1 != null && ParseUtil.TryParseInt(value.ArgumentCompliance1, out var valalue1))
+            if (value.ArgumentCompliance1 != null && ParseUtil.TryParseInt(value.ArgumentCompliance1, out var argument1))
             {
-                var testEvaluation = SuiteToNoahImpedanceHelper.ComplianceUnitEnumToDivider(unit1);
+                var divider1 = SuiteToNoahImpedanceHelper.ComplianceUnitEnumToDivider(unit1);
                 // When the data came from this suite, a daPa unit is divided by 100 in place of
                 // the helper's usual divider for that unit.
                 if (checkIfFromIxtadorSuite && unit1.Equals(Unit_Type.DekaPascal))
                 {
-                    testEvaluation = 100;
+                    divider1 = 100;
                 }
 
-                val1 = valalue1 / (double)testEvaluation;
+                val1 = argument1 / (double)divider1;
             }
 
             double val2 = 0;
-            if (value.ArgumentCompliance2 != null && ParseUtil.TryParseInt(value.ArgumentCompliance2, out var value1))
+            if (value.ArgumentCompliance2 != null && ParseUtil.TryParseInt(value.ArgumentCompliance2, out var argument2))
             {
-                var testEvaluation1 = SuiteToNoahImpedanceHelper.ComplianceUnitEnumToDivider(unit2);
+                var divider2 = SuiteToNoahImpedanceHelper.ComplianceUnitEnumToDivider(unit2);
                 if (checkIfFromIxtadorSuite && unit2.Equals(Unit_Type.DekaPascal))
                 {
-                    testEvaluation1 = 100;
+                    divider2 = 100;
                 }
 
-                val2 = value1 / (double)testEvaluation1;
+                val2 = argument2 / (double)divider2;
             }
 
-            var i = 1;
+            var sign = 1;
             if (val1 < 0 || val2 < 0)
             {
                 if (needToKeepNegativeSign)
                 {
-                    i = -1;
+                    sign = -1;
                 }
             }
 
@@ -987,7 +987,7 @@ namespace ValbeLia.IxtadorSuite.Noah.Impedance
             // Example: components 3 and 4 after division give 5. The sign is lost unless
             // needToKeepNegativeSign is set and either component is negative, in which case the
             // magnitude is returned negated.
-            return Math.Sqrt(Math.Pow(val1, 2) + Math.Pow(val2, 2)) * i;
+            return Math.Sqrt(Math.Pow(val1, 2) + Math.Pow(val2, 2)) * sign;
         }
 
         private static double? CreateComplianceValue(ComplianceValue_Type value, Unit_Type unit1, Unit_Type unit2)
@@ -1003,15 +1003,15 @@ namespace ValbeLia.IxtadorSuite.Noah.Impedance
                 return null; // Malformed Compliance Value
 
             double val1 = 0;
-            if (value.ArgumentCompliance1 != null && ParseUtil.TryParseInt(value.ArgumentCompliance1, out var valalue1))
+            if (value.ArgumentCompliance1 != null && ParseUtil.TryParseInt(value.ArgumentCompliance1, out var argument1))
             {
-                val1 = valalue1 / (double)SuiteToNoahImpedanceHelper.ComplianceUnitEnumToDivider(type);
+                val1 = argument1 / (double)SuiteToNoahImpedanceHelper.ComplianceUnitEnumToDivider(type);
             }
 
             double val2 = 0;
-            if (ParseUtil.TryParseInt(value.ArgumentCompliance2, out var value1))
+            if (ParseUtil.TryParseInt(value.ArgumentCompliance2, out var argument2))
             {
-                val2 = value1 / (double)SuiteToNoahImpedanceHelper.ComplianceUnitEnumToDivider(type);
+                val2 = argument2 / (double)SuiteToNoahImpedanceHelper.ComplianceUnitEnumToDivider(type);
             }
 
             return val1 + val2;
