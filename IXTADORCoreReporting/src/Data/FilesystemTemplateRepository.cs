@@ -687,18 +687,18 @@ namespace ValbeLia.IxtadorCoreReporting.Data
 
         private IEnumerable<TemplateInfo> FetchAll()
         {
-            return this.GetRepositoryDirectory().Elements("TemplateRepository").Elements().Select(element => (TemplateInfo)TemplateInfoXml.Convert<TemplateInfo>(element));
+            return this.GetRepositoryDirectory().Elements("TemplateRepository").Elements().Select(element => TemplateInfoXml.Convert<TemplateInfo>(element));
         }
 
         private IEnumerable<TemplateInfo> FetchAllLocked()
         {
-            var infoList = this.GetRepositoryDirectory().Elements("TemplateRepository").Elements().Where(element => (string)element.Attribute(TemplateInfoXml.TypeMoniker) == "Locked").Select(element => (TemplateInfo)TemplateInfoXml.Convert<TemplateInfo>(element));
+            var infoList = this.GetRepositoryDirectory().Elements("TemplateRepository").Elements().Where(element => (string)element.Attribute(TemplateInfoXml.TypeMoniker) == "Locked").Select(element => TemplateInfoXml.Convert<TemplateInfo>(element));
             return infoList;
         }
 
         private IEnumerable<TemplateInfo> FetchAllUserDefined()
         {
-            var infoList = this.GetRepositoryDirectory().Elements("TemplateRepository").Elements().Where(element => (string)element.Attribute(TemplateInfoXml.TypeMoniker) == "UserDefined").Select(element => (TemplateInfo)TemplateInfoXml.Convert<TemplateInfo>(element));
+            var infoList = this.GetRepositoryDirectory().Elements("TemplateRepository").Elements().Where(element => (string)element.Attribute(TemplateInfoXml.TypeMoniker) == "UserDefined").Select(element => TemplateInfoXml.Convert<TemplateInfo>(element));
             return infoList;
         }
 
@@ -1224,7 +1224,7 @@ namespace ValbeLia.IxtadorCoreReporting.Data
             /// </summary>
             public XElement Convert()
             {
-                var element = (XElement)TemplateInfoXml.Convert(new XElement(ElementMoniker), this);
+                var element = TemplateInfoXml.Convert(new XElement(ElementMoniker), this);
 
                 // append the xml file name using the RepositoryIdMoniker; the file name comes from the name moniker, but the storage attribute is called Repository Id
                 var fileString = $"{element.Attribute(NameMoniker).Value}.xml";
@@ -1241,7 +1241,7 @@ namespace ValbeLia.IxtadorCoreReporting.Data
             {
                 var fileString = $"{element.Attribute(NameMoniker).Value}.xml";
                 element.SetAttributeValue(RepositoryIdMoniker, fileString);
-                return (TemplateDirectoryEntry)TemplateInfoXml.Convert<TemplateDirectoryEntry>(new TemplateDirectoryEntry(repositoryPath, fileString), element);
+                return TemplateInfoXml.Convert<TemplateDirectoryEntry>(new TemplateDirectoryEntry(repositoryPath, fileString), element);
             }
 
             /// <summary>

@@ -14,7 +14,7 @@ namespace ValbeLia.IxtadorCoreReporting.Views
 		#region DependencyProperties
 		public object ItemsSource
 		{
-			get { return (object)GetValue(ItemsSourceProperty); }
+			get { return GetValue(ItemsSourceProperty); }
 			set { SetValue(ItemsSourceProperty, value); }
 		}
 
