@@ -368,7 +368,7 @@ namespace ValbeLia.IxtadorCore.Framework
 
         public bool Choose<TResult>(string name, out TResult value) where TResult : Enumeration<TResult>
         {
-            return this.Choose(name, out value, s => (TResult)Enumeration<TResult>.Convert(s));
+            return this.Choose(name, out value, s => Enumeration<TResult>.Convert(s));
         }
 
         public bool Choose<TResult>(string name, out List<TResult> values)
