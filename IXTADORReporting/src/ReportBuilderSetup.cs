@@ -16,9 +16,7 @@ namespace ValbeLia.BrisaLor
         {
             PaperSize = configuration.PaperSize;
             LogoPath = configuration.LogoPath;
-            // The cast assumes the configuration also implements IAudiometryConfigurationBase and
-            // throws InvalidCastException when it does not.
-            IsGraphsFullyConnected = ((IAudiometryConfigurationBase)configuration).AreGraphsFullyConnected;
+            IsGraphsFullyConnected = configuration.AreGraphsFullyConnected;
             DisplayNormativeCurves = configuration.DisplayNormativeCurves;
             AllegroReflexPolarityOption = configuration.AllegroReflexPolarityOption;
         }

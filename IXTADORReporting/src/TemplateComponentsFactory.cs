@@ -26,7 +26,7 @@ namespace ValbeLia.BrisaLor
         /// </summary>
         public static FrameworkElement CreateComponentDragVisual(IReportComponentType componentType, ITemplate template)
         {
-            var configuration = new TemplateComponentConfiguration((ITemplateConfiguration)template.Configuration, componentType);
+            var configuration = new TemplateComponentConfiguration(template.Configuration, componentType);
             var viewModel = new TemplateComponentDragVisualViewModel(configuration, componentType);
 
             var componentContent = componentType.CreateReportComponentVisual(IxtadorCoreReporting.ReportingFactory.Instance.DesignTimeDataProvider);

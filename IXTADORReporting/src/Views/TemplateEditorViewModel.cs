@@ -1481,7 +1481,7 @@ namespace ValbeLia.BrisaLor.Views
             templateMarginsHolder.Dispose();
             templateMarginsHolder.Principal?.Dispose();
             templateEditorPropertyFactory.Dispose();
-            ((IDisposable)TemplateScaling).Dispose();
+            TemplateScaling.Dispose();
             templateNameProperty.Dispose();
             templateViewModelPropertyFactory.Dispose();
             isDefaultProperty.Dispose();

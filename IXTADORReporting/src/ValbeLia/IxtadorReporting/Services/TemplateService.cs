@@ -330,13 +330,13 @@ namespace ValbeLia.BrisaLor.Services
                 if (!this.templateManager.Save(newTemplate, newInfo))
                 {
                     // failure to save result in the new info no longer being needed.
-                    (newInfo as TemplateInfo).Dispose();
-                    (newTemplate as Template).Dispose();
+                    newInfo.Dispose();
+                    newTemplate.Dispose();
                     return false;
                 }
 
                 // update the state from the editor, before updating the editor to show the new template
-                this.SelectedTemplate = newTemplate as ITemplate;
+                this.SelectedTemplate = newTemplate;
                 // Replacing the selection disposes the template and info that the editor held
                 // before, unless they are the same instances.
                 this.SelectedTemplateInfo = newInfo;
@@ -566,7 +566,7 @@ namespace ValbeLia.BrisaLor.Services
             // if the template editor has not been previously shown, the
             // message box service owner would be null. Setting it to the
             // window reference as it is not null.
-            messageBoxService.Owner = (Window)this.templateEditorWindow;
+            messageBoxService.Owner = this.templateEditorWindow;
         }
 
         public event Action TemplateSelectedForMainScreenFileBrowse;
@@ -668,7 +668,7 @@ namespace ValbeLia.BrisaLor.Services
             // if the template editor has not been previously shown, the
             // message box service owner would be null. Setting it to the
             // window reference as it is not null.
-            messageBoxService.Owner = (Window)this.templateEditorWindow;
+            messageBoxService.Owner = this.templateEditorWindow;
         }
 
         private void CreateEditorWindow()
