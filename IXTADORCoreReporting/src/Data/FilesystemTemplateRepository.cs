@@ -92,8 +92,7 @@ namespace ValbeLia.IxtadorCoreReporting.Data
                 return this.FetchAllUserDefined();
             }
 
-            IEnumerable<TemplateInfo> infoList = new List<TemplateInfo>();
-            return infoList;
+            return new List<TemplateInfo>();
         }
 
         /// <summary>
@@ -692,14 +691,12 @@ namespace ValbeLia.IxtadorCoreReporting.Data
 
         private IEnumerable<TemplateInfo> FetchAllLocked()
         {
-            var infoList = this.GetRepositoryDirectory().Elements("TemplateRepository").Elements().Where(element => (string)element.Attribute(TemplateInfoXml.TypeMoniker) == "Locked").Select(element => TemplateInfoXml.Convert<TemplateInfo>(element));
-            return infoList;
+            return this.GetRepositoryDirectory().Elements("TemplateRepository").Elements().Where(element => (string)element.Attribute(TemplateInfoXml.TypeMoniker) == "Locked").Select(element => TemplateInfoXml.Convert<TemplateInfo>(element));
         }
 
         private IEnumerable<TemplateInfo> FetchAllUserDefined()
         {
-            var infoList = this.GetRepositoryDirectory().Elements("TemplateRepository").Elements().Where(element => (string)element.Attribute(TemplateInfoXml.TypeMoniker) == "UserDefined").Select(element => TemplateInfoXml.Convert<TemplateInfo>(element));
-            return infoList;
+            return this.GetRepositoryDirectory().Elements("TemplateRepository").Elements().Where(element => (string)element.Attribute(TemplateInfoXml.TypeMoniker) == "UserDefined").Select(element => TemplateInfoXml.Convert<TemplateInfo>(element));
         }
 
         private static XDocument CreateRepositoryDirectory()
@@ -1250,9 +1247,7 @@ namespace ValbeLia.IxtadorCoreReporting.Data
             /// </summary>
             private static string CreateUniqueFileName(string templateName)
             {
-                string name = $"{templateName}.xml";
-
-                return name;
+                return $"{templateName}.xml";
             }
         }
     }

@@ -430,8 +430,7 @@ namespace ValbeLia.IxtadorCoreReporting.Model
 
         private static DeserializerValueChooser<ITemplateComponent> CreateValueChooser(IObjectSource objectSource)
         {
-            var valueChooser = new DeserializerValueChooser<ITemplateComponent>(objectSource);
-            return valueChooser;
+            return new DeserializerValueChooser<ITemplateComponent>(objectSource);
         }
 
 
