@@ -216,8 +216,7 @@ namespace ValbeLia.IxtadorCoreReporting.Data
             // 1..n (max == count) does not match and is renumbered to the same values.
             if (!(min == MinimumZIndex && max == (MinimumZIndex + templateHeader.TemplateComponents.Count)))
             {
-                const int z_index = MinimumZIndex;
-                int j = z_index;
+                int j = MinimumZIndex;
 
                 // Assigns indices by collection order, not by previous ZIndex order; for example
                 // ZIndex 0,0,5 becomes 1,2,3, so any relative stacking encoded in the old values
@@ -254,8 +253,7 @@ namespace ValbeLia.IxtadorCoreReporting.Data
             // component list independently; every page starts again at 1.
             if (!(min == MinimumZIndex && max == (MinimumZIndex + pageTemplateComponents.Count)))
             {
-                const int z_index = MinimumZIndex;
-                int j = z_index;
+                int j = MinimumZIndex;
 
                 foreach (var item in pageTemplateComponents)
                 {
