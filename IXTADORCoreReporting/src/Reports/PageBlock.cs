@@ -74,7 +74,7 @@ namespace ValbeLia.IxtadorCoreReporting.Reports
 		{
 			// Scales a Letter width page to fit the given width, 96 units per inch; for example a
 			// width of 408 gives 408 / 816 = 0.5.
-			double scale = size.Width / (8.5 * 96);
+			double scale = size.Width / (8.5 * ReportUtil.UnitsPerInch);
 
 			PageViewModel pageViewModel = new PageViewModel(page, new TemplateComponentContainerViewModel(header, false, dataProvider), new TemplateComponentContainerViewModel(footer, false, dataProvider), configuration, true, dataProvider);
 			TemplatePageView pageView = new TemplatePageView() { DataContext = pageViewModel };
@@ -84,8 +84,8 @@ namespace ValbeLia.IxtadorCoreReporting.Reports
 
 			// The preview is always laid out at Letter size, 816 by 1056, whatever size was
 			// requested; only the transform scales it.
-			pageView.Measure(new Size(8.5 * 96, 11 * 96));
-			pageView.Arrange(new Rect(new Size(8.5 * 96, 11 * 96)));
+			pageView.Measure(new Size(8.5 * ReportUtil.UnitsPerInch, 11 * ReportUtil.UnitsPerInch));
+			pageView.Arrange(new Rect(new Size(8.5 * ReportUtil.UnitsPerInch, 11 * ReportUtil.UnitsPerInch)));
 			pageView.UpdateLayout();
 
 			InvalidateCharts(pageView);
