@@ -153,8 +153,8 @@ namespace ValbeLia.BrisaLor.Commands
                 if (container.ZIndex.Equals(maximumContainerIndex)) return;
                 foreach (object item in ((IContainerChild)container).ParentContainer.Items)
                 {
-                    var item2 = RadDiagram.ContainerGenerator.ContainerFromItem(item);
-                    if (!item2.Equals(container) && item2.ZIndex == nextIndex) item2.ZIndex -= 1;
+                    var sibling = RadDiagram.ContainerGenerator.ContainerFromItem(item);
+                    if (!sibling.Equals(container) && sibling.ZIndex == nextIndex) sibling.ZIndex -= 1;
                 }
             }
             // Raised last, so the neighbour lookup above still sees this shape at its old index.
@@ -180,8 +180,8 @@ namespace ValbeLia.BrisaLor.Commands
                 if (container.ZIndex.Equals(maximumContainerIndex)) return;
                 foreach (object item in ((IContainerChild)container).ParentContainer.Items)
                 {
-                    var item2 = RadDiagram.ContainerGenerator.ContainerFromItem(item);
-                    if (!item2.Equals(container) && item2.ZIndex >= currentIndex) item2.ZIndex -= 1;
+                    var sibling = RadDiagram.ContainerGenerator.ContainerFromItem(item);
+                    if (!sibling.Equals(container) && sibling.ZIndex >= currentIndex) sibling.ZIndex -= 1;
                 }
                 while (container.ZIndex < maximumContainerIndex) container.ZIndex += 1;
             }
@@ -207,8 +207,8 @@ namespace ValbeLia.BrisaLor.Commands
             {
                 foreach (object item in ((IContainerChild)container).ParentContainer.Items)
                 {
-                    var item2 = RadDiagram.ContainerGenerator.ContainerFromItem(item);
-                    if (!item2.Equals(container) && item2.ZIndex == container.ZIndex) item2.ZIndex += 1;
+                    var sibling = RadDiagram.ContainerGenerator.ContainerFromItem(item);
+                    if (!sibling.Equals(container) && sibling.ZIndex == container.ZIndex) sibling.ZIndex += 1;
                 }
             }
         }
@@ -231,8 +231,8 @@ namespace ValbeLia.BrisaLor.Commands
                 while (container.ZIndex > minimumIndex) container.ZIndex -= 1;
                 foreach (object item in ((IContainerChild)container).ParentContainer.Items)
                 {
-                    var item2 = RadDiagram.ContainerGenerator.ContainerFromItem(item);
-                    if (!item2.Equals(container) && item2.ZIndex <= currentIndex) item2.ZIndex += 1;
+                    var sibling = RadDiagram.ContainerGenerator.ContainerFromItem(item);
+                    if (!sibling.Equals(container) && sibling.ZIndex <= currentIndex) sibling.ZIndex += 1;
                 }
             }
         }
