@@ -32,8 +32,8 @@ namespace ValbeLia.BrisaLor.Commands
 
       foreach (var item in RadDiagram.SelectedItems)
       {
-        var x = RadDiagram.ContainerGenerator.ContainerFromItem(item);
-        if (x == null)
+        var container = RadDiagram.ContainerGenerator.ContainerFromItem(item);
+        if (container == null)
         {
           continue;
         }
@@ -41,29 +41,29 @@ namespace ValbeLia.BrisaLor.Commands
         switch (alignmentOption)
         {
           case AlignmentOptions.Left:
-            x.X = refItem.X;
+            container.X = refItem.X;
             break;
 
           case AlignmentOptions.Right:
             // Right edges match: with reference X 100, width 200 and item width 50, X becomes 250.
-            x.X = refItem.X + refItem.ActualWidth - x.ActualWidth;
+            container.X = refItem.X + refItem.ActualWidth - container.ActualWidth;
             break;
 
           case AlignmentOptions.Center:
             // Centres match: reference X 100, width 200, item width 50 gives X 175.
-            x.X = refItem.X + (refItem.ActualWidth / 2) - (x.ActualWidth / 2);
+            container.X = refItem.X + (refItem.ActualWidth / 2) - (container.ActualWidth / 2);
             break;
 
           case AlignmentOptions.Top:
-            x.Y = refItem.Y;
+            container.Y = refItem.Y;
             break;
 
           case AlignmentOptions.Bottom:
-            x.Y = refItem.Y + refItem.ActualHeight - x.ActualHeight;
+            container.Y = refItem.Y + refItem.ActualHeight - container.ActualHeight;
             break;
 
           case AlignmentOptions.Middle:
-            x.Y = refItem.Y + (refItem.ActualHeight / 2) - (x.ActualHeight / 2);
+            container.Y = refItem.Y + (refItem.ActualHeight / 2) - (container.ActualHeight / 2);
             break;
         }
       }
