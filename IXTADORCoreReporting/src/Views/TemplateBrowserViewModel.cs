@@ -497,8 +497,8 @@ namespace ValbeLia.IxtadorCoreReporting.Views
             var name = templateInfo.Name;
             // The copy gets a unique name, and its repository file name is that name plus ".xml".
             // For example, a unique name of "Sales (2)" gives the file "Sales (2).xml".
-            var n = templateManager.GetUniqueTemplateName((string)name);
-            var name2 = n + ".xml";
+            var uniqueName = templateManager.GetUniqueTemplateName((string)name);
+            var repositoryFileName = uniqueName + ".xml";
 
             var template = templateManager.GetTemplateFromInfo(templateInfo);
             if (template == null)
@@ -507,7 +507,7 @@ namespace ValbeLia.IxtadorCoreReporting.Views
                 return;
             }
 
-            template.Name = n;
+            template.Name = uniqueName;
             // A copy is always user-defined, so copying a locked template yields an editable one.
             template.Type = TemplateType.UserDefined;
             var guid = Guid.NewGuid();
@@ -519,11 +519,11 @@ namespace ValbeLia.IxtadorCoreReporting.Views
             {
                 if (!object.Equals(templateInfo.Type, TemplateType.Locked))
                 {
-                    var path = System.IO.Path.Combine(templateManager.ReportingConfiguration.TemplateRepositoryDirectoryPath, name2);
+                    var path = System.IO.Path.Combine(templateManager.ReportingConfiguration.TemplateRepositoryDirectoryPath, repositoryFileName);
                 }
                 else
                 {
-                    var path = System.IO.Path.Combine(templateManager.ReportingConfiguration.LockedTemplateRepositoryPath, name2);
+                    var path = System.IO.Path.Combine(templateManager.ReportingConfiguration.LockedTemplateRepositoryPath, repositoryFileName);
                 }
 
                 var templateUtil = new TemplateUtil(templateManager.ReportingConfiguration.TemplateRepositoryDirectoryPath,
@@ -536,13 +536,13 @@ namespace ValbeLia.IxtadorCoreReporting.Views
             var newInfo = new TemplateInfo
             {
                 EntityId = template.EntityId,
-                Name = new ShortText(n),
+                Name = new ShortText(uniqueName),
                 Type = TemplateType.UserDefined,
                 IsFavorite = false,
                 IsDefault = false,
 
                 PageCount = templateInfo.PageCount,
-                RepositoryId = name2,
+                RepositoryId = repositoryFileName,
                 Thumbnail = templateInfo.Thumbnail
             };
 
