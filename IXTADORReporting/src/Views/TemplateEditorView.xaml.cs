@@ -190,8 +190,8 @@ namespace ValbeLia.BrisaLor.Views
     /// </summary>
     private void FitWithinMargins(IShape shape)
     {
-      var r        = new Point(shape.Position.X, shape.Position.Y);
-      var contents = new Rect(r, new Size(shape.Width, shape.Height));
+      var position = new Point(shape.Position.X, shape.Position.Y);
+      var contents = new Rect(position, new Size(shape.Width, shape.Height));
 
       var newOffsetX = shape.Position.X;
       var newOffsetY = shape.Position.Y;
@@ -213,16 +213,16 @@ namespace ValbeLia.BrisaLor.Views
           if (!Equals(newOffsetY, shape.Position.Y) ||
               !Equals(newOffsetX, shape.Position.X))
           {
-            r        = new Point(newOffsetX, newOffsetY);
-            contents = new Rect(r, new Size(shape.Width, shape.Height));
+            position = new Point(newOffsetX, newOffsetY);
+            contents = new Rect(position, new Size(shape.Width, shape.Height));
           }
         }
       }
 
       // Runs even when the area is empty or already holds the shape, so it always decides the
       // final position and size.
-      RadDiagramPlacementService.Instance.Coerce(draggingService.AllowedArea, ref contents, ref r);
-      shape.Position = new Point(r.X, r.Y);
+      RadDiagramPlacementService.Instance.Coerce(draggingService.AllowedArea, ref contents, ref position);
+      shape.Position = new Point(position.X, position.Y);
       shape.Width    = contents.Width;
       shape.Height   = contents.Height;
     }
@@ -233,8 +233,8 @@ namespace ValbeLia.BrisaLor.Views
     /// </summary>
     private void FitWithinMargins(TemplateEditorNodeViewModel vm)
     {
-      Point r        = new Point(vm.Position.X, vm.Position.Y);
-      Rect  contents = new Rect(r, new Size(vm.Width, vm.Height));
+      Point position = new Point(vm.Position.X, vm.Position.Y);
+      Rect  contents = new Rect(position, new Size(vm.Width, vm.Height));
 
       var newOffsetX = vm.Position.X;
       var newOffsetY = vm.Position.Y;
@@ -256,16 +256,16 @@ namespace ValbeLia.BrisaLor.Views
           if (!Equals(newOffsetY, vm.Position.Y) ||
               !Equals(newOffsetX, vm.Position.X))
           {
-            r        = new Point(newOffsetX, newOffsetY);
-            contents = new Rect(r, new Size(vm.Width, vm.Height));
+            position = new Point(newOffsetX, newOffsetY);
+            contents = new Rect(position, new Size(vm.Width, vm.Height));
           }
         }
       }
 
-      RadDiagramPlacementService.Instance.Coerce(draggingService.AllowedArea, ref contents, ref r);
+      RadDiagramPlacementService.Instance.Coerce(draggingService.AllowedArea, ref contents, ref position);
 
-      if (!Equals(vm.Position, r))
-        vm.Position = new Point(r.X, r.Y);
+      if (!Equals(vm.Position, position))
+        vm.Position = new Point(position.X, position.Y);
 
       if (!Equals(vm.Width, contents.Width))
         vm.Width = contents.Width;
@@ -283,8 +283,8 @@ namespace ValbeLia.BrisaLor.Views
     {
       var newOffsetX = vm.Position.X;
       var newOffsetY = vm.Position.Y;
-      Point r        = new Point(vm.Position.X, vm.Position.Y);
-      Rect  contents = new Rect(r, new Size(vm.Width, vm.Height));
+      Point position = new Point(vm.Position.X, vm.Position.Y);
+      Rect  contents = new Rect(position, new Size(vm.Width, vm.Height));
 
       if (vm.IsHeader == true)
       {
@@ -305,13 +305,13 @@ namespace ValbeLia.BrisaLor.Views
             if (!Equals(newOffsetY, vm.Position.Y) ||
                 !Equals(newOffsetX, vm.Position.X))
             {
-              r        = new Point(newOffsetX, newOffsetY);
-              contents = new Rect(r, new Size(vm.Width, vm.Height));
+              position = new Point(newOffsetX, newOffsetY);
+              contents = new Rect(position, new Size(vm.Width, vm.Height));
             }
           }
         }
 
-        RadDiagramPlacementService.Instance.Coerce(headerRect, ref contents, ref r);
+        RadDiagramPlacementService.Instance.Coerce(headerRect, ref contents, ref position);
       }
       else
       {
@@ -333,17 +333,17 @@ namespace ValbeLia.BrisaLor.Views
             if (!Equals(newOffsetY, vm.Position.Y) ||
                 !Equals(newOffsetX, vm.Position.X))
             {
-              r        = new Point(newOffsetX, newOffsetY);
-              contents = new Rect(r, new Size(vm.Width, vm.Height));
+              position = new Point(newOffsetX, newOffsetY);
+              contents = new Rect(position, new Size(vm.Width, vm.Height));
             }
           }
         }
 
-        RadDiagramPlacementService.Instance.Coerce(footerRect, ref contents, ref r);
+        RadDiagramPlacementService.Instance.Coerce(footerRect, ref contents, ref position);
       }
 
-      if (!Equals(vm.Position, r))
-        vm.Position = new Point(r.X, r.Y);
+      if (!Equals(vm.Position, position))
+        vm.Position = new Point(position.X, position.Y);
 
       if (!Equals(vm.Width, contents.Width))
         vm.Width = contents.Width;
@@ -516,8 +516,8 @@ namespace ValbeLia.BrisaLor.Views
 
         if (sender is TemplateEditorContainerNodeViewModel containerVm)
         {
-          var r        = new Point(containerVm.Position.X, containerVm.Position.Y);
-          var contents = new Rect(r, new Size(containerVm.Width, containerVm.Height));
+          var position = new Point(containerVm.Position.X, containerVm.Position.Y);
+          var contents = new Rect(position, new Size(containerVm.Width, containerVm.Height));
 
           if (containerVm.IsHeader != true)
           {
