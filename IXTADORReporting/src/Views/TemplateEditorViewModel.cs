@@ -1212,14 +1212,14 @@ namespace ValbeLia.BrisaLor.Views
         {
             CloseTemplate(() =>
                           {
-                              OpenTemplate2();
+                              BrowseTemplatesToOpen();
                           },
                           () =>
                           {
                           });
         }
 
-        private void OpenTemplate2()
+        private void BrowseTemplatesToOpen()
         {
             TemplateService.BrowseTemplatesFromTemplateEditor(true, false, null);
         }
