@@ -106,7 +106,7 @@ namespace ValbeLia.IxtadorCore.Framework
         {
             if (obj == null) return 1;
 
-            if (obj is Enumeration<TEnumeration> otherScru) return CompareTo(otherScru);
+            if (obj is Enumeration<TEnumeration> otherEnumeration) return CompareTo(otherEnumeration);
 
             throw new ArgumentException(ExceptionMessage);
         }
