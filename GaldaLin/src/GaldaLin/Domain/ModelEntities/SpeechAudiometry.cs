@@ -304,7 +304,7 @@ namespace ValbeLia.GaldaLin.Domain.ModelEntities
             }
 
             ReferenceComparer<SpeechAudiometryDetail> comparer = new ReferenceComparer<SpeechAudiometryDetail>();
-            bool flag = false;
+            bool anyAdded = false;
             List<SpeechAudiometryDetail> tmp = ObjectUtil.Clone(speechAudiometryDetailsProperty.Value);
             foreach (SpeechAudiometryDetail speechAudiometryDetail in speechAudiometryDetails)
             {
@@ -313,7 +313,7 @@ namespace ValbeLia.GaldaLin.Domain.ModelEntities
                     continue;
                 }
 
-                flag = true;
+                anyAdded = true;
 
                 // Copied into a local so the delegate captures this iteration's detail.
                 SpeechAudiometryDetail detail = speechAudiometryDetail;
@@ -329,7 +329,7 @@ namespace ValbeLia.GaldaLin.Domain.ModelEntities
 
             // The property is assigned only when something new was added, so an empty input or one
             // made only of already present instances leaves the change state untouched.
-            if(flag)
+            if(anyAdded)
             {
                 speechAudiometryDetailsProperty.Value = tmp;
             }
