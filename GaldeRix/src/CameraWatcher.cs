@@ -125,7 +125,7 @@ namespace ValbeLia.GaldeRix
 		/// </summary>
 		public List<CameraProperties> ActiveCameras()
 		{
-			var iteratorCameraProperties = new List<CameraProperties>();
+			var activeCameras = new List<CameraProperties>();
 
 			using (var managementObjectSearcher = new ManagementObjectSearcher(cameraQuery))
 			{
@@ -143,11 +143,11 @@ namespace ValbeLia.GaldeRix
 						SystemCreationClassName = managementBaseObject["SystemCreationClassName"]?.ToString(), SystemName = managementBaseObject["SystemName"]?.ToString()
 					};
 
-					iteratorCameraProperties.Add(currentActiveCamera);
+					activeCameras.Add(currentActiveCamera);
 				}
 			}
 
-			return iteratorCameraProperties;
+			return activeCameras;
 		}
 
 		/// <summary>
