@@ -79,21 +79,21 @@ namespace ValbeLia.IxtadorCore.Reflection
             foreach (var p in this)
             {
                 var value = p.PropertyInfo.GetValue(Instance);
-                var oTheObject = lst.FirstOrDefault(x => x.PropertyInfo.Name == p.PropertyInfo.Name);
-                if (oTheObject == null)
+                var otherProperty = lst.FirstOrDefault(x => x.PropertyInfo.Name == p.PropertyInfo.Name);
+                if (otherProperty == null)
                     //The values don't exist in the other object.  This doesn't mean the properties don't exist.
                     dict.Add(p.PropertyInfo.Name, "Property Missing");
                 else
                 {
-                    var value2 = oTheObject.PropertyInfo.GetValue(lst.Instance);
+                    var otherValue = otherProperty.PropertyInfo.GetValue(lst.Instance);
                     // This != compares references, so boxed values always differ here and the
                     // ToString check decides. For example, two boxed 5s both give "5" and add no
                     // entry.
-                    if (value != value2)
-                        if (value != null && value2 != null)
+                    if (value != otherValue)
+                        if (value != null && otherValue != null)
                         {
-                            if (value.ToString() != value2.ToString()
-                                || (value.ToString() == value.GetType().ToString() && !SameContents(value, value2)))
+                            if (value.ToString() != otherValue.ToString()
+                                || (value.ToString() == value.GetType().ToString() && !SameContents(value, otherValue)))
                                 dict.Add(p.PropertyInfo.Name, "Value Change");
                         }
                         else
