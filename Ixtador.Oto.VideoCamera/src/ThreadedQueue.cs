@@ -167,9 +167,9 @@ namespace Ixtador.Oto.VideoCamera
                 }
                 else
                 {
-                    var dropablefr = baseQueue.Count(x => x.MayDropFrame);
-                    var fr = baseQueue.Count;
-                    if (dropablefr < 2)
+                    var droppableCount = baseQueue.Count(x => x.MayDropFrame);
+                    var queuedCount = baseQueue.Count;
+                    if (droppableCount < 2)
                     {
                         baseQueue.Enqueue(item);
                         return;
@@ -177,7 +177,7 @@ namespace Ixtador.Oto.VideoCamera
                     else
                     {
                         Trace.WriteLine(IxtadorCameraLogType.Info, "FrameQueue: dropping queued frames");
-                        if(dropablefr == fr)
+                        if(droppableCount == queuedCount)
                         {
                             baseQueue.Clear();
                             baseQueue.Enqueue(item);
@@ -185,9 +185,9 @@ namespace Ixtador.Oto.VideoCamera
                         else
                         {
                             // Kept items stay in their original order ahead of the new item.
-                            var faststuffList = baseQueue.Where(x => !x.MayDropFrame).ToList();
+                            var keptItems = baseQueue.Where(x => !x.MayDropFrame).ToList();
                             baseQueue.Clear();
-                            faststuffList.ForEach(x => baseQueue.Enqueue(x));
+                            keptItems.ForEach(x => baseQueue.Enqueue(x));
                             baseQueue.Enqueue(item);
                         }
                     }    
