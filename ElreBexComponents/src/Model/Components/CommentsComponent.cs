@@ -93,11 +93,11 @@ namespace ValbeLia.ElreBex.Model.Components
                     richTextBox.Document = document;
 
                     // Measure and fit document to available size or less
-                    var size2 = new Size(initialSize.Width, initialSize.Height);
+                    var firstPageSize = new Size(initialSize.Width, initialSize.Height);
                     // Measured at initialSize so caret locations match the first page.
-                    richTextBox.Document.SectionDefaultPageSize = size2;
-                    richTextBox.Document.Measure(new SizeF(size2));
-                    richTextBox.Document.Arrange(new RectangleF(PointF.Empty, new SizeF(size2)));
+                    richTextBox.Document.SectionDefaultPageSize = firstPageSize;
+                    richTextBox.Document.Measure(new SizeF(firstPageSize));
+                    richTextBox.Document.Arrange(new RectangleF(PointF.Empty, new SizeF(firstPageSize)));
 
                     DocumentPosition position = richTextBox.Document.CaretPosition;
                     position.MoveToFirstPositionInDocument();
@@ -177,13 +177,13 @@ namespace ValbeLia.ElreBex.Model.Components
 
                     position.MoveToFirstPositionInDocument();
 
-                    var mnmHeight = maximumSize.Height;
+                    var maximumHeight = maximumSize.Height;
                     var endOfDoc = false;
 
                     while (!endOfDoc)
                     {
                         // Advances to the first inline whose line no longer ends above the page height.
-                        while ((position.Location.Y + (position.GetCurrentSpanBox()?.DesiredTextSize.Height ?? 0)) < mnmHeight)
+                        while ((position.Location.Y + (position.GetCurrentSpanBox()?.DesiredTextSize.Height ?? 0)) < maximumHeight)
                         {
                             if (!position.MoveToNextInline())
                             {
@@ -205,10 +205,10 @@ namespace ValbeLia.ElreBex.Model.Components
                             // Keeps a full copy of the remaining text, because the deletion below
                             // cuts the current document down to one page.
                             var exportString2 = rtfFormatProvider.Export(richTextBox.Document);
-                            RadDocument document2 = rtfFormatProvider.Import(exportString2);
+                            RadDocument remainingDocument = rtfFormatProvider.Import(exportString2);
 
                             // Y where this page ends, used to find the same place in the copy.
-                            var wasPosition = position.Location.Y;
+                            var pageEndY = position.Location.Y;
 
                             // Deletes from the first inline that does not fit to the end, so only
                             // this page's text is exported.
@@ -221,12 +221,12 @@ namespace ValbeLia.ElreBex.Model.Components
                             pageCount++;
                             // The copy is laid out again so its positions can be compared with the
                             // Y saved before the deletion.
-                            richTextBox.Document = document2;
+                            richTextBox.Document = remainingDocument;
                             richTextBox.Document.SectionDefaultPageSize = maximumSize;
                             richTextBox.Document.Measure(new SizeF(maximumSize));
                             richTextBox.Document.Arrange(new RectangleF(PointF.Empty, new SizeF(maximumSize)));
 
-                            var doc3Pos = new DocumentPosition(richTextBox.Document);
+                            var copyPosition = new DocumentPosition(richTextBox.Document);
 
                             position = new DocumentPosition(richTextBox.Document);
 
@@ -238,9 +238,9 @@ namespace ValbeLia.ElreBex.Model.Components
 
                             // Finds the first inline at or below the old page end and never moves
                             // past the last line.
-                            while (doc3Pos.Location.Y < wasPosition && doc3Pos.Location.Y < documentEnd.Location.Y)
+                            while (copyPosition.Location.Y < pageEndY && copyPosition.Location.Y < documentEnd.Location.Y)
                             {
-                                if (!doc3Pos.MoveToNextInline())
+                                if (!copyPosition.MoveToNextInline())
                                 {
                                     break;
                                 }
@@ -249,7 +249,7 @@ namespace ValbeLia.ElreBex.Model.Components
                             // Removes the text already exported, so the next pass starts with the
                             // following page.
                             richTextBox.Document.Selection.SetSelectionStart(position);
-                            richTextBox.Document.Selection.AddSelectionEnd(doc3Pos);
+                            richTextBox.Document.Selection.AddSelectionEnd(copyPosition);
                             richTextBox.Delete(false);
 
                             position = new DocumentPosition(richTextBox.Document);
