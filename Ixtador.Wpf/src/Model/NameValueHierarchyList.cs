@@ -27,12 +27,12 @@ namespace Ixtador.Wpf.Model
         /// </summary>
         public NameValuePairList ToNameValuePairList()
         {
-            var l = new NameValuePairList();
+            var pairs = new NameValuePairList();
             foreach (var item in this)
             {
-                l.Add(new NameValuePair(item));
+                pairs.Add(new NameValuePair(item));
             }
-            return l;
+            return pairs;
         }
 
         /// <summary>

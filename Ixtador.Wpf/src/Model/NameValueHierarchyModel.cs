@@ -368,20 +368,20 @@ namespace Ixtador.Wpf.Model
         {
             lock (_serializeLock)
             {
-                NameValueHierarchyModel nvp;
+                NameValueHierarchyModel model;
 
                 // A missing file yields the default tree instead of an error. The caller cannot
                 // tell the two results apart.
                 if (file.Exists)
                 {
-                    nvp = XmlDeserializer.ObjectFromFile(typeof(NameValueHierarchyModel), file) as NameValueHierarchyModel;
+                    model = XmlDeserializer.ObjectFromFile(typeof(NameValueHierarchyModel), file) as NameValueHierarchyModel;
                 }
                 else
                 {
-                    nvp = new NameValueHierarchyModel(true);
+                    model = new NameValueHierarchyModel(true);
                 }
 
-                return nvp;
+                return model;
             }
         }
 

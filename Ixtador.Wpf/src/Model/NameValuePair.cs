@@ -122,14 +122,14 @@ namespace Ixtador.Wpf.Model
         {
             get
             {
-                return local;
+                return objectValue;
             }
             set
             {
                 // Reference comparison on object: a boxed number equal to the current one still
                 // counts as a change and raises the event.
-                if (local == value) { return; }
-                local = value;
+                if (objectValue == value) { return; }
+                objectValue = value;
                 RaisePropertyChanged("Value");
             }
         }
@@ -240,7 +240,7 @@ namespace Ixtador.Wpf.Model
         string name;
         string displayName;
         string typeName;
-        object local;
+        object objectValue;
         bool isSelected;
         bool isEnabled;
         /// <summary>
