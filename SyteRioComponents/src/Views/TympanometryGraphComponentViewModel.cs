@@ -363,15 +363,15 @@ namespace ValbeLia.SyteRio.Views
                     }
                 }
 
-                ValbeLia.IxtadorCore.Domain.Model.OnOff status2 = ValbeLia.IxtadorCore.Domain.Model.OnOff.Off;
+                ValbeLia.IxtadorCore.Domain.Model.OnOff baselineStatus = ValbeLia.IxtadorCore.Domain.Model.OnOff.Off;
                 if (Equals(ValbeLia.IxtadorTympanometry.Domain.Model.AdmittanceStatus.Y, status))
                 {
                     // admittanceStatus with baseline status
-                    status2 = tmList.Any((ValbeLia.IxtadorTympanometry.Domain.ModelEntities.DiagnosticTympanometry x) => Equals(x.BaselineStatus, ValbeLia.IxtadorCore.Domain.Model.OnOff.On)) ? ValbeLia.IxtadorCore.Domain.Model.OnOff.On : ValbeLia.IxtadorCore.Domain.Model.OnOff.Off;
+                    baselineStatus = tmList.Any((ValbeLia.IxtadorTympanometry.Domain.ModelEntities.DiagnosticTympanometry x) => Equals(x.BaselineStatus, ValbeLia.IxtadorCore.Domain.Model.OnOff.On)) ? ValbeLia.IxtadorCore.Domain.Model.OnOff.On : ValbeLia.IxtadorCore.Domain.Model.OnOff.Off;
                     // Only a Y status gets a suffix. It is "tm" if any test has its baseline
                     // status On, and "a" otherwise. For example, Y with one baseline On gives
                     // "Ytm".
-                    return string.Format(Equals(ValbeLia.IxtadorCore.Domain.Model.OnOff.On, status2) ? "{0}tm" : "{0}a", status);
+                    return string.Format(Equals(ValbeLia.IxtadorCore.Domain.Model.OnOff.On, baselineStatus) ? "{0}tm" : "{0}a", status);
                 }
 
                 // Any status other than Y is shown bare, with no suffix.
@@ -380,7 +380,7 @@ namespace ValbeLia.SyteRio.Views
             else if (Equals(configuration.Layout, Ear.Both) && tmList.Count == 2)
             {
                 // get seperate status        
-                ValbeLia.IxtadorTympanometry.Domain.Model.AdmittanceStatus rightStaus = tmList[0].AdmittanceStatus;
+                ValbeLia.IxtadorTympanometry.Domain.Model.AdmittanceStatus rightStatus = tmList[0].AdmittanceStatus;
                 // Index 0 is read as the right ear and index 1 as the left. This depends on the
                 // order in which FindTests, or the wide-band step above, filled the list.
                 ValbeLia.IxtadorTympanometry.Domain.Model.AdmittanceStatus leftStatus = tmList[1].AdmittanceStatus;
@@ -389,32 +389,32 @@ namespace ValbeLia.SyteRio.Views
 
                 // When both ears share a status, the ranking below gives back that same status.
                 // The label then uses the baseline of either ear for the suffix.
-                if (Equals(rightStaus, leftStatus))
+                if (Equals(rightStatus, leftStatus))
                 {
                     if (!tmList.Any((ValbeLia.IxtadorTympanometry.Domain.ModelEntities.DiagnosticTympanometry x) => Equals(x.AdmittanceStatus, ValbeLia.IxtadorTympanometry.Domain.Model.AdmittanceStatus.Y)))
                     {
                         if (tmList.Any((ValbeLia.IxtadorTympanometry.Domain.ModelEntities.DiagnosticTympanometry x) => Equals(x.AdmittanceStatus, ValbeLia.IxtadorTympanometry.Domain.Model.AdmittanceStatus.B)))
                         {
-                            rightStaus = ValbeLia.IxtadorTympanometry.Domain.Model.AdmittanceStatus.B;
+                            rightStatus = ValbeLia.IxtadorTympanometry.Domain.Model.AdmittanceStatus.B;
                         }
                         else if (tmList.Any((ValbeLia.IxtadorTympanometry.Domain.ModelEntities.DiagnosticTympanometry x) => Equals(x.AdmittanceStatus, ValbeLia.IxtadorTympanometry.Domain.Model.AdmittanceStatus.G)))
                         {
-                            rightStaus = ValbeLia.IxtadorTympanometry.Domain.Model.AdmittanceStatus.G;
+                            rightStatus = ValbeLia.IxtadorTympanometry.Domain.Model.AdmittanceStatus.G;
                         }
                         else if (tmList.Any((ValbeLia.IxtadorTympanometry.Domain.ModelEntities.DiagnosticTympanometry x) => Equals(x.AdmittanceStatus, ValbeLia.IxtadorTympanometry.Domain.Model.AdmittanceStatus.Bg)))
                         {
-                            rightStaus = ValbeLia.IxtadorTympanometry.Domain.Model.AdmittanceStatus.Bg;
+                            rightStatus = ValbeLia.IxtadorTympanometry.Domain.Model.AdmittanceStatus.Bg;
                         }
                     }
 
-                    if (Equals(ValbeLia.IxtadorTympanometry.Domain.Model.AdmittanceStatus.Y, rightStaus))
+                    if (Equals(ValbeLia.IxtadorTympanometry.Domain.Model.AdmittanceStatus.Y, rightStatus))
                     {
                         // admittance status with baseline status
                         ValbeLia.IxtadorCore.Domain.Model.OnOff state = tmList.Any((ValbeLia.IxtadorTympanometry.Domain.ModelEntities.DiagnosticTympanometry x) => Equals(x.BaselineStatus, ValbeLia.IxtadorCore.Domain.Model.OnOff.On)) ? ValbeLia.IxtadorCore.Domain.Model.OnOff.On : ValbeLia.IxtadorCore.Domain.Model.OnOff.Off;
-                        return string.Format(Equals(ValbeLia.IxtadorCore.Domain.Model.OnOff.On, state) ? "{0}tm" : "{0}a", rightStaus);
+                        return string.Format(Equals(ValbeLia.IxtadorCore.Domain.Model.OnOff.On, state) ? "{0}tm" : "{0}a", rightStatus);
                     }
 
-                    return rightStaus?.ToString() ?? string.Empty;
+                    return rightStatus?.ToString() ?? string.Empty;
                 }
                 else
                 {
@@ -422,19 +422,19 @@ namespace ValbeLia.SyteRio.Views
                     // in the order Y, B, G, Bg. For example, right G and left B give "B". If
                     // neither status is in the ranking, the result stays at the default of Y.
                     ValbeLia.IxtadorTympanometry.Domain.Model.AdmittanceStatus status = ValbeLia.IxtadorTympanometry.Domain.Model.AdmittanceStatus.Y;
-                    if (Equals(rightStaus, ValbeLia.IxtadorTympanometry.Domain.Model.AdmittanceStatus.Y) || Equals(leftStatus, ValbeLia.IxtadorTympanometry.Domain.Model.AdmittanceStatus.Y))
+                    if (Equals(rightStatus, ValbeLia.IxtadorTympanometry.Domain.Model.AdmittanceStatus.Y) || Equals(leftStatus, ValbeLia.IxtadorTympanometry.Domain.Model.AdmittanceStatus.Y))
                     {
                         status = ValbeLia.IxtadorTympanometry.Domain.Model.AdmittanceStatus.Y;
                     }
-                    else if (Equals(rightStaus, ValbeLia.IxtadorTympanometry.Domain.Model.AdmittanceStatus.B) || Equals(leftStatus, ValbeLia.IxtadorTympanometry.Domain.Model.AdmittanceStatus.B))
+                    else if (Equals(rightStatus, ValbeLia.IxtadorTympanometry.Domain.Model.AdmittanceStatus.B) || Equals(leftStatus, ValbeLia.IxtadorTympanometry.Domain.Model.AdmittanceStatus.B))
                     {
                         status = ValbeLia.IxtadorTympanometry.Domain.Model.AdmittanceStatus.B;
                     }
-                    else if (Equals(rightStaus, ValbeLia.IxtadorTympanometry.Domain.Model.AdmittanceStatus.G) || Equals(leftStatus, ValbeLia.IxtadorTympanometry.Domain.Model.AdmittanceStatus.G))
+                    else if (Equals(rightStatus, ValbeLia.IxtadorTympanometry.Domain.Model.AdmittanceStatus.G) || Equals(leftStatus, ValbeLia.IxtadorTympanometry.Domain.Model.AdmittanceStatus.G))
                     {
                         status = ValbeLia.IxtadorTympanometry.Domain.Model.AdmittanceStatus.G;
                     }
-                    else if (Equals(rightStaus, ValbeLia.IxtadorTympanometry.Domain.Model.AdmittanceStatus.Bg) || Equals(leftStatus, ValbeLia.IxtadorTympanometry.Domain.Model.AdmittanceStatus.Bg))
+                    else if (Equals(rightStatus, ValbeLia.IxtadorTympanometry.Domain.Model.AdmittanceStatus.Bg) || Equals(leftStatus, ValbeLia.IxtadorTympanometry.Domain.Model.AdmittanceStatus.Bg))
                     {
                         status = ValbeLia.IxtadorTympanometry.Domain.Model.AdmittanceStatus.Bg;
                     }

@@ -49,13 +49,13 @@ namespace ValbeLia.SyteRio.Model.Components
 
             // A wide-band source is converted through the TympanometryGraphConfiguration
             // constructor that takes its configuration.
-            var source1 = other as WideBandTympanometryGraphComponent;
+            var wideBandSource = other as WideBandTympanometryGraphComponent;
             if (source != null)
             {
                 Initialize(new DelegateValueChooser<ITympanometryGraphComponent>(new Initializer { Configuration = new TympanometryGraphConfiguration(source.Configuration) } ));
             }
-            else if (source1 != null)
-                Initialize(new DelegateValueChooser<ITympanometryGraphComponent>(new Initializer() { Configuration = new TympanometryGraphConfiguration(source1.Configuration) }));
+            else if (wideBandSource != null)
+                Initialize(new DelegateValueChooser<ITympanometryGraphComponent>(new Initializer() { Configuration = new TympanometryGraphConfiguration(wideBandSource.Configuration) }));
         }
 
         public TympanometryGraphComponent(IObjectSource objectSource) : this(new DeserializerValueChooser<ITympanometryGraphComponent>(objectSource))
