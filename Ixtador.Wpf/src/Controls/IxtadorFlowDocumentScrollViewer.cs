@@ -19,7 +19,7 @@ namespace Ixtador.Wpf.Controls
             {
                 if (scrollViewer == null)
                 {
-                    DependencyObject obj = (DependencyObject)this;
+                    DependencyObject obj = this;
                     do
                     {
                         if (VisualTreeHelper.GetChildrenCount(obj) > 0)
