@@ -65,8 +65,7 @@ namespace ValbeLia.IxtadorOAEScreener.ModelEntity
 		{
 			// The clone goes through the dated constructor, so its CreationDate is cut to
 			// midnight. IsTeTest is copied, but entityId is not.
-			var test = new OaeTestGroup(Protocol, CreationDate, (string)InstrumentSerialNumber) { IsTeTest = IsTeTest };
-			return test;
+			return new OaeTestGroup(Protocol, CreationDate, (string)InstrumentSerialNumber) { IsTeTest = IsTeTest };
 		}
 
 		public override bool IsSameKind(IKind other)
