@@ -156,8 +156,7 @@ namespace ValbeLia.SyteRio.Views
         /// <returns>Delta view model</returns>
         private static MultiHzReportDeltaViewModel CreateDeltaViewModel(MultiHzDeltaGraphConfiguration configuration, IDataProvider dataProvider)
         {
-            MultiHzReportDeltaViewModel viewModel = new MultiHzReportDeltaViewModel(configuration,  dataProvider);
-            return viewModel;
+            return new MultiHzReportDeltaViewModel(configuration,  dataProvider);
         }
 
         public override void Dispose()

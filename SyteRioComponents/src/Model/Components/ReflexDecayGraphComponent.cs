@@ -114,9 +114,7 @@ namespace ValbeLia.SyteRio.Model.Components
 
       // The view model receives the same configuration instance, not a copy, so edits made to this
       // component show in it.
-      var viewModel = new ReflexDecayGraphComponentViewModel(configuration, dataProvider, reflexGraphSize, designMode);
-
-      return viewModel;
+      return new ReflexDecayGraphComponentViewModel(configuration, dataProvider, reflexGraphSize, designMode);
     }
 
     /// <summary> Creates the configuration view model. </summary>
@@ -125,8 +123,7 @@ namespace ValbeLia.SyteRio.Model.Components
     {
       // The configuration view model edits the live configuration, which is how user changes reach
       // change tracking and saving.
-      var viewModel = new ComponentConfigurationViewModel(configuration);
-      return viewModel;
+      return new ComponentConfigurationViewModel(configuration);
     }
 
     #endregion

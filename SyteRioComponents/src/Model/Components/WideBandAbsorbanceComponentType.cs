@@ -30,9 +30,7 @@ namespace ValbeLia.SyteRio.Model.Components
         {
             var viewModel = new WideBandAbsorbanceComponentViewModel(new WideBandGraphConfiguration(WideBandSubTestType.Absorbance), dataProvider);
             // The wideband view model is hosted in the tympanometry component view.
-            var view = new TympanometryComponentView { Content = viewModel };
-
-            return view;
+            return new TympanometryComponentView { Content = viewModel };
         };
 
         /// <summary>

@@ -30,9 +30,7 @@ namespace ValbeLia.SyteRio.Model.Components
         {
             var viewModel = new WideBandWBTComponentViewModel(new WideBandGraphConfiguration(WideBandSubTestType.WBT), dataProvider);
             // The wideband view model is shown inside the tympanometry component view.
-            var view = new TympanometryComponentView { Content = viewModel };
-
-            return view;
+            return new TympanometryComponentView { Content = viewModel };
         };
 
         /// <summary>
