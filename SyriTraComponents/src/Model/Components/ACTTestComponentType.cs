@@ -34,11 +34,10 @@ namespace ValbeLia.SyriTra.Model.Components
             componentVisualFactory = (dataProvider) =>
             {
                 var componentViewModel = new ACTTestComponentViewModel(new IxtadorSuiteCore.Configuration.ACTTestConfiguration(), dataProvider);
-                var result = new AudiometryComponentView()
+                return new AudiometryComponentView()
                 {
                     Content = componentViewModel
                 };
-                return result;
             };
         }
     }

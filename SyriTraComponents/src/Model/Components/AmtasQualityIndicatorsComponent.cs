@@ -90,17 +90,13 @@ namespace ValbeLia.SyriTra.Model.Components
         {
             // Unlike the other components, this one keeps no view models. Each call returns a new
             // one that the caller owns and must dispose, since Dispose here does nothing.
-            var viewModel = new AmtasQualityIndicatorsComponentViewModel(this.configuration, dataProvider);
-
-            return viewModel;
+            return new AmtasQualityIndicatorsComponentViewModel(this.configuration, dataProvider);
         }
 
         public override IReportComponentConfigurationViewModel CreateReportComponentConfigurationViewModel()
         {
             // Not kept either, so its disposal also falls to the caller.
-            var viewModel = new ComponentConfigurationViewModel(this.configuration);
-
-            return viewModel;
+            return new ComponentConfigurationViewModel(this.configuration);
         }
         #region ISerializable Members
         public override void Serialize(ISerializer serializer)

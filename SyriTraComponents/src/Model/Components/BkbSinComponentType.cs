@@ -25,11 +25,10 @@ namespace ValbeLia.SyriTra.Model.Components
             componentVisualFactory = (dataProvider) =>
             {
                 var componentViewModel = new BkbSinComponentViewModel(new IxtadorSuiteCore.Configuration.BkbSinConfiguration(), dataProvider);
-                var result = new AudiometryComponentView()
+                return new AudiometryComponentView()
                 {
                     Content = componentViewModel
                 };
-                return result;
             };
         }
     }

@@ -25,11 +25,10 @@ namespace ValbeLia.SyriTra.Model.Components
             componentVisualFactory = (dataProvider) =>
             {
                 var componentViewModel = new QuickSinComponentViewModel(new IxtadorSuiteCore.Configuration.QuickSinConfiguration(), dataProvider);
-                var result = new AudiometryComponentView()
+                return new AudiometryComponentView()
                 {
                     Content = componentViewModel
                 };
-                return result;
             };
         }
     }
