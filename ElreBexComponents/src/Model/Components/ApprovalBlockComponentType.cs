@@ -24,9 +24,7 @@ namespace ValbeLia.ElreBex.Model.Components
             componentVisualFactory = dataProvider =>
             {
                 var stack = new ApprovalBlockViewModel(null, new ApprovalBlockConfiguration(), dataProvider);
-                var componentView = new GeneralComponentView { Content = stack };
-
-                return componentView;
+                return new GeneralComponentView { Content = stack };
             };
         }
 
