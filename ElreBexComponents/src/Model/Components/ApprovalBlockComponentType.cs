@@ -23,8 +23,8 @@ namespace ValbeLia.ElreBex.Model.Components
         {
             componentVisualFactory = dataProvider =>
             {
-                var stack = new ApprovalBlockViewModel(null, new ApprovalBlockConfiguration(), dataProvider);
-                return new GeneralComponentView { Content = stack };
+                var viewModel = new ApprovalBlockViewModel(null, new ApprovalBlockConfiguration(), dataProvider);
+                return new GeneralComponentView { Content = viewModel };
             };
         }
 
