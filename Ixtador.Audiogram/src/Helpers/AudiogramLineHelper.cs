@@ -36,10 +36,9 @@ namespace Ixtador.Audiogram.Helpers
 
             // Both ears use the overlaid query so that the two ears' points are placed together; a
             // single ear uses the per-ear query. The out value is discarded in both cases.
-            var linePositions = earSide == EarSide.Both
-                                    ? QueryComponent.GetLinePositionsForOverlaidCharting(test, lowestFrequency, highestFrequency, allowMaskedUnmaskedCohabit, out _).ToList()
-                                    : QueryComponent.GetLinePositionsForCharting2(test, earSide, lowestFrequency, highestFrequency, allowMaskedUnmaskedCohabit, out _).ToList();
-            return linePositions;
+            return earSide == EarSide.Both
+                       ? QueryComponent.GetLinePositionsForOverlaidCharting(test, lowestFrequency, highestFrequency, allowMaskedUnmaskedCohabit, out _).ToList()
+                       : QueryComponent.GetLinePositionsForCharting2(test, earSide, lowestFrequency, highestFrequency, allowMaskedUnmaskedCohabit, out _).ToList();
         }
 
         #endregion

@@ -30,11 +30,9 @@ namespace Ixtador.Audiogram.Helpers
 
             // Both bounds are inclusive, so a point sitting exactly on the lowest or highest
             // frequency is kept.
-            List<AudTonePointRecord> maskingPoints = QueryComponent.GetAllVisibleMaskedPointsFromPureToneTest(pureToneTest)
+            return QueryComponent.GetAllVisibleMaskedPointsFromPureToneTest(pureToneTest)
                 .Where(x => x.StimulusFrequency >= lowestFrequency && x.StimulusFrequency <= highestFrequency)
                 .ToList();
-
-            return maskingPoints;
         }
 
         /// <summary>
