@@ -65,13 +65,13 @@ namespace ValbeLia.ElreBex.Views
 
             // Five units are taken off the width before layout, so lines wrap a little earlier
             // than the full width and the measured height errs on the tall side.
-            var subtract = new Size(fitSize.Width - 5, fitSize.Height);
-            incomingRichText.Document.SectionDefaultPageSize = subtract;
-            incomingRichText.Document.Measure(new SizeF(subtract));
-            incomingRichText.Document.Arrange(new RectangleF(PointF.Empty, new SizeF(subtract)));
+            var actualSize = new Size(fitSize.Width - 5, fitSize.Height);
+            incomingRichText.Document.SectionDefaultPageSize = actualSize;
+            incomingRichText.Document.Measure(new SizeF(actualSize));
+            incomingRichText.Document.Arrange(new RectangleF(PointF.Empty, new SizeF(actualSize)));
             var start = incomingRichText.Document.CaretPosition;
             start.MoveToFirstPositionInDocument();
-            var maxHeight = subtract.Height;
+            var maxHeight = actualSize.Height;
             // Walks forward until an inline's bottom (top plus text height) reaches the limit, or
             // the document ends.
             while (start.Location.Y + (start.GetCurrentSpanBox()?.DesiredTextSize.Height ?? 0) < maxHeight)
