@@ -127,8 +127,7 @@ namespace ZALNERO.Atlas.Adapter.Listener
           var dr = cmd.ExecuteReader();
           if (dr.HasRows)
           {
-            var result = DataReaderToList<TEntity>(dr).FirstOrDefault();
-            return result;
+            return DataReaderToList<TEntity>(dr).FirstOrDefault();
           }
         }
       }

@@ -127,8 +127,7 @@ namespace ValbeLia.GalvoTor.Facades.TympStar
         {
             // Record type has no fixed width; a value of 10 or more makes the header one character
             // longer.
-            var message = $"{StarOfRecord}{this.recordType}{this.mySequencNumber:D2}";
-            return message;
+            return $"{StarOfRecord}{this.recordType}{this.mySequencNumber:D2}";
         }
 
         protected static string AddTail(string message)
@@ -166,8 +165,7 @@ namespace ValbeLia.GalvoTor.Facades.TympStar
         public static string FormatToLength<T>(T value, int totalLength, char filler = ' ')
         {
             var stringValue = value.ToString();
-            var result = stringValue.PadLeft(totalLength, filler).Substring(0, totalLength);
-            return result;
+            return stringValue.PadLeft(totalLength, filler).Substring(0, totalLength);
         }
         public static string FormatPadRight(string value, int totalLengtih)
         {

@@ -104,12 +104,10 @@ namespace IXTADOR.RemoteAudFramework.RemoteCommands.Commands.CommandUtil
 
         private Signal CreateSignal(XElement ele)
         {
-            var signalCommand= new Signal()
+            return new Signal()
             {
                 SignalType = this.GetSignalType(ele.FirstAttribute.Value)
             };
-
-            return signalCommand;
         }
 
         private ITransducerCommand CreateTransducer(XElement ele)
