@@ -1645,20 +1645,20 @@ namespace ValbeLia.SpiritDeviceConnector.Instruments.DeviceConnection
                 switch (this.Instrument)
                 {
                     // Legacy Audiometer
-                    case (int)Instruments.AudioStarPro:
-                    case (int)Instruments.AudioStarProPlus:
+                    case Instruments.AudioStarPro:
+                    case Instruments.AudioStarProPlus:
                         fileName = "AudioStarPatientList";
                         break;
 
                     // Legacy Typmanometer
-                    case (int)Instruments.TympStar:
-                    case (int)Instruments.TympStarPlus:
+                    case Instruments.TympStar:
+                    case Instruments.TympStarPlus:
                         fileName = "TympStarPatientList";
                         break;
 
                     // Legacy Pello
-                    case (int)Instruments.Pello:
-                    case (int)Instruments.DdPello:
+                    case Instruments.Pello:
+                    case Instruments.DdPello:
                         fileName = "PelloPatientList";
                         break;
 

@@ -404,7 +404,7 @@ namespace IXTADOR.RemoteAudFramework.RemoteCommands
                 if (deviceManager.DeviceSource.IxtadorSecureCommunication.IsSecureCommEnabled)
                 {
                     logger.Debug("Secure communications: Remote Aud wants patient info, need to decrypt data from device.");
-                    patientData = deviceManager.DeviceSource.AesDecrypt.Invoke(((DeviceSource)deviceManager.DeviceSource).Instrument, patientData);
+                    patientData = deviceManager.DeviceSource.AesDecrypt.Invoke(deviceManager.DeviceSource.Instrument, patientData);
                 }
 
                 // An empty or missing patient record adds no reply, so the query returns nothing
@@ -479,7 +479,7 @@ namespace IXTADOR.RemoteAudFramework.RemoteCommands
         private EarSide ConvertDeviceRouting(EarSide channelRouting, Transducer ixtadorTransducer1)
         {
             // On a Spirit3, RadioEar1 is reported as Left whatever the stored routing is.
-            if (ixtadorTransducer1 == Transducer.RadioEar1 && ((DeviceSource) deviceManager.DeviceSource).DeviceInformation.Instrument == (int) InstrumentType.Spirit3)
+            if (ixtadorTransducer1 == Transducer.RadioEar1 && deviceManager.DeviceSource.DeviceInformation.Instrument == (int) InstrumentType.Spirit3)
             {
                 return EarSide.Left;
             }
@@ -509,7 +509,7 @@ namespace IXTADOR.RemoteAudFramework.RemoteCommands
                 if (deviceManager.DeviceSource.IxtadorSecureCommunication.IsSecureCommEnabled)
                 {
                     logger.Debug("Secure communications: Remote Aud sends patient info to device, need to encrypt data.");
-                    patientData = deviceManager.DeviceSource.AesEncrypt.Invoke(((DeviceSource)deviceManager.DeviceSource).Instrument, patientData);
+                    patientData = deviceManager.DeviceSource.AesEncrypt.Invoke(deviceManager.DeviceSource.Instrument, patientData);
                 }
 
                 DeviceManager.RemoteAud.UpdateSessionData(patientData);
@@ -551,7 +551,7 @@ namespace IXTADOR.RemoteAudFramework.RemoteCommands
 
             // Instruments numbered above Spirit3 keep wave files on the SD card; Spirit3 and lower
             // use the storage card path.
-            var waveFolder = ((DeviceSource)DeviceManager.DeviceSource).DeviceInformation.Instrument > (int)InstrumentType.Spirit3 ? "\\SD\\Wavefiles" : "\\Storage Card\\Wavefiles";
+            var waveFolder = DeviceManager.DeviceSource.DeviceInformation.Instrument > (int)InstrumentType.Spirit3 ? "\\SD\\Wavefiles" : "\\Storage Card\\Wavefiles";
             var wordPath = Path.Combine(waveFolder, waveFile.cd, waveFile.wordList);
             // A ".wav" extension is added only when the word lacks one, in any letter case: "W12"
             // becomes "W12.wav" and "W12.WAV" is kept as it is.

@@ -19,15 +19,13 @@ namespace IXTADOR.RemoteAudFramework.RemoteCommands.Commands
 
         public TransducerListCommand(IDeviceManager manager)
         {
-            // Assumes the device source is a DeviceSource; any other type throws an
-            // InvalidCastException.
-            this.instrument = ((DeviceSource)manager.DeviceSource).DeviceInformation.Instrument;
+            this.instrument = manager.DeviceSource.DeviceInformation.Instrument;
             this.hasHF = manager.IsHighFreqCalibrated;
         }
 
         public void AddTransducer(Transducer transducer)
         {
-            if (instrument == (int)Instrument.AudVred)
+            if (instrument == Instrument.AudVred)
             {
                 if (transducer == Transducer.AC && hasHF)
                 {
