@@ -483,7 +483,7 @@ namespace AudLogic
         /*/
         *
         * UpdateMaxIntensities
-        * Bugtec 151: The maximum intensity of the channels is now calculated/updated directly in the method 
+        * The maximum intensity of the channels is now calculated/updated directly in the method 
         * UpdateMaxIntensities instead in the method CalculateMaxLevelChannel1/CalculateMaxLevelChannel2
         * 
         * */
@@ -493,7 +493,7 @@ namespace AudLogic
         /*
          * CalculateMaxLevelChannel1
          * CalculateMaxLevelChannel2
-         * Bugtec 151: Both methods shouldn't do anything anymore, maximum intensity-logic
+         * Both methods shouldn't do anything anymore, maximum intensity-logic
          * will be done in UpdateMaxIntensities. These methods heancefort are useless
          * but we still need them for overridings
          * ->
@@ -504,7 +504,7 @@ namespace AudLogic
         /*
         * CalculateMaxLevelChannel1
         * CalculateMaxLevelChannel2
-        * Bugtec 151: Both methods shouldn't do anything anymore, maximum intensity-logic
+        * Both methods shouldn't do anything anymore, maximum intensity-logic
         * will be done in UpdateMaxIntensities. These methods heancefort are useless
         * but we still need them for overridings
         * <--
