@@ -106,9 +106,9 @@ namespace ZALNERO.Atlas.Adapter.Listener
       }
       else
       {
-        var e1 = new DatabaseChangeEventArgs<TEntity> {Result = GetCurrent(), ContinueListening = true};
-        OnChanged(e1);
-        if (e1.ContinueListening)
+        var changeEvent = new DatabaseChangeEventArgs<TEntity> {Result = GetCurrent(), ContinueListening = true};
+        OnChanged(changeEvent);
+        if (changeEvent.ContinueListening)
         {
           RegisterNotification();
         }
@@ -161,17 +161,17 @@ namespace ZALNERO.Atlas.Adapter.Listener
         foreach (var p in t.GetType().GetProperties().Select(p => p))
         {
           // See if the current property has the Column attribute.
-          var a = p.GetCustomAttributes(typeof(ColumnAttribute), true);
-          if (a.Length == 0) continue;
+          var attributes = p.GetCustomAttributes(typeof(ColumnAttribute), true);
+          if (attributes.Length == 0) continue;
           // if so get the column attribute.
           try
           {
-            var c = (ColumnAttribute)a[0];
+            var column = (ColumnAttribute)attributes[0];
             // Check to make sure the current column has a value in the datasource.
-            if ((dr[c.Name] != null) && (dr[c.Name] != DBNull.Value))
+            if ((dr[column.Name] != null) && (dr[column.Name] != DBNull.Value))
             {
               // Set the value of the property. We didn't have to worry if the columns were out of order this way.
-              p.SetValue(t, dr[c.Name], null);
+              p.SetValue(t, dr[column.Name], null);
             }
           }
           catch (IndexOutOfRangeException)
