@@ -385,17 +385,17 @@ namespace AudLogic
             // The filter order matters. Equivalent free field is dropped before the new output is
             // set, and raised only after it is set. The filter is therefore never active on a
             // transducer or signal that does not support it.
-            var efsutl = DetermineEffFilterSupport(value, inputChannel);
+            var effFilterSupported = DetermineEffFilterSupport(value, inputChannel);
 
             //quad
-            if (!efsutl && vChannel.FilterType == FilterType.PureEquivalentFreeField)
+            if (!effFilterSupported && vChannel.FilterType == FilterType.PureEquivalentFreeField)
                 vChannel.FilterType = FilterType.Pure;
 
             //set a new output
             vChannel.HardwareChannel1.Output = newOutput;
 
             // equivalent filter
-            if (efsutl && vChannel.FilterType != FilterType.PureEquivalentFreeField)
+            if (effFilterSupported && vChannel.FilterType != FilterType.PureEquivalentFreeField)
                 vChannel.FilterType = FilterType.PureEquivalentFreeField;
 
             // The maximum is recomputed for the new transducer before the level is re-applied, so
@@ -452,10 +452,10 @@ namespace AudLogic
         private void SetInputChannel(InputChannel value, OutputChannel outputChannel, IVirtualChannel vChannel,
             Channel currentChannel)
         {
-            var efsutl = DetermineEffFilterSupport(outputChannel, value);
+            var effFilterSupported = DetermineEffFilterSupport(outputChannel, value);
 
             //quad
-            if (!efsutl && vChannel.FilterType == FilterType.PureEquivalentFreeField)
+            if (!effFilterSupported && vChannel.FilterType == FilterType.PureEquivalentFreeField)
                 vChannel.FilterType = FilterType.Pure;
 
             // The signal type depends on the ear side of the current output, so changing the
@@ -463,7 +463,7 @@ namespace AudLogic
             vChannel.SignalType = value.GetAsSignalType(outputChannel.GetEarSide());
 
             // equivalent filter
-            if (efsutl && vChannel.FilterType != FilterType.PureEquivalentFreeField)
+            if (effFilterSupported && vChannel.FilterType != FilterType.PureEquivalentFreeField)
                 vChannel.FilterType = FilterType.PureEquivalentFreeField;
 
             UpdateMaxIntensities(currentChannel);
