@@ -38,10 +38,10 @@ namespace IXTADOR.RemoteAudFramework.RemoteCommands
         private ICommandInvoker commandInvoker;
         private IEventAggregator eventAggregator;
 
-        public CommandQueue(string xsd, IEventAggregator eventa, bool res, IDeviceManager deviceManager)
+        public CommandQueue(string xsd, IEventAggregator eventAggregator, bool res, IDeviceManager deviceManager)
         {
-            this.commandInvoker = new CommandInvoker(xsd, eventa, deviceManager, res);
-            this.eventAggregator = eventa;
+            this.commandInvoker = new CommandInvoker(xsd, eventAggregator, deviceManager, res);
+            this.eventAggregator = eventAggregator;
             this.commandInvoker.DeviceManager = deviceManager;
             continueProcessing = true;
             this.commandProcesser = new Thread(this.ExecuteCommands) { Name = $"IXTADORExecuteCommandsThread" };
