@@ -1110,10 +1110,10 @@ namespace ValbeLia.SpiritDeviceConnector.Instruments.DeviceConnection
                 return 1;            // Device is not available
             }
 
-            string tempString = string.Empty;
+            string sessionGuid = string.Empty;
 
             log.Info(@"Method Call: PcRequestSessionTransfer(...)");
-            int flagError = this.ixtadorDataTransfer.PcRequestSessionTransfer(ref tempString);
+            int flagError = this.ixtadorDataTransfer.PcRequestSessionTransfer(ref sessionGuid);
             log.Info(@"Method Return: PcRequestSessionTransfer(...)");
 
             if (flagError == (int)PcRequestSessionTransferErrors.PcSessionTransferPcOk)
@@ -1123,9 +1123,9 @@ namespace ValbeLia.SpiritDeviceConnector.Instruments.DeviceConnection
                     Task task = Task.Factory.StartNew(() =>
                     {
                         log.Info(@"Method Call: GetSessionFile(...)");
-                        XElement session = this.GetSessionFile(this.transferDirectory, tempString);
+                        XElement session = this.GetSessionFile(this.transferDirectory, sessionGuid);
                         log.Info(@"Method Return: GetSessionFile(...)");
-                        this.ixtadorDataTransfer.PcTransferComplete(tempString);
+                        this.ixtadorDataTransfer.PcTransferComplete(sessionGuid);
                         // A null session from GetSessionFile makes this throw. Wait rethrows it as
                         // an AggregateException, which is logged and rethrown to the caller.
                         this.SessionXml = session.ToString();
