@@ -133,18 +133,18 @@ namespace ValbeLia.Instruments.Audiometers.Norrinix.Messages.Output
             // now accumulate pressure values from the peak point on down, using the Slow index to 
             // determine the rate of accumulation to the left of the peak, and the Fast index, the rate to the right of
             // the peak
-            Pressure tempPressure = this.peakPressureField.Value ?? new Pressure(0);
+            Pressure currentPressure = this.peakPressureField.Value ?? new Pressure(0);
             // A -400 peak pressure with the peak at the first sample is rewritten to 200 on the
             // message. The curve is then built from 200 at the peak.
-            if (tempPressure.Value == -400 && peakComplianceIndex == 0)
+            if (currentPressure.Value == -400 && peakComplianceIndex == 0)
             {
                 this.peakPressureField.Value = new Pressure(200);
-                tempPressure = new Pressure(200);
+                currentPressure = new Pressure(200);
             }
 
             // The peak sample anchors the pressure axis, and every other point is stepped outward
             // from it.
-            this.measurementPoints[peakComplianceIndex].Pressure = tempPressure;
+            this.measurementPoints[peakComplianceIndex].Pressure = currentPressure;
 
             int slowIndexValue = this.slowIndexField.Value;
             // A value of 255 means no slow index was given; using the peak index makes every point
@@ -159,13 +159,13 @@ namespace ValbeLia.Instruments.Audiometers.Norrinix.Messages.Output
             // 3, 6, 18, 30, 42.
             for (var i = peakComplianceIndex - 1; i > -1; i--)
             {
-                tempPressure = new Pressure(tempPressure.Value + (i <= slowIndexValue ? 12 : 3));
-                this.measurementPoints[i].Pressure = tempPressure;
+                currentPressure = new Pressure(currentPressure.Value + (i <= slowIndexValue ? 12 : 3));
+                this.measurementPoints[i].Pressure = currentPressure;
             }
 
             // The right-hand walk restarts from the peak field, which may hold the 200 written
             // above; the peak point used the same value in that case.
-            tempPressure = this.peakPressureField.Value ?? new Pressure(0);
+            currentPressure = this.peakPressureField.Value ?? new Pressure(0);
             int fastIndexValue = this.fastIndexField.Value;
             // A value of 255 means no fast index was given; using the peak index makes every point
             // to the right step by 12.
@@ -179,8 +179,8 @@ namespace ValbeLia.Instruments.Audiometers.Norrinix.Messages.Output
             // -18.
             for (var i = peakComplianceIndex + 1; i < numberOfVolumeReadingsDelivered; i++)
             {
-                tempPressure = new Pressure(tempPressure.Value - (i <= fastIndexValue ? 3 : 12));
-                this.measurementPoints[i].Pressure = tempPressure;
+                currentPressure = new Pressure(currentPressure.Value - (i <= fastIndexValue ? 3 : 12));
+                this.measurementPoints[i].Pressure = currentPressure;
             }
         }
 

@@ -51,9 +51,9 @@ namespace ValbeLia.Instruments.Audiometers.Norrinix.Messages.Output.Encoders
             Transducer transducer = value.Transducer ?? Transducer.Phone;
             // Ear takes the low two bits (1 for left, 2 for right), inserts add 4 and auto hearing
             // level adds 8. For example, right ear with inserts and auto gives 0x0E.
-            int ans = (ear == Ear.Left ? 0x1 : 0x2) + (transducer == Transducer.Insert ? 0x4 : 0x0) + (value.IsAutoHearingLevelActive ? 0x8 : 0x0);
+            int valueToEncode = (ear == Ear.Left ? 0x1 : 0x2) + (transducer == Transducer.Insert ? 0x4 : 0x0) + (value.IsAutoHearingLevelActive ? 0x8 : 0x0);
 
-            Encoder.Encode(textWriter, ans);
+            Encoder.Encode(textWriter, valueToEncode);
         }
 
         /// <summary>
