@@ -583,14 +583,14 @@ namespace ValbeLia.GalvoTor.PublicInterface
         public List<LanmeDex> GetConnectedInstruments()
         {
             var ret = GetConnectedInstrumentsEx(0);
-            var gsiret = new List<LanmeDex>();
+            var connectedInstruments = new List<LanmeDex>();
 
             foreach (var val in ret)
             {
-                gsiret.Add(IxtadorInstrumentConstants.ToIxtadorInstrumentEnum(val));
+                connectedInstruments.Add(IxtadorInstrumentConstants.ToIxtadorInstrumentEnum(val));
             }
 
-            return gsiret;
+            return connectedInstruments;
         }
 
         /// <summary>

@@ -415,7 +415,7 @@ namespace ValbeLia.GalvoTor.Facades.Beldevia
 
             if (highFrequency == null) return;
 
-            foreach (var tempEarsideValue in new[] { EarsideLeftValue, EarsideRightValue })
+            foreach (var earsideValue in new[] { EarsideLeftValue, EarsideRightValue })
             {
                 foreach (var conductionType in new []{ AirConductionValue, FreeFieldConductionValue, BoneConductionValue })
                 {
@@ -423,14 +423,14 @@ namespace ValbeLia.GalvoTor.Facades.Beldevia
                     // turn. Element(...).Value is read without null checks, so a tone missing any
                     // of these children throws.
                     var toneTypes = highFrequency.Descendants(AudiostarXmlNamespace + ToneMoniker)
-                        .Where(tone => (tone.Element(AudiostarXmlNamespace + EarsideMoniker).Value == tempEarsideValue || tone.Element(AudiostarXmlNamespace + EarsideMoniker).Value == EarsideBothValue)
+                        .Where(tone => (tone.Element(AudiostarXmlNamespace + EarsideMoniker).Value == earsideValue || tone.Element(AudiostarXmlNamespace + EarsideMoniker).Value == EarsideBothValue)
                                        && tone.Element(AudiostarXmlNamespace + "ConductionTypes").Value == conductionType
                                        && tone.Element(AudiostarXmlNamespace + "MeasurementType").Value == "HL"
                                        && tone.Element(AudiostarXmlNamespace + "THCondidtion").Value == "Unaided")
                         .Select(tone => tone.Elements(AudiostarXmlNamespace + "TonePoint"));
                     if (!toneTypes.Any()) continue;
 
-                    var testBattery = tempEarsideValue == EarsideLeftValue ? testBatteryDataMessage.LeftEarTestBattery : testBatteryDataMessage.RightEarTestBattery;
+                    var testBattery = earsideValue == EarsideLeftValue ? testBatteryDataMessage.LeftEarTestBattery : testBatteryDataMessage.RightEarTestBattery;
 
                     foreach (var tonePoints in toneTypes)
                     {
@@ -513,12 +513,12 @@ namespace ValbeLia.GalvoTor.Facades.Beldevia
 
             var capturedLowFrequency = false;
 
-            foreach (var tempEarsideValue in new[] { EarsideLeftValue, EarsideRightValue })
+            foreach (var earsideValue in new[] { EarsideLeftValue, EarsideRightValue })
             {
                 foreach (var conductionType in new[] { AirConductionValue, FreeFieldConductionValue, BoneConductionValue })
                 {
                     var toneTypes = pureTone.Descendants(AudiostarXmlNamespace + ToneMoniker)
-                        .Where(tone => (tone.Element(AudiostarXmlNamespace + EarsideMoniker).Value == tempEarsideValue || tone.Element(AudiostarXmlNamespace + EarsideMoniker).Value == EarsideBothValue)
+                        .Where(tone => (tone.Element(AudiostarXmlNamespace + EarsideMoniker).Value == earsideValue || tone.Element(AudiostarXmlNamespace + EarsideMoniker).Value == EarsideBothValue)
                                        && tone.Element(AudiostarXmlNamespace + "ConductionTypes").Value == conductionType
                                        && tone.Element(AudiostarXmlNamespace + "MeasurementType").Value == "HL"
                                        && tone.Element(AudiostarXmlNamespace + "SignalTypeMasking").Value != "TEN_Noise"
@@ -526,7 +526,7 @@ namespace ValbeLia.GalvoTor.Facades.Beldevia
                         .Select(tone => tone.Elements(AudiostarXmlNamespace + "TonePoint"));
                     if (!toneTypes.Any()) continue;
 
-                    var testBattery = tempEarsideValue == EarsideLeftValue ? testBatteryDataMessage.LeftEarTestBattery : testBatteryDataMessage.RightEarTestBattery;
+                    var testBattery = earsideValue == EarsideLeftValue ? testBatteryDataMessage.LeftEarTestBattery : testBatteryDataMessage.RightEarTestBattery;
 
                     foreach (var tonePoints in toneTypes)
                     {

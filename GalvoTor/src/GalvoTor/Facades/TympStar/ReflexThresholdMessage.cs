@@ -67,9 +67,9 @@ namespace ValbeLia.GalvoTor.Facades.TympStar
                 return;
             }
 
-            var tmpData = reflexGroup.Items.FirstOrDefault();
+            var firstItem = reflexGroup.Items.FirstOrDefault();
 
-            if (tmpData == null)
+            if (firstItem == null)
             {
                 return;
             }
@@ -78,10 +78,10 @@ namespace ValbeLia.GalvoTor.Facades.TympStar
             // Falls back to '\0' when the admittance has no entry in the mapper.
             this.admittanceStatus = TympStarMessageBase.AdmittanceMapper.Where(tuple => Equals(tuple.Item1, admittance))
                 .Select(tuple => tuple.Item2).FirstOrDefault();
-            this.stimulusEarStatus = tmpData.StimulusEar;
+            this.stimulusEarStatus = firstItem.StimulusEar;
             this.timing = reflexGroup.ReflexTiming;
-            this.onTime = tmpData.OnTime;
-            this.offtime = tmpData.OffTime;
+            this.onTime = firstItem.OnTime;
+            this.offtime = firstItem.OffTime;
 
             this.thresholdSeek = reflexGroup.ThresholdSeek;
             this.minimumChange = reflexGroup.ThresholdLevel;
@@ -122,7 +122,7 @@ namespace ValbeLia.GalvoTor.Facades.TympStar
                 this.stopdBHL = 110;
             }
 
-            this.activatorStimulus = tmpData.Stimulus;
+            this.activatorStimulus = firstItem.Stimulus;
             this.clickRate = reflexGroup.ClickRate;
             if (this.clickRate < 50.0)
             {
@@ -134,7 +134,7 @@ namespace ValbeLia.GalvoTor.Facades.TympStar
                 this.clickRate = 300.0;
             }
 
-            this.pressure = tmpData.Pressure;
+            this.pressure = firstItem.Pressure;
             // An external activator is flagged with intensity unit '2'; every other stimulus gets
             // '0'.
             this.intensityUnit = this.activatorStimulus.EqualsOneOf(Stimulus.External) ? '2' : '0';
@@ -145,10 +145,10 @@ namespace ValbeLia.GalvoTor.Facades.TympStar
             // test, so the seventh item is still included.
             foreach (var reflexData in reflexGroup.Items)
             {
-                var tmpPoints = PointConverters.ConvertPoitsToList(reflexData.Peak);
+                var peakPoints = PointConverters.ConvertPoitsToList(reflexData.Peak);
 
                 var intensity = reflexData.IntensityLevel;
-                foreach (var point in tmpPoints.Select(PointConverters.ToReflexPoint).Where(p => p != null))
+                foreach (var point in peakPoints.Select(PointConverters.ToReflexPoint).Where(p => p != null))
                 {
                     // Each point is stored with the intensity of the item it came from, so one
                     // item can add several points at the same intensity.
@@ -341,8 +341,8 @@ namespace ValbeLia.GalvoTor.Facades.TympStar
 
             foreach (var dataG in reflexData)
             {
-                var temp = new ReflexThresholdMessage(client, dataG);
-                commonQue.Add(temp);
+                var message = new ReflexThresholdMessage(client, dataG);
+                commonQue.Add(message);
             }
 
             return commonQue;

@@ -49,8 +49,8 @@ namespace ValbeLia.GalvoTor.Facades.TympStar
                 case Gradient.TympWidth: gradientStatus = '1'; break;
                 case Gradient.Ratio: gradientStatus = '2'; break;
             }
-            var firstverview = firstDataGroup.Items.FirstOrDefault();
-            var ecv = firstverview == null ? 0 : firstverview.Volume;
+            var firstItem = firstDataGroup.Items.FirstOrDefault();
+            var ecv = firstItem == null ? 0 : firstItem.Volume;
             // The volume is scaled by 1000 and truncated into a 6-character field. For example,
             // 1.25 becomes 1250.
             ecvCi = FormatToLength((int)(ecv * 1000), 6, ' ');
@@ -81,7 +81,7 @@ namespace ValbeLia.GalvoTor.Facades.TympStar
                     break;
             }
 
-            if (firstverview != null && firstDataGroup.Items.Any())
+            if (firstItem != null && firstDataGroup.Items.Any())
             {
                 var maxCount = firstDataGroup.Items.Count();
                 var admittance = firstDataGroup.Admittance;
