@@ -124,20 +124,20 @@ namespace ValbeLia.GalvoTor.Facades.TympStar
 		{
 			if (lastTestNumber < '9')
 			{
-				return (char)++lastTestNumber;
+				return ++lastTestNumber;
 			}
 
 			if (lastTestNumber == '9')
 			{
-				return (char)(lastTestNumber = 'A');
+				return lastTestNumber = 'A';
 			}
 
 			if (lastTestNumber < 'Q')
 			{
-				return (char)++lastTestNumber;
+				return ++lastTestNumber;
 			}
 
-			return (char)(lastTestNumber = '1');
+			return lastTestNumber = '1';
 		}
 
 		#endregion
