@@ -236,7 +236,7 @@ namespace ValbeLia.GalvoTor.Facades.TympStar
 
 				// The shared test number must be reset before any message is built, so the test
 				// numbers in a session run from '1'.
-				TympStarMessageCommon.RestTestNumber();
+				TympStarMessageCommon.ResetTestNumber();
 
 				// The order of the test types below sets the test numbers the instrument asks for.
 				var diag = TympDiagnosticMessage.CreateMessages(client);

@@ -68,7 +68,7 @@ namespace ValbeLia.GalvoTor.Facades.TympStar
 			this.testType = FormatToLength(testType, 2, ' ');
 			// Each new instance takes the next shared test number, so building messages in a
 			// different order changes the numbers they carry.
-			this.TestNumber = UpdateTestNubmer();
+			this.TestNumber = UpdateTestNumber();
 			this.earUnderTest = ear == EarSide.Right ? 'R' : 'L';
 		}
 
@@ -107,7 +107,7 @@ namespace ValbeLia.GalvoTor.Facades.TympStar
 					   + this.earUnderTest;
 		}
 
-		public static void RestTestNumber()
+		public static void ResetTestNumber()
 		{
 			lastTestNumber = '0';
 		}
@@ -120,7 +120,7 @@ namespace ValbeLia.GalvoTor.Facades.TympStar
 		/// Steps the shared counter through '1'..'9', then 'A'..'Q', then back to '1'. Example:
 		/// after '9' the next is 'A'; after 'Q' it is '1'.
 		/// </summary>
-		private static char UpdateTestNubmer()
+		private static char UpdateTestNumber()
 		{
 			if (lastTestNumber < '9')
 			{
