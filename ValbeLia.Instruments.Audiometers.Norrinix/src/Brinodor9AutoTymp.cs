@@ -297,7 +297,7 @@ namespace ValbeLia.Instruments.Audiometers.Norrinix
                 StimulusEarStatus = stimulusEarStatus,
                 ReflexFrequency = stimulus,
                 ReflexResult = reflexResult,
-                Intensity = ((Decibel) stopHearingLevel).ToString()
+                Intensity = stopHearingLevel.ToString()
             });
           }
         }
@@ -333,7 +333,7 @@ namespace ValbeLia.Instruments.Audiometers.Norrinix
               StimulusEarStatus = stimulusEarStatus,
               ReflexFrequency = stimulus,
               ReflexResult = reflexResult,
-              Intensity = ((Decibel)stopHearingLevel).ToString()
+              Intensity = stopHearingLevel.ToString()
             });
           }
         }
@@ -638,7 +638,7 @@ namespace ValbeLia.Instruments.Audiometers.Norrinix
           Assist.Unaided, 
           message.EarSide,
           TestType.PureToneLowFrequency,
-          (BoneVibrator) Enumeration<BoneVibrator>.DefaultValue,
+          Enumeration<BoneVibrator>.DefaultValue,
           null,
           new ShortText("deviceDescription"),
           GaldaLin.Domain.Model.Stimulus.Tone,
