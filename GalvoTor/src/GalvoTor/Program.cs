@@ -637,9 +637,9 @@ namespace ValbeLia.GalvoTor
 
             // Picks the audiogram source by priority: AudioStar, then Pello, then Shelby. When
             // none of these is enabled it falls back to Cuda, whether or not Cuda is enabled.
-            IDeviceSource audiogramSource = audiostarDeviceSource.IsEnabled ? (IDeviceSource)audiostarDeviceSource :
-                       pelloDeviceSource.IsEnabled ? (IDeviceSource)pelloDeviceSource : shelbyDeviceSource.IsEnabled ?
-                           (IDeviceSource)shelbyDeviceSource : cudaDeviceSource;
+            IDeviceSource audiogramSource = audiostarDeviceSource.IsEnabled ? audiostarDeviceSource :
+                       pelloDeviceSource.IsEnabled ? pelloDeviceSource : shelbyDeviceSource.IsEnabled ?
+                           shelbyDeviceSource : cudaDeviceSource;
 
             ixtador61Facade = new Ixtador61Facade { Stream = ixtador61FacadeConnector.FacadeStream, AudiogramSource = audiogramSource };
             publicInterfaceService.Ixtador61Facade = ixtador61Facade;

@@ -137,7 +137,7 @@ namespace ValbeLia.GalvoTor.Facades.TympStar
 		private VSPortAx CreateSerialPort()
 		{
 			var result = (VSPortAx)
-				Activator.CreateInstance((Type)Marshal.GetTypeFromCLSID(new Guid("E0947E75-CDA3-445F-A577-14A3D40EFCAB")));
+				Activator.CreateInstance(Marshal.GetTypeFromCLSID(new Guid("E0947E75-CDA3-445F-A577-14A3D40EFCAB")));
 
 			result.ResetBus();
 
