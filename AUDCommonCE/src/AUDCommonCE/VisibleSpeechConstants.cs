@@ -35,10 +35,10 @@ namespace AUDCommonCE
         /// Adds the correction for an exactly matching frequency, e.g. (1000, 20) becomes (1000,
         /// 30). A frequency not in the table comes back unchanged, with no interpolation.
         /// </summary>
-        public static XYPoint ConvertHL2SPL(XYPoint SPLPoint)
+        public static XYPoint ConvertHL2SPL(XYPoint hlPoint)
         {
             // Works on a copy, so the caller's point is never changed.
-            var retVal = new XYPoint(SPLPoint.X, SPLPoint.Y);
+            var retVal = new XYPoint(hlPoint.X, hlPoint.Y);
             foreach (XYPoint xyPoint in HLtoSPLCorrectionValues)
             {
                 if (xyPoint.X == retVal.X)
