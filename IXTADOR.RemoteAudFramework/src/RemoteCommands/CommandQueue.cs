@@ -148,7 +148,7 @@ namespace IXTADOR.RemoteAudFramework.RemoteCommands
         {
             if (!commandInvoker.PreValidateCommand(command))
             {
-                return 3;
+                return (int)CommandError.CommandNotValid;
             }
 
             lock (locker)
