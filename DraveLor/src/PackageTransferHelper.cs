@@ -32,17 +32,17 @@ namespace PackageInstall
                 using (var inStream = File.OpenRead(filePath))
                 {
                     int bytesRead;
-                    var b = new byte[inStream.Length];
+                    var fileContents = new byte[inStream.Length];
                     try
                     {
-                        inStream.Read(b, 0, (int)inStream.Length);
+                        inStream.Read(fileContents, 0, (int)inStream.Length);
                     }
                     catch (Exception ex)
                     {
                         Log.ErrorException("WriteInstallPackageToDevice: exception while copying file for CRC", ex);
                     }
                     inStream.Seek(0, SeekOrigin.Begin);
-                    uint filecrc = Crc32.GetCrc32(b);
+                    uint filecrc = Crc32.GetCrc32(fileContents);
                     Log.Info($"WriteInstallPackageToDevice : memory stream Crc: {filecrc}");
 
                     startTime = Environment.TickCount;
