@@ -156,8 +156,8 @@ namespace ValbeLia.GalvoTor.Facades.TympStar
 					return;
 				}
 
-				var x = new XmlSerializer(typeof(Client));
-				var client = (Client)x.Deserialize(sessionElement.CreateReader());
+				var serializer = new XmlSerializer(typeof(Client));
+				var client = (Client)serializer.Deserialize(sessionElement.CreateReader());
 
 				this.SendMessage(new PatientNameMessage(client));
 
@@ -222,8 +222,8 @@ namespace ValbeLia.GalvoTor.Facades.TympStar
 		{
 			try
 			{
-				var x = new XmlSerializer(typeof(Client));
-				var client = (Client)x.Deserialize(session.CreateReader());
+				var serializer = new XmlSerializer(typeof(Client));
+				var client = (Client)serializer.Deserialize(session.CreateReader());
 
 				if (client == null || client.Session == null)
 				{

@@ -52,24 +52,24 @@ namespace ValbeLia.GalvoTor.Facades.TympStar
 		{
 			var result = new List<XyGraphicalMessage>();
 
-			var l = lineIndex;
-			foreach (var g in lines)
+			var nextLineIndex = lineIndex;
+			foreach (var line in lines)
 			{
 				// Create an list of one dimensional strings
-				var p = PointConverters.ConvertPoitsToList(g.Points);
+				var pointStrings = PointConverters.ConvertPoitsToList(line.Points);
 				// Immittance is scaled by 1000 before it is sent, because the value is later cast
 				// to a 16-bit integer.
 				var points = new List<XyPair>();
-				foreach (PointConverters.TympPoint imp in p.Select(PointConverters.ToTympPoint).Where(imp => imp != null))
+				foreach (PointConverters.TympPoint imp in pointStrings.Select(PointConverters.ToTympPoint).Where(imp => imp != null))
 				{
-					var v = ImmittanceCalculator.GetImmittance(imp.Immittance, imp.Phase, admittance);
-					var xyPoint = new XyPair(imp.Pressure, v * 1000.0);
+					var immittance = ImmittanceCalculator.GetImmittance(imp.Immittance, imp.Phase, admittance);
+					var xyPoint = new XyPair(imp.Pressure, immittance * 1000.0);
 					points.Add(xyPoint);
 				}
 
 				// Each line gets the next line index, starting from the one passed in; that index
 				// picks which count column the curve fills.
-				var messages = BuildMessage(points, l++, testIndex);
+				var messages = BuildMessage(points, nextLineIndex++, testIndex);
 				if (messages != null)
 				{
 					result.AddRange(messages);
@@ -83,20 +83,20 @@ namespace ValbeLia.GalvoTor.Facades.TympStar
 		{
 			var result = new List<XyGraphicalMessage>();
 
-			var l = 0;
-			foreach (var g in lines)
+			var nextLineIndex = 0;
+			foreach (var line in lines)
 			{
 				// Create an list of one dimensional strings
-				var p = PointConverters.ConvertPoitsToList(g.Points);
+				var pointStrings = PointConverters.ConvertPoitsToList(line.Points);
 				var points = new List<XyPair>();
-				foreach (PointConverters.TympPoint imp in p.Select(PointConverters.ToTympPoint).Where(imp => imp != null))
+				foreach (PointConverters.TympPoint imp in pointStrings.Select(PointConverters.ToTympPoint).Where(imp => imp != null))
 				{
-					var v = ImmittanceCalculator.GetImmittance(imp.Immittance, imp.Phase, admittance);
-					var xyPoint = new XyPair(imp.Pressure, v * 1000.0);
+					var immittance = ImmittanceCalculator.GetImmittance(imp.Immittance, imp.Phase, admittance);
+					var xyPoint = new XyPair(imp.Pressure, immittance * 1000.0);
 					points.Add(xyPoint);
 				}
 
-				var messages = BuildMessage(points, l++, testIndex);
+				var messages = BuildMessage(points, nextLineIndex++, testIndex);
 				if (messages != null)
 				{
 					result.AddRange(messages);
@@ -109,14 +109,14 @@ namespace ValbeLia.GalvoTor.Facades.TympStar
 		public static IEnumerable<XyGraphicalMessage> BuildXyGraphicalMessages(string points, char testIndex)
 		{
 			var result = new List<XyGraphicalMessage>();
-			var p = PointConverters.ConvertPoitsToList(points);
-			var l = new List<XyPair>();
-			foreach (var xyPoint in p.Select(PointConverters.ToEtfPerforatedXyPair).Where(xyPoint => xyPoint != null))
+			var pointStrings = PointConverters.ConvertPoitsToList(points);
+			var xyPairs = new List<XyPair>();
+			foreach (var xyPoint in pointStrings.Select(PointConverters.ToEtfPerforatedXyPair).Where(xyPoint => xyPoint != null))
 			{
-				l.Add(xyPoint);
+				xyPairs.Add(xyPoint);
 			}
 
-			var messages = BuildMessage(l, 0, testIndex);
+			var messages = BuildMessage(xyPairs, 0, testIndex);
 
 			if (messages != null)
 			{
@@ -129,16 +129,16 @@ namespace ValbeLia.GalvoTor.Facades.TympStar
 		public static IEnumerable<XyGraphicalMessage> BuildXyGraphicalMessages(IEnumerable<ReflexData> lines, char testIndex, AdmittanceStatus admittance)
 		{
 			var result = new List<XyGraphicalMessage>();
-			foreach (var g in lines)
+			foreach (var line in lines)
 			{
 				// Create an list of one dimensional strings
-				var p = PointConverters.ConvertPoitsToList(g.Points);
+				var pointStrings = PointConverters.ConvertPoitsToList(line.Points);
 				var points = new List<XyPair>();
 
-				foreach (PointConverters.ReflexTracePoint imp in p.Select(PointConverters.ToReflexPoint).Where(imp => imp != null))
+				foreach (PointConverters.ReflexTracePoint imp in pointStrings.Select(PointConverters.ToReflexPoint).Where(imp => imp != null))
 				{
-					var v = ImmittanceCalculator.GetImmittance(imp.Impedance, imp.Phase, admittance);
-					var xyPoint = new XyPair(imp.Time.Value, v * 1000.0);
+					var immittance = ImmittanceCalculator.GetImmittance(imp.Impedance, imp.Phase, admittance);
+					var xyPoint = new XyPair(imp.Time.Value, immittance * 1000.0);
 					points.Add(xyPoint);
 				}
 
@@ -163,16 +163,16 @@ namespace ValbeLia.GalvoTor.Facades.TympStar
 			var result = new List<XyGraphicalMessage>();
 
 			var i = 0;
-			foreach (var g in lines)
+			foreach (var line in lines)
 			{
 				// Create an list of one dimensional strings
-				var p = PointConverters.ConvertPoitsToList(g.Points);
+				var pointStrings = PointConverters.ConvertPoitsToList(line.Points);
 				var points = new List<XyPair>();
 
-				foreach (PointConverters.TympPoint imp in p.Select(PointConverters.ToTympPoint).Where(imp => imp != null))
+				foreach (PointConverters.TympPoint imp in pointStrings.Select(PointConverters.ToTympPoint).Where(imp => imp != null))
 				{
-					var v = ImmittanceCalculator.GetImmittance(imp.Immittance, imp.Phase, admittance);
-					var xyPoint = new XyPair(imp.Pressure, v * 1000.0);
+					var immittance = ImmittanceCalculator.GetImmittance(imp.Immittance, imp.Phase, admittance);
+					var xyPoint = new XyPair(imp.Pressure, immittance * 1000.0);
 					points.Add(xyPoint);
 				}
 
@@ -205,8 +205,8 @@ namespace ValbeLia.GalvoTor.Facades.TympStar
 			{
 				var takeCount = count > 29 ? 29 : count;
 
-				var l = points.Skip(i).Take(takeCount);
-				result.Add(new XyGraphicalMessage(l, index, testIndex));
+				var chunk = points.Skip(i).Take(takeCount);
+				result.Add(new XyGraphicalMessage(chunk, index, testIndex));
 
 				i += takeCount;
 				count -= takeCount;
