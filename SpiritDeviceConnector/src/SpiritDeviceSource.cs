@@ -1701,10 +1701,10 @@ namespace ValbeLia.SpiritDeviceConnector.Instruments.DeviceConnection
 
                 // A list that fails validation is replaced by an empty list. The file is kept so
                 // that it can be corrected.
-                var e = XmlPatientList.ValidatePatientList(xmlDocument);
-                if (e != null)
+                var validationError = XmlPatientList.ValidatePatientList(xmlDocument);
+                if (validationError != null)
                 {
-                    log.Warn(e);
+                    log.Warn(validationError);
                     this.SetPatientList(string.Empty);
                     log.Info(@"Method Exit: GetPatientListFile(...)");
                     return;
