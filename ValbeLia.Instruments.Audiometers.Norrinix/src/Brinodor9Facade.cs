@@ -15,7 +15,7 @@ namespace ValbeLia.Instruments.Audiometers.Norrinix
     /// </summary>
     public static class Brinodor9Facade
     {
-        public static readonly String Brinodor9AudiometerpPropertyName = GetPropertyName(x => x.Brinodor9Audiometer);
+        public static readonly String Brinodor9AudiometerPropertyName = GetPropertyName(x => x.Brinodor9Audiometer);
 
         private static readonly Logger Logger = LogManager.GetCurrentClassLogger();
         
@@ -36,7 +36,7 @@ namespace ValbeLia.Instruments.Audiometers.Norrinix
             if (brinodor9AutoTympProperty == null)
             {
                 var propertyFactory = new PropertyFactory<IBrinodor9Facade>(OnPropertyChangedEvent);
-                propertyFactory.CreateProperty(Brinodor9AudiometerpPropertyName, out brinodor9AutoTympProperty);
+                propertyFactory.CreateProperty(Brinodor9AudiometerPropertyName, out brinodor9AutoTympProperty);
                 serialPortName = serialPort;
                 deviceSerialNumber = serialNumber;
 
