@@ -227,11 +227,11 @@ namespace ValbeLia.GalvoTor.Settings
                 if (value == null)
                     return false;
 
-                bool t;
-                // Parsing ignores case, e.g. "True" or "false"; an unparseable value leaves t
-                // false.
-                bool.TryParse(value.ToString(), out t);
-                return t;
+                bool isManuallySet;
+                // Parsing ignores case, e.g. "True" or "false"; an unparseable value leaves
+                // isManuallySet false.
+                bool.TryParse(value.ToString(), out isManuallySet);
+                return isManuallySet;
             }
             finally
             {
