@@ -603,7 +603,6 @@ namespace ValbeLia.SpiritDeviceConnector.Instruments.DeviceConnection
                     string path = Path.Combine(this.remotePrintDirectory, guid + ".pdf");
 
                     //
-                    //  IXTADOR-255
                     //  Section of the code to run the PDF on the PC.
                     //   
                     switch (destination)
@@ -726,7 +725,6 @@ namespace ValbeLia.SpiritDeviceConnector.Instruments.DeviceConnection
                 }
                 
                 //
-                // IXTADOR-180
                 //  Replace the illegal ':'.
                 //
                 name = name.Replace(':', '-');
@@ -961,11 +959,6 @@ namespace ValbeLia.SpiritDeviceConnector.Instruments.DeviceConnection
                 int chunkStartPosition = 0;
                 byte[] sessionBytes = new byte[this.ixtadorFileHandler.GetFileSize(path)];
 
-                //
-                // IXTADOR-241
-                //  Refactored the session buffer transfer
-                //  from 'on fixed chunks' to 'until there are no more chunks'
-                //
                 log.Info("Getting file chunks");
                 // Chunks are read until the device returns nothing, rather than for a fixed count.
                 // The file size decides only how large the buffer is.
@@ -1639,7 +1632,6 @@ namespace ValbeLia.SpiritDeviceConnector.Instruments.DeviceConnection
             {
                 XmlDocument xmlDocument = new XmlDocument();
 
-                // Changed hard-coded patient folder — IXTADOR-102
                 var result = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + @"\ValbeLia\GalvoTor\PatientList\";
                 string fileName;
                 switch (this.Instrument)

@@ -135,7 +135,7 @@ namespace IXTADOR.RemoteAudFramework.IXTADOR.RemoteConnection
                 // force mode update
                 if (this.setPcMode)
                 {
-                    // ME-9420 stop current measurement before setting control mode, so that "Test off"
+                    // Stop current measurement before setting control mode, so that "Test off"
                     //  is displayed on local UI
                     if (SpiritHardware.RunningMeasurement != null && SpiritHardware.RunningMeasurement.Running)
                     {
@@ -167,7 +167,7 @@ namespace IXTADOR.RemoteAudFramework.IXTADOR.RemoteConnection
                         RemoteLogic.RequestDeactivate();
                     }
 
-                    // ME-9420 stop current measurement before setting control mode, so that "Test off"
+                    // Stop current measurement before setting control mode, so that "Test off"
                     //  is displayed on local UI
                     if (SpiritHardware.RunningMeasurement != null && SpiritHardware.RunningMeasurement.Running)
                     {
@@ -245,7 +245,7 @@ namespace IXTADOR.RemoteAudFramework.IXTADOR.RemoteConnection
             {
                 // sometimes failure to initialize remote feature can cause problems too!
 
-                // ME-9439 null testFramework object handle as well, since it is always established now ...
+                // Null testFramework object handle as well, since it is always established now ...
                 if (SpiritHardware == null)
                 {
                     log.Error("PrepareDevice():Spirithardware null");
@@ -258,7 +258,7 @@ namespace IXTADOR.RemoteAudFramework.IXTADOR.RemoteConnection
                     return PrepareConnectErrors.InternalError;
                 }
 
-                // ME-9446 stop the measurement for 20aud after establishing connection,  This allows disconnected
+                // Stop the measurement for 20aud after establishing connection,  This allows disconnected
                 // test systems to stop their measurements after a sudden disconnect...if connected, it will stop and start up again
                 if (SpiritHardware.RunningMeasurement != null && SpiritHardware.RunningMeasurement.Running)
                 {
@@ -334,7 +334,7 @@ namespace IXTADOR.RemoteAudFramework.IXTADOR.RemoteConnection
                     return;
                 }
 
-                // ME-9420 stop any running measurements ...
+                // Stop any running measurements ...
                 if (SpiritHardware.RunningMeasurement != null && SpiritHardware.RunningMeasurement.Running)
                 {
                     SpiritHardware.RunningMeasurement.Stop();
@@ -353,7 +353,7 @@ namespace IXTADOR.RemoteAudFramework.IXTADOR.RemoteConnection
             {
                 // Flushes NLog on every exit path, including the early return when there is no
                 // hardware.
-                LogManager.Flush(); // ME-9420 all in
+                LogManager.Flush();
             }
         }
     }
