@@ -1,6 +1,6 @@
 // Stand-in for StandardCommunication.dll, the command/event transport to the instruments (not served).
 // Only the members that the project's code calls. The transport itself is the device's business:
-// the project's own UsbCommunication (013) implements IStandardCommunication.
+// the project's own UsbCommunication implements IStandardCommunication.
 using System;
 using System.Collections.Generic;
 using System.IO;

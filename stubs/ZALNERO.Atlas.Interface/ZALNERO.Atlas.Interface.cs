@@ -1,5 +1,5 @@
 // Stand-in for the Atlas interface library (ZALNERO.Atlas.Interface, not in this repository): the contracts
-// between the Atlas database, its data service and their clients that the Atlas adapter (part 001) uses.
+// between the Atlas database, its data service and their clients that the Atlas adapter (ZALNERO.Atlas.Adapter) uses.
 // It holds no implementation: the Atlas host hands in the objects behind these interfaces.
 using System;
 

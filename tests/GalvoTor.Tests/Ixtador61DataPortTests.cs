@@ -24,7 +24,7 @@ namespace GalvoTor.Tests
 {
     /// <summary>
     /// The IXTADOR 61 data port: the PC's push-button code records go into the facade's stream and
-    /// its answers are read back as the PC reads them (008's record parsers).
+    /// its answers are read back as the PC reads them (Beldevia's record parsers).
     /// </summary>
     public class Ixtador61DataPortTests : IDisposable
     {

@@ -19,7 +19,7 @@ namespace IXTADORCoreReporting.Tests
 {
     /// <summary>
     /// A user and a locked template folder under a fresh temporary folder, with the object factory
-    /// the report manager registers (030's ReportingObjectFactory) and the test's note component.
+    /// the report manager registers (IXTADORReporting's ReportingObjectFactory) and the test's note component.
     /// </summary>
     internal sealed class TemplateFolders : IReportingConfiguration, ITemplateConfigurationDefaults, IDisposable
     {

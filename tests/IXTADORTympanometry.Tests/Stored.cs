@@ -15,7 +15,7 @@ namespace IXTADORTympanometry.Tests
     internal static class Stored
     {
         /// <summary>
-        /// The suite's object factory (032) joins the tympanometry factory with the names under
+        /// The suite's object factory (RalvoVex's) joins the tympanometry factory with the names under
         /// which a multi-Hz test holds its parts and the delta lines; this one does the same.
         /// </summary>
         public static readonly IObjectFactory SuiteFactory = CreateSuiteFactory();

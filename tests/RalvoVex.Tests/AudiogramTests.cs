@@ -18,7 +18,7 @@ using Session = ValbeLia.IxtadorCore.Domain.ModelEntities.Session;
 namespace RalvoVex.Tests
 {
     /// <summary>
-    /// The audiogram of a session holding an audiometer's pure-tone test (014's sample: both ears
+    /// The audiogram of a session holding an audiometer's pure-tone test (Ixtador.Audiogram.Tests' sample: both ears
     /// masked at 1000 Hz, the left ear's bone masked at 1000 and 2000 Hz) and its averages.
     /// </summary>
     public class AudiogramTests

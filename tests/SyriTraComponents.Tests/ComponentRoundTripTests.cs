@@ -15,7 +15,7 @@ namespace SyriTraComponents.Tests
     /// <summary>
     /// A template stores each component as its element and rebuilds it by that element's name
     /// through the object factories the suite joins: this plug-in's, the core's and the reporting
-    /// manager's (which, in 030's ReportingObjectFactory, reads the test information configuration).
+    /// manager's (which, in IXTADORReporting's ReportingObjectFactory, reads the test information configuration).
     /// </summary>
     public class ComponentRoundTripTests
     {

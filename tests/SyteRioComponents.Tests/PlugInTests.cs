@@ -15,7 +15,7 @@ using Xunit;
 namespace SyteRioComponents.Tests
 {
     /// <summary>
-    /// The plug-in as the report manager (030) loads it: MEF over the "*Components.dll" files beside
+    /// The plug-in as the report manager (IXTADORReporting) loads it: MEF over the "*Components.dll" files beside
     /// the program, and templates read back through the object factories it joins.
     /// </summary>
     public class PlugInTests
@@ -52,8 +52,8 @@ namespace SyteRioComponents.Tests
         }
 
         /// <summary>
-        /// Every element and attribute written, but two that are worked out again on reading (032's
-        /// and 023's rules): the wide-band report sub-test, and the test information's ordered
+        /// Every element and attribute written, but two that are worked out again on reading (RalvoVex's
+        /// and IXTADORCoreReporting's rules): the wide-band report sub-test, and the test information's ordered
         /// options, which then always list the reliability.
         /// </summary>
         private static string Settings(XElement written)
