@@ -253,7 +253,7 @@ namespace TestSupport
                 // The suite's report page loads its logos (BeginInit, the source, EndInit): nothing is read here.
                 var cacheOption = DefineEnum(module, "System.Windows.Media.Imaging.BitmapCacheOption", "Default", 0, "OnDemand", 0, "OnLoad", 1, "None", 2);
                 var bitmapImage = module.DefineType("System.Windows.Media.Imaging.BitmapImage", TypeAttributes.Public);
-                foreach (var (name, parameter) in new[] { ("BeginInit", (Type)null), ("EndInit", null), ("set_CacheOption", cacheOption), ("set_UriSource", typeof(Uri)) })
+                foreach (var (name, parameter) in new[] { ("BeginInit", null), ("EndInit", null), ("set_CacheOption", cacheOption), ("set_UriSource", typeof(Uri)) })
                 {
                     bitmapImage.DefineMethod(name, MethodAttributes.Public, typeof(void), parameter == null ? Type.EmptyTypes : new[] { parameter }).GetILGenerator().Emit(OpCodes.Ret);
                 }
