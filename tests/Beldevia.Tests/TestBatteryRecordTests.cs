@@ -18,7 +18,7 @@ namespace Beldevia.Tests
 {
     public class TestBatteryRecordTests
     {
-        static TestBatteryRecordTests() => MonoWpfEnums.Register();
+        static TestBatteryRecordTests() => MonoWpfTypes.Register();
 
         /// <summary>
         /// One ear of an IXTADOR 61 test-battery record: 21 frequency rows (the 12 low frequencies,

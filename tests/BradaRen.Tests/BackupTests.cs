@@ -13,7 +13,7 @@ namespace BradaRen.Tests
     /// </summary>
     public class BackupTests : IDisposable
     {
-        static BackupTests() => MonoWpfEnums.Register();
+        static BackupTests() => MonoWpfTypes.Register();
 
         private readonly string root = Path.Combine(Path.GetTempPath(), "BradaRenTests" + Guid.NewGuid().ToString("N"));
 

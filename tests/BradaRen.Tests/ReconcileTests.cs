@@ -17,7 +17,7 @@ namespace BradaRen.Tests
     /// </summary>
     public class ReconcileTests : IDisposable
     {
-        static ReconcileTests() => MonoWpfEnums.Register();
+        static ReconcileTests() => MonoWpfTypes.Register();
 
         private readonly string root = Path.Combine(Path.GetTempPath(), "BradaRenTests" + Guid.NewGuid().ToString("N"));
 

@@ -18,7 +18,7 @@ namespace CaldeLin.Tests
     /// </summary>
     public class MigrationTests : IDisposable
     {
-        static MigrationTests() => MonoWpfEnums.Register();
+        static MigrationTests() => MonoWpfTypes.Register();
 
         private static readonly string[] DatFiles = { "Testers.dat", "Locations.dat", "Reliability.dat" };
 

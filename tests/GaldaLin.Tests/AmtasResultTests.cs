@@ -14,7 +14,7 @@ namespace GaldaLin.Tests
 {
     public class AmtasResultTests
     {
-        static AmtasResultTests() => MonoWpfEnums.Register();
+        static AmtasResultTests() => MonoWpfTypes.Register();
 
         /// <summary>A made-up AMTAS result: PTAs per ear, QC indicators (value first, rank fourth) and a prediction.</summary>
         private static AudiometryClassification Result()

@@ -17,7 +17,7 @@ namespace GaldaLin.Tests
 {
     public class AudiometryRoundTripTests
     {
-        static AudiometryRoundTripTests() => MonoWpfEnums.Register();
+        static AudiometryRoundTripTests() => MonoWpfTypes.Register();
 
         private static XElement Write(ISerializable test)
         {

@@ -32,7 +32,7 @@ namespace GalvoTor.Tests
         private readonly InstrumentInterfaceService service;
         private readonly bool isHosted;
 
-        static InstrumentInterfaceServiceTests() => MonoWpfEnums.Register();
+        static InstrumentInterfaceServiceTests() => MonoWpfTypes.Register();
 
         public InstrumentInterfaceServiceTests()
         {

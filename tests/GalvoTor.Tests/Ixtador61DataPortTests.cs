@@ -35,7 +35,7 @@ namespace GalvoTor.Tests
         private readonly SessionSource source = new SessionSource(ValbeLia.Instruments.Common.Instrument.AudioStarPro);
         private readonly Ixtador61Facade facade;
 
-        static Ixtador61DataPortTests() => MonoWpfEnums.Register();
+        static Ixtador61DataPortTests() => MonoWpfTypes.Register();
 
         public Ixtador61DataPortTests()
         {

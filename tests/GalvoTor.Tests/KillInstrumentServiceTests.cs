@@ -41,7 +41,7 @@ namespace GalvoTor.Tests
 
         private static void StopTheServiceWithKillInstrumentService()
         {
-            MonoWpfEnums.Register();
+            MonoWpfTypes.Register();
             var path = (string)AppDomain.CurrentDomain.GetData("path");
             var program = typeof(Configuration).Assembly.GetType("ValbeLia.GalvoTor.Program", true);
             program.GetField("configurationPath", Private).SetValue(null, path);

@@ -32,7 +32,7 @@ namespace GalvoTor.Tests
         private readonly SessionSource source = new SessionSource(ValbeLia.Instruments.Common.Instrument.TympStar);
         private readonly TympStarFacade facade;
 
-        static TympStarDataPortTests() => MonoWpfEnums.Register();
+        static TympStarDataPortTests() => MonoWpfTypes.Register();
 
         public TympStarDataPortTests()
         {

@@ -16,7 +16,7 @@ namespace IXTADORCore.Tests
 {
     public class CoreRulesTests
     {
-        static CoreRulesTests() => MonoWpfEnums.Register();
+        static CoreRulesTests() => MonoWpfTypes.Register();
 
         [Fact]
         public void EncryptedFileReaderReadsWhatTheWriterWrote()

@@ -16,7 +16,7 @@ namespace IXTADORCore.Tests
 {
     public class PatientRoundTripTests
     {
-        static PatientRoundTripTests() => MonoWpfEnums.Register();
+        static PatientRoundTripTests() => MonoWpfTypes.Register();
 
         /// <summary>
         /// The smallest concrete test: Test is abstract and each module brings its own.

@@ -14,7 +14,7 @@ namespace IXTADORCore.Tests
 {
     public class SerializationTests
     {
-        static SerializationTests() => MonoWpfEnums.Register();
+        static SerializationTests() => MonoWpfTypes.Register();
 
         private static ObjectSource Source(XmlSerializer serializer) =>
             new ObjectSource(new XmlDeserializer(XElement.Parse(serializer.XElement.ToString())), CoreObjectFactory.Instance);

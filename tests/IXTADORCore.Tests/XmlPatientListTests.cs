@@ -12,7 +12,7 @@ namespace IXTADORCore.Tests
 {
     public class XmlPatientListTests
     {
-        static XmlPatientListTests() => MonoWpfEnums.Register();
+        static XmlPatientListTests() => MonoWpfTypes.Register();
 
         [Fact]
         public void APatientListHoldsEachPatientWithOrWithoutGenderAndPassesItsSchema()

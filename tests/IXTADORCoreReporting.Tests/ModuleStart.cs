@@ -15,7 +15,7 @@ namespace IXTADORCoreReporting.Tests
     {
         public WpfTypesFirst(IMessageSink messageSink) : base(messageSink)
         {
-            MonoWpfEnums.Register();
+            MonoWpfTypes.Register();
         }
     }
 }

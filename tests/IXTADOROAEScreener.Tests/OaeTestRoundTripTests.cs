@@ -15,7 +15,7 @@ namespace IXTADOROAEScreener.Tests
 {
     public class OaeTestRoundTripTests
     {
-        static OaeTestRoundTripTests() => MonoWpfEnums.Register();
+        static OaeTestRoundTripTests() => MonoWpfTypes.Register();
 
         /// <summary>
         /// Writes the test and reads it back by its record name, as the suite's object factory does.

@@ -17,7 +17,7 @@ namespace IXTADOROtoscopy.Tests
 {
     public class OtoscopyTests
     {
-        static OtoscopyTests() => MonoWpfEnums.Register();
+        static OtoscopyTests() => MonoWpfTypes.Register();
 
         private static readonly DateTime Taken = new DateTime(2024, 5, 6, 9, 41, 12);
 

@@ -13,7 +13,7 @@ namespace IXTADORReporting.Tests
     {
         public WpfTypesFirst(IMessageSink messageSink) : base(messageSink)
         {
-            MonoWpfEnums.Register();
+            MonoWpfTypes.Register();
         }
     }
 }

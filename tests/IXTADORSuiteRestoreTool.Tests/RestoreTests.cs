@@ -15,7 +15,7 @@ namespace IXTADORSuiteRestoreTool.Tests
     /// </summary>
     public class RestoreTests : IDisposable
     {
-        static RestoreTests() => MonoWpfEnums.Register();
+        static RestoreTests() => MonoWpfTypes.Register();
 
         private const string Folder = "RestoreToolTest";
         private static readonly string Restored = Path.Combine(ConfigurationUtil.IxtadorSuiteRepositoryPath, Folder);

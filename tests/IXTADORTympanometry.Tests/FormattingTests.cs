@@ -18,7 +18,7 @@ namespace IXTADORTympanometry.Tests
     /// </summary>
     public class FormattingTests : IDisposable
     {
-        static FormattingTests() => MonoWpfEnums.Register();
+        static FormattingTests() => MonoWpfTypes.Register();
 
         private readonly CultureInfo culture = Thread.CurrentThread.CurrentCulture;
 

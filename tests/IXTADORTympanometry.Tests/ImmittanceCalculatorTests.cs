@@ -17,7 +17,7 @@ namespace IXTADORTympanometry.Tests
     /// </summary>
     public class ImmittanceCalculatorTests
     {
-        static ImmittanceCalculatorTests() => MonoWpfEnums.Register();
+        static ImmittanceCalculatorTests() => MonoWpfTypes.Register();
 
         private const int Precision = 10;
 

@@ -13,7 +13,7 @@ namespace IXTADORTympanometry.Tests
     /// </summary>
     public class KindAndOrderTests
     {
-        static KindAndOrderTests() => MonoWpfEnums.Register();
+        static KindAndOrderTests() => MonoWpfTypes.Register();
 
         [Fact]
         public void WideBandStandardTestsAreTheSameKindForOneEarToneAndDeviceTest()

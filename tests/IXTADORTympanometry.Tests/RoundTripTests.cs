@@ -18,7 +18,7 @@ namespace IXTADORTympanometry.Tests
     /// </summary>
     public class RoundTripTests
     {
-        static RoundTripTests() => MonoWpfEnums.Register();
+        static RoundTripTests() => MonoWpfTypes.Register();
 
         private static readonly Guid DeviceTest = new Guid("6f1c1d8e-35a5-4b8e-9d2b-8d1b3f0f6a11");
 

@@ -18,7 +18,7 @@ namespace IXTADORTympanometry.Tests
     /// </summary>
     public class VersionUpgradeTests
     {
-        static VersionUpgradeTests() => MonoWpfEnums.Register();
+        static VersionUpgradeTests() => MonoWpfTypes.Register();
 
         /// <summary>
         /// The element of a new test, rewritten to look as an older version stored it.

@@ -11,7 +11,7 @@ namespace Ixtador.Wpf.Tests
     /// </summary>
     public class IntegerItemViewModelTests
     {
-        static IntegerItemViewModelTests() => MonoWpfEnums.Register();
+        static IntegerItemViewModelTests() => MonoWpfTypes.Register();
 
         public class Settings
         {

@@ -8,7 +8,7 @@ namespace Ixtador.Wpf.Tests
 {
     public class NameValueHierarchyTests
     {
-        static NameValueHierarchyTests() => MonoWpfEnums.Register();
+        static NameValueHierarchyTests() => MonoWpfTypes.Register();
 
         private static NameValueHierarchy Node(string name, int order, string value = null, params NameValueHierarchy[] children)
         {

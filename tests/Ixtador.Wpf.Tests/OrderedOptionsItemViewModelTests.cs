@@ -10,7 +10,7 @@ namespace Ixtador.Wpf.Tests
 {
     public class OrderedOptionsItemViewModelTests
     {
-        static OrderedOptionsItemViewModelTests() => MonoWpfEnums.Register();
+        static OrderedOptionsItemViewModelTests() => MonoWpfTypes.Register();
 
         public class Columns : OrderedOptionsBase
         {

@@ -10,7 +10,7 @@ namespace Ixtador.Wpf.Tests
 {
     public class ValidationBaseModelTests
     {
-        static ValidationBaseModelTests() => MonoWpfEnums.Register();
+        static ValidationBaseModelTests() => MonoWpfTypes.Register();
 
         private class Clinic : ValidationBaseModel
         {

@@ -13,7 +13,7 @@ namespace IxtadorOtoscopyComponents.Tests
 {
     public class OtoscopyComponentViewModelTests
     {
-        static OtoscopyComponentViewModelTests() => MonoWpfEnums.Register();
+        static OtoscopyComponentViewModelTests() => MonoWpfTypes.Register();
 
         private static readonly DateTime Taken = new DateTime(2024, 5, 6, 10, 15, 30, 750);
 

@@ -24,7 +24,7 @@ namespace IxtadorOtoscopyComponents.Tests
     /// </summary>
     public class PluginTests
     {
-        static PluginTests() => MonoWpfEnums.Register();
+        static PluginTests() => MonoWpfTypes.Register();
 
         private static CompositionContainer LoadPlugins()
         {

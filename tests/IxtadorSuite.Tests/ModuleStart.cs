@@ -16,7 +16,7 @@ namespace IxtadorSuite.Tests
     {
         public WpfTypesFirst(IMessageSink messageSink) : base(messageSink)
         {
-            MonoWpfEnums.Register();
+            MonoWpfTypes.Register();
             if (!UriParser.IsKnownScheme("pack"))
             {
                 UriParser.Register(new GenericUriParser(GenericUriParserOptions.GenericAuthority), "pack", -1);

@@ -17,7 +17,7 @@ namespace IxtadorTympStarPro.Tests
     /// </summary>
     public class ApxTests
     {
-        static ApxTests() => MonoWpfEnums.Register();
+        static ApxTests() => MonoWpfTypes.Register();
 
         [Fact]
         public void VersionThirteenFileGivesTheTympanogram()

@@ -21,7 +21,7 @@ namespace IxtadorTympStarPro.Tests
     /// </summary>
     public class ConversionTests
     {
-        static ConversionTests() => MonoWpfEnums.Register();
+        static ConversionTests() => MonoWpfTypes.Register();
 
         [Fact]
         public void TwoZeroFileGivesDiagnosticReflexMultiHzAndWideBandTests()

@@ -18,7 +18,7 @@ namespace RalvoVex.Tests
 {
     public class AudData2XmlTests
     {
-        static AudData2XmlTests() => MonoWpfEnums.Register();
+        static AudData2XmlTests() => MonoWpfTypes.Register();
 
         [Fact]
         public void SessionWrittenAsAudData2ReadsBackWithItsMaskedAndUnmaskedThresholds()

@@ -23,7 +23,7 @@ namespace RalvoVex.Tests
     /// </summary>
     public class AudiogramTests
     {
-        static AudiogramTests() => MonoWpfEnums.Register();
+        static AudiogramTests() => MonoWpfTypes.Register();
 
         private static Session NewSession()
         {

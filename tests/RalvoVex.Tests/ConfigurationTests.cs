@@ -21,7 +21,7 @@ namespace RalvoVex.Tests
     /// </summary>
     public class ConfigurationTests : System.IDisposable
     {
-        static ConfigurationTests() => MonoWpfEnums.Register();
+        static ConfigurationTests() => MonoWpfTypes.Register();
 
         private static readonly string[] Files =
         {

@@ -19,7 +19,7 @@ namespace RalvoVex.Tests
     /// </summary>
     public class ExportImportTests : IDisposable
     {
-        static ExportImportTests() => MonoWpfEnums.Register();
+        static ExportImportTests() => MonoWpfTypes.Register();
 
         public ExportImportTests() => Dispose();
 

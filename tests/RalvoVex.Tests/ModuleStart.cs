@@ -15,7 +15,7 @@ namespace RalvoVex.Tests
     {
         public WpfTypesFirst(IMessageSink messageSink) : base(messageSink)
         {
-            MonoWpfEnums.Register();
+            MonoWpfTypes.Register();
         }
     }
 }

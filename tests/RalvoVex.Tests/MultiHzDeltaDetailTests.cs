@@ -12,7 +12,7 @@ namespace RalvoVex.Tests
 {
     public class MultiHzDeltaDetailTests
     {
-        static MultiHzDeltaDetailTests() => MonoWpfEnums.Register();
+        static MultiHzDeltaDetailTests() => MonoWpfTypes.Register();
 
         [Fact]
         public void ASweepWithoutAPointAtThePeakPressureGetsNoDeltaInsteadOfTheEarlierTestsOne()

@@ -10,7 +10,7 @@ namespace RalvoVex.Tests
 {
     public class OaeChartTests
     {
-        static OaeChartTests() => MonoWpfEnums.Register();
+        static OaeChartTests() => MonoWpfTypes.Register();
 
         private static T NewTest<T>(string testType) where T : OAEScreenerTest, new()
         {

@@ -17,7 +17,7 @@ namespace RalvoVex.Tests
     /// </summary>
     public class OaeGraphListTests
     {
-        static OaeGraphListTests() => MonoWpfEnums.Register();
+        static OaeGraphListTests() => MonoWpfTypes.Register();
 
         [Fact]
         public void TheOaeGraphListBuildsWithoutASessionAndFillsAnEmptyTestsRowsInDesignMode()

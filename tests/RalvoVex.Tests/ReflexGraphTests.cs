@@ -19,7 +19,7 @@ namespace RalvoVex.Tests
     /// </summary>
     public class ReflexGraphTests
     {
-        static ReflexGraphTests() => MonoWpfEnums.Register();
+        static ReflexGraphTests() => MonoWpfTypes.Register();
 
         [Fact]
         public void AGrowthGraphKeepsOneChartPerReflexWhenRedrawnAndTakesANoResponseTestWithoutReflexes()

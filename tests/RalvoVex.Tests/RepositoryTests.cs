@@ -18,7 +18,7 @@ namespace RalvoVex.Tests
     /// </summary>
     public class RepositoryTests : IDisposable
     {
-        static RepositoryTests() => MonoWpfEnums.Register();
+        static RepositoryTests() => MonoWpfTypes.Register();
 
         private readonly string folder = Path.Combine(Path.GetTempPath(), "RalvoVexRepository_" + Guid.NewGuid().ToString("N"));
 

@@ -15,7 +15,7 @@ namespace RalvoVex.Tests
     /// </summary>
     public class ScreeningTableTests
     {
-        static ScreeningTableTests() => MonoWpfEnums.Register();
+        static ScreeningTableTests() => MonoWpfTypes.Register();
 
         [Fact]
         public void AScreeningOfTheLeftEarAloneShowsItsRowsAndResultAndNoResultForTheRightEar()

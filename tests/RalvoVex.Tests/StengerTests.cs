@@ -10,7 +10,7 @@ namespace RalvoVex.Tests
 {
     public class StengerTests
     {
-        static StengerTests() => MonoWpfEnums.Register();
+        static StengerTests() => MonoWpfTypes.Register();
 
         [Fact]
         public void AStengerResultChosenForASpeechTestIsStoredInTheSpeechTest()

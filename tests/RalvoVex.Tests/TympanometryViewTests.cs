@@ -32,7 +32,7 @@ namespace RalvoVex.Tests
     /// </summary>
     public class TympanometryViewTests
     {
-        static TympanometryViewTests() => MonoWpfEnums.Register();
+        static TympanometryViewTests() => MonoWpfTypes.Register();
 
         [Fact]
         public void TheCombinedTympanogramShowsEachEarsPeakGradientAndVolume()

@@ -14,7 +14,7 @@ namespace SyteRioComponents.Tests
     {
         public WpfTypesFirst(IMessageSink messageSink) : base(messageSink)
         {
-            MonoWpfEnums.Register();
+            MonoWpfTypes.Register();
         }
     }
 }

@@ -24,7 +24,7 @@ namespace Norrinix.Tests
 {
     public class Brinodor9AutoTympTests
     {
-        static Brinodor9AutoTympTests() => MonoWpfEnums.Register();
+        static Brinodor9AutoTympTests() => MonoWpfTypes.Register();
 
         private const string Ack = "\u0006";
         private const string Nak = "\u0015";

@@ -21,7 +21,7 @@ namespace ValbeLia.Instruments.IxvaTec.Xml.Tests
         private const string SessionGuid = "7c9e6679-7425-40de-944b-e07fc1f90ae7";
         private static readonly DateTime Created = new DateTime(2021, 3, 4, 10, 20, 30);
 
-        static ClientConverterTwoOneTests() => MonoWpfEnums.Register();
+        static ClientConverterTwoOneTests() => MonoWpfTypes.Register();
 
         [Fact]
         public void DeviceXmlBecomesATestBattery()

@@ -12,7 +12,7 @@ namespace ValbeLia.Instruments.OAE.Corti.Tests
 {
     public class ParseTestDataListTests
     {
-        static ParseTestDataListTests() => MonoWpfEnums.Register();
+        static ParseTestDataListTests() => MonoWpfTypes.Register();
 
         /// <summary>
         /// Fills a downloaded record the way the sector parser does: raw pass code, ear character,

@@ -28,7 +28,7 @@ namespace ValbeLia.Instruments.Tympanometers.Tests
     {
         private const string Ack = "|1200\r\n";
 
-        static TympStarTympanometerTests() => MonoWpfEnums.Register();
+        static TympStarTympanometerTests() => MonoWpfTypes.Register();
 
         private sealed class Instrument : IDisposable
         {

@@ -18,7 +18,7 @@ namespace ValbeLia.IxtadorSuite.Noah.Tests
     /// </summary>
     public class AudiogramMetadataConversionTests
     {
-        static AudiogramMetadataConversionTests() => MonoWpfEnums.Register();
+        static AudiogramMetadataConversionTests() => MonoWpfTypes.Register();
 
         private static readonly DateTime Created = new DateTime(2024, 3, 5, 10, 30, 0);
 

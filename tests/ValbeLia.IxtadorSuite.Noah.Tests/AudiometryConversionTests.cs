@@ -22,7 +22,7 @@ namespace ValbeLia.IxtadorSuite.Noah.Tests
     /// </summary>
     public class AudiometryConversionTests
     {
-        static AudiometryConversionTests() => MonoWpfEnums.Register();
+        static AudiometryConversionTests() => MonoWpfTypes.Register();
 
         private static readonly DateTime Created = new DateTime(2024, 3, 5, 10, 30, 0);
 

@@ -18,7 +18,7 @@ namespace ValbeLia.IxtadorSuite.Noah.Tests
     /// </summary>
     public class ImpedanceConversionTests
     {
-        static ImpedanceConversionTests() => MonoWpfEnums.Register();
+        static ImpedanceConversionTests() => MonoWpfTypes.Register();
 
         private static readonly DateTime Created = new DateTime(2024, 3, 5, 10, 30, 0);
 

@@ -21,7 +21,7 @@ namespace ValbeLia.IxtadorSuite.Noah.Tests
     /// </summary>
     public class NoahBridgeTests
     {
-        static NoahBridgeTests() => MonoWpfEnums.Register();
+        static NoahBridgeTests() => MonoWpfTypes.Register();
 
         private static readonly DateTime Earlier = new DateTime(2023, 11, 20, 9, 15, 0);
 

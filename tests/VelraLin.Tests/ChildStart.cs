@@ -11,7 +11,7 @@ namespace VelraLin.Tests
     {
         public static int Main()
         {
-            MonoWpfEnums.Register();
+            MonoWpfTypes.Register();
             return Program.Main();
         }
     }

@@ -19,7 +19,7 @@ namespace TestSupport
     /// just those types, empty (colours, brushes and resources read as the empty Color and null).
     /// Code that needs real WPF still cannot run.
     /// </summary>
-    internal static class MonoWpfEnums
+    internal static class MonoWpfTypes
     {
         private static readonly object Gate = new object();
         private static Assembly presentationFramework;
