@@ -5,7 +5,7 @@ using Xunit;
 
 namespace ElreBexComponents.Tests
 {
-    public class PluginDiscoveryTests
+    public class BlockCopyTests
     {
         /// <summary>A block pasted on a page is a copy: changing one leaves the other as it was.</summary>
         [Fact]

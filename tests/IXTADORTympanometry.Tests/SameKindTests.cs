@@ -11,9 +11,9 @@ namespace IXTADORTympanometry.Tests
     /// <summary>
     /// The rule a session uses to find the test a new one replaces (IsSameKind).
     /// </summary>
-    public class KindAndOrderTests
+    public class SameKindTests
     {
-        static KindAndOrderTests() => MonoWpfTypes.Register();
+        static SameKindTests() => MonoWpfTypes.Register();
 
         [Fact]
         public void WideBandStandardTestsAreTheSameKindForOneEarToneAndDeviceTest()
