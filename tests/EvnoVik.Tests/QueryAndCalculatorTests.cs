@@ -65,7 +65,7 @@ namespace EvnoVik.Tests
         }
 
         [Fact]
-        public void CurvesOfAnMclTestWithOnlyBilateralPointsOfAType()
+        public void CurvesOfAnMclTestBuildWhenATypeHasOnlyBilateralPoints()
         {
             var session = Client.Deserialize(SessionSample.Xml).Sessions.AudSession[0];
             var test = session.AudData.PureToneData.PureToneTest[0];

@@ -126,7 +126,7 @@ namespace IXTADORCore.Tests
         }
 
         [Fact]
-        public void ConstraintViolationIsReported()
+        public void AMaximumLengthConstraintPassesAShortTextAndReportsALongOne()
         {
             Assert.Null(new MaximumLengthConstraint(5).Verify("short"));
 

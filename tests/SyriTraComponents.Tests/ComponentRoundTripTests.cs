@@ -70,7 +70,7 @@ namespace SyriTraComponents.Tests
         }
 
         [Fact]
-        public void AConfiguredValueIsKept()
+        public void AStengerComponentKeepsItsConfiguredSource()
         {
             var component = new StengerComponent();
             component.Configuration.Source = StengerSources.Speech;
