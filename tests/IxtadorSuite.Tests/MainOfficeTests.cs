@@ -94,7 +94,7 @@ namespace IxtadorSuite.Tests
             ProcessInstrumentFile(InstrumentFile("P1"));
             Assert.True(office.SavePatient());
             var first = office.Patient;
-            var other = PatientUtilFor("P2");
+            var other = PatientWithId("P2");
 
             questions.Answer = true;
             office.DeleteAudiometryTests(TestType.PureToneLowFrequency);
@@ -139,7 +139,7 @@ namespace IxtadorSuite.Tests
             Assert.All(drawable, Assert.True);
         }
 
-        private static Patient PatientUtilFor(string patientId) =>
+        private static Patient PatientWithId(string patientId) =>
             ValbeLia.IxtadorCore.Domain.PatientUtil.CreatePatient(new PatientDemographics { Identifier = ShortText.CreateShortText(patientId) });
 
         /// <summary>
