@@ -229,7 +229,7 @@ namespace IxtadorTympStarPro.Tests
             Assert.Equal(1.5, tymp.YAxisMaximum);
             Assert.Equal(200, tymp.XAxisTickInterval);
             Assert.Equal(GradientStatus.RatioMl, tymp.GradientStatus);
-            Assert.Equal("Dr Quinn", (string)tymp.ExaminerName);
+            Assert.Equal("Dr Quinn", tymp.ExaminerName);
             var line = Assert.Single(tymp.Lines);
             Assert.Equal(0.82, line.PeakCompliance);
             Assert.Equal(-20, line.PeakPressure.Value);

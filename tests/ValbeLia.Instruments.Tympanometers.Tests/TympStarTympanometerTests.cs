@@ -101,7 +101,7 @@ namespace ValbeLia.Instruments.Tympanometers.Tests
                 var test = instrument.Next<DiagnosticTympanometry>();
 
                 Assert.Equal(Ear.Right, test.Ear);
-                Assert.Equal("Dr Lee", (string) test.ExaminerName);
+                Assert.Equal("Dr Lee", test.ExaminerName);
                 Assert.Equal(new DateTime(2019, 3, 14, 14, 5, 0), test.CreationDate);
                 Assert.Equal(OnOff.On, test.AutoSequence);
                 Assert.Equal(ProbeTone.Hz226, test.ProbeTone);
