@@ -24,7 +24,7 @@ namespace GalvoTor.Tests
 {
     /// <summary>
     /// The IXTADOR 61 data port: the PC's push-button code records go into the facade's stream and
-    /// its answers are read back as the PC reads them (008's record parsers).
+    /// its answers are read back as the PC reads them (Beldevia's record parsers).
     /// </summary>
     public class Ixtador61DataPortTests : IDisposable
     {
@@ -35,7 +35,7 @@ namespace GalvoTor.Tests
         private readonly SessionSource source = new SessionSource(ValbeLia.Instruments.Common.Instrument.AudioStarPro);
         private readonly Ixtador61Facade facade;
 
-        static Ixtador61DataPortTests() => MonoWpfEnums.Register();
+        static Ixtador61DataPortTests() => MonoWpfTypes.Register();
 
         public Ixtador61DataPortTests()
         {

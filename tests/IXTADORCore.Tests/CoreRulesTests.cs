@@ -16,7 +16,7 @@ namespace IXTADORCore.Tests
 {
     public class CoreRulesTests
     {
-        static CoreRulesTests() => MonoWpfEnums.Register();
+        static CoreRulesTests() => MonoWpfTypes.Register();
 
         [Fact]
         public void EncryptedFileReaderReadsWhatTheWriterWrote()
@@ -126,7 +126,7 @@ namespace IXTADORCore.Tests
         }
 
         [Fact]
-        public void ConstraintViolationIsReported()
+        public void AMaximumLengthConstraintPassesAShortTextAndReportsALongOne()
         {
             Assert.Null(new MaximumLengthConstraint(5).Verify("short"));
 

@@ -28,7 +28,7 @@ namespace ValbeLia.Instruments.Tympanometers.Tests
     {
         private const string Ack = "|1200\r\n";
 
-        static TympStarTympanometerTests() => MonoWpfEnums.Register();
+        static TympStarTympanometerTests() => MonoWpfTypes.Register();
 
         private sealed class Instrument : IDisposable
         {
@@ -101,7 +101,7 @@ namespace ValbeLia.Instruments.Tympanometers.Tests
                 var test = instrument.Next<DiagnosticTympanometry>();
 
                 Assert.Equal(Ear.Right, test.Ear);
-                Assert.Equal("Dr Lee", (string) test.ExaminerName);
+                Assert.Equal("Dr Lee", test.ExaminerName);
                 Assert.Equal(new DateTime(2019, 3, 14, 14, 5, 0), test.CreationDate);
                 Assert.Equal(OnOff.On, test.AutoSequence);
                 Assert.Equal(ProbeTone.Hz226, test.ProbeTone);
