@@ -529,10 +529,9 @@ namespace ValbeLia.IxtadorSuite.Screens.PatientSelectionScreen
             {
                 return reflexTymp;
             }
-            TestViewModel result = tests.FirstOrDefault(t => t.Test is ReflexGrowthTympanometry) ??
-                                   tests.FirstOrDefault(t => t.Test is DecayTympanometry) ??
-                                   tests.FirstOrDefault(t => t.Test is ArltTympanometry);
-            return result;
+            return tests.FirstOrDefault(t => t.Test is ReflexGrowthTympanometry) ??
+                   tests.FirstOrDefault(t => t.Test is DecayTympanometry) ??
+                   tests.FirstOrDefault(t => t.Test is ArltTympanometry);
         }
 
         /// <summary>

@@ -535,10 +535,9 @@ namespace ValbeLia.IxtadorSuite.Screens.MainScreen.Audiometry
 
         private bool CanDetermineSpeechTabSelection(Speech speech)
         {
-            var res = speech.SpeechMeasures.Any(x => !x.SpeechMeasurement.EqualsOneOf(SpeechMeasurement.WordRecognitionScoreMultiSyllabic,
+            return speech.SpeechMeasures.Any(x => !x.SpeechMeasurement.EqualsOneOf(SpeechMeasurement.WordRecognitionScoreMultiSyllabic,
                         SpeechMeasurement.WordRecognitionScoreSingleSyllabic)) || SelectedTabIndex == SpeechTablesTabIndex ||
                           SelectedTabIndex == SpeechAudiogramTabIndex;
-            return res;
         }
         #endregion
 

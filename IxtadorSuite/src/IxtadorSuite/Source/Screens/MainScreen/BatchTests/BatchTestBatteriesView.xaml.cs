@@ -327,13 +327,11 @@ namespace ValbeLia.IxtadorSuite.Source.Screens.MainScreen.BatchTests
         {
             // A new column always starts ascending. A repeated click on the same header flips the
             // stored direction.
-            ListSortDirection listSortDirection = !Equals(headerClicked, currentHeaderClickSortData.LastHeaderClicked)
+            return !Equals(headerClicked, currentHeaderClickSortData.LastHeaderClicked)
                 ? ListSortDirection.Ascending
                 : (currentHeaderClickSortData.LastSortDirection == ListSortDirection.Ascending)
                     ? ListSortDirection.Descending
                     : ListSortDirection.Ascending;
-
-            return listSortDirection;
         }
 
         /// <summary>
