@@ -411,9 +411,8 @@ namespace EvnoVik.Queries
             // side.
             var imageIndex =
                 (int)(dataPoint.Wrapper.Condition.EarSide == EarSide.Left ? (SymbolImages.TEST_SYMBOL_RightEar)dataPoint.LeftImageIndex : dataPoint.RightImageIndex);
-            var bm = SymbolImages.SymbolSet.GetBitmap(dataPoint.Wrapper.Condition.EarSide, imageIndex,
+            return SymbolImages.SymbolSet.GetBitmap(dataPoint.Wrapper.Condition.EarSide, imageIndex,
                 dataPoint.Wrapper.UsingSecondSymbol);
-            return bm;
         }
 
         /// <summary>
