@@ -1127,10 +1127,8 @@ namespace ValbeLia.IxtadorSuite.Noah.Audiometric
          var speechMeasConditionGuid = firstPoint.SpeechMeasConditionGUID;
          // Finds the condition that owns the first point by GUID. Returns null when no condition
          // matches.
-         var speechMeasurementCondition = speechTest.SpeechMeasurementConditions.ToList()
+         return speechTest.SpeechMeasurementConditions.ToList()
             .Find(x => object.Equals(x.GUID, firstPoint.SpeechMeasConditionGUID));
-
-         return speechMeasurementCondition;
       }
 
       /// <summary>
