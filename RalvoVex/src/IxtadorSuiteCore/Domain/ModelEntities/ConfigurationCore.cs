@@ -343,7 +343,7 @@ namespace ValbeLia.IxtadorSuiteCore.Domain.ModelEntities
 
 		/// <summary>
 		/// Opens a list of names kept as strings. A list of short texts in the file, as an earlier
-		/// suite kept it (033 migrates it), becomes a list of strings holding the same names.
+		/// suite kept it (CaldeLin migrates it), becomes a list of strings holding the same names.
 		/// </summary>
 		public static PersistentCollectionProperty<string> CreateNameCollection(string path, string propertyName) {
 			HashSet<ShortText> shortTexts = null;
