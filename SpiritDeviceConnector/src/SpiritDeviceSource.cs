@@ -81,7 +81,7 @@ namespace ValbeLia.SpiritDeviceConnector.Instruments.DeviceConnection
         private const int RemotePrintStatusInvalidOption = 1;
         private const int RemotePrintStatusInvalidDevicePdfSettingsFolder = 2;
 
-        private readonly SpiritDeviceWatcher spiritDeviceWatcher;
+        private readonly SpiritDeviceFanboy spiritDeviceFanboy;
 
         private List<string> audLicenseFeatures;
 
@@ -143,11 +143,11 @@ namespace ValbeLia.SpiritDeviceConnector.Instruments.DeviceConnection
         public SpiritDeviceSource(int usbVid, int usbPid, int instrument)
             : base(instrument)
         {
-            // The watcher is created and subscribed before the timer flag is set. When
+            // The fanboy is created and subscribed before the timer flag is set. When
             // UpdateDateTime is set here, no hardware is attached yet, so the timer stays stopped
             // until a device connects.
-            this.spiritDeviceWatcher = new SpiritDeviceWatcher(usbVid, usbPid, instrument);
-            this.spiritDeviceWatcher.PropertyChanged += this.OnSpiritDeviceWatcherPropertyChangedEvent;
+            this.spiritDeviceFanboy = new SpiritDeviceFanboy(usbVid, usbPid, instrument);
+            this.spiritDeviceFanboy.PropertyChanged += this.OnSpiritDeviceFanboyPropertyChangedEvent;
             this.updateDateTimeTimer.Elapsed += this.OnUpdateDateTimerElapsed;
             this.UpdateDateTime = true;
         }
@@ -165,16 +165,16 @@ namespace ValbeLia.SpiritDeviceConnector.Instruments.DeviceConnection
         /// <param name="e">
         /// The e.
         /// </param>
-        private void OnSpiritDeviceWatcherPropertyChangedEvent(object sender, PropertyChangedEventArgs e)
+        private void OnSpiritDeviceFanboyPropertyChangedEvent(object sender, PropertyChangedEventArgs e)
         {
-            if (e.PropertyName != SpiritDeviceWatcher.CurrentDevicePropertyName)
+            if (e.PropertyName != SpiritDeviceFanboy.CurrentDevicePropertyName)
             {
                 return;
             }
 
-            log.Info("Method Entry: OnSpiritDeviceWatcherPropertyChangedEvent(...)");
+            log.Info("Method Entry: OnSpiritDeviceFanboyPropertyChangedEvent(...)");
 
-            var spirit = sender as SpiritDeviceWatcher;
+            var spirit = sender as SpiritDeviceFanboy;
             if (spirit == null)
             {
                 return;
@@ -210,8 +210,8 @@ namespace ValbeLia.SpiritDeviceConnector.Instruments.DeviceConnection
                 if (this.deviceNotify != null)
                 {
                     // The SessionTransfer and PatientListRequested handlers are removed only while
-                    // the watcher still reports hardware. deviceNotify is cleared in both cases.
-                    if (this.spiritDeviceWatcher.CurrentDeviceHardware != null)
+                    // the fanboy still reports hardware. deviceNotify is cleared in both cases.
+                    if (this.spiritDeviceFanboy.CurrentDeviceHardware != null)
                     {
                         this.deviceNotify.SessionTransfer -= this.OnSavedSessionTransfer;
                         this.deviceNotify.PatientListRequested -= this.OnPatientListRequested;
@@ -237,9 +237,9 @@ namespace ValbeLia.SpiritDeviceConnector.Instruments.DeviceConnection
                 this.spiritHardware = null;
             }
 
-            // This is taken from the watcher's current value. A null here means the device went
+            // This is taken from the fanboy's current value. A null here means the device went
             // away, and the else branch below handles that.
-            this.spiritHardware = this.spiritDeviceWatcher.CurrentDeviceHardware;
+            this.spiritHardware = this.spiritDeviceFanboy.CurrentDeviceHardware;
 
             if (this.spiritHardware != null)
             {
@@ -253,8 +253,8 @@ namespace ValbeLia.SpiritDeviceConnector.Instruments.DeviceConnection
                     this.DeviceInformation.FirmwareVersion = version == null ? new Version() : version.FirmwareVersion;
 
                     var remoteAud = this.spiritHardware.GetInterface<IIxtadorRemoteAudiometry>();
-                    this.spiritDeviceWatcher.SupportsRemoteAud = remoteAud != null;
-                    if (this.spiritDeviceWatcher.SupportsRemoteAud)
+                    this.spiritDeviceFanboy.SupportsRemoteAud = remoteAud != null;
+                    if (this.spiritDeviceFanboy.SupportsRemoteAud)
                     {
                         this.DetermineLicenses(remoteAud);
                     }
@@ -336,7 +336,7 @@ namespace ValbeLia.SpiritDeviceConnector.Instruments.DeviceConnection
 
             this.DeviceConnectionChanged?.Invoke(this);
 
-            log.Info("Method Exit: OnSpiritDeviceWatcherPropertyChangedEvent(...)");
+            log.Info("Method Exit: OnSpiritDeviceFanboyPropertyChangedEvent(...)");
         }
 
         /// <summary>
@@ -434,7 +434,7 @@ namespace ValbeLia.SpiritDeviceConnector.Instruments.DeviceConnection
         /// Convenience function - was aud support for remote mode detected?
         /// </summary>
         /// <returns></returns>
-        public bool RemoteAudSupport() => this.spiritDeviceWatcher.SupportsRemoteAud;
+        public bool RemoteAudSupport() => this.spiritDeviceFanboy.SupportsRemoteAud;
 
         /// <summary>
         /// Determines whether the instrument of this device source is a Spirit-I audiometer.
@@ -1265,7 +1265,7 @@ namespace ValbeLia.SpiritDeviceConnector.Instruments.DeviceConnection
         public void Start()
         {
             log.Info(@"Method Entry: Start(...)");
-            this.spiritDeviceWatcher.Start();
+            this.spiritDeviceFanboy.Start();
             log.Info(@"Method Return: Start(...)");
         }
 
@@ -1275,11 +1275,11 @@ namespace ValbeLia.SpiritDeviceConnector.Instruments.DeviceConnection
         public void Stop()
         {
             log.Info(@"Method Entry: Stop(...)");
-            // The source is marked disabled and its serial number is reset before the watcher is
+            // The source is marked disabled and its serial number is reset before the fanboy is
             // stopped, so any change event raised during the stop sees a disabled source.
             this.DeviceInformation.IsEnabled = false;
             this.DeviceInformation.SerialNumber = DefaultSerialNumber;
-            this.spiritDeviceWatcher.Stop();
+            this.spiritDeviceFanboy.Stop();
             this.spiritHardware = null;
             this.deviceSync = null;
 
@@ -1289,7 +1289,7 @@ namespace ValbeLia.SpiritDeviceConnector.Instruments.DeviceConnection
         public void Connect()
         {
             log.Info(@"Method Entry: Connect(...)");
-            this.spiritDeviceWatcher.ConnectToDevice();
+            this.spiritDeviceFanboy.ConnectToDevice();
             log.Info(@"Method Exit: Connect(...)");
         }
 
@@ -1300,7 +1300,7 @@ namespace ValbeLia.SpiritDeviceConnector.Instruments.DeviceConnection
                 log.Info("Method Entry: Disconnect(...)");
                 this.spiritHardware = null;
                 this.deviceSync = null;
-                this.spiritDeviceWatcher.DisconnectFromInstrument();
+                this.spiritDeviceFanboy.DisconnectFromInstrument();
 
                 this.DeviceInformation.IsEnabled = false;
                 log.Info("Method Exit: Disconnect(...)");
@@ -1352,7 +1352,7 @@ namespace ValbeLia.SpiritDeviceConnector.Instruments.DeviceConnection
 
                     this.DeviceInformation.IsEnabled = false;
                     this.DeviceInformation.SerialNumber = DefaultSerialNumber;
-                    this.spiritDeviceWatcher.DisconnectFromInstrument();
+                    this.spiritDeviceFanboy.DisconnectFromInstrument();
                     this.spiritHardware = null;
                     this.deviceSync = null;
                 }

@@ -23,10 +23,10 @@ namespace ValbeLia.SpiritDeviceConnector.Instruments.DeviceConnection;
 /// CurrentDeviceHardware. The lock guards only the state flags; slow work such as creating the
 /// watcher, connecting and disconnecting runs outside it.
 /// </summary>
-public class SpiritDeviceWatcher : NotifyPropertyChanged
+public class SpiritDeviceFanboy : NotifyPropertyChanged
 {
     public static readonly string CurrentDevicePropertyName = GetPropertyName(x => x.CurrentDeviceHardware);
-    private static readonly Type ClassType = typeof(SpiritDeviceWatcher);
+    private static readonly Type ClassType = typeof(SpiritDeviceFanboy);
 
     private static readonly Logger log = LogManager.GetCurrentClassLogger();
 
@@ -57,18 +57,18 @@ public class SpiritDeviceWatcher : NotifyPropertyChanged
     /// The USB watcher starts here, but no connection is attempted until Start() is called or a
     /// matching device arrives.
     /// </summary>
-    public SpiritDeviceWatcher(int usbVid, int usbPid, int deviceType)
+    public SpiritDeviceFanboy(int usbVid, int usbPid, int deviceType)
     {
         lockObject = new object();
         this.usbVid = usbVid;
         this.usbPid = usbPid;
         this.deviceType = deviceType;
-        var propertyFactory = new PropertyFactory<SpiritDeviceWatcher>(OnPropertyChangedEvent);
+        var propertyFactory = new PropertyFactory<SpiritDeviceFanboy>(OnPropertyChangedEvent);
         propertyFactory.CreateProperty(CurrentDevicePropertyName, out currentDeviceProperty);
         StartUsbWatcher();
     }
 
-    private static string GetPropertyName(Expression<Func<SpiritDeviceWatcher, object>> propertyExpression)
+    private static string GetPropertyName(Expression<Func<SpiritDeviceFanboy, object>> propertyExpression)
     {
         return TypeUtil.GetPropertyName(propertyExpression);
     }
