@@ -76,7 +76,7 @@ namespace ValbeLia.IxtadorCore.Framework
 
             System.Windows.Application application = System.Windows.Application.Current;
 
-            Window window = new Window
+            return new Window
             {
                 Icon = bitmapDecoder.Frames[0],
                 Title = title,
@@ -85,8 +85,6 @@ namespace ValbeLia.IxtadorCore.Framework
                     ? application.TryFindResource("WindowBackgroundBrush") as Brush
                     : new BrushConverter().ConvertFromString("#FFE6E7E8") as Brush
             };
-            
-            return window;
 
         }
 

@@ -22,21 +22,15 @@ namespace ValbeLia.IxtadorCoreReporting.Views
                 TemplateCategory templateCategory = item as TemplateCategory;
                 if (templateCategory == TemplateCategory.UserDefined)
                 {
-                    DataTemplate dataTemplate =
-                        element.FindResource("UserDefinedTemplateDataTemplate") as DataTemplate;
-                    return dataTemplate;
+                    return element.FindResource("UserDefinedTemplateDataTemplate") as DataTemplate;
                 }
                 if (templateCategory == TemplateCategory.Locked)
                 {
-                    DataTemplate dataTemplate =
-                        element.FindResource("LockedTemplateDataTemplate") as DataTemplate;
-                    return dataTemplate;
+                    return element.FindResource("LockedTemplateDataTemplate") as DataTemplate;
                 }
                 else
                 {
-                    DataTemplate dataTemplate =
-                        element.FindResource("FavoriteTemplateDataTemplate") as DataTemplate;
-                    return dataTemplate;
+                    return element.FindResource("FavoriteTemplateDataTemplate") as DataTemplate;
                 }
             }
 
