@@ -133,11 +133,11 @@ namespace ValbeLia.GaldaLin.Domain.ModelEntities
 
       // The list is cloned and reassigned instead of changed in place, so the property sees a new
       // value and records the change.
-      var temp = speechMeasuresProperty.Value;
+      var existingMeasures = speechMeasuresProperty.Value;
       // The point goes into the measure before the measure is appended, so the stored measure
       // already contains it.
       speechMeasure.Add(speechPoint);
-      var speechMeasures = ObjectUtil.Clone(temp);
+      var speechMeasures = ObjectUtil.Clone(existingMeasures);
       speechMeasures.Add(speechMeasure);
       speechMeasuresProperty.Value = speechMeasures;
     }  // Add()
@@ -210,13 +210,13 @@ namespace ValbeLia.GaldaLin.Domain.ModelEntities
         return false;
       }
 
-      var temp = ObjectUtil.Clone(existingMeasures);
-      if (!temp.Remove(speechMeasure))
+      var remainingMeasures = ObjectUtil.Clone(existingMeasures);
+      if (!remainingMeasures.Remove(speechMeasure))
       {
         return false;
       }
 
-      speechMeasuresProperty.Value = temp;
+      speechMeasuresProperty.Value = remainingMeasures;
       return true;
     }  // Remove()
 
@@ -244,8 +244,8 @@ namespace ValbeLia.GaldaLin.Domain.ModelEntities
 
       if (speechMeasure.IsEmpty)
       {
-        var temp = ObjectUtil.Clone(existingMeasures);
-        if (!temp.Remove(speechMeasure))
+        var remainingMeasures = ObjectUtil.Clone(existingMeasures);
+        if (!remainingMeasures.Remove(speechMeasure))
         {
           Logger.Warn("Failed to remove speech measure from list.");
           // Putting the point back undoes the earlier removal, so a failed call leaves the measure
@@ -254,7 +254,7 @@ namespace ValbeLia.GaldaLin.Domain.ModelEntities
           return false;
         }
 
-        speechMeasuresProperty.Value = temp;
+        speechMeasuresProperty.Value = remainingMeasures;
       }
       return true;
     }  // Remove()

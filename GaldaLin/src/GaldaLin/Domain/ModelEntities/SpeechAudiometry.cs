@@ -273,22 +273,22 @@ namespace ValbeLia.GaldaLin.Domain.ModelEntities
             // The list is copied and the property assigned a new list, so the property sees a new
             // value and change tracking records it; mutating the stored list in place would skip
             // that.
-            List<SpeechAudiometryDetail> tmp = ObjectUtil.Clone(speechAudiometryDetailsProperty.Value);
+            List<SpeechAudiometryDetail> updatedDetails = ObjectUtil.Clone(speechAudiometryDetailsProperty.Value);
 
             // The same instance added twice is ignored, comparing by reference rather than by
             // equality, so an equal but distinct detail still replaces the existing one.
-            if(tmp.Contains(speechAudiometryDetail, new ReferenceComparer<SpeechAudiometryDetail>()))
+            if(updatedDetails.Contains(speechAudiometryDetail, new ReferenceComparer<SpeechAudiometryDetail>()))
             {
                 return;
             }
             // At most one detail per ear is kept: an earlier detail for the same ear is dropped
             // before the new one is appended.
-            tmp.RemoveAll(delegate(SpeechAudiometryDetail a)
+            updatedDetails.RemoveAll(delegate(SpeechAudiometryDetail a)
                           {
                               return a.Ear == speechAudiometryDetail.Ear;
                           });
-            tmp.Add(speechAudiometryDetail);
-            speechAudiometryDetailsProperty.Value = tmp;
+            updatedDetails.Add(speechAudiometryDetail);
+            speechAudiometryDetailsProperty.Value = updatedDetails;
         }
 
         /// <summary>
@@ -305,10 +305,10 @@ namespace ValbeLia.GaldaLin.Domain.ModelEntities
 
             ReferenceComparer<SpeechAudiometryDetail> comparer = new ReferenceComparer<SpeechAudiometryDetail>();
             bool anyAdded = false;
-            List<SpeechAudiometryDetail> tmp = ObjectUtil.Clone(speechAudiometryDetailsProperty.Value);
+            List<SpeechAudiometryDetail> updatedDetails = ObjectUtil.Clone(speechAudiometryDetailsProperty.Value);
             foreach (SpeechAudiometryDetail speechAudiometryDetail in speechAudiometryDetails)
             {
-                if (tmp.Contains(speechAudiometryDetail, comparer))
+                if (updatedDetails.Contains(speechAudiometryDetail, comparer))
                 {
                     continue;
                 }
@@ -320,18 +320,18 @@ namespace ValbeLia.GaldaLin.Domain.ModelEntities
 
                 // Replacement also applies between items of the input itself: if two new details
                 // share an ear, the later one wins.
-                tmp.RemoveAll(delegate(SpeechAudiometryDetail a)
+                updatedDetails.RemoveAll(delegate(SpeechAudiometryDetail a)
                               {
                                   return a.Ear == detail.Ear;
                               });
-                tmp.Add(speechAudiometryDetail);
+                updatedDetails.Add(speechAudiometryDetail);
             }
 
             // The property is assigned only when something new was added, so an empty input or one
             // made only of already present instances leaves the change state untouched.
             if(anyAdded)
             {
-                speechAudiometryDetailsProperty.Value = tmp;
+                speechAudiometryDetailsProperty.Value = updatedDetails;
             }
         }
 
