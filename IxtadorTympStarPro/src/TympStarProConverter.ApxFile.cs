@@ -100,7 +100,7 @@ namespace ValbeLia.Instruments.Tympanometers.TympStarPro.Xml
             //===========================================
             
             //Set Patient ID
-            string sPatientID = reader.ReadString(NUMBER_OF_PATIENT_INITIALS);
+            string sPatientID = reader.ReadString(3);
             patientDemographics.Identifier = new ShortText(sPatientID);
             
             // Every read in this method advances the stream, including reads whose value is
