@@ -72,6 +72,7 @@ namespace AUDCommonCE.Tests
             var hardware = new FakeHardware();
             var local = FileSystemCreator.CreateFileSystem(hardware);
             Assert.IsType<LocalFileSystem>(local);
+            Assert.NotNull(local.GetFile(local.RootPath + "AUDCommonCE.dll"));
             var path = Path.GetTempFileName();
             File.WriteAllBytes(path, new byte[] { 1, 2 });
             Assert.Equal(new byte[] { 1, 2 }, local.GetFile(path));

@@ -18,7 +18,7 @@ namespace AUDCommonCE.FileSystem
                 string c = Path.DirectorySeparatorChar.ToString(); //example: a backslash (\) on Microsoft Windows-based operating systems
                 // Appending the separator and then collapsing a doubled separator gives "dir\"
                 // whether or not the folder path already ended in one.
-                return string.Concat(DirectoryLocation.ApplicationFolderPath.ToString(), c).Replace(string.Concat(c,c),c);
+                return string.Concat(AppDomain.CurrentDomain.BaseDirectory, c).Replace(string.Concat(c,c),c);
             }
         }
 
