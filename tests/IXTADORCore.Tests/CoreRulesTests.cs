@@ -68,6 +68,29 @@ namespace IXTADORCore.Tests
         }
 
         [Fact]
+        public void EncryptingAFileWithoutAnOutputFolderWritesItBesideTheSource()
+        {
+            var path = Path.GetTempFileName();
+            var encrypted = Path.ChangeExtension(path, "ixtador");
+            try
+            {
+                File.WriteAllText(path, "<Patient FirstName=\"Ann\" />");
+
+                Assert.True(EncryptionUtil.EncryptFile(path));
+
+                using (var reader = new CryptoTextReaderWriterFactory().CreateTextReader(encrypted))
+                {
+                    Assert.Equal("<Patient FirstName=\"Ann\" />", reader.ReadToEnd());
+                }
+            }
+            finally
+            {
+                File.Delete(path);
+                File.Delete(encrypted);
+            }
+        }
+
+        [Fact]
         public void SortingPutsEqualItemsAndAllOthersInOrder()
         {
             var collection = new SortedObservableCollection<int> { 3, 4, 1, 1 };

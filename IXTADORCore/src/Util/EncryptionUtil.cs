@@ -24,7 +24,8 @@ namespace ValbeLia.IxtadorCore.Util
     }
     /// <summary>
     /// Returns false if the source is missing, has no directory part (a bare name such as "a.txt"),
-    /// or outputFolder is empty. An existing target is never overwritten.
+    /// or outputFolder is named but missing. An empty outputFolder means the source's folder. An
+    /// existing target is never overwritten.
     /// </summary>
     public static bool EncryptFile(string sourceFileName, string outputFolder, string newFileExtension)
     {      
@@ -37,7 +38,7 @@ namespace ValbeLia.IxtadorCore.Util
         return false;
       }
 
-      if (string.IsNullOrEmpty(outputFolder))
+      if ((!string.IsNullOrEmpty(outputFolder)) && (!Directory.Exists(outputFolder)))
       {
         logger.Error("EncryptFile cannot find output folder: [" + outputFolder + "]");
         return false;
@@ -144,7 +145,7 @@ namespace ValbeLia.IxtadorCore.Util
     }
     /// <summary>
     /// Default arguments are empty, so DecryptFile(source) decrypts in place and keeps a ".bak"
-    /// copy. Unlike EncryptFile, an empty outputFolder is allowed here.
+    /// copy. As in EncryptFile, an empty outputFolder means the source's folder.
     /// </summary>
     public static bool DecryptFile(string sourceFileName, string outputFolder, string newFileExtension)
     {
