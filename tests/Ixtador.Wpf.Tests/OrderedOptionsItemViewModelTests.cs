@@ -100,6 +100,21 @@ namespace Ixtador.Wpf.Tests
         }
 
         [Fact]
+        public void AnOptionToggledThenSavedAndResetIsNoLongerChanged()
+        {
+            var columns = new Columns();
+            var viewModel = (OptionsItemViewModel)ConfigurationItemViewModel.CreateConfigurationItemViewModel(new OptionsConfigurationItem<object, Columns>(null, columns, "Columns", "Columns shown"));
+            viewModel.Item.Value.Items.Single(item => item.Value.Name == "Room").IsSelected = true;
+            Assert.True(viewModel.IsChanged());
+
+            viewModel.Save();
+            viewModel.ResetIsChanged();
+
+            Assert.True(columns.Options.Single(o => o.Name == "Room").IsSelected);
+            Assert.False(viewModel.IsChanged());
+        }
+
+        [Fact]
         public void AnOptionWithoutLabelShowsThePlaceholder()
         {
             var viewModel = Create(new Columns());

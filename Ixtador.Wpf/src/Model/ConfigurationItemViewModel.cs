@@ -166,8 +166,8 @@ namespace Ixtador.Wpf.Model
                 }
             }
             optionsProperty = new ValbeLia.IxtadorCore.Framework.Property.ViewModelProperty<SelectableItems<Option>>(ItemPropertyName, configurationItem.Label, configurationItem.ToolTip, selectableOptions, true);
-            // The snapshot is taken once, in item order, so index i here matches index i of
-            // optionsProperty.Value.Items. ResetIsChanged does not retake it.
+            // The snapshot is taken in item order, so index i here matches index i of
+            // optionsProperty.Value.Items. ResetIsChanged retakes it.
             localOptions = new System.Collections.Generic.List<bool>();
             foreach (SelectableItem<Option> optionToAdd in selectableOptions.Items)
             {
@@ -217,6 +217,8 @@ namespace Ixtador.Wpf.Model
         public override void ResetIsChanged()
         {
             optionsProperty.ResetIsChanged();
+            localOptions.Clear();
+            localOptions.AddRange(optionsProperty.Value.Items.Select(item => item.IsSelected));
         }
 
         public override void Dispose()
