@@ -112,6 +112,17 @@ namespace Ixtador.Wpf.Tests
         }
 
         [Fact]
+        public void ReadingTheSelectedAndUnselectedPairsKeepsTheListsIndices()
+        {
+            var list = new NameValuePairList();
+            list.AddRange(new[] { new NameValuePair { Name = "A" }, new NameValuePair { Name = "B", IsSelected = true }, new NameValuePair { Name = "C" } });
+
+            Assert.Equal(new[] { "B" }, list.Selected.Select(p => p.Name));
+            Assert.Equal(new[] { "A", "C" }, list.Unselected.Select(p => p.Name));
+            Assert.Equal(new[] { 0, 1, 2 }, list.Select(p => p.Index));
+        }
+
+        [Fact]
         public void TrackedPropertiesRecordTheirChanges()
         {
             var node = new NameValueHierarchy();

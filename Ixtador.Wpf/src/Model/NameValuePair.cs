@@ -261,23 +261,21 @@ namespace Ixtador.Wpf.Model
         { }
 
         /// <summary>
-        /// Goes through AddRange, so the items are renumbered from 0 in enumeration order.
+        /// Keeps each item's Index, since the items may still belong to another list.
         /// </summary>
         public NameValuePairList(System.Collections.Generic.IEnumerable<NameValuePair> lst)
+            : base(lst)
         {
-            AddRange(lst);
         }
 
         public NameValuePairList Selected
         {
-            // The returned list is new, but it holds the same pair objects. AddRange rewrites
-            // their Index to 0..n-1 within the subset, which changes their Index in this list as
-            // well.
+            // The returned list is new, but it holds the same pair objects, with their Index in
+            // this list.
             get { return new NameValuePairList(this.Where(x => x.IsSelected).OrderBy(x => x.Index)); }
         }
         /// <summary>
-        /// Same renumbering side effect as Selected. Reading both in turn leaves overlapping Index
-        /// values on the shared items.
+        /// Like Selected, the same pair objects with their Index in this list.
         /// </summary>
         public NameValuePairList Unselected
         {
