@@ -121,6 +121,26 @@ namespace Norrinix.Tests
         }
 
         [Fact]
+        public void A1000HzRecordWithA1000HzReflexTestIsDecoded()
+        {
+            // Tympanometry and reflex at 1000 Hz: left ear, ear canal 1.0 ml, peak compliance 0.5 ml,
+            // peak pressure -25 and gradient pressure 80 daPa, end index 2, 200 compliance and 200
+            // pressure samples in four hex digits, axis scale 5 ml ("0F"), one reflex test and four
+            // reflex tests: 0x15 is 95 dB at 1000 Hz ipsilateral with a reflex.
+            var record = "z111-----01" + "0040" + "0020" + "FFE7" + "0050" + "02" +
+                "001000200010" + string.Concat(Enumerable.Repeat("0000", 197)) + string.Concat(Enumerable.Repeat("0000", 200)) + "0F" + "01" +
+                "15" + "0020" + "0030" + string.Concat(Enumerable.Repeat("0000", 10)) +
+                string.Concat(Enumerable.Repeat("00" + string.Concat(Enumerable.Repeat("0000", 12)), 3));
+
+            var message = (TympanometryAndReflexTestResults1000HzMessage) OutputMessageFactory.Instance.DecodeMessage(record);
+
+            var reflex = message.ReflexTests.Single();
+            Assert.Equal(FrequencyUtil.F1000, reflex.Frequency);
+            Assert.Equal(new Decibel(95), reflex.IntensityLevel);
+            Assert.Equal(ReflexTestResults.RefexDetected, reflex.ReflexResult);
+        }
+
+        [Fact]
         public void ARecordWithABadChecksumIsAnsweredWithNakAndDropped()
         {
             var port = new SerialPortStream();

@@ -314,6 +314,7 @@ namespace ValbeLia.Instruments.Audiometers.Norrinix.Messages.Output
 				private static readonly IDictionary<Hertz, Decibel[]> IntensityLevels = new Dictionary<Hertz, Decibel[]>
 				{
 					{FrequencyUtil.F500, new[] {new Decibel(80.0), new Decibel(90.0)}},
+					{FrequencyUtil.F1000, new[] {new Decibel(85.0), new Decibel(95.0)}},
 					{FrequencyUtil.F2000, new[] {new Decibel(85.0), new Decibel(95.0)}},
 					{FrequencyUtil.F4000, new[] {new Decibel(80.0), new Decibel(90.0)}}
 				};
