@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Concurrent;
+using System.IO;
 using System.Linq;
 using System.Text;
 using System.Threading;
@@ -9,6 +10,7 @@ using ValbeLia.GaldaLin.Domain.ModelEntities;
 using ValbeLia.Instruments.Audiometers.Norrinix;
 using ValbeLia.Instruments.Audiometers.Norrinix.Communication;
 using ValbeLia.Instruments.Audiometers.Norrinix.Messages.Output;
+using ValbeLia.Instruments.Audiometers.Norrinix.Messages.Output.Encoders;
 using ValbeLia.Instruments.Legacy.Communication;
 using ValbeLia.Instruments.Legacy.Messages;
 using ValbeLia.IxtadorCore.Domain.Communication;
@@ -138,6 +140,20 @@ namespace Norrinix.Tests
             Assert.Equal(FrequencyUtil.F1000, reflex.Frequency);
             Assert.Equal(new Decibel(95), reflex.IntensityLevel);
             Assert.Equal(ReflexTestResults.RefexDetected, reflex.ReflexResult);
+        }
+
+        [Fact]
+        public void AMissingVolumeKeepsItsFieldWidth()
+        {
+            var encoder = new VolumeEncoder(4);
+            var writer = new StringWriter();
+
+            encoder.Encode(writer, null);
+            encoder.Encode(writer, new Volume(1.5));
+
+            Assert.Equal("00000060", writer.ToString());
+            var reader = new StringReader(writer.ToString());
+            Assert.Equal(new[] { 0, 1.5 }, new[] { encoder.Decode(reader).Value, encoder.Decode(reader).Value });
         }
 
         [Fact]

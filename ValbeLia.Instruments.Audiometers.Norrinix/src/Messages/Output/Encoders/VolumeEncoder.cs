@@ -50,12 +50,13 @@ namespace ValbeLia.Instruments.Audiometers.Norrinix.Messages.Output.Encoders
         /// </summary>
         public void Encode(TextWriter textWriter, Volume volume)
         {
-            if (textWriter is null || volume is null)
+            if (textWriter is null)
             {
                 return;
             }
 
-            var doubleValue = volume.Value;
+            // A missing volume is written as zero, so the field keeps its width.
+            var doubleValue = volume?.Value ?? 0;
             // Convert.ToUInt16 rounds to nearest even and throws OverflowException for negative
             // results or values of 65535.5/64 and above, so negative volumes never reach the
             // truncation below.
