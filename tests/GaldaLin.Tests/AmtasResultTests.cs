@@ -66,6 +66,20 @@ namespace GaldaLin.Tests
         }
 
         [Fact]
+        public void DisposingACloneLeavesTheOriginalResultWhole()
+        {
+            var result = Result();
+            ((AudiometryClassification)result.Clone()).Dispose();
+
+            var serializer = new XmlSerializer();
+            result.Serialize(serializer);
+            var read = AudiometryRoundTripTests.Read<AudiometryClassification>(XElement.Parse(serializer.XElement.ToString()));
+
+            Assert.Equal(new[] { 32.5, 40 }, read.AmtasPTAs.Single(x => Equals(x.EarSide, Ear.Right)).PureToneAverages.Select(x => x.Value));
+            Assert.Equal(new[] { 3.2, 2.5, 4.1, 0.45 }, read.AmtasQcIndicators.TimesPerTrial.Select(x => x.Value));
+        }
+
+        [Fact]
         public void TimePerTrialShowsATenthOnlyWhenItIsNotZero()
         {
             var culture = Thread.CurrentThread.CurrentCulture;

@@ -69,8 +69,8 @@ namespace ValbeLia.GaldaLin.Domain.ModelEntities
             : base((IAudiometry)other)
         {
             // The base copies the inherited state first, and then each property here is taken from
-            // the other instance. Serializable parts are chosen through ChooseSerializable, which
-            // the Clone method depends on for a separate copy.
+            // the other instance. The parts and the list items are copied through their own copy
+            // constructors, so the Clone method gives a copy that can be disposed on its own.
             CtorHelper(new DelegateValueChooser<AudiometryClassification>(ArgumentUtil.VerifyMandatoryArgument(other, "other")));
         }
 
@@ -99,24 +99,24 @@ namespace ValbeLia.GaldaLin.Domain.ModelEntities
 
             #region AmtasQcSummary
             propertyFactory.CreateProperty(AmtasQcSummaryPropertyName, out amtasQcSummaryProperty,
-                initialValueChooser.ChooseSerializable(x => x.AmtasQcSummary));
+                initialValueChooser.ChooseSerializable(x => x.AmtasQcSummary == null ? null : new AmtasQcSummary(x.AmtasQcSummary)));
             #endregion
 
             #region AmtasQcIndicators
             propertyFactory.CreateProperty(AmtasQcIndicatorsPropertyName, out amtasQcIndicatorsProperty,
-                initialValueChooser.ChooseSerializable(x => x.AmtasQcIndicators));
+                initialValueChooser.ChooseSerializable(x => x.AmtasQcIndicators == null ? null : new AmtasQcIndicators(x.AmtasQcIndicators)));
             #endregion
 
             #region AmtasQcPrediction
             propertyFactory.CreateProperty(AmtasQcPredictionPropertyName, out amtasQcPredictionProperty,
-                initialValueChooser.ChooseSerializable(x => x.AmtasQcPrediction));
+                initialValueChooser.ChooseSerializable(x => x.AmtasQcPrediction == null ? null : new AmtasQcPrediction(x.AmtasQcPrediction)));
             #endregion
 
             #region AmtasPTAs
             // The lists and the comments string go through Choose rather than ChooseSerializable,
             // unlike the object-valued parts.
             propertyFactory.CreateProperty(AmtasPTAsPropertyName, out amtasPTAsProperty,
-                initialValueChooser.Choose(x => x.AmtasPTAs));
+                initialValueChooser.Choose(x => x.AmtasPTAs?.Select(item => new AmtasPTA(item))));
             #endregion
 
             #region AmtasComments
@@ -126,12 +126,12 @@ namespace ValbeLia.GaldaLin.Domain.ModelEntities
 
             #region AmclassAudiogramClassifications
             propertyFactory.CreateProperty(AmclassAudiogramClassificationsPropertyName, out amclassAudiogramClassificationsProperty,
-                initialValueChooser.Choose(x => x.AmclassAudiogramClassifications));
+                initialValueChooser.Choose(x => x.AmclassAudiogramClassifications?.Select(item => new AmclassAudiogramClassification(item))));
             #endregion
 
             #region AmtasScreening
             propertyFactory.CreateProperty(AmtasScreeningPropertyName, out amtasScreeningProperty,
-                initialValueChooser.ChooseSerializable(x => x.AmtasScreening));
+                initialValueChooser.ChooseSerializable(x => x.AmtasScreening == null ? null : new AmtasScreening(x.AmtasScreening)));
             #endregion
         }
 
