@@ -184,6 +184,14 @@ namespace GaldaLin.Tests
         }
 
         [Fact]
+        public void QuickSinTestReadsBackItsGroupNames()
+        {
+            var read = Read<QuickSinTest>(Write(new QuickSinTest()));
+
+            Assert.Equal(new[] { "Group1", "Group2" }, new[] { read.Group1.GroupName, read.Group2.GroupName });
+        }
+
+        [Fact]
         public void QuickSinVersion11RecordBecomesGroupOneCalculatedValues()
         {
             var old = new QuickSinTest11

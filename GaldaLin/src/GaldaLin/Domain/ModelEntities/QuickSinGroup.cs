@@ -9,7 +9,7 @@ namespace ValbeLia.GaldaLin.Domain.ModelEntities
 
     /// <summary>
     /// One named group of results. Only CalculatedValues goes through the property factory, so
-    /// GroupName is neither serialized, compared nor change-tracked by it.
+    /// GroupName is stored and copied beside it but neither compared nor change-tracked.
     /// </summary>
     public class QuickSinGroup : NotifyPropertyChanged, IQuickSinGroup, ICustomSerializable, IDisposable
     {
@@ -115,6 +115,11 @@ namespace ValbeLia.GaldaLin.Domain.ModelEntities
         public static readonly string CalculatedValuesPropertyName = GetPropertyName(x => x.CalculatedValues);
 
         /// <summary>
+        /// The property name for the group name
+        /// </summary>
+        public static readonly string GroupNamePropertyName = GetPropertyName(x => x.GroupName);
+
+        /// <summary>
         /// A helper function for the constructors
         /// </summary>
         /// <param name="initialValueChooser">the value chooser to use</param>
@@ -128,6 +133,7 @@ namespace ValbeLia.GaldaLin.Domain.ModelEntities
                                     CalculatedValuesPropertyName,
                                     out this.calculatedValuesePropert,
                                     initialValueChooser.ChooseSerializable(x => x.CalculatedValues, typeof(QuickSinCalculated)));
+            this.GroupName = initialValueChooser.Choose(x => x.GroupName)(GroupNamePropertyName);
         }
 
         /// <summary>
@@ -145,6 +151,7 @@ namespace ValbeLia.GaldaLin.Domain.ModelEntities
             // used in QuickSinTest.Serialize.
             SerializableUtil.WriteVersion(serializer, VersionValue);
             this.propertyFactory.Serialize(serializer);
+            serializer.WriteValue(GroupNamePropertyName, this.GroupName);
         }
 
         /// <summary>
