@@ -181,6 +181,7 @@ namespace GaldaLin.Tests
                 new object[] { read.AgeGroup, measured.EarSide, measured.TotalSNR, measured.IntensityHl, measured.WordList });
             Assert.Equal(new SignalToNoiseRatio(2.5), read.Group1.CalculatedValues.LeftSnrLossAverage);
             Assert.NotNull(read.Group2.RightEar);
+            Assert.Equal(new[] { "Group1", "Group2" }, new[] { read.Group1.GroupName, read.Group2.GroupName });
         }
 
         [Fact]

@@ -24,6 +24,7 @@ namespace ValbeLia.GaldaLin.Domain.ModelEntities
         public static readonly string LeftEarPropertyName = GetPropertyName(x => x.LeftEar);
         public static readonly string RightEarPropertyName = GetPropertyName(x => x.RightEar);
         public static readonly string BothPropertyName = GetPropertyName(x => x.BothEars);
+        public static readonly string GroupNamePropertyName = GetPropertyName(x => x.GroupName);
 
         private const string VersionValue = "1.0";
 
@@ -48,8 +49,8 @@ namespace ValbeLia.GaldaLin.Domain.ModelEntities
                 RightEar = new BkbEar()
             };
 
-            // Group2Calculated and GroupName are set on the initializer but never read by
-            // CtorHelper, so they never reach this object.
+            // Group2Calculated is set on the initializer but never read by CtorHelper, so it
+            // never reaches this object.
             CtorHelper(new DelegateValueChooser<IBkbGroup>(init));
         }
 
@@ -96,11 +97,13 @@ namespace ValbeLia.GaldaLin.Domain.ModelEntities
                 BothPropertyName,
                 out bothEarsProperty,
                 initialValueChooser.ChooseSerializable(x => x.BothEars, typeof(BkbEar)));
+
+            GroupName = initialValueChooser.Choose(x => x.GroupName)(GroupNamePropertyName);
         }
 
         /// <summary>
         /// A plain auto-property outside the factory, so it raises no change event and takes no
-        /// part in saving, copying or equality.
+        /// part in equality; CtorHelper copies it and Serialize saves it.
         /// </summary>
         public string GroupName { get; set; }
 
@@ -137,6 +140,7 @@ namespace ValbeLia.GaldaLin.Domain.ModelEntities
             SerializableUtil.WriteVersion(serializer, VersionValue);
 
             propertyFactory.Serialize(serializer);
+            serializer.WriteValue(GroupNamePropertyName, GroupName);
         }
 
         private static string GetPropertyName(Expression<Func<BkbGroup, object>> propertyExpression)
