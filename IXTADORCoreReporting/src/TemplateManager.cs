@@ -682,7 +682,8 @@ namespace ValbeLia.IxtadorCoreReporting
 		public void RefreshListInfo(ITemplateInfo info)
 		{
 			// A template whose id is not listed is inserted and announced as added; a known id
-			// replaces the old info in place, disposes it, and is announced as changed.
+			// replaces the old info in place, disposes it unless it is the same object, and is
+			// announced as changed.
 			ITemplateInfo found = TemplateInfoList.FirstOrDefault(t => t.EntityId == info.EntityId);
 			if (found == null)
 			{
@@ -703,7 +704,10 @@ namespace ValbeLia.IxtadorCoreReporting
 					// list reloads itself from the repository when read empty.
 					TemplateInfoList[index] = info;
 					TemplateInfoList.Sort(TemplateInfoSort);
-					oldInfo?.Dispose();
+					if (!ReferenceEquals(oldInfo, info))
+					{
+						oldInfo?.Dispose();
+					}
 				}
 
 				TemplateChanged?.Invoke(this, new TemplateEventArgs {TemplateInfo = info, Action = CollectionChangeAction.Refresh});

@@ -81,6 +81,8 @@ namespace IXTADORCoreReporting.Tests
                 Assert.Equal("Audio - Copy(1)", copy.NameString);
                 copy.Name = new ShortText("Speech");
                 Assert.True(manager.UpdateName(copy, "Audio - Copy(1)"));
+                // The renamed info is the one listed, and it still reports its changes.
+                Assert.PropertyChanged(copy, nameof(copy.IsFavorite), () => copy.IsFavorite = true);
                 manager.Delete(audio);
 
                 Assert.Equal(new[] { "Speech.xml", "TemplateDirectory.xml" },
