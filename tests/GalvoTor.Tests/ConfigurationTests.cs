@@ -67,6 +67,13 @@ namespace GalvoTor.Tests
             var saved = XDocument.Load(path).Root;
             Assert.Equal("1.1", saved.Attribute("Version")?.Value);
             Assert.Equal("de", saved.Element("Language")?.Value);
+
+            configuration.TympStarLastComPort = "COM8";
+            configuration.Save();
+            var reloaded = Configuration.Load(path);
+            Assert.True(reloaded.Ixtador61ManualPortSetting);
+            Assert.Equal("COM7", reloaded.Ixtador61LastComPort);
+            Assert.Equal("COM8", reloaded.TympStarLastComPort);
         }
     }
 }

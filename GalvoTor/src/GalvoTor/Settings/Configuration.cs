@@ -60,11 +60,8 @@ namespace ValbeLia.GalvoTor.Settings
         /// <summary>
         /// For BELDEVIA: Set whether to enable the data port that allow software applications to read instrument data using the IXTADOR protocol.
         /// </summary>
-        [XmlIgnore]
         public bool EnableIxtador61DataPort
         {
-            // Marked XmlIgnore, so the serializer neither reads nor writes this value; the same
-            // holds for the other port settings below.
             get { return enableIxtador61DataPort; }
             set { enableIxtador61DataPort = value; }
         }
@@ -73,7 +70,6 @@ namespace ValbeLia.GalvoTor.Settings
         /// <summary>
         /// For BELDEVIA: Force the data port to be port X.  Default will search for all available serial ports and choose the best one.
         /// </summary>
-        [XmlIgnore]
         public bool Ixtador61ManualPortSetting
         {
             get { return ixtador61ManualPortSetting; }
@@ -84,7 +80,6 @@ namespace ValbeLia.GalvoTor.Settings
         /// <summary>
         /// For BELDEVIA: Used when ixtador61ManualPortSetting = true.
         /// </summary>
-        [XmlIgnore]
         public string Ixtador61LastComPort
         {
             get { return ixtador61LastComPort; }
@@ -95,7 +90,6 @@ namespace ValbeLia.GalvoTor.Settings
         /// <summary>
         /// For IXTADOR TympStar Pro: Set whether to enable the data port that allow software applications to read instrument data using the IXTADOR protocol.
         /// </summary>
-        [XmlIgnore]
         public bool EnableTympStarDataPort
         {
             get { return enableTympStarDataPort; }
@@ -106,7 +100,6 @@ namespace ValbeLia.GalvoTor.Settings
         /// <summary>
         /// For IXTADOR TympStar Pro: Force the data port to be port X.  Default will search for all available
         /// </summary>
-        [XmlIgnore]
         public bool TympStarManualPortSetting
         {
             get { return tympStarManualPortSetting; }
@@ -117,7 +110,6 @@ namespace ValbeLia.GalvoTor.Settings
         /// <summary>
         /// For IXTADOR TympStar Pro: Used when tympStarManualPortSetting = true
         /// </summary>
-        [XmlIgnore]
         public string TympStarLastComPort
         {
             get { return tympStarLastComPort; }
