@@ -12,7 +12,8 @@ namespace IxtadorSuite.Tests
 {
     /// <summary>
     /// The configuration dialog over the suite's configuration: OK stores what its pages changed, and
-    /// a session-information list refuses an entry without a name.
+    /// a session-information list refuses an entry without a name, and while one list is edited the
+    /// other lists' tabs are disabled.
     /// </summary>
     public class ConfigurationScreenTests
     {
@@ -64,6 +65,22 @@ namespace IxtadorSuite.Tests
             Assert.False(locations.Save());
             Assert.Equal(ManageMode.New, locations.ManageMode);
             Assert.Equal(count, locations.Items.Count);
+        }
+
+        [Fact]
+        public void WhileOneListIsEditedOnlyItsTabStaysEnabled()
+        {
+            using (var lists = new ManageSessionInformationListsViewModel())
+            {
+                lists.ManageExaminersViewModel.Edit();
+                lists.ManageExaminersViewModel.ItemName = "Dr Example";
+
+                Assert.True(lists.IsExaminerTabEnabled);
+                Assert.False(lists.IsLocationTabEnabled);
+
+                lists.ManageExaminersViewModel.Cancel();
+                Assert.True(lists.IsExaminerTabEnabled && lists.IsLocationTabEnabled && lists.IsReliabilityTabEnabled && lists.IsPhysicianTabEnabled);
+            }
         }
     }
 }

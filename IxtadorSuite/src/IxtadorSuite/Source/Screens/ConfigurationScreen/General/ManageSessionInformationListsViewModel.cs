@@ -112,28 +112,21 @@ namespace ValbeLia.IxtadorSuite.Source.Screens.ConfigurationScreen.General
         }
 
         /// <summary>
-        /// Every property change from any child recomputes all four flags, so one child's change
-        /// can reset the flags that an earlier change set.
+        /// Every property change from any child recomputes all four flags from the children's modes.
         /// </summary>
         private void ChildViewModelOnPropertyChanged(object sender, PropertyChangedEventArgs e)
         {
-            // A flag becomes true only when this very event is a ManageMode change reporting
-            // Edit or New, and false for any other event. The editing tab ends up enabled
+            // A flag is true while its child is in Edit or New. The editing tab ends up enabled
             // and the others disabled.
-            isExaminerTabEnabledProperty.Value = e.PropertyName.Equals(ManageExaminersViewModel.ManageModePropertyName) &&
-                                                 ObjectUtil.EqualsOneOf(ManageExaminersViewModel.ManageMode, ManageMode.Edit, ManageMode.New);
+            isExaminerTabEnabledProperty.Value = ObjectUtil.EqualsOneOf(ManageExaminersViewModel.ManageMode, ManageMode.Edit, ManageMode.New);
 
-            isLocationTabEnabledProperty.Value = e.PropertyName.Equals(ManageLocationsViewModel.ManageModePropertyName) &&
-                                                 ObjectUtil.EqualsOneOf(ManageLocationsViewModel.ManageMode, ManageMode.Edit, ManageMode.New);
+            isLocationTabEnabledProperty.Value = ObjectUtil.EqualsOneOf(ManageLocationsViewModel.ManageMode, ManageMode.Edit, ManageMode.New);
 
-            isReliabilityTabEnabledProperty.Value = e.PropertyName.Equals(ManageReliabilitiesViewModel.ManageModePropertyName) &&
-                                                    ObjectUtil.EqualsOneOf(ManageReliabilitiesViewModel.ManageMode, ManageMode.Edit, ManageMode.New);
+            isReliabilityTabEnabledProperty.Value = ObjectUtil.EqualsOneOf(ManageReliabilitiesViewModel.ManageMode, ManageMode.Edit, ManageMode.New);
 
-            isPhysicianTabEnabledProperty.Value = e.PropertyName.Equals(ManagePhysiciansViewModel.ManageModePropertyName) &&
-                                                  ObjectUtil.EqualsOneOf(ManagePhysiciansViewModel.ManageMode, ManageMode.Edit, ManageMode.New);
+            isPhysicianTabEnabledProperty.Value = ObjectUtil.EqualsOneOf(ManagePhysiciansViewModel.ManageMode, ManageMode.Edit, ManageMode.New);
 
-            // If no child is in Edit or New, all four tabs are enabled again. This also
-            // restores them after an unrelated property change has cleared the flags.
+            // If no child is in Edit or New, all four tabs are enabled again.
             if (!ObjectUtil.EqualsOneOf(ManageExaminersViewModel.ManageMode, ManageMode.Edit, ManageMode.New) &&
                 !ObjectUtil.EqualsOneOf(ManageLocationsViewModel.ManageMode, ManageMode.Edit, ManageMode.New) &&
                 !ObjectUtil.EqualsOneOf(ManageReliabilitiesViewModel.ManageMode, ManageMode.Edit, ManageMode.New) &&
