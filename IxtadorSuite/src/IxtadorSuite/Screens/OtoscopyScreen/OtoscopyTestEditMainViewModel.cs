@@ -80,14 +80,10 @@ namespace ValbeLia.IxtadorSuite.Screens.OtoscopyScreen
          this.rightEarOtoscopyTest = rightEarOtoscopy;
          this.leftEarOtoscopyTest = leftEarOtoscopy;
 
-         // Initializing the cameras before subscribing means no insert or remove handler runs
-         // before the property factory and child view models exist.
          cameraWatcher = new CameraWatcher(
             videoOtoscopeConfiguration.PrimaryCamera,
             videoOtoscopeConfiguration.SecondaryCamera);
          cameraWatcher.InitializeCameras();
-         cameraWatcher.UsbCameraInserted += OnUsbCameraInserted;
-         cameraWatcher.UsbCameraRemoved += OnUsbCameraRemoved;
 
          RegisterClassCommandBinding(ClassType, ToggleCameraCommand, ToggleCameraCommandExecuted, ToggleCameraCommandCanExecute);
          RegisterClassCommandBinding(ClassType, RefreshCommand, RefreshCommandExecuted);
@@ -114,6 +110,11 @@ namespace ValbeLia.IxtadorSuite.Screens.OtoscopyScreen
             () => forceUiRefreshProperty.Value = true,
             () => forceUiRefreshProperty.Value = false,
             2000);
+
+         // Subscribing last means no insert or remove handler runs before the property factory,
+         // the child view models and the hysteresis exist.
+         cameraWatcher.UsbCameraInserted += OnUsbCameraInserted;
+         cameraWatcher.UsbCameraRemoved += OnUsbCameraRemoved;
       }
 
       #endregion construction and finalization
