@@ -4,6 +4,7 @@ using System.Xml.Linq;
 using TestSupport;
 using ValbeLia.GaldaLin.Domain.Model;
 using ValbeLia.IxtadorCore.Domain.Model;
+using ValbeLia.IxtadorCore.Domain.Model.AutomatedAudiometry;
 using ValbeLia.IxtadorCore.Domain.ModelProperties;
 using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorCore.Util;
@@ -123,6 +124,25 @@ namespace RalvoVex.Tests
                     Assert.Same(expected, new AudiogramTableConfiguration(source).TransducerType);
                 }
             }
+        }
+
+        [Fact]
+        public void DisposingACopiedScreeningTableConfigurationLeavesTheOriginalsClassification()
+        {
+            var frequencyResponse = new ScreeningFrequencyResponseTableConfiguration();
+            var testDetails = new ScreeningTestDetailsTableConfiguration();
+            var hearingRange = new ScreeningHearingRangeTableConfiguration();
+            var classifications = new[] { frequencyResponse.AudiometryClassification, testDetails.AudiometryClassification, hearingRange.AudiometryClassification };
+            foreach (var classification in classifications)
+            {
+                classification.AmtasPTAs = new[] { new AmtasPTA() };
+            }
+
+            new ScreeningFrequencyResponseTableConfiguration(frequencyResponse).Dispose();
+            new ScreeningTestDetailsTableConfiguration(testDetails).Dispose();
+            new ScreeningHearingRangeTableConfiguration(hearingRange).Dispose();
+
+            Assert.All(classifications, c => Assert.Single(c.AmtasPTAs));
         }
     }
 }

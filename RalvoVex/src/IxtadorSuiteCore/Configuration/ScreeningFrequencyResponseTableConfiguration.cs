@@ -57,11 +57,11 @@ namespace ValbeLia.IxtadorSuiteCore.Configuration
     /// </summary>
     public ScreeningFrequencyResponseTableConfiguration(ScreeningFrequencyResponseTableConfiguration other)
     {
-        // Throws NullReferenceException if other is null. The other's classification object is
-        // handed to the chooser as it is.
+        // Throws NullReferenceException if other is null. The copy gets a classification of its
+        // own, built from the other's.
         var init = new Initializer
         {
-            AudiometryClassification = other.AudiometryClassification
+            AudiometryClassification = new AudiometryClassification(other.AudiometryClassification)
         };
         CtorHelper(new DelegateValueChooser<IScreeningFrequencyResponseTableConfiguration>(init));
     }

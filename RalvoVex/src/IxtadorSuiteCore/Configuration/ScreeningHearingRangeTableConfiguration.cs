@@ -39,7 +39,7 @@ namespace ValbeLia.IxtadorSuiteCore.Configuration
 
         public ScreeningHearingRangeTableConfiguration(ScreeningHearingRangeTableConfiguration other)
         {
-            CtorHelper(new DelegateValueChooser<IScreeningHearingRangeTableConfiguration>(other));
+            CtorHelper(new DelegateValueChooser<IScreeningHearingRangeTableConfiguration>(new Initializer { AudiometryClassification = new AudiometryClassification(other.AudiometryClassification) }));
         }
 
         public ScreeningHearingRangeTableConfiguration(IObjectSource objectSource)

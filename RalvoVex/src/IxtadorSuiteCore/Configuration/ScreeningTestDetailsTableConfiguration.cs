@@ -40,7 +40,7 @@ namespace ValbeLia.IxtadorSuiteCore.Configuration
 
         public ScreeningTestDetailsTableConfiguration(ScreeningTestDetailsTableConfiguration other)
         {
-            var initializer = new Initializer { AudiometryClassification = other.AudiometryClassification };
+            var initializer = new Initializer { AudiometryClassification = new AudiometryClassification(other.AudiometryClassification) };
             CtorHelper(new DelegateValueChooser<IScreeningTestDetailsTableConfiguration>(initializer));
         }
 
