@@ -12,6 +12,7 @@ using ValbeLia.IxtadorCore.Xml;
 using ValbeLia.IxtadorSuiteCore.Configuration;
 using ValbeLia.IxtadorSuiteCore.Configuration.Suite;
 using ValbeLia.IxtadorSuiteCore.Domain.ModelEntities;
+using ValbeLia.IxtadorSuiteCore.Views.Audiometry.Configuration;
 using Xunit;
 
 namespace RalvoVex.Tests
@@ -143,6 +144,24 @@ namespace RalvoVex.Tests
             new ScreeningHearingRangeTableConfiguration(hearingRange).Dispose();
 
             Assert.All(classifications, c => Assert.Single(c.AmtasPTAs));
+        }
+
+        [Fact]
+        public void AnOptionToggledOnACopiedConfigurationLeavesTheOriginalsOption()
+        {
+            var quickSin = new QuickSinConfiguration();
+            var bkbSin = new BkbSinConfiguration();
+            var legend = new AudiometryLegendConfiguration();
+            var indicators = new AmtasQualityIndicatorsConfiguration();
+            var options = new Option[] { quickSin.ShowLabelsOptions.ShowLabels, bkbSin.ShowLabelsOptions.ShowLabels, legend.AudiometryLegendOptions.AcUnmasked, indicators.AmtasQualityIndicatorOptions.FailRates };
+            var selected = options.Select(o => o.IsSelected).ToList();
+
+            new QuickSinConfiguration(quickSin).ShowLabelsOptions.ShowLabels.IsSelected ^= true;
+            new BkbSinConfiguration(bkbSin).ShowLabelsOptions.ShowLabels.IsSelected ^= true;
+            new AudiometryLegendConfiguration(legend).AudiometryLegendOptions.AcUnmasked.IsSelected ^= true;
+            new AmtasQualityIndicatorsConfiguration(indicators).AmtasQualityIndicatorOptions.FailRates.IsSelected ^= true;
+
+            Assert.Equal(selected, options.Select(o => o.IsSelected));
         }
     }
 }

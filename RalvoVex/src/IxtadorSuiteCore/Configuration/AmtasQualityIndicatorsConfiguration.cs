@@ -36,7 +36,7 @@ namespace ValbeLia.IxtadorSuiteCore.Configuration
         public AmtasQualityIndicatorsConfiguration(IAmtasQualityIndicatorsConfiguration other)
         {
             // A null other throws here, before the factory or any property exists.
-            var initializer = new Initializer { AmtasQualityIndicatorOptions = other.AmtasQualityIndicatorOptions };
+            var initializer = new Initializer { AmtasQualityIndicatorOptions = new AmtasQualityIndicatorOptions(other.AmtasQualityIndicatorOptions) };
 
             this.CtorHelper(new DelegateValueChooser<IAmtasQualityIndicatorsConfiguration>(initializer));
         }

@@ -41,8 +41,8 @@ namespace ValbeLia.IxtadorSuiteCore.Configuration
         }
 
         /// <summary>
-        /// Layout and SinGroupOptions are taken from other. The ShowLabelsOptions reference is
-        /// passed on as it is, not rebuilt here.
+        /// Layout and SinGroupOptions are taken from other, and the ShowLabelsOptions are built
+        /// anew from other's.
         /// </summary>
         public BkbSinConfiguration(BkbSinConfiguration other)
         {
@@ -50,7 +50,7 @@ namespace ValbeLia.IxtadorSuiteCore.Configuration
             {
                 Layout = other.Layout,
                 SinGroupOptions = other.SinGroupOptions,
-                ShowLabelsOptions = other.ShowLabelsOptions
+                ShowLabelsOptions = new ShowLabelsOptions(other.ShowLabelsOptions)
             };
 
             CtorHelper(new DelegateValueChooser<IBkbSinConfiguration>(initializer));

@@ -88,7 +88,7 @@ namespace ValbeLia.IxtadorSuiteCore.Configuration
                                           {
                                               Layout = other.Layout,
                                               SinGroupOptions = other.SinGroupOptions,
-                                              ShowLabelsOptions = other.ShowLabelsOptions
+                                              ShowLabelsOptions = new ShowLabelsOptions(other.ShowLabelsOptions)
                                           };
             this.CtorHelper(new DelegateValueChooser<IQuickSinConfiguration>(initializer));
         }

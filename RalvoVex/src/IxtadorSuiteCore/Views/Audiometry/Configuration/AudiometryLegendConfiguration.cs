@@ -66,7 +66,7 @@ namespace ValbeLia.IxtadorSuiteCore.Views.Audiometry.Configuration
         {
             var initializer = new Initializer
             {
-                AudiometryLegendOptions = other.AudiometryLegendOptions,
+                AudiometryLegendOptions = new AudiometryLegendOptions(other.AudiometryLegendOptions),
                 PrimaryEar = Ear.Right,
                 SymbolSet = other.SymbolSet
             };
