@@ -73,6 +73,8 @@ namespace RalvoVex.Tests
             Assert.Equal(new[] { 2460, 1500 }, graphs.Select(g => g.DecayTime.Value));
             Assert.EndsWith(" " + 2.5.ToString("F1"), graphs[0].DecayTimeText);
             Assert.True(graphs.All(g => g.IsTestFound));
+            // The stimulus stays on through a decay test: it has no off duration.
+            Assert.True(graphs.All(g => g.OnDuration.Value == 10000 && g.OffDuration == null));
         }
 
         [Fact]
@@ -322,6 +324,7 @@ namespace RalvoVex.Tests
                 AdmittanceStatus = AdmittanceStatus.Y,
                 OriginatingDevice = TympanometerTypes.TympStarPro,
                 Timebase = new Millisecond(12000),
+                OnDuration = new Millisecond(10000),
                 FiftyPercentDecayTime = new Millisecond(fiftyPercentTime)
             };
         }

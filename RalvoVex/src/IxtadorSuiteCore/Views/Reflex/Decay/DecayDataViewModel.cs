@@ -62,10 +62,10 @@ namespace ValbeLia.IxtadorSuiteCore.Views.Reflex.Decay
             get { return onDurationProperty.Value; }
         }
 
-        /// <summary>Gets the Off duration.</summary>
+        /// <summary>Gets the Off duration; a decay test records none.</summary>
         public Millisecond OffDuration
         {
-            get { return onDurationProperty.Value; }
+            get { return null; }
         }
 
         /// <summary>Gets the data provider.</summary>
