@@ -181,6 +181,15 @@ namespace GaldaLin.Tests
                 new object[] { read.AgeGroup, measured.EarSide, measured.TotalSNR, measured.IntensityHl, measured.WordList });
             Assert.Equal(new SignalToNoiseRatio(2.5), read.Group1.CalculatedValues.LeftSnrLossAverage);
             Assert.NotNull(read.Group2.RightEar);
+            Assert.Equal(new[] { "Group1", "Group2" }, new[] { read.Group1.GroupName, read.Group2.GroupName });
+        }
+
+        [Fact]
+        public void QuickSinTestReadsBackItsGroupNames()
+        {
+            var read = Read<QuickSinTest>(Write(new QuickSinTest()));
+
+            Assert.Equal(new[] { "Group1", "Group2" }, new[] { read.Group1.GroupName, read.Group2.GroupName });
         }
 
         [Fact]

@@ -4,6 +4,7 @@ using System.Xml.Linq;
 using TestSupport;
 using ValbeLia.GaldaLin.Domain.Model;
 using ValbeLia.IxtadorCore.Domain.Model;
+using ValbeLia.IxtadorCore.Domain.Model.AutomatedAudiometry;
 using ValbeLia.IxtadorCore.Domain.ModelProperties;
 using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorCore.Util;
@@ -11,6 +12,7 @@ using ValbeLia.IxtadorCore.Xml;
 using ValbeLia.IxtadorSuiteCore.Configuration;
 using ValbeLia.IxtadorSuiteCore.Configuration.Suite;
 using ValbeLia.IxtadorSuiteCore.Domain.ModelEntities;
+using ValbeLia.IxtadorSuiteCore.Views.Audiometry.Configuration;
 using Xunit;
 
 namespace RalvoVex.Tests
@@ -123,6 +125,43 @@ namespace RalvoVex.Tests
                     Assert.Same(expected, new AudiogramTableConfiguration(source).TransducerType);
                 }
             }
+        }
+
+        [Fact]
+        public void DisposingACopiedScreeningTableConfigurationLeavesTheOriginalsClassification()
+        {
+            var frequencyResponse = new ScreeningFrequencyResponseTableConfiguration();
+            var testDetails = new ScreeningTestDetailsTableConfiguration();
+            var hearingRange = new ScreeningHearingRangeTableConfiguration();
+            var classifications = new[] { frequencyResponse.AudiometryClassification, testDetails.AudiometryClassification, hearingRange.AudiometryClassification };
+            foreach (var classification in classifications)
+            {
+                classification.AmtasPTAs = new[] { new AmtasPTA() };
+            }
+
+            new ScreeningFrequencyResponseTableConfiguration(frequencyResponse).Dispose();
+            new ScreeningTestDetailsTableConfiguration(testDetails).Dispose();
+            new ScreeningHearingRangeTableConfiguration(hearingRange).Dispose();
+
+            Assert.All(classifications, c => Assert.Single(c.AmtasPTAs));
+        }
+
+        [Fact]
+        public void AnOptionToggledOnACopiedConfigurationLeavesTheOriginalsOption()
+        {
+            var quickSin = new QuickSinConfiguration();
+            var bkbSin = new BkbSinConfiguration();
+            var legend = new AudiometryLegendConfiguration();
+            var indicators = new AmtasQualityIndicatorsConfiguration();
+            var options = new Option[] { quickSin.ShowLabelsOptions.ShowLabels, bkbSin.ShowLabelsOptions.ShowLabels, legend.AudiometryLegendOptions.AcUnmasked, indicators.AmtasQualityIndicatorOptions.FailRates };
+            var selected = options.Select(o => o.IsSelected).ToList();
+
+            new QuickSinConfiguration(quickSin).ShowLabelsOptions.ShowLabels.IsSelected ^= true;
+            new BkbSinConfiguration(bkbSin).ShowLabelsOptions.ShowLabels.IsSelected ^= true;
+            new AudiometryLegendConfiguration(legend).AudiometryLegendOptions.AcUnmasked.IsSelected ^= true;
+            new AmtasQualityIndicatorsConfiguration(indicators).AmtasQualityIndicatorOptions.FailRates.IsSelected ^= true;
+
+            Assert.Equal(selected, options.Select(o => o.IsSelected));
         }
     }
 }

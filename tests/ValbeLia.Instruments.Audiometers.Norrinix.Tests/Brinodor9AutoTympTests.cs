@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Concurrent;
+using System.IO;
 using System.Linq;
 using System.Text;
 using System.Threading;
@@ -9,6 +10,7 @@ using ValbeLia.GaldaLin.Domain.ModelEntities;
 using ValbeLia.Instruments.Audiometers.Norrinix;
 using ValbeLia.Instruments.Audiometers.Norrinix.Communication;
 using ValbeLia.Instruments.Audiometers.Norrinix.Messages.Output;
+using ValbeLia.Instruments.Audiometers.Norrinix.Messages.Output.Encoders;
 using ValbeLia.Instruments.Legacy.Communication;
 using ValbeLia.Instruments.Legacy.Messages;
 using ValbeLia.IxtadorCore.Domain.Communication;
@@ -118,6 +120,40 @@ namespace Norrinix.Tests
 
             Assert.Equal(new Pressure(200), message.PeakPressure);
             Assert.Equal(new[] { 200, 188, 176 }, message.MeasurementPoints.Select(point => point.Pressure.Value));
+        }
+
+        [Fact]
+        public void A1000HzRecordWithA1000HzReflexTestIsDecoded()
+        {
+            // Tympanometry and reflex at 1000 Hz: left ear, ear canal 1.0 ml, peak compliance 0.5 ml,
+            // peak pressure -25 and gradient pressure 80 daPa, end index 2, 200 compliance and 200
+            // pressure samples in four hex digits, axis scale 5 ml ("0F"), one reflex test and four
+            // reflex tests: 0x15 is 95 dB at 1000 Hz ipsilateral with a reflex.
+            var record = "z111-----01" + "0040" + "0020" + "FFE7" + "0050" + "02" +
+                "001000200010" + string.Concat(Enumerable.Repeat("0000", 197)) + string.Concat(Enumerable.Repeat("0000", 200)) + "0F" + "01" +
+                "15" + "0020" + "0030" + string.Concat(Enumerable.Repeat("0000", 10)) +
+                string.Concat(Enumerable.Repeat("00" + string.Concat(Enumerable.Repeat("0000", 12)), 3));
+
+            var message = (TympanometryAndReflexTestResults1000HzMessage) OutputMessageFactory.Instance.DecodeMessage(record);
+
+            var reflex = message.ReflexTests.Single();
+            Assert.Equal(FrequencyUtil.F1000, reflex.Frequency);
+            Assert.Equal(new Decibel(95), reflex.IntensityLevel);
+            Assert.Equal(ReflexTestResults.RefexDetected, reflex.ReflexResult);
+        }
+
+        [Fact]
+        public void AMissingVolumeKeepsItsFieldWidth()
+        {
+            var encoder = new VolumeEncoder(4);
+            var writer = new StringWriter();
+
+            encoder.Encode(writer, null);
+            encoder.Encode(writer, new Volume(1.5));
+
+            Assert.Equal("00000060", writer.ToString());
+            var reader = new StringReader(writer.ToString());
+            Assert.Equal(new[] { 0, 1.5 }, new[] { encoder.Decode(reader).Value, encoder.Decode(reader).Value });
         }
 
         [Fact]
