@@ -69,6 +69,29 @@ namespace IXTADORCoreReporting.Tests
         }
 
         [Fact]
+        public void ComponentsNumberedOneToNKeepTheirStackingOrderOnLoad()
+        {
+            using (var folders = new TemplateFolders())
+            {
+                var manager = folders.StartManager();
+                var template = NewTemplate("Audio", "Below");
+                var page = template.Pages[1];
+                page.AddComponent(NoteComponentType.Instance, template.Configuration, new Point(80, 120));
+                page.TemplateComponents[0].ZIndex = 2;
+                page.TemplateComponents[1].ZIndex = 1;
+                template.Header.AddComponent(NoteComponentType.Instance, template.Configuration, new Point(0, 0));
+                template.Header.AddComponent(NoteComponentType.Instance, template.Configuration, new Point(0, 20));
+                template.Header.TemplateComponents[0].ZIndex = 2;
+                template.Header.TemplateComponents[1].ZIndex = 1;
+                Assert.True(manager.Save(template));
+
+                var loaded = (Template)manager.GetTemplateFromInfo(folders.StartManager().GetTemplateInfoList().Single());
+                Assert.Equal(new[] { 2.0, 1.0 }, loaded.Pages[1].TemplateComponents.Select(c => c.ZIndex));
+                Assert.Equal(new[] { 2.0, 1.0 }, loaded.Header.TemplateComponents.Select(c => c.ZIndex));
+            }
+        }
+
+        [Fact]
         public void UserTemplatesAreCopiedRenamedAndDeletedInTheUserFolder()
         {
             using (var folders = new TemplateFolders())

@@ -212,9 +212,9 @@ namespace ValbeLia.IxtadorCoreReporting.Data
             var min = Convert.ToInt16(templateHeader.TemplateComponents.Min(c => c.ZIndex));
             var max = Convert.ToInt16(templateHeader.TemplateComponents.Max(c => c.ZIndex));
 
-            // Skips renumbering only when min is 1 and max is 1 + count; a run already numbered
-            // 1..n (max == count) does not match and is renumbered to the same values.
-            if (!(min == MinimumZIndex && max == (MinimumZIndex + templateHeader.TemplateComponents.Count)))
+            // Skips renumbering when min is 1 and max is the count, so a run already numbered
+            // 1..n keeps its stacking order.
+            if (!(min == MinimumZIndex && max == (MinimumZIndex + templateHeader.TemplateComponents.Count - 1)))
             {
                 int j = MinimumZIndex;
 
@@ -251,7 +251,7 @@ namespace ValbeLia.IxtadorCoreReporting.Data
 
             // Same check and renumbering as the header/footer version, applied to each page's own
             // component list independently; every page starts again at 1.
-            if (!(min == MinimumZIndex && max == (MinimumZIndex + pageTemplateComponents.Count)))
+            if (!(min == MinimumZIndex && max == (MinimumZIndex + pageTemplateComponents.Count - 1)))
             {
                 int j = MinimumZIndex;
 
