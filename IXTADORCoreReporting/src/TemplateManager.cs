@@ -601,9 +601,9 @@ namespace ValbeLia.IxtadorCoreReporting
 			using (MemoryStream stream = new MemoryStream(encodedImage))
 			{
 				customImageWithStream.BeginInit();
-				customImageWithStream.CacheOption = BitmapCacheOption.Default;
-				// The image is decoded during EndInit with the default cache option, and the
-				// stream is disposed afterwards.
+				customImageWithStream.CacheOption = BitmapCacheOption.OnLoad;
+				// The image is decoded during EndInit with the load cache option, so the
+				// stream can be disposed afterwards.
 				customImageWithStream.StreamSource = stream;
 				customImageWithStream.EndInit();
 				stream.Close();
