@@ -624,13 +624,13 @@ namespace ValbeLia.IxtadorCoreReporting
 				int first = offset + " - Copy(".Length;
 				// When a " - Copy(" marker is followed by a closing parenthesis, the numbering
 				// resumes after the existing number and the marker is not repeated, so "Audio -
-				// Copy(2)" yields "Audio - Copy(3)" rather than "Audio - Copy(2) - Copy(1)". The
-				// text between the parentheses must parse as a 16-bit integer or Convert throws.
+				// Copy(2)" yields "Audio - Copy(3)" rather than "Audio - Copy(2) - Copy(1)". Text
+				// between the parentheses that is no 16-bit integer is kept as part of the name.
 				int last = templateName.IndexOf(")", offset);
-				if (last > -1)
+				if (last > -1 && short.TryParse(templateName.Substring(first, last - first), out short number))
 				{
 					prefixStr = templateName.Substring(0, offset);
-					index = Convert.ToInt16(templateName.Substring(first, last - first));
+					index = number;
 					index++;
 				}
 			}

@@ -118,6 +118,22 @@ namespace IXTADORCoreReporting.Tests
         }
 
         [Fact]
+        public void ATemplateWhoseCopyMarkerHoldsNoNumberIsCopiedUnderANewMarker()
+        {
+            using (var folders = new TemplateFolders())
+            {
+                var manager = folders.StartManager();
+                manager.Save(NewTemplate("Audio - Copy(left)", "Left ear"));
+                var audio = manager.GetTemplateInfoList().Single();
+
+                var copy = manager.CopyTemplate(manager.GetTemplateFromInfo(audio), audio, true);
+
+                Assert.Equal("Audio - Copy(left) - Copy(1)", copy.NameString);
+                Assert.Equal("Audio - Copy(40000) - Copy(1)", manager.GetUniqueTemplateName("Audio - Copy(40000)"));
+            }
+        }
+
+        [Fact]
         public void ReconcilingListsTheTemplatesOfBothFoldersAndMakesTheLockedOneDefault()
         {
             using (var folders = new TemplateFolders())
