@@ -134,5 +134,20 @@ namespace ValbeLia.IxtadorSuite.Noah.Tests
             Assert.Single(read.OfType<DiagnosticTympanometry>());
             Assert.Equal(intact.Lines.Select(l => Points(l.XyPairs)), read.OfType<EtfIntactTympanometry>().Single().Lines.Select(l => Points(l.XyPairs)));
         }
+
+        [Fact]
+        public void AGrowthTestWithNoMarkedReflexTakesTheSignalLevelOfItsHighestTracedReflex()
+        {
+            var growth = ReflexGrowth();
+            growth.Reflexes.Single().Marked = false;
+            // A reflex run that recorded no trace.
+            growth.AddReflexes(new[] { new ReflexThresholdTympanometry { Ear = Ear.Right, Activator = Stimulus.Tone1000Hz, ProbeTone = ProbeTone.Hz226 } });
+            var session = new Session();
+            session.Add(new Test[] { Tympanogram(Ear.Right), growth });
+
+            var measurement = ImpedanceDataConverter.CreateFormat500(session, Ear.Right);
+
+            Assert.Equal(95m, measurement.ReflexTest.Single().ImpedanceMeasurementCondition.SignalLevel);
+        }
     }
 }

@@ -460,7 +460,7 @@ namespace ValbeLia.IxtadorSuite.Noah.Impedance
                 // When no trace is marked, the highest-intensity reflex supplies the signal level.
                 if (markedTrace == null) // If the trace is not marked, use the highest trace
                 {
-                    markedTrace = growthtest.Reflexes.OrderByDescending(x => x.SelectedTrace.Intensity).FirstOrDefault();
+                    markedTrace = growthtest.Reflexes.Where(x => x.SelectedTrace != null).OrderByDescending(x => x.SelectedTrace.Intensity).FirstOrDefault();
                 }
                 if (markedTrace != null && markedTrace.SelectedTrace != null)
                 {
