@@ -149,5 +149,21 @@ namespace ValbeLia.IxtadorSuite.Noah.Tests
 
             Assert.Equal(95m, measurement.ReflexTest.Single().ImpedanceMeasurementCondition.SignalLevel);
         }
+
+        [Fact]
+        public void AThinnedTubeFunctionCurveKeepsItsPointsInTimeOrderWithAMarkerAfterTheLastKeptPoint()
+        {
+            // 302 points 10 ms apart are thinned to every second one, so the last kept point is at 3 s.
+            var etf = new EtfPerforatedTympanometry { Ear = Ear.Right, OpenPressure1 = new Pressure(250), OpenTime1 = new Millisecond(3010) };
+            etf.Add(Enumerable.Range(0, 302).Select(i => new XyPair(i / 100.0, i)).ToArray());
+
+            var session = new Session();
+            session.Add(new Test[] { etf });
+
+            var times = ImpedanceDataConverter.CreateFormat500(session, Ear.Right).EustachianTubeFunctionPerforatedEarDrumTest.PressurePoint.Select(p => p.Time).ToList();
+
+            Assert.Equal(new[] { 0m, 3.01m }, new[] { times.First(), times.Last() });
+            Assert.Equal(times.OrderBy(t => t), times);
+        }
     }
 }

@@ -889,12 +889,12 @@ namespace ValbeLia.IxtadorSuite.Noah.Impedance
                 // Search for the next X value greater than the current point's X
                 var insertAt = pairs.FindIndex(lastIndex, x => x.X > xValue);
                 
-                // Insert the point in the list following the found index,if the insert 
-                // failed then insert the time point at the beginning of the pairs
-                pairs.Insert((insertAt > -1) ? insertAt : 0, 
+                // Insert the point in the list following the found index,if no later 
+                // point was found then insert the time point at the end of the pairs
+                pairs.Insert((insertAt > -1) ? insertAt : pairs.Count, 
                     new XyPair(xValue, yValue));
 
-                lastIndex = (insertAt > -1) ? insertAt : 0;
+                lastIndex = (insertAt > -1) ? insertAt : pairs.Count - 1;
             }
         }
         #endregion
