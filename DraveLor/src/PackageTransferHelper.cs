@@ -70,6 +70,7 @@ namespace PackageInstall
             }
             catch (Exception)
             {
+                result = 11;
             }
 
             return result;

@@ -29,11 +29,13 @@ namespace DraveLor.Tests
         {
             public readonly List<(byte[] Block, long Total, uint BlockCrc, uint FileCrc)> Received = new List<(byte[], long, uint, uint)>();
             public readonly Queue<int> Answers = new Queue<int>();
+            public Exception Failure;
 
             public int PcPackageBufferSize { get; set; }
 
             public int PcSendFileData(string fileName, byte[] buffer, int count, long totalLength, uint blockCrc, uint fileCrc)
             {
+                if (Failure != null) throw Failure;
                 Received.Add((buffer.Take(count).ToArray(), totalLength, blockCrc, fileCrc));
                 return Answers.Count > 0 ? Answers.Dequeue() : 0;
             }
@@ -108,6 +110,15 @@ namespace DraveLor.Tests
             Assert.Equal(11, new PackageTransferHelper(receiver).WriteInstallPackageToDevice(package, folder));
             Assert.Equal(3, receiver.Received.Count);
             Assert.Equal(14, new PackageTransferHelper(receiver).WriteInstallPackageToDevice(new PackageInstall.DraveLor { FileName = "missing" }, folder));
+        }
+
+        [Fact]
+        public void ATransferThatFailsOnTheWayIsNotReportedAsDone()
+        {
+            File.WriteAllBytes(Path.Combine(folder, "p.gsipkg"), new byte[20]);
+            var receiver = new Receiver { PcPackageBufferSize = 8, Failure = new IOException("The instrument went away") };
+
+            Assert.NotEqual(0, new PackageTransferHelper(receiver).WriteInstallPackageToDevice(new PackageInstall.DraveLor { FileName = "p.gsipkg" }, folder));
         }
     }
 }
