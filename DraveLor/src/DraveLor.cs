@@ -284,7 +284,7 @@ namespace PackageInstall
             var ret = false;
             try
             {
-                ret = versionReqCompare.Any(x =>
+                ret = versionReqCompare.All(x =>
                 {
                     switch (x.Type)
                     {

@@ -106,6 +106,9 @@ namespace DraveLor.Tests
             // An install that failed and is to be retried counts as not installed.
             Assert.True(package.EvaluateRequirementsAllTrue(device, hasNot, Installs(done, failed)));
             Assert.False(package.EvaluateRequirementsAllTrue(device, hasNot, Installs(new IxtadorPkgInstallsInstall { Value = "FONTS", InstallDate = DateTime.Today })));
+            // Every condition of one requirement must hold, not just one of them.
+            var hasAndHasNot = new List<CanInstallTypeVersionReq> { Req(InstallType.Install, (ComparisonType.Has, "langpack"), (ComparisonType.HasNot, "fonts")) };
+            Assert.False(package.EvaluateRequirementsAllTrue(device, hasAndHasNot, Installs(done, new IxtadorPkgInstallsInstall { Value = "Fonts", InstallDate = DateTime.Today })));
         }
 
         [Fact]
