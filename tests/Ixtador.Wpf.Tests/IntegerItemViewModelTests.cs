@@ -28,6 +28,8 @@ namespace Ixtador.Wpf.Tests
             Assert.Equal(9, viewModel.MaxValue);
 
             viewModel.IntegerValue = 5;
+            // A binding may assign the edited number once more.
+            viewModel.IntegerValue = 5;
             Assert.True(viewModel.IsChanged());
             viewModel.Save();
 

@@ -602,11 +602,11 @@ namespace Ixtador.Wpf.Model
             {
                 return integerConfigurationProperty.Value.Value;
             }
-            // The flag reflects only the latest assignment. Setting a new value and then setting
-            // the original value back leaves it false.
+            // Once an assignment changes the value the flag stays set until ResetIsChanged, so a
+            // binding that assigns the same value again does not clear it.
             set
             {
-                isChanged = integerConfigurationProperty.Value.Value != value;
+                isChanged = isChanged || integerConfigurationProperty.Value.Value != value;
                 // Writes into the wrapped value held by the property. Save then passes that same
                 // value to the stored item.
                 integerConfigurationProperty.Value.Value = value;
