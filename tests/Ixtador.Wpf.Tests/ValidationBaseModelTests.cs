@@ -69,6 +69,17 @@ namespace Ixtador.Wpf.Tests
         }
 
         [Fact]
+        public void ValidateWithoutRequireFlagsGathersTheAnnotationErrors()
+        {
+            var clinic = new Clinic { Level = 130 };
+
+            clinic.Validate();
+
+            Assert.Equal(new[] { "Level out of range" }, clinic.GetErrors(nameof(Clinic.Level)).Cast<string>());
+            Assert.Equal(2, clinic.GetErrors(null).Cast<string>().Count());
+        }
+
+        [Fact]
         public void AnUnsetRequireFlagAsksForNothing()
         {
             var clinic = new Clinic { Name = "North", SendsMail = false };

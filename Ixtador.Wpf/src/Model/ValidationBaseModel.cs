@@ -176,9 +176,9 @@ namespace Ixtador.Wpf.Model
 
                 HandleValidationResults(validationResults);
             
-                // This throws when IsRequireProperties is null. Each key must name a public
-                // property on this type, since GetProperty is called with it directly.
-                foreach (var requireAttr in this.IsRequireProperties)
+                // A model whose IsRequireProperties was never set has no require checks. Each key
+                // must name a public property on this type, since GetProperty is called with it directly.
+                foreach (var requireAttr in this.IsRequireProperties ?? new Dictionary<string, IsRequireAttribute>())
                 {
                     this.ValidateProperty(this.GetType().GetProperty(requireAttr.Key).GetValue(this), requireAttr.Key);
                 }
