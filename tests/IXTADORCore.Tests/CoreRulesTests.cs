@@ -120,6 +120,24 @@ namespace IXTADORCore.Tests
             Assert.Equal(7, property.Value);
         }
 
+        private class Entry : IPrincipalCollectionValue<Entry>
+        {
+            public event Action<Entry> OnDelete;
+        }
+
+        [Fact]
+        public void AddingToAPrincipalCollectionCountsAsAChange()
+        {
+            var property = new PrincipalCollectionProperty<Entry>("Entries", new System.Collections.ObjectModel.ObservableCollection<Entry>());
+            var raised = new List<string>();
+            property.PropertyChanged += (s, e) => raised.Add(e.PropertyName);
+
+            property.Value.Add(new Entry());
+
+            Assert.True(property.IsChanged());
+            Assert.Single(raised);
+        }
+
         [Fact]
         public void OptionsAndConfigurationPropertiesEqualByNameAreFoundInAHashSet()
         {

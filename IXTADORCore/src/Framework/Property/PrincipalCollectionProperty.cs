@@ -37,6 +37,8 @@ namespace ValbeLia.IxtadorCore.Framework.Property
         {
             if (notifyCollectionChangedEventArgs.Action == NotifyCollectionChangedAction.Add)
             {
+                isChanged = true;
+                RaisePropertyChangedEvent(TypeUtil.GetPropertyName<PrincipalCollectionProperty<TValue>>(x => x.Value));
                 foreach (object obj in notifyCollectionChangedEventArgs.NewItems)
                 {
                     (obj as TValue).OnDelete += OnValueDeleted;
