@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Runtime.CompilerServices;
 using ValbeLia.IxtadorCore.Configurations;
 using ValbeLia.IxtadorCore.Domain.Model;
 using ValbeLia.IxtadorCore.Framework;
@@ -118,6 +119,38 @@ namespace IXTADORCore.Tests
             Assert.Equal(5, property.Value);
             property.Value = 7;
             Assert.Equal(7, property.Value);
+        }
+
+        private class Dialog : ViewModel
+        {
+            public Dialog()
+            {
+                RegisterClassCommandBinding(typeof(Dialog), new System.Windows.Input.RoutedCommand(), OkExecuted);
+            }
+
+            private void OkExecuted(object sender, System.Windows.Input.ExecutedRoutedEventArgs e)
+            {
+            }
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private static WeakReference OpenAndDisposeDialog()
+        {
+            var dialog = new Dialog();
+            dialog.Dispose();
+            return new WeakReference(dialog);
+        }
+
+        [Fact]
+        public void ADisposedViewModelIsNotKeptByItsClassCommandBinding()
+        {
+            var dialog = OpenAndDisposeDialog();
+
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
+            GC.Collect();
+
+            Assert.False(dialog.IsAlive);
         }
 
         private class Entry : IPrincipalCollectionValue<Entry>

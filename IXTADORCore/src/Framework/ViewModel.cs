@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Linq.Expressions;
 using System.Windows;
 using System.Windows.Input;
@@ -156,7 +157,8 @@ namespace ValbeLia.IxtadorCore.Framework
 
         /// <summary>
         ///     Class bindings are global for the type and are never removed, so one binding per type
-        ///     and command is registered and forwards to the most recently registered handlers.
+        ///     and command is registered and forwards to the most recently registered handlers, until
+        ///     the view model whose handlers they are is disposed.
         /// </summary>
         public static void RegisterForwardingClassCommandBinding ( Type type,
                                                                    ICommand command,
@@ -216,6 +218,13 @@ namespace ValbeLia.IxtadorCore.Framework
             // CurrentDispatcher returns null after disposal.
             currentDispatcher = null;
             commandBindings.Clear ();
+            lock ( classHandlers )
+            {
+                foreach ( var key in classHandlers.Where ( p => p.Value.Item1?.Target == this ).Select ( p => p.Key ).ToList () )
+                {
+                    classHandlers[key] = Tuple.Create<ExecutedRoutedEventHandler, CanExecuteRoutedEventHandler> ( null, null );
+                }
+            }
         }
 
         #endregion
