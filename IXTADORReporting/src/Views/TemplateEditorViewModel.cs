@@ -718,8 +718,8 @@ namespace ValbeLia.BrisaLor.Views
             short minZIndex = Convert.ToInt16(templateHeader.TemplateComponents.Min(c => c.ZIndex));
             short maxZIndex = Convert.ToInt16(templateHeader.TemplateComponents.Max(c => c.ZIndex));
             // The container is left untouched when the lowest index is MinimumZIndex and the
-            // highest is MinimumZIndex plus the component count.
-            if (minZIndex == MinimumZIndex && maxZIndex == MinimumZIndex + templateHeader.TemplateComponents.Count)
+            // highest is the component count, so components numbered 1..n keep their stacking.
+            if (minZIndex == MinimumZIndex && maxZIndex == MinimumZIndex + templateHeader.TemplateComponents.Count - 1)
                 return;
             // Otherwise z-indices are renumbered consecutively from MinimumZIndex in collection
             // order. For example, components with 5, 9 and 2 become 1, 2 and 3, so stacking
@@ -741,7 +741,7 @@ namespace ValbeLia.BrisaLor.Views
             // page's component collection.
             short minZIndex = Convert.ToInt16(pageTemplateComponents.Min(c => c.ZIndex));
             short maxZIndex = Convert.ToInt16(pageTemplateComponents.Max(c => c.ZIndex));
-            if (minZIndex == MinimumZIndex && maxZIndex == MinimumZIndex + pageTemplateComponents.Count)
+            if (minZIndex == MinimumZIndex && maxZIndex == MinimumZIndex + pageTemplateComponents.Count - 1)
                 return;
             int i = MinimumZIndex;
             foreach (TemplateComponent templateComponent in pageTemplateComponents)
