@@ -102,5 +102,13 @@ namespace IXTADORTympanometry.Tests
             Assert.Equal(0, Util.GetTympPressureOffset(TympanometerTypes.TympStar, PressureRate._400DaPaSec, SweepDirection.PositiveToNegative));
             Assert.Equal(0, Util.GetTympPressureOffset(TympanometerTypes.TympStarPro, PressureRate._600DaPaSec, SweepDirection.PositiveToNegative));
         }
+
+        [Fact]
+        public void EveryWideBandSubTestInTheSelectionListHasItsOwnLabel()
+        {
+            var labels = WideBandSubTestType.SubTestTypesTuples.Select(t => t.Item1.ToString()).ToList();
+
+            Assert.Equal(labels.Count, labels.Distinct().Count());
+        }
     }
 }

@@ -67,7 +67,7 @@ namespace ValbeLia.IxtadorTympanometry.Domain.Model
         /// </summary>
         public static readonly WideBandSubTestType WBStandard226 = new WideBandSubTestType("WBStandard226", Resources.WideBandStandard226Phrase);
         public static readonly WideBandSubTestType WBStandard678 = new WideBandSubTestType("WBStandard678", Resources.WideBandStandard678Phrase);
-        public static readonly WideBandSubTestType WBStandard800 = new WideBandSubTestType("WBStandard800", Resources.WideBandStandard678Phrase);
+        public static readonly WideBandSubTestType WBStandard800 = new WideBandSubTestType("WBStandard800", Resources.WideBandStandard800Phrase);
         public static readonly WideBandSubTestType WBStandard1000 = new WideBandSubTestType("WBStandard1000", Resources.WideBandStandard1000Phrase);
         public static readonly WideBandSubTestType WBT = new WideBandSubTestType("WBT", Resources.WBTPhrase);
         public static readonly WideBandSubTestType Absorbance = new WideBandSubTestType("Absorbance", Resources.ABSPhrase);
