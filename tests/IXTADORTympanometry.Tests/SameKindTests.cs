@@ -46,5 +46,14 @@ namespace IXTADORTympanometry.Tests
 
             Assert.True(Stored.Read<MultiHzTympanometry>(stored, Stored.SuiteFactory).IsSameKind(Stored.Read<MultiHzTympanometry>(stored, Stored.SuiteFactory)));
         }
+
+        [Fact]
+        public void TwoReadsOfAStoredMultiHzTestWithOneSavedRunAreTheSameKind()
+        {
+            var saved = new MultiHzStandardTympanometry { Ear = Ear.Right, MultiHzProbeTone = MultiHzProbeTone.Hz226 };
+            var stored = Stored.Write(new MultiHzTympanometry { Ear = Ear.Right, SavedTympanometries = new ObservableCollection<MultiHzStandardTympanometry> { saved } });
+
+            Assert.True(Stored.Read<MultiHzTympanometry>(stored, Stored.SuiteFactory).IsSameKind(Stored.Read<MultiHzTympanometry>(stored, Stored.SuiteFactory)));
+        }
     }
 }

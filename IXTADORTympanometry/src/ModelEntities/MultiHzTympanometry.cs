@@ -504,10 +504,9 @@ namespace ValbeLia.IxtadorTympanometry.Domain.ModelEntities
                     isResonanceTympanometrySame = this.ResonanceTympanometry.IsSameKind(otherObject.ResonanceTympanometry);
                 }
 
-                // Saved runs are compared only when both lists have the same non-zero count. All three slot
-                // checks must pass, so two equal lists of one or two runs still give false,
-                // because the slots that are not filled stay false. A null entry at a slot in this
-                // list also leaves that slot false.
+                // Saved runs are compared only when both lists have the same non-zero count. Each
+                // filled slot of the first three must pass; a slot that the lists do not fill
+                // counts as the same. A null entry at a slot in this list leaves that slot false.
                 if (this.SavedTympanometries != null && otherObject.SavedTympanometries != null && this.SavedTympanometries.Count > 0 && this.SavedTympanometries.Count == otherObject.SavedTympanometries.Count)
                 {
                     if (SavedTympanometries.Count > 0 && otherObject.SavedTympanometries.Count > 0 && this.SavedTympanometries[0] != null)
@@ -525,7 +524,7 @@ namespace ValbeLia.IxtadorTympanometry.Domain.ModelEntities
                         savedTymp3EquivalenceCheck = this.SavedTympanometries[2].IsSameKind(otherObject.SavedTympanometries[2]);
                     }
 
-                    savedTympanometryEquivalenceCheck = savedTymp1EquivalenceCheck && savedTymp2EquivalenceCheck && savedTymp3EquivalenceCheck;
+                    savedTympanometryEquivalenceCheck = savedTymp1EquivalenceCheck && (savedTymp2EquivalenceCheck || SavedTympanometries.Count < 2) && (savedTymp3EquivalenceCheck || SavedTympanometries.Count < 3);
                 }
                 else if ((this.SavedTympanometries == null && otherObject.SavedTympanometries == null) || (this.SavedTympanometries != null && SavedTympanometries.Count == 0 && otherObject.SavedTympanometries != null && otherObject.SavedTympanometries.Count == 0))
                 {
