@@ -52,6 +52,22 @@ namespace SyteRioComponents.Tests
         }
 
         /// <summary>
+        /// A block holds the type that made it, and a copy through that type (as a template copies its blocks) is
+        /// of the same kind.
+        /// </summary>
+        [Fact]
+        public void EveryBlockIsCopiedAsItsOwnKindThroughItsType()
+        {
+            foreach (var type in PlugIns.GetExportedValues<IReportComponentType>())
+            {
+                var component = type.CreateReportComponent();
+
+                Assert.IsType(type.GetType(), component.ReportComponentType);
+                Assert.IsType(component.GetType(), component.ReportComponentType.CopyReportComponent(component));
+            }
+        }
+
+        /// <summary>
         /// Every element and attribute written, but two that are worked out again on reading (RalvoVex's
         /// and IXTADORCoreReporting's rules): the wide-band report sub-test, and the test information's ordered
         /// options, which then always list the reliability.

@@ -102,7 +102,7 @@ namespace ValbeLia.SyteRio.Model.Components
         /// so every construction path has them before any view model is requested.
         /// </summary>
         private WideBandTympanometryGraphComponent(IValueChooser<ITympanometryGraphComponent> initialValueChooser)
-            : base(ComponentType<TympanometryGraphComponentType>.Instance)
+            : base(ComponentType<WideBandTympanometryGraphComponentType>.Instance)
         {
             configuration = initialValueChooser.ChooseSerializable(p => p.Configuration, TypeUtil.GetType(() => Configuration))(ConfigurationPropertyName);
             tympGraphComponentViewModelList = new List<TympanometryGraphComponentViewModel>();
