@@ -8,6 +8,7 @@ using ValbeLia.IxtadorCore.Domain.ModelEntities;
 using ValbeLia.IxtadorCore.Domain.ModelProperties;
 using ValbeLia.IxtadorCore.Framework;
 using ValbeLia.IxtadorSuite.Domain.ModelEntities;
+using ValbeLia.IxtadorSuite.IxtadorSuiteApplication.Domain.ModelEntities;
 using ValbeLia.IxtadorSuite.Screens.MainScreen.Audiometry;
 using ValbeLia.IxtadorSuite.Screens.MainScreen.MultiHz;
 using ValbeLia.IxtadorSuite.Screens.MainScreen.OAE;
@@ -15,6 +16,7 @@ using ValbeLia.IxtadorSuite.Screens.MainScreen.Reflex;
 using ValbeLia.IxtadorSuite.Screens.MainScreen.Tympanometry;
 using ValbeLia.IxtadorSuite.Screens.MainScreen.WideBand;
 using ValbeLia.IxtadorOAEScreener.ModelEntity;
+using ValbeLia.IxtadorSuiteCore.Configuration;
 using ValbeLia.IxtadorSuiteCore.Domain.ModelEntities;
 using ValbeLia.IxtadorSuiteCore.Views.OAE;
 using ValbeLia.IxtadorTympanometry.Domain.Model;
@@ -228,6 +230,18 @@ namespace IxtadorSuite.Tests
             var tab = new MainWideBandTympanometryViewModel();
 
             Assert.Null(tab.PrimaryWbtViewModel);
+        }
+
+        [Fact]
+        public void AWideBandAbsorbanceEarNoLongerFollowsItsLayoutOnceDisposed()
+        {
+            var configuration = new WideBandGraphConfiguration(WideBandSubTestType.Absorbance) { Layout = Ear.Right };
+            var absorbance = new WideBandAbsorbanceEarViewModel(configuration, new DataProvider());
+
+            absorbance.Dispose();
+            configuration.Layout = Ear.Left;
+
+            Assert.Equal(Ear.Right, absorbance.Ear);
         }
 
         /// <summary>

@@ -377,6 +377,7 @@ namespace ValbeLia.IxtadorSuite.Screens.MainScreen.WideBand
                 this.RaisePropertyChangedEvent(EarPropertyName);
                 UpdateData();
             });
+            this.graphConfigurationHolder.Dispose();
 
             this.absChartViewModel?.Dispose();
             this.earDetailViewModel?.Dispose();
