@@ -6,6 +6,7 @@ using System.Windows;
 using ValbeLia.IxtadorCore.Domain.Model;
 using ValbeLia.IxtadorCore.Domain.ModelProperties;
 using ValbeLia.IxtadorCore.Util;
+using ValbeLia.Instruments.Common;
 using ValbeLia.IxtadorTympanometry.Domain.Model;
 using ValbeLia.IxtadorTympanometry.Domain.ModelEntities;
 
@@ -139,10 +140,18 @@ public class TympanometerProxy : ITympanometer<TympanometerEntity>
         public void RequestTests()
         {
             // The request runs on a pool thread and returns immediately, so a caller on the user
-            // interface thread is not held up by instrument I/O. The queueing result is discarded.
+            // interface thread is not held up by instrument I/O. The queueing result is discarded;
+            // a request that throws is reported through InstrumentErrorMessage.
             _ = System.Threading.ThreadPool.QueueUserWorkItem(c =>
             {
-                this.iControllable.RequestTests();
+                try
+                {
+                    this.iControllable.RequestTests();
+                }
+                catch (Exception)
+                {
+                    this.OnTympanometerInstrumentErrorMessage((int)SpiritInstrumentErrorTypes.SpiritInstrumentComError, null);
+                }
             });
         }
     }
