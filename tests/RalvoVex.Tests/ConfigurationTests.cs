@@ -13,6 +13,7 @@ using ValbeLia.IxtadorSuiteCore.Configuration;
 using ValbeLia.IxtadorSuiteCore.Configuration.Suite;
 using ValbeLia.IxtadorSuiteCore.Domain.ModelEntities;
 using ValbeLia.IxtadorSuiteCore.Views.Audiometry.Configuration;
+using ValbeLia.IxtadorTympanometry.Domain.Model;
 using Xunit;
 
 namespace RalvoVex.Tests
@@ -124,6 +125,18 @@ namespace RalvoVex.Tests
                 {
                     Assert.Same(expected, new AudiogramTableConfiguration(source).TransducerType);
                 }
+            }
+        }
+
+        [Fact]
+        public void AMultiHzGraphConfigurationLoadedBackKeepsItsTympanometryGraphSettings()
+        {
+            var saved = new MultiHzTympanometryGraphConfiguration { Layout = Ear.Left, SubTestType = MultiHzSubTestType.Resonance, ProbeTone = ProbeTone.Hz1000, BaselineStatus = OnOff.Off };
+
+            using (var source = new ObjectSource(new XmlDeserializer(XElement.Parse(SerializableUtil.Serialize(saved))), SuiteObjectFactory.Instance))
+            {
+                var loaded = new MultiHzTympanometryGraphConfiguration(source);
+                Assert.Equal((Ear.Left, MultiHzSubTestType.Resonance, ProbeTone.Hz1000, OnOff.Off), (loaded.Layout, loaded.SubTestType, loaded.ProbeTone, loaded.BaselineStatus));
             }
         }
 

@@ -138,11 +138,12 @@ namespace ValbeLia.IxtadorSuiteCore.Configuration
         public MultiHzProbeTone MultiHzProbeTone { get; set; }
         
         /// <summary>
-        /// Only this class's moniker, version and factory properties are written. The base
-        /// Serialize is not called here.
+        /// The base settings are written first, as the object-source constructor reads them back
+        /// through the base; this class's moniker, version and factory properties follow.
         /// </summary>
         public override void Serialize(ISerializer serializer)
         {
+            base.Serialize(serializer);
             serializer.Name = Moniker;
             SerializableUtil.WriteVersion(serializer, VersionValue);
             propertyFactory.Serialize(serializer);
