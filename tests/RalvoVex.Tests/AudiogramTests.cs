@@ -75,5 +75,16 @@ namespace RalvoVex.Tests
             Assert.NotEqual(0, points);
             Assert.Equal(new[] { points, points }, new[] { view.Table1ViewModel.FineResolutionList.Count, view.Table2ViewModel.FineResolutionList.Count });
         }
+
+        [Fact]
+        public void AFineResolutionRowShowsTheHearingAidOrImplantItsPointWasMeasuredWith()
+        {
+            var point = PureToneSample.LoadTest().AudTonePoint.First();
+            point.Wrapper.Condition.HearingCondition = HearingConditionDevice.Aided;
+            var aided = new FineResolutionDataPoint(point, null).Assist;
+            point.Wrapper.Condition.HearingCondition = HearingConditionDevice.CochlearImplant;
+
+            Assert.Equal(new[] { Assist.HearingAid, Assist.CochlearImplant }, new[] { aided, new FineResolutionDataPoint(point, null).Assist });
+        }
     }
 }

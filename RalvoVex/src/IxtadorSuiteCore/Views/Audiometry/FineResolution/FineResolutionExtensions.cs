@@ -58,8 +58,10 @@ namespace ValbeLia.IxtadorSuiteCore.Views.Audiometry.FineResolution
         {
             switch (hearingCondition)
             {
+                case HearingConditionDevice.Aided:
                 case HearingConditionDevice.HearingAidNotTested:
                     return Assist.HearingAid;
+                case HearingConditionDevice.CochlearImplant:
                 case HearingConditionDevice.CochlearImplantNotTested:
                     return Assist.CochlearImplant;
                 case HearingConditionDevice.NotTested:
