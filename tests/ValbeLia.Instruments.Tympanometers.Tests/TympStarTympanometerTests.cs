@@ -81,6 +81,23 @@ namespace ValbeLia.Instruments.Tympanometers.Tests
         private const string Diagnostic = "1" + " 0" + " 200" + "0" + "1" + "  1050" + "1" + "2" + "-----" +
                                           "L1" + "------" + "0" + "0" + "2" + "   750" + " -50" + "0" + " 80";
 
+        /// <summary>
+        /// Auto sequence off, 226 Hz, 15 s, one line: Y, ipsilateral, fixed timing, on 1.5 s, off 1
+        /// s, threshold seek from 80 to 105 dB with 0.05 ml steps, 1000 Hz, 50 clicks, 0 daPa,
+        /// traces at 90 dB (0.04 ml) and 95 dB (0.12 ml), the second marked with an asterisk.
+        /// </summary>
+        private const string Threshold = "0" + " 0" + "15000" + "1" + "2" + "-----" +
+                                         "L1" + "------" + "0" + "0" + "0" + " 1500" + " 1000" + "--" + "1" + "  5" + " 80" + "105" + "--" +
+                                         " 2" + " 50" + "--" + "   0" + "2" + "0" + " 90" + "    40" + " 95" + "   120" + "--" + " 1" + " 1" + "--";
+
+        /// <summary>
+        /// Auto sequence on, 226 Hz, 15 s, one line: Y, steady contralateral, on 10 s, 1000 Hz, 50
+        /// clicks, 0 daPa, one trace at 95 dB (0.15 ml), decay to half in 4.2 s.
+        /// </summary>
+        private const string Decay = "1" + " 0" + "15000" + "1" + "3" + "-----" +
+                                     "L1" + "------" + "0" + "1" + "-" + "10000" + "-----" + "--" + " 2" + " 50" + "--" + "   0" + "1" + "0" +
+                                     " 95" + "   150" + " 4200" + "-----" + "-----" + "-----";
+
         private static string XyData(int line1, int line2, string pairs) =>
             "2" + "02" + "1" + line1.ToString().PadLeft(3) + line2.ToString().PadLeft(3) + "  0" + pairs;
 
@@ -152,15 +169,8 @@ namespace ValbeLia.Instruments.Tympanometers.Tests
         {
             using (var instrument = new Instrument())
             {
-                // Auto sequence off, 226 Hz, 15 s, one line: Y, ipsilateral, fixed timing, on 1.5
-                // s, off 1 s, threshold seek from 80 to 105 dB with 0.05 ml steps, 1000 Hz, 50
-                // clicks, 0 daPa, traces at 90 dB (0.04 ml) and 95 dB (0.12 ml), the second marked
-                // with an asterisk.
-                var threshold = "0" + " 0" + "15000" + "1" + "2" + "-----" +
-                                "L1" + "------" + "0" + "0" + "0" + " 1500" + " 1000" + "--" + "1" + "  5" + " 80" + "105" + "--" +
-                                " 2" + " 50" + "--" + "   0" + "2" + "0" + " 90" + "    40" + " 95" + "   120" + "--" + " 1" + " 1" + "--";
                 // Points of the first reflex, an end marker (X 7FFF), the second's, an end marker.
-                instrument.Send(Summary('8', " 2", 'R') + threshold, XyData(5, 0, "01C20000" + "01F40064" + "7FFF0000" + "01900000" + "7FFF0000"), EndOfData);
+                instrument.Send(Summary('8', " 2", 'R') + Threshold, XyData(5, 0, "01C20000" + "01F40064" + "7FFF0000" + "01900000" + "7FFF0000"), EndOfData);
                 var test = instrument.Next<ReflexGrowthTympanometry>();
 
                 Assert.Equal(Ear.Right, test.Ear);
@@ -186,12 +196,7 @@ namespace ValbeLia.Instruments.Tympanometers.Tests
         {
             using (var instrument = new Instrument())
             {
-                // Auto sequence on, 226 Hz, 15 s, one line: Y, steady contralateral, on 10 s, 1000
-                // Hz, 50 clicks, 0 daPa, one trace at 95 dB (0.15 ml), decay to half in 4.2 s.
-                var decay = "1" + " 0" + "15000" + "1" + "3" + "-----" +
-                            "L1" + "------" + "0" + "1" + "-" + "10000" + "-----" + "--" + " 2" + " 50" + "--" + "   0" + "1" + "0" +
-                            " 95" + "   150" + " 4200" + "-----" + "-----" + "-----";
-                instrument.Send(Summary('8', " 6", 'L') + decay, XyData(2, 0, "00000096" + "0064004B"), EndOfData);
+                instrument.Send(Summary('8', " 6", 'L') + Decay, XyData(2, 0, "00000096" + "0064004B"), EndOfData);
                 var test = instrument.Next<DecayTympanometry>();
 
                 Assert.Equal(Ear.Left, test.Ear);
@@ -233,6 +238,23 @@ namespace ValbeLia.Instruments.Tympanometers.Tests
             Assert.Equal("Jane Doe", Assert.IsType<PatientNameInputMessage>(names[0]).PatientName);
             Assert.Single(names.Distinct());
             Assert.Single(errors.Distinct());
+        }
+
+        [Fact]
+        public void OutputRecordsEncodeAllTheirFields()
+        {
+            var patientName = "901" + "Jane Doe".PadRight(45);
+            var records = new[] { "401  2   0", Summary('8', " 2", 'R') + Threshold, Summary('8', " 6", 'L') + Decay }
+                .Select(record => (record, TympStarOutputMessageFactory.Instance.DecodeMessage(record)))
+                .Append((patientName, new PatientNameOutputMessage(new StreamReader(new MemoryStream(Encoding.ASCII.GetBytes(patientName))))));
+
+            foreach (var (record, message) in records)
+            {
+                var written = new StringWriter();
+                message.Encode(written);
+                // Each field is written at its fixed width, so a record comes back at its length.
+                Assert.Equal(record.Length, written.ToString().Length);
+            }
         }
 
         [Fact]

@@ -64,6 +64,12 @@ namespace ValbeLia.Instruments.Tympanometers.TympStarClassic.Messages.Output
 
         private readonly TympStarOutputFieldFactory fieldFactory = new TympStarOutputFieldFactory();
 
+        public override void Encode(TextWriter textWriter)
+        {
+            base.Encode(textWriter);
+            fieldFactory.Encode(textWriter);
+        }
+
         public override bool Equals(object obj)
         {
             if (ReferenceEquals(this, obj))

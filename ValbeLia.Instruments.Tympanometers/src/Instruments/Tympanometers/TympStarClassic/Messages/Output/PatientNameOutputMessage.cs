@@ -47,6 +47,12 @@ namespace ValbeLia.Instruments.Tympanometers.TympStarClassic.Messages.Output
             set { patientNameField.Value = value; }
         }
 
+        public override void Encode(TextWriter textWriter)
+        {
+            base.Encode(textWriter);
+            fieldFactory.Encode(textWriter);
+        }
+
 
         public override bool Equals(object obj)
         {

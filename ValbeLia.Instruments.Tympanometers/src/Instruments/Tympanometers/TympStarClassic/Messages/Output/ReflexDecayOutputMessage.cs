@@ -165,6 +165,12 @@ namespace ValbeLia.Instruments.Tympanometers.TympStarClassic.Messages.Output
             }
         }
 
+        public override void Encode(TextWriter textWriter)
+        {
+            base.Encode(textWriter);
+            this.fieldFactory.Encode(textWriter);
+        }
+
         /// <summary>
         /// One measured line. It holds its stimulus settings, its amplitude traces and the 50
         /// percent decay time, laid out in the order the fields are registered in its constructor.

@@ -160,6 +160,11 @@ namespace ValbeLia.Instruments.Tympanometers.TympStarClassic.Messages.Output
             }
         }
 
+        public override void Encode(TextWriter textWriter)
+        {
+            base.Encode(textWriter);
+            this.fieldFactory.Encode(textWriter);
+        }
 
         #endregion
 
