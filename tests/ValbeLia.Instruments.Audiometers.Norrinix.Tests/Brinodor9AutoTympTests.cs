@@ -108,6 +108,21 @@ namespace Norrinix.Tests
         }
 
         [Fact]
+        public void RecordsCompareByTheirResultsAndATympanometryRecordIsNotWrittenAsItsHeaderAlone()
+        {
+            // Each record beside a copy whose first result (125 Hz, ear canal volume) differs.
+            foreach (var (record, result) in new[] { (AudiometryRecord, "0014"), (Tympanometry226HzRecord, "0041") })
+            {
+                var changed = record.Substring(0, 11) + result + record.Substring(15);
+                Assert.Equal(OutputMessageFactory.Instance.DecodeMessage(record), OutputMessageFactory.Instance.DecodeMessage(record));
+                Assert.NotEqual(OutputMessageFactory.Instance.DecodeMessage(record), OutputMessageFactory.Instance.DecodeMessage(changed));
+            }
+
+            // Its reflex tests are read-only, so writing the record fails instead of dropping them.
+            Assert.Throws<NotSupportedException>(() => OutputMessageFactory.Instance.DecodeMessage(Tympanometry226HzRecord).Encode(new StringWriter()));
+        }
+
+        [Fact]
         public void A226HzCurvePeakingAtItsFirstSampleWithPeakPressureMinus400StartsAt200()
         {
             // As Tympanometry226HzRecord, but the peak pressure is -400 daPa ("FE70"), the end index 2

@@ -171,5 +171,8 @@ namespace ValbeLia.Instruments.Audiometers.Norrinix.Messages.Output
             base.Encode(textWriter);
             fieldFactory.Encode(textWriter);
         }
+
+        public override bool Equals(object obj) =>
+            obj is AudiometryTestResultsMessage other && base.Equals(other) && fieldFactory.Equals(other.fieldFactory);
     }
 }

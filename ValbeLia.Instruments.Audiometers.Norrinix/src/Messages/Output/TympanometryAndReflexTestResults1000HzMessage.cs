@@ -144,6 +144,15 @@ namespace ValbeLia.Instruments.Audiometers.Norrinix.Messages.Output
 		/// </summary>
 		public IEnumerable<ReflexTest> ReflexTests => reflexTestsField.Value.GetRange(0, numberOfReflexTestsField.Value);
 
+		public override void Encode(TextWriter textWriter)
+		{
+			base.Encode(textWriter);
+			fieldFactory.Encode(textWriter);
+		}
+
+		public override bool Equals(object obj) =>
+			obj is TympanometryAndReflexTestResults1000HzMessage other && base.Equals(other) && fieldFactory.Equals(other.fieldFactory);
+
 
 
 
@@ -197,6 +206,8 @@ namespace ValbeLia.Instruments.Audiometers.Norrinix.Messages.Output
 				throw new NotSupportedException();
 			}
 
+			public override bool Equals(object obj) => obj is ReflexTest other && fieldFactory.Equals(other.fieldFactory);
+
 
 
 
@@ -226,6 +237,8 @@ namespace ValbeLia.Instruments.Audiometers.Norrinix.Messages.Output
 					throw new NotSupportedException();
 				}
 
+				public override bool Equals(object obj) => obj is ReflexComplianceMeasurement other && fieldFactory.Equals(other.fieldFactory);
+
 				private Field<Volume> complianceVolumeField;
 				private readonly OutputFieldFactory fieldFactory = new OutputFieldFactory();
 			}
@@ -238,6 +251,10 @@ namespace ValbeLia.Instruments.Audiometers.Norrinix.Messages.Output
 				public ReflexTestResults ReflexResult { get; set; }
 				public Hertz Frequency { get; set; }
 				public bool IsIpsi { get; set; }
+
+				public override bool Equals(object obj) =>
+					obj is PackedBitField other && Equals(IntensityLevel, other.IntensityLevel) && Equals(ReflexResult, other.ReflexResult) &&
+					Equals(Frequency, other.Frequency) && IsIpsi == other.IsIpsi;
 			}
 
 

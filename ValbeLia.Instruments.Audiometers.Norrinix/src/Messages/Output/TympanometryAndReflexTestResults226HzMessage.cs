@@ -307,6 +307,18 @@ namespace ValbeLia.Instruments.Audiometers.Norrinix.Messages.Output
             }
         }
 
+        public override void Encode(TextWriter textWriter)
+        {
+            base.Encode(textWriter);
+            this.fieldFactory.Encode(textWriter);
+        }
+
+        public override bool Equals(object obj)
+        {
+            var other = obj as TympanometryAndReflexTestResults226HzMessage;
+            return other != null && base.Equals(other) && this.fieldFactory.Equals(other.fieldFactory);
+        }
+
         private void CtorHelper()
         {
             // populate fields
@@ -471,6 +483,12 @@ namespace ValbeLia.Instruments.Audiometers.Norrinix.Messages.Output
                 throw new NotSupportedException();
             }
 
+            public override bool Equals(object obj)
+            {
+                var other = obj as ReflexTest;
+                return other != null && this.fieldFactory.Equals(other.fieldFactory);
+            }
+
             private void CtorHelper()
             {
                 this.fieldFactory.Create(out this.packedBitField, PackedBitFieldEncoder.Instance);
@@ -515,6 +533,13 @@ namespace ValbeLia.Instruments.Audiometers.Norrinix.Messages.Output
                 ///   <c>true</c> if this instance is ipsi; otherwise, <c>false</c>.
                 /// </value>
                 public bool IsIpsi { get; set; }
+
+                public override bool Equals(object obj)
+                {
+                    var other = obj as PackedBitField;
+                    return other != null && Equals(this.IntensityLevel, other.IntensityLevel) && Equals(this.ReflexResult, other.ReflexResult) &&
+                           Equals(this.Frequency, other.Frequency) && this.IsIpsi == other.IsIpsi;
+                }
             }
 
             /// <summary>
@@ -661,6 +686,12 @@ namespace ValbeLia.Instruments.Audiometers.Norrinix.Messages.Output
                 public void Encode(TextWriter textWriter)
                 {
                     throw new NotSupportedException();
+                }
+
+                public override bool Equals(object obj)
+                {
+                    var other = obj as ReflexComplianceMeasurement;
+                    return other != null && this.fieldFactory.Equals(other.fieldFactory);
                 }
 
                 private void CtorHelper()
