@@ -224,6 +224,40 @@ namespace GalvoTor.Tests
             Assert.Equal(Ear.Left, Assert.IsAssignableFrom<SummaryOutputMessage>(Decode(tubeTest)).Ear);
         }
 
+        [Fact]
+        public void TestsAnnounceOnlyTheLinesTheyWrite()
+        {
+            // A curve without a peak writes no line: a flat tympanogram, and the second curve of
+            // an intact tube test.
+            var flat = Tympanogram();
+            flat.Items[0].Peaks = new TympanometryPeak[0];
+            var withPeak = Tympanogram().Items[0];
+            var intact = new EtfIntactDataGroup
+            {
+                EarSide = EarSide.Right,
+                ProbeToneFrequency = ProbeToneFrequency.Item226Hz,
+                SweepRate = 200,
+                Admittance = Admittance.Y,
+                DataScaling = new DataScaling { YAxisScaling = new AxisScaling { Max = 1.5 } },
+                Items = new[]
+                {
+                    new EtfIntactData { StartPressure = 200, Peaks = withPeak.Peaks, Points = withPeak.Points },
+                    new EtfIntactData { StartPressure = 200, Peaks = flat.Items[0].Peaks, Points = withPeak.Points }
+                }
+            };
+
+            source.Session = Session(flat);
+            Assert.Equal(0, Assert.IsType<TympDiagnosticOutputMessage>(Decode(port.Send("|119001"))).NumberOfLines);
+
+            source.Session = Session(Screener(flat, ReflexResult.Yes, ReflexResult.NR));
+            var screener = Assert.IsType<ScreeningTympOutputMessage>(Decode(port.Send("|119001")));
+            Assert.Empty(screener.Lines);
+            Assert.Equal(ReflexTestResults.NR, screener.Reflex2Result);
+
+            source.Session = Session(new TestDataSet { EtfIntactDataSet = new[] { intact } });
+            Assert.Equal(1, Assert.IsType<EtfOuputMessage>(Decode(port.Send("|119001"))).NumberOfLines);
+        }
+
         private static object Decode(string record) => TympStarOutputMessageFactory.Instance.DecodeMessage(record.Substring(1, record.Length - 5));
 
         [Fact]

@@ -104,6 +104,9 @@ namespace ValbeLia.GalvoTor.Facades.TympStar
 			    lineData.Add(new EtfIntactLine(etfData, index + 1, admittanceStatus, ecv, cursorValue, pressureRangeStatus, pressureRateStatus, baseline));
 		    }
 
+			// The header counts only the lines that write text; an item without peaks writes none.
+			numberOfLines = lineData.Count(line => line.GetMessagePart() != null);
+
 		    if (etfIntactDataGroup.Items != null)
 			{
 				AdmittanceStatus selectedAdimittance = TympStarMessageBase.AdmittanceStatusMapper

@@ -120,6 +120,9 @@ namespace ValbeLia.GalvoTor.Facades.TympStar
                     lineData.Add(new TympDiagnosticLine(data, i+1 , admittanceStatus, admittanceStatus, ecv, gradientResult, compliance, highlowContext, sweepFactor, true));
                 }
 
+                // The header counts only the lines that write text; a curve without peaks writes none.
+                numberOfLines = lineData.Count(line => line.GetMessagePart() != null);
+
                 if (firstDataGroup.Items != null)
                 {
                     XyGraphicalMessges.AddRange(XyGraphicalMessage.BuildXyGraphicalMessages(firstDataGroup.Items, 0, TestNumber, admittanceStatus));

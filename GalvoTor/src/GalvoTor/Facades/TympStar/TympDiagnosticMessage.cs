@@ -182,9 +182,9 @@ namespace ValbeLia.GalvoTor.Facades.TympStar
                     XyGraphicalMessage.BuildXyGraphicalMessages(group.Items.Where(w => w.Guid.Equals(line.Guid)), this.lineData.Count - 1, '2', AdmittanceStatus.G));
             }
 
-            // The header line count matches the line records actually added, up to the three
-            // that its one-character field allows.
-            this.numberOfLines = Math.Min(this.lineData.Count, 3);
+            // The header line count matches the line records that write text, up to the three
+            // that its one-character field allows; a curve without peaks writes none.
+            this.numberOfLines = Math.Min(this.lineData.Count(line => line.GetMessagePart() != null), 3);
 
             // The end-of-summary marker is added even when the group produced no lines, including
             // on the early return path's skip.
