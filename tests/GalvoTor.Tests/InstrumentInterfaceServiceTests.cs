@@ -7,11 +7,14 @@ using System.Text;
 using System.Xml.Linq;
 using CommonInterfaceDefs.SpiritII;
 using CommonInterfaceDefs.SpiritII.Old;
+using ValbeLia.GalvoTor.GUI;
 using ValbeLia.GalvoTor.PublicInterface;
 using ValbeLia.Instruments.Common;
 using ValbeLia.PublicInterface;
 using ValbeLia.SpiritDeviceConnector.Instruments.DeviceConnection;
 using TestSupport;
+using ZALNERO.Common.GeneralHardware;
+using ZALNERO.Common.GeneralHardware.Auxiliary;
 using Xunit;
 
 namespace GalvoTor.Tests
@@ -129,6 +132,38 @@ namespace GalvoTor.Tests
             roadRunnerDevice.Session.Element(Ns + "DateOfBirth").Value = "";
             session = XElement.Parse(service.GetDataEx((int)LanmeDex.TympStarPro));
             Assert.Equal("0001-01-01", session.Element(Ns + "DateOfBirth")?.Value);
+        }
+
+        [Fact]
+        public void ADeviceWhoseFilesCannotBeListedIsSetBackToNormalControl()
+        {
+            // The device exports no diagnostics, so listing its files fails.
+            var hardware = new Hardware();
+            typeof(SpiritDeviceSource).GetField("spiritHardware", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(shelby, hardware);
+            var logFiles = new LogFilesViewModel(new List<SpiritDeviceSource> { shelby });
+
+            typeof(LogFilesViewModel).GetMethod("FilesFromDeviceTask", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(logFiles, new object[] { "Logs.zip" });
+
+            Assert.Equal("Override, Normal", string.Join(", ", hardware.Modes));
+        }
+
+        /// <summary>
+        /// An instrument that answers only for its PC control mode and records each mode set.
+        /// </summary>
+        private sealed class Hardware : IGeneralHardware, IPcControlMode
+        {
+            public List<PcControlMode> Modes { get; } = new List<PcControlMode>();
+            public PcControlMode PcControlMode { get => Modes.LastOrDefault(); set => Modes.Add(value); }
+            public long Serial => 1;
+            public bool Connected => true;
+            public string ProductName => "Shelby";
+            public IMeasurement RunningMeasurement => null;
+            public bool Connect(long serialnumber) => true;
+            public void Disconnect() { }
+            public T CreateMeasurement<T>() => default(T);
+            public T GetInterface<T>() => this is T answer ? answer : default(T);
+            public bool GetFeatureSupported(string name) => false;
+            public event ConnectionLostDelegate ConnectionLost;
         }
 
         /// <summary>

@@ -204,18 +204,23 @@ namespace ValbeLia.GalvoTor.GUI
                     var fileHandler = spiritDevice.DeviceFileHandler;
 
                     // The device is put in override mode before files are read and set back to
-                    // normal afterwards; if anything in between throws, it stays in override.
+                    // normal afterwards, also when anything in between throws.
                     var controlMode = spiritDevice.Device.GetInterface<IPcControlMode>();
                     controlMode.PcControlMode = PcControlMode.Override;
 
-                    filesToGet.AddRange(IsSpirit1Device(spiritDevice) ? GetSpirit1FileNames(fileHandler) :
-                                            GetExportFileNames(diagnostics, fileHandler));
+                    try
+                    {
+                        filesToGet.AddRange(IsSpirit1Device(spiritDevice) ? GetSpirit1FileNames(fileHandler) :
+                                                GetExportFileNames(diagnostics, fileHandler));
 
-                    var deviceFiles = GetDeviceFiles(fileHandler, filesToGet);
+                        var deviceFiles = GetDeviceFiles(fileHandler, filesToGet);
 
-                    AddToZipFile(deviceFiles, spiritDevice, zipFileName);
-
-                    controlMode.PcControlMode = PcControlMode.Normal;
+                        AddToZipFile(deviceFiles, spiritDevice, zipFileName);
+                    }
+                    finally
+                    {
+                        controlMode.PcControlMode = PcControlMode.Normal;
+                    }
                 }
                 catch (Exception e)
                 {
