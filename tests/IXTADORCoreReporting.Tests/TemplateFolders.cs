@@ -64,12 +64,15 @@ namespace IXTADORCoreReporting.Tests
             return ReportingFactory.Instance.TemplateManager;
         }
 
+        /// <summary>A fresh repository on these folders, as the template export and import make one.</summary>
+        public FilesystemTemplateRepository NewRepository() =>
+            new FilesystemTemplateRepository(TemplateRepositoryDirectoryPath, LockedTemplateRepositoryPath, new CryptoTextReaderWriterFactory(), Objects);
+
         /// <summary>Writes a locked template into the locked folder, as shipped templates arrive.</summary>
         public void AddLocked(string name)
         {
             var template = new Template { Name = name, Type = TemplateType.Locked };
-            new FilesystemTemplateRepository(TemplateRepositoryDirectoryPath, LockedTemplateRepositoryPath, new CryptoTextReaderWriterFactory(), Objects)
-                .SaveTemplate(template, new TemplateInfo(template));
+            NewRepository().SaveTemplate(template, new TemplateInfo(template));
         }
 
         public void Dispose()

@@ -2,6 +2,7 @@ using System.IO;
 using System.Linq;
 using System.Windows;
 using ValbeLia.IxtadorCore.Domain.ModelProperties;
+using ValbeLia.IxtadorCoreReporting.Data;
 using ValbeLia.IxtadorCoreReporting.Interfaces;
 using ValbeLia.IxtadorCoreReporting.Domain;
 using ValbeLia.IxtadorCoreReporting.Model;
@@ -169,6 +170,21 @@ namespace IXTADORCoreReporting.Tests
                 Assert.True(File.Exists(Path.Combine(folders.TemplateRepositoryDirectoryPath, "Standard - Copy(1).xml")));
                 Assert.Equal(shipped, File.ReadAllBytes(lockedFile));
                 Assert.Equal(new[] { "Standard:Locked", "Standard - Copy(1):UserDefined" }, Listed(folders.StartManager()));
+            }
+        }
+
+        [Fact]
+        public void SavingANameThatIsUnchangedKeepsTheTemplateFile()
+        {
+            using (var folders = new TemplateFolders())
+            {
+                var manager = folders.StartManager();
+                manager.Save(NewTemplate("Audio", "Left ear"));
+                var audio = manager.GetTemplateInfoList().Single();
+
+                Assert.True(folders.NewRepository().Save(audio, TemplateInfo.NamePropertyName, "Audio"));
+
+                Assert.Equal("Left ear", ((NoteComponent)((Template)manager.GetTemplateFromInfo(audio)).Pages[1].TemplateComponents.Single().ReportComponent).Text);
             }
         }
     }

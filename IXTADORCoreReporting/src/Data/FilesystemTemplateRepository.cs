@@ -484,9 +484,13 @@ namespace ValbeLia.IxtadorCoreReporting.Data
                 }
                 else if (templatePropertyName == TemplateInfo.NamePropertyName)
                 {
-                    // Uses the user-defined folder regardless of the entry's type, and removes the
-                    // old-name file before the index entry takes the new name.
-                    File.Delete(Path.Combine(this.userDefinedTemplatePath, (string)directoryEntry.Name + ".xml"));
+                    // Renaming is for user-defined templates only, as the read above shows. The
+                    // old-name file is removed before the index entry takes the new name, unless
+                    // the name is unchanged but for case: that file is the one just saved.
+                    if (StringUtil.CompareNoCase((string)directoryEntry.Name, (string)info.Name) != 0)
+                    {
+                        File.Delete(Path.Combine(this.userDefinedTemplatePath, (string)directoryEntry.Name + ".xml"));
+                    }
                     directoryEntry.Name = info.Name;
                 }
                 else if (templatePropertyName == TemplateInfo.PageCountPropertyName)
