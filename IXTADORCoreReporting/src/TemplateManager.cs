@@ -392,6 +392,12 @@ namespace ValbeLia.IxtadorCoreReporting
 				ITemplateInfo newDefaultInfo = TemplateInfoList.FirstOrDefault(t => t.Type.Equals(TemplateType.Locked) && t.EntityId != info.EntityId);
 				newDefaultInfo = newDefaultInfo ?? TemplateInfoList.FirstOrDefault(t => t.EntityId != info.EntityId);
 				SetDefault(newDefaultInfo);
+				// With no template left there is no default; the deleted info is disposed below.
+				if (newDefaultInfo == null)
+				{
+					defaultTemplateInfo = null;
+					DefaultTemplate = null;
+				}
 			}
 			repository.Delete(info);
 
@@ -497,6 +503,10 @@ namespace ValbeLia.IxtadorCoreReporting
 					}
 				}
 
+				// The field is set directly, since the previous default stays listed and must not be
+				// disposed.
+				defaultTemplateInfo = info;
+				DefaultTemplate = GetTemplateFromInfo(info);
 				TemplateChanged?.Invoke(this, new TemplateEventArgs {TemplateInfo = info, Action = CollectionChangeAction.Refresh});
 			}
 		}

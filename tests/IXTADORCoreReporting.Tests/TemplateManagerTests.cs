@@ -187,5 +187,25 @@ namespace IXTADORCoreReporting.Tests
                 Assert.Equal("Left ear", ((NoteComponent)((Template)manager.GetTemplateFromInfo(audio)).Pages[1].TemplateComponents.Single().ReportComponent).Text);
             }
         }
+
+        [Fact]
+        public void DeletingTheDefaultTemplateMakesTheNextOneDefaultAndTheLastLeavesNone()
+        {
+            using (var folders = new TemplateFolders())
+            {
+                folders.StartManager().Save(NewTemplate("Audio", "Left ear"));
+                folders.StartManager().Save(NewTemplate("Speech", "Right ear"));
+                var manager = folders.StartManager();
+                Assert.Equal("Audio", manager.DefaultTemplateInfo.NameString);
+
+                manager.Delete(manager.DefaultTemplateInfo);
+                Assert.Equal("Speech", manager.DefaultTemplateInfo.NameString);
+                Assert.Equal("Speech", manager.DefaultTemplate.Name);
+
+                manager.Delete(manager.DefaultTemplateInfo);
+                Assert.Null(manager.DefaultTemplateInfo);
+                Assert.Null(manager.DefaultTemplate);
+            }
+        }
     }
 }
