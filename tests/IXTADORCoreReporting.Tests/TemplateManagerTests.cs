@@ -207,5 +207,18 @@ namespace IXTADORCoreReporting.Tests
                 Assert.Null(manager.DefaultTemplate);
             }
         }
+
+        [Fact]
+        public void AFreshRepositoryDeletesATemplateAndItsIndexEntry()
+        {
+            using (var folders = new TemplateFolders())
+            {
+                folders.StartManager().Save(NewTemplate("Audio", "Left ear"));
+
+                Assert.True(folders.NewRepository().Delete(folders.StartManager().GetTemplateInfoList().Single()));
+
+                Assert.Empty(folders.NewRepository().GetTemplateInfoList(TemplateType.UserDefined));
+            }
+        }
     }
 }

@@ -611,7 +611,7 @@ namespace ValbeLia.IxtadorCoreReporting.Data
             try
             {
                 // open the document
-                var document = this.repositoryDirectory;
+                var document = this.GetRepositoryDirectory();
 
                 // remove the element
                 var element = document.Element("TemplateRepository")?.Elements().SingleOrDefault(e =>
