@@ -557,7 +557,12 @@ namespace ValbeLia.IxtadorCoreReporting
 				return false;
 			}
 
-			repository.Save(info, TemplateInfo.NamePropertyName, oldName);
+			// A template file that can't be renamed, such as a locked one, fails the rename.
+			if (!repository.Save(info, TemplateInfo.NamePropertyName, oldName))
+			{
+				return false;
+			}
+
 			// A rename can change the repository id, so it is read back before the change flags
 			// are reset.
 			info.RepositoryId = repository.GetRepositoryIdFromTemplateDirectoryEntry(info.EntityId);

@@ -220,5 +220,21 @@ namespace IXTADORCoreReporting.Tests
                 Assert.Empty(folders.NewRepository().GetTemplateInfoList(TemplateType.UserDefined));
             }
         }
+
+        [Fact]
+        public void RenamingALockedTemplateFails()
+        {
+            using (var folders = new TemplateFolders())
+            {
+                folders.StartManager();
+                folders.AddLocked("Standard");
+                var manager = folders.StartManager();
+                var locked = manager.GetTemplateInfoList().Single();
+                locked.Name = new ShortText("Mine");
+
+                Assert.False(manager.UpdateName(locked, "Standard"));
+                Assert.Equal(new[] { "Standard:Locked" }, Listed(folders.StartManager()));
+            }
+        }
     }
 }
