@@ -88,6 +88,7 @@ namespace ValbeLia.GalvoTor
         private static LogFilesWindow logFilesWindow;
         private static SettingsWindow settingsWindow;
         private static ErrorView errorView;
+        private static readonly object errorViewLock = new object();
         private static SerialPortSettingsWindow serialPortSettingsWindow;
         private static DevicePdfSettingsViewModel devicePdfSettingsViewModel;
 
@@ -788,24 +789,28 @@ namespace ValbeLia.GalvoTor
         private static void ShowError(string message)
         {
             // Only one error window is shown at a time. A second error while it is open only
-            // brings it to the front, and that message is dropped.
+            // brings it to the front, and that message is dropped. Errors on two threads that both
+            // find no window take turns through the lock, so the second opens when the first closes.
             if (errorView == null)
             {
-                var errorViewModel = new ErrorViewModel(new List<string> { message });
-                errorViewModel.Close += errorViewModel_Close;
+                lock (errorViewLock)
+                {
+                    var errorViewModel = new ErrorViewModel(new List<string> { message });
+                    errorViewModel.Close += errorViewModel_Close;
 
-                errorView = new ErrorView { DataContext = errorViewModel };
-                ElementHost.EnableModelessKeyboardInterop(errorView);
-                errorView.WindowStartupLocation = WindowStartupLocation.CenterScreen;
-                errorView.ShowDialog();
+                    errorView = new ErrorView { DataContext = errorViewModel };
+                    ElementHost.EnableModelessKeyboardInterop(errorView);
+                    errorView.WindowStartupLocation = WindowStartupLocation.CenterScreen;
+                    errorView.ShowDialog();
 
-                // ShowDialog blocks until the window closes. Clearing the field afterwards lets
-                // the next error open a new window.
-                errorView = null;
+                    // ShowDialog blocks until the window closes. Clearing the field afterwards lets
+                    // the next error open a new window.
+                    errorView = null;
+                }
             }
             else
             {
-                errorView.RequestBringToFront();
+                errorView?.RequestBringToFront();
             }
         }
 
@@ -813,29 +818,32 @@ namespace ValbeLia.GalvoTor
         {
             if (errorView == null)
             {
-                // The argument comes untyped through ParameterizedThreadStart. Anything other than
-                // a List of strings is ignored.
-                List<string> list = versionErrors as List<string>;
-
-                if (list == null)
+                lock (errorViewLock)
                 {
-                    return;
+                    // The argument comes untyped through ParameterizedThreadStart. Anything other
+                    // than a List of strings is ignored.
+                    List<string> list = versionErrors as List<string>;
+
+                    if (list == null)
+                    {
+                        return;
+                    }
+
+                    var errorViewModel = new ErrorViewModel(list);
+                    errorViewModel.Close += errorViewModel_Close;
+
+                    errorView = new ErrorView { DataContext = errorViewModel };
+
+                    ElementHost.EnableModelessKeyboardInterop(errorView);
+                    errorView.WindowStartupLocation = WindowStartupLocation.CenterScreen;
+                    errorView.ShowDialog();
+
+                    errorView = null;
                 }
-
-                var errorViewModel = new ErrorViewModel(list);
-                errorViewModel.Close += errorViewModel_Close;
-
-                errorView = new ErrorView { DataContext = errorViewModel };
-
-                ElementHost.EnableModelessKeyboardInterop(errorView);
-                errorView.WindowStartupLocation = WindowStartupLocation.CenterScreen;
-                errorView.ShowDialog();
-
-                errorView = null;
             }
             else
             {
-                errorView.RequestBringToFront();
+                errorView?.RequestBringToFront();
             }
         }
 
