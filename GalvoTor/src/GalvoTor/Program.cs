@@ -104,6 +104,9 @@ namespace ValbeLia.GalvoTor
         private static Thread ixtador61DataPortThread;
 
         private static Thread tympStarDataPortThread;
+
+        private static readonly object ixtador61FacadeLock = new object();
+        private static readonly object tympStarFacadeLock = new object();
         #endregion
 
         private static Visibility dataportsVisibility;
@@ -609,7 +612,8 @@ namespace ValbeLia.GalvoTor
         /// Each port starts only when its facade field is null and the port is enabled in the
         /// configuration. A repeated connection event therefore does not open a port twice while
         /// its facade exists. The facade is assigned on the new thread, so two calls in quick
-        /// succession can both see it as null.
+        /// succession can both see it as null; the thread started second then finds the facade set
+        /// under its lock and leaves the port to the first.
         /// </summary>
         private static void StartDataPortFacades()
         {
@@ -634,16 +638,24 @@ namespace ValbeLia.GalvoTor
         /// </summary>
         private static void StartIxtador61Facade()
         {
-            ixtador61FacadeConnector = new FacadeConnector(1, configuration.Ixtador61ManualPortSetting, configuration.Ixtador61LastComPort);
+            lock (ixtador61FacadeLock)
+            {
+                if (ixtador61Facade != null)
+                {
+                    return;
+                }
 
-            // Picks the audiogram source by priority: AudioStar, then Pello, then Shelby. When
-            // none of these is enabled it falls back to Cuda, whether or not Cuda is enabled.
-            IDeviceSource audiogramSource = audiostarDeviceSource.IsEnabled ? audiostarDeviceSource :
-                       pelloDeviceSource.IsEnabled ? pelloDeviceSource : shelbyDeviceSource.IsEnabled ?
-                           shelbyDeviceSource : cudaDeviceSource;
+                ixtador61FacadeConnector = new FacadeConnector(1, configuration.Ixtador61ManualPortSetting, configuration.Ixtador61LastComPort);
 
-            ixtador61Facade = new Ixtador61Facade { Stream = ixtador61FacadeConnector.FacadeStream, AudiogramSource = audiogramSource };
-            publicInterfaceService.Ixtador61Facade = ixtador61Facade;
+                // Picks the audiogram source by priority: AudioStar, then Pello, then Shelby. When
+                // none of these is enabled it falls back to Cuda, whether or not Cuda is enabled.
+                IDeviceSource audiogramSource = audiostarDeviceSource.IsEnabled ? audiostarDeviceSource :
+                           pelloDeviceSource.IsEnabled ? pelloDeviceSource : shelbyDeviceSource.IsEnabled ?
+                               shelbyDeviceSource : cudaDeviceSource;
+
+                ixtador61Facade = new Ixtador61Facade { Stream = ixtador61FacadeConnector.FacadeStream, AudiogramSource = audiogramSource };
+                publicInterfaceService.Ixtador61Facade = ixtador61Facade;
+            }
 
             comPortBeldevia = ixtador61FacadeConnector.LastSerialPortName;
 
@@ -666,13 +678,22 @@ namespace ValbeLia.GalvoTor
 
         private static void StartTympStarFacade()
         {
-            // TympStar is used when it is enabled. Otherwise RoadRunner is used, whether or not it
-            // is enabled.
-            var tympanogramSource = tympstarDeviceSource.IsEnabled ? (IDeviceSource)tympstarDeviceSource : roadRunnerDeviceSource;
+            lock (tympStarFacadeLock)
+            {
+                if (tympStarFacade != null)
+                {
+                    return;
+                }
 
-            tympStarFacade = new TympStarFacade(configuration.TympStarManualPortSetting, configuration.TympStarLastComPort, tympanogramSource);
+                // TympStar is used when it is enabled. Otherwise RoadRunner is used, whether or not
+                // it is enabled.
+                var tympanogramSource = tympstarDeviceSource.IsEnabled ? (IDeviceSource)tympstarDeviceSource : roadRunnerDeviceSource;
 
-            publicInterfaceService.TympStarFacade = tympStarFacade;
+                tympStarFacade = new TympStarFacade(configuration.TympStarManualPortSetting, configuration.TympStarLastComPort, tympanogramSource);
+
+                publicInterfaceService.TympStarFacade = tympStarFacade;
+            }
+
             comPortTympStar = tympStarFacade.LastSerialPortName;
 
             // Unlike the IXTADOR 61 path, this path also requires IsPortOpen. A port name without an
