@@ -149,32 +149,43 @@ namespace ValbeLia.GalvoTor.GUI
                 // finishes.
                 Task.Run(() =>
                          {
-                             string logDirectory = Path.Combine(
-                                 Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData),
-                                 @"ValbeLia\GalvoTor\Logs");
-
-                             // Only top-level files whose name starts with InstrumentServiceLog
-                             // are collected; an absent log folder throws inside the task.
-                             var instrumentServiceLogs =
-                                 Directory.EnumerateFileSystemEntries(logDirectory, "InstrumentServiceLog*.*",
-                                                                      SearchOption.TopDirectoryOnly);
-
-                             // Buttons are disabled before any work so a second save or mail
-                             // cannot start while the zip file is being written.
-                             this.AreButtonsEnabled = false;
-                             this.IsProgressBarVisible = true;
-
-                             // The plain log zip must exist before device files are added, because
-                             // AddToZipFile reopens it with ZipFile.Read.
-                             WriteZipFile(savedFileName, instrumentServiceLogs);
-
-                             if (this.IsIncludeDeviceFilesChecked)
+                             try
                              {
-                                 FilesFromDeviceTask(savedFileName);
-                             }
+                                 string logDirectory = Path.Combine(
+                                     Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData),
+                                     @"ValbeLia\GalvoTor\Logs");
 
-                             this.IsProgressBarVisible = false;
-                             this.AreButtonsEnabled = true;
+                                 // Only top-level files whose name starts with InstrumentServiceLog
+                                 // are collected; an absent log folder throws inside the task.
+                                 var instrumentServiceLogs =
+                                     Directory.EnumerateFileSystemEntries(logDirectory, "InstrumentServiceLog*.*",
+                                                                          SearchOption.TopDirectoryOnly);
+
+                                 // Buttons are disabled before any work so a second save or mail
+                                 // cannot start while the zip file is being written.
+                                 this.AreButtonsEnabled = false;
+                                 this.IsProgressBarVisible = true;
+
+                                 // The plain log zip must exist before device files are added, because
+                                 // AddToZipFile reopens it with ZipFile.Read.
+                                 WriteZipFile(savedFileName, instrumentServiceLogs);
+
+                                 if (this.IsIncludeDeviceFilesChecked)
+                                 {
+                                     FilesFromDeviceTask(savedFileName);
+                                 }
+                             }
+                             catch (Exception exception)
+                             {
+                                 logger.Error(exception);
+                                 System.Windows.Forms.MessageBox.Show(exception.Message, CultureResources.ErrorTitle, System.Windows.Forms.MessageBoxButtons.OK,
+                                                                      System.Windows.Forms.MessageBoxIcon.Error);
+                             }
+                             finally
+                             {
+                                 this.IsProgressBarVisible = false;
+                                 this.AreButtonsEnabled = true;
+                             }
                          });
             }
 
@@ -288,17 +299,29 @@ namespace ValbeLia.GalvoTor.GUI
                          this.AreButtonsEnabled = false;
                          this.IsProgressBarVisible = true;
 
-                         // The zip is written and closed before the mail client gets it as an
-                         // attachment.
-                         WriteZipFile(zipFile, instrumentServiceLogs);
-
-                         if (this.IsIncludeDeviceFilesChecked)
+                         try
                          {
-                             FilesFromDeviceTask(zipFile);
-                         }
+                             // The zip is written and closed before the mail client gets it as an
+                             // attachment.
+                             WriteZipFile(zipFile, instrumentServiceLogs);
 
-                         this.IsProgressBarVisible = false;
-                         this.AreButtonsEnabled = true;
+                             if (this.IsIncludeDeviceFilesChecked)
+                             {
+                                 FilesFromDeviceTask(zipFile);
+                             }
+                         }
+                         catch (Exception exception)
+                         {
+                             logger.Error(exception);
+                             System.Windows.Forms.MessageBox.Show(exception.Message, CultureResources.ErrorTitle, System.Windows.Forms.MessageBoxButtons.OK,
+                                                                  System.Windows.Forms.MessageBoxIcon.Error);
+                             return;
+                         }
+                         finally
+                         {
+                             this.IsProgressBarVisible = false;
+                             this.AreButtonsEnabled = true;
+                         }
 
                          // Put this on a new thread so the mail app can return to main view
                          Task.Run(() =>
