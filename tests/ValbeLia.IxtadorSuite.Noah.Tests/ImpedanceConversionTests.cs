@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Text;
 using TestSupport;
 using ValbeLia.IxtadorCore.Domain.Model;
 using ValbeLia.IxtadorCore.Domain.ModelEntities;
@@ -116,6 +117,27 @@ namespace ValbeLia.IxtadorSuite.Noah.Tests
             var readPerforated = read.OfType<EtfPerforatedTympanometry>().Single();
             Assert.Equal(Points(perforated.XyPairs), Points(readPerforated.XyPairs));
             Assert.Equal(new[] { 250, 120 }, new[] { readPerforated.OpenPressure1.Value, readPerforated.ClosePressure1.Value });
+        }
+
+        [Fact]
+        public void ATympStarTestWithTheOriginalBaselineExportsTheSameTwiceAndKeepsItsCurve()
+        {
+            var tympanogram = Tympanogram(Ear.Right);
+            tympanogram.OriginatingDevice = TympanometerTypes.TympStar;
+            tympanogram.OrigBaselineStatus = OnOff.On;
+            var line = tympanogram.Lines.Single();
+            tympanogram.Remove(line);
+            line.PressureRate = PressureRate._200DaPaSec;
+            tympanogram.Add(line);
+            var stored = Points(line.XyPairs).ToList();
+            var session = new Session();
+            session.Add(new Test[] { tympanogram });
+
+            var first = Encoding.UTF8.GetString(ImpedanceDataConverter.GetBlob(ImpedanceDataConverter.CreateFormat500(session, Ear.Right)));
+            var second = Encoding.UTF8.GetString(ImpedanceDataConverter.GetBlob(ImpedanceDataConverter.CreateFormat500(session, Ear.Right)));
+
+            Assert.Equal(first, second);
+            Assert.Equal(stored, Points(line.XyPairs));
         }
 
         [Fact]

@@ -46,7 +46,7 @@ namespace ValbeLia.IxtadorSuite.Noah.Impedance
                 var noahTest = new TympanogramTest_Type();
                 var line = suiteTest.Lines.First();
                 var isTsp = Equals(suiteTest.OriginatingDevice, TympanometerTypes.TympStarPro) || Equals(suiteTest.OriginatingDevice, TympanometerTypes.TympStarPro2);
-                var xYPairs = new ObservableCollection<XyPair>(line.XyPairs);
+                var xYPairs = new ObservableCollection<XyPair>(line.XyPairs.Select(xyPair => new XyPair(xyPair)));
                 var ignoreMaxComplianceAddition = true;
                 // A missing or NaN peak starts as 0. The device branches below may adjust or
                 // replace it.
@@ -57,8 +57,8 @@ namespace ValbeLia.IxtadorSuite.Noah.Impedance
                 if (Equals(suiteTest.OriginatingDevice, TympanometerTypes.TympStar))
                 {
                     // With the original baseline on, the canal volume (or C1) is added back to
-                    // every curve point. The pairs are copies made in a new collection, but the
-                    // XyPair objects are the line's own, so the line's data is shifted too.
+                    // every curve point. The pairs are copies, so the line's own data is not
+                    // shifted.
                     var origCompEcvOrC1 = Equals(suiteTest.OrigBaselineStatus, OnOff.On) ? suiteTest.EarCanalVolumeOrC1 : 0.0;
                     foreach (var xyPair in xYPairs)
                         xyPair.Y += origCompEcvOrC1;
