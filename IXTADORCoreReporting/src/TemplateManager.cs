@@ -392,6 +392,12 @@ namespace ValbeLia.IxtadorCoreReporting
 				ITemplateInfo newDefaultInfo = TemplateInfoList.FirstOrDefault(t => t.Type.Equals(TemplateType.Locked) && t.EntityId != info.EntityId);
 				newDefaultInfo = newDefaultInfo ?? TemplateInfoList.FirstOrDefault(t => t.EntityId != info.EntityId);
 				SetDefault(newDefaultInfo);
+				// With no template left there is no default; the deleted info is disposed below.
+				if (newDefaultInfo == null)
+				{
+					defaultTemplateInfo = null;
+					DefaultTemplate = null;
+				}
 			}
 			repository.Delete(info);
 
@@ -497,6 +503,10 @@ namespace ValbeLia.IxtadorCoreReporting
 					}
 				}
 
+				// The field is set directly, since the previous default stays listed and must not be
+				// disposed.
+				defaultTemplateInfo = info;
+				DefaultTemplate = GetTemplateFromInfo(info);
 				TemplateChanged?.Invoke(this, new TemplateEventArgs {TemplateInfo = info, Action = CollectionChangeAction.Refresh});
 			}
 		}
@@ -547,7 +557,12 @@ namespace ValbeLia.IxtadorCoreReporting
 				return false;
 			}
 
-			repository.Save(info, TemplateInfo.NamePropertyName, oldName);
+			// A template file that can't be renamed, such as a locked one, fails the rename.
+			if (!repository.Save(info, TemplateInfo.NamePropertyName, oldName))
+			{
+				return false;
+			}
+
 			// A rename can change the repository id, so it is read back before the change flags
 			// are reset.
 			info.RepositoryId = repository.GetRepositoryIdFromTemplateDirectoryEntry(info.EntityId);

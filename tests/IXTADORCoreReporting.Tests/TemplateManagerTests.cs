@@ -2,6 +2,7 @@ using System.IO;
 using System.Linq;
 using System.Windows;
 using ValbeLia.IxtadorCore.Domain.ModelProperties;
+using ValbeLia.IxtadorCoreReporting.Data;
 using ValbeLia.IxtadorCoreReporting.Interfaces;
 using ValbeLia.IxtadorCoreReporting.Domain;
 using ValbeLia.IxtadorCoreReporting.Model;
@@ -169,6 +170,70 @@ namespace IXTADORCoreReporting.Tests
                 Assert.True(File.Exists(Path.Combine(folders.TemplateRepositoryDirectoryPath, "Standard - Copy(1).xml")));
                 Assert.Equal(shipped, File.ReadAllBytes(lockedFile));
                 Assert.Equal(new[] { "Standard:Locked", "Standard - Copy(1):UserDefined" }, Listed(folders.StartManager()));
+            }
+        }
+
+        [Fact]
+        public void SavingANameThatIsUnchangedKeepsTheTemplateFile()
+        {
+            using (var folders = new TemplateFolders())
+            {
+                var manager = folders.StartManager();
+                manager.Save(NewTemplate("Audio", "Left ear"));
+                var audio = manager.GetTemplateInfoList().Single();
+
+                Assert.True(folders.NewRepository().Save(audio, TemplateInfo.NamePropertyName, "Audio"));
+
+                Assert.Equal("Left ear", ((NoteComponent)((Template)manager.GetTemplateFromInfo(audio)).Pages[1].TemplateComponents.Single().ReportComponent).Text);
+            }
+        }
+
+        [Fact]
+        public void DeletingTheDefaultTemplateMakesTheNextOneDefaultAndTheLastLeavesNone()
+        {
+            using (var folders = new TemplateFolders())
+            {
+                folders.StartManager().Save(NewTemplate("Audio", "Left ear"));
+                folders.StartManager().Save(NewTemplate("Speech", "Right ear"));
+                var manager = folders.StartManager();
+                Assert.Equal("Audio", manager.DefaultTemplateInfo.NameString);
+
+                manager.Delete(manager.DefaultTemplateInfo);
+                Assert.Equal("Speech", manager.DefaultTemplateInfo.NameString);
+                Assert.Equal("Speech", manager.DefaultTemplate.Name);
+
+                manager.Delete(manager.DefaultTemplateInfo);
+                Assert.Null(manager.DefaultTemplateInfo);
+                Assert.Null(manager.DefaultTemplate);
+            }
+        }
+
+        [Fact]
+        public void AFreshRepositoryDeletesATemplateAndItsIndexEntry()
+        {
+            using (var folders = new TemplateFolders())
+            {
+                folders.StartManager().Save(NewTemplate("Audio", "Left ear"));
+
+                Assert.True(folders.NewRepository().Delete(folders.StartManager().GetTemplateInfoList().Single()));
+
+                Assert.Empty(folders.NewRepository().GetTemplateInfoList(TemplateType.UserDefined));
+            }
+        }
+
+        [Fact]
+        public void RenamingALockedTemplateFails()
+        {
+            using (var folders = new TemplateFolders())
+            {
+                folders.StartManager();
+                folders.AddLocked("Standard");
+                var manager = folders.StartManager();
+                var locked = manager.GetTemplateInfoList().Single();
+                locked.Name = new ShortText("Mine");
+
+                Assert.False(manager.UpdateName(locked, "Standard"));
+                Assert.Equal(new[] { "Standard:Locked" }, Listed(folders.StartManager()));
             }
         }
     }

@@ -88,6 +88,7 @@ namespace ValbeLia.GalvoTor
         private static LogFilesWindow logFilesWindow;
         private static SettingsWindow settingsWindow;
         private static ErrorView errorView;
+        private static readonly object errorViewLock = new object();
         private static SerialPortSettingsWindow serialPortSettingsWindow;
         private static DevicePdfSettingsViewModel devicePdfSettingsViewModel;
 
@@ -103,6 +104,9 @@ namespace ValbeLia.GalvoTor
         private static Thread ixtador61DataPortThread;
 
         private static Thread tympStarDataPortThread;
+
+        private static readonly object ixtador61FacadeLock = new object();
+        private static readonly object tympStarFacadeLock = new object();
         #endregion
 
         private static Visibility dataportsVisibility;
@@ -608,7 +612,8 @@ namespace ValbeLia.GalvoTor
         /// Each port starts only when its facade field is null and the port is enabled in the
         /// configuration. A repeated connection event therefore does not open a port twice while
         /// its facade exists. The facade is assigned on the new thread, so two calls in quick
-        /// succession can both see it as null.
+        /// succession can both see it as null; the thread started second then finds the facade set
+        /// under its lock and leaves the port to the first.
         /// </summary>
         private static void StartDataPortFacades()
         {
@@ -633,16 +638,24 @@ namespace ValbeLia.GalvoTor
         /// </summary>
         private static void StartIxtador61Facade()
         {
-            ixtador61FacadeConnector = new FacadeConnector(1, configuration.Ixtador61ManualPortSetting, configuration.Ixtador61LastComPort);
+            lock (ixtador61FacadeLock)
+            {
+                if (ixtador61Facade != null)
+                {
+                    return;
+                }
 
-            // Picks the audiogram source by priority: AudioStar, then Pello, then Shelby. When
-            // none of these is enabled it falls back to Cuda, whether or not Cuda is enabled.
-            IDeviceSource audiogramSource = audiostarDeviceSource.IsEnabled ? audiostarDeviceSource :
-                       pelloDeviceSource.IsEnabled ? pelloDeviceSource : shelbyDeviceSource.IsEnabled ?
-                           shelbyDeviceSource : cudaDeviceSource;
+                ixtador61FacadeConnector = new FacadeConnector(1, configuration.Ixtador61ManualPortSetting, configuration.Ixtador61LastComPort);
 
-            ixtador61Facade = new Ixtador61Facade { Stream = ixtador61FacadeConnector.FacadeStream, AudiogramSource = audiogramSource };
-            publicInterfaceService.Ixtador61Facade = ixtador61Facade;
+                // Picks the audiogram source by priority: AudioStar, then Pello, then Shelby. When
+                // none of these is enabled it falls back to Cuda, whether or not Cuda is enabled.
+                IDeviceSource audiogramSource = audiostarDeviceSource.IsEnabled ? audiostarDeviceSource :
+                           pelloDeviceSource.IsEnabled ? pelloDeviceSource : shelbyDeviceSource.IsEnabled ?
+                               shelbyDeviceSource : cudaDeviceSource;
+
+                ixtador61Facade = new Ixtador61Facade { Stream = ixtador61FacadeConnector.FacadeStream, AudiogramSource = audiogramSource };
+                publicInterfaceService.Ixtador61Facade = ixtador61Facade;
+            }
 
             comPortBeldevia = ixtador61FacadeConnector.LastSerialPortName;
 
@@ -665,13 +678,22 @@ namespace ValbeLia.GalvoTor
 
         private static void StartTympStarFacade()
         {
-            // TympStar is used when it is enabled. Otherwise RoadRunner is used, whether or not it
-            // is enabled.
-            var tympanogramSource = tympstarDeviceSource.IsEnabled ? (IDeviceSource)tympstarDeviceSource : roadRunnerDeviceSource;
+            lock (tympStarFacadeLock)
+            {
+                if (tympStarFacade != null)
+                {
+                    return;
+                }
 
-            tympStarFacade = new TympStarFacade(configuration.TympStarManualPortSetting, configuration.TympStarLastComPort, tympanogramSource);
+                // TympStar is used when it is enabled. Otherwise RoadRunner is used, whether or not
+                // it is enabled.
+                var tympanogramSource = tympstarDeviceSource.IsEnabled ? (IDeviceSource)tympstarDeviceSource : roadRunnerDeviceSource;
 
-            publicInterfaceService.TympStarFacade = tympStarFacade;
+                tympStarFacade = new TympStarFacade(configuration.TympStarManualPortSetting, configuration.TympStarLastComPort, tympanogramSource);
+
+                publicInterfaceService.TympStarFacade = tympStarFacade;
+            }
+
             comPortTympStar = tympStarFacade.LastSerialPortName;
 
             // Unlike the IXTADOR 61 path, this path also requires IsPortOpen. A port name without an
@@ -788,24 +810,28 @@ namespace ValbeLia.GalvoTor
         private static void ShowError(string message)
         {
             // Only one error window is shown at a time. A second error while it is open only
-            // brings it to the front, and that message is dropped.
+            // brings it to the front, and that message is dropped. Errors on two threads that both
+            // find no window take turns through the lock, so the second opens when the first closes.
             if (errorView == null)
             {
-                var errorViewModel = new ErrorViewModel(new List<string> { message });
-                errorViewModel.Close += errorViewModel_Close;
+                lock (errorViewLock)
+                {
+                    var errorViewModel = new ErrorViewModel(new List<string> { message });
+                    errorViewModel.Close += errorViewModel_Close;
 
-                errorView = new ErrorView { DataContext = errorViewModel };
-                ElementHost.EnableModelessKeyboardInterop(errorView);
-                errorView.WindowStartupLocation = WindowStartupLocation.CenterScreen;
-                errorView.ShowDialog();
+                    errorView = new ErrorView { DataContext = errorViewModel };
+                    ElementHost.EnableModelessKeyboardInterop(errorView);
+                    errorView.WindowStartupLocation = WindowStartupLocation.CenterScreen;
+                    errorView.ShowDialog();
 
-                // ShowDialog blocks until the window closes. Clearing the field afterwards lets
-                // the next error open a new window.
-                errorView = null;
+                    // ShowDialog blocks until the window closes. Clearing the field afterwards lets
+                    // the next error open a new window.
+                    errorView = null;
+                }
             }
             else
             {
-                errorView.RequestBringToFront();
+                errorView?.RequestBringToFront();
             }
         }
 
@@ -813,29 +839,32 @@ namespace ValbeLia.GalvoTor
         {
             if (errorView == null)
             {
-                // The argument comes untyped through ParameterizedThreadStart. Anything other than
-                // a List of strings is ignored.
-                List<string> list = versionErrors as List<string>;
-
-                if (list == null)
+                lock (errorViewLock)
                 {
-                    return;
+                    // The argument comes untyped through ParameterizedThreadStart. Anything other
+                    // than a List of strings is ignored.
+                    List<string> list = versionErrors as List<string>;
+
+                    if (list == null)
+                    {
+                        return;
+                    }
+
+                    var errorViewModel = new ErrorViewModel(list);
+                    errorViewModel.Close += errorViewModel_Close;
+
+                    errorView = new ErrorView { DataContext = errorViewModel };
+
+                    ElementHost.EnableModelessKeyboardInterop(errorView);
+                    errorView.WindowStartupLocation = WindowStartupLocation.CenterScreen;
+                    errorView.ShowDialog();
+
+                    errorView = null;
                 }
-
-                var errorViewModel = new ErrorViewModel(list);
-                errorViewModel.Close += errorViewModel_Close;
-
-                errorView = new ErrorView { DataContext = errorViewModel };
-
-                ElementHost.EnableModelessKeyboardInterop(errorView);
-                errorView.WindowStartupLocation = WindowStartupLocation.CenterScreen;
-                errorView.ShowDialog();
-
-                errorView = null;
             }
             else
             {
-                errorView.RequestBringToFront();
+                errorView?.RequestBringToFront();
             }
         }
 
